@@ -1,0 +1,7 @@
+/// <summary>
+/// Has no members.
+/// </summary>
+public class AllianceGateHelperConfig 
+{
+
+}

@@ -1,0 +1,9 @@
+public class AmmoBarHelperConfig
+{
+    /// <summary>
+    /// Takes no settings; it holds nothing.
+    /// </summary>
+    public AmmoBarHelperConfig()
+    {
+    }
+}

@@ -1,0 +1,4 @@
+// This is used as optimization to avoid allocating memory for empty enumerables
+public class BXmlEmptyEnumerable<T> {
+  public static readonly T[] Instance = new T[0];
+}

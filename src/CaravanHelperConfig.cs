@@ -1,0 +1,10 @@
+using XLua;
+
+/// <summary>
+/// Empty type that only carries the hotfix attribute.
+/// </summary>
+[Hotfix]
+public class CaravanHelperConfig
+{
+
+}

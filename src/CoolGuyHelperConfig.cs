@@ -1,0 +1,6 @@
+/// <summary>
+/// Carries no settings.
+/// </summary>
+public class CoolGuyHelperConfig
+{
+}

@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Spawns one debris entity per search pass on the home map, gated by an age-based respawn interval
+/// and an age-based map cap.
+/// </summary>
+public class DebrisSpawnerHelper
+{
+	private EntityController ec;
+
+	private double m_lastSpawnTime;
+
+	private bool m_searchForLoc;
+
+	public DebrisSpawnerHelper(EntityController ec)
+	{
+		this.ec = ec;
+	}
+
+	public void FixedUpdate()
+	{
+		// A pass runs only while at peace and after Reset has armed the search; each branch below
+		// then disarms it, except a failed destination lookup, which retries next tick.
+		if (!Main.GetInstance().IsAtPeacefulHome() || !this.m_searchForLoc)
+		{
+			return;
+		}
+		double num = Main.getTime() - this.m_lastSpawnTime;
+		if (num > this.RespawnRate())
+		{
+			if (Main.GetInstance().tagQuery.Get(TagEnum.debris).Count < this.MaxDebris())
+			{
+				EntityController entityController = GameObjectFactory.CreateEntityByConfig(this.GetRandomDebris(), this.ec.pm);
+				Vector3 zero = Vector3.zero;
+				if (Util.TryToGetDestination(out zero))
+				{
+					entityController.ForcePosition(zero);
+					entityController.isobody.MarkPositionSafeForPersistence();
+					Main.GetInstance().AddToSimulation(entityController);
+					Main.GetInstance().InsertEntity(entityController);
+					// The spawn time is stamped only after placement succeeds, so a failed lookup
+					// does not restart the respawn interval.
+					this.m_lastSpawnTime = Main.getTime();
+					Main.GetInstance().UpdateEntity(this.ec);
+					this.m_searchForLoc = false;
+				}
+			}
+			else
+			{
+				this.m_searchForLoc = false;
+			}
+		}
+		else
+		{
+			this.m_searchForLoc = false;
+		}
+	}
+
+	private TagEnum GetRandomDebris()
+	{
+		List<TagEnum> list = new List<TagEnum>();
+		int num = 0;
+		// Weights, tags and maximums are matched by index, so the three lists must stay the same
+		// length and order.
+		foreach (FuzzedInt current in this.ec.c.debrisSpawnerHelperConfig.debrisWeights)
+		{
+			if (Main.GetInstance().tagQuery.Get(this.ec.c.debrisSpawnerHelperConfig.debrisTags[num]).Count < this.ec.c.debrisSpawnerHelperConfig.debrisMaximums[num].Get(ref DebrisSpawnerHelperConfig.debrisSpawnerCoefficients))
+			{
+				// Each type appears weight times, so weights 3 and 1 give a 75% and 25% chance.
+				for (int i = 0; i < current.Get(ref DebrisSpawnerHelperConfig.debrisSpawnerCoefficients); i++)
+				{
+					list.Add(this.ec.c.debrisSpawnerHelperConfig.debrisTags[num]);
+				}
+			}
+			num++;
+		}
+		int num2 = Util.RandomRange(0, list.Count);
+		return list[num2];
+	}
+
+	public object GetSaveObject()
+	{
+		Dictionary<string, object> dictionary = new Dictionary<string, object>();
+		dictionary["m_lastSpawnTime"] = this.m_lastSpawnTime.ToString();
+		return dictionary;
+	}
+
+	public void LoadObject(object obj)
+	{
+		Dictionary<string, object> dictionary = obj as Dictionary<string, object>;
+		this.m_lastSpawnTime = double.Parse((string)dictionary["m_lastSpawnTime"]);
+	}
+
+	public int MaxDebris()
+	{
+		int age = this.ec.GetAge();
+		// Age starts at 1, so index age - 1 selects that age's entry.
+		return this.ec.c.debrisSpawnerHelperConfig.maxDebrisOnMap[age - 1].Get(ref DebrisSpawnerHelperConfig.debrisSpawnerCoefficients);
+	}
+
+	public void Reset()
+	{
+		this.m_searchForLoc = true;
+		this.m_lastSpawnTime = 0.0;
+	}
+
+	public double RespawnRate()
+	{
+		int age = this.ec.GetAge();
+		return this.ec.c.debrisSpawnerHelperConfig.respawnRates[age - 1].Get(ref DebrisSpawnerHelperConfig.debrisSpawnerCoefficients);
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to DebugQAWinController.
+/// </summary>
+public class DebugQAResourcesWin : DebugQAWinController {
+
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class DecorationHelper
+{
+	private EntityController ec;
+
+	public DecorationHelper(EntityController ec)
+	{
+		this.ec = ec;
+	}
+
+	public void OnAddedToSimulation()
+	{
+		// Puts the decoration in its "default" display state when it enters the simulation.
+		this.ec.display.changeState("default", false, true);
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Holds no settings.
+/// </summary>
+public class DecorationHelperConfig
+{
+	public DecorationHelperConfig()
+	{
+	}
+}

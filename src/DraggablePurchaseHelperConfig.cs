@@ -1,0 +1,10 @@
+/// <summary>
+/// Holds no settings.
+/// </summary>
+public class DraggablePurchaseHelperConfig : object
+{
+    public DraggablePurchaseHelperConfig() : base()
+    {
+        return;
+    }
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Holds no settings.
+/// </summary>
+public class EmissaryGuardHelperConfig : object
+{
+    public EmissaryGuardHelperConfig() : base()
+    {
+        return;
+    }
+}

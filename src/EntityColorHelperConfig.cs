@@ -1,0 +1,6 @@
+/// <summary>
+/// Holds no settings.
+/// </summary>
+public class EntityColorHelperConfig
+{
+}

@@ -1,0 +1,9 @@
+using BgAnalysis;
+
+/// <summary>
+/// Has no members.
+/// </summary>
+public class EventBuildingHelperConfig
+{
+
+}

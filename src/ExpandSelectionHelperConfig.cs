@@ -1,0 +1,9 @@
+/// <summary>
+/// Carries no settings; it only has an empty constructor.
+/// </summary>
+public class ExpandSelectionHelperConfig
+{
+	public ExpandSelectionHelperConfig()
+	{
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no settings; constructing it has no effect.
+/// </summary>
+public class GateHelperConfig{
+	public GateHelperConfig ()
+	{
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+[Hotfix]
+
+public class HiddenObjectHelperConfig
+{
+}

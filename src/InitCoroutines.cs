@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+	/// <summary>
+	/// Empty MonoBehaviour with no members.
+	/// </summary>
+	public class InitCoroutines : MonoBehaviour
+	{
+
+	}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+#region xml config class
+/// <summary>
+/// Has no settings. It exists only as the XML config type.
+/// </summary>
+public class MercenaryArmyMarkerHelperConfig
+{
+	
+}
+
+#endregion

@@ -1,0 +1,10 @@
+/// <summary>
+/// Holds no settings; exists so the multidrop helper has a config type.
+/// </summary>
+[System.Serializable]
+public class MultidropHelperConfig
+{
+    public MultidropHelperConfig()
+    {
+    }
+}

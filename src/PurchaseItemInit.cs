@@ -1,0 +1,8 @@
+using WELTEREN.Common.Singleton;
+using BgAnalysis;
+
+public class PurchaseItemInit
+{
+    public string chargeId;
+	
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Carries no settings.
+/// </summary>
+public class ReinforcementHelperConfig
+{
+	public ReinforcementHelperConfig()
+	{
+	}
+}

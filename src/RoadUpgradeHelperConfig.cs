@@ -1,0 +1,5 @@
+/// <summary>
+/// No settings are declared for road upgrades.
+/// </summary>
+public class RoadUpgradeHelperConfig {
+}

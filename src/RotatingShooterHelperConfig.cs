@@ -1,0 +1,5 @@
+/// <summary>
+/// No settings are declared for rotating shooters.
+/// </summary>
+public class RotatingShooterHelperConfig {
+}

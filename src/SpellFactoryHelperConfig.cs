@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using UnityEngine;
+using ProtoBuf;
+
+[ProtoContract]
+public class SpellFactoryHelperConfig
+{
+	/// <summary>
+	/// IsRequired makes protobuf-net always serialize this list field.
+	/// </summary>
+	[ProtoMember(1,IsRequired=true)]
+	public List<TagEnum> spellTypes;
+}

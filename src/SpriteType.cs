@@ -1,0 +1,8 @@
+public enum SpriteType
+{
+	/// <summary>
+	/// Fixed is zero, so it is the default.
+	/// </summary>
+	Fixed,
+	Animated
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+using Wrath;
+
+/// <summary>
+/// Strategy class for the FEAKATTACK mode; it has no members of its own.
+/// </summary>
+public class StrategyFeakAttack : IAttackMode {
+}

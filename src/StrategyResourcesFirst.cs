@@ -1,0 +1,11 @@
+using UnityEngine;
+using Wrath;
+
+/// <summary>
+/// Strategy class for the RESOURCES_FIRST mode.
+/// </summary>
+public class StrategyResourcesFirst : IAttackMode {
+
+    public StrategyResourcesFirst() {
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using Wrath;
+
+/// <summary>
+/// Strategy class for the WIN_FIRST mode.
+/// </summary>
+public class StrategyWinFirst : IAttackMode {
+
+    public StrategyWinFirst() {
+    }
+}

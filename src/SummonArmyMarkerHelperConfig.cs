@@ -1,0 +1,10 @@
+using XLua;
+using System.Runtime.CompilerServices;
+/// <summary>
+/// Holds no data.
+/// </summary>
+public class SummonArmyMarkerHelperConfig {
+	[XLua.BlackList]
+	public SummonArmyMarkerHelperConfig() {
+	}
+}

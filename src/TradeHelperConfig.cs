@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Pathfinding.Serialization.JsonFx;
+
+
+public class TradeHelperConfig
+{
+	public List<RecipeConfig> recipes;
+	
+	public TradeHelperConfig(BXmlNode config) {
+		// Builds one RecipeConfig per "recipe" child node, in document order.
+		recipes = RecipeConfig.GetManyByXml (config.FindChildren ("recipe"));
+	}
+}

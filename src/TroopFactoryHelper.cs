@@ -1,0 +1,1050 @@
+using Pathfinding.Serialization.JsonFx;
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using UnityEngine;
+
+[Serializable]
+public class TroopFactoryHelper
+{
+	private const int FAKE_RANDOM = 123456789;
+
+	private const uint XOR1 = 498348746u;
+
+	private const uint XOR2 = 3165575785u;
+
+	private const string STATE_IDLE = "idle";
+
+	private const string STATE_BUSY = "busy";
+
+	public static FuzzingCoefficients troopFactoryCoefficients;
+
+	[SerializeField]
+	private StateMachine m_stateMachine;
+
+	private EntityController ec;
+
+	private double m_trainingTimeBlessingTimeStamp;
+
+	private bool m_scaleTrainingTime;
+
+	private FuzzedLong fuzzedLastProcessedTimestamp;
+
+	[SerializeField]
+	private List<TroopBucket> m_troopBuckets;
+
+	private int m_generalRequeueBonus;
+
+	private bool m_requeue;
+
+	private bool m_isAtCap;
+
+	private bool m_dirty;
+
+	private float m_persistCooldown;
+
+	private bool m_needsPersist;
+
+	private double m_lastProcessedTimestamp
+	{
+		get
+		{
+			return (double)fuzzedLastProcessedTimestamp.Get(ref troopFactoryCoefficients);
+		}
+		set
+		{
+			fuzzedLastProcessedTimestamp.Set(ref troopFactoryCoefficients, (long)value);
+		}
+	}
+
+	public double QueueTime
+	{
+		get
+		{
+			if (m_troopBuckets.Count <= 0)
+			{
+				return 0.0;
+			}
+			return GetBuildTime(m_troopBuckets[0].Type);
+		}
+	}
+
+	public double RemainingTimeInQueue
+	{
+		get
+		{
+			if (m_troopBuckets.Count <= 0)
+			{
+				return 0.0;
+			}
+			// Can be negative when the head unit's time has passed but it could not spawn, for
+			// example at capacity.
+			return QueueTime - (Main.getTime() - m_lastProcessedTimestamp);
+		}
+	}
+
+	public TroopFactoryHelper(EntityController containerController)
+	{
+		// The timestamp is stored fuzzed with the shared coefficients, so it must be created
+		// before any use of the property.
+		fuzzedLastProcessedTimestamp = FuzzedLong.Create(ref troopFactoryCoefficients, 0L);
+		ec = containerController;
+	}
+
+	/// <summary>
+	/// Coefficients must be set before any instance calls FuzzedLong.Create.
+	/// </summary>
+	static TroopFactoryHelper()
+	{
+		FuzzingCoefficients fuzzingCoefficients = new FuzzingCoefficients();
+		FuzzingCoefficients fuzzingCoefficients2 = fuzzingCoefficients;
+		fuzzingCoefficients2.random = 123456789;
+		fuzzingCoefficients2.xor1 = 498348746u;
+		fuzzingCoefficients2.xor2 = 3165575785u;
+		fuzzingCoefficients = fuzzingCoefficients2;
+		troopFactoryCoefficients = fuzzingCoefficients;
+	}
+
+	public bool CanBuyThrough()
+	{
+		// Sums current population and every queued unit's cost; instant finish needs gems and room
+		// for all of them.
+		int num = Main.GetInstance().troopMgr.GetTotalTroopPopulation(ec.CapStat());
+		for (int i = 0; i < m_troopBuckets.Count; i++)
+		{
+			TroopBucket troopBucket = m_troopBuckets[i];
+			num += TroopConfig.GetQueueCost(troopBucket.Type, ec.GetNation(), ec.pm.GetTroopLevel(troopBucket.Type));
+		}
+		int troopCapacity = Main.GetInstance().troopMgr.GetTroopCapacity(ec.CapStat());
+		return GetBuyThroughCost() <= ec.pm.GetTotalStat(TagEnum.GEMS) && (troopCapacity >= num);
+	}
+
+	private bool CanCreateTroops()
+	{
+		// Generals may train even when the army is at capacity.
+		return Main.GetInstance().IsAtPeacefulHome() && m_troopBuckets.Count > 0 && (!Main.GetInstance().troopMgr.IsAtTroopCapacity(ec.CapStat()) || IsGeneralQueued());
+	}
+
+	private bool CanFinish()
+	{
+		IList<EntityController> list = Main.GetInstance().tagQuery.Get(TagEnum.troop_factory);
+		int num = 0;
+		foreach (EntityController item in list)
+		{
+			if (!item.IsUpgrading())
+			{
+				num += item.GetJobBuyThroughCost();
+			}
+		}
+		// True if any non-upgrading troop factory has a nonzero finish cost.
+		return num > 0;
+	}
+
+	public bool CanHoldTroop(TagEnum type)
+	{
+		int num = TroopConfig.GetQueueCost(type, ec.GetNation(), 1) + Main.GetInstance().troopMgr.GetTotalTroopPopulation(ec.CapStat());
+		return Main.GetInstance().troopMgr.GetTroopCapacity(ec.CapStat()) >= num;
+	}
+
+	private bool CanRetrain()
+	{
+		if ((ec.pm.GetAge() < 4 || (Main.GetInstance().troopMgr.GetRetrainArmy().Count <= 0 && Main.GetInstance().troopMgr.GetRetrainMercenaries().Count <= 0 && Main.GetInstance().troopMgr.GetRetrainGenerals().Count <= 0 && Main.GetInstance().troopMgr.GetRetrainSpells().Count <= 0)) || (Main.GetInstance().troopMgr.GetRetrainArmy().ContainsKey(TagEnum.event_ninja) && Main.GetInstance().tagQuery.Get(TagEnum.event_ninja_camp).Count < 1))
+		{
+			return false;
+		}
+		if (EntityConfig.Get(ec.entityId).tagConfig.tags.Contains(3219))
+		{
+			return false;
+		}
+		return true;
+	}
+
+	public TroopFactoryHelperConfig Config()
+	{
+		return ec.c.troopFactoryHelperConfig;
+	}
+
+	public void DequeueTroopProduction(TagEnum troopType)
+	{
+		m_dirty = true;
+		for (int i = 0; i < m_troopBuckets.Count; i++)
+		{
+			TroopBucket troopBucket = m_troopBuckets[i];
+			if (troopBucket.Type == troopType)
+			{
+				// Removes one unit of the first matching bucket only.
+				troopBucket.Count--;
+				if (troopBucket.Count <= 0)
+				{
+					m_troopBuckets.RemoveAt(i);
+					// When the head bucket empties, the next unit's timer starts now so it gets no
+					// credit for time spent on the removed unit.
+					if (i == 0)
+					{
+						m_lastProcessedTimestamp = Main.getTime();
+						Main.GetInstance().UpdateEntity(ec);
+					}
+				}
+				break;
+			}
+		}
+	}
+
+	public void DoBuyThrough(string classification = "")
+	{
+		// In time-warp mode the whole queue is skipped by advancing game time instead of spending
+		// gems.
+		if (GlobalVars.timeWarpMode && !RailsMgr.Instance.IsEnabled())
+		{
+			Main.GetInstance().TimeWarp(GetRemainingTimeInQueues());
+		}
+		else
+		{
+			string text = string.Empty;
+			foreach (TroopBucket troopBucket in m_troopBuckets)
+			{
+				if (troopBucket.Count > 0)
+				{
+					text = text + troopBucket.Type + "_";
+				}
+			}
+			int totalStat = ec.pm.GetTotalStat(TagEnum.GEMS);
+			Analytics.Platform.SpendEvent("finish", "troops", classification, TagEnum.GEMS, GetBuyThroughCost(), text, 0, 1, totalStat);
+			// Cost is read again for each call; it must not change between the analytics event and
+			// the subtraction.
+			ec.pm.SimSubtract(TagEnum.GEMS, GetBuyThroughCost());
+			GlobalVars.localStatisticser.StatisticsCostAboutGemsToTime(GetBuyThroughCost());
+			BgAnalysis.BackgroundAnalysis.StatisticsResourcesSub(TagEnum.GEMS, GetBuyThroughCost(), BgAnalysis.ChangeReason.SOILDER_CD);
+			SpawnAllQueuedUnits();
+		}
+		if (ec.GetTagComponent().HasTag(TagEnum.castle))
+		{
+			WinMgr.GetInstance().trainGeneralWin.UpdateUI();
+		}
+	}
+
+	public void DoDebug()
+	{
+		for (int i = 0; i < 5; i++)
+		{
+			Util.AddTroopToSimulation(ec, TagEnum.soldier, TroopCampHelper.MethodToFormation.SNAP);
+			Util.AddTroopToSimulation(ec, TagEnum.archer, TroopCampHelper.MethodToFormation.SNAP);
+			Util.AddTroopToSimulation(ec, TagEnum.rangedcav, TroopCampHelper.MethodToFormation.SNAP);
+			Util.AddTroopToSimulation(ec, TagEnum.supplywagon, TroopCampHelper.MethodToFormation.SNAP);
+			Util.AddTroopToSimulation(ec, TagEnum.batteringram, TroopCampHelper.MethodToFormation.SNAP);
+		}
+	}
+
+	public void DoDoubleTapAction()
+	{
+		if (!ec.IsUpgrading() && !ec.IsResearching() && ec.GetLevel() >= 1)
+		{
+			if (ec.GetTagComponent().HasTag(TagEnum.castle))
+			{
+				WinMgr.GetInstance().ShowTrainGeneral(ec, false);
+			}
+			else
+			{
+				WinMgr.GetInstance().ShowTrainTroops(ec, false);
+			}
+		}
+	}
+
+	public void EnqueueTroopProduction(TagEnum troopType)
+	{
+		m_dirty = true;
+		// A player enqueue drops any health bonus left over from a general requeue.
+		m_generalRequeueBonus = 0;
+		// An empty queue restarts the timer so idle time is not counted toward the first unit.
+		if (GetEnqueuedTroopPopulation() == 0)
+		{
+			m_lastProcessedTimestamp = Main.getTime();
+		}
+		foreach (TroopBucket troopBucket in m_troopBuckets)
+		{
+			if (troopBucket.Type == troopType)
+			{
+				troopBucket.Count++;
+				return;
+			}
+		}
+		TroopBucket item = new TroopBucket
+		{
+			Type = troopType,
+			Count = 1
+		};
+		m_troopBuckets.Add(item);
+	}
+
+	public void FillActionIconDataList(List<ActionIconData> actionIconDataList)
+	{
+		if (ec.IsUpgrading() || ec.GetLevel() < 1 || RailsMgr.Instance.HideActionIcons())
+		{
+			return;
+		}
+		ActionIconData actionIconData = new ActionIconData
+		{
+			id = (ec.GetTagComponent().HasTag(TagEnum.generalDeployBuilding) ? "action_generals" : "action_train"),
+			icon = (ec.GetTagComponent().HasTag(TagEnum.generalDeployBuilding) ? "helmet" : "train"),
+			action = delegate
+			{
+				if (ec.GetTagComponent().HasTag(TagEnum.generalDeployBuilding))
+				{
+					ShowHerosWinWithSpecialHero(TagEnum.NULL, null, HerosWinController.HeroTab.LEVELUP);
+				}
+				else
+				{
+					WinMgr.GetInstance().ShowTrainTroops(ec, false);
+				}
+			}
+		};
+		actionIconData.title = Main.GetInstance().miscMessagesMgr.GetWithLoc(actionIconData.id);
+		if (!RailsMgr.Instance.HideHeroActionIcon() && ((ec.entityId != TagEnum.town_hall) ? true : (Main.GetInstance().pm.GetAge() > 1)))
+		{
+			actionIconDataList.Add(actionIconData);
+		}
+		if (CanFinish())
+		{
+			IList<EntityController> troopFactories = Main.GetInstance().tagQuery.Get(TagEnum.troop_factory);
+			IList<EntityController> spellFactories = Main.GetInstance().tagQuery.Get(TagEnum.spell_factory);
+			ActionIconData actionIconData2 = new ActionIconData();
+			actionIconData2.id = "action_finish_train";
+			actionIconData2.title = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_finish");
+			actionIconData2.icon = "finish_train";
+			int num = 0;
+			// Cost shown on the icon is computed now, then summed again when tapped and on
+			// confirmation, because queues keep progressing while the popups are open.
+			foreach (EntityController item in troopFactories)
+			{
+				if (!item.IsUpgrading())
+				{
+					num += item.GetJobBuyThroughCost();
+				}
+			}
+			actionIconData2.cost = num;
+			actionIconData2.costType = TagEnum.GEMS;
+			actionIconData2.action = delegate
+			{
+				int num2 = 0;
+				foreach (EntityController item2 in troopFactories)
+				{
+					if (!item2.IsUpgrading())
+					{
+						num2 += item2.GetJobBuyThroughCost();
+					}
+				}
+				string title = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_finish_all_training_title");
+				string body = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("action_finish_all_training_body"), NumericFormatter.ToDelimitedString(num2), UIMarkup.GetResourceTextIcon(TagEnum.GEMS));
+				WinMgr.GetInstance().ShowYesNoPopup(title, body, false, 0f, delegate
+				{
+					int num3 = 0;
+					foreach (EntityController item3 in troopFactories)
+					{
+						if (!item3.IsUpgrading())
+						{
+							num3 += item3.GetJobBuyThroughCost();
+						}
+					}
+					// Checks gems against the total of all factories before finishing any of them.
+					if (num3 > ec.pm.GetTotalStat(TagEnum.GEMS))
+					{
+						WinMgr.GetInstance().NotEnoughCrowns();
+					}
+					else
+					{
+						string classification = (!ec.GetTagComponent().HasTag(TagEnum.castle)) ? "troops_finish_army" : "generals_finish_army";
+						foreach (EntityController item4 in troopFactories)
+						{
+							if (!item4.IsUpgrading() && item4.GetJobBuyThroughCost() > 0)
+							{
+								item4.GetTroopFactoryHelper().DoBuyThrough(classification);
+							}
+						}
+					}
+				});
+			};
+			actionIconDataList.Add(actionIconData2);
+		}
+		if (GlobalVars.EnableRetrainWin && CanRetrain())
+		{
+			ActionIconData actionIconData3 = new ActionIconData();
+			actionIconData3.id = "action_retrain";
+			actionIconData3.title = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_icon_retrain");
+			actionIconData3.icon = "retrain";
+			ActionIconData actionIconData4 = actionIconData3;
+			actionIconData4.action = delegate
+			{
+				WinMgr.GetInstance().ShowRetrainArmyWin();
+			};
+			actionIconDataList.Add(actionIconData4);
+			// Starts the retrain tutorial once, only when no other tutorial rail is running.
+			if (Main.GetInstance().pm.GetTotalStat(TagEnum.STAT_FTUE_RETRAIN_ARMY) == 0 && RailsMgr.Instance.RailId == null)
+			{
+				Main.GetInstance().pm.SimAdd(TagEnum.STAT_FTUE_RETRAIN_ARMY, 1);
+				BgAnalysis.BackgroundAnalysis.StatisticsResourcesAdd(TagEnum.STAT_FTUE_RETRAIN_ARMY, 1);
+				RailsMgr.Instance.Go("retrain_army_button");
+			}
+		}
+	}
+
+	public void ShowHerosWinWithSpecialHero(TagEnum hero, Action CloseCall, HerosWinController.HeroTab table = HerosWinController.HeroTab.LEVELUP)
+	{
+		List<ItemBase> bagGoods = KnapsackAPI.Instance.GetBagGoods(TagEnum.bagEquip, false);
+		List<Equipment> list = new List<Equipment>();
+		for (int i = 0; i < bagGoods.Count; i++)
+		{
+			list.Add((Equipment)bagGoods[i]);
+		}
+		List<HeroData> heroDataLst = GetHeroDataLst();
+		WinMgr.GetInstance().ShowHerosWin(ec, list, heroDataLst, table, hero, CloseCall);
+	}
+
+	private List<HeroData> GetHeroDataLst()
+	{
+		List<TagEnum> availableHeros = GlobalVars.availableHeros;
+		Dictionary<TagEnum, HeroData> herosDic = Main.GetInstance().pm.GetHero().GetHerosDic();
+		List<HeroData> list = new List<HeroData>();
+		int num = 0;
+		while (num < availableHeros.Count)
+		{
+			HeroData heroData = new HeroData();
+			heroData.HeroName = availableHeros[num];
+			// Throws if an available hero has no entry in the player's hero dictionary.
+			heroData.Stage = herosDic[availableHeros[num]].Stage;
+			heroData.equipsID = herosDic[availableHeros[num]].equipsID;
+			heroData.Xp = herosDic[availableHeros[num]].Xp;
+			heroData.IsHeroLock = herosDic[availableHeros[num]].IsHeroLock;
+			Dictionary<TagEnum, HeroSpellData> dictionary = new Dictionary<TagEnum, HeroSpellData>();
+			using (Dictionary<TagEnum, HeroSpellData>.Enumerator enumerator = herosDic[availableHeros[num]].Spells.GetEnumerator())
+			{
+				while (enumerator.MoveNext())
+				{
+					KeyValuePair<TagEnum, HeroSpellData> current = enumerator.Current;
+					HeroSpellData heroSpellData = new HeroSpellData();
+					heroSpellData.SpellID = current.Value.SpellID;
+					heroSpellData.Level = current.Value.Level;
+					heroSpellData.IsSpellLock = current.Value.IsSpellLock;
+					dictionary.Add(heroSpellData.SpellID, heroSpellData);
+				}
+			}
+			heroData.Spells = dictionary;
+			list.Add(heroData);
+			num++;
+		}
+		return list;
+	}
+
+	public static EntityController FindTroopFactoryEntity(TagEnum troopFactoryType)
+	{
+		ICollection<EntityController> simulationObjectsUsingTag = Main.GetInstance().GetSimulationObjectsUsingTag(troopFactoryType);
+		List<EntityController> list = new List<EntityController>();
+		foreach (EntityController item in simulationObjectsUsingTag)
+		{
+			list.Add(item);
+		}
+		if (list.Count > 0)
+		{
+			return list[Util.RandomRange(0, list.Count)];
+		}
+		return null;
+	}
+
+	public void FixedUpdate()
+	{
+		m_stateMachine.Tick();
+		m_persistCooldown -= Time.fixedDeltaTime;
+		if (m_dirty)
+		{
+			// Each change restarts a 1s cooldown, so bursts of queue edits lead to one save after
+			// the last change.
+			m_persistCooldown = 1f;
+			m_dirty = false;
+			m_needsPersist = true;
+		}
+		if (m_needsPersist && m_persistCooldown <= 0f)
+		{
+			m_needsPersist = false;
+			Main.GetInstance().UpdateEntity(ec);
+			Main.GetInstance().SavePlayerState();
+			Main.GetInstance().GetServer().FlushBatch();
+		}
+	}
+
+	public void ForcePersistIfDirty()
+	{
+		if (m_needsPersist)
+		{
+			m_needsPersist = false;
+			Main.GetInstance().UpdateEntity(ec);
+			Main.GetInstance().SavePlayerState();
+		}
+		// Flushes the server batch even when nothing was pending.
+		Main.GetInstance().GetServer().FlushBatch();
+	}
+
+	private double GetBuildTime(TagEnum troopType, bool modify = true)
+	{
+		bool num = TroopConfig.HasTag(troopType, TagEnum.barracks_troop);
+		bool flag = TroopConfig.HasTag(troopType, TagEnum.oil_barracks_troop);
+		// Boosted time applies only to barracks and oil barracks troops, and only when modify is
+		// true, which lets callers ask for the unboosted time.
+		if ((IsBoostInSimulation() || m_scaleTrainingTime) && (num || flag) && modify)
+		{
+			return GetModifiedBuildTime(troopType);
+		}
+		double num2 = TroopConfig.GetBuildTime(troopType, ec.GetNation(), ec.pm.GetTroopLevel(troopType));
+		// Percentage of the base time left after reductions. Example: base 200s, 10% stat and 20%
+		// requeue bonus give 70, so 140s.
+		int num3 = 100 - ec.pm.GetTotalStat(TagEnum.TRAINING_TIME_REDUCTION) - m_generalRequeueBonus;
+		if (ec.HasTag(TagEnum.air_barracks))
+		{
+			num3 -= ec.pm.GetTotalStat(TagEnum.TECH_AIR_TRAINING_TIME_DISCOUNT);
+		}
+		if (ec.HasTag(TagEnum.oil_barracks))
+		{
+			num3 -= ec.pm.GetTotalStat(TagEnum.TECH_OIL_BARRACKS_TRAINING_TIME_DISCOUNT);
+		}
+		if (ec.HasTag(TagEnum.soldier))
+		{
+			num3 -= ec.pm.GetTotalStat(TagEnum.TECH_SOLDIER_TRAINING_TIME_BONUS);
+		}
+		return num2 * (double)num3 / 100.0;
+	}
+
+	public int GetBuyThroughCost()
+	{
+		return BuyoutCalculator.ConvertTimeToGems(GetRemainingTimeInQueuesTilCapacity(), false);
+	}
+
+	public int GetEnqueuedTroopPopulation()
+	{
+		int num = 0;
+		foreach (TroopBucket troopBucket in m_troopBuckets)
+		{
+			num += troopBucket.Count * troopBucket.Population;
+		}
+		return num;
+	}
+
+	public LocalNotification GetLocalNotification()
+	{
+		return LocalNotificationFactory.Instance.CreateNotification(Main.GetInstance().miscMessagesMgr.GetWithLoc("notification_troops_title"), Main.GetInstance().miscMessagesMgr.GetWithLoc("notification_troops_body"), GetRemainingTimeInQueues() - (Main.getTime() - m_lastProcessedTimestamp));
+	}
+
+	private double GetModifiedBuildTime(TagEnum troopType)
+	{
+		double num = TroopConfig.GetBuildTime(troopType, ec.GetNation(), ec.pm.GetTroopLevel(troopType));
+		// Unlike the unboosted path, the soldier training bonus is not subtracted here.
+		int num2 = 100 - GetTrainingTimeBlessingAmount() - ec.pm.GetTotalStat(TagEnum.TRAINING_TIME_REDUCTION) - m_generalRequeueBonus - GetTrainingTimeBlessingByMonthAmount();
+		if (ec.HasTag(TagEnum.air_barracks))
+		{
+			num2 -= ec.pm.GetTotalStat(TagEnum.TECH_AIR_TRAINING_TIME_DISCOUNT);
+		}
+		if (ec.HasTag(TagEnum.oil_barracks))
+		{
+			num2 -= ec.pm.GetTotalStat(TagEnum.TECH_OIL_BARRACKS_TRAINING_TIME_DISCOUNT);
+		}
+		return num * (double)num2 / 100.0;
+	}
+
+	public int GetQueueCapacity()
+	{
+		return ec.GetMaxStats().Get(TagEnum.QUEUE);
+	}
+
+	public double GetRemainingTimeInQueues()
+	{
+		double num = 0.0;
+		foreach (TroopBucket troopBucket in m_troopBuckets)
+		{
+			num += (double)troopBucket.Count * GetBuildTime(troopBucket.Type);
+		}
+		return num;
+	}
+
+	public double GetRemainingTimeInQueuesTilCapacity()
+	{
+		// Total queue time minus the part of the head unit already elapsed, so gem cost covers
+		// only the work still left.
+		return ec.GetRemainingTimeInQueues() - (ec.GetQueueTime() - ec.GetRemainingTimeInQueue());
+	}
+
+	public object GetSaveObject()
+	{
+		// While troops cannot be created at home, the saved timestamp is moved to now so blocked
+		// time is not credited after load.
+		if (Main.GetInstance().IsAtPeacefulHome() && !CanCreateTroops())
+		{
+			m_lastProcessedTimestamp = Main.getTime();
+		}
+		Dictionary<string, object> dictionary = new Dictionary<string, object>();
+		dictionary["m_troopBuckets"] = TroopBucket.GetSaveObject(m_troopBuckets);
+		// Invariant culture keeps the decimal separator parseable on load regardless of device
+		// locale.
+		dictionary["m_lastProcessedTimestamp"] = m_lastProcessedTimestamp.ToString(CultureInfo.InvariantCulture);
+		dictionary["m_generalRequeueBonus"] = m_generalRequeueBonus.ToString();
+		dictionary["m_trainingTimeBlessingTimeStamp"] = m_trainingTimeBlessingTimeStamp.ToString(CultureInfo.InvariantCulture);
+		dictionary["m_scaleTrainingTime"] = m_scaleTrainingTime.ToString();
+		return dictionary;
+	}
+
+	private int GetTrainingTimeBlessingAmount()
+	{
+		int totalStat = ec.pm.GetTotalStat(TagEnum.TECH_BLESSING_AMOUNT);
+		// Boost percentage raised by the blessing tech stat. Example: amount 20 with stat 50 gives
+		// 20*150/100 = 30; integer division truncates.
+		return Main.gameConfig.entities[TagEnum.boost_unit_training_time].boostHelperConfig.GetEffect(TagEnum.boost_unit_training_time).amount * (100 + totalStat) / 100;
+	}
+
+	private int GetTrainingTimeBlessingByMonthAmount()
+	{
+		return 0;
+	}
+
+	private double GetTrainingTimeBlessingDuration()
+	{
+		int totalStat = ec.pm.GetTotalStat(TagEnum.TECH_BLESSING_AMOUNT);
+		// Config duration is in minutes; the result is seconds, scaled by the same tech stat.
+		double num = (double)Main.gameConfig.entities[TagEnum.boost_unit_training_time].boostHelperConfig.duration * 60.0;
+		return num * (double)(100 + totalStat) / 100.0;
+	}
+
+	public List<TroopBucket> GetTroopBuckets()
+	{
+		return m_troopBuckets;
+	}
+
+	public List<TagEnum> GetTroopTypes()
+	{
+		return Config().troopTypes;
+	}
+
+	public bool HasLocalNotification()
+	{
+		if (Main.GetInstance().pm.GetTotalStat(TagEnum.STAT_FTUE_INITIAL_FINISHED) < 1)
+		{
+			return false;
+		}
+		return RemainingTimeInQueue > 0.0 && CanCreateTroops();
+	}
+
+	public void InitOnceOnCreateNew()
+	{
+		m_troopBuckets = new List<TroopBucket>();
+		m_stateMachine = new StateMachine();
+		m_stateMachine.nextState = "idle";
+		m_stateMachine.register("idle", StateMachine.ON_TICK, delegate
+		{
+			if (GetEnqueuedTroopPopulation() > 0 || IsGeneralQueued())
+			{
+				if (CanCreateTroops())
+				{
+					m_stateMachine.nextState = "busy";
+				}
+			}
+			// Clears the blessing scale once the queue is empty and the blessing has run out.
+			if (m_troopBuckets.Count <= 0 && m_scaleTrainingTime && IsBlessingTimeExpired())
+			{
+				m_scaleTrainingTime = false;
+			}
+		});
+		m_stateMachine.register("busy", StateMachine.ON_ENTER, delegate
+		{
+			if (!ec.GetTagComponent().HasTag(TagEnum.castle) && !ec.IsUpgrading())
+			{
+				ec.GetOverlayComponent().SetProgressBarActive(true, TagEnum.progress_bar_troop);
+			}
+		});
+		m_stateMachine.register("busy", StateMachine.ON_TICK, delegate
+		{
+			if (CanCreateTroops())
+			{
+				// A head unit with zero build time leaves the queue untouched in this state.
+				if (QueueTime <= 0.0)
+				{
+					return;
+				}
+				if (!ec.IsUpgrading())
+				{
+					Overlay overlayComponent = ec.GetOverlayComponent();
+					// The extra second keeps the label from showing zero before the unit spawns;
+					// the label is capped at the full queue time.
+					double num = RemainingTimeInQueue + 1.0;
+					if (num < 1.0)
+					{
+						overlayComponent.SetProgressBarActive(false, TagEnum.progress_bar_troop);
+					}
+					else
+					{
+						string timeString = UIMarkup.GetTimeString(Math.Round(Math.Min(num, QueueTime)));
+						string unitSpriteName = Util.GetUnitSpriteName(m_troopBuckets[0].Type, TroopConfig.GetUpgradeLevel(m_troopBuckets[0].Type), string.Empty);
+						if (!ec.GetTagComponent().HasTag(TagEnum.castle))
+						{
+							if (overlayComponent.progressBar == null)
+							{
+								overlayComponent.SetProgressBarActive(true, TagEnum.progress_bar_troop);
+							}
+							if (overlayComponent.progressBar.GetComponent<UISlider>() != null)
+							{
+								overlayComponent.SetProgressBarIcon(unitSpriteName, "isSpriteLarge");
+								overlayComponent.progressBar.GetComponent<UISlider>().value = (float)(1.0 - num / QueueTime);
+								overlayComponent.progressBar.transform.FindChild("Label").GetComponent<UILabel>().text = timeString;
+							}
+						}
+					}
+				}
+				SpawnUnitTick();
+			}
+			// Falls back to idle when nothing can be trained or the head unit takes under a
+			// second.
+			if (!CanCreateTroops() || QueueTime < 1.0)
+			{
+				m_stateMachine.nextState = "idle";
+			}
+		});
+		m_stateMachine.register("busy", StateMachine.ON_EXIT, delegate
+		{
+			ec.GetOverlayComponent().SetProgressBarActive(false, TagEnum.progress_bar_troop);
+		});
+	}
+
+	private bool IsBlessingTimeExpired()
+	{
+		return Main.getTime() > m_trainingTimeBlessingTimeStamp + GetTrainingTimeBlessingDuration();
+	}
+
+	private bool IsBoostInSimulation()
+	{
+		foreach (EntityController item in Main.GetInstance().tagQuery.Get(TagEnum.boost))
+		{
+			if (item.GetBoostAmount(TagEnum.boost_unit_training_time, TagEnum.NULL) > 0)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	public bool IsGeneralQueued()
+	{
+		foreach (TroopBucket troopBucket in m_troopBuckets)
+		{
+			if (TroopConfig.Get(troopBucket.Type).type == TagEnum.general && troopBucket.Count > 0)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	public bool IsTroopUnlocked(TagEnum type)
+	{
+		return ec.GetStats().Get(Tag.GetTagFromString("UNLOCK_" + Tag.GetStringFromTag(type).ToUpper())) >= 1;
+	}
+
+	public void LoadObject(object obj)
+	{
+		Dictionary<string, object> dictionary = obj as Dictionary<string, object>;
+		if (dictionary != null)
+		{
+			TroopBucket.LoadObject(m_troopBuckets, dictionary["m_troopBuckets"] as object[]);
+			// Older saves may lack the optional keys, which then keep their current values.
+			m_lastProcessedTimestamp = double.Parse((string)dictionary["m_lastProcessedTimestamp"]);
+			if (dictionary.ContainsKey("m_trainingTimeBlessingTimeStamp"))
+			{
+				m_trainingTimeBlessingTimeStamp = double.Parse((string)dictionary["m_trainingTimeBlessingTimeStamp"]);
+			}
+			if (dictionary.ContainsKey("m_scaleTrainingTime"))
+			{
+				m_scaleTrainingTime = Boolean.Parse((string)dictionary["m_scaleTrainingTime"]);
+			}
+			// A requeue bonus set during this session is not overwritten by the saved value.
+			if (!m_requeue && dictionary.ContainsKey("m_generalRequeueBonus"))
+			{
+				m_generalRequeueBonus = int.Parse((string)dictionary["m_generalRequeueBonus"]);
+			}
+		}
+	}
+
+	public void RefundEventTroops()
+	{
+		if (m_troopBuckets.Count > 0)
+		{
+			if (WinMgr.GetInstance().trainTroopsWin.GetTroopFactory() == ec)
+			{
+				WinMgr.GetInstance().HideTrainTroops();
+				WinMgr.GetInstance().HideTrainNavWin();
+			}
+			int num = 0;
+			// Walks backwards because DequeueTroopProduction removes buckets as they empty; the
+			// count is read first for the same reason.
+			for (int i = m_troopBuckets.Count - 1; i >= 0; i--)
+			{
+				num = m_troopBuckets[i].Count;
+				for (int j = 0; j < num; j++)
+				{
+					// Refund uses the building level, not the troop level.
+					TroopLevelConfig levelConfig = TroopConfig.GetLevelConfig(m_troopBuckets[i].Type, ec.GetLevel());
+					Main.GetInstance().pm.SimAdd(levelConfig.buildCostType, levelConfig.buildCostAmount);
+					BgAnalysis.BackgroundAnalysis.StatisticsResourcesAdd(levelConfig.buildCostType, levelConfig.buildCostAmount, BgAnalysis.ChangeReason.CANCEL);
+					DequeueTroopProduction(m_troopBuckets[i].Type);
+				}
+			}
+		}
+		m_troopBuckets.Clear();
+		Main.GetInstance().SavePlayerState();
+	}
+
+	/// <summary>
+	/// The bonus replaces, not adds to, any previous one and acts as a percentage cut in training
+	/// time.
+	/// </summary>
+	public void RequeueGeneral(TagEnum troopType, int healthPercent)
+	{
+		m_generalRequeueBonus = healthPercent;
+		m_requeue = true;
+		if (GetEnqueuedTroopPopulation() == 0)
+		{
+			m_lastProcessedTimestamp = Main.getTime();
+		}
+		foreach (TroopBucket troopBucket in m_troopBuckets)
+		{
+			if (troopBucket.Type == troopType)
+			{
+				troopBucket.Count++;
+				return;
+			}
+		}
+		TroopBucket item = new TroopBucket
+		{
+			Type = troopType,
+			Count = 1
+		};
+		m_troopBuckets.Add(item);
+	}
+
+	public void Reset()
+	{
+		if (m_troopBuckets != null)
+		{
+			m_troopBuckets.Clear();
+		}
+		if (ec.GetOverlayComponent() != null)
+		{
+			ec.GetOverlayComponent().SetProgressBarActive(false, TagEnum.progress_bar_troop);
+		}
+		// Sets current and next state together so no enter or exit handler runs for the reset.
+		m_stateMachine.currentState = (m_stateMachine.nextState = "idle");
+		m_lastProcessedTimestamp = Main.getTime();
+		m_generalRequeueBonus = 0;
+		m_requeue = false;
+		m_dirty = false;
+		m_persistCooldown = 1f;
+		m_isAtCap = false;
+	}
+
+	public void ScaleTrainingTime()
+	{
+		m_scaleTrainingTime = true;
+		m_trainingTimeBlessingTimeStamp = Main.getTime();
+		int num = 100 - GetTrainingTimeBlessingAmount();
+		// Compresses the elapsed time of the unit in progress by the blessing percentage. Example:
+		// 60s elapsed with a 25% blessing moves the timestamp to 45s before now, so progress keeps
+		// its fraction under the shorter build time.
+		m_lastProcessedTimestamp = Main.getTime() - (Main.getTime() - m_lastProcessedTimestamp) * ((float)num / 100f);
+		Main.GetInstance().SavePlayerState();
+	}
+
+	private void SpawnAllQueuedUnits()
+	{
+		for (int i = 0; i < m_troopBuckets.Count; i++)
+		{
+			TroopBucket troopBucket = m_troopBuckets[i];
+			int num = 0;
+			for (int j = 0; j < troopBucket.Count; j++)
+			{
+				// Units that do not fit stay in their bucket; generals always spawn.
+				if (ec.CanHoldTroop(troopBucket.Type) || TroopConfig.Get(troopBucket.Type).type == TagEnum.general)
+				{
+					num++;
+					SpawnTroopUsingSpread(troopBucket.Type);
+				}
+			}
+			troopBucket.Count -= num;
+			if (troopBucket.Count <= 0)
+			{
+				// Step back so the next bucket, which shifted into this index, is not skipped.
+				m_troopBuckets.RemoveAt(i);
+				i--;
+			}
+		}
+		m_lastProcessedTimestamp = Main.getTime();
+		m_stateMachine.nextState = "idle";
+		Main.GetInstance().troopMgr.SetDirty();
+		Main.GetInstance().UpdateEntity(ec);
+		if (WinMgr.GetInstance().IsBattlePrepWinActive())
+		{
+			WinMgr.GetInstance().battlePrep.isDirty = true;
+		}
+		if (WinMgr.GetInstance().IsWorldWarDonateTroopsWinActive())
+		{
+			Util.WaitForNextFrame(delegate
+			{
+				WinMgr.GetInstance().worldWarDonateTroopsWin.UpdateSlots();
+			});
+		}
+	}
+
+	private void SpawnTroopAtBarracks(TagEnum type, EntityController barracks, EntityController spawnPoint = null)
+	{
+		if (type == TagEnum.general_alexander || type == TagEnum.general_guanyu || type == TagEnum.general_cleopatra || type == TagEnum.general_joanofarc || type == TagEnum.general_napoleon || type == TagEnum.general_nobunaga || type == TagEnum.general_macarthur)
+		{
+			AudioMgr.Play(type, AudioClipAction.Train);
+		}
+		else
+		{
+			AudioMgr.Play(TagEnum.troop, AudioClipAction.Train);
+		}
+		Util.AddTroopToSimulation(barracks, type, TroopCampHelper.MethodToFormation.MOVE, true, spawnPoint);
+		if (ec.pm.GetTotalStat(TagEnum.STAT_FTUE_INITIAL_FINISHED) > 0)
+		{
+			int queueCost = TroopConfig.GetQueueCost(type, TroopConfig.GetUpgradeLevel(type));
+			QuestMgr.AddLifetimeStat(TagEnum.train_troops, queueCost);
+			QuestMgr.AddLifetimeStat(Tag.GetTagFromString("train_" + Tag.GetStringFromTag(type)), 1);
+		}
+		if (Util.IsGeneral(type))
+		{
+			// One garrisoned defender is created per active general each time a general is
+			// trained.
+			for (int i = 0; i < ec.GetActiveGenerals().Count; i++)
+			{
+				ec.CreateGarrisonedDefender();
+			}
+			QuestMgr.AddLifetimeStat(TagEnum.train_general, 1);
+		}
+		Main.GetInstance().UpdateEntity(barracks);
+	}
+
+	public void SpawnTroopUsingSpread(TagEnum type)
+	{
+		if (TroopConfig.IsAir(type))
+		{
+			QuestMgr.AddLifetimeStat(TagEnum.planes_trained, 1);
+		}
+		// Spawns here when this building has room or is a fort; otherwise it looks for the
+		// least-filled constructed barracks of the same kind.
+		if (ec.GetTroopCapacity() >= ec.GetTroopCount() + 1 || ec.HasTag(TagEnum.fort))
+		{
+			SpawnTroopAtBarracks(type, ec);
+			return;
+		}
+		EntityController entityController = ec;
+		TagEnum tagEnum = ec.entityId;
+		// Event buildings hand troops to regular barracks and pass themselves as the spawn point.
+		if (ec.IsEventBuilding() || Tag.HasTag(ec, TagEnum.forever_event_building))
+		{
+			tagEnum = TagEnum.barracks;
+			entityController = Main.GetInstance().tagQuery.GetOne(tagEnum);
+		}
+		foreach (EntityController item in Main.GetInstance().tagQuery.Get(tagEnum))
+		{
+			if (entityController.GetTroopCount() > item.GetTroopCount() && item.IsConstructed() && !item.IsEventBuilding() && item.entityId != TagEnum.event_ninja_camp)
+			{
+				entityController = item;
+			}
+		}
+		if (ec.IsEventBuilding() || Tag.HasTag(ec, TagEnum.forever_event_building))
+		{
+			SpawnTroopAtBarracks(type, entityController, ec);
+		}
+		else
+		{
+			SpawnTroopAtBarracks(type, entityController);
+		}
+	}
+
+	private void SpawnUnitTick()
+	{
+		if (!m_isAtCap && !ec.GetTagComponent().HasTag(TagEnum.castle) && Main.GetInstance().troopMgr.IsAtTroopCapacity(ec.CapStat()))
+		{
+			m_isAtCap = true;
+		}
+		if (!CanCreateTroops())
+		{
+			return;
+		}
+		// Only the head bucket trains; buckets run in enqueue order.
+		TroopBucket troopBucket = m_troopBuckets[0];
+		if (troopBucket.Count <= 0)
+		{
+			m_troopBuckets.RemoveAt(0);
+			Main.GetInstance().UpdateEntity(ec);
+			if (m_scaleTrainingTime && !IsBoostInSimulation())
+			{
+				m_scaleTrainingTime = false;
+			}
+			return;
+		}
+		double num = GetBuildTime(troopBucket.Type);
+		double num2 = Main.getTime() - m_lastProcessedTimestamp;
+		// Unscales only when the blessing has expired and the current unit would not have finished
+		// before it ended; the build time and elapsed time are then recomputed without the boost.
+		if (m_scaleTrainingTime && IsBlessingTimeExpired() && m_lastProcessedTimestamp + GetBuildTime(troopBucket.Type) > m_trainingTimeBlessingTimeStamp + GetTrainingTimeBlessingDuration())
+		{
+			UnscaleTrainingTime();
+			num = GetBuildTime(troopBucket.Type, false);
+			num2 = Main.getTime() - m_lastProcessedTimestamp;
+		}
+		// Spawns at most one unit per tick and only when the full build time has elapsed and the
+		// army has room for this bucket.
+		if (!(num2 >= num) || !CanCreateTroops() || !Main.GetInstance().troopMgr.HasRoomFor(troopBucket, ec.CapStat()))
+		{
+			return;
+		}
+		// Advancing the timestamp by exactly one build time, not to now, carries surplus elapsed
+		// time to the next unit, so several units can finish across consecutive ticks after a long
+		// absence.
+		num2 -= num;
+		m_lastProcessedTimestamp += num;
+		SpawnTroopUsingSpread(troopBucket.Type);
+		troopBucket.Count--;
+		// After the army was at capacity, the wait that piled up while blocked is not credited;
+		// the next unit starts its timer now.
+		if (m_isAtCap)
+		{
+			m_lastProcessedTimestamp = Main.getTime();
+			m_isAtCap = false;
+		}
+		Main.GetInstance().troopMgr.SetDirty();
+		Main.GetInstance().UpdateEntity(ec);
+		if (WinMgr.GetInstance().IsBattlePrepWinActive())
+		{
+			WinMgr.GetInstance().battlePrep.isDirty = true;
+		}
+		if (WinMgr.GetInstance().IsWorldWarDonateTroopsWinActive())
+		{
+			Util.WaitForNextFrame(delegate
+			{
+				// Rewrites the timestamp so the elapsed blessed fraction is credited at unscaled
+				// speed. Example: blessing ends 100s after the timestamp, modified time 50s, full
+				// time 100s; ratio 2 gives 200s credited, plus the time since expiry, and the
+				// timestamp is moved back by that total.
+				WinMgr.GetInstance().worldWarDonateTroopsWin.UpdateSlots();
+			});
+		}
+	}
+
+	private void UnscaleTrainingTime()
+	{
+		m_scaleTrainingTime = false;
+		double num = GetModifiedBuildTime(m_troopBuckets[0].Type);
+		// Fraction of one modified-time unit that fell inside the blessing window, measured from
+		// the last processed timestamp to the blessing's end.
+		double num2 = (m_trainingTimeBlessingTimeStamp + GetTrainingTimeBlessingDuration() - m_lastProcessedTimestamp) / num;
+		double num3 = GetBuildTime(m_troopBuckets[0].Type, false) * num2;
+		double num4 = Main.getTime() - (m_trainingTimeBlessingTimeStamp + GetTrainingTimeBlessingDuration());
+		double num5 = num3 + num4;
+		m_lastProcessedTimestamp = Main.getTime() - num5;
+		Main.GetInstance().SavePlayerState();
+	}
+}
