@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using BgAnalysis;
-using Analytics;
+using static Analytics;
 
 
 

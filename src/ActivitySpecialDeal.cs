@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Pathfinding.Serialization.JsonFx;
 
 /// <summary>
 /// Shop panel for one special-offer bundle. It lays out one or two item cards, asks the server how

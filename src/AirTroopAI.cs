@@ -4,8 +4,6 @@ using System.Runtime;
 using System.Runtime.CompilerServices;
 using System.Collections;
 using System.Collections.Generic;
-using Pathfinding.Serialization.JsonFx;
-using Pathfinding;
 
 public class AirTroopAI : TroopAI
 {

@@ -1,4 +1,3 @@
-using fastJSON;
 using System.Collections.Generic;
 
 public class AllNewMessages

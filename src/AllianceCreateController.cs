@@ -1,10 +1,8 @@
 using System;
 using XLua;
-using Analytics;
 using UnityEngine;
 using ForbiddenKey;
 using System.Globalization;
-using SimpleJson;
 
 public class AllianceCreateController : MonoBehaviour 
 {
@@ -566,7 +564,7 @@ public class AllianceCreateController : MonoBehaviour
 		// For the name to pass, the check result for the enterName key must not be empty.
 		// CheckValidateName tests the opposite case to choose which error to show.
 		return !String.IsNullOrEmpty(nameLabel.text) && nameLabel.text.Trim().Length > 0 && nameLabel.text != Main.GetInstance().miscMessagesMgr.GetWithLoc("alliance_create_name") &&
-            ForbiddenKey.CheckWords.instance.ProcessForbiddenKeys(nameLabel.text, ForbiddenKey.FbdKey.enterName, ForbiddenKey.ProcessType.getCheckResult) != string.Empty;
+            ForbiddenKey.CheckWords.instance.ProcessForbiddenKeys(nameLabel.text, ForbiddenKey.FbdKey.enterName, ProcessType.getCheckResult) != string.Empty;
 	}
 
     private bool CheckValidateName()
@@ -574,7 +572,7 @@ public class AllianceCreateController : MonoBehaviour
         
         if (!String.IsNullOrEmpty(nameLabel.text) && nameLabel.text.Trim().Length > 0 && nameLabel.text != Main.GetInstance().miscMessagesMgr.GetWithLoc("alliance_create_name"))
         {
-            return ForbiddenKey.CheckWords.instance.ProcessForbiddenKeys(nameLabel.text, ForbiddenKey.FbdKey.enterName, ForbiddenKey.ProcessType.getCheckResult)  == string.Empty;
+            return ForbiddenKey.CheckWords.instance.ProcessForbiddenKeys(nameLabel.text, ForbiddenKey.FbdKey.enterName, ProcessType.getCheckResult)  == string.Empty;
         }
         else
         {

@@ -1,4 +1,3 @@
-using DataCache;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -72,7 +71,7 @@ public static class AssetBundleDownloader
 
 	public static string streamingAssetsPath;
 
-	private static SNCThreadPool pool;
+	private static CALLALIOThreadPool pool;
 
 	public static string AssetsDataPath;
 
@@ -329,14 +328,14 @@ public static class AssetBundleDownloader
 		}
 	}
 
-	public static Exception DownloadIndexFile(SNCTransferUtility.Server source = SNCTransferUtility.Server.CDN)
+	public static Exception DownloadIndexFile(CALLALIOTransferUtility.Server source = CALLALIOTransferUtility.Server.CDN)
 	{
 		if (!PackageConfig.instance.readFromLocal)
 		{
 			string url = string.Format(AssetBundleDownloader.REMOTE_GZ_PATH_FORMAT, AssetBundleDownloader.REMOTE_VERSION);
 			// The index arrives gzip-compressed. It is inflated into LOCAL_XML_PATH and the .gz
 			// file is removed. On a failed download the old index is left as it was.
-			Exception ex = SNCTransferUtility.Download(AssetBundleDownloader.LOCAL_XML_PATH + ".gz", url, source, 5);
+			Exception ex = CALLALIOTransferUtility.Download(AssetBundleDownloader.LOCAL_XML_PATH + ".gz", url, source, 5);
 			if (ex == null)
 			{
 				byte[] bytes = Util.DecompressGZIP(File.ReadAllBytes((AssetBundleDownloader.LOCAL_XML_PATH + ".gz")));
@@ -377,7 +376,7 @@ public static class AssetBundleDownloader
 	public static Exception DownloadUnversionedIndexFile()
 	{
 		string url = AssetBundleDownloader.REMOTE_GZ_PATH_FORMAT.Replace("AssetBundles_{0}.xml.gz", "AssetBundles.xml");
-		Exception ex = SNCTransferUtility.Download(AssetBundleDownloader.LOCAL_XML_PATH, url, SNCTransferUtility.Server.S3, 5);
+		Exception ex = CALLALIOTransferUtility.Download(AssetBundleDownloader.LOCAL_XML_PATH, url, CALLALIOTransferUtility.Server.S3, 5);
 		return ex;
 	}
 
@@ -534,7 +533,7 @@ public static class AssetBundleDownloader
 					if (AssetBundleDownloader.REMOTE_VERSION != AssetBundleDownloader.CURRENT_VERSION)
 					{
 						Exception ex;
-						if ((ex = AssetBundleDownloader.DownloadIndexFile(SNCTransferUtility.Server.CDN)) != null)
+						if ((ex = AssetBundleDownloader.DownloadIndexFile(CALLALIOTransferUtility.Server.CDN)) != null)
 						{
 							onFailure(Error.FAILED_TO_DOWNLOAD_REMOTE_XML, ex);
 							return;
@@ -674,7 +673,7 @@ public static class AssetBundleDownloader
 		// The pool is also stored in the static field so that OnApplicationQuit and a failing work
 		// item can Terminate it. The field is cleared after disposal, so it is null whenever no
 		// download is running.
-		using (SNCThreadPool threadPool = AssetBundleDownloader.pool = new SNCThreadPool(num))
+		using (CALLALIOThreadPool threadPool = AssetBundleDownloader.pool = new CALLALIOThreadPool(num))
 		{
 			foreach (AssetBundleModel current in bundlesToDownload)
 			{

@@ -258,8 +258,8 @@ public class AssetBundleModel : IComparable<AssetBundleModel>, IComparer<AssetBu
         // rather than stale.
         Delete();
 
-        // The final argument, 5, is passed through to SNCTransferUtility.Download as given.
-        Response response = SNCTransferUtility.Download(RemotePath, SNCTransferUtility.Server.CDN, 5);
+        // The final argument, 5, is passed through to CALLALIOTransferUtility.Download as given.
+        Response response = CALLALIOTransferUtility.Download(RemotePath, CALLALIOTransferUtility.Server.CDN, 5);
 
         if (response.Exception == null)
         {

@@ -5,6 +5,7 @@ using System.IO;
 using System.Xml;
 using System.Text;
 using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 using ICSharpCode.SharpZipLib.Core;
 using ICSharpCode.SharpZipLib.GZip;
 

@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Analytics;
+using static Analytics;
 using BgAnalysis;
 
 
@@ -419,9 +419,11 @@ public partial class BattleMgr
         }
     }
 
+#if KEPT_OUT
     private IEnumerator defenderPlayerModelReady(){
         yield return null;
     }
+#endif
 
     private void DeselectAllBuildings()
     {

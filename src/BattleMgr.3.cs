@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DeltaDNA;
 
 
 public partial class BattleMgr
@@ -274,6 +273,7 @@ public partial class BattleMgr
 		// containers yield 70% of their normal loot. Generators are not affected by this factor.
 		float boost_storage_reduce_stat_factor = (100f - (float)boost_storage_guard_total_mult) / 100f;
 		
+		int mainTotalFood, mainTotalGenFood, mainTotalGold, mainTotalGenGold, mainTotalOil, mainTotalGenOil;
 		// In single-player attacks the raw building contents become the loot totals, with no
 		// protection or cap applied.
 		if (Main.GetInstance().IsInSinglePlayerAttack())

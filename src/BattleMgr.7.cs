@@ -2,12 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using UnityEngine.UI;
-using Pathfinding.Serialization.JsonFx;
-using Code.Platform.Model;
-using Code.Platform.Service;
-using Code.Platform.Battle;
-using Code.Platform.Battle.Session;
 
 public partial class BattleMgr
 {
@@ -65,7 +59,7 @@ public partial class BattleMgr
         else if (Main.GetInstance().GetCurrentPlayState() == Main.GamePlayState.Attack_Multi_Player)
         {
             m_battleState = Main.GamePlayState.Attack_Multi_Player;
-            PlatformSvcPlugin.Instance.GetAnalytics().BattleFunnelPvpEvent("start_battle", Main.GetInstance().battleMgr.GetDefenderModel().id.id, IsWorldWar());
+            Analytics.Platform.BattleFunnelPvpEvent("start_battle", Main.GetInstance().battleMgr.GetDefenderModel().id.id, IsWorldWar());
         }
         else
         {

@@ -251,7 +251,7 @@ public class BattleResultWinController : MonoBehaviour
 				{
 					leagueRewardWin.SetActive(true);
 
-					League league = Main.GetInstance().pm.GetLeague();
+					LeagueObj league = Main.GetInstance().pm.GetLeague();
 					leagueRewardTitle.text = UIMarkup.GetLeagueTextIcon(league.id, league.division, league.season) + Main.GetInstance().miscMessagesMgr.GetWithLoc ("battle_results_league_reward_title");
 
 					for(int i = 0; i < leagueRewards.GetLength(0); i++)

@@ -1,4 +1,3 @@
-using Pathfinding.Serialization.JsonFx;
 using System.Collections.Generic;
 using TagStatus = TagComponent.TagStatus;
 
@@ -60,7 +59,7 @@ public class BoostHelper
     {
         if (!m_fromEvent)
         {
-            PersistentModifierList pm = ec.pm;
+            PlayerModel pm = ec.pm;
             int t = pm.GetTotalStat(TagEnum.TECH_BLESSING_DURATION);
 
             // Research stretches the base duration once here rather than in GetDuration, because
@@ -271,7 +270,7 @@ public class BoostHelper
         {
             return Config().duration * 60.0f;
         }
-        PersistentModifierList pm = ec.pm;
+        PlayerModel pm = ec.pm;
         int t = pm.GetTotalStat(TagEnum.TECH_BLESSING_DURATION);
 
         if (m_fromEvent)

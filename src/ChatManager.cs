@@ -58,7 +58,7 @@ public class ChatManager
     {
         if (SocketManager.Instance == null)
         {
-            Main.GetInstance().gameObject.AddComponent<AlnoLor.NetworkManager>();
+            Main.GetInstance().gameObject.AddComponent<LTGame.NetworkManager>();
             Main.GetInstance().gameObject.AddComponent<SocketManager>();
         }
         else

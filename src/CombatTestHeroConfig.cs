@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 
-using BXmlNode = System.Xml.XmlNode;
-using BXmlDocument = System.Xml.XmlDocument;
 
 /// <summary>
 /// Holds per-hero test levels read from herosData.xml, keyed by hero id.
@@ -54,7 +52,7 @@ public class CombatTestHeroConfig
         {
             return;
         }
-        BXmlDocument xmlConfig = new BXmlDocument();
+        System.Xml.XmlDocument xmlConfig = new System.Xml.XmlDocument();
         xmlConfig.Load(configFile);
 
         // Entries are cleared just before filling, so a repeated Init reloads them. Add throws on

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using BBoolean = System.Boolean;
 using BDict = System.Collections.Generic.IDictionary<string, string>;
-using BXmlNode = System.Xml.XmlNode;
 using BXmlNodeList = System.Xml.XmlNodeList;
 
 /// <summary>
@@ -94,7 +93,7 @@ public class CombatTestHeroDeltaConfig
         // Hotfix: [End] 用Lua重新定义 (这不是一个void函数)[2015-12-21 17:26:53]
 
         List<CombatTestHeroDeltaConfig> configs = new List<CombatTestHeroDeltaConfig>();
-        foreach (BXmlNode node in nodeList)
+        foreach (System.Xml.XmlNode node in nodeList)
         {
             configs.Add(GetByXml(node));
         }
@@ -106,7 +105,7 @@ public class CombatTestHeroDeltaConfig
     /// throws. Equipment and spell children also need id and level, and an id repeated within one
     /// hero throws on Add.
     /// </summary>
-    private static CombatTestHeroDeltaConfig GetByXml(BXmlNode node)
+    private static CombatTestHeroDeltaConfig GetByXml(System.Xml.XmlNode node)
     {
         // Hotfix: [Start] 用Lua重新定义 (这不是一个void函数)[2015-12-21 17:26:53]
         if (__Hitfix0_GetByXml != null){ return __Hitfix0_GetByXml(node); }
@@ -117,14 +116,14 @@ public class CombatTestHeroDeltaConfig
         config.heroLevel = FuzzedInt.Create(ref heroCoefficient, int.Parse(node.Attributes["level"].Value));
         config.heroStage = FuzzedInt.Create(ref heroCoefficient, int.Parse(node.Attributes["stage"].Value));
 
-        foreach (BXmlNode n in node.SelectNodes("equipments/equipment"))
+        foreach (System.Xml.XmlNode n in node.SelectNodes("equipments/equipment"))
         {
             TagEnum t = Tag.GetTagFromString(n.Attributes["id"].Value);
             FuzzedInt i = FuzzedInt.Create(ref heroCoefficient, int.Parse(n.Attributes["level"].Value));
             config.equipments.Add(t, i);
         }
 
-        foreach (BXmlNode n in node.SelectNodes("spells/spell"))
+        foreach (System.Xml.XmlNode n in node.SelectNodes("spells/spell"))
         {
             TagEnum t = Tag.GetTagFromString(n.Attributes["id"].Value);
             FuzzedInt i = FuzzedInt.Create(ref heroCoefficient, int.Parse(n.Attributes["level"].Value));

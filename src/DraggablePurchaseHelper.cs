@@ -63,7 +63,7 @@ public class DraggablePurchaseHelper : object
             bool hasRampingCosts = MarketItemConfig.HasRampingCosts(this.ec.entityId);
             if (hasRampingCosts)
             {
-                MarketItemConfig.RampingCost rampingCost = MarketItemConfig.GetRampingCost(this.ec.entityId, ownedCount);
+                DeltaConfig rampingCost = MarketItemConfig.GetRampingCost(this.ec.entityId, ownedCount);
                 costType = rampingCost.tag;
             }
             else

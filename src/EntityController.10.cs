@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using Pathfinding.JsonFx;
 
 public partial class EntityController : MonoBehaviour
 {
@@ -47,7 +46,7 @@ public partial class EntityController : MonoBehaviour
     }
 
     /// <summary>
-    /// Waits the given seconds, then raises the road buff gained or lost message through generic.
+    /// Waits the given seconds, then raises the road buff gained or lost message.
     /// The wonder bonus is applied at once by the caller; only the message is delayed.
     /// </summary>
     System.Collections.IEnumerator BubbleFireDelay(float _time, bool isAdd)
@@ -58,11 +57,11 @@ public partial class EntityController : MonoBehaviour
 
         if (isAdd)
         {
-            generic.OnRoadConnectionBuff();
+            OnRoadConnectionBuff();
         }
         else
         {
-            generic.OnRoadConnectionBuffLost();
+            OnRoadConnectionBuffLost();
         }
     }
     

@@ -4,6 +4,10 @@ using UnityEngine;
 
 public partial class EntityController : MonoBehaviour
 {
+    private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_FadeInMusic;
+    private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_AddSelectionToMapEditor;
+    private static XLua.__Gen_Hotfix_Delegate55 __Hitfix0_AlwaysAllow;
+    private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_FixRoadLevels;
     /// <summary>
     /// Points a particle from this entity toward the target. The particle sits in a child container
     /// of the display, and the container is rotated instead of the particle, so each new particle

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Multiplayer;
 
 public partial class EntityController : MonoBehaviour{
 	

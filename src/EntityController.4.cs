@@ -1,7 +1,5 @@
 using System;
-using Pathfinding;
 using System.Collections.Generic;
-using HutongGames.PlayMaker;
 using EquipmentSystem;
 using UnityEngine;
 

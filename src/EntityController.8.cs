@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Diagnostics;
-using Pathfinding.Serialization.JsonFx;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 

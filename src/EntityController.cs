@@ -238,10 +238,12 @@ public partial class EntityController : MonoBehaviour {
 	/// </summary>
 	public IHelper GetHelper(System.Type t) {
 		switch (t.Name) {
+#if KEPT_OUT
 		// Asking for the interface type itself returns m_helper, not any particular feature
 		// module.
 		case "IHelper":
 			return m_helper;
+#endif
 		case "UpgradeHelper":
 			return m_upgrade;
 		case "RoadUpgradeHelper":
@@ -468,6 +470,7 @@ public partial class EntityController : MonoBehaviour {
 			return m_eventDonateBuilding;
 		case "TechnologyHelper":
 			return m_technology;
+#if KEPT_OUT
 		case "VanguardHelper":
 			return m_vanguard;
 		case "LineBreakerHelper":
@@ -490,8 +493,10 @@ public partial class EntityController : MonoBehaviour {
 			return m_summonMercenaries;
 		case "SummonAirElementalsHelper":
 			return m_summonAirElementals;
+#endif
 		case "HeroContainHelper":
 			return m_heroContainHelper;
+#if KEPT_OUT
 		case "DebrisBossHelper":
 			return m_debrisBoss;
 		case "ReinforcementDisplayHelper":
@@ -588,12 +593,14 @@ public partial class EntityController : MonoBehaviour {
 			return m_wallLeader;
 		case "SelectableIndividsHelper":
 			return m_selectableIndividsHelper;
+#endif
 		}
 		// Reached for any type name with no case above. Unattached helpers also come back as null
 		// through their own case, so the two outcomes look the same to the caller.
 		return null;
 	}
 
+#if KEPT_OUT
 	/// <summary>
 	/// True only while a TestHelper is attached. GetHelper&lt;TestHelper&gt;() returns the same
 	/// object.
@@ -601,4 +608,5 @@ public partial class EntityController : MonoBehaviour {
 	public bool TestEntity() {
 		return m_testHelper != null;
 	}
+#endif
 }

@@ -1,4 +1,4 @@
-using Analytics;
+using static Analytics;
 using BgAnalysis;
 using System;
 using System.Collections.Generic;

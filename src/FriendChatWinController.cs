@@ -3,7 +3,6 @@ using System.Collections;
 using System;
 using System.IO;
 using System.Collections.Generic;
-using Pathfinding.Serialization.JsonFx;
 /*
  * 好友&聊天窗口
  */

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using FastLib;
-using Pathfinding.Serialization.JsonFx;
 using UnityEngine;
 using XLua;
 

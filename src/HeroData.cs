@@ -1,5 +1,4 @@
 using System.IO;
-using Pathfinding.Serialization.JsonFx;
 using System.Collections.Generic;
 
 public class HeroData

@@ -1,13 +1,12 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Pathfinding;
 using System;
 using EquipmentSystem;
 /// <summary>
 /// Holds per-player hero state; Init must run before any other member, because every collection is
 /// created there and not in the constructor.
 /// </summary>
-[Hotfix]
+[XLua.Hotfix]
 public class HeroMgr
 {
     Dictionary<TagEnum, HeroData> heros;

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Collections.Generic;
-using Pathfinding.Serialization.JsonFx;
 
 public class HeroSpellData
 {

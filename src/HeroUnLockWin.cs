@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using MiscUtil;
 
 /// <summary>
 /// Panel for a hero that is still locked: shows the level-1 research cost, the hero's trait list

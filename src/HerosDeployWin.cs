@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using MiscUtil.Collections.Extensions;
 
 /// <summary>
 /// Screen that assigns heroes to building slots. Each slot stands for one deploy place on an attack

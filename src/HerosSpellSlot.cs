@@ -1,5 +1,4 @@
 using UnityEngine;
-using ArabicSupport;
 using System.Security.Cryptography;
 
 public class HerosSpellSlot : MonoBehaviour {

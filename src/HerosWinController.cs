@@ -573,7 +573,7 @@ public class HerosWinController : MonoBehaviour {
     }
 
     public void UpdateHero() {
-        PlayerManager pm = Main.GetInstance().pm;
+        PlayerModel pm = Main.GetInstance().pm;
         pm.GetHero().UpdateHero(CurrentHero);
     }
 

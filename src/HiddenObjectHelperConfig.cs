@@ -1,5 +1,5 @@
 using UnityEngine;
-[Hotfix]
+[XLua.Hotfix]
 
 public class HiddenObjectHelperConfig
 {

@@ -78,12 +78,12 @@ public class LeagueRewardSlotController : MonoBehaviour
             if(config.m_type == TagEnum.COLLECTIBLE)
             {
                 newRewardIcon.SetUISpriteNameUsingXmlId(config.m_key.ToString());
-                CollectibleConfig collectible = Main.gameConfig.collectibles.Find(collectible => collectible.tag == config.m_key);
+                CollectibleConfig collectible = Main.gameConfig.collectibles.Find(x => x.tag == config.m_key);
                 newRewardName.text = collectible.GetDisplayName();
             }
             else if(config.m_type == TagEnum.equipment)
             {
-                EquipmentSystem.Equipment item = EquipmentSystem.EquipmentManger.GetInstance.GetEquipment(config.m_key, config.level);
+                Equipment item = EquipmentSystem.EquipmentManger.GetInstance.GetEquipment(config.m_key, config.level);
                 newRewardIcon.SetUISpriteNameUsingXmlId(item.IconName());
                 newRewardName.text = item.GetName();
             }
@@ -132,9 +132,9 @@ public class LeagueRewardSlotController : MonoBehaviour
                                                             else if(config.m_type == TagEnum.equipment)
                                                             {
                                                                 EquipmentSystem.EquipmentConfig equipmentConfig = EquipmentSystem.EquipmentConfig.GetSingleEquipment(config.m_key);
-                                                                EquipmentSystem.Equipment item = new EquipmentSystem.Equipment(equipmentConfig);
+                                                                Equipment item = new Equipment(equipmentConfig);
                                                                 item.level = config.level;
-                                                                item.state = EquipmentSystem.State.equipped;
+                                                                item.state = State.equipped;
                                                                 WinMgr.GetInstance().ShowEquipmentInfoWin(item);
                                                             }
                                                             else if(config.m_type == TagEnum.build)

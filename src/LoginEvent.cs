@@ -1,5 +1,4 @@
 using System;
-using ObjectExtensions;
 using Confirmation;
 
 using FacebookColaboration;

@@ -479,7 +479,7 @@ public partial class Main : MonoBehaviour
 
 	private void StartAndroidBetaCheck(System.Action onComplete)
 	{
-		StartCoroutine(AndroidBetaCheck(onComplete));
+		StartCoroutine(DoStartBetaUpdateCheck(onComplete));
 	}
 
     public void StartCoroutine(Coroutine coroutine)
@@ -568,11 +568,13 @@ public partial class Main : MonoBehaviour
 	{
 		currentPingCount++;
         PrintProfiler.BeginSample("PingSystemNotice");
+#if KEPT_OUT
         System.Action<string, bool> onSuccess = delegate(string data, bool none)
         {
             StartRepeatInitGame();
         };
-        Util.HasInternetConnection(onSuccess, true);
+#endif
+        Util.HasInternetConnection(PingSystemNotice, true);
 	}
 
 	private void ShowFail()

@@ -7,13 +7,88 @@ using System.Threading;
 using JsonFx.Json;
 #if UNITY_IPHONE
 #else
-using NSpeex;
 #endif
-using Pathfinding;
 using UnityEngine;
 
 public partial class Main : MonoBehaviour
 {
+	private static XLua.__Gen_Hotfix_Delegate163 __Hitfix0_StartWorldWarPlayerAttack;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_StopEverything;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_StopSequence;
+	private static XLua.__Gen_Hotfix_Delegate169 __Hitfix0_TimeWarp;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_ToggleGodMode;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_ToggleReplayMode;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_Update;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_ReSetChargeData;
+	private static XLua.__Gen_Hotfix_Delegate163 __Hitfix0_UpdateEntitiesOfPlayer;
+	private static XLua.__Gen_Hotfix_Delegate17 __Hitfix0_UpdateEntity;
+	private static XLua.__Gen_Hotfix_Delegate17 __Hitfix0_updateHud;
+	private static XLua.__Gen_Hotfix_Delegate94 __Hitfix0_RefreshRedistributeResources;
+	private static XLua.__Gen_Hotfix_Delegate17 __Hitfix0_updateHudResourceValues;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_UpdatePathingGraphs;
+	private static XLua.__Gen_Hotfix_Delegate1251 __Hitfix1_UpdatePathingGraphs;
+	private static XLua.__Gen_Hotfix_Delegate41 __Hitfix0_get_dirty;
+	private static XLua.__Gen_Hotfix_Delegate95 __Hitfix0_set_dirty;
+	private static XLua.__Gen_Hotfix_Delegate1252 __Hitfix0_get_GameInput;
+	private static XLua.__Gen_Hotfix_Delegate17 __Hitfix0_set_GameInput;
+	private static XLua.__Gen_Hotfix_Delegate41 __Hitfix0_get_GodMode;
+	private static XLua.__Gen_Hotfix_Delegate41 __Hitfix0_get_InCombatTest;
+	private static XLua.__Gen_Hotfix_Delegate95 __Hitfix0_set_InCombatTest;
+	private static XLua.__Gen_Hotfix_Delegate1252 __Hitfix0_get_inputHandler;
+	private static XLua.__Gen_Hotfix_Delegate41 __Hitfix0_get_LAN;
+	private static XLua.__Gen_Hotfix_Delegate398 __Hitfix0_get_MAIN_THREAD_NAME;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_set_MAIN_THREAD_NAME;
+	private static XLua.__Gen_Hotfix_Delegate41 __Hitfix0_get_OTA;
+	private static XLua.__Gen_Hotfix_Delegate71 __Hitfix0_get_pid;
+	private static XLua.__Gen_Hotfix_Delegate1253 __Hitfix0_get_splashTexture;
+	private static XLua.__Gen_Hotfix_Delegate1254 __Hitfix0_get_splashTween;
+	private static XLua.__Gen_Hotfix_Delegate954 __Hitfix0_get_State;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_CopyAssetToSD;
+	private static XLua.__Gen_Hotfix_Delegate71 __Hitfix0_ReadCurrentAccount;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_DebugCacheCleanup;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_DelayFindGameobject;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_DelayDownLoad;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_ExitApp;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_FinishLogInCallback;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_GetAssetsError;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_GetAssetsFinish;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_GetDataError;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_GetDataOnce;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_GetGameObjectByName;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_GetLocalMapEditData;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_GetLocalMapEditDataError;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_GetLocalTutorialData;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_GetLocalTutorialDataProgress;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_GetNoticeData;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_GetNoticeDataError;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_GetNoticeDataProgress;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_GetNoticeDataSuccessCB;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_GetRankingDataSuccessCB;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_GetServerDataError;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_GetServerDataFinish;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_GetServerDataProgress;
+	private static XLua.__Gen_Hotfix_Delegate330 __Hitfix0_GetServerDataValueError;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_InitAssetsValue;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_InitParam;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_InitPlayerModels;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_LoadLoginScene;
+	private static XLua.__Gen_Hotfix_Delegate90 __Hitfix0_LoadMainGame;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_LogInRankingContinue;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_LoginWithGoogle;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_LogOffCallback;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_MaintenanceConfirm;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_MoveClickHandler;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_OnApplicationResumeBattleError;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_OnApplicationResumeConnectionError;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_OnApplicationResumeFinish;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_OnApplicationResumeValueError;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_OnDropCompleted;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_OnInitComplete;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_OnRankingFinish;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_PopulateLeagueRatingsError;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_QueuedPersistenceFinished;
+	private static XLua.__Gen_Hotfix_Delegate18 __Hitfix0_QueuedPersistenceModelSentAccepted;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_SoftReset;
 	public void StartWorldWarPlayerAttack(PlayerID playerId, PlayerStatusModel psm = null)
 	{
 		if (__Hitfix0_StartWorldWarPlayerAttack != null)
@@ -778,7 +853,7 @@ public partial class Main : MonoBehaviour
     __Hitfix0_DelayDownLoad.Invoke(this);
     return;
     }
-    initCoroutines.StartCoroutine(DelayDownLoad());
+    initCoroutines.StartCoroutine(StartDownLoadUnVerfityAssetbundle());
     }
 
 
@@ -1115,7 +1190,7 @@ public partial class Main : MonoBehaviour
     GlobalVars.openWindows = false;
     Multiplayer.instance.ManuallyCheckBattle(new System.Action<Hashtable>(Multiplayer.instance.HandleIncomingBattleInvitations));
     if (openWindows) {
-    WinMgr.GetInstance().ShowHudWin(false);
+    WinMgr.GetInstance().ShowHudWin();
     GlobalVars.openWindows = true;
     }
     }

@@ -4,11 +4,16 @@ using System.Collections.Generic;
 using System;
 using System.IO;
 using BgAnalysis;
-using ArabicSupport.Implementation;
-using OnlineSDK;
 
 public partial class Main : MonoBehaviour
 {
+    private static XLua.__Gen_Hotfix_Delegate18 eqj, eqn, eqr, eqt;
+    private static XLua.__Gen_Hotfix_Delegate0 eql, eqm;
+    private static XLua.__Gen_Hotfix_Delegate90 eqk, eqp, eqq;
+    private static XLua.__Gen_Hotfix_Delegate50 eqo;
+    private static XLua.__Gen_Hotfix_Delegate27 equ;
+    private static XLua.__Gen_Hotfix_Delegate331 eqv;
+
             private static void DoNothing() { if (eqr != null) { eqr(); } }
             private static void DoNothingAlt() { if (eqt != null) { eqt(); } }
             /// <summary>
@@ -206,6 +211,7 @@ public partial class Main : MonoBehaviour
 #endregion
 
 
+#if KEPT_OUT
     #region GoHome
     public void GoHomeFromBattle(Action OnComplete)
     {
@@ -270,6 +276,7 @@ public partial class Main : MonoBehaviour
                 }));
         }
     }
+#endif
 
     void CheckForAFK() { if (isMaintenanceViewDisplayed) return;
         var everythingStopped = false;
@@ -291,7 +298,7 @@ public partial class Main : MonoBehaviour
 
                 captcha = CaptchaMgr.GetCaptcha();
 
-                WinMgr.GetInstance().ShowAfkWin(miscMessagesMgr.GetWithLoc("idle_timeout_check_title"), String.Format(miscMessagesMgr.GetWithLoc("idle_timeout_check_body"), captcha), delegate(string entry) {
+                WinMgr.GetInstance().ShowAFKPopup(miscMessagesMgr.GetWithLoc("idle_timeout_check_title"), String.Format(miscMessagesMgr.GetWithLoc("idle_timeout_check_body"), captcha), delegate(string entry) {
                     // Trims the entry and strips newlines before comparing, so a trailing return
                     // from the input field still matches. The comparison itself is exact and
                     // case-sensitive.
@@ -319,7 +326,7 @@ public partial class Main : MonoBehaviour
             // again.
             if (everythingStopped)
             {
-                StartCoroutine(WaitFor(2*60, () => {
+                StartCoroutine(DelayedInvoke(2*60, () => {
                     if (!afkDialogSucceeded)
                     {
                         if (WinMgr.GetInstance().IsAFKWinActive())
@@ -372,6 +379,7 @@ public partial class Main : MonoBehaviour
         yield return 0;
     }
 
+#if KEPT_OUT
     public void InitializeNewWorld(PlayerModel worldPM, List<EntityController> worldObjects, Action OnComplete) {
         GlobalVars.SetTotalInitGameSteps(worldObjects.Count);
         InitIncompleteBuildings(worldObjects);
@@ -569,4 +577,5 @@ public partial class Main : MonoBehaviour
                     });
                 });
     }
+#endif
 }

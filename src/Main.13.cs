@@ -11,6 +11,14 @@ public partial class Main : MonoBehaviour
 {
     private sealed partial class InitializeNewWorld_c__AnonStoreyD4
     {
+        private static Action f__am_cache3, f__am_cache4, f__am_cache5, f__am_cache6, f__am_cache7, f__am_cache8;
+
+        internal Main parent;
+
+        internal PlayerModel worldPM;
+
+        internal Action OnComplete;
+
         internal void m__17E(PlayerModel pm)
         {
             using (PrintProfileScope scope = new PrintProfileScope("InitNewWorldComplete"))
@@ -925,10 +933,10 @@ public partial class Main : MonoBehaviour
             this.coroutines = this.parent.initCoroutines;
             this.coroutines.StartCoroutine(this.parent.InitChat());
             this.coroutines.StartCoroutine(this.parent.InitOtherGameSystemsOnApplicationStart());
-            this.coroutines.StartCoroutine(this.parent.InitWinControllerPrefabs());
+            this.coroutines.StartCoroutine(this.parent.DoInitWinControllerPrefabs());
             this.coroutines.StartCoroutine(this.parent.InitAutoLoginDetect());
-            this.coroutines.StartCoroutine(this.parent.InitWinMgr());
-            this.coroutines.StartCoroutine(this.parent.InitSimulation());
+            this.coroutines.StartCoroutine(this.parent.initWinMgr());
+            this.coroutines.StartCoroutine(this.parent.DoInitSimulation());
             this.coroutines.StartCoroutine(this.parent.InitPurchasing());
             this.coroutines.StartCoroutine(this.parent.MiscTick());
             this.coroutines.StartCoroutine(this.parent.RestartDetectionTick());
@@ -1181,5 +1189,25 @@ public partial class Main : MonoBehaviour
         internal int eut;
 
         internal object euu;
+
+        object IEnumerator<object>.Current { get { return this.euu; } }
+
+        object IEnumerator.Current { get { return this.euu; } }
+
+        public bool MoveNext()
+        {
+            this.eut = -1;
+            return false;
+        }
+
+        public void Dispose()
+        {
+            this.eut = -1;
+        }
+
+        public void Reset()
+        {
+            throw new NotSupportedException();
+        }
     }
 }

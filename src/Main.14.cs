@@ -75,7 +75,7 @@ public partial class Main : MonoBehaviour
 			WinMgr.GetInstance().StartLoadingBarStep("login", 1f);
 			// A dev map login fakes a 200 response and then waits for home systems before loading
 			// the saved map file.
-			SingleLoginCallback(200);
+			SingleLoginCallback(200, null);
 			while (!stuffNeedsHomeReady)
 			{
 				yield return new WaitForSeconds(0.25f);

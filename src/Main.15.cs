@@ -13,7 +13,9 @@ public partial class Main : MonoBehaviour {
 		Attack_Single_Player,
 		Home_Defense,
 		Visit,
-		Replay
+		Replay,
+		Init,
+		Home_WarPreview
 	};
 
 	public enum PostCustom{
@@ -37,7 +39,8 @@ public partial class Main : MonoBehaviour {
 	public enum AssetSource {
 		Config,
 		Latest,
-		Skip
+		Skip,
+		Uknown
 	}
 
 	private IEnumerator initWinMgr()
@@ -111,6 +114,7 @@ public partial class Main : MonoBehaviour {
 		}
 	}
 
+#if KEPT_OUT
 	private IEnumerator PauseCameraDampening(float seconds)
 	{
 		// A second call while a pause is already running does nothing, so overlapping calls never
@@ -123,6 +127,7 @@ public partial class Main : MonoBehaviour {
 			m_isCameraPaused = false;
 		}
 	}
+#endif
 
 	private IEnumerator repeatInit()
 	{

@@ -67,7 +67,7 @@ public partial class Main : MonoBehaviour
         SHORT_ATTACK_WAIT_TIME = 45d;
         stringBuilder = new StringBuilder();
         ticksPerType = new Dictionary<TagEnum, int>();
-        tickSW = new SNCStopWatch();
+        tickSW = new CALLALIOStopWatch();
         TimeLock = new object();
         timeOffset = 0d;
         WORLD_WAR_HEARTBEAT_TIME = 20d;
@@ -322,7 +322,7 @@ public partial class Main : MonoBehaviour
             {
                 Util.ForceSplunkLog("out_of_disk_space", false);
                 Debug.LogError("Not enough disk space, Please free disk space on your device");
-                NativeServices.ShowNativeAlert("Not enough disk space", "Please free disk space on your device", "Done", new Action(OnDiskSpaceAlertDone), true);
+                NativeServices.ShowNativeAlert("Not enough disk space", "Please free disk space on your device", "Done", new Action(Quit), true);
             }
             else
             {
@@ -383,7 +383,7 @@ public partial class Main : MonoBehaviour
                     miscMessagesMgr.GetWithLoc("app_update_title"),
                     string.Format(miscMessagesMgr.GetWithLoc("version_update"), AssetBundleDownloader.Overall, string.Format("{0:F}", AssetBundleDownloader.downloadSize)),
                     new Action(OnBundleUpdateConfirmed),
-                    new Action(OnBundleUpdateCancelled));
+                    new Action(QuitApplication));
                 return;
             }
             m_assetBundleDownloadingBufferTimeLeft = GlobalVars.TIME_BEHIND_FOR_ERROR;

@@ -228,7 +228,7 @@ public partial class Main : MonoBehaviour
         {
             entityController.display.FadeIn(delegate ()
             {
-                Util.PlayRandomSpeech(TagEnum.deploy_speech, entityController.GetTransform().localPosition, AudioMgr.SoundType.FX);
+                Util.PlayRandomSpeech(TagEnum.deploy_speech, entityController.transform.localPosition, AudioMgr.SoundType.FX);
             }, 0.5f);
             entityController.ForcePosition(position);
             entityController.ForceDirection(-position);
@@ -397,7 +397,7 @@ public partial class Main : MonoBehaviour
         {
             WinMgr.GetInstance().ShowOkCancelPopup(miscMessagesMgr.GetWithLoc("map_editor_continue_title"), miscMessagesMgr.GetWithLoc("map_editor_continue_body"), delegate ()
             {
-                WinMgr.GetInstance().mapEditorWin.GetComponent<MapEditorWinController>().ContinueMap();
+                __Hotfix_GetLocalMapEditData();
             }, delegate ()
             {
                 IOUtil.WriteIntValueToLocalProfile(GlobalVars.MAP_EDIT_KEY, 0);
@@ -501,7 +501,7 @@ public partial class Main : MonoBehaviour
                                 {
                                     pm.UpgradeTroopLevel(tagFromString);
                                     int troopLevel = pm.GetTroopLevel(tagFromString);
-                                    string nation = pm.GetNation();
+                                    TagEnum nation = pm.GetNation();
                                     int upgradeXP = TroopConfig.GetUpgradeXP(tagFromString, troopLevel, nation, 0);
                                     if (upgradeXP > 0)
                                     {
@@ -530,7 +530,7 @@ public partial class Main : MonoBehaviour
                                 {
                                     pm.UnlockTroop(tagFromString2);
                                     int troopLevel2 = pm.GetTroopLevel(tagFromString2);
-                                    string nation2 = pm.GetNation();
+                                    TagEnum nation2 = pm.GetNation();
                                     int upgradeXP2 = TroopConfig.GetUpgradeXP(tagFromString2, troopLevel2, nation2, 0);
                                     if (upgradeXP2 > 0)
                                     {

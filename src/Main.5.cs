@@ -10,19 +10,14 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Security;
 using System.Xml.Linq;
-using NSpeex;
 using System.Net.Sockets;
 using PdxSnc;
-using Pathfinding.Serialization.JsonFx;
 using System.Diagnostics;
 using BgAnalysis;
 using CoDWWAIDemoII;
-using OnlineSDK;
-using ArabicSupport;
 using Role = GuildRole;
 using Grid2D = DOMGrid;
 using ClanRole = GuildRole;
-using ServantInfo = AccountManager.ServantInfo;
 
 public partial class Main : MonoBehaviour
 {
@@ -194,6 +189,7 @@ public partial class Main : MonoBehaviour
         }
     }
 
+#if KEPT_OUT
     private IEnumerator InitAssets()
     {
         // The manifest is read only when config downloads are active and the device is allowed to
@@ -205,6 +201,7 @@ public partial class Main : MonoBehaviour
         }
         yield break;
     }
+#endif
 
    
     [DebuggerHiddenAttribute]
@@ -270,7 +267,7 @@ public partial class Main : MonoBehaviour
     }
 
 
-    private void InitConfigs(bool download, Dictionary<string, object> data)
+    private void InitConfigs(bool download, Dictionary<string, object> data = null)
     {
         using (var profiler = new PrintProfileScope("InitConfigs"))
         {
@@ -302,7 +299,7 @@ public partial class Main : MonoBehaviour
                         Response response = null;
                         using (var xmlLoadTimeProfiler = new PrintProfileScope("DownloadConfig"))
                         {
-                            response = SNCTransferUtility.Download(bxmlFileAndPath, SNCTransferUtility.Server.LT);
+                            response = CALLALIOTransferUtility.Download(bxmlFileAndPath, CALLALIOTransferUtility.Server.LT);
                             DBG.Log("Ana config download time:" + (Time.realtimeSinceStartup - beginTime), DBG.LogSeverity.WARN);
                         }
 
@@ -573,7 +570,7 @@ public partial class Main : MonoBehaviour
 
                 // If the download fails, the path is still returned, and the file there may be
                 // stale or absent.
-                Response response = SNCTransferUtility.Download(url, SNCTransferUtility.Server.LT);
+                Response response = CALLALIOTransferUtility.Download(url, CALLALIOTransferUtility.Server.LT);
                 if (response.Exception == null)
                 {
                     UTF8Encoding utf8WithoutBom = new UTF8Encoding(false);
@@ -609,7 +606,7 @@ public partial class Main : MonoBehaviour
                     System.IO.Directory.CreateDirectory(dir);
                 }
 
-                Response response = SNCTransferUtility.Download(url, SNCTransferUtility.Server.LT);
+                Response response = CALLALIOTransferUtility.Download(url, CALLALIOTransferUtility.Server.LT);
                 if (response.Exception == null)
                 {
                     UTF8Encoding utf8WithoutBom = new UTF8Encoding(false);
@@ -881,7 +878,7 @@ public partial class Main : MonoBehaviour
         {
             // The login-keep and reset flags are cleared only here, once the world is populated.
             isInLoginKeep = false;
-            isInSoftReset = false;
+            GlobalVars.isInSoftReset = false;
             isInHardReset = false;
             m_OnGetSolution = null;
             m_OnReplayComplete = null;
@@ -892,7 +889,7 @@ public partial class Main : MonoBehaviour
             }
 
             //Update default UI after all relevant models have been added to the simulation
-            if(player.GetPlayerStatusModel().playerId == player.id.id)
+            if(player.GetPlayerStatusModel().playerId.id == player.id.id)
             {
                 // The default-play UI is prepared only when the status model belongs to the local
                 // player, not while viewing another base.
@@ -924,9 +921,10 @@ public partial class Main : MonoBehaviour
 
     private void InitLeagueRankings()
     {
-        GetInstance().GetServer().GetLeagueRankingData(ParseLeagueRankings);
+        GetInstance().GetServer().GetLeagueRankingData(__Hotfix_GetRankingDataSuccessCB);
     }
 
+#if KEPT_OUT
     /// <summary>
     /// Picks a language and loads its localization bxml. On the non-local path with download turned
     /// off, nothing is loaded and no error is raised.
@@ -989,7 +987,7 @@ public partial class Main : MonoBehaviour
                     using (var xmlLoadTimeProfiler = new PrintProfileScope("DownloadLanguage"))
                     {
                         DBG.Log("Init.DownloadLocalization() with " + url, DBG.LogSeverity.VERBOSE, DBG.Category.Localization);
-                        response = SNCTransferUtility.Download(url, SNCTransferUtility.Server.LT);
+                        response = CALLALIOTransferUtility.Download(url, CALLALIOTransferUtility.Server.LT);
                         DBG.Log("Ana language download time:" + (Time.realtimeSinceStartup - beginTime), DBG.LogSeverity.WARN);
                     }
 
@@ -1051,7 +1049,7 @@ public partial class Main : MonoBehaviour
                     var url = bxmlUrl + language1 + bxmlSuffix;
                     using (var memoryAllocProfiler1 = new PrintProfileScope("DownloadLanguage"))
                     {
-                        response = SNCTransferUtility.Download(url, SNCTransferUtility.Server.LT);
+                        response = CALLALIOTransferUtility.Download(url, CALLALIOTransferUtility.Server.LT);
                     }
                     bytes = Util.DecompressGZIP(response.Data);
 
@@ -1105,6 +1103,7 @@ public partial class Main : MonoBehaviour
 
         WinMgr.GetInstance().FinishLoadingBarStep(AchievementTag.TAG_INIT_LOCALIZATION);
     }
+#endif
 
 
     [DebuggerHiddenAttribute]

@@ -4,20 +4,12 @@ using System.IO;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Pathfinding;
-using Pathfinding.Serialization;
 
 using System.Security.Cryptography;
 
 using System.Xml.Serialization;
 
-using SimpleJSON;
-using RemoteNotifications;
-
-using lab.miri;
 using System.Security.Cryptography.X509Certificates;
-
-using HighPerfAnalytics;
 
 public partial class Main : MonoBehaviour
 {    
@@ -30,7 +22,7 @@ public partial class Main : MonoBehaviour
         string tempServerURL = Util.DecodeString(TELRILIO_BASE_URL);
         string tempWWServerURL = Util.DecodeString(TELRILIO_BASE_URL);
 
-        string appName = TELRILIO_GAME_NAME_SNC;
+        string appName = TELRILIO_GAME_NAME_CALLALIO;
         string wwIp = "snc/v1/worldwar/hitme";
         // appEnv is set only by the live notice switch. Other branches get a notice URL of just
         // "/".
@@ -342,7 +334,7 @@ public partial class Main : MonoBehaviour
         {            
             DBG.Log("Attempting load major version from s3", DBG.LogSeverity.INFO);
             // The branch name forms the CDN path, and 5 is passed as the limit for the download.
-            Response versionTXT = SNCTransferUtility.Download("configs/" + buildVersion.Branch + "/buildVersion.txt", SNCTransferUtility.Server.CDN, 5);
+            Response versionTXT = CALLALIOTransferUtility.Download("configs/" + buildVersion.Branch + "/buildVersion.txt", CALLALIOTransferUtility.Server.CDN, 5);
             if (versionTXT.Exception == null)
             {
                 DBG.Log("Loaded major version from s3", DBG.LogSeverity.INFO);
@@ -374,6 +366,7 @@ public partial class Main : MonoBehaviour
             OnComplete();
     }
     
+#if KEPT_OUT
     IEnumerator InitWinControllerPrefabs()
     {
         // This loads every WinController found under the UI resources path in one call.
@@ -394,6 +387,7 @@ public partial class Main : MonoBehaviour
         // The UI root survives scene loads, so the window manager outlives the loading scene.
         GameObject.DontDestroyOnLoad(uiRoot);
     }
+#endif
 
     void InitSplashSprite()
     {
@@ -458,6 +452,7 @@ public partial class Main : MonoBehaviour
         TextureUnloadManager.getInstance().EnableWithCap(allocatedMB * 1024 * 1024);
     }
 
+#if KEPT_OUT
     IEnumerator InitSimulation()
     {
         var goList = new List<TransformVariables>(MapLoader.entityPostionList);
@@ -809,6 +804,7 @@ public partial class Main : MonoBehaviour
         //the last command, always give instructions of what to do
         MapLoader.CommandScriptsOnMapLoadComplete();
     }
+#endif
 
     public void InsertEntitiesOfPlayer(PlayerID id, IEnumerable<EntityController> gos)
     {
@@ -885,6 +881,7 @@ public partial class Main : MonoBehaviour
         window.name = n;
     }
 
+#if KEPT_OUT
     // ANIMATION FOR SPELL NAME
     IEnumerator showSpellNameByGeneral(EntityController gen, TagEnum spell)
     {
@@ -924,6 +921,7 @@ public partial class Main : MonoBehaviour
 
         GameObject.Destroy(tacticText);
     }
+#endif
     
     public void InternalCastQueuedSpellNow(SpellMgr.CastSpellConfig spellConfig)
     {
@@ -961,7 +959,7 @@ public partial class Main : MonoBehaviour
             if (spellConfig.spellFromGeneral != TagEnum.NONE)
             {
                 EntityController gen = GetInstance().battleMgr.GetActiveTroopType(spellConfig.spellFromGeneral, spellConfig.attacker);
-                StartCoroutine(showSpellNameByGeneral(gen, spellConfig.spellToCast));
+                StartCoroutine(ShowSpellName(gen, spellConfig.spellToCast));
             }
 
             if (spellConfig.spellFromGeneral != TagEnum.NONE)

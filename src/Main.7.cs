@@ -137,6 +137,7 @@ public partial class Main : MonoBehaviour
     }
 
 
+#if KEPT_OUT
     private IEnumerator LoadPlayer(int id, bool newUser, Dictionary<string, object> data)
     {
         // A negative id skips player construction, but OnLoadPlayer still runs. When there is no
@@ -160,6 +161,7 @@ public partial class Main : MonoBehaviour
         instance.OnLoadPlayer();
         yield return null;
     }
+#endif
 
     private void LoadUserId()
     {
@@ -256,6 +258,7 @@ public partial class Main : MonoBehaviour
     }
 
 
+#if KEPT_OUT
     private IEnumerator MemoryUsageTrackingTick()
     {
         while (true)
@@ -309,6 +312,7 @@ public partial class Main : MonoBehaviour
             }
         }
     }
+#endif
 
     private IEnumerator MiscTick()
     {
@@ -819,7 +823,7 @@ public partial class Main : MonoBehaviour
 
             newPlayer = psm.data.newPlayer;
 
-            WorldSessionDataModel.NewPlayerLoginFlow();
+            new PrepareNewPlayer_c__AnonStoreyCE { parent = this, mapname = mapname, skipFtue = skipFtue }.m__164(psm);
         });
         KnapsackGoodsDataManager.Instance.Init();
     }
@@ -845,7 +849,7 @@ public partial class Main : MonoBehaviour
             pm.SetNation(Tag.GetTagFromString(nationName), true);
             WinMgr.GetInstance().CloseAllWindows();
             BackgroundAnalysis.NewPlayerNationSelect(pm.GetNation());
-            WorldSessionDataModel.NewPlayerLoginFlow();
+            new PrepareNewPlayer_c__AnonStoreyCE { parent = this }.m__18E();
 
         };
 

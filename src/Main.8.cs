@@ -145,7 +145,7 @@ public partial class Main : MonoBehaviour
 						SpecialDealMgr.instance.RefreshSpecialDealsFlag = true;
 						SendAllianceGateData();
 					});
-					m_server.FlushBatch();
+					m_server.FlushBatch(ServerNXMREST.BatchType.NONE);
 					InitLoadUI(ref m_firstLoaded);
 				}
 			}
@@ -163,7 +163,7 @@ public partial class Main : MonoBehaviour
 
 	public void ProcessAddToSimulationQueue(System.Action<PlayerModel> OnComplete, PlayerModel pm, bool timeslice = true)
 	{
-		StartCoroutine(_ProcessAddToSimulationQueue(OnComplete, pm, timeslice));
+		StartCoroutine(_ProcessAddToSimulationQueue(OnComplete, timeslice, pm));
 	}
 
 	public void ProcessAddToSimulationQueueNow()
@@ -309,6 +309,7 @@ public partial class Main : MonoBehaviour
 		updateHud(GetInstance().pm);
 	}
 
+#if KEPT_OUT
 	IEnumerator RepeatInit()
 	{
 		while (true)
@@ -316,6 +317,7 @@ public partial class Main : MonoBehaviour
 			yield return null;
 		}
 	}
+#endif
 
 	IEnumerator trueRepeatInit()
 	{
@@ -365,7 +367,7 @@ public partial class Main : MonoBehaviour
 		Buildings.settings = SettingsMgr.GetSettings("Buildings");
 		TroopSpreader.settings = SettingsMgr.GetSettings("TroopSpreaderSettings");
 		GameObjectFactory.ReCacheEntityPrefabs();
-		AudioMap.InitializeMusicMap();
+		AudioStreamModel.Initialize();
 		Scalability.SimProfile.Restore();
 		PlayerPrefs.Save();
 		DBG.Log("Main end of repeatInit counter2=" + counter2, GlobalVars.LOG_CHANNEL_STARTUP);
@@ -468,12 +470,12 @@ public partial class Main : MonoBehaviour
 		if (controllerPrefabsReady && !m_initWinControllerPrefabsRunning)
 		{
 			controllerPrefabsReady = false;
-			coroutines.StartCoroutine(InitWinControllerPrefabs());
+			coroutines.StartCoroutine(DoInitWinControllerPrefabs());
 		}
 		if (initWinMgrComplete && !m_initWinMgrRunning)
 		{
 			initWinMgrComplete = false;
-			coroutines.StartCoroutine(InitWinMgr());
+			coroutines.StartCoroutine(initWinMgr());
 		}
 	}
 
@@ -486,7 +488,7 @@ public partial class Main : MonoBehaviour
 	{
 		if (Screen.sleepTimeout != -2)
 		{
-			StartCoroutine(_ResetScreenTimeout());
+			StartCoroutine(DoResetScreenTimeout());
 		}
 	}
 
@@ -559,6 +561,7 @@ public partial class Main : MonoBehaviour
 		}
 	}
 
+#if KEPT_OUT
 	IEnumerator RestartDetectionTick()
 	{
 		yield return new WaitForSeconds(timeBeforeSoftReset);
@@ -577,6 +580,7 @@ public partial class Main : MonoBehaviour
 			StartCoroutine(RestartDetectionTick());
 		}
 	}
+#endif
 
 	public void ReDepressAssetBundle()
 	{
@@ -654,7 +658,7 @@ public partial class Main : MonoBehaviour
 	public void SavePlayerModel(PlayerModel model)
 	{
 		DBG.Log("Persisting specific player model: " + model.GetPlayerID().id);
-		m_server.UpdatePlayerBlob(model.GetPlayerID(), Player.PlayerBlobType.Model, model.GetSaveData());
+		m_server.UpdatePlayerBlob(model.GetPlayerID(), Player.PlayerBlobType.Model, model.GetSaveData(), () => { });
 		pm.ClearCloudChunk();
 	}
 
@@ -671,13 +675,13 @@ public partial class Main : MonoBehaviour
 	public void SavePlayerModelData()
 	{
 		DBG.Log("Persisting player model");
-		m_server.UpdatePlayerBlob(player.id, Player.PlayerBlobType.Model, pm.GetSaveData());
+		m_server.UpdatePlayerBlob(player.id, Player.PlayerBlobType.Model, pm.GetSaveData(), () => { });
 	}
 
 	public void SavePlayerModelImmediate()
 	{
 		DBG.Log("Persisting player model");
-		m_server.UpdatePlayerBlob(player.id, Player.PlayerBlobType.Model, pm.GetSaveData());
+		m_server.UpdatePlayerBlob(player.id, Player.PlayerBlobType.Model, pm.GetSaveData(), () => { });
 		pm.ClearCloudChunk();
 	}
 
@@ -687,19 +691,19 @@ public partial class Main : MonoBehaviour
 		{
 			if (GetInstance().IsAttackingRealPerson() && !GetInstance().battleMgr.IsWorldWar() && !GetInstance().IsInReplay())
 			{
-				m_server.UpdatePlayerBlob(GetInstance().battleMgr.GetDefenderModel().GetPlayerID(), Player.PlayerBlobType.Knapsack, KnapsackGoodsDataManager.Instance.GetSaveObject(isDefender));
+				m_server.UpdatePlayerBlob(GetInstance().battleMgr.GetDefenderModel().GetPlayerID(), Player.PlayerBlobType.Knapsack, KnapsackGoodsDataManager.Instance.GetSaveObject(isDefender), () => { });
 			}
 		}
 		else
 		{
-			m_server.UpdatePlayerBlob(player.id, Player.PlayerBlobType.Knapsack, KnapsackGoodsDataManager.Instance.GetSaveObject(isDefender));
+			m_server.UpdatePlayerBlob(player.id, Player.PlayerBlobType.Knapsack, KnapsackGoodsDataManager.Instance.GetSaveObject(isDefender), () => { });
 		}
 	}
 
 	public void SavePlayerQuest()
 	{
 		DBG.Log("Persisting player SavePlayerQuest");
-		m_server.UpdatePlayerBlob(player.id, Player.PlayerBlobType.Quest, QuestMgr.instance.GetSaveData());
+		m_server.UpdatePlayerBlob(player.id, Player.PlayerBlobType.Quest, QuestMgr.instance.GetSaveData(), () => { });
 	}
 
 	public void SavePlayerModelImmediate_Defender()
@@ -712,7 +716,7 @@ public partial class Main : MonoBehaviour
 		PlayerModel defenderModel = battleMgr.GetDefenderModel();
 		if (defenderModel != null)
 		{
-			m_server.UpdatePlayerBlob(defenderModel.id, Player.PlayerBlobType.Model, defenderModel.GetSaveData());
+			m_server.UpdatePlayerBlob(defenderModel.id, Player.PlayerBlobType.Model, defenderModel.GetSaveData(), () => { });
 		}
 	}
 
@@ -748,7 +752,7 @@ public partial class Main : MonoBehaviour
 			return;
 		}
 		IOUtil.WriteValueToLocalProfile("starting_map", pm.id.name);
-		m_server.UpdatePlayerBlobs(player.id);
+		m_server.UpdatePlayerBlobs(player.id, () => { });
 		List<EntityController> list = new List<EntityController>();
 		IList<EntityController> storages = tagQuery.Get(TagEnum.storage);
 		IList<EntityController> troopCamps = tagQuery.Get(TagEnum.troop_camp);

@@ -401,7 +401,7 @@ public partial class Main : MonoBehaviour
     private bool m_firstLoaded;
 
 
-    public LayoutType m_type = LayoutType.LAYOUT_NORMAL;
+    public LayoutType m_type = LayoutType.random;
     private int currentPingCount;
     /// <summary>
     /// Upper bound on ping attempts tracked by currentPingCount.
@@ -426,16 +426,18 @@ public partial class Main : MonoBehaviour
     /// </summary>
     public static long serverTimeAtLogin = 0;
 
+#if KEPT_OUT
     /// <summary>
     /// Members take the implicit values 0 to 9 in declaration order. Inserting or reordering them
     /// changes the numbers of every later member wherever tabs are stored or compared as ints.
     /// UUDEFINE is 0 and is the default before a tab is chosen.
     /// </summary>
     public enum MarketTabType { UUDEFINE, AnotherOne, UserTab, DailyDeal, UGMOffer, BuyResource, BuyDiamond, ResourceExchange, BuyDarkElixir, Pack, }
+#endif
 
     /// <summary>
-    /// Starts at UUDEFINE, meaning no tab is selected yet.
+    /// Starts at None, meaning no tab is selected yet.
     /// </summary>
-    public MarketTabType m_tabType = MarketTabType.UUDEFINE;
+    public MarketTabType m_tabType = MarketTabType.None;
 
 }

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using TMPro;
 using FacebookAccess;
-using Analytics;
 using Needs;
-using Analytics.Events;
 using Config;
 
 public class MapEditorSlotController : MonoBehaviour {

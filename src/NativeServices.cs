@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Threading;
-using Extensions;
 using XLua;
 
 /// <summary>

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.IO;
 using JsonFx.Json;
-using SimpleJSON;
 
 /// <summary>
 /// Analytics backend: events are built as OmniataCall objects, turned into request URLs and held in

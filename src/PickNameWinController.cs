@@ -1,7 +1,7 @@
 using System;
 using System.Xml;
 using UnityEngine;
-using Analytics;
+using static Analytics;
 using ForbiddenKey;
 using Solnoren;
 

@@ -43,7 +43,7 @@ public class Player
     // infrastructure stuff
     private PlayerID m_id;
 
-    private Clan m_clan;
+    private Clan2 m_clan;
 
     private ServerNXMREST m_server;
     private PlayerStatusModel m_playerStatusModel;
@@ -342,7 +342,7 @@ public class Player
             // must not contain quotes or backslashes, or JsonReader.Deserialize in AddPlayerMail
             // will fail.
             var jsonstr = "" + "{" + "\"id\":\"worm\"," + "\"fromUser\":\"" + 0 + "\"," + "\"buttonText\":\"" + "no user name" +
-                          "\"," + "\"type\":\"" + MailProfile.MailType.SYSTEM.ToString() + "\"," + "\"subject\":\"" +
+                          "\"," + "\"type\":\"" + MailType.SYSTEM.ToString() + "\"," + "\"subject\":\"" +
                           Main.GetInstance().miscMessagesMgr.GetWithLoc("ban_warning_title") + "\"," + "\"message\":\"" +
                           Main.GetInstance().miscMessagesMgr.GetWithLoc("ban_warning_body") + "\"," + "\"time\":\"" +
                           timeStamp + "\"," + "\"isHaveReward\":\"" + 0 + "\"," + "\"url\":\"" + "none" + "\"," +

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TagEnumeration;
 
 public class PopupWinController : MonoBehaviour
 {

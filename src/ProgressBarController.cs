@@ -1,5 +1,4 @@
 using UnityEngine;
-using TagEnumeration;
 using System.Collections.Generic;
 
 public class ProgressBarController : MonoBehaviour

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ZalveDex.Base;
-using Pathfinding.Serialization.JsonFx;
 
 public class PveLootConfig
 {

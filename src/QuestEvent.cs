@@ -1,4 +1,3 @@
-using ObjectExtensions;
 using System.Diagnostics.CodeAnalysis;
 
 public class QuestEvent : AnalyticsEvent

@@ -171,7 +171,7 @@ public class RailStep
 		// angle from the screen centre.
 		if (gameObject.name.Equals("Continue") && popupCloseButton != null)
 		{
-			rotation = popupCloseButton._type == RailContinueButtonTag.ButtonType.LEFT ? 46 : 136;
+			rotation = popupCloseButton._type == ContinueButtonType.LEFT ? 46 : 136;
 		}
 		// Position and rotation are tweened separately over the same duration; z is kept so the
 		// arrow keeps its depth in the UI.

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Xml;
-using Pathfinding.Serialization.JsonFx;
 
 /// <summary>
 /// Lets a built entity be swapped for the entity type set in config through a placement overlay,

@@ -1,5 +1,3 @@
-using Pathfinding.Serialization.JsonFx;
-using SimpleJSON;
 using System;
 using UnityEngine;
 

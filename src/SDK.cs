@@ -4,7 +4,6 @@ using System.Reflection;
 using JsonFx.Json;
 using UnityEngine;
 using AssemblyCSharp;
-using AdvancedInspector;
 
 public class SDK : SingletonMono<SDK> {
     private const string APP_ID = "YOUR_APP_ID";

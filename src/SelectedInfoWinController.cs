@@ -1,4 +1,3 @@
-using Pathfinding.Serialization.JsonFx;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -78,7 +77,7 @@ public class SelectedInfoWinController : MonoBehaviour
 		if (flag)
 		{
 			// The price step of the next piece is taken from the count already placed plus one.
-			MarketItem rampingCost = MarketItemConfig.GetRampingCost(ec.entityId, num2 + 1);
+			DeltaConfig rampingCost = MarketItemConfig.GetRampingCost(ec.entityId, num2 + 1);
 			tagEnum = rampingCost.tag;
 		}
 		else
@@ -98,7 +97,7 @@ public class SelectedInfoWinController : MonoBehaviour
 			{
 				// Ramping sums each new piece's own step: with num3 13 and num4 2 it adds steps 12
 				// and 13.
-				MarketItem rampingCost2 = MarketItemConfig.GetRampingCost(ec.entityId, num3 - num4 + 1);
+				DeltaConfig rampingCost2 = MarketItemConfig.GetRampingCost(ec.entityId, num3 - num4 + 1);
 				num5 += rampingCost2.GetAmount();
 				num4--;
 			}

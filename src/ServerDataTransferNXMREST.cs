@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using UnityEngine;
-using OnlineSDK;
 using System.Collections.Generic;
 
 public class ServerDataTransferNXMREST

@@ -3,8 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using JsonFx.Json;
-using Ionic.Zlib;
-using BestHTTP;
 using Cyletix;
 using Cyletix.Chat;
 

@@ -16,12 +16,12 @@ public partial class ServerNXMREST
         ServerCallbacks callbacks = new ServerCallbacks
         {
             serverNotificationCallback = null,
-            dataReturnedCallback = data => DataTransferMgr.GetInstance().TryToStartAttack(data, OnComplete)
+            dataReturnedCallback = new TryToStartAttack_c__AnonStoreyF9 { OnComplete = OnComplete, parent = this }.OnResponse
         };
 
         // The local player is sent as the attacker, together with the target.
         PlayerID me = Main.GetInstance().player.id;
-        // The result is turned into the bool for OnComplete by DataTransferMgr, not here.
+        // The result is turned into the bool for OnComplete by the reply handler, not here.
         m_dataTransfer.TryToStartAttack(me, playerToAttack, callbacks);
     }
     
@@ -55,7 +55,7 @@ public partial class ServerNXMREST
         ServerCallbacks callbacks = new ServerCallbacks
         {
             serverNotificationCallback = null,
-            dataReturnedCallback = data => DataTransferMgr.GetInstance().UpdateClan(data, alliance, OnComplete)
+            dataReturnedCallback = new UpdateAlliance_c__AnonStorey10D { OnComplete = OnComplete, alliance = alliance, parent = this }.OnResponse
         };
 
         m_dataTransfer.UpdateAlliance(alliance, callbacks);
@@ -310,7 +310,7 @@ public partial class ServerNXMREST
             serverNotificationCallback = null,
             dataReturnedCallback = data =>
             {
-                DataTransferMgr.GetInstance().WorldWarDonateTroopCallback(data, OnComplete);
+                new WorldWarDonateTroop_c__AnonStorey128 { OnComplete = OnComplete, parent = this }.OnResponse(data);
             }
         };
 
@@ -352,7 +352,7 @@ public partial class ServerNXMREST
             serverNotificationCallback = null,
             dataReturnedCallback = data =>
             {
-                DataTransferMgr.GetInstance().WorldWarDoSwapCallback(data, OnComplete);
+                new WorldWarDoSwap_c__AnonStorey11F { OnComplete = OnComplete, parent = this }.OnResponse(data);
             }
         };
 
@@ -422,7 +422,7 @@ public partial class ServerNXMREST
             serverNotificationCallback = null,
             dataReturnedCallback = data =>
             {
-                DataTransferMgr.GetInstance().WorldWarReportAttackCallback(data, OnComplete);
+                new WorldWarReportAttack_c__AnonStorey120 { OnComplete = OnComplete, parent = this }.OnResponse(data);
             }
         };
 
@@ -441,7 +441,7 @@ public partial class ServerNXMREST
             serverNotificationCallback = null,
             dataReturnedCallback = data =>
             {
-                DataTransferMgr.GetInstance().WorldWarRequestAttackLockCallback(data, OnComplete);
+                new WorldWarRequestAttackLock_c__AnonStorey125 { OnComplete = OnComplete, playerID = playerID, parent = this }.OnResponse(data);
             }
         };
 
@@ -486,7 +486,7 @@ public partial class ServerNXMREST
 		ServerCallbacks callbacks = new ServerCallbacks
 		{
 			serverNotificationCallback = null, 
-			dataReturnedCallback = data => DataTransferMgr.GetInstance().WorldWarUpdateRequestMessageCallback(data, OnComplete)
+			dataReturnedCallback = new WorldWarUpdateRequestMessage_c__AnonStorey127 { OnComplete = OnComplete, parent = this }.OnResponse
 		};
 		m_dataTransfer.WorldWarUpdateRequestMessage(warID, territoryID, newMessage, Main.GetInstance().pm, callbacks);
 	}

@@ -211,7 +211,7 @@ public partial class ServerNXMREST
     /// </summary>
     private sealed class OnTimeout_c__AnonStoreyEA
     {
-        internal ServerNXMREST.TimeoutRequestModel trm;
+        internal TimeoutRequestModel trm;
 
         public OnTimeout_c__AnonStoreyEA()
         {

@@ -8,7 +8,6 @@ using System.Security.Cryptography;
 using System.Windows.Forms;
 using ServerTELRILIO;
 using UnityEngine;
-using SplunkTELRILIO;
 using SyncData;
 using Network;
 using Object = UnityEngine.Object;
@@ -56,7 +55,7 @@ public partial class ServerNXMREST
     callbacks.serverNotificationCallback = null;
     callbacks.dataReturnedCallback = delegate (ServerTransportData data)
     {
-      Scheduler.Instance.DispatchOnMainThread(() =>
+      MainThreadQueue.Enqueue(() =>
       {
         AllianceCallback(data, OnComplete);
       });
@@ -71,7 +70,7 @@ public partial class ServerNXMREST
     callbacks.serverNotificationCallback = null;
     callbacks.dataReturnedCallback = delegate (ServerTransportData data)
     {
-      Scheduler.Instance.DispatchOnMainThread(() =>
+      MainThreadQueue.Enqueue(() =>
       {
         AllianceCallback(data, OnComplete);
       });
@@ -279,7 +278,7 @@ public partial class ServerNXMREST
   {
     CTChat.BumpMessage(channelId, messageType, oldTime.ToString(), newTime.ToString(), maxCapaty, delegate (bool ret)
     {
-      Scheduler.Instance.DispatchOnMainThread(() =>
+      MainThreadQueue.Enqueue(() =>
       {
         OnComplete(ret);
       });
@@ -318,7 +317,7 @@ public partial class ServerNXMREST
     callbacks.serverNotificationCallback = null;
     callbacks.dataReturnedCallback = delegate (ServerTransportData data)
     {
-      Scheduler.Instance.DispatchOnMainThread(() =>
+      MainThreadQueue.Enqueue(() =>
       {
         CallbackJsonCheck(data, OnComplete);
       });
@@ -359,7 +358,7 @@ public partial class ServerNXMREST
     var callbacks = new ServerCallbacks();
     callbacks.dataReturnedCallback = delegate (ServerTransportData data)
     {
-      Scheduler.Instance.DispatchOnMainThread(() =>
+      MainThreadQueue.Enqueue(() =>
       {
         CallbackBetaKeyCheck(data, OnComplete);
       });
@@ -818,7 +817,7 @@ public partial class ServerNXMREST
     callbacks.serverNotificationCallback = null;
     callbacks.dataReturnedCallback = delegate (ServerTransportData data)
     {
-      Scheduler.Instance.DispatchOnMainThread(() =>
+      MainThreadQueue.Enqueue(() =>
       {
         AllianceCallback(data, OnComplete);
       });

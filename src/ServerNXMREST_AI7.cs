@@ -3,7 +3,6 @@ using System;
 using System.Runtime.CompilerServices;
 using JsonFx.Json;
 using Cyletix.NTS.Event;
-using Ionic.Zlib;
 
 public partial class ServerNXMREST : MonoBehaviour
 {

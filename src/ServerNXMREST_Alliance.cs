@@ -4,6 +4,10 @@ using System.Collections;
 
 public partial class ServerNXMREST
 {
+	private static XLua.__Gen_Hotfix_Delegate0 azz, ban, bay, bbi, bbj, bbk, bbl, bbm, bbn, bbo, bbp, bbq, bbr, bbs, bbt;
+	private static XLua.__Gen_Hotfix_Delegate17 baa, baq, baw, bax, baz, bbb;
+	private static XLua.__Gen_Hotfix_Delegate18 bab, bac, bad, bae, baf, bah, bai, baj, bak, bal, bam, bao, bap, bar, bas, bat, bau, bav, bba, bbc, bbd, bbe, bbf, bbg, bbh, bbu, bbv, bbw;
+
 	/// <summary>
 	/// Each handler here checks its hook field first. A non-null hook replaces the built-in
 	/// behaviour entirely, and the default branch never runs alongside it.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Facebook;
 using JsonFx.Json;
 
 public static class SocialNetworkExtensions

@@ -4,7 +4,7 @@ using SelriRex;
 using LitJson;
 using System.Collections.Generic;
 using LTConst.MessageID;
-using LTGame;
+using AlnoLor;
 
 /// <summary>
 /// Singleton that keeps one socket link alive with heartbeats and tracks connect and login progress

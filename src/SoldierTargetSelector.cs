@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using TagEnum = GlobalEnums.TagEnum;
 ///<summary> This class belongs to a single troop and searches a flood of the terrain from the troops position to find a target to attack. </summary>
 public class SoldierTargetSelector
 {
@@ -113,9 +112,9 @@ public class SoldierTargetSelector
             // The first node is the start tile, so a wall the troop is standing on is never
             // treated as a blocker. The second lookup guards the [0] index below, because the wall
             // flag comes from the grid code and may not have a live entity behind it.
-            if (node.wall && nodes.IndexOf(node) != 0 && m_world.GetBuildsOfType(node.worldX, node.worldY, GlobalEnums.TagEnum.wall).Count > 0)
+            if (node.wall && nodes.IndexOf(node) != 0 && m_world.GetBuildsOfType(node.worldX, node.worldY, TagEnum.wall).Count > 0)
             {
-                EntityController wall = m_world.GetBuildsOfType(node.worldX, node.worldY, GlobalEnums.TagEnum.wall)[0];
+                EntityController wall = m_world.GetBuildsOfType(node.worldX, node.worldY, TagEnum.wall)[0];
                 if (!wall.IsDead())
                 {
                     if (!m_possibleNextTarget.IsWall())
@@ -229,7 +228,7 @@ public class SoldierTargetSelector
                 if(m_possibleNextTarget==null || !m_possibleNextTarget.Moves() || !isLastNode)
                 {
                     // if this wall is on top of the next target... just attack it
-                    EntityController wall = m_world.GetBuildsOfType(node.worldX, node.worldY, GlobalEnums.TagEnum.wall)[0];
+                    EntityController wall = m_world.GetBuildsOfType(node.worldX, node.worldY, TagEnum.wall)[0];
                     if(!wall.IsDead())
                     {
                         if(m_possibleNextTarget!=null && !m_possibleNextTarget.IsWall())
@@ -397,7 +396,7 @@ public class SoldierTargetSelector
             m_searcher.Search((int)m_startWorldPosition.x, (int)m_startWorldPosition.y,
                 node.worldX, node.worldY, EvaluateIfWallOnPath_Default, true);
         }
-        else if(m_forceTarget && m_possibleNextTarget.Moves() || m_possibleNextTarget.entityId == GlobalEnums.TagEnum.caravan_loot)
+        else if(m_forceTarget && m_possibleNextTarget.Moves() || m_possibleNextTarget.entityId == TagEnum.caravan_loot)
         {
             if((int)m_targetWorldPosition.x == node.worldX && (int)m_targetWorldPosition.y == node.worldY)
             {
@@ -695,7 +694,7 @@ public class SoldierTargetSelector
         }
     }
 
-    private int GetWallOrGateCost(FloodNode node, GlobalEnums.TagEnum type)
+    private int GetWallOrGateCost(FloodNode node, TagEnum type)
     {
         if(__Hitfix0_GetWallOrGateCost!=null)
         {
@@ -796,7 +795,7 @@ public class SoldierTargetSelector
             }
 
             if (node.gate)
-                gates.Add(Main.GetInstance().GetWorld().GetBuildsOfType(node.worldX, node.worldY, GlobalEnums.TagEnum.gate_base)[0]);
+                gates.Add(Main.GetInstance().GetWorld().GetBuildsOfType(node.worldX, node.worldY, TagEnum.gate_base)[0]);
 
             // Wall tiles are left out of the walk positions, so the path stops in front of a wall
             // instead of on it. Gate tiles are also added to the gates list.
@@ -871,7 +870,7 @@ public class SoldierTargetSelector
         // Units whose preferred target is defender skip preferred picking and go straight to
         // Util.PickTarget. If no target is found at all, OnComplete is never called and
         // m_isSearching stays unchanged.
-        if (ec.GetPreferredTarget() != GlobalEnums.TagEnum.defender)
+        if (ec.GetPreferredTarget() != TagEnum.defender)
         {
             target = Util.PickPreferredTarget(ec);
         }
@@ -880,7 +879,7 @@ public class SoldierTargetSelector
         {
             // The ram strategy is used only until the ram has used its skill; after that it
             // behaves like any other troop. A fallback target always uses the default strategy.
-            if (ec.entityId == GlobalEnums.TagEnum.batteringram && !ec.HasUsedBatteringRamSkill())
+            if (ec.entityId == TagEnum.batteringram && !ec.HasUsedBatteringRamSkill())
             {
                 UseBatteringRamStrategy();
             }   

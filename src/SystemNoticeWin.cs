@@ -1,5 +1,4 @@
 using UnityEngine;
-using fastJSON;
 using System.Collections.Generic;
 using System;
 

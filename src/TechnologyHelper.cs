@@ -187,7 +187,7 @@ public class TechnologyHelper
         }
         else if ( progressType == ProgressType.Upgrade )
         {
-            EquipmentSystem.Equipment equipment = EquipmentSystem.EquipmentManger.GetInstance.GetEquipmentUpgraing();
+            Equipment equipment = EquipmentSystem.EquipmentManger.GetInstance.GetEquipmentUpgraing();
             if ( equipment != null )
             {
                 Main.GetInstance().citizenManager.StartCitizenJob( equipment.BuildCostAmount() );
@@ -223,7 +223,7 @@ public class TechnologyHelper
             // For upgrades the key is an equipment defineID stored as a number in text, not a tag
             // name.
             int id = Convert.ToInt32( m_itemBeingResearched );
-            EquipmentSystem.Equipment equipment = EquipmentSystem.EquipmentManger.GetInstance.EquipmentsList.Find( x => x.defineID == id );
+            Equipment equipment = EquipmentSystem.EquipmentManger.GetInstance.EquipmentsList.Find( x => x.defineID == id );
             equipment.ShowInforWin();
             GlobalMessage.Add( string.Format( Main.GetInstance().miscMessagesMgr.GetWithLoc( "equipment_levelup" ) , equipment.GetName() , equipment.level ) );
         }
@@ -274,7 +274,7 @@ public class TechnologyHelper
         else if ( progressType == ProgressType.Upgrade )
         {
             int id = Convert.ToInt32( m_itemBeingResearched );
-            EquipmentSystem.Equipment equipment = EquipmentSystem.EquipmentManger.GetInstance.EquipmentsList.Find( x => x.defineID == id );
+            Equipment equipment = EquipmentSystem.EquipmentManger.GetInstance.EquipmentsList.Find( x => x.defineID == id );
             image = equipment.IconName();
         }
         return image;
@@ -309,7 +309,7 @@ public class TechnologyHelper
             // Guards negative ids only; a non-numeric key throws in Convert.ToInt32.
             if ( id < 0 )
                 return;
-            EquipmentSystem.Equipment equipment = EquipmentSystem.EquipmentManger.GetInstance.EquipmentsList.Find( x => x.defineID == id );
+            Equipment equipment = EquipmentSystem.EquipmentManger.GetInstance.EquipmentsList.Find( x => x.defineID == id );
             EquipmentSystem.EquipmentManger.GetInstance.UpdateEquipment( equipment );
         }
     }
@@ -347,7 +347,7 @@ public class TechnologyHelper
             if ( id < 0 )
                 return 0;
 
-            EquipmentSystem.Equipment equipment = EquipmentSystem.EquipmentManger.GetInstance.EquipmentsList.Find( x => x.defineID == id );
+            Equipment equipment = EquipmentSystem.EquipmentManger.GetInstance.EquipmentsList.Find( x => x.defineID == id );
             time = equipment.GetTime();
         }
         return time;
@@ -384,7 +384,7 @@ public class TechnologyHelper
             if ( id < 0 )
                 return 0;
 
-            EquipmentSystem.Equipment equipment = EquipmentSystem.EquipmentManger.GetInstance.EquipmentsList.Find( x => x.defineID == id );
+            Equipment equipment = EquipmentSystem.EquipmentManger.GetInstance.EquipmentsList.Find( x => x.defineID == id );
             timeLeft = EquipmentSystem.EquipmentManger.GetInstance.GetResearchTimeLeft( equipment );
         }
 
@@ -419,7 +419,7 @@ public class TechnologyHelper
             int id = Convert.ToInt32( m_itemBeingResearched );
             if ( id < 0 )
                 return;
-            EquipmentSystem.Equipment equipment = EquipmentSystem.EquipmentManger.GetInstance.EquipmentsList.Find( x => x.defineID == id );
+            Equipment equipment = EquipmentSystem.EquipmentManger.GetInstance.EquipmentsList.Find( x => x.defineID == id );
             equipment.researchStartTime = m_researchStartTime;
         }
     }
@@ -455,7 +455,7 @@ public class TechnologyHelper
     /// 装备升级
     /// </summary>
     /// <param name="config"></param>
-    private void UpdateData( EquipmentSystem.Equipment config )
+    private void UpdateData( Equipment config )
     {
         m_itemBeingResearched = config.defineID.ToString();
         m_researchStartTime = config.researchStartTime;

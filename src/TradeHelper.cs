@@ -1,6 +1,5 @@
 using Assets.Gameplay.EntityOperationals;
 using BgAnalysis;
-using Analytics;
 using PA.Quests.Marketplace;
 using System;
 using System.Collections;

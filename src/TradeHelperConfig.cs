@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Pathfinding.Serialization.JsonFx;
 
 
 public class TradeHelperConfig

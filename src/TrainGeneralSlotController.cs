@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Analytics;
 using BgAnalysis;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using System;
-using Pathfinding;
 using UnityEngine;
 public class TroopAI {
 	static XLua.__Gen_Hotfix_Delegate0 _c__Hitfix0_ctor = null;

@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 using UnityEngine;
 using ILuaExtension.Editor;
-using Pathfinding;
 using XLua;
-using XLua.CSObject;
 
 /// <summary>
 /// Pairs one capping stat with the troop types it limits; troopTypes may be null or empty when no

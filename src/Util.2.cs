@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using Pathfinding.JsonFx;
 using Debug = UnityEngine.Debug;
 using Object = UnityEngine.Object;
 using System.Xml.Linq;

@@ -4,8 +4,7 @@ using System.Text;
 using UnityEngine;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
-using Pathfinding.Serialization.JsonFx;
-using Pathfinding;
+using JsonFx.Json;
 
 public static partial class Util
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Random = System.Random;
 using UnityEngine;
 using System.Linq;
-using Pathfinding.Util;
 using XLua;
 
 

@@ -1,4 +1,3 @@
-using ObjectExtensions;
 using Confirmation;
 
 using FacebookColaboration;

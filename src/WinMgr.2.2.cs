@@ -1,6 +1,4 @@
 using UnityEngine;
-using Ionic.Zlib;
-using ArabicSupport;
 
 #region ActivityMon
 public partial class WinMgr

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 using System.Linq;
 
 public partial class WinMgr : MonoBehaviour
@@ -64,7 +63,7 @@ public partial class WinMgr : MonoBehaviour
         {
             // The final true makes the callback one-shot, so it is removed after the chest
             // animation finishes once. It is not added again on later plays.
-            EventDelegate.Add(activeAnim.onFinished, new EventDelegate.Callback(this.fcb), true);
+            EventDelegate.Add(activeAnim.onFinished, new EventDelegate.Callback(this.OnTradeEncounterComplete), true);
         }
         else
         {

@@ -3,11 +3,85 @@
 /// </summary>
 using System.Security.Cryptography;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UI;
 
 public partial class WinMgr : MonoBehaviour
 {	
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideEventWin;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideFTUEDropTroops;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideFTUEDropTroopsOnePoint;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideFTUEDeployHeroWin;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideHudWin;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideInfoWin;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideInfoWinTradeItem;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideLAYPWin;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideLeaderboard;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideLeagueBonusWin;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideLibraryWin;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideLinkDeviceWin;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideMarket;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideMarketAndCancelPurchases;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideMercWin;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideNationInfoWin;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideNationSelect;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HidePickNameWin;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HidePlayerInfoWin;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HidePopups;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HidePopupWins;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideProfileWin;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HidePurchaseCrowns;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HidePurchaseResources;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideQuestWin;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideReplayHud;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideReplayResultWin;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideResearchComplete;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideResearchTroopsWin;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideRetrainArmyWin;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideSavingAnimation;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideWifiAnimation;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideSettingsWin;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideSpecialDeal;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideTalkingHeadsWins;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideTradeWin;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideTradeWinInfoBoxes;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideTrainGeneral;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideTrainingCurrentFood;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideTrainingCurrentOil;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideTrainNavWin;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideTrainSpells;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideTrainTroops;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideUnitTestWin;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideUpgradeWin;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideUseWin;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideVaultWin;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideWonderReplaceWin;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideWorldWar;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideWorldWarChooseParticipants;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideWorldWarDonateTroopsWin;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideWorldWarHud;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideWorldWarInfo;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideWorldWarPlans;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideWorldWarPostScreen;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideWorldWarReport;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_HideWorldWarWins;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_IncrementUnseenClanMessageCount;
+	private static XLua.__Gen_Hotfix_Delegate0 __Hitfix0_Init;
+	private static XLua.__Gen_Hotfix_Delegate41 __Hitfix0_IsAFKWinActive;
+	private static XLua.__Gen_Hotfix_Delegate41 __Hitfix0_IsAttackHistoryWinInit;
+	private static XLua.__Gen_Hotfix_Delegate41 __Hitfix0_IsBattlePrepWinActive;
+	private static XLua.__Gen_Hotfix_Delegate41 __Hitfix0_IsChatOpen;
+	private static XLua.__Gen_Hotfix_Delegate41 __Hitfix0_IsMarketOpen;
+	private static XLua.__Gen_Hotfix_Delegate41 __Hitfix0_IsActivityOpen;
+	private static XLua.__Gen_Hotfix_Delegate41 __Hitfix0_IsBlackMarketOpen;
+	private static XLua.__Gen_Hotfix_Delegate41 __Hitfix0_IsEventWinReady;
+	private static XLua.__Gen_Hotfix_Delegate41 __Hitfix0_IsInWorldWar;
+	private static XLua.__Gen_Hotfix_Delegate41 __Hitfix0_IsLoadingGlobeWinActive;
+	private static XLua.__Gen_Hotfix_Delegate41 __Hitfix0_IsLoadingWinActive;
+	private static XLua.__Gen_Hotfix_Delegate41 __Hitfix0_IsNationSelectActive;
+	private static XLua.__Gen_Hotfix_Delegate41 __Hitfix0_IsPopupUp;
+	private static XLua.__Gen_Hotfix_Delegate41 __Hitfix0_IsRetrainArmyWinActive;
+	private static XLua.__Gen_Hotfix_Delegate41 __Hitfix0_IsTrainNavWinActive;
+	private static XLua.__Gen_Hotfix_Delegate41 __Hitfix0_IsUpgradeActive;
 	/// <summary>
 	/// Every public method here first checks its __Hitfix0_ delegate; when one is assigned, it
 	/// replaces the whole body, including return values for the Is* queries, and the code below

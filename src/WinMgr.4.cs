@@ -86,13 +86,12 @@ public partial class WinMgr : UnityEngine.MonoBehaviour {
     }
     public void OnChatChatClosedExternally() {
         isChatShown = false;
-        // Closing is unlocked again only after one second, so the window cannot be re-closed while
-        // it is still settling.
-        Util.WaitSeconds(1f, UnlockChatWindowClosing);
+        // The window is hidden one second later, unless it has been shown again by then.
+        Util.WaitSeconds(1f, DespawnChatWin_Map);
     }
     public void OnFriendChatClosedExternally() {
         isFriendChatShown = false;
-        Util.WaitSeconds(1f, UnlockFriendChatWindowClosing);
+        Util.WaitSeconds(1f, DespawnFriendChatWin_Map);
     }
     public void OnHomeTap() {
         // The null check is on the backing field, so tapping home never creates the quest or
@@ -187,8 +186,8 @@ public partial class WinMgr : UnityEngine.MonoBehaviour {
             }
         }
         // Exists followed by Find with the same predicate, so Find cannot return null here.
-        if (Main.gameConfig.activityConfig.Exists((ActivityConfig cfg) => cfg.id == GlobalVars.activityId)) {
-            ActivityConfig activityConfig = Main.gameConfig.activityConfig.Find((ActivityConfig cfg) => cfg.id == GlobalVars.activityId);
+        if (Main.gameConfig.activityConfig.Exists(IsCurrentActivity)) {
+            ActivityConfig activityConfig = Main.gameConfig.activityConfig.Find(IsCurrentActivity);
             if (activityConfig.State()) {
                 GetInstance().ShowActivityWin(Main.gameConfig.activityConfig, GlobalVars.activityId);
             }
@@ -349,8 +348,8 @@ public partial class WinMgr : UnityEngine.MonoBehaviour {
         // Same rule as above, but the loaded check is on m_loadingWin. The quest window UI is
         // refreshed on every call that gets through.
         if ((UnityEngine.Object)m_loadingWin != (UnityEngine.Object)null || active) {
-            loadingWin.ShowBackgroundContent(show: true);
-            loadingWin.ShowProgBar();
+            loadingWin.ShowBackgroundContent(true);
+            loadingWin.ShowProgBar(true);
             ((UnityEngine.Component)loadingWin).gameObject.SetActive(active);
             GetInstance().questWin.UpdateUI();
         }
@@ -360,7 +359,7 @@ public partial class WinMgr : UnityEngine.MonoBehaviour {
         // globe window has been loaded.
         if ((UnityEngine.Object)m_loadingGlobeWin != (UnityEngine.Object)null || active) {
             ((UnityEngine.Component)loadingWin).gameObject.SetActive(active);
-            loadingWin.ShowBackgroundContent(show: false);
+            loadingWin.ShowBackgroundContent(false);
         }
     }
     public void SetLowerHUDActive(bool onoff) {
@@ -381,9 +380,9 @@ public partial class WinMgr : UnityEngine.MonoBehaviour {
     public void ShowAccountSyncWin() {
         SetActiveAnimated(((UnityEngine.Component)accountSyncWin).gameObject, active: true);
     }
-    public void ShowAFKPopup(string title, System.Action<string> okCallback) {
+    public void ShowAFKPopup(string title, string body, System.Action<string> okCallback) {
         Main.GetInstance().inputHandler.OnOpenWindow();
-        afkWin.PopupInput(title, string.Empty, okCallback, Main.GetInstance().miscMessagesMgr.GetWithLoc("popup_ok"), null, string.Empty, true);
+        afkWin.PopupInput(title, body, okCallback, Main.GetInstance().miscMessagesMgr.GetWithLoc("popup_ok"), null, string.Empty, true);
     }
     public void ShowAllianceButton() {
     }
@@ -398,7 +397,7 @@ public partial class WinMgr : UnityEngine.MonoBehaviour {
             SetActiveAnimated(((UnityEngine.Component)AllianceWin).gameObject, active: true);
             // The main camera stops rendering while the alliance window covers the screen; whoever
             // closes it must turn rendering back on.
-            Main.GetInstance().SetMainCameraRender(render: false);
+            Main.GetInstance().SetMainCameraRender(false);
         }
     }
     public void ShowAllianceManagerWin(int clanId) {
@@ -410,7 +409,7 @@ public partial class WinMgr : UnityEngine.MonoBehaviour {
         infoWin.SetArmyMarker(markerType);
     }
     public void ShowBanPopup(string title, string body, System.Action okCallback, string okLabel, System.Action closeCallback = null) {
-        banWin.Popup(title, body, okCallback, okLabel, closeCallback);
+        banWin.Popup(title, body, okCallback, okLabel, closeCallback, string.Empty);
     }
     public void ShowBattlePrepWin(WorldWarDotController selectedDotController) {
         SetActiveAnimated(((UnityEngine.Component)battlePrep).gameObject, active: true);
@@ -499,6 +498,6 @@ public partial class WinMgr : UnityEngine.MonoBehaviour {
         comingSoonAgeWin.Show(age);
     }
     public void ShowConfirmPopup(string title, string body, System.Action okCallback, string okLabel, System.Action closeCallback = null) {
-        confirmWin.Popup(title, body, okCallback, okLabel, closeCallback);
+        confirmWin.Popup(title, body, okCallback, okLabel, closeCallback, string.Empty);
     }
 }

@@ -2,14 +2,13 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using EquipmentSystem;
-using Util = Blaze.Util;
 
 
 public partial class WinMgr : MonoBehaviour
 {
 	public void ShowConfirmPopupWithUpdate(string title, Action<PopupWinController> onUpdate, Action okCallback, string okLabel, Action closeCallback = null)
 	{
-		confirmWin.Popup(title, onUpdate, okCallback, okLabel, closeCallback);
+		confirmWin.Popup(title, onUpdate, okCallback, okLabel, closeCallback, string.Empty);
 	}  
    
    public void ShowCreditsWin()
@@ -42,7 +41,7 @@ public partial class WinMgr : MonoBehaviour
     public void ShowSystemNoticelWin (List<SystemNoticeMsg> list)
     {
         CloseUIs();
-        SystemNotice.GetComponent<SystemNoticeWin>().Init(list,fcl);
+        SystemNotice.GetComponent<SystemNoticeWin>().Init(list,ShowSystemNotice);
     }
     public void ShowActivityWin(List<ActivityConfig> list,int specialDealID)
     {
@@ -52,7 +51,7 @@ public partial class WinMgr : MonoBehaviour
         {
             return;
         }
-       activityWin.GetComponent<ActivityWinController>().Init(list,specialDealID,fcm);
+       activityWin.GetComponent<ActivityWinController>().Init(list,specialDealID,ShowActivityWin);
        isActivityShow = true;
     }
     public void ShowBlackMarketWin(List<BlackMarketConfig> list)
@@ -62,7 +61,7 @@ public partial class WinMgr : MonoBehaviour
        {
            return;
        }
-       balckMarketWin.GetComponent<BlackMarketWinController>().Init(list,fcn);
+       balckMarketWin.GetComponent<BlackMarketWinController>().Init(list,ShowBalckMarketWin);
        isBlackMarketShow = true;
     } 
     public void ShowEqumentWin(EquipmentSystem.TabType type, Equipment cf = null, Action callBack=null)
@@ -155,10 +154,10 @@ public partial class WinMgr : MonoBehaviour
     }
     public void ShowFTUEDeployHeroWin()
     {
-        // The share button appears only after the open animation completes, at a fixed position.
+        // The deploy hint starts only after the open animation completes.
         SetActiveAnimated(ftueDeployHeroWin, true, () =>
         {
-            ShowGenericShareButton(new Vector3(123f, 77f, 0f));
+            ShowFTUEDeployWin();
         });
     }
     public void ShowGenericPopup(string title, string body, Action confirmCallback, string confirmLabel, Action cancelCallback, string cancelLabel)
@@ -205,7 +204,7 @@ public partial class WinMgr : MonoBehaviour
     {
         string okLabel = Main.GetInstance().miscMessagesMgr.GetWithLoc("popup_send");
         string cancelLabel = Main.GetInstance().miscMessagesMgr.GetWithLoc("popup_cancel");
-        inputWin.PopupInput(title, body, okCallback, okLabel, cancelCallback, cancelLabel);
+        inputWin.PopupInput(title, body, okCallback, okLabel, cancelCallback, cancelLabel, false);
     }
     public void ShowInventoryButton()
     {
@@ -458,7 +457,7 @@ public partial class WinMgr : MonoBehaviour
     }
     public void ShowNativePopup(string title, string body, Action okCallback, string okLabel, Action closeCallback = null)
     {
-        nativeWin.Popup(title, body, okCallback, okLabel, closeCallback);
+        nativeWin.Popup(title, body, okCallback, okLabel, closeCallback, string.Empty);
     }
     public void ShowOkCancelPopup(string title, string body, Action okCallback, Action cancelCallback = null)
     {
@@ -468,7 +467,7 @@ public partial class WinMgr : MonoBehaviour
     }
     public void ShowOkClosePopup(string title, string body, Action okCallback, string okLabel, Action closeCallback = null)
     {
-        okCloseWin.Popup(title, body, okCallback, okLabel, closeCallback);
+        okCloseWin.Popup(title, body, okCallback, okLabel, closeCallback, string.Empty);
     }
     public void ShowOkClosePopupWithUpdate(string title, Action<PopupWinController> onUpdate, Action okCallback, string okLabel, Action closeCallback = null)
     {

@@ -90,19 +90,19 @@ public partial class WinMgr: MonoBehaviour
 				TextMeshProGUI resourceText = null;
 				if(resourceKey == TagEnum.GOLD)
 				{
-					resourceText = Main.GetInstance().UIRoot.GetComponent<HudWinController>().goldText;
+					resourceText = Main.GetInstance().uiRoot.GetComponent<HudWinController>().goldText;
 				}
 				else if(resourceKey == TagEnum.WOOD)
 				{
-				    resourceText = Main.GetInstance().UIRoot.GetComponent<HudWinController>().woodText;
+				    resourceText = Main.GetInstance().uiRoot.GetComponent<HudWinController>().woodText;
 				}
 				else if(resourceKey == TagEnum.FOOD)
 				{
-				    resourceText = Main.GetInstance().UIRoot.GetComponent<HudWinController>().foodText;
+				    resourceText = Main.GetInstance().uiRoot.GetComponent<HudWinController>().foodText;
 				}
 				else if(resourceKey == TagEnum.OIL)
 				{
-					resourceText = Main.GetInstance().UIRoot.GetComponent<HudWinController>().oilText;
+					resourceText = Main.GetInstance().uiRoot.GetComponent<HudWinController>().oilText;
 				}
 				else
 					Debug.LogError( "Wrong resource type");

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Ionic.Zlib;
-using ArabicSupport;
 
 public partial class WinMgr
 {		
@@ -257,21 +255,21 @@ public partial class WinMgr
 			bagWin.GetComponent<CellsControl>().ClickTagPage(BagTag.all);
 			var itemList = new List<ItemBase>();
 			itemList.AddRange(KnapsackAPI.Instance.GetBagGoods(TagEnum.bagMaterial));
-			// A tab's dot shows when any of its goods has hasNewMark equal to 1; an empty tab has
+			// A tab's dot shows when any of its goods has notifyState equal to 1; an empty tab has
 			// no dot.
-			bagWin.GetComponent<CellsControl>().materialsNotifSprite.SetActive(itemList.Exists(p => p.hasNewMark==1));
+			bagWin.GetComponent<CellsControl>().materialsNotifSprite.SetActive(itemList.Exists(p => p.notifyState==1));
 			
 			itemList.Clear();
 			itemList.AddRange(KnapsackAPI.Instance.GetBagGoods(TagEnum.bagEquip));
-			bagWin.GetComponent<CellsControl>().equipNotifSprite.SetActive(itemList.Exists(p => p.hasNewMark==1));
+			bagWin.GetComponent<CellsControl>().equipNotifSprite.SetActive(itemList.Exists(p => p.notifyState==1));
 			
 			itemList.Clear();
 			itemList.AddRange(KnapsackAPI.Instance.GetBagGoods(TagEnum.bagGift));
-			bagWin.GetComponent<CellsControl>().giftNotifSprite.SetActive(itemList.Exists(p => p.hasNewMark==1));
+			bagWin.GetComponent<CellsControl>().giftNotifSprite.SetActive(itemList.Exists(p => p.notifyState==1));
 			
 			itemList.Clear();
 			itemList.AddRange(KnapsackAPI.Instance.GetBagGoods(TagEnum.bagCultural));
-			bagWin.GetComponent<CellsControl>().cultureNotifSprite.SetActive(itemList.Exists(p => p.hasNewMark==1));
+			bagWin.GetComponent<CellsControl>().cultureNotifSprite.SetActive(itemList.Exists(p => p.notifyState==1));
 			
 			itemList.Clear();
 			// Bag refreshes from elsewhere go through this static hook to the current bag's update

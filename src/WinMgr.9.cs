@@ -645,7 +645,7 @@ public partial class WinMgr : MonoBehaviour {
     private void StartChatWinDespawnTimer()
     {
         // The chat-window despawn callback runs after half a second.
-        Util.WaitSeconds(0.5f, OnChatWinDespawnTimer);
+        Util.WaitSeconds(0.5f, DespawnChatWin);
     }
 
 	/// <summary>

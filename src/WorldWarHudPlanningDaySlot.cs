@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using UGUI = UnityEngine.UI;
 /// <summary>
 /// One row in the planning-day member list, filled once per member by Init.
 /// </summary>

@@ -21,7 +21,7 @@ public class WorldWarPlanSlotController : MonoBehaviour
     public UISlider progressSlider;
     public GameObject buyPanel;
 
-    private Tag.TagEnum m_id;
+    private TagEnum m_id;
     private WorldWarPlanMgr m_worldWarPlanMgr;
     private WorldWarPlanConfig m_config;
     private bool m_isFlipped = false;
@@ -37,7 +37,7 @@ public class WorldWarPlanSlotController : MonoBehaviour
             if (result)
             {
                 PlayerModel pm = Main.GetInstance().pm;
-                Tag.TagEnum costResourceKey = m_worldWarPlanMgr.GetBondCostKey(m_id);
+                TagEnum costResourceKey = m_worldWarPlanMgr.GetBondCostKey(m_id);
 
                 // Balances are read before the subtraction below, so analytics records the
                 // pre-donation amount.
@@ -88,7 +88,7 @@ public class WorldWarPlanSlotController : MonoBehaviour
         return 0;
     }
 
-    public void Init(Tag.TagEnum id, WorldWarPlanMgr planMgr)
+    public void Init(TagEnum id, WorldWarPlanMgr planMgr)
     {
         Util.Parent(infoSlot, gameObject);
         NGUITools.SetActive(infoSlot, false);

@@ -50,7 +50,7 @@ public class WorldWarPlansWinController : MonoBehaviour
         // management; an unbuilt one closes these windows and pans the camera to the gate site.
         UIEventListener.Get(alliancesButton).onClick += (go) =>
         {
-            EntityController gate = Main.GetInstance().tagQuery.GetOne(Tag.TagEnum.alliance_gate);
+            EntityController gate = Main.GetInstance().tagQuery.GetOne(TagEnum.alliance_gate);
             if (gate != null)
             {
                 if (gate.IsConstructed())
@@ -116,7 +116,7 @@ public class WorldWarPlansWinController : MonoBehaviour
         {
             notInAlliancePanel.SetActive(true);
             // When no gate exists, the labels keep whatever text they had before.
-            EntityController gate = Main.GetInstance().tagQuery.GetOne(Tag.TagEnum.alliance_gate);
+            EntityController gate = Main.GetInstance().tagQuery.GetOne(TagEnum.alliance_gate);
             if (gate != null)
             {
                 if (gate.IsConstructed())
@@ -137,9 +137,9 @@ public class WorldWarPlansWinController : MonoBehaviour
     public void UpdateResources()
     {
         PlayerModel pm = Main.GetInstance().pm;
-        goldLabel.text = NumericFormatter.ToDelimitedString(pm.GetTotalStat(Tag.TagEnum.GOLD));
-        foodLabel.text = NumericFormatter.ToDelimitedString(pm.GetTotalStat(Tag.TagEnum.FOOD));
-        oilLabel.text = NumericFormatter.ToDelimitedString(pm.GetTotalStat(Tag.TagEnum.OIL));
+        goldLabel.text = NumericFormatter.ToDelimitedString(pm.GetTotalStat(TagEnum.GOLD));
+        foodLabel.text = NumericFormatter.ToDelimitedString(pm.GetTotalStat(TagEnum.FOOD));
+        oilLabel.text = NumericFormatter.ToDelimitedString(pm.GetTotalStat(TagEnum.OIL));
         if (!Util.ShouldShowOil())
         {
             // Swaps the gem icon's anchor only on a visibility change, so it sits after food when
@@ -161,10 +161,10 @@ public class WorldWarPlansWinController : MonoBehaviour
                 }
                 // Repeats the oil label update so the value is current right after the container
                 // is re-enabled.
-                oilLabel.text = NumericFormatter.ToDelimitedString(pm.GetTotalStat(Tag.TagEnum.OIL));
+                oilLabel.text = NumericFormatter.ToDelimitedString(pm.GetTotalStat(TagEnum.OIL));
             }
         }
-        gemLabel.text = NumericFormatter.ToDelimitedString(pm.GetTotalStat(Tag.TagEnum.GEMS));
+        gemLabel.text = NumericFormatter.ToDelimitedString(pm.GetTotalStat(TagEnum.GEMS));
     }
 
     public void UpdateSlots()

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Pathfinding.Serialization.JsonFx;
 
 [Serializable]
 public class deployIconSlot : MonoBehaviour

@@ -7,7 +7,6 @@ using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.Cryptography;
 using System.Text;
-using Pathfinding.Serialization.JsonFx;
 
 public partial class Main : MonoBehaviour
 {
@@ -321,7 +320,7 @@ public partial class Main : MonoBehaviour
 
         while (m_restartFlag == false)
         {
-            SplunkEventMgr.Instance.FlushBatchEvents();
+            DBG.ProcessSplunkBatch(false);
 
             yield return new WaitForSeconds(5);
         }
@@ -333,7 +332,7 @@ public partial class Main : MonoBehaviour
         // Submission is started every frame until restart.
         while (m_restartFlag == false)
         {
-            ResourceAnalysis.instance.StartSubmission();
+            BgAnalysis.BackgroundAnalysis.ProcessUpdatePlayerResourcesQueue();
             yield return null;
         }
     }
@@ -954,7 +953,7 @@ public partial class Main : MonoBehaviour
 		ResetWorld();
 		LoadAttackAndDefenseHistory(delegate()
 		                            {
-			DelayedFastUpdateBaseClutter();
+			DoDelayedGridUpdates();
 		});
 
 		GlobalVars.useWorldWarLayout = false;
@@ -985,7 +984,7 @@ public partial class Main : MonoBehaviour
 				}
 				//call back to go hoem from battle always do _FtueWent_Home, which will set up if didwin and tell callback to server done, 
 				// which will move player to the next step 
-				TriggerGoBackHomeFromBattle();
+				FTUEOnGoHome();
 				
 			});
 		}

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Pathfinding.Serialization.JsonFx;
 using System.IO;
 using System;
 using System.Linq;
@@ -208,7 +207,7 @@ public partial class Main : MonoBehaviour
 		WinMgr.GetInstance().ShowFakeLoadingBar(120f, 
 			() => 
 			{
-				SoftReset();
+				GetInstance().SoftReset();
 			});
 		WinMgr.GetInstance().loadingWin.SetTooltip(GetInstance().miscMessagesMgr.GetWithLoc("error_retrying_server"));
 	}
@@ -603,7 +602,7 @@ public partial class Main : MonoBehaviour
 		PackageConfig.instance.gameChannel = SingletonMono<SDK>.Instance.getChannelID();
 		
 		PrintProfiler.BeginSample("PreLoad");
-		Util.HasInternetConnection(PreLoadCheckConnection, false);
+		Util.HasInternetConnection(PreLoad, false);
 	}
 
 	//首次预加载成功流程

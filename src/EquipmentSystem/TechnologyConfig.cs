@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using EquipmentSystem;
 using System.Linq;
 using System;
-using UnityEngine.UI;
 using BgAnalysis;
 
 namespace EquipmentSystem

@@ -1,5 +1,4 @@
 using System.Runtime.Remoting;
-using BestHTTP.JSON;
 using UnityEngine;
 using XLua;
 

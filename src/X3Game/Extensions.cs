@@ -6,8 +6,6 @@ using System.Xml;
 using System.Collections.Generic; 
 using System.Reflection;
 
-namespace X3Game
-{
     public static class Extensions
     {
         /// <summary>
@@ -441,4 +439,3 @@ namespace X3Game
         }
         #endregion 
     }
-}

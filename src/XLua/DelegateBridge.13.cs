@@ -5,7 +5,6 @@ namespace XLua
 	using LuaAPI = XLua.LuaDLL.Lua;
 	using System.Xml;
 	using System.Collections;
-	using UnityEngine.UI;
 
 	public partial class DelegateBridge : DelegateBridgeBase
 	{

@@ -1,13 +1,5 @@
 using UnityEngine;
 using XLua;
-using Utility;
-using NSpeex;
-using GameData;
-using Bridge;
-using Pathfinding;
-using Pathfinding.RVO;
-using Pathfinding.RVO.Sampled;
-using Pathfinding.Util;
 using LuaAPI = XLua.LuaDLL.Lua;
 
 namespace XLua
@@ -25,7 +17,7 @@ namespace XLua
         /// to 11. After pcall the result has replaced the function at 5, and settop(3) leaves the
         /// stack as it was found.
         /// </summary>
-        public Pathfinding.FloodSearchRequest FloodSearchRequest(object owner, int startWorldX, int startWorldY, int targetWorldX, int targetWorldY, object OnSearchNodeFound)
+        public FloodSearchRequest FloodSearchRequest(object owner, int startWorldX, int startWorldY, int targetWorldX, int targetWorldY, object OnSearchNodeFound)
         {
             // The Lua state must not be entered from two threads at once, so every call holds
             // luaEnvLock. The lock statement releases it even when ThrowExceptionFromError throws.
@@ -53,7 +45,7 @@ namespace XLua
                     luaEnv.ThrowExceptionFromError(errFunc - 1);
                 // GetObject hands back an object, and the cast throws if the script returned a
                 // value of some other type.
-                Pathfinding.FloodSearchRequest __gen_ret = (Pathfinding.FloodSearchRequest)translator.GetObject(L, errFunc + 1, typeof(Pathfinding.FloodSearchRequest));
+                FloodSearchRequest __gen_ret = (FloodSearchRequest)translator.GetObject(L, errFunc + 1, typeof(FloodSearchRequest));
                     
                 // The result must be read before this line, because after settop the slot at
                 // errFunc + 1 no longer belongs to this call.
@@ -66,7 +58,7 @@ namespace XLua
         /// This call takes no arguments, so pcall is told 0 and the function is the only value
         /// above the handler.
         /// </summary>
-        public Pathfinding.Util.BinaryTreePriorityQueue BinaryTreePriorityQueue()
+        public BinaryTreePriorityQueue BinaryTreePriorityQueue()
         {
             lock (luaEnv.luaEnvLock)
             {
@@ -80,7 +72,7 @@ namespace XLua
                 int __gen_error = LuaAPI.lua_pcall(L, 0, 1, errFunc);
                 if (__gen_error != 0)
                     luaEnv.ThrowExceptionFromError(errFunc - 1);
-                Pathfinding.Util.BinaryTreePriorityQueue __gen_ret = (Pathfinding.Util.BinaryTreePriorityQueue)translator.GetObject(L, errFunc + 1, typeof(Pathfinding.Util.BinaryTreePriorityQueue));
+                BinaryTreePriorityQueue __gen_ret = (BinaryTreePriorityQueue)translator.GetObject(L, errFunc + 1, typeof(BinaryTreePriorityQueue));
                     
                 LuaAPI.lua_settop(L, errFunc - 1);
                 return __gen_ret;
@@ -91,7 +83,7 @@ namespace XLua
         /// self is pushed with PushAny, which picks the Lua representation from the runtime type
         /// rather than the declared object type.
         /// </summary>
-        public Pathfinding.Util.IWeightedObject IWeightedObject(object self)
+        public IWeightedObject IWeightedObject(object self)
         {
             lock (luaEnv.luaEnvLock)
             {
@@ -104,14 +96,14 @@ namespace XLua
                 int __gen_error = LuaAPI.lua_pcall(L, 1, 1, errFunc);
                 if (__gen_error != 0)
                     luaEnv.ThrowExceptionFromError(errFunc - 1);
-                Pathfinding.Util.IWeightedObject __gen_ret = (Pathfinding.Util.IWeightedObject)translator.GetObject(L, errFunc + 1, typeof(Pathfinding.Util.IWeightedObject));
+                IWeightedObject __gen_ret = (IWeightedObject)translator.GetObject(L, errFunc + 1, typeof(IWeightedObject));
                     
                 LuaAPI.lua_settop(L, errFunc - 1);
                 return __gen_ret;
             }
         }
         
-        public Pathfinding.Util.SimpleListPriorityQueue SimpleListPriorityQueue()
+        public SimpleListPriorityQueue SimpleListPriorityQueue()
         {
             lock (luaEnv.luaEnvLock)
             {
@@ -125,7 +117,7 @@ namespace XLua
                 int __gen_error = LuaAPI.lua_pcall(L, 0, 1, errFunc);
                 if (__gen_error != 0)
                     luaEnv.ThrowExceptionFromError(errFunc - 1);
-                Pathfinding.Util.SimpleListPriorityQueue __gen_ret = (Pathfinding.Util.SimpleListPriorityQueue)translator.GetObject(L, errFunc + 1, typeof(Pathfinding.Util.SimpleListPriorityQueue));
+                SimpleListPriorityQueue __gen_ret = (SimpleListPriorityQueue)translator.GetObject(L, errFunc + 1, typeof(SimpleListPriorityQueue));
                     
                 LuaAPI.lua_settop(L, errFunc - 1);
                 return __gen_ret;
@@ -136,7 +128,7 @@ namespace XLua
         /// weightedObj is typed object here, so any value reaches the script, and nothing is
         /// checked on the C# side before the call.
         /// </summary>
-        public Pathfinding.Util.SkipListNode SkipListNode(object weightedObj)
+        public SkipListNode SkipListNode(object weightedObj)
         {
             lock (luaEnv.luaEnvLock)
             {
@@ -149,14 +141,14 @@ namespace XLua
                 int __gen_error = LuaAPI.lua_pcall(L, 1, 1, errFunc);
                 if (__gen_error != 0)
                     luaEnv.ThrowExceptionFromError(errFunc - 1);
-                Pathfinding.Util.SkipListNode __gen_ret = (Pathfinding.Util.SkipListNode)translator.GetObject(L, errFunc + 1, typeof(Pathfinding.Util.SkipListNode));
+                SkipListNode __gen_ret = (SkipListNode)translator.GetObject(L, errFunc + 1, typeof(SkipListNode));
                     
                 LuaAPI.lua_settop(L, errFunc - 1);
                 return __gen_ret;
             }
         }
         
-        public Pathfinding.Util.SkipListPriorityQueue SkipListPriorityQueue()
+        public SkipListPriorityQueue SkipListPriorityQueue()
         {
             lock (luaEnv.luaEnvLock)
             {
@@ -170,7 +162,7 @@ namespace XLua
                 int __gen_error = LuaAPI.lua_pcall(L, 0, 1, errFunc);
                 if (__gen_error != 0)
                     luaEnv.ThrowExceptionFromError(errFunc - 1);
-                Pathfinding.Util.SkipListPriorityQueue __gen_ret = (Pathfinding.Util.SkipListPriorityQueue)translator.GetObject(L, errFunc + 1, typeof(Pathfinding.Util.SkipListPriorityQueue));
+                SkipListPriorityQueue __gen_ret = (SkipListPriorityQueue)translator.GetObject(L, errFunc + 1, typeof(SkipListPriorityQueue));
                     
                 LuaAPI.lua_settop(L, errFunc - 1);
                 return __gen_ret;
@@ -180,7 +172,7 @@ namespace XLua
         /// <summary>
         /// weight goes to Lua as an integer, not a float number.
         /// </summary>
-        public Pathfinding.Util.TestWeightedNode TestWeightedNode(int weight)
+        public TestWeightedNode TestWeightedNode(int weight)
         {
             lock (luaEnv.luaEnvLock)
             {
@@ -193,7 +185,7 @@ namespace XLua
                 int __gen_error = LuaAPI.lua_pcall(L, 1, 1, errFunc);
                 if (__gen_error != 0)
                     luaEnv.ThrowExceptionFromError(errFunc - 1);
-                Pathfinding.Util.TestWeightedNode __gen_ret = (Pathfinding.Util.TestWeightedNode)translator.GetObject(L, errFunc + 1, typeof(Pathfinding.Util.TestWeightedNode));
+                TestWeightedNode __gen_ret = (TestWeightedNode)translator.GetObject(L, errFunc + 1, typeof(TestWeightedNode));
                     
                 LuaAPI.lua_settop(L, errFunc - 1);
                 return __gen_ret;
@@ -222,7 +214,7 @@ namespace XLua
                 int __gen_error = LuaAPI.lua_pcall(L, 5, 1, errFunc);
                 if (__gen_error != 0)
                     luaEnv.ThrowExceptionFromError(errFunc - 1);
-                GameData.SpriteConfig __gen_ret = (GameData.SpriteConfig)translator.GetObject(L, errFunc + 1, typeof(GameData.SpriteConfig));
+                SpriteConfig __gen_ret = (SpriteConfig)translator.GetObject(L, errFunc + 1, typeof(SpriteConfig));
                     
                 LuaAPI.lua_settop(L, errFunc - 1);
                 return __gen_ret;
@@ -273,7 +265,7 @@ namespace XLua
                 int __gen_error = LuaAPI.lua_pcall(L, 0, 1, errFunc);
                 if (__gen_error != 0)
                     luaEnv.ThrowExceptionFromError(errFunc - 1);
-                GameData.TollMgr __gen_ret = (GameData.TollMgr)translator.GetObject(L, errFunc + 1, typeof(GameData.TollMgr));
+                TollMgr __gen_ret = (TollMgr)translator.GetObject(L, errFunc + 1, typeof(TollMgr));
                     
                 LuaAPI.lua_settop(L, errFunc - 1);
                 return __gen_ret;
@@ -298,7 +290,7 @@ namespace XLua
                 int __gen_error = LuaAPI.lua_pcall(L, 3, 1, errFunc);
                 if (__gen_error != 0)
                     luaEnv.ThrowExceptionFromError(errFunc - 1);
-                GameData.EntityController __gen_ret = (GameData.EntityController)translator.GetObject(L, errFunc + 1, typeof(GameData.EntityController));
+                EntityController __gen_ret = (EntityController)translator.GetObject(L, errFunc + 1, typeof(EntityController));
                     
                 LuaAPI.lua_settop(L, errFunc - 1);
                 return __gen_ret;
@@ -309,7 +301,7 @@ namespace XLua
         /// The result is a value type, so it is read through the out form of Get instead of a cast
         /// from GetObject.
         /// </summary>
-        public AoeManager.PossibleTargets AoeManagerPossibleTargets(Bridge.TagEnum targetType)
+        public AoeManager.PossibleTargets AoeManagerPossibleTargets(TagEnum targetType)
         {
             lock (luaEnv.luaEnvLock)
             {
@@ -470,7 +462,7 @@ namespace XLua
         /// spell is pushed with the typed Push and target with PushAny. The boolean result follows
         /// the same Lua truthiness as the other SystemBoolean.
         /// </summary>
-        public bool SystemBoolean(object self, Bridge.TagEnum spell, object target)
+        public bool SystemBoolean(object self, TagEnum spell, object target)
         {
             lock (luaEnv.luaEnvLock)
             {
@@ -520,7 +512,7 @@ namespace XLua
         /// <summary>
         /// method uses the typed Push overload for its declared type. The call returns nothing.
         /// </summary>
-        public void SystemVoid(object self, GameData.TroopCampHelper.MethodToFormation method)
+        public void SystemVoid(object self, TroopCampHelper.MethodToFormation method)
         {
             lock (luaEnv.luaEnvLock)
             {
@@ -543,7 +535,7 @@ namespace XLua
         /// <summary>
         /// troopType alone selects the config. The returned object is cast to TroopConfig.
         /// </summary>
-        public TroopConfig TroopConfig(Bridge.TagEnum troopType)
+        public TroopConfig TroopConfig(TagEnum troopType)
         {
             lock (luaEnv.luaEnvLock)
             {
@@ -556,7 +548,7 @@ namespace XLua
                 int __gen_error = LuaAPI.lua_pcall(L, 1, 1, errFunc);
                 if (__gen_error != 0)
                     luaEnv.ThrowExceptionFromError(errFunc - 1);
-                GameData.TroopConfig __gen_ret = (GameData.TroopConfig)translator.GetObject(L, errFunc + 1, typeof(GameData.TroopConfig));
+                TroopConfig __gen_ret = (TroopConfig)translator.GetObject(L, errFunc + 1, typeof(TroopConfig));
                     
                 LuaAPI.lua_settop(L, errFunc - 1);
                 return __gen_ret;
@@ -566,7 +558,7 @@ namespace XLua
         /// <summary>
         /// eqs is typed object and is passed straight through PushAny after the three typed values.
         /// </summary>
-        public float SystemSingle(Bridge.TagEnum troopType, int level, int stage, object eqs)
+        public float SystemSingle(TagEnum troopType, int level, int stage, object eqs)
         {
             lock (luaEnv.luaEnvLock)
             {
@@ -595,7 +587,7 @@ namespace XLua
         /// This overload differs from the one above only by the nation parameter, which is pushed
         /// second, so a script serving one signature cannot serve the other.
         /// </summary>
-        public float SystemSingle(Bridge.TagEnum troopType, Bridge.TagEnum nation, int level, int stage, object eqs)
+        public float SystemSingle(TagEnum troopType, TagEnum nation, int level, int stage, object eqs)
         {
             lock (luaEnv.luaEnvLock)
             {
@@ -624,7 +616,7 @@ namespace XLua
         /// The four arguments must arrive as troopType, nation, level, stage. The result is read as
         /// an integer with no type check.
         /// </summary>
-        public int SystemInt32(Bridge.TagEnum troopType, Bridge.TagEnum nation, int level, int stage)
+        public int SystemInt32(TagEnum troopType, TagEnum nation, int level, int stage)
         {
             lock (luaEnv.luaEnvLock)
             {
@@ -650,7 +642,7 @@ namespace XLua
         /// <summary>
         /// This call takes two arguments and returns an integer.
         /// </summary>
-        public int SystemInt32(Bridge.TagEnum troopType, int level)
+        public int SystemInt32(TagEnum troopType, int level)
         {
             lock (luaEnv.luaEnvLock)
             {
@@ -674,7 +666,7 @@ namespace XLua
         /// <summary>
         /// The TagEnum result is a value type, so it is read through the out form of Get.
         /// </summary>
-        public Bridge.TagEnum TagEnum(Bridge.TagEnum troopType, int level)
+        public TagEnum TagEnum(TagEnum troopType, int level)
         {
             lock (luaEnv.luaEnvLock)
             {
@@ -688,7 +680,7 @@ namespace XLua
                 int __gen_error = LuaAPI.lua_pcall(L, 2, 1, errFunc);
                 if (__gen_error != 0)
                     luaEnv.ThrowExceptionFromError(errFunc - 1);
-                Bridge.TagEnum __gen_ret;translator.Get(L, errFunc + 1, out __gen_ret);
+                TagEnum __gen_ret;translator.Get(L, errFunc + 1, out __gen_ret);
                     
                 LuaAPI.lua_settop(L, errFunc - 1);
                 return __gen_ret;
@@ -698,7 +690,7 @@ namespace XLua
         /// <summary>
         /// The result is narrowed from double to float, as in the other SystemSingle overloads.
         /// </summary>
-        public float SystemSingle(Bridge.TagEnum troopType, Bridge.TagEnum nation, int level)
+        public float SystemSingle(TagEnum troopType, TagEnum nation, int level)
         {
             lock (luaEnv.luaEnvLock)
             {
@@ -724,7 +716,7 @@ namespace XLua
         /// The result is returned as a double, so it keeps the full precision Lua computed, unlike
         /// the float overloads.
         /// </summary>
-        public double SystemDouble(Bridge.TagEnum troopType, Bridge.TagEnum nation, int level, int stage)
+        public double SystemDouble(TagEnum troopType, TagEnum nation, int level, int stage)
         {
             lock (luaEnv.luaEnvLock)
             {
@@ -750,7 +742,7 @@ namespace XLua
         /// <summary>
         /// This call takes two arguments and returns a full-precision double.
         /// </summary>
-        public double SystemDouble(Bridge.TagEnum troopType, int level)
+        public double SystemDouble(TagEnum troopType, int level)
         {
             lock (luaEnv.luaEnvLock)
             {
@@ -774,7 +766,7 @@ namespace XLua
         /// <summary>
         /// This call takes three arguments and returns a full-precision double.
         /// </summary>
-        public double SystemDouble(Bridge.TagEnum troopType, Bridge.TagEnum nation, int level)
+        public double SystemDouble(TagEnum troopType, TagEnum nation, int level)
         {
             lock (luaEnv.luaEnvLock)
             {
@@ -812,7 +804,7 @@ namespace XLua
                 int __gen_error = LuaAPI.lua_pcall(L, 1, 1, errFunc);
                 if (__gen_error != 0)
                     luaEnv.ThrowExceptionFromError(errFunc - 1);
-                GameData.TroopConfig __gen_ret = (GameData.TroopConfig)translator.GetObject(L, errFunc + 1, typeof(GameData.TroopConfig));
+                TroopConfig __gen_ret = (TroopConfig)translator.GetObject(L, errFunc + 1, typeof(TroopConfig));
                     
                 LuaAPI.lua_settop(L, errFunc - 1);
                 return __gen_ret;
@@ -823,7 +815,7 @@ namespace XLua
         /// The string result follows the same rules as the other SystemString methods: nil gives no
         /// string, and a number comes back as text.
         /// </summary>
-        public string SystemString(Bridge.TagEnum troopType, int level)
+        public string SystemString(TagEnum troopType, int level)
         {
             lock (luaEnv.luaEnvLock)
             {
@@ -847,7 +839,7 @@ namespace XLua
         /// <summary>
         /// The arguments are two TagEnum values, with troopType pushed before nation.
         /// </summary>
-        public string SystemString(Bridge.TagEnum troopType, Bridge.TagEnum nation)
+        public string SystemString(TagEnum troopType, TagEnum nation)
         {
             lock (luaEnv.luaEnvLock)
             {
@@ -871,7 +863,7 @@ namespace XLua
         /// <summary>
         /// The arguments are troopType, nation, then level, and the call returns a string.
         /// </summary>
-        public string SystemString(Bridge.TagEnum troopType, Bridge.TagEnum nation, int level)
+        public string SystemString(TagEnum troopType, TagEnum nation, int level)
         {
             lock (luaEnv.luaEnvLock)
             {
@@ -896,7 +888,7 @@ namespace XLua
         /// <summary>
         /// This overload has no nation parameter. The result is narrowed to float.
         /// </summary>
-        public float SystemSingle(Bridge.TagEnum troopType, int level, int stage)
+        public float SystemSingle(TagEnum troopType, int level, int stage)
         {
             lock (luaEnv.luaEnvLock)
             {
@@ -922,7 +914,7 @@ namespace XLua
         /// The four arguments are troopType, nation, level, stage. The double result from Lua is
         /// narrowed to float.
         /// </summary>
-        public float SystemSingle(Bridge.TagEnum troopType, Bridge.TagEnum nation, int level, int stage)
+        public float SystemSingle(TagEnum troopType, TagEnum nation, int level, int stage)
         {
             lock (luaEnv.luaEnvLock)
             {

@@ -318,24 +318,24 @@ namespace XLua
 	public delegate long __Gen_Hotfix_Delegate1495(int p0);
 
     /// <summary>
-    /// SNCTransferUtility.Server is a nested type. Delegates 1496 to 1499 share the pair Server,
+    /// CALLALIOTransferUtility.Server is a nested type. Delegates 1496 to 1499 share the pair Server,
     /// int but differ in return type and extra arguments, so each one is a distinct signature.
     /// </summary>
     [HotfixDelegateAttribute]
-	public delegate Response __Gen_Hotfix_Delegate1496(object p0, SNCTransferUtility.Server p1, int p2);
+	public delegate Response __Gen_Hotfix_Delegate1496(object p0, CALLALIOTransferUtility.Server p1, int p2);
 
     [HotfixDelegateAttribute]
-	public delegate System.Exception __Gen_Hotfix_Delegate1497(object p0, object p1, SNCTransferUtility.Server p2, int p3);
+	public delegate System.Exception __Gen_Hotfix_Delegate1497(object p0, object p1, CALLALIOTransferUtility.Server p2, int p3);
 
     /// <summary>
     /// p3 is an out HTTP.Request that must be assigned on every path, even when an Exception is
     /// returned.
     /// </summary>
     [HotfixDelegateAttribute]
-	public delegate System.Exception __Gen_Hotfix_Delegate1498(object p0, SNCTransferUtility.Server p1, int p2, out HTTP.Request p3);
+	public delegate System.Exception __Gen_Hotfix_Delegate1498(object p0, CALLALIOTransferUtility.Server p1, int p2, out HTTP.Request p3);
 
     [HotfixDelegateAttribute]
-	public delegate string __Gen_Hotfix_Delegate1499(object p0, SNCTransferUtility.Server p1, int p2);
+	public delegate string __Gen_Hotfix_Delegate1499(object p0, CALLALIOTransferUtility.Server p1, int p2);
 
     /// <summary>
     /// Returns a LuaTable directly, handing a script-side table back to C#.

@@ -1,0 +1,7 @@
+/// <summary>
+/// Button texts that are shown as they are, without localisation.
+/// </summary>
+public static class BlankTexts
+{
+    public const string QUIT = "Quit";
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Answers whether an action can be done now.
+/// </summary>
+public delegate bool CanDoDelegate();

@@ -1,0 +1,8 @@
+/// <summary>
+/// Claim status of one consumer activity reward, by reward index.
+/// </summary>
+public class ConsumerStatus
+{
+    public int idex;
+    public int status;
+}

@@ -1,0 +1,6 @@
+public enum CurrencyType
+{
+	Coins,
+	Gems,
+	Torches,
+}

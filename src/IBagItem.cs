@@ -1,0 +1,6 @@
+/// <summary>
+/// An item the bag holds.
+/// </summary>
+public interface IBagItem
+{
+}

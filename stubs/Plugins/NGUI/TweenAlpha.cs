@@ -1,0 +1,46 @@
+// Stands in for NGUI's TweenAlpha: tweens the alpha of the object's widget or panel.
+using UnityEngine;
+
+public class TweenAlpha : UITweener
+{
+    public float from = 1f;
+    public float to = 1f;
+
+    private UIRect mRect;
+
+    public float value
+    {
+        get { return rect != null ? rect.alpha : 1f; }
+        set { if (rect != null) rect.alpha = value; }
+    }
+
+    private UIRect rect
+    {
+        get
+        {
+            if (mRect == null)
+            {
+                mRect = GetComponent<UIRect>();
+            }
+            return mRect;
+        }
+    }
+
+    protected override void OnUpdate(float factor, bool isFinished)
+    {
+        value = Mathf.Lerp(from, to, factor);
+    }
+
+    public static TweenAlpha Begin(GameObject go, float duration, float alpha)
+    {
+        TweenAlpha comp = UITweener.Begin<TweenAlpha>(go, duration);
+        comp.from = comp.value;
+        comp.to = alpha;
+        if (duration <= 0f)
+        {
+            comp.Sample(1f, true);
+            comp.enabled = false;
+        }
+        return comp;
+    }
+}

@@ -1,0 +1,31 @@
+// Stands in for NGUI's UIDragScrollView: passes presses and drags on its object to a scroll view.
+using UnityEngine;
+
+public class UIDragScrollView : MonoBehaviour
+{
+    public UIScrollView scrollView;
+
+    private void Start()
+    {
+        if (scrollView == null)
+        {
+            scrollView = NGUITools.FindInParents<UIScrollView>(gameObject);
+        }
+    }
+
+    private void OnPress(bool pressed)
+    {
+        if (scrollView != null && enabled)
+        {
+            scrollView.Press(pressed);
+        }
+    }
+
+    private void OnDrag(Vector2 delta)
+    {
+        if (scrollView != null && enabled)
+        {
+            scrollView.Drag(delta);
+        }
+    }
+}

@@ -1,0 +1,62 @@
+// Stands in for NGUI's UIRect: the alpha shared by widgets and panels, and a plain anchor that fits a rect to a target object.
+using UnityEngine;
+
+public abstract class UIRect : MonoBehaviour
+{
+    private Transform mAnchorTarget;
+
+    public abstract float alpha { get; set; }
+
+    /// <summary>Own alpha times the final alpha of the nearest rect above.</summary>
+    public float finalAlpha
+    {
+        get
+        {
+            Transform parent = transform.parent;
+            UIRect above = parent != null ? NGUITools.FindInParents<UIRect>(parent.gameObject) : null;
+            return above != null ? alpha * above.finalAlpha : alpha;
+        }
+    }
+
+    public void SetAnchor(GameObject go)
+    {
+        SetAnchor(go != null ? go.transform : null);
+    }
+
+    public void SetAnchor(Transform t)
+    {
+        mAnchorTarget = t;
+    }
+
+    /// <summary>Drops the anchor when its target is gone.</summary>
+    public void ResetAnchors()
+    {
+        if (mAnchorTarget == null)
+        {
+            mAnchorTarget = null;
+        }
+    }
+
+    public void ResetAnchorsNow()
+    {
+        ResetAnchors();
+        UpdateAnchors();
+    }
+
+    public void UpdateAnchors()
+    {
+        if (mAnchorTarget != null)
+        {
+            OnAnchor(mAnchorTarget);
+        }
+    }
+
+    protected virtual void OnAnchor(Transform target)
+    {
+    }
+
+    public void Update()
+    {
+        UpdateAnchors();
+    }
+}
