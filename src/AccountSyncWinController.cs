@@ -122,7 +122,7 @@ public class AccountSyncWinController : MonoBehaviour
                         if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
                         {
                             Debug.LogWarning("Restart Local Notifications because the player just changed account.");
-                            Main.GetInstance().ResetLocalNotifications();
+                            Notification.NotificationManager.instance.InvalidateLocalNotifications();
                         }
                     }
                 });

@@ -12,6 +12,13 @@ public class Achievement {
     public const string COUNT_TYPE_SET_VALUE = "set_value";
     private AchievementConfig m_config;
     public List<AchievementTier> tiers;
+    public Achievement(AchievementConfig config){
+        this.Init(config);
+        this.tiers = new List<AchievementTier>();
+        foreach (AchievementTierConfig tierConfig in config.tiers){
+            this.tiers.Add(new AchievementTier(tierConfig, this));
+        }
+    }
     [Hotfix]
     public AchievementConfig GetConfig(){
         return this.m_config;

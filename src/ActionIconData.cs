@@ -30,6 +30,14 @@ public class ActionIconData
 
 	public EntityController ent;
 
+	public string promptText;
+
+	public string spriteId;
+
+	public Action logicEvent;
+
+	public Action actionEvent;
+
     public ActionIconData()
     {
     }

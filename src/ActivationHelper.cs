@@ -5,7 +5,7 @@ using static Analytics;
 
 
 
-public class ActivationHelper
+public class ActivationHelper : IHelper
 {
     /// <summary>
     /// All fill levels share these coefficients, so values set with one set can only be read back

@@ -173,13 +173,13 @@ public class ActivitySpecialDeal : ActivityBase {
 		int playerGems = Main.GetInstance().pm.GetTotalStat(TagEnum.GEMS);
 		int gemsBought = 0;
 		Analytics.Platform.RevenueEvent(
-			gameplayer_level: playerGems,
-			currency: @"usd",
-			product_id: @"store",
-			gameplayer_level_gems: 0,
-			item_id: m_activity.packageKey,
-			price: cashAmount,
-			quantity: gemsBought,
+			crown_wallet_size: playerGems,
+			currency_code: @"usd",
+			name: @"store",
+			sale_id: 0,
+			sku: m_activity.packageKey,
+			total: cashAmount,
+			crowns_purchased: gemsBought,
 			transaction_id: transactionId);
 
 		DBG.Log("Buy SpecialDeal success and send goods to player", DBG.LogSeverity.WARN);

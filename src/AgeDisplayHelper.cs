@@ -1,4 +1,4 @@
-public class AgeDisplayHelper
+public class AgeDisplayHelper : IHelper
 {
     private EntityController ec;
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// Holds the donated troops kept by this building's entity and the actions shown when it is
 /// selected.
 /// </summary>
-public class AllianceGateHelper
+public class AllianceGateHelper : IHelper
 {
 	private EntityController ec;
 	private List<TroopModel> m_donatedTroops;

@@ -2,7 +2,7 @@ using UnityEngine;
 
 
 
-public class AmmoBarHelper
+public class AmmoBarHelper : IHelper
 {
     private readonly EntityController ec;
 

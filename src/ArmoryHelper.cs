@@ -6,7 +6,7 @@ using System;
 /// finished_researching. It charges and refunds costs, applies upgrades and XP, and saves and loads
 /// its progress.
 /// </summary>
-public class ArmoryHelper {
+public class ArmoryHelper : IHelper {
 
 private const int FAKE_RANDOM = 0x75BCD15;
     private const uint XOR1 = 304157114u;

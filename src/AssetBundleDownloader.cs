@@ -521,7 +521,7 @@ public static class AssetBundleDownloader
 	{
 		try
 		{
-			Thread thread = new Thread(delegate
+			Thread thread = new Thread(delegate()
 			{
 				List<AssetBundleModel> list;
 				// The lock covers fetching, parsing and mapping the index, so readers of the index

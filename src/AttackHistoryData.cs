@@ -4,6 +4,11 @@ using JsonFx.Json;
 
 public class AttackHistoryData
 {
+    public enum Version
+    {
+        Ver3 = 3
+    }
+
     private const int FAKE_RANDOM = 123456789;
 
     private const uint XOR1 = 1118392751u;

@@ -690,7 +690,7 @@ public class AttackHistorySlotController : MonoBehaviour
             string spriteName = pair.Key;
             HistorySlotUnitSpriteModel model = pair.Value;
             GameObject troopSlotBack = CreateSlot(spriteName);
-            troopSlotBack.GetComponent<InfoWinTroopController>().InitTroopModel(model.troopModel);
+            troopSlotBack.GetComponent<InfoWinTroopController>().InitTroopModel(model.troopModel, TagEnum.NULL, null);
 
             // set the level
             GameObject gl = troopSlotBack.transform.FindChild("GeneralLevel").gameObject;

@@ -9,6 +9,11 @@ using UnityEngine;
 /// </summary>
 public static class AudioMgr
 {
+    public enum SoundType
+    {
+        FX
+    }
+
     #region Vars
     private static GameObject root;
 

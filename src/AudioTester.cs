@@ -8,7 +8,7 @@ public static class AudioTester {
     {
         for( int i = 0; i < number; ++i )
         {
-            AudioMgr.Play( tag, level, action );
+            AudioMgr.Play( tag, level, action, null );
         }
     }
 

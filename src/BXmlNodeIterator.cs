@@ -2,12 +2,13 @@
 /// Walks a node's children, optionally keeping only those with a given name. currentID holds the
 /// parent until the first MoveNext.
 /// </summary>
-public struct BXmlNodeIterator {
+public struct BXmlNodeIterator : System.Collections.Generic.IEnumerator<BXmlNode> {
     static public BXmlNodeIterator NullIterator;
 
     private BXmlNodeTable owner;
 
     private int currentID;
+    private int startID;
     private int searchNameID;
     private bool firstMove;
 
@@ -28,12 +29,18 @@ public struct BXmlNodeIterator {
             }
         }
 
+        this.startID = this.currentID;
         this.firstMove = true;
     }
 
     public BXmlNode Current
     {
         get { return owner.GetNode(currentID); }
+    }
+
+    object System.Collections.IEnumerator.Current
+    {
+        get { return Current; }
     }
 
     public bool IsNull
@@ -65,6 +72,16 @@ public struct BXmlNodeIterator {
         }
 
         return currentID != 0;
+    }
+
+    public void Reset()
+    {
+        currentID = startID;
+        firstMove = true;
+    }
+
+    public void Dispose()
+    {
     }
 
     /// <summary>

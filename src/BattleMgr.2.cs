@@ -39,7 +39,7 @@ public partial class BattleMgr
 		    		if (  deploy && conf.passiveConfig.type == TagEnum.general_passive_deploy      ) {
 		    			// The deterministic wait is used so delayed casts fire on the same tick in
 		    			// the battle and in its replay.
-		    			Util.WaitSecondsDeterministic(conf.passiveConfig.delay, () =>
+		    			Util.WaitSecondsDeterministic((float)conf.passiveConfig.delay, () =>
 		    			                              {
 					    		Main.GetInstance().QueueSpellCast(conf.name, pos, null, true, attacker, general, true, true);
 					    	});
@@ -48,7 +48,7 @@ public partial class BattleMgr
 		    		// Death passives fire on a call with deploy false; deploy passives fire only
 		    		// when deploy is true, so one call never triggers both kinds.
 		    		if (  !deploy && conf.passiveConfig.type == TagEnum.general_passive_dead   ) {
-		    			Util.WaitSecondsDeterministic(conf.passiveConfig.delay, () =>
+		    			Util.WaitSecondsDeterministic((float)conf.passiveConfig.delay, () =>
 		    			                              {
 					    		Main.GetInstance().QueueSpellCast(conf.name, pos, null, true, attacker, general, true, true);
 					    	});
@@ -82,7 +82,7 @@ public partial class BattleMgr
 	    			// and leaves 1.
 	    			if(pair.Value[spellPair.Key] >= conf.passiveConfig.destroyNum){
 	    				pair.Value[spellPair.Key] -= conf.passiveConfig.destroyNum;
-	    				Util.WaitSecondsDeterministic(conf.passiveConfig.delay, () =>
+	    				Util.WaitSecondsDeterministic((float)conf.passiveConfig.delay, () =>
 			                                          {	
 							    			// The cast position is read when the delay elapses,
 							    			// not at the kill, so it follows where that general's
@@ -469,11 +469,11 @@ public partial class BattleMgr
         summary.percentDamage = m_damagePercent;
 
         // Positive deltas mean resources lost between the start and the end snapshots.
-        summary.resourceDelta[TagEnum.GOLD] = m_startingGold - m_endingGold;
-        summary.resourceDelta[TagEnum.FOOD] = m_startingFood - m_endingFood;
-        summary.resourceDelta[TagEnum.OIL] = m_startingOil - m_endingOil;
+        summary.goldAmount = m_startingGold - m_endingGold;
+        summary.elixirAmount = m_startingFood - m_endingFood;
+        summary.darkElixirAmount = m_startingOil - m_endingOil;
 
-        summary.trophyDelta = 9999;
+        summary.trophiesAmount = 9999;
     }
 
     public void FinishBattle()

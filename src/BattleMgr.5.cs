@@ -225,7 +225,7 @@ public partial class BattleMgr
 		// Bonus collectibles are rolled only for multiplayer attacks that earn more than 2 stars.
 		if (GetBattleState() == Main.GamePlayState.Attack_Multi_Player && m_victoryCount > 2)
 		{
-			List<KeyValuePair<TagEnum, int>> list2 = Collectible.CombatRollList(m_victoryCount, multiPlayerAttack: true);
+			List<KeyValuePair<TagEnum, int>> list2 = Collectible.CombatRollList(m_victoryCount, true);
 			for (int k = 0; k < list2.Count; k++)
 			{
 				m_bonusCollectibleList.Add(new KeyValuePair<TagEnum, FuzzedInt>(list2[k].Key, FuzzedInt.Create(ref battleCoefficients, list2[k].Value)));
@@ -494,26 +494,34 @@ public partial class BattleMgr
 		WinMgr.GetInstance().StartLoadingBarStep("play_replay", 5f);
 		m_battleConfig.replay.InitializeForPlayback(delegate
 		{
+#if KEPT_OUT
 			Main.GetInstance().campaignMgr.LoadNextMedalConfig();
+#endif
 			WinMgr.GetInstance().FinishLoadingBarStep("play_replay");
-			Main.GetInstance().LoadGame(Main.GetInstance().GetCurrentPlayState(), Main.GetInstance().GetCurrentPlayMode(), delegate
+			_SharedStartBattleCode(delegate
 			{
+#if KEPT_OUT
 				WinMgr.GetInstance().ShowTutorialContinueButton(!m_battleConfig.replay.isReplayFullVideo);
 				WinMgr.GetInstance().HideGlobeButton();
 				Main.GetInstance().campaignMgr.StartRailsOrSkipScreens(Main.GetInstance().campaignMgr.GetFirstRails());
+#endif
 				GlobalVars.isInReplayInitialization = false;
+#if KEPT_OUT
 				Main.GetInstance().loadingScreen = false;
 				StoryMapNodeMgr.Instance.UpdateCurrentLocation(m_battleConfig.replay.GetCampaignID(), m_battleConfig.replay.isReplayFullVideo);
 				WinMgr.GetInstance().firstBlueHoodRushed = false;
 				WinMgr.GetInstance().HideLoadingWinImmedately();
 				WinMgr.GetInstance().ShowGameStartUI();
+#endif
 				WinMgr.GetInstance().SetLoadingWinActiveGameStart(active: false);
 				WinMgr.GetInstance().SetLoadingGlobeWinActive(active: false);
+#if KEPT_OUT
 				Main.GetInstance().campaignMgr.DetermineContinueLabel();
 				WinMgr.GetInstance().SetContinueLabel(Main.GetInstance().campaignMgr.continueLabel);
 				Main.GetInstance().campaignMgr.missLibraryDynamicReplayPlayerText = 0;
 				PartExploitResult partExploitResult = new PartExploitResult();
 				Main.GetInstance().campaignMgr.exploitResult = partExploitResult;
+#endif
 			});
 		});
 	}

@@ -88,7 +88,7 @@ public partial class BattleMgr
             m_playerBeingAttackedStatusModel.attackerId = Main.GetInstance().player.id;
             m_playerBeingAttackedStatusModel.currentAttackerTime = Main.getUnwarpedTime();
             m_playerBeingAttackedStatusModel.isActuallyUnderAttack = true;
-            PlayerStatusQuery.Update(m_playerBeingAttackedStatusModel, underAttackOnly:true);
+            PlayerStatusQuery.Update(m_playerBeingAttackedStatusModel, true);
         }
 
         // This needs a defender status model and a multiplayer attack. The defender's rating must

@@ -3,11 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-using ClientDataModel;
-using Zealot.Client.Entities;
-using Zealot.Common;
-using Zealot.Common.Actions;
-using Zealot.Common.Entities;
 
 using XLua;
 

@@ -306,7 +306,7 @@ public class BattleResultWinController : MonoBehaviour
 									
 									string spriteName = Util.GetUnitSpriteName (kp.Key, Main.GetInstance().pm.GetTroopLevel (kp.Key), string.Empty);
 									createslot.transform.Find ("FrontSprite").GetComponent<UISprite> ().SetUISpriteNameUsingXmlId (spriteName);
-									WinMgr.MakePixelPerfectTimesPercent (createslot.transform.Find ("FrontSprite").GetComponent<UISprite> ());
+									WinMgr.MakePixelPerfectTimesPercent (createslot.transform.Find ("FrontSprite").GetComponent<UISprite> (), 1f);
 									createslot.transform.Find ("LostAmount").GetComponent<UILabel> ().text = NumericFormatter.ToDelimitedString (kp.Value);
 									
 									total_dead_troops += kp.Value;
@@ -324,7 +324,7 @@ public class BattleResultWinController : MonoBehaviour
 								
 								string spriteName = Util.GetUnitSpriteName (kp.Key, Main.GetInstance().pm.GetTroopLevel (kp.Key), string.Empty);
 								createslot.transform.Find ("FrontSprite").GetComponent<UISprite> ().SetUISpriteNameUsingXmlId (spriteName);
-								WinMgr.MakePixelPerfectTimesPercent (createslot.transform.Find ("FrontSprite").GetComponent<UISprite> ());
+								WinMgr.MakePixelPerfectTimesPercent (createslot.transform.Find ("FrontSprite").GetComponent<UISprite> (), 1f);
 							createslot.transform.Find ("LostAmount").GetComponent<UILabel> ().text = kp.Value.ToString();
 								
 								total_dead_troops += kp.Value;
@@ -541,7 +541,7 @@ public class BattleResultWinController : MonoBehaviour
 				
 				string spriteName = Util.GetUnitSpriteName (heroId, Main.GetInstance().pm.GetTroopLevel (heroId), string.Empty);
 				createslot.transform.Find ("FrontSprite").GetComponent<UISprite> ().SetUISpriteNameUsingXmlId (spriteName);
-				WinMgr.MakePixelPerfectTimesPercent (createslot.transform.Find ("FrontSprite").GetComponent<UISprite> ());
+				WinMgr.MakePixelPerfectTimesPercent (createslot.transform.Find ("FrontSprite").GetComponent<UISprite> (), 1f);
 				
 				// BattleResult applies the experience and returns the level change. A positive
 				// value shows "+n", and a negative value marks the hero as already at max level.
@@ -580,7 +580,7 @@ public class BattleResultWinController : MonoBehaviour
 		// differs from the play-state check used in OnEnable.
 		bool isPvP = ( null != battleMgr.GetPlayerBeingAttackedStatusModel() );
 
-		Main.GetInstance ().StartTrackingLoadTime ("return_home", isPvP);
+		Main.GetInstance ().StartTrackingLoadTime ("return_home", isPvP, false);
 
 		if (isPvP) {
 			Analytics.Platform.BattleFunnelPvpEvent (victory ? "return_home_victory" : "return_home_defeat", battleMgr.GetDefenderModel().id.id, battleMgr.IsWorldWar());

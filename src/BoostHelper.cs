@@ -1,11 +1,10 @@
 using System.Collections.Generic;
-using TagStatus = TagComponent.TagStatus;
 
 /// <summary>
 /// Runtime state of one placed boost: start time, use counters and event extensions, plus applying
 /// and removing its stat bonuses.
 /// </summary>
-public class BoostHelper
+public class BoostHelper : IHelper
 {
     private const int FAKE_RANDOM = 123456789;
     private const uint BOOSTCOUNT_XOR1 = 2863940575u;

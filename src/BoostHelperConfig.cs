@@ -36,6 +36,16 @@ public class BoostHelperConfig
         boostCoefficients = tmp;
     }
 
+    public BoostHelperConfig(BXmlNode config)
+    {
+        fuzzedMaxDefenseUses = FuzzedInt.Create(ref boostCoefficients, Util.XmlInt(config, "maxDefenseUses", 0));
+        fuzzedMaxAttackUses = FuzzedInt.Create(ref boostCoefficients, Util.XmlInt(config, "maxAttackUses", 0));
+        range = Util.XmlFloat(config, "range", 0f);
+        duration = Util.XmlDouble(config, "duration", 0.0);
+        effects = BoostEffectConfig.GetManyByXml(config.FindChildren("effect"));
+        boostTags = Util.Xml2StatList(config.FindChild("boostTags"));
+    }
+
     /// <summary>
     /// First effect with a matching type wins; null when none matches, which callers such as
     /// GetBoostIsPercent do not handle.

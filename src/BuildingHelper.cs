@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public class BuildingHelper
+public class BuildingHelper : IHelper
 {
 
    public BuildingHelper(EntityController ec)

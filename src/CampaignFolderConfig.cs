@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Galsaren;
 using XLua;
 
 public class CampaignFolderConfig {

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 
-public class CannonHelper
+public class CannonHelper : IHelper
 {	
 	public bool m_DEBUG_DISABLE_CANNONS = false;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using XLua;
 
 [Hotfix]
-public class CaravanHelper
+public class CaravanHelper : IHelper
 {
     [BlackList]
     public static float WORK_TIME = 5f;

@@ -1,7 +1,7 @@
 using XLua;
 
 [Hotfix]
-public class CaravanLootHelper
+public class CaravanLootHelper : IHelper
 {
     public const string STATE_IDLE = "state_idle";
     public const string STATE_DESTROYED = "destroyed";

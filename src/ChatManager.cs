@@ -32,6 +32,7 @@ public class ChatManager
         NONE,
         NORMAL, //普通消息
         REQUEST, //请求消息
+        APPROVE,
     };
 
     public const string DefaultInputText = "请输入...";

@@ -5,7 +5,7 @@ using System;
 using XLua;
 
 [Hotfix]
-public class CitizenHelper{
+public class CitizenHelper : IHelper {
 	private IsoBody isoBody;
 
 	private const float JOB_SPEED_BOOST = 5;

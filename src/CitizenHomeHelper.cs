@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// Keeps the citizen entities that live in one home; Reset must run before any other member, since
 /// it creates the list.
 /// </summary>
-public class CitizenHomeHelper
+public class CitizenHomeHelper : IHelper
 {
 	private EntityController ec;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using BehaviorTree;
 
 /// <summary>
 /// One row of the test army screen: a troop, mercenary, spell or the general, with a quantity and a

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using BehaviorTree;
 
 /// <summary>
 /// Window that edits the trial army for a CombatTestSlotController and writes the result back on

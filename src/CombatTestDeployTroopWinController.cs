@@ -527,9 +527,9 @@ public class CombatTestDeployTroopWinController : MonoBehaviour
         Main.godMode = false;
         WinMgr.GetInstance().HideCombatTestDeployTroopWin();
 
-        // A soft reset happens only when not in the WHOLE play state, so leaving from the home
+        // A soft reset happens only when not in the Home play state, so leaving from the home
         // state does not reload it.
-        if (Main.GetInstance().GetCurrentPlayState() != StateEnum.WHOLE)
+        if (Main.GetInstance().GetCurrentPlayState() != Main.GamePlayState.Home)
         {
             Main.GetInstance().SoftReset();
         }
@@ -756,7 +756,7 @@ public class CombatTestDeployTroopWinController : MonoBehaviour
         {
             return;
         }
-        fightTimeLab.text = Util.GetTimeString((int)(Time.time - startTime));
+        fightTimeLab.text = UIMarkup.GetTimeString((int)(Time.time - startTime));
 
         bool isAttackerLoose = true;
         foreach (var entity in attackerEntities)

@@ -56,7 +56,7 @@ public static class ConfigMgr
 		string newDir = string.Empty;
 		
 		SpriteConfig spriteCfg = new SpriteConfig();
-		spriteCfg.Type = (action == TagEnum.attack && type == TagEnum.cannon) ? SpriteType.VFX : SpriteType.NONE;
+		spriteCfg.Type = (action == TagEnum.attack && type == TagEnum.cannon) ? SpriteType.Animated : SpriteType.Fixed;
 		
 		// Only five diagonal-west frames exist. East-facing directions reuse the mirrored west
 		// frame, and half-steps share numbered frames.

@@ -22,6 +22,7 @@ public class DBG
         Localization,
         IAP,
         Omniata,
+        WW,
         NumCategories
     }
 
@@ -600,10 +601,10 @@ public class DBG
         m_SevereSetting.ShouldLogToFile = true;
         m_SevereSetting.ShouldLogToOutput = true;
         m_SevereSetting.ShouldLogToServer = true;
-        // The sizes 11 and 4 match NumCategories and NumSeverities; adding an enum value without
+        // The sizes 12 and 4 match NumCategories and NumSeverities; adding an enum value without
         // updating them leads to out-of-range indexing.
-        m_LogSettings = new DebugLogSettings[11, 4];
-        for (int i = 0; i < 11; i++)
+        m_LogSettings = new DebugLogSettings[12, 4];
+        for (int i = 0; i < 12; i++)
         {
             for (int j = 0; j < 4; j++)
             {

@@ -6,7 +6,7 @@ using UnityEngine;
 /// Pulses area damage onto defenders and troops in range during battle, and owns the selection
 /// range circle.
 /// </summary>
-public class DamageHelper
+public class DamageHelper : IHelper
 {
 	private EntityController ec;
 

@@ -117,6 +117,11 @@ public class DataVersion
         doc.Save(filename);
     }
 
+	/// <summary>
+	/// Loc file to load at start; null loads the build's own localization.
+	/// </summary>
+	public string LanguageKey;
+
 	private static DataVersion m_instance;
 
     private FuzzedInt m_versionMajor;

@@ -9,7 +9,7 @@ using UnityEngine;
 /// Drives the clear-debris job for one entity through two states, idle and clearing; the elapsed
 /// time is measured from m_startTime, which is persisted with the state.
 /// </summary>
-public class DebrisHelper
+public class DebrisHelper : IHelper
 {
     public DebrisHelper(EntityController ec)
     {

@@ -33,6 +33,14 @@ public class DebrisHelperConfig {
         amountCoefficients = coef;
     }
 
+    public DebrisHelperConfig(BXmlNode config) {
+        costType = Util.XmlTagEnum(config, "costType", TagEnum.NULL);
+        fuzzedTime = FuzzedLong.Create(ref amountCoefficients, (long)Util.XmlDouble(config, "clearTime", 0.0));
+        fuzzedCostAmount = FuzzedInt.Create(ref amountCoefficients, Util.XmlInt(config, "costAmount", 0));
+        fuzzedXPReward = FuzzedInt.Create(ref amountCoefficients, Util.XmlInt(config, "xpReward", 0));
+        fuzzedCitizens = FuzzedInt.Create(ref amountCoefficients, Util.XmlInt(config, "numCitizens", 0));
+    }
+
     public double clearTime {
         get {
             return fuzzedTime.Get(ref amountCoefficients);

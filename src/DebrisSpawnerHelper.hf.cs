@@ -6,7 +6,7 @@ using UnityEngine;
 /// Spawns one debris entity per search pass on the home map, gated by an age-based respawn interval
 /// and an age-based map cap.
 /// </summary>
-public class DebrisSpawnerHelper
+public class DebrisSpawnerHelper : IHelper
 {
 	private EntityController ec;
 

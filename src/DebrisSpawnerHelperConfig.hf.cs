@@ -30,4 +30,27 @@ public class DebrisSpawnerHelperConfig
 	public FuzzedLong[] respawnRates;
 
 	public FuzzedInt[] maxDebrisOnMap;
+
+	public DebrisSpawnerHelperConfig(BXmlNode config)
+	{
+		debrisTags = new List<TagEnum>();
+		debrisWeights = new List<FuzzedInt>();
+		debrisMaximums = new List<FuzzedInt>();
+		foreach (BXmlNode node in config.FindChildren("debris"))
+		{
+			debrisTags.Add(Tag.GetTagFromString(Util.XmlString(node, "tag", string.Empty)));
+			debrisWeights.Add(FuzzedInt.Create(ref debrisSpawnerCoefficients, Util.XmlInt(node, "weight", 0)));
+			debrisMaximums.Add(FuzzedInt.Create(ref debrisSpawnerCoefficients, Util.XmlInt(node, "max", 0)));
+		}
+		respawnRates = new FuzzedLong[GlobalVars.NUM_AGES];
+		foreach (BXmlNode node in config.FindChild("respawnRates").FindChildren("rate"))
+		{
+			respawnRates[Util.XmlInt(node, "age", 0) - 1] = FuzzedLong.Create(ref debrisSpawnerCoefficients, (long)Util.XmlDouble(node, "time", 0.0));
+		}
+		maxDebrisOnMap = new FuzzedInt[GlobalVars.NUM_AGES];
+		foreach (BXmlNode node in config.FindChild("maxDebrisOnMap").FindChildren("debris"))
+		{
+			maxDebrisOnMap[Util.XmlInt(node, "age", 0) - 1] = FuzzedInt.Create(ref debrisSpawnerCoefficients, Util.XmlInt(node, "max", 0));
+		}
+	}
 }

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class DecorationHelper
+public class DecorationHelper : IHelper
 {
 	private EntityController ec;
 

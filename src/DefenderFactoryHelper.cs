@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Holoville.HOTween;
-using Simulation.Tutorial;
 using UnityEngine;
 
-public class DefenderFactoryHelper
+public class DefenderFactoryHelper : IHelper
 {
 	private class SpawnStateCallbacks
 	{

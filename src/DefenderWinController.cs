@@ -1,4 +1,3 @@
-using ZalveDex.Base;
 using UnityEngine;
 
 

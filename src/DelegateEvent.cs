@@ -1,6 +1,4 @@
-using Wrath.Unit;
 using UnityEngine;
-using Wrath.Controler;
 
 public delegate void LoadModelBack(GameObject basis);
 /// <summary>

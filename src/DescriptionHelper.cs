@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class DescriptionHelper
+public class DescriptionHelper : IHelper
 {
 	private EntityController ec;
 

@@ -15,6 +15,28 @@ public class DescriptionHelperConfig
 
 	private List<int> descriptionIDs;
 
+	/// <summary>
+	/// The shared IDs are attributes; per-level IDs are "displayName" and "description" children
+	/// in level order, each with a textID.
+	/// </summary>
+	public DescriptionHelperConfig(BXmlNode config)
+	{
+		displayNameID = Util.XmlInt(config, "displayNameID", 0);
+		descriptionID = Util.XmlInt(config, "descriptionID", 0);
+		priceTextID = Util.XmlInt(config, "priceTextID", 0);
+		cornerTextID = Util.XmlInt(config, "cornerTextID", 0);
+		displayNamesIDs = new List<int>();
+		foreach (BXmlNode node in config.FindChildren("displayName"))
+		{
+			displayNamesIDs.Add(Util.XmlInt(node, "textID", 0));
+		}
+		descriptionIDs = new List<int>();
+		foreach (BXmlNode node in config.FindChildren("description"))
+		{
+			descriptionIDs.Add(Util.XmlInt(node, "textID", 0));
+		}
+	}
+
 	public string GetDescription(EntityController ec = null)
 	{
 		// Per-level lists win when present; the level indexes straight into them, so each list

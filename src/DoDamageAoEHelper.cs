@@ -8,7 +8,7 @@ using Holoville.HOTween;
 using XLua;
 
 [LuaCallCSharp]
-public class DoDamageAoEHelper {
+public class DoDamageAoEHelper : IHelper {
     private float m_sigmaDelta;
 
     private GameObject m_rangeRadiusGraphic;

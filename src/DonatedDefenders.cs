@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 // Used by some entities to furnish a battle with additional defenders
-public class DonatedDefendersHelper {
+public class DonatedDefendersHelper : IHelper {
 	private EntityController ec;
 	private StateMachine m_stateMachine;
 	public bool init;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// Releases the donated troops from a marker one per DEPLOY_RATE seconds of fixed time, in the
 /// order they were fetched.
 /// </summary>
-public class DonatedTroopsMarkerHelper
+public class DonatedTroopsMarkerHelper : IHelper
 {
     const float DEPLOY_RATE = 0.375f;
 

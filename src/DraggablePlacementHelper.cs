@@ -4,7 +4,7 @@ using UnityEngine;
 using XLua;
 
 [LuaCallCSharp]
-public class DraggablePlacementHelper {
+public class DraggablePlacementHelper : IHelper {
 	private EntityController ec;
 	/// <summary>
 	/// The pool of objects, ready for reuse, is kept across anchor moves and cleared only in Init.

@@ -7,7 +7,7 @@ using UnityEngine;
 /// Drives a drag-to-place row of identical pieces, such as walls or roads, from an anchor point,
 /// then buys every piece in the row at once.
 /// </summary>
-public class DraggablePurchaseHelper : object
+public class DraggablePurchaseHelper : object, IHelper
 {
     public DraggablePurchaseHelper(EntityController ec) : base()
     {

@@ -6,7 +6,7 @@ using UnityEngine;
 /// Escort unit lifecycle: fades in while idle, walks to its waypoint, stands working, and is
 /// removed from the simulation when finished.
 /// </summary>
-public class EmissaryGuardHelper : object
+public class EmissaryGuardHelper : object, IHelper
 {
     public EmissaryGuardHelper(EntityController ec) : base()
     {

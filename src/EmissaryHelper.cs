@@ -7,7 +7,7 @@ using UnityEngine;
 /// Drives one envoy through idle, moving, working and finished; the state machine exists only after
 /// InitOnceOnCreateNew, so every other member assumes it has run.
 /// </summary>
-public class EmissaryHelper
+public class EmissaryHelper : IHelper
 {
     private const float UNPACK_RATE = 0.375f;
     private EntityController ec;

@@ -3,7 +3,6 @@ using System;
 using System.Text;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using UI.UIWidgets;
 using XLua;
 
 /// <summary>

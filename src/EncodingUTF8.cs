@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Text;
 using System;
-using UI.UIWidgets;
 using XLua;
 
 /// <summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Reads and writes an entity's display colour.
 /// </summary>
-public class EntityColorHelper
+public class EntityColorHelper : IHelper
 {
     private readonly EntityController entityController;
 

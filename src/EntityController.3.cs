@@ -11,7 +11,7 @@ public partial class EntityController : MonoBehaviour{
 	}
 	
 	// fullname: EntityController.CheckTownHallConnections
-	public void CheckTownHallConnections(bool showMessages) {
+	public void CheckTownHallConnections(bool showMessages = true) {
 		if (this.m_townHall != null) {
 			this.m_townHall.CheckTownHallConnections(showMessages);
 		}
@@ -381,7 +381,7 @@ public partial class EntityController : MonoBehaviour{
 		int totalMaxStat = this.pm.GetTotalMaxStat(rebate.Key);
 		Analytics.GetEvent<EarnEvent>().Rebate(this, rebate.Key, rebate.Value, totalStat, totalMaxStat);
 		this.pm.SimAdd(rebate.Key, rebate.Value);
-		BgAnalysis.BackgroundAnalysis.StatisticsResourcesAdd(rebate.Key, (long)rebate.Value, BgAnalysis.ChangeReason.BUILD_BONUS);
+		BgAnalysis.BackgroundAnalysis.StatisticsResourcesAdd(rebate.Key, rebate.Value, BgAnalysis.ChangeReason.BUILD_BONUS);
 		key = rebate.Key;
 		total_value += rebate.Value;
 	}

@@ -512,8 +512,8 @@ public partial class EntityController : MonoBehaviour
 				
 	        }
 			
-			// Only objects tagged moveable can be removed in the editor. The remove action sends
-			// this single entityId, and canDo always allows it.
+			// Only objects tagged moveable can be removed in the editor. The remove action puts
+			// this object back into the editor's tray, and canDo always allows it.
 			if(HasTag(TagEnum.moveable))
 			{
 				ActionIconData data = new ActionIconData();
@@ -524,11 +524,7 @@ public partial class EntityController : MonoBehaviour
 				data.ent = this;
 				data.action = (System.Action)delegate 
 				{
-					CommandQueue commandQueue = new CommandQueue();
-					
-					long[] entIDs = { entityId };
-					
-					Main.GetInstance().buildMenuMgr.SendRemoveBuildings(entIDs, commandQueue);
+					WinMgr.GetInstance().mapEditorWin.AddObjectToMapEditorList(this, true);
 				};
 				data.canDo = () =>
 				{

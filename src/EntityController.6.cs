@@ -213,7 +213,7 @@ public partial class EntityController : MonoBehaviour
 			{
 				Util.WaitSeconds( 10, () =>
 				{
-					BillboardButtons.Close();
+					ActionWinController.GetInstance().HideActionWin();
 				} );
 	
 				return GetMaxLevel();

@@ -75,7 +75,7 @@ public partial class EntityController
             else if (HasTag(TagEnum.fort)) {
                 // Only active generals count against the fort cap. Queued ones are not counted
                 // here.
-                List<EntityController> activeGenerals = GetActiveGenerals();
+                List<TagEnum> activeGenerals = GetActiveGenerals();
                 int fortGeneralCap = pm.GetTotalMaxStat(TagEnum.GENERALS);
                 isFull = activeGenerals.Count >= fortGeneralCap;
             }

@@ -14,7 +14,7 @@ public class ErrorEvent : AnalyticsEvent {
     /// <summary>
     /// Sent immediately, unlike most events, then ended.
     /// </summary>
-    public void Error(string type, string source, string detail="") {
+    public void Error(string type, string source="", string detail="") {
         string os="Android";
         string osVersion=SystemInfo.operatingSystem; 
         

@@ -5,7 +5,7 @@ using UnityEngine;
 /// Times a temporary event building and removes it once its duration runs out. The duration is
 /// stored in minutes.
 /// </summary>
-public class EventBuildingHelper
+public class EventBuildingHelper : IHelper
 {
 	private EntityController m_ec;
 	

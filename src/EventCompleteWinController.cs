@@ -39,7 +39,7 @@ public class EventCompleteWinController : MonoBehaviour
 
     void OnEnable()
     {
-        WinMgr.GetInstance ().AddOpenedWindowWithAction (gameObject);
+        WinMgr.GetInstance ().AddOpenedWindow (gameObject);
     }
 
     /// <summary>

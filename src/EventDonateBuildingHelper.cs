@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using XLua;
 
 [Hotfix]
-public class EventDonateBuildingHelper
+public class EventDonateBuildingHelper : IHelper
 {
 	public EventDonateBuildingHelper(EntityController ec)
 	{
@@ -82,6 +82,30 @@ public class EventGeneralBonus
 	public int descriptionID;
 	public bool isMax;
 	public bool isPercent;
+
+	/// <summary>
+	/// Read as a WonderBonus is: its attributes and the "config" children of amountsByAge.
+	/// </summary>
+	public EventGeneralBonus(BXmlNode config)
+	{
+		fuzzedAmount = FuzzedInt.Create(ref egCoefficients, Util.XmlInt(config, "amount", 0));
+		bonusType = Util.XmlTagEnumNoEdit(config, "bonusType");
+		key = Util.XmlTagEnum(config, "key", TagEnum.NULL);
+		rewardType = Util.XmlTagEnum(config, "rewardType", TagEnum.NULL);
+		description = Util.XmlString(config, "description", string.Empty);
+		descriptionID = Util.XmlInt(config, "descriptionID", 0);
+		isMax = Util.XmlBool(config, "isMax", false);
+		isPercent = Util.XmlBool(config, "isPercent", true);
+		amountsByAge = new FuzzedInt[GlobalVars.NUM_AGES];
+		for (int i = 0; i < GlobalVars.NUM_AGES; i++)
+		{
+			amountsByAge[i] = FuzzedInt.Create(ref egCoefficients, 0);
+		}
+		foreach (BXmlNode node in config.FindChild("amountsByAge").FindChildren("config"))
+		{
+			amountsByAge[Util.XmlInt(node, "age", 0) - 1].Set(ref egCoefficients, Util.XmlInt(node, "amount", 0));
+		}
+	}
 
 	private const int FAKE_RANDOM = 123456789;
 	private const uint XOR1 = 598594369;

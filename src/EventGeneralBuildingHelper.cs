@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using XLua;
 
-public class EventGeneralBuildingHelper
+public class EventGeneralBuildingHelper : IHelper
 {
 	EntityController ec;
 	StateMachine m_stateMachine;

@@ -23,6 +23,35 @@ public class EventGeneralBuildingHelperConfig {
     private FuzzedInt fuzzedAggroRange;
     private FuzzedLong fuzzedInitialDelay;
 
+    /// <summary>
+    /// Bonuses are "bonus" children of "bonuses", grouped by bonusType; "placements" children
+    /// hold the "placement" offsets for their level.
+    /// </summary>
+    public EventGeneralBuildingHelperConfig(BXmlNode config) {
+        fuzzedAggroRange = FuzzedInt.Create(ref eventGeneralBuildingCoefficients, Util.XmlInt(config, "aggroRange", 0));
+        fuzzedInitialDelay = FuzzedLong.Create(ref eventGeneralBuildingCoefficients, (long)Util.XmlDouble(config, "initialDelay", 0.0));
+        description = Util.XmlString(config, "description", string.Empty);
+        descriptionID = Util.XmlInt(config, "descriptionID", 0);
+        generalType = Util.XmlTagEnum(config, "generalType", TagEnum.NULL);
+        targetType = Util.XmlTagEnum(config, "targetType", TagEnum.NULL);
+        eventGeneralBonuses = new Dictionary<TagEnum, List<EventGeneralBonus>>();
+        foreach (BXmlNode node in config.FindChild("bonuses").FindChildren("bonus")) {
+            EventGeneralBonus bonus = new EventGeneralBonus(node);
+            if (!eventGeneralBonuses.ContainsKey(bonus.bonusType)) {
+                eventGeneralBonuses[bonus.bonusType] = new List<EventGeneralBonus>();
+            }
+            eventGeneralBonuses[bonus.bonusType].Add(bonus);
+        }
+        placements = new Dictionary<int, List<EntityPlacementConfig>>();
+        foreach (BXmlNode levelNode in config.FindChildren("placements")) {
+            List<EntityPlacementConfig> list = new List<EntityPlacementConfig>();
+            foreach (BXmlNode node in levelNode.FindChildren("placement")) {
+                list.Add(new EntityPlacementConfig(Util.XmlTagEnumNoEdit(node, "type"), Util.XmlFloat(node, "x", 0f), Util.XmlFloat(node, "y", 0f), Util.XmlFloat(node, "z", 0f)));
+            }
+            placements[Util.XmlInt(levelNode, "level", 0)] = list;
+        }
+    }
+
     public string description;
     public int descriptionID;
     public TagEnum generalType;

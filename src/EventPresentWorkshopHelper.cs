@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using XLua;
 
-public class EventPresentWorkshopHelper {
+public class EventPresentWorkshopHelper : IHelper {
     private EntityController ec;
 
     private ItemPurchaser m_itemPurchaser;
@@ -54,7 +54,7 @@ public class EventPresentWorkshopHelper {
         Shipment shipment = GetShipment (recipeName);
         TagEnum rewardKey = shipment.reward.Key;
 
-        ConfirmationOverlay overlay = m_itemPurchaser.StartPurchase (rewardKey);
+        ConfirmationOverlay overlay = m_itemPurchaser.StartPurchase (rewardKey, true);
         overlay.SetConfirmationAction (delegate () {
             if (m_itemPurchaser.IsPurchaseAllowed ()) {
                 okCallback (rewardKey);

@@ -6,7 +6,7 @@ using UnityEngine;
 using XLua;
 
 [Hotfix]
-public class EventSpellFactoryHelper
+public class EventSpellFactoryHelper : IHelper
 {
     /// <summary>
     /// Saved as "nextState" by GetSaveObject, so renaming either state constant breaks loading of

@@ -7,7 +7,7 @@ using UnityEngine;
 /// moves, rotates, stashes or upgrades the whole group; ec is added to the set only once expansion
 /// succeeds.
 /// </summary>
-public class ExpandSelectionHelper
+public class ExpandSelectionHelper : IHelper
 {
 	private bool m_isChild;
 

@@ -12,7 +12,7 @@ using Random=UnityEngine.Random;
 /// called before it.
 /// </summary>
 [Serializable]
-public class ExpansionDisplayHelper {
+public class ExpansionDisplayHelper : IHelper {
     [Serializable]
     public class ExpansionDisplayLayer : IEnumerable<ExpansionDisplayLayer.ExpansionDisplayQuadrant> {
         public EntityController ec;

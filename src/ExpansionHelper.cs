@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class ExpansionHelper
+public class ExpansionHelper : IHelper
 {
 	private const int FAKE_RANDOM = 123456789;
 

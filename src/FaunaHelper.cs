@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 [Serializable]
-public class FaunaHelper
+public class FaunaHelper : IHelper
 {
 	private const string STATE_THINKING = "state_thinking";
 

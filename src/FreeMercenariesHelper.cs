@@ -2,9 +2,8 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Object = UnityEngine.Object;
-using BrawlLobby=brawlpackage.brawl.shared.lobby.messages;
 
-public class FreeMercenariesHelper
+public class FreeMercenariesHelper : IHelper
 {
 	private EntityController ec;
 	private static string STATE_IDLE="state_idle";

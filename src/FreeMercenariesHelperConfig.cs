@@ -24,4 +24,18 @@ public class FreeMercenariesHelperConfig
 	public Dictionary<TagEnum, List<WonderBonus>> wonderBonuses;
 	
 	#endregion wonders
+
+    public FreeMercenariesHelperConfig(BXmlNode config)
+    {
+        wonderBonuses = new Dictionary<TagEnum, List<WonderBonus>>();
+        foreach (BXmlNode node in config.FindChild("bonuses").FindChildren("bonus"))
+        {
+            WonderBonus bonus = new WonderBonus(node);
+            if (!wonderBonuses.ContainsKey(bonus.bonusType))
+            {
+                wonderBonuses[bonus.bonusType] = new List<WonderBonus>();
+            }
+            wonderBonuses[bonus.bonusType].Add(bonus);
+        }
+    }
 }

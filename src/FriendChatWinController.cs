@@ -671,7 +671,7 @@ public class FriendChatWinController : MonoBehaviour
             InitChatDataToScrollView(systemMessageList ,FriendWinTabs.SystemTab);
             
         }
-        if (chatMessage.channel == (byte)ChatManager.Channel_Id.FRIEND)
+        if (chatMessage.channel == (byte)ChatManager.Channel_Id.PRIVATE)
         {
             if (chatMessage.type == (byte)ChatManager.Message_Type.APPROVE){
                 Main.GetInstance().GetServer().GetPlayerInformation(delegate(bool go)

@@ -1,7 +1,6 @@
 using XLua;
 using System.Collections.Generic;
 using UnityEngine;
-using ClientServices.Chat.Service;
 
 [RequireComponent(typeof(UIScrollView))]
 public class FriendListScrollerController : BaseDragMove<FriendInfo>

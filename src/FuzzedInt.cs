@@ -11,7 +11,7 @@ public class FuzzedInt{
     public int val2;
     public int checksum;
 
-    public static FuzzedInt Create(ref FuzzingCoefficients fc,int initialAmount){
+    public static FuzzedInt Create(ref FuzzingCoefficients fc,int initialAmount = 0){
         var v = new FuzzedInt();
         v.Set(ref fc,initialAmount);
         return v;

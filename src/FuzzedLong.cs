@@ -17,7 +17,7 @@ public class FuzzedLong {
     public uint upperChecksum;
     public uint lowerChecksum;
 
-    public static FuzzedLong Create(ref FuzzingCoefficients fc, long initialAmount) {
+    public static FuzzedLong Create(ref FuzzingCoefficients fc, long initialAmount = 0) {
         FuzzedLong v = new FuzzedLong();
         v.Set(ref fc, initialAmount);
         return v;

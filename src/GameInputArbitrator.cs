@@ -996,12 +996,12 @@ public class GameInputArbitrator
 			WinMgr.GetInstance().mapEditorWin.OnObjectClick(picked);
 			return;
 		}
-        if (picked.ShouldHarvestOnTap() && picked.CanHarvest(false))
+        if (picked.ShouldHarvestOnTap() && picked.CanHarvest())
         {
             picked.DoHarvest();
             flag = true;
         }
-        else if (picked.ShouldHarvestOnTap() && !picked.CanHarvest(false))
+        else if (picked.ShouldHarvestOnTap() && !picked.CanHarvest())
         {
             TagEnum harvest = picked.GetHarvestResourceType();
             if (harvest == TagEnum.TROOPS)

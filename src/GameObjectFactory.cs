@@ -312,7 +312,7 @@ public class GameObjectFactory
 	private static GameObject CreateNewSpriteByImageConfig(SpriteConfig spriteConfig)
 	{
 	    GameObject sprite = null;
-	    if (spriteConfig.Type == SpriteType.Static) 
+	    if (spriteConfig.Type == SpriteType.Fixed) 
 	    {
 	        sprite = Util.CreateSprite(spriteConfig.Path, spriteConfig.Animation, null);
 	    }
@@ -603,6 +603,14 @@ public class GameObjectFactory
 	public static void PutOneBackFromPrefab(GameObject prefab, GameObject pooledObject)
 	{
 	    m_prefabPool[prefab].Push(pooledObject);
+	}
+
+	/// <summary>
+	/// Static prefab images are loaded again on their next use, from the configs and assets loaded since.
+	/// </summary>
+	public static void ReCacheEntityPrefabs()
+	{
+	    m_spriteCache.Clear();
 	}
 
 	/// <summary>

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public class GarrisonedDefenderHelper {
+public class GarrisonedDefenderHelper : IHelper {
 	private bool				m_pauseUpdates = false;
 	private int					m_attackerIndex = 0;
 	private int					m_defendersCreated = 0;

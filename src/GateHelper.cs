@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// Per-entity gate behaviour: aligns the gate to neighbouring walls, tracks how many passers hold
 /// it open, and refreshes adjacent walls when it appears, moves or dies.
 /// </summary>
-public class GateHelper{
+public class GateHelper : IHelper {
 	EntityController ec;
 
 	bool m_dirty;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class GatherableHelper
+public class GatherableHelper : IHelper
 {
 	public const string STATE_READY = "state_ready";
 	public const string STATE_GATHERING = "state_gathering";
@@ -520,7 +520,7 @@ public class GatherableHelper
 		}
 		finally
 		{
-			enumerator.DisposeSafely();
+			enumerator.Dispose();
 		}
 		// Blessing and wonder percents are summed before being applied, so the result is a single
 		// truncation of base * total / 100.
@@ -556,7 +556,7 @@ public class GatherableHelper
 		}
 		finally
 		{
-			enumerator.DisposeSafely();
+			enumerator.Dispose();
 		}
 		// Gather-time bonuses are percent reductions summed from the blessing stat and in-range
 		// wonders. Example: base 100, blessing 20 and wonder 10 give 100 * 70 / 100 = 70. A sum of
@@ -609,7 +609,7 @@ public class GatherableHelper
 		}
 		finally
 		{
-			enumerator.DisposeSafely();
+			enumerator.Dispose();
 		}
 		// Only wonder boosts cut regen time. Blessing is not applied here, unlike in
 		// GetGatherTime.
@@ -649,7 +649,7 @@ public class GatherableHelper
 		}
 		finally
 		{
-			enumerator.DisposeSafely();
+			enumerator.Dispose();
 		}
 		// This preview folds the wonder amount into the same percent sum as the blessing, matching
 		// what GetTechAmount and GetBoostAmount add in FinishGather. It rolls its own variance, so

@@ -2,12 +2,11 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using FastLib;
 using UnityEngine;
 using XLua;
 
 [Hotfix(null, false, false)]
-public class GeneralHelper
+public class GeneralHelper : IHelper
 {
 	public const bool MAKE_DEFENDERS = true;
 

@@ -4,7 +4,7 @@ using UnityEngine;
 using XLua;
 
 [Hotfix]
-public class GoldMineHelper
+public class GoldMineHelper : IHelper
 {
 	public const string STATE_IDLE = "state_idle";
 	public const string STATE_COLLECTING = "state_collecting";

@@ -41,4 +41,17 @@ public class GoldMineHelperConfig
         goldMineCoefficients =
             new FuzzingCoefficients() { random = FAKE_RANDOM, xor1 = XOR1, xor2 = XOR2 };
     }
+
+    public GoldMineHelperConfig(BXmlNode config)
+    {
+        fuzzedMaxUses = FuzzedInt.Create(ref goldMineCoefficients, Util.XmlInt(config, "maxUses", 0));
+        fuzzedCitizens = FuzzedInt.Create(ref goldMineCoefficients, Util.XmlInt(config, "numCitizens", 0));
+        level1until = Util.XmlInt(config, "level1until", 0);
+        level2until = Util.XmlInt(config, "level2until", 0);
+        rampingRewards = new List<RampingReward>();
+        foreach (BXmlNode reward in config.FindChild("rampingRewards").FindChildren("reward"))
+        {
+            rampingRewards.Add(new RampingReward(Util.XmlString(reward, "number", string.Empty), Util.XmlTagEnum(reward, "type", TagEnum.NULL), Util.XmlInt(reward, "amount", 0), Util.XmlFloat(reward, "time", 0f)));
+        }
+    }
 }

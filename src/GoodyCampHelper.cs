@@ -30,13 +30,20 @@ public class GoodyCampHelperConfig
         goodyCampCoefficients =
             new FuzzingCoefficients() { random = FAKE_RANDOM, xor1 = XOR1, xor2 = XOR2 };
     }
+
+    public GoodyCampHelperConfig(BXmlNode config)
+    {
+        fuzzedCitizens = FuzzedInt.Create(ref goodyCampCoefficients, Util.XmlInt(config, "numCitizens", 0));
+        negotiateTime = Util.XmlFloat(config, "negotiateTime", 0f);
+        rewards = DeltaConfig.GetManyByXml(config.FindChild("rewards").FindChildren("delta"));
+    }
 }
 
 /// <summary>
 /// Drives one goody camp through idle, collecting and cleaning up. Workers negotiate for a timer,
 /// or gems skip it, and then its troops move into the first mercenary camp.
 /// </summary>
-public class GoodyCampHelper
+public class GoodyCampHelper : IHelper
 {
     public const string STATE_IDLE = "state_idle";
     public const string STATE_COLLECTING = "state_collecting";

@@ -8,7 +8,7 @@ using UnityEngine;
 /// back to idle or, once every exploration is used, to cleaning up or decoration. Only the next
 /// state, the job start time and the exploration count are saved.
 /// </summary>
-public class GoodyHutHelper
+public class GoodyHutHelper : IHelper
 {
 	private EntityController ec;
 

@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// Spawns goodies over time for the owning entity, using the config for that entity's current age.
 /// </summary>
-public class GoodySpawnerHelper {
+public class GoodySpawnerHelper : IHelper {
     private EntityController ec;
     private double m_lastSpawnTime = 0;
     private bool m_searchForLoc = false;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class GravestoneHelper {
+public class GravestoneHelper : IHelper {
 
     private EntityController ec;
     

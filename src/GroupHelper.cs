@@ -5,7 +5,7 @@ using UnityEngine;
 /// Creates, shows, hides and positions child entities in named groups, such as gate parts, under
 /// the owning entity.
 /// </summary>
-public class GroupHelper {
+public class GroupHelper : IHelper {
     /// <summary>
     /// Depth shift for the ne_road and nw_road children when the gate opens or closes, so they sort
     /// in front of or behind the gate.

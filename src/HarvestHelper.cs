@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class HarvestHelper
+public class HarvestHelper : IHelper
 {
 	private float m_resourceRate;
 

@@ -6,7 +6,7 @@ using UnityEngine;
 /// Heals damaged defenders around its entity once per battle pulse, and shows the entity's range
 /// circle while it is selected.
 /// </summary>
-public class HealHelper
+public class HealHelper : IHelper
 {
     private EntityController ec;
     private StatsHelper2 m_stats;

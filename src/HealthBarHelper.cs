@@ -6,7 +6,7 @@ using UnityEngine;
 /// Connects one entity to a pooled health bar. It raises static events that HealthBarMgr uses to
 /// decide which bars are shown.
 /// </summary>
-public class HealthBarHelper
+public class HealthBarHelper : IHelper
 {
     #region Constants
 

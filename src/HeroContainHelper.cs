@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-public class HeroContainHelper
+public class HeroContainHelper : IHelper
 {
 	/// <summary>
 	/// Only stores the controller passed in.

@@ -78,11 +78,11 @@ public class HeroHeadSlot : MonoBehaviour
             //--修复装备页面 切换英雄时 不恢复tab状态
             if (HerosWinController.currentTab == HerosWinController.HeroTab.EQUITP && !data.IsHeroLock)
             {
-                parent.SetCurrentState(HerosWinController.lastTabBeforeEquip);
+                parent.SetCurrentState(HerosWinController.lastTabBeforeEquip, null);
             }
             else if (HerosWinController.currentTab == HerosWinController.HeroTab.EQUITP && data.IsHeroLock)
             {
-                parent.SetCurrentState(HerosWinController.HeroTab.LEVELUP);
+                parent.SetCurrentState(HerosWinController.HeroTab.LEVELUP, null);
             }
 
             // CurrentHero is assigned before the refreshes below, because they read it to decide

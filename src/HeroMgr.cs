@@ -273,6 +273,10 @@ public class HeroMgr
             heros[tag].Xp += addXp;
         }
     }
+    public int GetStage(TagEnum tag)
+    {
+        return heros.ContainsKey(tag) ? heros[tag].Stage : 0;
+    }
     public void AddHeroStage(TagEnum tag, int addStage)
     {
         if (heros.ContainsKey(tag))

@@ -1,7 +1,7 @@
 using UnityEngine;
 [XLua.Hotfix]
 
-public class HiddenObjectHelper
+public class HiddenObjectHelper : IHelper
 {
     public EntityController ec;
     public HiddenObjectHelper(EntityController ec)

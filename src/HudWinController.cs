@@ -424,7 +424,7 @@ public class HudWinController : MonoBehaviour
               using(new PrintProfileScope("add Citizens")) {
                   DBG.AddEventHistory("hud_addcits_click");
                   Main.GetInstance().GameInput.OnOpenWindow();
-                  WinMgr.GetInstance().ShowMarketCategory(MarketItemCategory.economy.ToString());
+                  WinMgr.GetInstance().ShowMarketCategory(Main.MarketTabType.economy.ToString());
               }
           };
             UIEventListener.Get(shieldButton).onClick += (tapped) =>
@@ -432,7 +432,7 @@ public class HudWinController : MonoBehaviour
               using(new PrintProfileScope("ShieldButton")) {
                   DBG.AddEventHistory("hud_shield_click");
                   Main.GetInstance().GameInput.OnOpenWindow();
-                  WinMgr.GetInstance().ShowMarketCategory(MarketItemCategory.treaty.ToString());
+                  WinMgr.GetInstance().ShowMarketCategory(Main.MarketTabType.treaty.ToString());
               }
           };
             UIEventListener.Get(editorButton).onClick += (tapped) =>

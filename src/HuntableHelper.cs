@@ -8,7 +8,7 @@ using UnityEngine;
 using XLua;
 
 [LuaCallCSharp]
-public class HuntableHelper
+public class HuntableHelper : IHelper
 {
 	private const float FADE_TIME = 2f;
 	private const float MAX_HEALTH = 100f;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class HuntableSpawnerHelper
+public class HuntableSpawnerHelper : IHelper
 {
 	private EntityController ec;
 

@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Net.NetworkInformation;
 using System.Xml;
+using System.Xml.Linq;
 using UnityEngine;
 using System.Text.RegularExpressions;
 
@@ -54,6 +57,55 @@ public class IOUtil
 
 	private static string historyCachePath;
 	private static string logCachePath;
+
+	/// <summary>
+	/// Version and md5 of one file listed in the auto-login detect table.
+	/// </summary>
+	public class AutoLoginDetectItem
+	{
+		public int version;
+		public string md5;
+	}
+
+	public const string FILE_NAME_AUTO_LOGIN_DETECT = "auto_login_detect.xml";
+	public static Dictionary<string, AutoLoginDetectItem> dicAutoLoginDetect = new Dictionary<string, AutoLoginDetectItem>();
+
+	/// <summary>
+	/// Reads the root of an XML file kept in PersistentDataPath.
+	/// </summary>
+	public static XElement ReadXMLFile(string fileName)
+	{
+		return XElement.Load(PersistentDataPath + fileName);
+	}
+
+	/// <summary>
+	/// Writes dicAutoLoginDetect back as the "item" elements (name, version, md5 text) it is read from.
+	/// </summary>
+	public static void SaveLocalAutoLoginDetect()
+	{
+		XElement root = new XElement("root");
+		foreach (KeyValuePair<string, AutoLoginDetectItem> item in dicAutoLoginDetect)
+		{
+			root.Add(new XElement("item", new XAttribute("name", item.Key), new XAttribute("version", item.Value.version), item.Value.md5));
+		}
+		root.Save(PersistentDataPath + FILE_NAME_AUTO_LOGIN_DETECT);
+	}
+
+	/// <summary>
+	/// Keeps the hardware address of the first network adapter that is not a loopback in the
+	/// local profile under "mac".
+	/// </summary>
+	public static void SaveLocalMacAddress()
+	{
+		foreach (NetworkInterface adapter in NetworkInterface.GetAllNetworkInterfaces())
+		{
+			if (adapter.NetworkInterfaceType != NetworkInterfaceType.Loopback)
+			{
+				WriteValueToLocalProfile("mac", adapter.GetPhysicalAddress().ToString());
+				return;
+			}
+		}
+	}
 
 	/// <summary>
 	/// Encodes value against v1 under a random mask. The stored text becomes value^rand^v1, and k3

@@ -13,4 +13,8 @@ public struct InfoBarData
 	public float next;
 	public string spriteId;
 	public bool flag;
+	public TagEnum type;
+	public TagEnum entityType;
+	public int entityLevel;
+	public int entityStage;
 }

@@ -7,7 +7,7 @@ using System;
 /// tap, pays out, then sails to the ending location and removes its entity. Rewards are held as
 /// FuzzedInt values that share leagueBoatCoefficients.
 /// </summary>
-public class LeagueBoatHelper {
+public class LeagueBoatHelper : IHelper {
 
 	private const int FAKE_RANDOM = 123456789;
 	private const uint XOR1 = 3165214391u;

@@ -6,7 +6,7 @@ using UnityEngine;
 /// Drives the league dock: action icons, boat harvest on tap, and the boat cooldown bar.
 /// </summary>
 [Hotfix]
-public class LeagueDockHelper {
+public class LeagueDockHelper : IHelper {
 	EntityController ec;
 	Overlay m_overlay;
 

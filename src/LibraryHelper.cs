@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System;
 using BgAnalysis;
 
-public class LibraryHelper
+public class LibraryHelper : IHelper
 {
 	private const int FAKE_RANDOM = 123456789;
 	private const uint XOR1 = 2913079738u;

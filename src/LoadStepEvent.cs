@@ -5,6 +5,14 @@ using XLua;
 [Hotfix]
 public class LoadStepEvent : AnalyticsEvent {
     public LoadStepEvent() {}
+
+    /// <summary>
+    /// Numbers of the named steps, between step 1 (before the login) and step 4 (the player load).
+    /// </summary>
+    public static class LoadingStep {
+        public const int LOGIN = 2;
+        public const int UPDATE = 3;
+    }
     
     static System.Random random = new System.Random();
     

@@ -5,7 +5,6 @@ using System.Globalization;
 using System.IO;
 using System.Text;
 using UnityEngine;
-using Dominations.Scripts.Utils.Debug;
 
 public class LocMgr
 {

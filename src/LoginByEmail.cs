@@ -2,7 +2,6 @@ using UnityEngine;
 using JsonFx.Json;
 using System.Collections.Generic;
 using System.IO;
-using textureAssistant;
 using System.Text.RegularExpressions;
 using System;
 

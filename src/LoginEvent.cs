@@ -1,7 +1,5 @@
 using System;
-using Confirmation;
 
-using FacebookColaboration;
 
 
 /// <summary>

@@ -1,5 +1,3 @@
-using MailDataNamespace;
-using PlayerNamespace;
 
 public enum MailType {
 	ALLIANCE_LEADER,

@@ -696,6 +696,8 @@ public partial class Main : MonoBehaviour
         PreConfigLocMgr.instance.TryGetValue("asset_config_downloader_Downloading", out j_str);
         WinMgr.GetInstance().loadingWin.SetTooltip(j_str);
         PrintProfiler.BeginSample("StartRepeatInit-HasInternetConnection");
+		Util.HasInternetConnection(StartRepeatInit, false);
+#if KEPT_OUT
 		Util.HasInternetConnection(delegate(string data, bool none)
 		{
             if (m_runFromLocalConfig && m_dataFromServer != null && m_dataFromServer.ContainsKey("config_id"))
@@ -715,6 +717,7 @@ public partial class Main : MonoBehaviour
                 SingleLoginCallback(200, m_loginFromLocalConfig);
             }
 		}, false);
+#endif
 	}
 
 	public void StartReplay(Replay replay, System.Action OnReplayComplete = null)

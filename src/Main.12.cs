@@ -278,7 +278,7 @@ public partial class Main : MonoBehaviour
     }
 #endif
 
-    void CheckForAFK() { if (isMaintenanceViewDisplayed) return;
+    public void CheckForAFK() { if (isMaintenanceViewDisplayed) return;
         var everythingStopped = false;
         var afkDialogSucceeded = false;
         // isInSoftReset blocks a second check while a reset is already running.

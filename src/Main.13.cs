@@ -932,12 +932,12 @@ public partial class Main : MonoBehaviour
             // so they outlive it.
             this.coroutines = this.parent.initCoroutines;
             this.coroutines.StartCoroutine(this.parent.InitChat());
-            this.coroutines.StartCoroutine(this.parent.InitOtherGameSystemsOnApplicationStart());
+            this.coroutines.StartCoroutine(this.parent.DoInitOtherGameSystems());
             this.coroutines.StartCoroutine(this.parent.DoInitWinControllerPrefabs());
-            this.coroutines.StartCoroutine(this.parent.InitAutoLoginDetect());
+            this.coroutines.StartCoroutine(this.parent.DoDevStartingMapLogin());
             this.coroutines.StartCoroutine(this.parent.initWinMgr());
             this.coroutines.StartCoroutine(this.parent.DoInitSimulation());
-            this.coroutines.StartCoroutine(this.parent.InitPurchasing());
+            this.coroutines.StartCoroutine(this.parent.DoInitPurchasing());
             this.coroutines.StartCoroutine(this.parent.MiscTick());
             this.coroutines.StartCoroutine(this.parent.RestartDetectionTick());
             this.coroutines.StartCoroutine(this.parent.FlushPersistenceBatchTickFast());

@@ -11,13 +11,8 @@ using System.Collections.Generic;
 using System.Security;
 using System.Xml.Linq;
 using System.Net.Sockets;
-using PdxSnc;
 using System.Diagnostics;
 using BgAnalysis;
-using CoDWWAIDemoII;
-using Role = GuildRole;
-using Grid2D = DOMGrid;
-using ClanRole = GuildRole;
 
 public partial class Main : MonoBehaviour
 {
@@ -885,7 +880,7 @@ public partial class Main : MonoBehaviour
 
             if (RailsMgr.Instance.IsEnabled() && RailsMgr.Instance.CurrentStep().HasTags(TagEnum.dialog) == false)
             {
-                RailsMgr.Instance.ShowCurrentStep();
+                RailsMgr.Instance.StartStep(RailsMgr.Instance.CurrentStep());
             }
 
             //Update default UI after all relevant models have been added to the simulation

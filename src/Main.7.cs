@@ -56,8 +56,7 @@ public partial class Main : MonoBehaviour
     {
         this.m_filteredAttackHistory.Clear();
         this.m_filteredDefenseHistory.Clear();
-        GetServer().LoadFullAttackHistory(GetInstance().player.id, delegate (List<AttackHistoryData> history) {
-        });
+        GetServer().LoadFullAttackHistory(GetInstance().player.id, new LoadAttackAndDefenseHistory_c__AnonStoreyC7 { parent = this, OnComplete = OnComplete }.m__15B);
         // The dirty flag clears as soon as the request is made, not when the history arrives.
         this.m_attackHistoryDirty = false;
     }
@@ -683,7 +682,7 @@ public partial class Main : MonoBehaviour
         Util.OnUnhandledException(message);
     }
 
-    public void ParticleAttackTap(Vector3 location, float radius)
+    public void ParticleAttackTap(Vector3 location, float radius = 1f)
     {
         ParticleEffectsMgr.instance.Play(TagEnum.attackTap, location, (int)(radius), -1, null);
     }
@@ -847,8 +846,8 @@ public partial class Main : MonoBehaviour
             SimController.Instance.Init(this.player.id.id, true);
 
             pm.SetNation(Tag.GetTagFromString(nationName), true);
-            WinMgr.GetInstance().CloseAllWindows();
-            BackgroundAnalysis.NewPlayerNationSelect(pm.GetNation());
+            WinMgr.GetInstance().CloseUIs();
+            BackgroundAnalysis.updatePlayerAttribute(PlayerAttributeAnalysis.DO_RESOURCES_DATA_NATION, pm.GetNation().ToString());
             new PrepareNewPlayer_c__AnonStoreyCE { parent = this }.m__18E();
 
         };

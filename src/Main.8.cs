@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using JsonFx.Json;
 using System.IO;
-using Tcpa;
 
 public partial class Main : MonoBehaviour
 {
@@ -214,7 +213,7 @@ public partial class Main : MonoBehaviour
 		m_updateEntityQueue.Add(go);
 	}
 
-	public void QueueSpellCast(TagEnum spell, Vector3 isoPosToUse, EntityController ec, bool ignoreCooldown, bool attacker, TagEnum spellFromGeneral, bool ignoreSpellPoint, bool passive)
+	public void QueueSpellCast(TagEnum spell, Vector3 isoPosToUse, EntityController ec, bool ignoreCooldown, bool attacker, TagEnum spellFromGeneral, bool ignoreSpellPoint, bool passive = false)
 	{
 		if (!m_hasQueuedSpellCast)
 		{

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using FacebookAccess;
-using Needs;
-using Config;
 
 public class MapEditorSlotController : MonoBehaviour {
 

@@ -1441,7 +1441,7 @@ public class MapEditorWinController : MonoBehaviour
             }
 
             ec.ForcePosition(it.Value);
-            ec.OnMoveComplete(true, true, false, false, ec.IsPositionValid() ? TroopCampHelper.MethodToFormation.MOVE : TroopCampHelper.MethodToFormation.SKIP);
+            ec.OnMoveComplete(true, true, false, false, ec.IsPositionValid() ? TroopCampHelper.MethodToFormation.MOVE : TroopCampHelper.MethodToFormation.NULL);
 
             if (ec.IsPositionValid())
             {

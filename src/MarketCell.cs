@@ -591,7 +591,7 @@ public class MarketCell : MonoBehaviour
                                         // The purchase begins from the popup's yes callback, but
                                         // the pay-type request below is sent at once, independent
                                         // of the answer.
-                                        WinMgr.GetInstance().ShowYesNoPopup(confirmTitle, confirmBody, delegate
+                                        WinMgr.GetInstance().ShowYesNoPopup(confirmTitle, confirmBody, delegate()
                                             {
                                                 bool flag10 = purchaseType == "resource_package";
                                                 if (flag10)
@@ -675,7 +675,7 @@ public class MarketCell : MonoBehaviour
                                 this.m_current_cost,
                                 string.Empty
                             });
-                                WinMgr.GetInstance().ShowYesNoPopup(buyTitle, buyBody, delegate
+                                WinMgr.GetInstance().ShowYesNoPopup(buyTitle, buyBody, delegate()
                                     {
                                         this.SendBuyDataToServer();
                                     }, delegate
@@ -777,7 +777,7 @@ public class MarketCell : MonoBehaviour
                     bool flag4 = totalStat + num > totalMaxStat;
                     if (flag4)
                     {
-                        WinMgr.GetInstance().ShowYesNoPopup(limitTitle, limitBody, delegate
+                        WinMgr.GetInstance().ShowYesNoPopup(limitTitle, limitBody, delegate()
                             {
                                 this.m_isStep = true;
                                 this.OnClick();

@@ -323,7 +323,7 @@ public class MarketSlotController : MonoBehaviour
 				int ageRequirement = Util.GetAgeRequirement(m_type);
 				// This flag blocks a second wonder for the same age, as checked in
 				// CheckWonderPurchaseRequirements and GetNumAvailableToBuild.
-				Main.GetInstance().pm.SimAdd(Tag.GetTagFromString("AGE_" + ageRequirement + "_WONDER_BUILT"));
+				Main.GetInstance().pm.SimAdd(Tag.GetTagFromString("AGE_" + ageRequirement + "_WONDER_BUILT"), 1);
 				BgAnalysis.BackgroundAnalysis.StatisticsResourcesAdd(Tag.GetTagFromString("AGE_" + ageRequirement + "_WONDER_BUILT"), 1, BgAnalysis.GETRESON.NONE);
 				Main.GetInstance().SavePlayerModel();
 			}
@@ -517,7 +517,7 @@ public class MarketSlotController : MonoBehaviour
 				{
 					if (interactive)
 					{
-						Analytics.GetEvent<DialogEvent>().View("worker_finish_popup", Tag.GetStringFromTag(m_type));
+						Analytics.GetEvent<DialogEvent>().View("worker_finish_popup", Tag.GetStringFromTag(m_type), 0);
 						WinMgr.GetInstance().ShowWorkerFinishPopup(instance.citizenManager.GetNumCitizensAvailable(), m_numCitizensRequired);
 					}
 					// A shortage of workers blocks the purchase, except while rails is enabled.
@@ -767,7 +767,7 @@ public class MarketSlotController : MonoBehaviour
 			isInitSucessByTkSprite = true;
 			string spriteName = value.tkSpriteName;
 			frontSprite.UsesTK = true;
-			SpriteConversionMgr.GetUISprite(spriteName, frontSprite, null);
+			SpriteConversionMgr.GetUISprite(spriteName, frontSprite);
 			float newScale = 1f;
 			frontSprite.ScaleVertsToTransform(newScale);
 			frontSprite.SetUIZPosition(0f);
@@ -776,7 +776,7 @@ public class MarketSlotController : MonoBehaviour
 		{
 			frontSprite.UsesTK = false;
 			frontSprite.SetUISpriteNameUsingXmlId(name);
-			WinMgr.MakePixelPerfectTimesPercent(frontSprite);
+			WinMgr.MakePixelPerfectTimesPercent(frontSprite, 1f);
 		}
 		descriptionLabel.text = entityConfig.GetDescription();
 		// Every call to an init method with this flag adds another InputHandler to the info
@@ -814,7 +814,7 @@ public class MarketSlotController : MonoBehaviour
 		m_draggablePurchase = false;
 		frontSprite.UsesTK = false;
 		frontSprite.SetUISpriteNameUsingXmlId(name.ToString());
-		WinMgr.MakePixelPerfectTimesPercent(frontSprite);
+		WinMgr.MakePixelPerfectTimesPercent(frontSprite, 1f);
 		frontSprite.SetUIZPosition(0f);
 		descriptionLabel.text = PeaceTreatyConfig.Get(name2).GetTreatyDescription();
 		if (isinitMarketSlot)
@@ -848,7 +848,7 @@ public class MarketSlotController : MonoBehaviour
 			isInitSucessByTkSprite = true;
 			string spriteName = value.tkSpriteName;
 			frontSprite.UsesTK = true;
-			SpriteConversionMgr.GetUISprite(spriteName, frontSprite, null);
+			SpriteConversionMgr.GetUISprite(spriteName, frontSprite);
 			float newScale = 1f;
 			frontSprite.ScaleVertsToTransform(newScale);
 			frontSprite.SetUIZPosition(0f);
@@ -857,7 +857,7 @@ public class MarketSlotController : MonoBehaviour
 		{
 			frontSprite.UsesTK = false;
 			frontSprite.SetUISpriteNameUsingXmlId(name);
-			WinMgr.MakePixelPerfectTimesPercent(frontSprite);
+			WinMgr.MakePixelPerfectTimesPercent(frontSprite, 1f);
 		}
 		if (!isinitMarketSlot)
 		{
@@ -890,7 +890,7 @@ public class MarketSlotController : MonoBehaviour
 			isInitSucessByTkSprite = true;
 			string spriteName = value.tkSpriteName;
 			frontSprite.UsesTK = true;
-			SpriteConversionMgr.GetUISprite(spriteName, frontSprite, null);
+			SpriteConversionMgr.GetUISprite(spriteName, frontSprite);
 			float newScale = 1f;
 			frontSprite.ScaleVertsToTransform(newScale);
 			frontSprite.SetUIZPosition(0f);
@@ -899,7 +899,7 @@ public class MarketSlotController : MonoBehaviour
 		{
 			frontSprite.UsesTK = false;
 			frontSprite.SetUISpriteNameUsingXmlId(m_name);
-			WinMgr.MakePixelPerfectTimesPercent(frontSprite);
+			WinMgr.MakePixelPerfectTimesPercent(frontSprite, 1f);
 		}
 		if (!isinitMarketSlot)
 		{
@@ -1196,7 +1196,7 @@ public class MarketSlotController : MonoBehaviour
 	{
 		frontSprite.UsesTK = false;
 		frontSprite.SetUISpriteNameUsingXmlId(m_name);
-		WinMgr.MakePixelPerfectTimesPercent(frontSprite);
+		WinMgr.MakePixelPerfectTimesPercent(frontSprite, 1f);
 	}
 
 	public void ResetFlipCard()
@@ -1646,7 +1646,7 @@ public class MarketSlotController : MonoBehaviour
 			timeLabel.gameObject.SetActive(false);
 			TagEnum tagFromString = Tag.GetTagFromString(m_name);
 			TagEnum tagFromString2 = Tag.GetTagFromString(m_name + "_cooldown_start");
-			int num5 = instance.pm.GetTotalStat(tagFromString2) + PeaceTreatyConfig.Get(tagFromString).cooldown;
+			double num5 = instance.pm.GetTotalStat(tagFromString2) + PeaceTreatyConfig.Get(tagFromString).cooldown;
 			double num6 = (double)num5 - Main.getTime();
 			titleLabel.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("market_treaty_name_display");
 			limitLabel.text = m_displayName;

@@ -353,7 +353,7 @@ public class MarketWinController : BaseDragMove<MarketItemConfig>
         MyInit();
         foreach (SpecialDealConfig config in Main.gameConfig.specialDeals)
         {
-            string storeId = EntityConfig.Get(config.packageKey).specialDealHelperConfig.GetStoreId();
+            int storeId = EntityConfig.Get(config.packageKey).specialDealHelperConfig.GetStoreId();
         }
         // Called at the end of init to block input around this window.
         WinMgr.BlockInput(this.gameObject);

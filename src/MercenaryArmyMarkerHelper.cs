@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Spawns hired troops at this marker one at a time, spaced DEPLOY_RATE seconds apart.
 /// </summary>
-public class MercenaryArmyMarkerHelper
+public class MercenaryArmyMarkerHelper : IHelper
 {
 	private const float DEPLOY_RATE = 0.375f;
 	

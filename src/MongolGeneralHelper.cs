@@ -7,7 +7,7 @@ using System.Collections.Generic;
  * Functionality for mongol generals who make defenders
  * *****************************/
 
-public class MongolGeneralHelper
+public class MongolGeneralHelper : IHelper
 {
     public const bool MAKE_DEFENDERS = true;
     private EntityController ec;

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-public class MultidropHelper
+public class MultidropHelper : IHelper
 {
     private bool m_prepurchase;
     private ItemPurchaser m_purchaser;

@@ -9,7 +9,7 @@ using BgAnalysis;
 /// nation change and bonus troop spawning. InitOnceOnCreateNew and Reset must both run before
 /// FixedUpdate, or the machine and player model are null.
 /// </summary>
-public class NationSelecterHelper
+public class NationSelecterHelper : IHelper
 {
 	const string STATE_IDLE = "state_idle";
 	const string STATE_SELECTING_NATION = "state_selecting_nation";

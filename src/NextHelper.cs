@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Adds a "next" action that cycles selection through every entity sharing this entity's tag.
 /// </summary>
-public class NextHelper
+public class NextHelper : IHelper
 {
     public NextHelper(EntityController ec)
     {

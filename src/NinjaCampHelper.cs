@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class NinjaCampHelper
+public class NinjaCampHelper : IHelper
 {
     private const int FAKE_RANDOM = 123456789;
     private const uint CAMP_XOR1 = 3183094839;

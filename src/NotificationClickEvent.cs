@@ -1,6 +1,4 @@
-using Confirmation;
 
-using FacebookColaboration;
 
 
 public class NotificationClickEvent : AnalyticsEvent

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public class PartisanHelper
+public class PartisanHelper : IHelper
 {
     public PartisanHelper(EntityController ec)
     {

@@ -66,7 +66,7 @@ public class PickNameWinController : MonoBehaviour
 		pickNamePrompt.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("user_create_name");
 		UpdateUI();
 
-		this.okButton.AddComponent<InputHandler>().OnClickEventCallback += (obj) => {
+		this.okButton.AddComponent<InputHandler>().OnClickEventCallback += () => {
 			DBG.AddEventHistory("pick name ok");
 			string newName = this.nameInput.value.Trim();
 			string errCode = getNameErrorCode(newName);
@@ -136,12 +136,12 @@ public class PickNameWinController : MonoBehaviour
 			}
 		};
 
-		this.closeBtn.AddComponent<InputHandler>().OnClickEventCallback += (obj) =>
+		this.closeBtn.AddComponent<InputHandler>().OnClickEventCallback += () =>
 		{
 			this.OnClose();
 		};
 
-		this.diceNameButton.AddComponent<InputHandler>().OnClickEventCallback += (obj) =>
+		this.diceNameButton.AddComponent<InputHandler>().OnClickEventCallback += () =>
 		{
 			if(this.nameCreateMachine != null)
 			{

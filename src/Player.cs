@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Cyletix.Chat;
 using JsonFx.Json;
-using MobileAppAnalytics;
 using BgAnalysis;
 using Random = System.Random;
 
@@ -287,7 +286,7 @@ public class Player
                 throw;
             }
             // Real seconds are used so the heartbeat interval ignores the game's time scale.
-            yield return Main.GetInstance().StartCoroutine(Util.WaitForRealSeconds(Main.ACTIVE_HEARTBEAT_TIME));
+            yield return Main.GetInstance().StartCoroutine(Util.WaitForRealSeconds((float)Main.ACTIVE_HEARTBEAT_TIME));
         }
     }
 
@@ -548,7 +547,7 @@ public class Player
             {
                 var network = (SocialNetwork)Enum.Parse(typeof(SocialNetwork), key);
 
-                if (network != SocialNetwork.SELTENOR)
+                if (network != SocialNetwork.NXTOY)
                     continue;
 
                 bool connected = (bool) networks[key];

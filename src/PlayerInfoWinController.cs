@@ -96,12 +96,12 @@ public class PlayerInfoWinController : MonoBehaviour
 			// The sprite id is built from league and division, e.g. league 2 division 1 gives
 			// League_2_1.
 			trophySprite.SetUISpriteNameUsingXmlId("League_" + pid.league.ToString() + "_" + pid.division.ToString(), false);
-			trophySprite.MakePixelPerfectTimesPercent(1f);
+			WinMgr.MakePixelPerfectTimesPercent(trophySprite, 1f);
 		}
 		else
 		{
 			trophySprite.SetUISpriteNameUsingXmlId("League_Empty", false);
-			trophySprite.MakePixelPerfectTimesPercent(1f);
+			WinMgr.MakePixelPerfectTimesPercent(trophySprite, 1f);
 		}
 		trophyLabel.text = NumericFormatter.ToDelimitedString(pid.medals) + "[trophy]";
 
@@ -172,7 +172,7 @@ public class PlayerInfoWinController : MonoBehaviour
 			// lookup fails.
 			UISprite icon = g.transform.Find("IconSprite").GetComponent<UISprite>();
 			icon.SetUISpriteNameUsingXmlId(tag.ToString(), false);
-			icon.MakePixelPerfectTimesPercent(1f);
+			WinMgr.MakePixelPerfectTimesPercent(icon, 1f);
 			g.transform.Find("WonderTitle").GetComponent<UILabel>().text = Util.GetDisplayName(tag);
 			g.SetActive(true);
 		}

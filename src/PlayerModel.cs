@@ -1,5 +1,3 @@
-using Analy;
-using Hotfix_LT.UI;
 using Cyletix.Chat;
 using System;
 using System.Collections;
@@ -3779,6 +3777,31 @@ public class PlayerModel
     /// Deals are rebuilt only when serverDeals is not null, and only for the one matching product,
     /// using the first value. serverCrowns is not stored here.
     /// </summary>
+    private Dictionary<string, object>[] m_purchaseData;
+
+    public string GetRawPlayerName()
+    {
+        return id.name;
+    }
+
+    /// <summary>
+    /// The "id" of the last payment that SetPurchaseData stored; 0 when there is none.
+    /// </summary>
+    public int GetLastReceiptId()
+    {
+        object receiptId = null;
+        if (m_purchaseData != null && m_purchaseData.Length > 0)
+        {
+            m_purchaseData[m_purchaseData.Length - 1].TryGetValue("id", out receiptId);
+        }
+        return Convert.ToInt32(receiptId);
+    }
+
+    public void SetPurchaseData(Dictionary<string, object>[] payments)
+    {
+        m_purchaseData = payments;
+    }
+
     public void SetServerStats(int serverCrowns, int[] serverDeals, string productId = null)
     {
         if (serverDeals != null)

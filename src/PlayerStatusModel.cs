@@ -31,6 +31,16 @@ public class PlayerStatusModel
 
     public bool isBot = false;
 
+    /// <summary>
+    /// A status that was not read from the server (a fresh reset) belongs to a new player.
+    /// </summary>
+    public class StatusData
+    {
+        public bool newPlayer = true;
+    }
+
+    public StatusData data = new StatusData();
+
     public PlayerStatusModel()
 	{
 		playerId = new PlayerID();
@@ -48,10 +58,18 @@ public class PlayerStatusModel
 		FromSerializable(dict);
 	}
 
+	public static PlayerStatusModel FromDictionary(Dictionary<string, object> dict)
+	{
+		PlayerStatusModel psm = new PlayerStatusModel();
+		psm.FromSerializable(dict);
+		return psm;
+	}
+
 	public void FromSerializable(Dictionary<string, object> dict)
 	{
 		// attacker_name, attacker_id, last_time_played and shield_end_time are required; a missing
 		// key throws KeyNotFoundException.
+		data.newPlayer		= false;
 		attackerId.name		= Util.TotallyUnEscape(Convert.ToString(dict["attacker_name"]));
 		attackerId.id		= Convert.ToInt32(dict["attacker_id"]);
 

@@ -8,7 +8,7 @@ using UnityEngine;
 /// Per-building helper for the power plant. Its boost state and defense-use count are saved through
 /// GetSaveObject and restored by LoadObject.
 /// </summary>
-public class PowerPlantHelper
+public class PowerPlantHelper : IHelper
 {
 	private EntityController ec;
 	private GameObject m_rangeRadiusGraphic;

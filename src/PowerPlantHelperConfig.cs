@@ -37,6 +37,27 @@ public class PowerPlantHelperConfig
 		boostCoefficients = fuzzingCoefficients;
 	}
 
+	/// <summary>
+	/// Each "buildingEffect" (or "buildingBoostedEffect") child names a building and its
+	/// comma-separated effect stats.
+	/// </summary>
+	public PowerPlantHelperConfig(BXmlNode config)
+	{
+		resourceCostKey = Util.XmlTagEnum(config, "resourceCostKey", TagEnum.NULL);
+		fuzzedMaxDefenseUses = FuzzedInt.Create(ref boostCoefficients, Util.XmlInt(config, "maxDefenseUses", 0));
+		aoeDamagePercent = Util.XmlFloat(config, "aoeDamagePercent", 0f);
+		buildingEffects = new Dictionary<TagEnum, List<TagEnum>>();
+		foreach (BXmlNode node in config.FindChildren("buildingEffect"))
+		{
+			buildingEffects[Util.XmlTagEnumNoEdit(node, "building")] = Util.XmlTagEnumList(node, "effects");
+		}
+		buildingBoostedEffects = new Dictionary<TagEnum, List<TagEnum>>();
+		foreach (BXmlNode node in config.FindChildren("buildingBoostedEffect"))
+		{
+			buildingBoostedEffects[Util.XmlTagEnumNoEdit(node, "building")] = Util.XmlTagEnumList(node, "effects");
+		}
+	}
+
 	public int maxDefenseUses
 	{
 		get

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using WELTEREN.Common.Singleton;
 
 public class PurchaseCallback
 {

@@ -1,4 +1,3 @@
-using WELTEREN.Common.Singleton;
 using BgAnalysis;
 
 public class PurchaseItemInit

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 
 
-using com.calralix.util;
 using UnityEngine;
-using WELTEREN.Common.Singleton;
 using BgAnalysis;
 
 public class PurchaseMgr

@@ -1,6 +1,6 @@
 using BgAnalysis;
 
-public class PurchasedCollectibleHelper
+public class PurchasedCollectibleHelper : IHelper
 {
     private EntityController ec;
 

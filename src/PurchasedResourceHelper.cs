@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 using BgAnalysis;
-using WELTEREN.Common.Event;
 
-public class PurchasedResourceHelper
+public class PurchasedResourceHelper : IHelper
 {
     private EntityController ec;
 

@@ -1340,6 +1340,16 @@ public class QuestMgr
 	public static void TestFillEvent()
 	{
 	}
+
+	public const string EVENT_FPS_DATA_COLLECT_ENTER = "fps_data_collect_enter";
+
+	/// <summary>
+	/// No quest counts named events; they go to the event history that DBG keeps.
+	/// </summary>
+	public void TriggerNamedEvent(string eventName)
+	{
+		DBG.AddEventHistory(eventName);
+	}
 	
 	public static void FillEvent(Dictionary<string, object> data)
 	{

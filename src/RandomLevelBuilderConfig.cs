@@ -12,4 +12,17 @@ public class RandomLevelBuilderConfig
 	public List<MongolLevelConfig> mongolLevels;
 	[ProtoMember(2,IsRequired=true)]
 	public List<MongolVariantConfig> mongolLevelVariants;
+
+	/// <summary>
+	/// Reads the game config root's "mongolLevels" and "mongolLevelVariants" sections.
+	/// </summary>
+	public RandomLevelBuilderConfig(BXmlNode root)
+	{
+		mongolLevels = new List<MongolLevelConfig>();
+		foreach (BXmlNode node in root.FindChild("mongolLevels").FindChildren("level"))
+		{
+			mongolLevels.Add(MongolLevelConfig.GetByXml(node));
+		}
+		mongolLevelVariants = MongolVariantConfig.GetManyByXml(root.FindChild("mongolLevelVariants").FindChildren("variant"));
+	}
 }

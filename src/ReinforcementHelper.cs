@@ -5,7 +5,7 @@ using UnityEngine;
 /// Sends defender reinforcements from one random map-edge point, one unit at a time, after the
 /// attacker lands a ground unit.
 /// </summary>
-public class ReinforcementHelper
+public class ReinforcementHelper : IHelper
 {
 	private EntityController ec;
 

@@ -5,7 +5,7 @@ using System.Xml;
 /// Lets a built entity be swapped for the entity type set in config through a placement overlay,
 /// then deletes itself.
 /// </summary>
-public class ReplaceOnBuiltHelper
+public class ReplaceOnBuiltHelper : IHelper
 {
 	public static string STATE_IDLE = "idle";
 

@@ -21,6 +21,7 @@ public class Replay {
     public ReplaySummary summary;
     public ReplayData data;
     public string m_replayUrl;
+    public string error;
 
     private List<int> m_playbackCommandTimes;
     private List<IReplayCommand> m_playbackCommands;
@@ -215,6 +216,7 @@ public class ReplaySummary
     public int darkElixirAmount;
     public int trophiesAmount;
     public int starCount;
+    public int percentDamage;
     public string attackerName;
     public string defenderName;
 

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// Shows stock and capacity per resource, and tracks how much of each resource an attacker can
 /// still loot during a battle.
 /// </summary>
-public class ResourceContainerHelper
+public class ResourceContainerHelper : IHelper
 {
 	private EntityController ec;
 

@@ -7,7 +7,7 @@ using UnityEngine;
 /// Shape, level and glow behaviour for one road tile; owned by the EntityController passed in and
 /// never reassigned.
 /// </summary>
-public class RoadHelper
+public class RoadHelper : IHelper
 {
 	private EntityController ec;
 
@@ -177,7 +177,7 @@ public class RoadHelper
 		{
 			entityController = buildsByTagByLocation[0];
 		}
-		Main.GetInstance().GetWorld().ReleaseLastList(true);
+		Main.GetInstance().GetWorld().ReleaseLastList();
 		// A dead road counts as no neighbour, so the tile does not join onto it.
 		if (entityController != null && Util.IsDead(entityController, false))
 		{
@@ -205,7 +205,7 @@ public class RoadHelper
 		List<EntityController> buildsByTagByLocation = Util.GetBuildsByTagByLocation(TagEnum.road, position, 0f);
 		// The count is read after the release, so this relies on the list object still holding its
 		// entries.
-		Main.GetInstance().GetWorld().ReleaseLastList(true);
+		Main.GetInstance().GetWorld().ReleaseLastList();
 		return buildsByTagByLocation.Count > 0;
 	}
 
@@ -230,7 +230,7 @@ public class RoadHelper
 			RoadHelper.m_firstOnLevelUp = true;
 			this.ec.pm.attribs.attribs["road_level"] = num.ToString();
 			TollMgr.instance.ResetHarvestTime();
-			Main.GetInstance().SavePlayerModel(true);
+			Main.GetInstance().SavePlayerModel();
 		}
 		this.m_levelingUp = true;
 		List<EntityController> entitiesByTag = Main.GetInstance().tagQuery.Get(TagEnum.road);
@@ -376,13 +376,13 @@ public class RoadHelper
 		{
 			if (forceUpdate)
 			{
-				current.ForcedUpdateDisplay(false);
+				current.ForcedUpdateDisplay();
 			}
 			else
 			{
 				current.UpdateDisplay();
 			}
 		}
-		world.ReleaseLastList(true);
+		world.ReleaseLastList();
 	}
 }

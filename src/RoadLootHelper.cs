@@ -5,7 +5,7 @@ using BgAnalysis;
 /// Tracks toll gold that can be looted in one battle and removes the stolen share from the toll
 /// store afterwards.
 /// </summary>
-public class RoadLootHelper
+public class RoadLootHelper : IHelper
 {
 	private int m_allTolls;
 

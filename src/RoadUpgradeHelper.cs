@@ -6,7 +6,7 @@ using UnityEngine;
 /// Offers road upgrade actions for one road entity; the road being upgraded is shared across roads,
 /// so only one upgrade runs at a time.
 /// </summary>
-public class RoadUpgradeHelper {
+public class RoadUpgradeHelper : IHelper {
 
     private EntityController ec;
 

@@ -7,7 +7,7 @@ using UnityEngine;
 /// Runs a turret's idle, upgrade, aim, fire and death states, turning it in 22.5 degree steps
 /// between sixteen facings.
 /// </summary>
-public class RotatingShooterHelper {
+public class RotatingShooterHelper : IHelper {
 
     public static string STATE_IDLE = "state_idle";
 

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using JsonFx.Json;
+using Ionic.Zlib;
 using Cyletix;
 using Cyletix.Chat;
 
@@ -217,12 +218,11 @@ public partial class ServerNXMREST
                 // StringData holds the compressed replay. When it is null, BytesData tells an
                 // empty header apart from an empty body in the error text, and OnComplete is not
                 // called.
-                ReplayData new_data = Util.Decompress<ReplayData>(retData.StringData);
-                OnComplete(new_data);
+                CreateReplayDataCallback(replay, retData, OnComplete);
             }
             else
             {
-                replay.error = retData.BytesData == null ? "Header Declared as Zero Length" : "Empty Replay Data";
+                replay.error = retData.ByteData == null ? "Header Declared as Zero Length" : "Empty Replay Data";
                 InvalidReplayArguments(replay.error);
             }
         };

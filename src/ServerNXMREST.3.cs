@@ -4,20 +4,13 @@ using System.Diagnostics;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
-using Networking;
 using UnityEngine;
 using JsonFx.Json;
-using FacebookUtils;
 using Cyletix.Chat;
-using Cyletix.Local;
 using AdJustUtils;
-using AFNetWorking;
-using FlurryUtils;
+using Ionic.Zlib;
 using static Analytics;
 using SimpleJSON;
-using UIMessageBoxPanelScript;
-using UIPanelCoreScript.ButtonsUI;
-using Utils;
 
 public partial class ServerNXMREST
 {
@@ -335,7 +328,9 @@ public partial class ServerNXMREST
                 // The server's copy replaces the local alliance so that the callback gets the id
                 // the server assigned.
                 alliance = (Clan2)Loader.GetObjectFromData(dict, "data");
+#if KEPT_OUT
                 Main.GetInstance().GetCommon().SendPointLog(7211);
+#endif
                 OnComplete(alliance.allianceId);
             }
             else
@@ -383,14 +378,14 @@ public partial class ServerNXMREST
         
         ServerTransportData data = new ServerTransportData();
         data.URL = url;
-        data.UsesPost = true;
+        data.RequestType = RequestType.POST;
         data.doubleEncrypt = true;
         
         // The body is built by hand rather than serialized. Each currency value is inserted raw,
         // so the formatter has to return valid JSON number text.
         string eventsRequestBody =
             "{ " +
-            "\"pc\": " + "\"" + Util.GetCurrency() + "\"" +
+            "\"pc\": " + "\"" + AdjustManager.GetCurrency() + "\"" +
             ",\"en\": " + Util.GetFormatedCurrentWholeServerGenericValue(CurrencyType.Gems) +
             ",\"ec\": " + Util.GetFormatedCurrentWholeServerGenericValue(CurrencyType.Coins) +
             ",\"ls\": " + Util.GetFormatedCurrentWholeServerGenericValue(CurrencyType.Torches) +
@@ -504,7 +499,7 @@ public partial class ServerNXMREST
                 if (!string.IsNullOrEmpty(adjustmentURL))
                 {
                     AdjustUtils.Instance.TrackTransactionEvent(
-                        Main.GetInstance().GetPM().GetPlayerID().id,
+                        Main.GetInstance().pm.GetPlayerID().id,
                         PlayerPrefs.GetString("AdjimoAttribution_analyticsGroupId"),
                         Util.GetServerConfig().GetIAPSettings().adjustIAPToken);
                 }
@@ -541,7 +536,7 @@ public partial class ServerNXMREST
         };
 
 
-        Main.GetInstance().GetServerAPI().SendRequest(data, callbacks);
+        m_dataTransport.SendRequest(data, callbacks);
         return;
 
 
@@ -781,7 +776,9 @@ public virtual void StartWorldWarSearch(List<int> participants, Action<bool> OnC
                 {
                     dataDict["data"] = (object)Loader.GetDictFromData(dataDict, "data");
                 }
+#if KEPT_OUT
                 Main.GetInstance().worldWarMgr.ParseSearchAllianceData(dataDict);
+#endif
                 OnComplete(true);
             }
             else

@@ -320,6 +320,7 @@ public partial class ServerNXMREST
         m_dataTransfer.WorldWarDonateTroops(warID, territoryID, tms, serverCallbacks);
     }
 
+#if KEPT_OUT
     public void WorldWarDonateTroopTest(int warID, string territoryID)
     {
         ServerCallbacks serverCallbacks = new ServerCallbacks
@@ -336,6 +337,7 @@ public partial class ServerNXMREST
         tms.Add(WorldWarMgr.CreateTestTroop());
         m_dataTransfer.WorldWarDonateTroops(warID, territoryID, tms, serverCallbacks);
     }
+#endif
 
     public void WorldWarDoSwap(string territory_1_id, int territory_1_owner_id, string territory_2_id, int territory_2_owner_id, Action<bool> OnComplete)
     {        

@@ -6,12 +6,8 @@ using System;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Windows.Forms;
-using ServerTELRILIO;
 using UnityEngine;
-using SyncData;
-using Network;
 using Object = UnityEngine.Object;
-using SharedTypes;
 using Cyletix.Chat;
 
 public partial class ServerNXMREST
@@ -57,7 +53,7 @@ public partial class ServerNXMREST
     {
       MainThreadQueue.Enqueue(() =>
       {
-        AllianceCallback(data, OnComplete);
+        new AcceptAllianceRequest_c__AnonStorey114 { parent = this, OnComplete = OnComplete }.m__232(data);
       });
     };
     m_dataTransfer.AcceptAllianceRequest(messageTime, allianceId, fromUserId, callbacks);
@@ -72,7 +68,7 @@ public partial class ServerNXMREST
     {
       MainThreadQueue.Enqueue(() =>
       {
-        AllianceCallback(data, OnComplete);
+        new AddAllianceMember_c__AnonStorey111 { parent = this, OnComplete = OnComplete }.m__22F(data);
       });
     };
     m_dataTransfer.JoinAlliance(false, allianceId, message, callbacks);
@@ -319,7 +315,7 @@ public partial class ServerNXMREST
     {
       MainThreadQueue.Enqueue(() =>
       {
-        CallbackJsonCheck(data, OnComplete);
+        new CancelWorldWarSearch_c__AnonStorey11E { parent = this, OnComplete = OnComplete }.m__247(data);
       });
     };
 
@@ -765,7 +761,7 @@ public partial class ServerNXMREST
     attackHistoryBlob.Add("blobData", JsonWriter.Serialize(blobData));
     attackHistoryBlob.Add("blobKey", 0);
     attackHistoryBlob.Add("blobType", ServerDataTransferNXMREST.BlobTypeToServerString(Player.PlayerBlobType.AttackHistoryRedeeem));
-    AddBatchedBlobAction(attackHistoryBlob, delegate
+    AddBatchedBlobAction(attackHistoryBlob, delegate ()
     {
     }, BatchType.CHANGE);
   }
@@ -819,7 +815,7 @@ public partial class ServerNXMREST
     {
       MainThreadQueue.Enqueue(() =>
       {
-        AllianceCallback(data, OnComplete);
+        new DeleteAllianceInvite_c__AnonStorey113 { parent = this, OnComplete = OnComplete }.m__231(data);
       });
     };
     m_dataTransfer.DeleteAllianceInvite(allianceId, time, callbacks);

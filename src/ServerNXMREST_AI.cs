@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using JsonFx.Json;
 using Cyletix.NTS.Event;
+using Ionic.Zlib;
 
 public partial class ServerNXMREST : MonoBehaviour
 {

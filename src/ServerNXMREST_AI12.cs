@@ -5,6 +5,7 @@ using System.Collections;
 using System.Runtime.CompilerServices;
 using JsonFx.Json;
 using Cyletix.NTS.Event;
+using Ionic.Zlib;
 
 public partial class ServerNXMREST : MonoBehaviour
 {
@@ -77,6 +78,8 @@ public partial class ServerNXMREST : MonoBehaviour
 		ServerCallbacks callbacks;
 		FlushBatch(BatchType.NONE);
         callbacks.serverNotificationCallback = null;
+        callbacks.dataReturnedCallback = new GetAllianceMembers_c__AnonStorey110 { parent = this, allianceId = allianceId, OnComplete = OnComplete }.m__22E;
+#if KEPT_OUT
         callbacks.dataReturnedCallback = delegate(ServerTransportData data)
         {
             Dictionary<string, object> retData;
@@ -98,6 +101,7 @@ public partial class ServerNXMREST : MonoBehaviour
                 }
             }
         };
+#endif
 
         // This uses the same endpoint as GetAlliance(int), but the reply is loaded into an
         // Alliance object carrying member data.

@@ -5,13 +5,14 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using JsonFx.Json;
 using Cyletix.NTS.Event;
+using Ionic.Zlib;
 
 public partial class ServerNXMREST : MonoBehaviour
 {
     /**
      * Flushes a batch of blob actions.
      */
-    public void FlushBatch(BatchType batchType)
+    public void FlushBatch(BatchType batchType = BatchType.NONE)
     {
         // While rails are enabled and persistence is off for this step, a named flush of an open
         // batch is deferred; a NONE flush still passes this check.

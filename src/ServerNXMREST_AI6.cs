@@ -5,6 +5,7 @@ using System.Collections;
 using System.Runtime.CompilerServices;
 using JsonFx.Json;
 using Cyletix.NTS.Event;
+using Ionic.Zlib;
 
 public partial class ServerNXMREST : MonoBehaviour
 {
@@ -35,7 +36,7 @@ public partial class ServerNXMREST : MonoBehaviour
         deletePayload.Add("action", "delete");
         deletePayload.Add("blobKey", ec.uniqueId);
         deletePayload.Add("blobType", "object");
-        AddBatchedBlobAction(deletePayload, OnComplete);
+        AddBatchedBlobAction(deletePayload, OnComplete, BatchType.CHANGE);
     }
 
     public void DeleteMessage(IMessage message, System.Action OnComplete)
@@ -69,7 +70,7 @@ public partial class ServerNXMREST : MonoBehaviour
         // by uniqueId.
         deletePayload.Add("blobKey", 0);
         deletePayload.Add("blobType", ServerDataTransferNXMREST.BlobTypeToServerString(blobType));
-        AddBatchedBlobAction(deletePayload, OnComplete);
+        AddBatchedBlobAction(deletePayload, OnComplete, BatchType.CHANGE);
     }
 
     public void DeletePlayerBlobs(PlayerID playerId, System.Action OnComplete)

@@ -3,6 +3,7 @@ using System;
 using System.Runtime.CompilerServices;
 using JsonFx.Json;
 using Cyletix.NTS.Event;
+using Ionic.Zlib;
 
 public partial class ServerNXMREST : MonoBehaviour
 {
@@ -19,7 +20,7 @@ public partial class ServerNXMREST : MonoBehaviour
             {
                 // On success, completion is left to the alliance refresh instead of reporting true
                 // directly.
-                parent.RefreshPlayerModelAllianceInfo(OnComplete);
+                RefreshPlayerModelAllianceInfo(OnComplete);
             }
             else
             {

@@ -80,7 +80,7 @@ public class ServerTransportBestHTTP : IServerTransport
 		{
 			data.TimeAlive = 0f;
 		}
-		if (data.RequestType == RequestType.NONE)
+		if (data.RequestType == RequestType.NULL)
 		{
 			DBG.Log("Request type not defined: " + data.URL, DBG.LogSeverity.WARN);
 		}
@@ -104,7 +104,7 @@ public class ServerTransportBestHTTP : IServerTransport
 		}
 		// Requests with no queue type default to GAME_ACTIONS. Otherwise EnqueueRequest below
 		// would find no matching queue and drop them.
-		if (data.QueueType == ServerTransportQueueType.NONE)
+		if (data.QueueType == ServerTransportQueueType.NULL)
 		{
 			data.QueueType = ServerTransportQueueType.GAME_ACTIONS;
 		}
@@ -406,7 +406,7 @@ public class ServerTransportBestHTTP : IServerTransport
 			data.TimeAlive = 0f;
 		}
 		// Unlike the enqueue path, sending forces an undefined type to POST.
-		if (data.RequestType == RequestType.NONE)
+		if (data.RequestType == RequestType.NULL)
 		{
 			DBG.Log("Request type not defined: " + data.URL, DBG.LogSeverity.WARN);
 			data.RequestType = RequestType.POST;

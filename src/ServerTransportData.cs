@@ -44,6 +44,7 @@ public class ServerTransportData
     public float ServerConnectTimeoutTime = GlobalVars.DEFAULT_SERVER_CONNECT_TIMEOUT_TIME;
     public float RequestTimeoutTime = GlobalVars.MINOR_REQUEST_TIMEOUT_TIME;
     public bool ShouldCompress = false;
+    public bool doubleEncrypt = false;
     public bool AbsolutePath = false;
     public bool IsNotcie = false;
     public bool S3 = false;

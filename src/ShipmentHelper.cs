@@ -6,7 +6,7 @@ using UnityEngine;
 /// Per-building shipment logic: it picks the recipe for the building's level, shows the trade
 /// action and popups, charges the cost, and times the idle reminder bubble.
 /// </summary>
-public class ShipmentHelper {
+public class ShipmentHelper : IHelper {
     EntityController ec;
     ItemPurchaser m_itemPurchaser;
         

@@ -10,4 +10,12 @@ public class ShipmentHelperConfig
 	/// </summary>
 	[ProtoMember(1,IsRequired=true)]
 	public List<Shipment> shipments;
+
+	/// <summary>
+	/// The "shipment" children are read as the present workshop reads its own.
+	/// </summary>
+	public ShipmentHelperConfig(BXmlNode config)
+	{
+		shipments = new EventPresentWorkshopHelperConfig(config).shipments;
+	}
 }

@@ -8,7 +8,7 @@ using XLua;
 /// bar, and drives the range circle shown while selected. Each method first defers to its hotfix
 /// delegate when one is set and then skips its own body.
 /// </summary>
-public class SlowHelper
+public class SlowHelper : IHelper
 {
 	private EntityController ec;
 

@@ -6,7 +6,7 @@ using XLua;
 /// Read-only view of the special-deal content set on the entity's config. The lists returned are
 /// the config's own instances, not copies made here.
 /// </summary>
-public class SpecialDealHelper
+public class SpecialDealHelper : IHelper
 {
 	private EntityController ec;
 

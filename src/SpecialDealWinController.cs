@@ -110,7 +110,7 @@ public class SpecialDealWinController : MonoBehaviour {
     {
         EntityController packageEc = GameObjectFactory.CreateEntityByConfig(m_deal.packageKey, Main.GetInstance().pm);
         int storeId = packageEc.GetStoreId();
-        Main.GetInstance().m_purchaseMgr.PurchaseItem(m_deal.packageKey, storeId, 1);
+        Main.GetInstance().m_purchaseMgr.PurchaseItem(m_deal.packageKey, storeId, 1, null, null);
         return true;
     }
 

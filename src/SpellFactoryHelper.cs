@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 [Serializable]
-public class SpellFactoryHelper
+public class SpellFactoryHelper : IHelper
 {
     /// <summary>
     /// The coefficients are shared by every instance and are passed by ref to FuzzedLong on each

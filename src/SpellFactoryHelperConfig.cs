@@ -10,4 +10,9 @@ public class SpellFactoryHelperConfig
 	/// </summary>
 	[ProtoMember(1,IsRequired=true)]
 	public List<TagEnum> spellTypes;
+
+	public SpellFactoryHelperConfig(BXmlNode config)
+	{
+		spellTypes = Util.Xml2StatList(config.FindChild("spellTypes"));
+	}
 }

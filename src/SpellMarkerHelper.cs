@@ -5,7 +5,7 @@ using UnityEngine;
 /// Drives a marker entity: it goes from idle to active when added to the simulation, heals in
 /// pulses, and removes itself once the duration passes or the parent dies.
 /// </summary>
-public class SpellMarkerHelper
+public class SpellMarkerHelper : IHelper
 {
     static string STATE_IDLE = "idle";
     static string STATE_ACTIVE = "active";

@@ -415,7 +415,7 @@ public class SpellMgr
 					int upgradeLevel = 0;
 					// The troop model always takes its stage and equipment from the local player's
 					// hero, even when the caster is the defender.
-					Main.GetInstance().pm.GetHero().GetStageAndEquipment(effect.troopType, out upgradeLevel, out list);
+					Main.GetInstance().pm.GetHero().GetStageAndEquipment(effect.troopType, ref upgradeLevel, ref list);
 					TroopModel model = new TroopModel(effect.troopType, TroopConfig.GetUpgradeLevel(effect.troopType), Main.GetInstance().pm.GetNation(), 1, upgradeLevel, list);
 					Vector3 vector = targetLocation;
 					if (target != (EntityController)null || (target == (EntityController)null && spell.canTargetLocation))

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using BgAnalysis;
 
 [Serializable]
-public class SpellResearchHelper
+public class SpellResearchHelper : IHelper
 {
     /// <summary>
     /// These names are also written into the save object and matched on load.

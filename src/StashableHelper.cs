@@ -12,7 +12,7 @@ public class StoreItem
     public string countryCode;
 }
 
-public class StashableHelper
+public class StashableHelper : IHelper
 {
     private EntityController ec;
 

@@ -8,6 +8,15 @@ public class StateMachine2
 	public const int ON_EXIT = 1;
 	public const int ON_TICK = 2;
 
+	/// <summary>
+	/// Action slots by event: UPDATE runs once on entering a state, ONMOVECOMPLETE on every tick in it.
+	/// </summary>
+	public enum EVENT
+	{
+		UPDATE = ON_ENTER,
+		ONMOVECOMPLETE = ON_TICK
+	}
+
 	public int prevState;
 	public int nextState;
 	public int currentState;

@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 /// session-only values, which a reset can drop. Each list uses its own coefficients, so a value
 /// must always be read with the same coefficients it was written with.
 /// </summary>
-public class StatsHelper2 {
+public class StatsHelper2 : IHelper {
 	private const int FAKE_RANDOM = 123456789;
 	private const uint NON_PERSIST_XOR1 = 1452727237U;
 	private const uint NON_PERSIST_XOR2 = 4276430615U;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Wrath;
 
 /// <summary>
 /// Strategy class for the FEAKATTACK mode; it has no members of its own.

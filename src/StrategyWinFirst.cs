@@ -1,5 +1,4 @@
 using UnityEngine;
-using Wrath;
 
 /// <summary>
 /// Strategy class for the WIN_FIRST mode.

@@ -6,7 +6,7 @@ using UnityEngine;
 /// Drives the summon action icon. It is idle until a summon completes, then cooling until the
 /// cooldown runs out or is paid off with gems.
 /// </summary>
-public class SummonAnimalsHelper
+public class SummonAnimalsHelper : IHelper
 {
     private const int FAKE_RANDOM = 123456789;
     private const uint XOR1 = 3957531047u;

@@ -6,7 +6,7 @@ using UnityEngine;
 /// Turns a marker into troops released one at a time, every DEPLOY_RATE seconds of fixed time, for
 /// example 8 troops over about 2.6 seconds.
 /// </summary>
-public class SummonArmyMarkerHelper { 
+public class SummonArmyMarkerHelper : IHelper { 
 	private const float	DEPLOY_RATE	= 0.375f;
 	
 	private	EntityController		ec;

@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// A placed summon box that starts in cleaning up, so it deletes itself on its first tick at home.
 /// </summary>
-public class SummonBoxHelper
+public class SummonBoxHelper : IHelper
 {
     public const string STATE_IDLE = "state_idle";
     public const string STATE_CLEANING_UP = "cleaning_up";

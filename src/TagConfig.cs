@@ -10,5 +10,14 @@ public class TagConfig
 	/// </summary>
 	[ProtoMember(1)]
 	public List<ushort> tags;
+
+	public TagConfig(BXmlNodeIterator tagNodes)
+	{
+		tags = new List<ushort>();
+		foreach (BXmlNode node in tagNodes)
+		{
+			tags.Add((ushort)Util.XmlTagEnumNoEdit(node, "value"));
+		}
+	}
 	
 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Content;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PowerHoFHelper;
 using System.Collections.Generic;
 using EquipmentSystem;
 using XLua;
@@ -10,7 +9,7 @@ using System;
 /// upgrade. progressType selects which lookup the item key goes through, and the state machine
 /// drives the progress bar and the completion marker.
 /// </summary>
-public class TechnologyHelper
+public class TechnologyHelper : IHelper
 {
     public TechnologyHelper(EntityController ec)
     {

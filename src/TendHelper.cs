@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// Tracks how often one entity was tended and the single speed-up request it has pending; all state
 /// lives in Data so a load can swap it whole.
 /// </summary>
-public class TendHelper
+public class TendHelper : IHelper
 {
 	public class Data
 	{

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public class TerraCottaArmyMarkerHelper
+public class TerraCottaArmyMarkerHelper : IHelper
 {
 	/// <summary>
 	/// One troop leaves every 0.375 seconds, so 8 troops take about 3 seconds.

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 [System.Serializable]
-public class TerraCottaCampModel
+public class TerraCottaCampModel : IHelper
 {	
 	private readonly EntityController ec;
 

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using XLua;
-public class TestHelper
+public class TestHelper : IHelper
 {
 	private EntityController ec;
 	private FloodSearcher m_floodSearcher;

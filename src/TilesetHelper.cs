@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using XLua;
-public class TilesetHelper
+public class TilesetHelper : IHelper
 {
 	private string m_tileset;
 

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// Drives a toll collector building: an idle/working state machine, the gold marker's visibility
 /// and the harvest of road tolls.
 /// </summary>
-public class TollCollectorHelper
+public class TollCollectorHelper : IHelper
 {
     public static float WORK_TIME = 2.0f;
     public static string STATE_IDLE = "state_idle";

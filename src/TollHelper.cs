@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// Wraps one road entity and turns the shared TollMgr state into the road's collect action and its
 /// info and next-level panels.
 /// </summary>
-public class TollHelper
+public class TollHelper : IHelper
 {
     private const TagEnum m_resourceKey = TagEnum.GOLD;
 

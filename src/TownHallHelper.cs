@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using XLua;
-public class TownHallHelper
+public class TownHallHelper : IHelper
 {
 	EntityController ec;
 	HashSet<EntityController> m_entitiesConnectedToTownHall;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class TradeGoodContainerHelper
+public class TradeGoodContainerHelper : IHelper
 {
 	EntityController ec;
     Display m_display;

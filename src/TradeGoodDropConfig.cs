@@ -2,7 +2,6 @@ using System;
 using System.Collections; //HashTable
 using System.Collections.Generic; //List
 using UnityEngine;
-using ModelExtend;
 
 public class TradeGoodDropConfig {
 

@@ -1,12 +1,10 @@
-using Assets.Gameplay.EntityOperationals;
 using BgAnalysis;
-using PA.Quests.Marketplace;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class TradeHelper 
+public class TradeHelper : IHelper 
 {
 	EntityController ec;
 	double m_reminderStartTime;

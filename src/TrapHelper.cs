@@ -5,7 +5,7 @@ using UnityEngine;
 /// Per-entity trap behaviour for an EntityController: idle until a live enemy is in range, then
 /// fires once and stays spent until rearmed with the rearm resource.
 /// </summary>
-public class TrapHelper
+public class TrapHelper : IHelper
 {
     private const int FAKE_RANDOM = 0x75BCD15;
     private const uint XOR1 = 0xFBA546A1;

@@ -7,7 +7,7 @@ using UnityEngine;
 /// Gives a built wonder a peace-treaty action, and tracks the treaty's cooldown from a fuzzed start
 /// time.
 /// </summary>
-public class TreatyHelper
+public class TreatyHelper : IHelper
 {
 	private const int FAKE_RANDOM = 0x75BCD15;
 

@@ -261,7 +261,7 @@ public class TroopAttackHelper
 		ec.ChangeDisplayState(TagEnum.attack2);
 		if (ec.entityId != TagEnum.event_ninja)
 		{
-			ParticleEffectsMgr.instance.Play(TagEnum.attack_commando, IsoTransform.iso2Screen(attackTarget.isobody.position));
+			ParticleEffectsMgr.instance.Play(TagEnum.attack_commando, attackTarget);
 
 			Util.WaitSecondsDeterministic(2.0f, () =>
 			{
@@ -277,7 +277,7 @@ public class TroopAttackHelper
 		else
 		{
 			ApplyDamage();
-			ParticleEffectsMgr.instance.Play(TagEnum.ninja_hit, IsoTransform.iso2Screen(attackTarget.isobody.position));
+			ParticleEffectsMgr.instance.Play(TagEnum.ninja_hit, attackTarget);
 		}
 	}
 

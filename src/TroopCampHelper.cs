@@ -8,7 +8,7 @@ using VectorN = System.Collections.Generic.Dictionary<string, float>;
 /// m_spawnPosition.
 /// </summary>
 [Serializable]
-public class TroopCampHelper
+public class TroopCampHelper : IHelper
 {
     private readonly EntityController ec;
     private Vector3 m_offset;

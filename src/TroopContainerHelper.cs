@@ -4,8 +4,6 @@ using System.Collections;
 using System.Linq;
 using UnityEngine;
 using System.Xml.Serialization;
-using CQB;
-using TagLocalization;
 using XLua;
 
 public struct TroopDescInfo
@@ -23,7 +21,7 @@ public struct TroopDescInfo
 };
 
 [Serializable]
-public class TroopContainerHelper
+public class TroopContainerHelper : IHelper
 {
 	EntityController ec;
 	[SerializeField]

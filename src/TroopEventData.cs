@@ -1,4 +1,3 @@
-using CQB;
 using System.Xml.Serialization;
 
 /// <summary>

@@ -4,7 +4,7 @@ using System.Globalization;
 using UnityEngine;
 
 [Serializable]
-public class TroopFactoryHelper
+public class TroopFactoryHelper : IHelper
 {
 	private const int FAKE_RANDOM = 123456789;
 
@@ -465,7 +465,7 @@ public class TroopFactoryHelper
 			m_needsPersist = false;
 			Main.GetInstance().UpdateEntity(ec);
 			Main.GetInstance().SavePlayerState();
-			Main.GetInstance().GetServer().FlushBatch();
+			Main.GetInstance().GetServer().FlushBatch(ServerNXMREST.BatchType.NONE);
 		}
 	}
 
@@ -478,7 +478,7 @@ public class TroopFactoryHelper
 			Main.GetInstance().SavePlayerState();
 		}
 		// Flushes the server batch even when nothing was pending.
-		Main.GetInstance().GetServer().FlushBatch();
+		Main.GetInstance().GetServer().FlushBatch(ServerNXMREST.BatchType.NONE);
 	}
 
 	private double GetBuildTime(TagEnum troopType, bool modify = true)

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using UnityEngine;
-using ILuaExtension.Editor;
 using XLua;
 
 /// <summary>
@@ -12,4 +11,10 @@ public class TroopFactoryHelperConfig
 {
     public TagEnum capStat;
     public List<TagEnum> troopTypes;
+
+    public TroopFactoryHelperConfig(BXmlNode config)
+    {
+        capStat = Util.XmlTagEnum(config, "capStat", TagEnum.NULL);
+        troopTypes = Util.Xml2StatList(config.FindChild("troopTypes"));
+    }
 }

@@ -8,7 +8,7 @@ using XLua;
 /* Helper class that encapsulates a significant amount of Troop logic. Will generally be instantiated from EntityController */
 [System.Serializable]
 [Hotfix]
-public class TroopHelper
+public class TroopHelper : IHelper
 {
 
     public const bool DIES = true;

@@ -4,6 +4,8 @@ using System.Collections.Generic;
 
 public class TroopSpreader
 {
+    public static SimpleAttribs settings;
+
     private enum Side : int
     {
         LEFT, RIGHT

@@ -111,6 +111,14 @@ using UnityEngine;
 		}
 
 		/// <summary>
+		/// The text in the error colour, closed again, as for a cost the player can't pay.
+		/// </summary>
+		public static string EndString(string text)
+		{
+			return errorColor + text + endMarkup;
+		}
+
+		/// <summary>
 		/// Only the four main currencies have a colour. Other keys get an empty string, which adds
 		/// no markup.
 		/// </summary>

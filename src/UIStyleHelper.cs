@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class UIStyleHelper
+public class UIStyleHelper : IHelper
 {
 	private EntityController ec;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using XLua;
 
-public class UpgradeHelper
+public class UpgradeHelper : IHelper
 {
 	private EntityController ec;
 	private TagEnum type;
@@ -1431,7 +1431,7 @@ public class UpgradeHelper
 
 		m_stateMachine.register(STATE_IDLE2, StateMachine2.ON_ENTER, State_idle_OnEnter);
 		m_stateMachine.register(STATE_UPGRADING2, StateMachine2.ON_ENTER, State_upgrading_OnEnter);
-		m_stateMachine.register(STATE_UPGRADING2, StateMachine2.ON_UPDATE, State_upgrading_OnUpdate);
+		m_stateMachine.register(STATE_UPGRADING2, StateMachine2.ON_TICK, State_upgrading_OnUpdate);
 		m_stateMachine.register(STATE_AGE_READY2, StateMachine2.ON_ENTER, State_age_ready_OnEnter);
 		m_stateMachine.register(STATE_AGE_READY2, StateMachine2.ON_EXIT, State_age_ready_OnExit);
 	}

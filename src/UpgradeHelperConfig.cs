@@ -42,4 +42,15 @@ public class UpgradeHelperConfig
 	public bool nationSpecific;
 
 	public int nationLevel;
+
+	public UpgradeHelperConfig(BXmlNode config)
+	{
+		nationSpecific = Util.XmlBool(config, "nationSpecific", false);
+		nationLevel = Util.XmlInt(config, "nationLevel", 0);
+		upgradeConfigs = new List<UpgradeConfig>();
+		foreach (BXmlNode node in config.FindChildren("upgrade"))
+		{
+			upgradeConfigs.Add(UpgradeConfig.GetFromXml(node));
+		}
+	}
 }

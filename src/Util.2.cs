@@ -15,9 +15,9 @@ public static partial class Util
     {
         bool ret = false;
         Vector3 weTarget = GetWorldCoordinatesOfPosition(targetLocation);
-        // The set is borrowed from the world and only valid until ReleaseLastList, so it is walked
+        // The list is borrowed from the world and only valid until ReleaseLastList, so it is walked
         // fully here and no reference to it is kept.
-        HashSet<EntityController> areaHits = m_world.GetUnitsInAreaOfType((int)weTarget.x, (int)weTarget.y, (int)radius, TagEnum.player_troop);
+        List<EntityController> areaHits = m_world.GetUnitsInAreaOfType((int)weTarget.x, (int)weTarget.y, (int)radius, TagEnum.player_troop);
         foreach (var itr in areaHits)
         {
             // Air units never take quick march, even when they fall inside the radius.

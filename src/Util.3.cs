@@ -717,7 +717,7 @@ public static partial class Util
     {
         ParticleEffectsMgr.instance.Play (TagEnum.fruit_particle, 
                                           IsoTransform.iso2Screen(target.isobody.position),
-                                          amount: amount);
+                                          1, amount: amount);
         PlayParticleResourceAudio (TagEnum.fruit_particle, amount);
     }
 
@@ -767,7 +767,7 @@ public static partial class Util
             new SequenceParms().OnComplete(
                 delegate()
                 {
-                    GameObjectFactory.poolGameObjectNoParent(moveToImage);
+                    GameObjectFactory.AddToSpritePool(moveToImage.name, moveToImage);
                 }));
         mySequence.AppendInterval(1.0f);
         mySequence.Append(HOTween.To(th, 0.25f, new TweenParms().Prop("alpha", 0f)));

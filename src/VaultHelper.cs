@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-public class VaultHelper
+public class VaultHelper : IHelper
 {
 	/// <summary>
 	/// All five fuzzed fields share these coefficients, so a value saved as plain text reloads to

@@ -6,7 +6,7 @@ using UnityEngine;
 /// Per-entity helper that picks a wall's sprite and junction type from the four neighbouring wall
 /// tiles and refreshes neighbours when this wall moves or dies.
 /// </summary>
-public class WallHelper
+public class WallHelper : IHelper
 {
     private EntityController ec;
     private bool m_dirty;
@@ -375,7 +375,7 @@ public class WallHelper
         {
             if (forceUpdate)
             {
-                m_tempList[i].ForcedUpdateDisplay(false);
+                m_tempList[i].ForcedUpdateDisplay();
             }
             else
             {

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using BgAnalysis;
-using FacebookAccess;
 using System.Diagnostics;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Ionic.Zlib;
 
 #region ActivityMon
 public partial class WinMgr

@@ -3,7 +3,6 @@
 /// </summary>
 using System.Security.Cryptography;
 using UnityEngine;
-using UI;
 
 public partial class WinMgr : MonoBehaviour
 {	

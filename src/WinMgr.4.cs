@@ -75,12 +75,12 @@ public partial class WinMgr : UnityEngine.MonoBehaviour {
             string title = Main.GetInstance().miscMessagesMgr.GetWithLoc("popup_crown_title");
             string body = Main.GetInstance().miscMessagesMgr.GetWithLoc("popup_buy_crowns");
             Analytics.GetEvent<PaymentEvent>().EnterFunnel("need_resources", "view_not_enough_crowns");
-            // The funnel entered above ends in a failed event only through "no"; "yes" defers to
-            // the purchase flow.
-            ShowYesNoPopup(title, body, delegate {
+            // The funnel entered above records a "no_thanks" step only through "no"; "yes" defers
+            // to the purchase flow.
+            ShowYesNoPopup(title, body, delegate() {
                 NotEnoughCrownHelper();
             }, delegate {
-                Analytics.GetEvent<PaymentEvent>().FailEvent("no_thanks");
+                Analytics.GetEvent<PaymentEvent>().Step("no_thanks");
             });
         }
     }

@@ -71,7 +71,7 @@ public partial class WinMgr: MonoBehaviour
             }
             else
             {
-                IList<EntityController> consumers;
+                List<EntityController> consumers;
 				// The total price adds the gems needed to free the missing workers to the gems
 				// needed for the resources. When numNeeded is zero or negative, only the resource
 				// part is expected to count.
@@ -86,6 +86,7 @@ public partial class WinMgr: MonoBehaviour
 				// The first delegate runs when the popup updates and plays the resource animation.
 				// The second runs only on confirm and applies the purchase.
 				GetInstance().ShowOkClosePopupWithUpdate(string.Empty, delegate(PopupWinController pwc){
+#if KEPT_OUT
 				
 				TextMeshProGUI resourceText = null;
 				if(resourceKey == TagEnum.GOLD)
@@ -108,17 +109,18 @@ public partial class WinMgr: MonoBehaviour
 					Debug.LogError( "Wrong resource type");
 				
 				AnimateResource( resourceText, resourceAmount, resourceKey );
+#endif
 				},delegate(){
 
 				// The freed workers are marked used one by one. The conversion event is logged
 				// once per consumer, so it is not logged at all when there are no consumers.
 				foreach (EntityController ec in consumers)
 				{
-					citizenMgr.AddUsed (ec);
+					ec.DoFreeBuyThrough();
 					Analytics.GetEvent<BuildingEvent>().ConvertResourceToCrowns(resourceKey.ToString(), resourceAmount, BuyoutCalculator.ConvertResourcesToGems(resourceAmount, resourceKey));
 				}
 				
-				Main.GetInstance().pm.ChangeResource(resourceKey, resourceAmount);
+				Main.GetInstance().pm.SimAdd(resourceKey, resourceAmount);
 
 				Analytics.GetEvent<BuildingEvent>().CompleteBuildTimeWithCrowns("resource_buy",  objectName, objectLevel, gemCost, 0, false);
 
@@ -127,7 +129,7 @@ public partial class WinMgr: MonoBehaviour
 
 				// The help overlay is hidden once the stat is at least 1, after the callback has
 				// run.
-				if (Main.GetInstance().pm.playerStats[TagEnum.STAT_FUEL_HAS_TREAT] >= 1)
+				if (Main.GetInstance().pm.GetTotalStat(TagEnum.STAT_FUEL_HAS_TREAT) >= 1)
 				{
 					HelpMgr.GetInstance().Hide(false);
 				}
@@ -238,7 +240,9 @@ public partial class WinMgr: MonoBehaviour
 						}, delegate()
 					{
 						
+#if KEPT_OUT
 						Analytics.GetEvent<PaymentEvent>().TransactionFuzzed(gemCost, type.ToString(),fuzzedAmount, 1,true);
+#endif
 						
 						
 						// Each purchase is treated as boat trips of this capacity. For example,
@@ -251,28 +255,36 @@ public partial class WinMgr: MonoBehaviour
 							numTrips = Mathf.Ceil((float)fuzzedAmount.Get(ref amountCoefficients) / realBoatCapacity);
 							// amountSent is the per-trip gift for this resource times the trip
 							// count. With 3 trips and a gift of 10, it is 30.
+#if KEPT_OUT
 							amountSent = Main.GetInstance().miscMessagesMgr.cashGifts.FOOD * Mathf.CeilToInt( numTrips);
+#endif
 							
 							Analytics.GetEvent<BuildingEvent>().ConvertResourceToCrowns("FOOD", fuzzedAmount.Get(ref amountCoefficients), BuyoutCalculator.ConvertResourcesToGems(fuzzedAmount.Get(ref amountCoefficients), TagEnum.FOOD));
 						}
 						else if (type == TagEnum.GOLD)
 						{
 							numTrips = Mathf.Ceil((float)fuzzedAmount.Get(ref amountCoefficients) / realBoatCapacity);
+#if KEPT_OUT
 							amountSent = Main.GetInstance().miscMessagesMgr.cashGifts.GOLD * Mathf.CeilToInt( numTrips);
+#endif
 							
 							Analytics.GetEvent<BuildingEvent>().ConvertResourceToCrowns("GOLD", fuzzedAmount.Get(ref amountCoefficients), BuyoutCalculator.ConvertResourcesToGems(fuzzedAmount.Get(ref amountCoefficients), TagEnum.GOLD));
 						}
 						else if (type == TagEnum.WOOD)
 						{
 							numTrips = Mathf.Ceil((float)fuzzedAmount.Get(ref amountCoefficients) / realBoatCapacity);
+#if KEPT_OUT
 							amountSent = Main.GetInstance().miscMessagesMgr.cashGifts.WOOD * Mathf.CeilToInt( numTrips);
+#endif
 						
 							Analytics.GetEvent<BuildingEvent>().ConvertResourceToCrowns("WOOD", fuzzedAmount.Get(ref amountCoefficients), BuyoutCalculator.ConvertResourcesToGems(fuzzedAmount.Get(ref amountCoefficients), TagEnum.WOOD));
 						}
 						else if (type == TagEnum.OIL)
 						{
 							numTrips = Mathf.Ceil((float)fuzzedAmount.Get(ref amountCoefficients) / realBoatCapacity);
+#if KEPT_OUT
 							amountSent = Main.GetInstance().miscMessagesMgr.cashGifts.OIL * Mathf.CeilToInt( numTrips);
+#endif
 							
 							Analytics.GetEvent<BuildingEvent>().ConvertResourceToCrowns("OIL", fuzzedAmount.Get(ref amountCoefficients), BuyoutCalculator.ConvertResourcesToGems(fuzzedAmount.Get(ref amountCoefficients), TagEnum.OIL));
 						}
@@ -296,7 +308,7 @@ public partial class WinMgr: MonoBehaviour
 						AudioMgr.Play( TagEnum.accelerate );
 						if (callback != null) callback();
 
-						if (Main.GetInstance().pm.playerStats[TagEnum.STAT_FUEL_HAS_TREAT] >= 1)
+						if (Main.GetInstance().pm.GetTotalStat(TagEnum.STAT_FUEL_HAS_TREAT) >= 1)
 						{
 							HelpMgr.GetInstance().Hide(false);
 						}
@@ -304,7 +316,7 @@ public partial class WinMgr: MonoBehaviour
 					},proceedButton, delegate(){
 						
 							// Cancelling only closes the funnel. No resources or gems change.
-							Analytics.GetEvent<PaymentEvent>().ExitFunnel("need_resources", "cancel_at_resources", string.Empty);
+							Analytics.GetEvent<PaymentEvent>().EnterFunnel("need_resources", "cancel_at_resources", string.Empty);
 												
 					});
                 }
@@ -716,7 +728,7 @@ public partial class WinMgr: MonoBehaviour
 			
 			int numNeeded = consumed - available;
 
-	        IList<EntityController> consumers;
+	        List<EntityController> consumers;
 	        int gemCost = citizenMgr.GetCostToFreeUpWorkers(numNeeded, out consumers);
 			
 			// While the rails are enabled and the first-time flow has not finished, the needed
@@ -749,12 +761,12 @@ public partial class WinMgr: MonoBehaviour
 									
 				foreach (EntityController ec in consumers)
 				{
-				   citizenMgr.AddConsumed(ec);
+				   ec.DoFreeBuyThrough();
 				}
 				
 				// The gem cost is subtracted directly here. This differs from the resource popups,
 				// which deduct through remote services.
-				Main.GetInstance().pm.ChangeResource(TagEnum.GEMS, -gemCost);
+				Main.GetInstance().pm.SimSubtract(TagEnum.GEMS, gemCost);
 				Analytics.GetEvent<BuildingEvent>().CompleteBuildTimeWithCrowns("worker_buy", "worker_finish", 0, gemCost, 0, false);
 				AudioMgr.Play(TagEnum.accelerate);
 				

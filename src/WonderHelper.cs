@@ -10,7 +10,7 @@ using BgAnalysis;
 /// replacement, and grants its bonuses once it is finished. When a script override delegate is set,
 /// each method hands its whole body to that delegate and skips the C# code.
 /// </summary>
-public class WonderHelper
+public class WonderHelper : IHelper
 {
 	public WonderHelper (EntityController ec)
 	{
@@ -621,7 +621,7 @@ public class WonderHelper
 		// back. The loop below still reads resource data from ec.
 		Main.GetInstance ().DeleteGameObject (ec);
 		Main.GetInstance ().RemoveFromSimulation (ec);
-		for (int i = 0; i < ec.GetResourceTypes().Length; i++) {
+		for (int i = 0; i < ec.GetResourceTypes().Count; i++) {
 			if (ec.entityId != TagEnum.wonder_forbidden_city) {
 				ec.pm.SimAdd (ec.GetResourceTypes () [i], ec.GetResourceAvailable (ec.GetResourceTypes () [i]));
 			} else {
@@ -2585,7 +2585,7 @@ public class WonderHelper
 			return;
 		}
 		m_stateMachine.nextState = STATE_CONSTRUCTION2;
-		RailsMgr.Instance.OnPurchase(TagEnum.wonder);
+		RailsMgr.Instance.OnPurchase(TagEnum.wonder, 1);
 	}
 
 	public void StartReplace ()

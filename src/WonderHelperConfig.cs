@@ -20,6 +20,27 @@ public class WonderHelperConfig
 		coefficients.xor2 = XOR2;
 		wonderCoefficients = coefficients;
 	}
+
+	public WonderHelperConfig(BXmlNode config)
+	{
+		fuzzedAmount = FuzzedInt.Create(ref wonderCoefficients, Util.XmlInt(config, "contributionAmount", 0));
+		fuzzedTime = FuzzedLong.Create(ref wonderCoefficients, (long)Util.XmlDouble(config, "workTime", 0.0));
+		fuzzedStages = FuzzedInt.Create(ref wonderCoefficients, Util.XmlInt(config, "stages", 0));
+		fuzzedXP = FuzzedInt.Create(ref wonderCoefficients, Util.XmlInt(config, "totalXp", 0));
+		numCitizens = Util.XmlInt(config, "numCitizens", 0);
+		contributionType = Util.XmlTagEnum(config, "contributionType", TagEnum.NULL);
+		boostTags = Util.Xml2StatList(config.FindChild("boostTags"));
+		wonderBonuses = new Dictionary<TagEnum, List<WonderBonus>>();
+		foreach (BXmlNode node in config.FindChild("bonuses").FindChildren("bonus"))
+		{
+			WonderBonus bonus = new WonderBonus(node);
+			if (!wonderBonuses.ContainsKey(bonus.bonusType))
+			{
+				wonderBonuses[bonus.bonusType] = new List<WonderBonus>();
+			}
+			wonderBonuses[bonus.bonusType].Add(bonus);
+		}
+	}
 	
 	/// <summary>
 	/// Each property stores its value only in fuzzed form; read and write through the property,

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Dominations.Scripts.Utils.Debug;
 
 public class WonderReplaceWinController : MonoBehaviour
 {

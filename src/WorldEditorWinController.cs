@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using IxneLixCore;
 using JsonFx.Json;
 using UnityEngine;
 

@@ -141,7 +141,7 @@ public class WorldWarDonateTroopsWinController : MonoBehaviour
 			TagEnum troopNation = Main.GetInstance().pm.GetNation ();
 			List<Equipment> equipmentList = null;
 			int stage = 0;
-			Main.GetInstance().pm.GetHero().GetStageAndEquipment(slot.troopType, out stage, out equipmentList);
+			Main.GetInstance().pm.GetHero().GetStageAndEquipment(slot.troopType, ref stage, ref equipmentList);
 			var tm = new TroopModel (slot.troopType, troopLevel, troopNation, TroopConfig.GetLevelConfig(slot.troopType, troopLevel).popValue, stage, equipmentList);
 			
 			int warID = m_worldWarMgr.GetWarID();

@@ -185,10 +185,10 @@ public class WorldWarDotController : MonoBehaviour
 			}
 
 			sprite.gameObject.SetActive(true);
-			Extensions.SetUISpriteNameUsingXmlId(sprite, spriteName, flip: false);
+			Extensions.SetUISpriteNameUsingXmlId(sprite, spriteName);
 			WinMgr.MakePixelPerfectTimesPercent(sprite, spriteScale);
 			sprite.transform.localPosition = spritePos;
-			if (Main.GetInstance().worldWarMgr.GetMap() == WorldWarMap.SIXTY_FIVE_SMALLEST)
+			if (Main.GetInstance().worldWarMgr.GetMap() == WorldWarMap.TWENTY)
 			{
 				spriteContainer.localPosition = new Vector3(0, smallPos, -0.1f);
 				spriteContainer.localScale = new Vector3(smallScale, smallScale, smallScale);
@@ -645,7 +645,7 @@ public class WorldWarDotController : MonoBehaviour
 
 		if (m_selectParticle == null)
 		{
-			TagEnum tag = (m_worldWarMgr.GetMap() == WorldWarMap.SIXTY_FIVE_SMALLEST) ? TagEnum.world_war_territory_selected_small : TagEnum.world_war_territory_selected;
+			TagEnum tag = (m_worldWarMgr.GetMap() == WorldWarMap.TWENTY) ? TagEnum.world_war_territory_selected_small : TagEnum.world_war_territory_selected;
 			ParticleEffectsMgr.instance.Play(out m_selectParticle, tag, transform.position, 3, -1, null);
 			if (m_selectParticle != null)
 			{
@@ -881,7 +881,7 @@ public class WorldWarDotController : MonoBehaviour
 		// redo the pixel-perfect sizing.
 		if (sprite.spriteName != spriteName)
 		{
-			Extensions.SetUISpriteNameUsingXmlId(sprite, spriteName, flip: false);
+			Extensions.SetUISpriteNameUsingXmlId(sprite, spriteName);
 			WinMgr.MakePixelPerfectTimesPercent(sprite, spriteScale);
 			sprite.transform.localPosition = spritePos;
 
@@ -961,7 +961,7 @@ public class WorldWarDotController : MonoBehaviour
 		{
 			Util.Parent(recommendedContainer, m_dotInfo);
 			float recommentOffset = largeSwordOffset;
-			if (m_worldWarMgr.GetMap() == WorldWarMap.SIXTY_FIVE_SMALLEST)
+			if (m_worldWarMgr.GetMap() == WorldWarMap.TWENTY)
 			{
 				recommentOffset = smallSwordOffset;
 			}

@@ -241,7 +241,7 @@ public class WorldWarDotData
 				TroopModel troopModel = new TroopModel();
 				troopModel.LoadObject(dotData2);
 				// Troops whose type fails to load as valid are dropped.
-				if (troopModel.troopType != TroopType.INVALID)
+				if (troopModel.troopType != TagEnum.NULL)
 				{
 					currentDonatedTroops.Add(troopModel);
 				}

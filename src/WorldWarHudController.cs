@@ -185,7 +185,7 @@ public class WorldWarHudController : MonoBehaviour
 
 		string fullMessage = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_finish_all_training_title");
 		string subMessage = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("action_finish_all_training_body"), NumericFormatter.ToDelimitedString(totalGemCost), UIMarkup.GetResourceTextIcon( TagEnum.GEMS ));
-		WinMgr.GetInstance().ShowYesNoPopup(fullMessage, subMessage, false, yesFn: delegate()
+		WinMgr.GetInstance().ShowYesNoPopup(fullMessage, subMessage, false, 0f, delegate()
 			{
 				// The cost is summed again on confirm because jobs keep progressing while the
 				// popup is open. The figure shown in the message can be out of date by the time

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// Handles looted resources stored in a war building: capping, harvesting into the player's stock
 /// and building info-bar rows.
 /// </summary>
-public class WorldWarLootHelper
+public class WorldWarLootHelper : IHelper
 {
     private EntityController ec;
     public WorldWarLootHelper(EntityController ec)

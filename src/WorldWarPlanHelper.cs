@@ -3,7 +3,7 @@ using UnityEngine;
 using XLua;
 
 [Hotfix]
-public class WorldWarPlanHelper
+public class WorldWarPlanHelper : IHelper
 {
 
     EntityController ec;

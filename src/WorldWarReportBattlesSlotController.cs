@@ -1,5 +1,4 @@
 using System;
-using Server;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Server;
 
 /// <summary>
 /// Report window with four tabs; m_state picks the tab, and UpdateUI keeps the tab highlights and

@@ -249,7 +249,7 @@ public class WorldWarWinController : MonoBehaviour
 	public void InitMap()
 	{
 		if (m_mapInit == false) {
-			if (m_worldWarMgr.GetMap() == WorldWarMap.TWENTYFOUR) {
+			if (m_worldWarMgr.GetMap() == WorldWarMap.TWENTY) {
 				if (dotContainer != null && dotContainer != WinMgr.GetInstance().worldWarMap24) {
 					dotContainer.SetActive(false);
 					Destroy(dotContainer);

@@ -148,9 +148,9 @@ public partial class Main : MonoBehaviour
 
 					EntityController troop = DeployTroopByModel(req.model, req.position, pm);
 
-					// Only a non-donated troop summoned by a unit that is neither a general nor a
-					// mercenary can survive the battle.
-					bool canSurvive = !req.isDonated && req.summoningEntity == TroopSummoningEntity.UNIT  && !troop.IsGeneral() && !troop.IsMercenary();
+					// Only a non-donated troop that no entity summoned, and that is neither a general
+					// nor a mercenary, can survive the battle.
+					bool canSurvive = !req.isDonated && req.summoningEntity == TagEnum.NULL  && !troop.IsGeneral() && !troop.IsMercenary();
 					troop.SetCanSurvive(canSurvive);
 					RailsMgr.Instance.OnSummonTroops(troop.entityId, 1);
 					battleMgr.OnTroopDeployed(troop, req.isDonated, req.summoningEntity);
@@ -423,9 +423,9 @@ public partial class Main : MonoBehaviour
 		
 		if(Application.platform == RuntimePlatform.WindowsPlayer )
 		{
-			if(WinMgr.GetInstance().IsExistsAssetWin())
+			if(WinMgr.GetInstance().IsLoadingWinActive())
 			{
-				WinMgr.GetInstance().HidePopup(WinMgr.GetInstance().GetAssetBoxFrmWin());
+				WinMgr.GetInstance().SetLoadingWinActive(false);
 				GlobalVars.isSceneReady = true;
 			}
 		}
@@ -433,10 +433,10 @@ public partial class Main : MonoBehaviour
 		// On the Windows player the popup has already been hidden before this wait.
 		yield return new WaitForSeconds(15f);
 		
-		if (WinMgr.GetInstance().IsExistsAssetWin())
+		if (WinMgr.GetInstance().IsLoadingWinActive())
 		{
 			DBG.Log("seems like the game is behind.. the script will hide the loading popup.");
-			WinMgr.GetInstance().HidePopup(WinMgr.GetInstance().GetAssetBoxFrmWin());
+			WinMgr.GetInstance().SetLoadingWinActive(false);
 			GlobalVars.isSceneReady = true;
 		}
 		#endregion
@@ -975,7 +975,7 @@ public partial class Main : MonoBehaviour
 						OnEntityCreated(true, ent);						
 					}
 					
-					pm.DoUpkeepFromBattle();
+					pm.ProcessBattleConsumptionHistory();
 					// The camera is not refocused when returning from a war preview.
 					if (previousState != GamePlayState.Home_WarPreview)
 					{
@@ -985,7 +985,7 @@ public partial class Main : MonoBehaviour
 				//call back to go hoem from battle always do _FtueWent_Home, which will set up if didwin and tell callback to server done, 
 				// which will move player to the next step 
 				FTUEOnGoHome();
-				
+				OnComplete();
 			});
 		}
 	}

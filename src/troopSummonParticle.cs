@@ -4,7 +4,7 @@ using UnityEngine;
 /// Sets up a map zone where troops may not be placed, driven by the config of the entity it is
 /// attached to. Each behaviour can be replaced at runtime by a scripting hook.
 /// </summary>
-public class TroopZoneHelper
+public class TroopZoneHelper : IHelper
 {
     public EntityController ec;
     public TroopZoneHelperConfig config;

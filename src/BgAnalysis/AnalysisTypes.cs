@@ -89,6 +89,11 @@ namespace BgAnalysis
         UNLOCK_HERO,
         UP_HERO,
         PRO_HERO,
+        PVE_VICTORY,
+        IMMSITU_BUILD,
+        IMMSITU_UPGRADE,
+        LIBRARY_CITY,
+        ACADEMY_CITY,
     }
 
     /// <summary>

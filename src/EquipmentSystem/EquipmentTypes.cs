@@ -33,7 +33,8 @@ namespace EquipmentSystem
     {
         Idle,
         Studying,
-        Reach
+        Reach,
+        Lock
     }
 
     public enum TabType

@@ -336,7 +336,7 @@ namespace EquipmentSystem
                 // The gem cost is worked out again each frame from the time left; the count goes
                 // through UIMarkup.EndString when the player's gems minus the cost is zero or
                 // less.
-                int needGems = TechnologyController.GetInstance.ConvertTimeToGems(EquipmentManger.GetInstance.GetResearchTimeLeft(m_equipment), true);
+                int needGems = BuyoutCalculator.ConvertTimeToGems(EquipmentManger.GetInstance.GetResearchTimeLeft(m_equipment), true);
                 int dis = Main.GetInstance().pm.GetTotalStat(TagEnum.GEMS) - needGems;
                 string gems = dis <= 0 ? UIMarkup.EndString(needGems.ToString()) : needGems.ToString();
                 // A cost of zero or less shows the free-finish text instead of a gem price.

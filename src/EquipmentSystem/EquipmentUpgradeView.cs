@@ -57,10 +57,12 @@ namespace EquipmentSystem
         {
             // Closing the view also hides the details window and, if the bag card is showing, goes
             // back to the make list.
+#if KEPT_OUT
             if (Main.GetInstance().mWinMgr.GetWinWidget(WindowID.WindowID_DetailArmorDress))
             {
                 Main.GetInstance().mWinMgr.HideWinWidget(WindowID.WindowID_DetailArmorDress);
             }
+#endif
             if (EquipmentWinController.GetInstance().m_bag_card != null)
             {
                 if (EquipmentWinController.GetInstance().m_bag_card.gameObject.activeSelf)

@@ -32,6 +32,7 @@ namespace EquipmentSystem
         public EquipmentMakeView m_makeView;
         public EquipmentUnitView m_unitView;
         public EquipmentUpgradeView m_ugradeView;
+        public GameObject m_bag_card;
         private TabType m_tabType;
         private Equipment m_cf;
         public bool m_init;

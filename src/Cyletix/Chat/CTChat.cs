@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using ChatGameAPI;
 using JsonFx.Json;
 using System.Collections.Generic;
 using Cyletix.Chat.Private;

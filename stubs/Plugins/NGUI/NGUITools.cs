@@ -7,7 +7,7 @@ public static class NGUITools
     public static string clipboard = string.Empty;
 
     /// <summary>Instantiates the prefab under the parent with an identity local transform and the parent's layer.</summary>
-    public static GameObject AddChild(GameObject parent, GameObject prefab)
+    public static GameObject AddChild(this GameObject parent, GameObject prefab)
     {
         GameObject go = (GameObject)Object.Instantiate(prefab);
         return AddExistingChild(parent, go);
