@@ -104,6 +104,9 @@ public static class CALLALIOTransferUtility {
 						cdnString = string.Format("http://res-big.publisher-one.example/dominations/{0}/{1}", PackageConfig.instance.gameChannel, GlobalVars.version);
 						break;
 				}
+				if (!string.IsNullOrEmpty(assetServer)) {
+					cdnString = string.Format("{0}/{1}/{2}", assetServer, PackageConfig.instance.gameChannel, GlobalVars.version);
+				}
 				break;
 			}
 		}
