@@ -138,10 +138,7 @@ public class GameConfig
         // Wonders have no section of their own; they are the market item tags whose purchaseType
         // is exactly "wonder", kept in market order.
         gc.wonders = new List<TagEnum>();
-        // This reads marketItems from Main.gameConfig, not from gc, so it sees the market items of
-        // the configuration passed as gc only when gc is that same instance; otherwise wonders
-        // come from whatever Main.gameConfig holds.
-        foreach (var config in Main.gameConfig.marketItems)
+        foreach (var config in gc.marketItems)
         {
             if (config.purchaseType == "wonder")
             {
