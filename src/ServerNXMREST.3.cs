@@ -633,19 +633,7 @@ public partial class ServerNXMREST
         FlushBatch(BatchType.NONE);
         DBG.Log("Login player " + playerId, DBG.LogSeverity.WARN);
 
-        callbacks.dataReturnedCallback = delegate(ServerTransportData data)
-        {
-            int status = GetStatus(data);
-            Dictionary<string, object> dataDict = null;
-			// Data is deserialized only on OK with a non-empty body. The callback may receive a
-			// null dictionary along with the status.
-			if (status == OK && !string.IsNullOrEmpty(data.StringData))
-                dataDict = DeserializeStringData(data.StringData);
-
-            if(callback != null)
-                callback(status, dataDict);
-
-        };
+        callbacks.dataReturnedCallback = new SingleLogin_c__AnonStoreyEB { parent = this, callback = callback }.OnResponse;
         callbacks.serverNotificationCallback = OnEssentialDataReceived;
         m_numWaitingForEssentialServerData++;
 
