@@ -194,7 +194,9 @@ public static class AssetBundleCache {
 					}
 					// FileMode.Create truncates an existing file before writing.
 					using( FileStream stream = new FileStream( PATH, FileMode.Create, FileAccess.ReadWrite ) ) {
-						document.Save( stream );
+						XmlDocument xml = new XmlDocument();
+						document.Save( xml );
+						xml.Save( stream );
 					}
 				}
 				catch( Exception exception ) {

@@ -75,6 +75,7 @@ public static class CALLALIOTransferUtility {
 				return null;
 			}
 		}
+		if (request.exception == null) request.exception = new Exception(string.Format("GET {0} failed ({1})", request.uri, request.response == null ? "no response" : request.response.status.ToString()));
 		return request.exception;
 	}
 

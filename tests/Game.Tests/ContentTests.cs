@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+public class ContentTests : BootTest
+{
+    const string HOTFIX = "xlua.hotfix(CS.DESCrypCode, 'Encode', function(str, key) return 'lua:' .. str .. key end)";
+
+    // J07: the pre-login reply names the Lua version and the resource host; the hotfix script of that version
+    // is fetched from there and run, the hook it sets replaces the game's own method, and the start goes on.
+    [Fact]
+    public void PreLoginRunsTheHotfixScriptOfTheServersLuaVersion()
+    {
+        string res = null;
+        using (LocalServer host = new LocalServer((path, body) =>
+            path.Contains("/v1/clientTool/getParams") ? Reply(200, "{\"LUA_VERSION\":\"7\",\"hint\":\"false\",\"cdkUI\":\"True\",\"url_app_ios\":\"app\",\"res_http\":\"" + res + "\"}")
+            : path == "/res//7/Lua/hotfix.lua" ? HOTFIX
+            : null))
+        {
+            res = host.Url + "/res";
+            Main main = StartedMain(null);
+            Set(main, "m_server", NewServer("http://unused"));
+            Assert.Equal("xxxx", DESCrypCode.Encode("a", "b"));
+
+            Call(main, "PreLoad", "{\"data\":\"" + host.Url + "\"}", true);
+            RunUntil(() => host.Paths.Count >= 3);
+
+            // After the script the start goes on to its connection check.
+            Assert.Equal(new List<string> { "/callalio/v1/clientTool/getParams", "/res//7/Lua/hotfix.lua", "/" }, host.Paths.ConvertAll(p => p.Split('?')[0]));
+            Assert.Equal(7, GlobalVars.version);
+            Assert.True(GlobalVars.cdkUI);
+            Assert.Equal("lua:ab", DESCrypCode.Encode("a", "b"));
+        }
+    }
+
+    // A Lua version without a script, or a script that fails, leaves the methods as they are and the start goes on.
+    [Fact]
+    public void MissingOrFailingHotfixScriptLetsTheStartGoOn()
+    {
+        using (LocalServer host = new LocalServer((path, body) => path.EndsWith("/9/Lua/hotfix.lua") ? "xlua.hotfix(CS.DESCrypCode, 'NoSuchMethod', function() end)" : null))
+        {
+            StartedMain(host.Url);
+            int done = 0;
+            GlobalVars.version = 8;
+            LuaManager.Instance.CheckLua("8", () => done++);
+            GlobalVars.version = 9;
+            LuaManager.Instance.CheckLua("9", () => done++);
+
+            Assert.Equal(2, done);
+            Assert.Equal("xxxx", DESCrypCode.Encode("a", "b"));
+        }
+    }
+
+    // The bundle index as the resource host serves it (gzipped binary XML) for this device's build target,
+    // texture compression and quality, holding one bundle of the given path and length.
+    static byte[] BundleIndex(string rootAttributes, string bundlePath, int length)
+    {
+        string xml = string.Format(
+            "<AssetBundles branch=\"Dev\" {0}><{1}><{2}><{3}><AssetBundle><CompressedChecksum>c</CompressedChecksum>" +
+            "<DecompressedChecksum>d</DecompressedChecksum><Name>UI/hud</Name><Path>{4}</Path><FileLength>{5}</FileLength>" +
+            "<Assets><Asset>UI/hud/hud_win</Asset></Assets></AssetBundle></{3}></{2}></{1}></AssetBundles>",
+            rootAttributes, Application.platform.ToBuildTargetString(), ScalabilityMgr.GetDeviceCompression(), ScalabilityMgr.GetAssetQuality(), bundlePath, length);
+        System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+        doc.LoadXml(xml);
+        BXmlDocument built = new BXmlDocument();
+        built.Load(doc);
+        MemoryStream file = new MemoryStream();
+        built.Save(file);
+        return Gzip(file.ToArray());
+    }
+
+    static void UpdateBundles(Action<AssetBundleDownloader.Error> onFailure)
+    {
+        AssetBundleDownloader.Initialize();
+        AssetBundleDownloader.LoadFromCacheOrDownload(() => { }, (error, e) => onFailure(error));
+        RunUntil(() => AssetBundleDownloader.tipTotalDownloadSize || AssetBundleDownloader.Status == AssetBundleDownloader.State.Complete
+            || AssetBundleDownloader.Status == AssetBundleDownloader.State.Error);
+    }
+
+    // J05: the bundle index names the bundles; after the player accepts the download size the missing ones are
+    // fetched and kept, and at the next start the kept bundles are not fetched again.
+    [Fact]
+    public void DownloadedBundlesAreKeptForTheNextStart()
+    {
+        byte[] index = null;
+        using (LocalServer host = new LocalServer((path, body) =>
+            path.Contains("/AssetBundles_") ? index
+            : path.EndsWith("/ui/hud-1-hud.unity3d") ? (object)"HUD01"
+            : null))
+        {
+            Main main = StartedMain(host.Url);
+            index = BundleIndex("", "ui/hud-1-hud.unity3d", 5);
+            UpdateBundles(e => { });
+            Assert.True(AssetBundleDownloader.tipTotalDownloadSize);
+            Assert.Equal(1, AssetBundleDownloader.Overall);
+
+            Call(main, "OnBundleUpdateConfirmed");
+            RunUntil(() => AssetBundleDownloader.Status == AssetBundleDownloader.State.Complete);
+            string bundle = AssetBundleDownloader.LOCAL_ASSET_BUNDLE_WITH_QUALITY_PATH + "ui" + Path.DirectorySeparatorChar + "hud-1-hud.unity3d";
+            Assert.Equal("HUD01", File.ReadAllText(bundle));
+
+            AssetBundleDownloader.tipTotalDownloadSize = false;
+            AssetBundleDownloader.Status = AssetBundleDownloader.State.Idle;
+            UpdateBundles(e => { });
+            Assert.Equal(AssetBundleDownloader.State.Complete, AssetBundleDownloader.Status);
+            Assert.Single(host.Paths, p => p.EndsWith("/ui/hud-1-hud.unity3d"));
+        }
+    }
+
+    // An index marked as being updated holds the start back; a bundle the host can't give fails the update and
+    // is not counted as downloaded.
+    [Fact]
+    public void BundleUpdateFailsOnAnIndexBeingUpdatedOrAMissingBundle()
+    {
+        byte[] index = null;
+        using (LocalServer host = new LocalServer((path, body) => path.Contains("/AssetBundles_") ? index : null))
+        {
+            Main main = StartedMain(host.Url);
+            List<AssetBundleDownloader.Error> errors = new List<AssetBundleDownloader.Error>();
+            index = BundleIndex("updatingBundles=\"True\"", "ui/hud-1-hud.unity3d", 5);
+            UpdateBundles(errors.Add);
+            Assert.Equal(new List<AssetBundleDownloader.Error> { AssetBundleDownloader.Error.ASSET_BUNDLES_ARE_UNAVAILABLE }, errors);
+
+            errors.Clear();
+            index = BundleIndex("", "ui/hud-1-hud.unity3d", 5);
+            UpdateBundles(errors.Add);
+            Call(main, "OnBundleUpdateConfirmed");
+            RunUntil(() => AssetBundleDownloader.Status == AssetBundleDownloader.State.Error);
+            Assert.Equal(new List<AssetBundleDownloader.Error> { AssetBundleDownloader.Error.FAILED_TO_DOWNLOAD_ASSET_BUNDLE }, errors);
+            Assert.Empty(AssetBundleCache.GetCachedAssetBundleRecords());
+        }
+    }
+}
