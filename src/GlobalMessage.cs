@@ -50,12 +50,12 @@ public class GlobalMessage
 
     static IEnumerator Show(GameObject window, string text, Action onClosed, bool queued)
     {
+        NGUITools.SetActive(window, true);
         UILabel label = window.GetComponentInChildren<UILabel>();
         if (label != null)
         {
             label.text = text;
         }
-        NGUITools.SetActive(window, true);
         yield return new WaitForSeconds(SHOW_TIME);
         NGUITools.SetActive(window, false);
         if (onClosed != null)

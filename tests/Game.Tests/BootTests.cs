@@ -130,11 +130,20 @@ public abstract class BootTest : GameTest, IDisposable
         ClearStatic(typeof(LocMgr), "m_instance");
         ClearStatic(typeof(PreConfigLocMgr), "m_instance");
         ClearStatic(typeof(PackageConfig), "s_instance");
+        ClearStatic(typeof(LoginByEmail), "m_instance");
         CALLALIOTransferUtility.assetServer = string.Empty;
+        ((System.Collections.ICollection)typeof(GlobalMessage).GetField("m_messages", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).GetType().GetMethod("Clear").Invoke(typeof(GlobalMessage).GetField("m_messages", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null), null);
+        typeof(GlobalMessage).GetField("m_isPlaying", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         AssetBundleDownloader.Status = AssetBundleDownloader.State.Idle;
         base.Dispose();
+        if (m_resourceFile != null)
+        {
+            File.Delete(m_resourceFile);
+        }
         Directory.Delete(Application.persistentDataPath, true);
         CopyDir(m_savedData, Application.persistentDataPath);
+        typeof(PlayerPrefs).GetField("s_Values", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        typeof(PlayerPrefs).GetField("s_Dirty", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         Directory.Delete(m_savedData, true);
     }
 
@@ -229,6 +238,10 @@ public abstract class BootTest : GameTest, IDisposable
         root.AddComponent<UIRoot>();
         Set(winMgr, "m_confirmWin", NewPopup(root, "OkConfirmWin"));
         Set(winMgr, "m_okCloseWin", NewPopup(root, "OkCloseWin"));
+        Set(winMgr, "m_banWin", NewPopup(root, "BanWin"));
+        GameObject message = new GameObject("GlobalMessageLabel");
+        new GameObject("label").AddComponent<UILabel>().transform.parent = message.transform;
+        Set(winMgr, "m_globalMessageWin", message);
         if (url != null)
         {
             Set(main, "m_server", NewServer(url));
@@ -250,6 +263,19 @@ public abstract class BootTest : GameTest, IDisposable
         return popup;
     }
 
+    // Loading-screen strings (Resources Loc/pre-<lang>) that answer each key with itself, as the messages
+    // shown before the configuration arrives; the file is removed by the test's clean-up.
+    protected void PreConfigStrings(params string[] keys)
+    {
+        string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "Loc", "pre-test.txt");
+        Directory.CreateDirectory(Path.GetDirectoryName(file));
+        File.WriteAllText(file, string.Join("\n", Array.ConvertAll(keys, k => k + ",\"" + k + "\"")));
+        m_resourceFile = file;
+        PreConfigLocMgr.instance.Load("test");
+    }
+
+    string m_resourceFile;
+
     protected static PopupWinController Popup(string field)
     {
         return (PopupWinController)Get(WinMgr.GetInstance(), field);
@@ -265,6 +291,16 @@ public abstract class BootTest : GameTest, IDisposable
             {
                 Main.GetInstance().GetServer().Update();
             }
+            Thread.Sleep(5);
+        }
+    }
+
+    protected static void RunFrames(int frames)
+    {
+        for (int i = 0; i < frames; i++)
+        {
+            EngineLoop.Step();
+            Main.GetInstance().GetServer().Update();
             Thread.Sleep(5);
         }
     }
@@ -327,6 +363,80 @@ public class BootTests : BootTest
             Assert.Equal(5, DataVersion.GetInstance().Version);
             Assert.True(main.initConfigsComplete);
             Assert.Contains(host.Paths, p => p.StartsWith("/callalio/v1/leaderboard/leaguelevel?session_id=s1&user_id=42&"));
+        }
+    }
+
+    // J02: the server turns a login away with a code: an outdated app is sent to the store, a banned player is
+    // told so (closing the notice tries the login again), another device's login and maintenance offer a retry,
+    // and a server under maintenance answers any call with its end time.
+    [Fact]
+    public void LoginRefusalsShowTheirScreens()
+    {
+        Queue<string> replies = new Queue<string>(new[] { Reply(310, "{}"), Reply(403, "{}"), Reply(406, "{}"), Reply(503, "{}"), "{\"status_code\":506,\"message\":\"Back at noon\"}" });
+        using (LocalServer host = new LocalServer((path, body) => path.Contains("/v1/login/login") ? replies.Dequeue() : null))
+        {
+            Main main = StartedMain(host.Url);
+            PreConfigStrings("app_update_title", "error_player_banned_tittle", "error_player_banned_body", "error_two_devices_title", "error_maintenance_title");
+            PopupWinController confirm = Popup("m_confirmWin");
+            PopupWinController okClose = Popup("m_okCloseWin");
+            Func<int> logins = () => host.Paths.FindAll(p => p.Contains("/v1/login/login")).Count;
+
+            Login(main);
+            RunUntil(() => confirm.gameObject.activeSelf);
+            Assert.Equal("app_update_title", confirm.titleLabel.text);
+            Assert.True(GlobalVars.isInRequiresAppUpdate);
+            confirm.gameObject.SetActive(false);
+
+            Login(main);
+            RunUntil(() => okClose.gameObject.activeSelf);
+            Assert.Equal("error_player_banned_tittle", okClose.titleLabel.text);
+            Assert.False(GlobalVars.inPersistenceError);
+            Call(okClose, "OnClickedDont");
+            RunUntil(() => confirm.gameObject.activeSelf);
+            Assert.Equal(3, logins());
+            Assert.Equal("error_two_devices_title", confirm.titleLabel.text);
+            Assert.True(GlobalVars.inPersistenceError);
+            confirm.gameObject.SetActive(false);
+
+            Login(main);
+            RunUntil(() => confirm.gameObject.activeSelf);
+            Assert.Equal("error_maintenance_title", confirm.titleLabel.text);
+
+            Login(main);
+            RunUntil(() => okClose.gameObject.activeSelf);
+            Assert.Equal("error_maintenance_title", okClose.titleLabel.text);
+            Assert.Equal("Back at noon", ((UILabel)Get(okClose, "bodyLabel")).text);
+            Assert.Equal(5, logins());
+        }
+    }
+
+    // A player the server has banned for good, or for a while, is told so and the login goes no further.
+    [Fact]
+    public void BannedPlayerIsStoppedAtLogin()
+    {
+        long banEnd = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds + 2 * 3600 * 1000;
+        Queue<string> replies = new Queue<string>(new[] { Reply(200, "{\"userId\":42,\"evo\":\"moth\"}"), Reply(200, "{\"userId\":42,\"evo\":\"cocoon\",\"hbr\":" + banEnd + "}") });
+        using (LocalServer host = new LocalServer((path, body) => path.Contains("/v1/login/login") ? replies.Dequeue() : null))
+        {
+            Main main = StartedMain(host.Url);
+            PreConfigStrings("error_player_banned_tittle", "ban_reason_suspicious_activity");
+            PopupWinController ban = Popup("m_banWin");
+            UILabel body = (UILabel)Get(ban, "bodyLabel");
+
+            Login(main);
+            RunUntil(() => ban.gameObject.activeSelf);
+            Assert.Equal("error_player_banned_tittle", ban.titleLabel.text);
+            Assert.Equal("ban_reason_suspicious_activity", body.text);
+            ban.gameObject.SetActive(false);
+
+            Login(main);
+            RunUntil(() => ban.gameObject.activeSelf);
+            Assert.StartsWith("ban_reason_suspicious_activity\n", body.text);
+            Assert.NotEqual("ban_reason_suspicious_activity\n", body.text);
+            RunFrames(20);
+            Assert.Equal(2, host.Paths.FindAll(p => p.Contains("/v1/login/login")).Count);
+            Assert.DoesNotContain(host.Paths, p => p.Contains("FilesHash.xml"));
+            Assert.NotEqual(42, Get(main, "userId"));
         }
     }
 }

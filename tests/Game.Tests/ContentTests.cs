@@ -133,4 +133,42 @@ public class ContentTests : BootTest
             Assert.Empty(AssetBundleCache.GetCachedAssetBundleRecords());
         }
     }
+
+    // J06: the language kept in the player's profile is chosen at the start: its loading-screen strings come
+    // from the game's resources before the configuration, and its string table from the resource host.
+    [Fact]
+    public void ProfileLanguageLoadsItsStringsFromResourcesAndTheResourceHost()
+    {
+        string csv = "3\n100,\"Bonjour\"\n101,\"Deux\\nlignes, \\\"entre guillemets\\\"\"\n102,100\nabc,\"?\"\n103,\"#100# !\"\n";
+        string pre = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "Loc", "pre-fr-fr.txt");
+        Directory.CreateDirectory(Path.GetDirectoryName(pre));
+        File.WriteAllText(pre, "asset_config_downloader_Downloading,\"Chargement, patience\"\n");
+        try
+        {
+            using (LocalServer host = new LocalServer((path, body) => path == "/res//0/Loc/fr-fr.csv.gz" ? Gzip(Encoding.UTF8.GetBytes(csv)) : null))
+            {
+                Main main = StartedMain(host.Url);
+                IOUtil.WriteValueToLocalProfile("language", "fr-fr");
+                Call(main, "SetLanguage");
+                Assert.Equal("fr-fr", LocMgr.instance.Language);
+                Assert.Equal("Chargement, patience", main.miscMessagesMgr.GetWithLoc("asset_config_downloader_Downloading"));
+
+                System.Collections.IEnumerator init = (System.Collections.IEnumerator)typeof(Main).GetMethod("InitLocalization", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(main, new object[] { null, false });
+                while (init.MoveNext())
+                {
+                }
+
+                Assert.True(main.initLocComplete);
+                Assert.Equal(3, LocMgr.instance.GetLocVersion());
+                Assert.Equal("Bonjour", LocMgr.instance.Get(100));
+                Assert.Equal("Deux\nlignes, \"entre guillemets\"", LocMgr.instance.Get(101));
+                Assert.Equal("Bonjour", LocMgr.instance.Get(102));
+                Assert.Equal("Bonjour !", LocMgr.instance.Get(103));
+            }
+        }
+        finally
+        {
+            File.Delete(pre);
+        }
+    }
 }

@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class AccountTests : BootTest
+{
+    const string QUICK_REG = "{\"status\":1,\"content\":{\"uname\":\"u7\",\"password\":\"p7\"}}";
+    const string SIGN_IN = "{\"status\":1,\"content\":{\"userid\":\"900\",\"token\":\"tk\"}}";
+
+    // J03: with the publisher's accounts on, the first start registers a quick account on the account server and
+    // signs in with it; the game login carries the account's id and token, and the next start signs in with the
+    // kept account instead of registering again.
+    [Fact]
+    public void FirstStartRegistersAnAccountThatTheLoginCarries()
+    {
+        using (LocalServer host = new LocalServer((path, body) =>
+            path.StartsWith("/User/quickReg?") ? QUICK_REG
+            : path.StartsWith("/User/login?") ? SIGN_IN
+            : path.Contains("/v1/login/login") ? Reply(503, "{}")
+            : null))
+        {
+            Main main = StartedMain(host.Url);
+            PackageConfig.instance.openSDK = true;
+            SingletonMono<SDK>.Instance.accountServerUri = host.Url;
+
+            Login(main);
+            RunUntil(() => host.Paths.Exists(p => p.Contains("/v1/login/login")));
+            Assert.Contains("\"joyid\":\"900\"", host.Body("/v1/login/login"));
+            Assert.Contains("\"token\":\"tk\"", host.Body("/v1/login/login"));
+
+            Login(main);
+            RunUntil(() => host.Paths.FindAll(p => p.Contains("/v1/login/login")).Count == 2);
+            List<string> paths = host.Paths.FindAll(p => p.Contains("/User/") || p.Contains("/login/")).ConvertAll(p => p.Split('?')[0]);
+            Assert.Equal(new List<string> { "/User/quickReg", "/User/login", "/callalio/v1/login/login", "/User/login", "/callalio/v1/login/login" }, paths);
+            Assert.Equal(2, host.Paths.FindAll(p => p.StartsWith("/User/login?uname=u7&password=p7")).Count);
+        }
+    }
+
+    // Signing in by e-mail checks the address first; a bound address signs in on the account server, keeps the
+    // account for the next start and lists it first among the accounts used on this device.
+    [Fact]
+    public void EmailLoginKeepsTheAccountForTheNextStart()
+    {
+        using (LocalServer host = new LocalServer((path, body) =>
+            path.StartsWith("/user/bindingCheck?") ? (path.Contains("plat_uid=ann@mail.test&") ? "{\"status\":1}" : "{\"status\":0}")
+            : path.StartsWith("/user/platlogin?") ? QUICK_REG
+            : null))
+        {
+            Main main = StartedMain(host.Url);
+            PreConfigStrings("invalid_E-mail_address", "please_check_email");
+            PackageConfig.instance.openSDK = true;
+            SingletonMono<SDK>.Instance.accountServerUri = host.Url;
+            LoginByEmail window = new GameObject("LoginByEmail").AddComponent<LoginByEmail>();
+            UILabel message = WinMgr.GetInstance().globalMessageWin.GetComponentInChildren<UILabel>();
+
+            Call(window, "CheckEmailAccount", "ann.mail.test", "secret1");
+            Assert.Equal("invalid_E-mail_address", message.text);
+            Assert.DoesNotContain(host.Paths, p => p.StartsWith("/user/"));
+            for (int i = 0; i < 20; i++)
+            {
+                EngineLoop.Step(0.25f);
+            }
+
+            Call(window, "CheckEmailAccount", "bob@mail.test", "pw1");
+            RunUntil(() => message.text == "please_check_email");
+            Assert.Single(host.Paths, p => p.StartsWith("/user/"));
+            Call(window, "CheckEmailAccount", " ann@mail.test ", "secret1");
+            RunUntil(() => PlayerPrefs.GetString("account_uname", "") == "u7");
+
+            Assert.Equal("p7", PlayerPrefs.GetString("account_password", ""));
+            Assert.Contains("plat_data={\"userID\":\"ann@mail.test\",\"Username\":\"secret1\"", Uri.UnescapeDataString(host.Paths.Find(p => p.StartsWith("/user/platlogin?"))));
+            List<PlayerAccount> accounts = new GameObject("LoginByEmail2").AddComponent<LoginByEmail>().PlayerAccountList;
+            PlayerAccount kept = accounts[accounts.Count - 1];
+            Assert.Equal("ann@mail.test", kept.account);
+            Assert.Equal("secret1", kept.password);
+        }
+    }
+}
