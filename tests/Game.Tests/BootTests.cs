@@ -132,7 +132,7 @@ public abstract class BootTest : GameTest, IDisposable
         ClearStatic(typeof(PackageConfig), "s_instance");
         ClearStatic(typeof(LoginByEmail), "m_instance");
         CALLALIOTransferUtility.assetServer = string.Empty;
-        ((System.Collections.ICollection)typeof(GlobalMessage).GetField("m_messages", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).GetType().GetMethod("Clear").Invoke(typeof(GlobalMessage).GetField("m_messages", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null), null);
+        ((Queue<KeyValuePair<string, Action>>)typeof(GlobalMessage).GetField("m_messages", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         typeof(GlobalMessage).GetField("m_isPlaying", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         AssetBundleDownloader.Status = AssetBundleDownloader.State.Idle;
         base.Dispose();
@@ -281,12 +281,12 @@ public abstract class BootTest : GameTest, IDisposable
         return (PopupWinController)Get(WinMgr.GetInstance(), field);
     }
 
-    // Frames until done (or about five seconds), pumping the game server's queues as Main.Update does.
+    // Frames of 0.1 s until done (or about five seconds of real time), pumping the game server's queues as Main.Update does.
     protected static void RunUntil(Func<bool> done)
     {
         for (int i = 0; i < 1000 && !done(); i++)
         {
-            EngineLoop.Step();
+            EngineLoop.Step(0.1f);
             if (Main.GetInstance() != null && Main.GetInstance().GetServer() != null)
             {
                 Main.GetInstance().GetServer().Update();
@@ -437,6 +437,21 @@ public class BootTests : BootTest
             Assert.Equal(2, host.Paths.FindAll(p => p.Contains("/v1/login/login")).Count);
             Assert.DoesNotContain(host.Paths, p => p.Contains("FilesHash.xml"));
             Assert.NotEqual(42, Get(main, "userId"));
+        }
+    }
+
+    // A login that meets a server error or no answer is sent again until the server answers.
+    [Fact]
+    public void LoginIsSentAgainAfterAServerError()
+    {
+        int logins = 0;
+        using (LocalServer host = new LocalServer((path, body) => !path.Contains("/v1/login/login") ? null : ++logins < 2 ? null : Reply(503, "{}")))
+        {
+            Main main = StartedMain(host.Url);
+            PopupWinController confirm = Popup("m_confirmWin");
+            Login(main);
+            RunUntil(() => confirm.gameObject.activeSelf);
+            Assert.Equal(2, logins);
         }
     }
 }

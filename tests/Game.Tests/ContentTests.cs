@@ -135,7 +135,8 @@ public class ContentTests : BootTest
     }
 
     // J06: the language kept in the player's profile is chosen at the start: its loading-screen strings come
-    // from the game's resources before the configuration, and its string table from the resource host.
+    // from the game's resources before the configuration, then its string table from the resource host gives the
+    // configuration's messages their text.
     [Fact]
     public void ProfileLanguageLoadsItsStringsFromResourcesAndTheResourceHost()
     {
@@ -164,6 +165,8 @@ public class ContentTests : BootTest
                 Assert.Equal("Deux\nlignes, \"entre guillemets\"", LocMgr.instance.Get(101));
                 Assert.Equal("Bonjour", LocMgr.instance.Get(102));
                 Assert.Equal("Bonjour !", LocMgr.instance.Get(103));
+                LoadConfig("<miscMessages><message id=\"asset_config_downloader_Downloading\" textID=\"103\"/></miscMessages>");
+                Assert.Equal("Bonjour !", main.miscMessagesMgr.GetWithLoc("asset_config_downloader_Downloading"));
             }
         }
         finally
