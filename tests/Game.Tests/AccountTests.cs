@@ -65,6 +65,7 @@ public class AccountTests : BootTest
 
             Call(window, "CheckEmailAccount", "bob@mail.test", "pw1");
             RunUntil(() => message.text == "please_check_email");
+            Assert.Equal("please_check_email", message.text);
             Assert.Single(host.Paths, p => p.StartsWith("/user/"));
             Call(window, "CheckEmailAccount", " ann@mail.test ", "secret1");
             RunUntil(() => PlayerPrefs.GetString("account_uname", "") == "u7");
