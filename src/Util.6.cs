@@ -725,7 +725,14 @@ public static partial class Util
 
     public static Dictionary<string, object> GameObjectToDictionary(EntityController ec)
     {
-        return ec.GetSaveObject() as Dictionary<string, object>;
+        Dictionary<string, object> data = new Dictionary<string, object>();
+        data["entityId"] = Tag.GetStringFromTag(ec.entityId);
+        data["components"] = new Dictionary<string, object>[]
+        {
+            new Dictionary<string, object> { { "componentType", "IsoBody" }, { "data", ec.isobody.GetSaveObject() } },
+            new Dictionary<string, object> { { "componentType", "EntityController" }, { "data", ec.GetSaveObject() } }
+        };
+        return data;
     }
 
     /// <summary>
