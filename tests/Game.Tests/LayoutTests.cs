@@ -1,20 +1,65 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using JsonFx.Json;
 using UnityEngine;
 using Xunit;
 
 // A town at home for the tests of jobs J14-J19: Main with a fresh player model, tag query, 60x60
 // world grid and rails, built from the configuration sections given.
-public abstract class TownTest : GameTest
+public abstract class TownTest : GameTest, IDisposable
 {
+    static readonly Type[] s_singletons =
+    {
+        typeof(LocMgr), typeof(PreConfigLocMgr), typeof(ForbiddenKey.KeysControl), typeof(ForbiddenKey.CheckWords),
+        typeof(KnapsackGoodsDataManager), typeof(KnapsackAPI), typeof(TradeGoodsManager), typeof(TollMgr),
+        typeof(EquipmentSystem.EquipmentManger), typeof(SpellMgr)
+    };
+    readonly List<string> m_resources = new List<string>();
     protected const string House =
         "<entity id=\"house\"><components><component type=\"Tag\"><tags><tag value=\"building\"/><tag value=\"moveable\"/>" +
         "<tag value=\"path_blocker\"/></tags></component><component type=\"IsoBody\" x=\"2\" y=\"2\" z=\"1\"/>" +
         "<component type=\"Display\"/></components></entity>";
 
     protected Main main;
+
+    protected TownTest()
+    {
+        ResetTown();
+    }
+
+    public new void Dispose()
+    {
+        ResetTown();
+        foreach (string path in m_resources)
+        {
+            File.Delete(path);
+        }
+        base.Dispose();
+    }
+
+    // The singletons and caches these jobs fill, back to their first state.
+    static void ResetTown()
+    {
+        foreach (Type type in s_singletons)
+        {
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
+            {
+                if (field.FieldType == type && !field.IsInitOnly)
+                {
+                    field.SetValue(null, null);
+                }
+            }
+        }
+        EntityController.countByType = null;
+        ((System.Collections.IDictionary)typeof(GameObjectFactory).GetField("m_availableEntityPool", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        typeof(GlobalMessage).GetField("m_isPlaying", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        ((Queue<KeyValuePair<string, Action>>)typeof(GlobalMessage).GetField("m_messages", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        typeof(GlobalMessage).GetField("m_isPlaying", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        CellsControl.RefreshBagData = null;
+        EquipmentSystem.EquipmentConfig.displayConfig = null;
+    }
 
     protected Main Town(string sections = "")
     {
@@ -24,6 +69,7 @@ public abstract class TownTest : GameTest
         main.pm = new PlayerModel();
         main.pm.PlayerModelReset();
         main.player = new Player();
+        main.player.id = new PlayerID();
         main.tagQuery = new TagQuery();
         main.miscMessagesMgr = new MiscMessageMgr();
         main.m_world = new World();
@@ -44,10 +90,18 @@ public abstract class TownTest : GameTest
         return ec;
     }
 
+    protected static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        GameObject go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        return go.GetComponent<T>() ?? go.AddComponent<T>();
+    }
+
     // A text resource the game loads with Resources.Load, written beside the tests for one test.
-    protected static void Resource(string name, string text)
+    protected void Resource(string name, string text)
     {
         string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", name);
+        m_resources.Add(path);
         Directory.CreateDirectory(Path.GetDirectoryName(path));
         File.WriteAllText(path, text);
     }

@@ -1,0 +1,121 @@
+using System.Collections.Generic;
+using System.Reflection;
+using System.Xml;
+using Solnoren;
+using UnityEngine;
+using Xunit;
+
+public class NationNameTests : TownTest
+{
+    static XmlDocument Names(string entries)
+    {
+        XmlDocument doc = new XmlDocument();
+        doc.LoadXml("<node>" + entries + "</node>");
+        return doc;
+    }
+
+    // J15: the name generator joins a family name and a given name from the nation's list, family
+    // name first; each nation keeps its own list.
+    [Fact]
+    public void NameGeneratorJoinsFamilyAndGivenNameOfTheNationsList()
+    {
+        NameCreateMachine machine = new NameCreateMachine();
+        machine.Init(NameNation.CHINA, Names("<n1 First=\"Bo\" Last=\"Li\"/>"));
+        machine.Init(NameNation.KOREA, Names("<n1 First=\"Ha\" Last=\"Kim\"/>"));
+
+        Assert.Equal("LiBo", machine.GetName(NameNation.CHINA));
+        Assert.Equal("KimHa", machine.GetName(NameNation.KOREA));
+    }
+
+    // Choosing a nation adds its bonuses; choosing another takes them off again.
+    [Fact]
+    public void ChoosingANationSwapsItsBonusesForTheOldOnes()
+    {
+        Town("<nations><nation id=\"ROME\"><nonPersistentPlayerDeltas><delta name=\"TOLL_BONUS\" amount=\"10\"/></nonPersistentPlayerDeltas></nation>" +
+            "<nation id=\"GREECE\"><nonPersistentPlayerDeltas><delta name=\"TECH_GENERAL_RESPAWN_BONUS\" amount=\"3\"/></nonPersistentPlayerDeltas></nation></nations>");
+
+        main.pm.SetNation(TagEnum.ROME);
+        Assert.Equal(TagEnum.ROME, main.pm.GetNation());
+        Assert.Equal(10, main.pm.GetTotalStat(TagEnum.TOLL_BONUS));
+
+        main.pm.SetNation(TagEnum.GREECE);
+        Assert.Equal(0, main.pm.GetTotalStat(TagEnum.TOLL_BONUS));
+        Assert.Equal(3, main.pm.GetTotalStat(TagEnum.TECH_GENERAL_RESPAWN_BONUS));
+    }
+
+    PickNameWinController PickNameWin()
+    {
+        Town("<analytics><filter event=\"om_user\"/></analytics>");
+        WinMgr winMgr = new GameObject("WinMgr").AddComponent<WinMgr>();
+        typeof(WinMgr).GetField("m_chatWin", BindingFlags.NonPublic | BindingFlags.Instance)
+            .SetValue(winMgr, new GameObject("ChatWin").AddComponent<ChatWinController>());
+        Resource("en-us-randomname.xml", "<node><n1 First=\"Bo\" Last=\"Li\"/><n1 First=\"Bo\" Last=\"Wu\"/></node>");
+        Resource("en-us-forbidden-enterName.txt", "li\nbad\n");
+        Resource("en-us-forbidden-chat.txt", "rude\n");
+        Resource("Loc/pre-en-us.csv", "pick_name_min_chars,\"short\"\npick_name_max_chars,\"long\"\npick_name_contain_illegal_keys,\"illegal\"\n" +
+            "pick_name_rejected,\"rejected\"\npick_name_success,\"done\"\npick_name_message,\"was {0}\"\n");
+        LocMgr.instance.SetLanguage("en-us");
+        PreConfigLocMgr.instance.Load("en-us");
+
+        GameObject win = new GameObject("PickNameWin");
+        PickNameWinController c = win.AddComponent<PickNameWinController>();
+        c.title = Child<UILabel>(win, "title");
+        c.buttonLabel = Child<UILabel>(win, "button");
+        c.errorLabel = Child<UILabel>(win, "error");
+        c.pickNamePrompt = Child<UILabel>(win, "prompt");
+        c.nameInput = Child<UIInput>(win, "input");
+        c.nameInput.label = Child<UILabel>(win, "inputLabel");
+        c.popAnimation = Child<Animation>(win, "pop");
+        c.popAnimation.gameObject.AddComponent<UIAnchor>();
+        c.okButton = Child<Transform>(win, "ok").gameObject;
+        c.diceNameButton = Child<Transform>(win, "dice").gameObject;
+        c.closeBtn = Child<Transform>(win, "close").gameObject;
+        c.Init();
+        return c;
+    }
+
+    // The dice offers a generated name that holds none of the forbidden words for names.
+    [Fact]
+    public void DiceOffersAGeneratedNameFreeOfForbiddenWords()
+    {
+        PickNameWinController win = PickNameWin();
+        win.Show(false);
+
+        UICamera.Notify(win.diceNameButton, "OnClick", null);
+
+        Assert.Equal("WuBo", win.nameInput.value);
+    }
+
+    // A rename costs PICKNAME_COST for each earlier rename: paid, it takes the gems and sets the
+    // name; names too short, too long or holding a forbidden word are refused with their message.
+    [Fact]
+    public void RenameChargesForEarlierRenamesAndRefusesBadNames()
+    {
+        PickNameWinController win = PickNameWin();
+        GlobalVars.PICKNAME_COST = 30;
+        main.pm.SimAdd(TagEnum.GEMS, 100);
+        main.pm.SimAdd(TagEnum.STAT_PICKNAME_TIME, 2);
+        main.pm.id.name = "Old";
+        win.Show(true);
+        Assert.Equal("[crown]60", win.buttonLabel.text);
+
+        foreach (KeyValuePair<string, string> bad in new Dictionary<string, string> {
+            { "ab", "short" }, { "abcdefghijklmnopqrstu", "long" }, { "my bad name", "illegal" }, { "so rude", "rejected" } })
+        {
+            win.nameInput.value = bad.Key;
+            UICamera.Notify(win.okButton, "OnClick", null);
+            Assert.Equal(bad.Value, win.errorLabel.text);
+        }
+        Assert.Equal("Old", main.pm.id.name);
+        Assert.Equal(100, main.pm.GetTotalStat(TagEnum.GEMS));
+
+        win.nameInput.value = " Zed ";
+        UICamera.Notify(win.okButton, "OnClick", null);
+
+        Assert.Equal("Zed", main.pm.id.name);
+        Assert.Equal("Zed", main.player.id.name);
+        Assert.Equal(40, main.pm.GetTotalStat(TagEnum.GEMS));
+        Assert.Equal(3, main.pm.GetTotalStat(TagEnum.STAT_PICKNAME_TIME));
+        Assert.Equal(string.Empty, win.errorLabel.text);
+    }
+}
