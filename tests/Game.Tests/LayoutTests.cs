@@ -17,6 +17,7 @@ public abstract class TownTest : GameTest, IDisposable
         typeof(EquipmentSystem.EquipmentManger), typeof(SpellMgr)
     };
     readonly List<string> m_resources = new List<string>();
+    System.Net.HttpListener m_listener;
     protected const string House =
         "<entity id=\"house\"><components><component type=\"Tag\"><tags><tag value=\"building\"/><tag value=\"moveable\"/>" +
         "<tag value=\"path_blocker\"/></tags></component><component type=\"IsoBody\" x=\"2\" y=\"2\" z=\"1\"/>" +
@@ -32,6 +33,10 @@ public abstract class TownTest : GameTest, IDisposable
     public new void Dispose()
     {
         ResetTown();
+        if (m_listener != null)
+        {
+            m_listener.Close();
+        }
         foreach (string path in m_resources)
         {
             File.Delete(path);
@@ -80,6 +85,42 @@ public abstract class TownTest : GameTest, IDisposable
         return main;
     }
 
+    // The game server of the town: ServerNXMREST, as Main.InitServer builds it, pointed at a
+    // listener on this machine that accepts every call. Returns the server, whose batch holds the
+    // saves.
+    protected ServerNXMREST Server()
+    {
+        System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        string url = "http://127.0.0.1:" + port + "/";
+        m_listener = new System.Net.HttpListener();
+        m_listener.Prefixes.Add(url);
+        m_listener.Start();
+        System.Net.HttpListener listener = m_listener;
+        new System.Threading.Thread(() =>
+        {
+            try
+            {
+                while (true)
+                {
+                    System.Net.HttpListenerContext context = listener.GetContext();
+                    byte[] reply = System.Text.Encoding.UTF8.GetBytes("{\"status\":0}");
+                    context.Response.OutputStream.Write(reply, 0, reply.Length);
+                    context.Response.Close();
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }) { IsBackground = true }.Start();
+        ServerNXMREST server = new ServerNXMREST();
+        server.Init(new ServerInitValues { apiVersion = 2, baseURL = url, chatURL = url, noticeURL = url, wwURL = url, s3URL = url, appURLPrefix = "game/", appVersion = "1", configVersion = "2" });
+        typeof(Main).GetField("m_server", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(main, server);
+        return server;
+    }
+
     // An entity of the configuration placed at pos and added to the simulation as the game does.
     protected EntityController Place(TagEnum id, Vector3 pos)
     {
@@ -95,6 +136,43 @@ public abstract class TownTest : GameTest, IDisposable
         GameObject go = new GameObject(name);
         go.transform.parent = parent.transform;
         return go.GetComponent<T>() ?? go.AddComponent<T>();
+    }
+
+    // The window manager with the chat and the global message windows its prefabs would give.
+    protected WinMgr Windows()
+    {
+        WinMgr winMgr = new GameObject("WinMgr").AddComponent<WinMgr>();
+        typeof(WinMgr).GetField("m_chatWin", BindingFlags.NonPublic | BindingFlags.Instance)
+            .SetValue(winMgr, new GameObject("ChatWin").AddComponent<ChatWinController>());
+        GameObject globalMessageWin = new GameObject("GlobalMessageWin");
+        Child<UILabel>(globalMessageWin, "label");
+        typeof(WinMgr).GetField("m_globalMessageWin", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(winMgr, globalMessageWin);
+        return winMgr;
+    }
+
+    // The global messages shown and queued, in order.
+    protected static List<string> GlobalMessages()
+    {
+        List<string> shown = new List<string> { WinMgr.GetInstance().globalMessageWin.GetComponentInChildren<UILabel>().text };
+        foreach (KeyValuePair<string, Action> message in (Queue<KeyValuePair<string, Action>>)typeof(GlobalMessage).GetField("m_messages", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))
+        {
+            shown.Add(message.Key);
+        }
+        return shown;
+    }
+
+    // The game's messages for the keys given (key, text, key, text ...), as the pre-config table
+    // of the language en-us holds them before the full localisation is loaded.
+    protected void Messages(params string[] pairs)
+    {
+        System.Text.StringBuilder csv = new System.Text.StringBuilder();
+        for (int i = 0; i < pairs.Length; i += 2)
+        {
+            csv.Append(pairs[i]).Append(",\"").Append(pairs[i + 1]).Append("\"\n");
+        }
+        Resource("Loc/pre-en-us.csv", csv.ToString());
+        LocMgr.instance.SetLanguage("en-us");
+        PreConfigLocMgr.instance.Load("en-us");
     }
 
     // A text resource the game loads with Resources.Load, written beside the tests for one test.

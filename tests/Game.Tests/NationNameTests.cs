@@ -46,16 +46,13 @@ public class NationNameTests : TownTest
     PickNameWinController PickNameWin()
     {
         Town("<analytics><filter event=\"om_user\"/></analytics>");
-        WinMgr winMgr = new GameObject("WinMgr").AddComponent<WinMgr>();
-        typeof(WinMgr).GetField("m_chatWin", BindingFlags.NonPublic | BindingFlags.Instance)
-            .SetValue(winMgr, new GameObject("ChatWin").AddComponent<ChatWinController>());
+        Windows();
+        Server();
         Resource("en-us-randomname.xml", "<node><n1 First=\"Bo\" Last=\"Li\"/><n1 First=\"Bo\" Last=\"Wu\"/></node>");
         Resource("en-us-forbidden-enterName.txt", "li\nbad\n");
         Resource("en-us-forbidden-chat.txt", "rude\n");
-        Resource("Loc/pre-en-us.csv", "pick_name_min_chars,\"short\"\npick_name_max_chars,\"long\"\npick_name_contain_illegal_keys,\"illegal\"\n" +
-            "pick_name_rejected,\"rejected\"\npick_name_success,\"done\"\npick_name_message,\"was {0}\"\n");
-        LocMgr.instance.SetLanguage("en-us");
-        PreConfigLocMgr.instance.Load("en-us");
+        Messages("pick_name_min_chars", "short", "pick_name_max_chars", "long", "pick_name_contain_illegal_keys", "illegal",
+            "pick_name_rejected", "rejected", "pick_name_success", "done", "pick_name_message", "was {0}", "pick_name_chars", "failed");
 
         GameObject win = new GameObject("PickNameWin");
         PickNameWinController c = win.AddComponent<PickNameWinController>();
@@ -109,7 +106,7 @@ public class NationNameTests : TownTest
         Assert.Equal("Old", main.pm.id.name);
         Assert.Equal(100, main.pm.GetTotalStat(TagEnum.GEMS));
 
-        win.nameInput.value = " Zed ";
+        win.OnSubmit(" Zed ");
         UICamera.Notify(win.okButton, "OnClick", null);
 
         Assert.Equal("Zed", main.pm.id.name);
@@ -117,5 +114,6 @@ public class NationNameTests : TownTest
         Assert.Equal(40, main.pm.GetTotalStat(TagEnum.GEMS));
         Assert.Equal(3, main.pm.GetTotalStat(TagEnum.STAT_PICKNAME_TIME));
         Assert.Equal(string.Empty, win.errorLabel.text);
+        Assert.Equal(new List<string> { "done" }, GlobalMessages());
     }
 }
