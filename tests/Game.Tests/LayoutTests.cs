@@ -81,6 +81,7 @@ public abstract class TownTest : GameTest, IDisposable
         main.m_world.Init(60, 60);
         Util.SetWorld(main.m_world);
         main.gameObject.AddComponent<RailsMgr>();
+        main.citizenManager = main.gameObject.AddComponent<CitizenManager>();
         main.SetCurrentPlayState(Main.GamePlayState.Home);
         return main;
     }

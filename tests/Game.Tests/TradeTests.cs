@@ -1,0 +1,61 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class TradeTests : TownTest
+{
+    const string Goods =
+        "<collectibles><collectible id=\"collectible_type1\" collectType=\"type_collectible\"/>" +
+        "<collectible id=\"collectible_type2\" capacity=\"5\"/></collectibles>";
+
+    // A trading post whose one recipe swaps 2 goods for 5 crowns.
+    const string Market =
+        "<entities><entity id=\"market\"><components><component type=\"Tag\"><tags><tag value=\"building\"/></tags></component>" +
+        "<component type=\"IsoBody\" x=\"2\" y=\"2\" z=\"1\"/><component type=\"Display\"/><component type=\"EntityController\"><tradeHelper>" +
+        "<recipe name=\"goods_crowns\"><levelCosts/><inputs><input name=\"collectible_type1\" amount=\"2\"/></inputs>" +
+        "<outputs><output name=\"GEMS\" type=\"RESOURCE\" amount=\"5\"/></outputs></recipe></tradeHelper></component></components></entity></entities>" +
+        "<analytics><filter event=\"om_econ_earn\"/><filter event=\"om_econ_spend\"/></analytics>";
+
+    // J16: a trading-post recipe is refused while its goods are short, naming what is missing;
+    // with the goods in the bag it takes them and gives its output.
+    [Fact]
+    public void RecipeTakesItsGoodsAndGivesItsOutput()
+    {
+        Town(Goods + Market);
+        Server();
+        EntityController market = Place(TagEnum.market, Vector3.zero);
+        main.pm.SimAdd(TagEnum.collectible_type1, 1);
+
+        Assert.False(market.CanCreateRecipe("goods_crowns"));
+        Assert.Equal(new List<KeyValuePair<TagEnum, int>> { new KeyValuePair<TagEnum, int>(TagEnum.collectible_type1, 1) },
+            market.GetMissingComponents("goods_crowns"));
+
+        main.pm.SimAdd(TagEnum.collectible_type1, 2);
+        Assert.True(market.CanCreateRecipe("goods_crowns"));
+        market.StartRecipeDelivery("goods_crowns");
+
+        Assert.Equal(5, main.pm.GetTotalStat(TagEnum.GEMS));
+        Assert.Equal(1, main.pm.GetTotalStat(TagEnum.collectible_type1));
+        Assert.Equal(1, TradeGoodsManager.Instance.GetTradeGoodCountByTag(TagEnum.collectible_type1));
+    }
+
+    // Trade goods put in storage stay within their cap: a material within the COLLECTIBLES cap
+    // (4 before there is a town hall), any other good within its own capacity.
+    [Fact]
+    public void TradeGoodsKeepWithinTheirCaps()
+    {
+        Town(Goods);
+        TradeGoodsManager goods = TradeGoodsManager.Instance;
+
+        goods.InitTradeGoods(TagEnum.collectible_type1, 3);
+        goods.InitTradeGoods(TagEnum.collectible_type1, 3);
+        goods.InitTradeGoods(TagEnum.collectible_type2, 4);
+        goods.InitTradeGoods(TagEnum.collectible_type2, 4);
+
+        Assert.Equal(4, goods.GetTradeGoodCountByTag(TagEnum.collectible_type1));
+        Assert.Equal(5, goods.GetTradeGoodCountByTag(TagEnum.collectible_type2));
+        Assert.Equal(2, KnapsackAPI.Instance.GetBagGoods(TagEnum.bagMaterial).Count);
+        Assert.True(goods.IsReachMaxCap(TagEnum.collectible_type1, 5));
+        Assert.False(goods.IsReachMaxCap(TagEnum.collectible_type2, 5));
+    }
+}
