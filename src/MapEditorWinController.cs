@@ -908,9 +908,9 @@ public class MapEditorWinController : MonoBehaviour
     /// </summary>
     public MapEditorData GetSaveObject()
     {
-        var oldWorldWarFlag = m_isWorldWarTab;
-        // useWorldWarLayout is aligned with the tab while positions are read, and then given
-        // m_isWorldWarTab again, not the value it held before.
+        var oldWorldWarFlag = GlobalVars.useWorldWarLayout;
+        // useWorldWarLayout is aligned with the tab while positions are read, and then given back
+        // the value it held before.
         GlobalVars.useWorldWarLayout = m_isWorldWarTab;
 
         var entityPositions = new List<EntityPosition>();

@@ -31,7 +31,6 @@ public class BagTests : TownTest
     public void UsingGiftPacksGrantsTheirContentsAndSavesTheBag()
     {
         Town(Config);
-        main.player.id.id = 42;
         ServerNXMREST server = Server();
         Windows();
         Messages("mail_resources_get", "{0} {1}");

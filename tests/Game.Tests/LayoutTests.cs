@@ -63,6 +63,7 @@ public abstract class TownTest : GameTest, IDisposable
         ((Queue<KeyValuePair<string, Action>>)typeof(GlobalMessage).GetField("m_messages", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         typeof(GlobalMessage).GetField("m_isPlaying", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         CellsControl.RefreshBagData = null;
+        typeof(Main).GetField("timeOffset", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0.0);
         EquipmentSystem.EquipmentConfig.displayConfig = null;
     }
 
@@ -75,6 +76,7 @@ public abstract class TownTest : GameTest, IDisposable
         main.pm.PlayerModelReset();
         main.player = new Player();
         main.player.id = new PlayerID();
+        main.player.id.id = 42;
         main.tagQuery = new TagQuery();
         main.miscMessagesMgr = new MiscMessageMgr();
         main.m_world = new World();
@@ -148,6 +150,9 @@ public abstract class TownTest : GameTest, IDisposable
         GameObject globalMessageWin = new GameObject("GlobalMessageWin");
         Child<UILabel>(globalMessageWin, "label");
         typeof(WinMgr).GetField("m_globalMessageWin", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(winMgr, globalMessageWin);
+        GameObject equipmentWin = new GameObject("EquipmentWin");
+        equipmentWin.SetActive(false);
+        typeof(WinMgr).GetField("m_equmentWin", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(winMgr, equipmentWin);
         return winMgr;
     }
 
@@ -238,5 +243,33 @@ public class LayoutTests : TownTest
         Assert.Equal(new Vector3(4, 5, 0), b.isobody.position);
         main.pm.SetActiveBaseLayout(1);
         Assert.Equal(new Vector3(-3, 2, 0), b.isobody.position);
+    }
+
+    // The editor's snapshot of a session (kept when the app sleeps) holds the positions of the
+    // layout being edited and leaves the war-layout switch as it found it.
+    [Fact]
+    public void EditorSnapshotHoldsTheEditedLayoutAndKeepsTheLayoutSwitch()
+    {
+        GlobalVars.numWorldWarLayouts = 2;
+        Town("<entities>" + House + "</entities>");
+        Windows();
+        EntityController a = Place(TagEnum.house, new Vector3(4, 5, 0));
+        GlobalVars.useWorldWarLayout = true;
+        main.pm.SetActiveBaseLayout(1);
+        a.ForcePosition(new Vector3(-3, 2, 0));
+        GlobalVars.useWorldWarLayout = false;
+        MapEditorWinController editor = new GameObject("MapEditorWin").AddComponent<MapEditorWinController>();
+        typeof(MapEditorWinController).GetField("m_listOfMoveableTags", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(editor, new HashSet<TagEnum> { TagEnum.building });
+        typeof(MapEditorWinController).GetField("m_objectsLeftToPlace", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(editor, new HashSet<EntityController>());
+        editor.m_isWorldWarTab = true;
+
+        MapEditorData save = editor.GetSaveObject();
+
+        Assert.True(save.isWorldWar);
+        EntityPosition position = Assert.Single(save.entityPositions);
+        Assert.Equal(a.uniqueId, position.uniqueId);
+        Assert.Equal(new Vector3(-3, 2, 0), new Vector3(position.x, position.y, position.z));
+        Assert.False(GlobalVars.useWorldWarLayout);
+        Assert.Equal(new Vector3(4, 5, 0), a.isobody.position);
     }
 }

@@ -1,0 +1,136 @@
+using System.Collections.Generic;
+using EquipmentSystem;
+using JsonFx.Json;
+using UnityEngine;
+using Xunit;
+
+public class EquipmentTests : TownTest
+{
+    // A bronze sword of two levels, forged in 60 s for 10 crowns and 2 goods or at once for 7
+    // crowns, once its technology is researched; its second level needs a further technology.
+    const string Config =
+        "<collectibles><collectible id=\"collectible_type1\"/></collectibles>" +
+        "<conf_hero_equipment><equipments priority=\"1\"><equipment id=\"Equipment_weapon_BronzSword\" tag=\"weapon\">" +
+        "<equipmentDataBase/><updateData><upgrade level=\"1\" resourceKey=\"GEMS\" resourceAmount=\"3\" costMaterials=\"collectible_type1\" costMaterialAmounts=\"1\" limitTechnology=\"Technology_weapon_Base2\"/>" +
+        "<upgrade level=\"2\"/></updateData><evolutions><evolution advanced=\"1\" minLevel=\"1\"/></evolutions>" +
+        "<forgeDesData technologyId=\"Technology_weapon_Base1\" equipmentMax=\"1\" time=\"60\" gemAmount=\"7\" resourceKey=\"GEMS\" resourceAmount=\"10\"" +
+        " costMaterials=\"collectible_type1\" costMaterialAmounts=\"2\"/></equipment></equipments>" +
+        "<technologys><technology id=\"Technology_weapon_Base1\" tag=\"weapon\" pos=\"0,0\" time=\"0\"/>" +
+        "<technology id=\"Technology_weapon_Base2\" tag=\"weapon\" pos=\"0,1\" time=\"300\" reachIds=\"Technology_weapon_Base1\"/></technologys>" +
+        "<equipmentOptions><equipmentOption id=\"all\" colors=\"0,0,0\"/><equipmentOption id=\"weapon\" colors=\"0,0,0\"/></equipmentOptions>" +
+        "</conf_hero_equipment>";
+
+    EquipmentManger Forge()
+    {
+        Town(Config);
+        EquipmentManger.CreateInstance();
+        Windows();
+        Server();
+        Messages("unlock_techhnology", "research {0}", "amount_limit", "limit {0}", "already_maxLevel", "max");
+        return EquipmentManger.GetInstance;
+    }
+
+    static EquipmentConfig Sword { get { return EquipmentConfig.GetSingleEquipment(TagEnum.Equipment_weapon_BronzSword); } }
+
+    static TechnologyConfig Tech(TagEnum id)
+    {
+        return TechnologyConfig.GetSingleForifyData(id);
+    }
+
+    // J18: a recipe stays locked until its technology is researched; then the forge goes ahead when
+    // the goods, crowns and workers are there, and the sword is in the bag when its time is up.
+    [Fact]
+    public void ForgingWaitsForTheTechnologyAndGivesTheSwordWhenDone()
+    {
+        EquipmentManger forge = Forge();
+        main.pm.SimAdd(TagEnum.GEMS, 10);
+        main.pm.SimAdd(TagEnum.collectible_type1, 2);
+        bool started = false;
+
+        forge.ForgeEvents(Sword, () => started = true);
+        Assert.False(started);
+
+        forge.UpdateTechnologyState(Tech(TagEnum.Technology_weapon_Base1));
+        Assert.Equal(StatusType.Reach, Tech(TagEnum.Technology_weapon_Base1).currentState);
+        Assert.False(Sword.forgeDesData.isLock);
+        forge.ForgeEvents(Sword, () => started = true);
+        Assert.True(started);
+
+        forge.UpdateEquipmentState(Sword);
+        Assert.InRange(forge.GetResearchTimeLeft(Sword), 59.0, 60.0);
+        main.TimeWarp(61);
+        Assert.True(forge.GetResearchTimeLeft(Sword) <= 0);
+        forge.UpdateEquipmentReach(Sword);
+
+        Equipment sword = Assert.Single(forge.EquipmentsList);
+        Assert.Equal(1, sword.level);
+        Assert.Same(sword, KnapsackAPI.Instance.GetOneBagGoods(TagEnum.Equipment_weapon_BronzSword));
+        Assert.Equal(ResearchState.Idle, Sword.nowState);
+        started = false;
+        forge.ForgeEvents(Sword, () => started = true);
+        Assert.False(started);
+    }
+
+    // Forging for crowns needs the crowns and gives the sword at once.
+    [Fact]
+    public void ForgingForCrownsTakesTheCrownsAndGivesTheSword()
+    {
+        EquipmentManger forge = Forge();
+        main.pm.SimAdd(TagEnum.GEMS, 6);
+        forge.HandleEquipmentByGem(Sword);
+        Assert.Empty(forge.EquipmentsList);
+
+        main.pm.SimAdd(TagEnum.GEMS, 3);
+        forge.HandleEquipmentByGem(Sword);
+
+        Assert.Equal(2, main.pm.GetTotalStat(TagEnum.GEMS));
+        Assert.Single(forge.EquipmentsList);
+    }
+
+    // An upgrade needs its technology; done, it raises the level to the last one, where upgrades
+    // stop.
+    [Fact]
+    public void UpgradeNeedsItsTechnologyAndStopsAtTheLastLevel()
+    {
+        EquipmentManger forge = Forge();
+        forge.AddEquipment(TagEnum.Equipment_weapon_BronzSword);
+        Equipment sword = forge.EquipmentsList[0];
+        main.pm.SimAdd(TagEnum.GEMS, 3);
+        main.pm.SimAdd(TagEnum.collectible_type1, 1);
+        Tech(TagEnum.Technology_weapon_Base2).currentState = StatusType.Reach;
+        bool upgraded = false;
+
+        forge.UpgradeEvents(sword, () => upgraded = true);
+        Assert.True(upgraded);
+        forge.UpdateEquipment(sword);
+        Assert.Equal(2, sword.level);
+        Assert.Equal(2, ((Equipment)KnapsackAPI.Instance.GetOneBagGoods(TagEnum.Equipment_weapon_BronzSword)).level);
+
+        upgraded = false;
+        forge.UpgradeEvents(sword, () => upgraded = true);
+        Assert.False(upgraded);
+        Assert.Contains("max", GlobalMessages());
+    }
+
+    // Finished technologies and a running forge travel in the model blob: at the next login the
+    // technologies are researched again and a forge whose time ran out has given its sword.
+    [Fact]
+    public void ResearchAndForgeSurviveTheModelBlob()
+    {
+        EquipmentManger forge = Forge();
+        forge.UpdateTechnologyState(Tech(TagEnum.Technology_weapon_Base1));
+        forge.UpdateEquipmentState(Sword);
+
+        object blob = JsonReader.Deserialize(JsonWriter.Serialize(forge.SaveModelObject()));
+        forge.Reset();
+        Assert.Equal(StatusType.Idle, Tech(TagEnum.Technology_weapon_Base1).currentState);
+        main.TimeWarp(61);
+        forge.LoadModeObject(blob);
+
+        Assert.Equal(StatusType.Reach, Tech(TagEnum.Technology_weapon_Base1).currentState);
+        Assert.Equal(StatusType.Idle, Tech(TagEnum.Technology_weapon_Base2).currentState);
+        Assert.False(Sword.forgeDesData.isLock);
+        Assert.Equal(ResearchState.Idle, Sword.nowState);
+        Assert.Single(forge.EquipmentsList);
+    }
+}
