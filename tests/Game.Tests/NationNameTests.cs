@@ -27,13 +27,16 @@ public class NationNameTests : TownTest
         Assert.Equal("KimHa", machine.GetName(NameNation.KOREA));
     }
 
-    // Choosing a nation adds its bonuses; choosing another takes them off again.
+    // The nation chosen ahead (at age 3) gives its bonuses at once, and once when it becomes the
+    // town's nation; choosing another nation takes them off again.
     [Fact]
     public void ChoosingANationSwapsItsBonusesForTheOldOnes()
     {
         Town("<nations><nation id=\"ROME\"><nonPersistentPlayerDeltas><delta name=\"TOLL_BONUS\" amount=\"10\"/></nonPersistentPlayerDeltas></nation>" +
             "<nation id=\"GREECE\"><nonPersistentPlayerDeltas><delta name=\"TECH_GENERAL_RESPAWN_BONUS\" amount=\"3\"/></nonPersistentPlayerDeltas></nation></nations>");
 
+        main.pm.SetDesiredNation(TagEnum.ROME, false);
+        Assert.Equal(10, main.pm.GetTotalStat(TagEnum.TOLL_BONUS));
         main.pm.SetNation(TagEnum.ROME);
         Assert.Equal(TagEnum.ROME, main.pm.GetNation());
         Assert.Equal(10, main.pm.GetTotalStat(TagEnum.TOLL_BONUS));

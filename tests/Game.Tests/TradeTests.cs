@@ -58,4 +58,34 @@ public class TradeTests : TownTest
         Assert.True(goods.IsReachMaxCap(TagEnum.collectible_type1, 5));
         Assert.False(goods.IsReachMaxCap(TagEnum.collectible_type2, 5));
     }
+
+    // Road tolls build up on each road at its hourly rate, scaled by the toll bonus, up to the
+    // network's cap; collecting a share leaves the rest waiting on the roads.
+    [Fact]
+    public void RoadTollsBuildUpToTheCapAndCollectAShare()
+    {
+        Town("<entities><entity id=\"road\"><components><component type=\"Tag\"><tags><tag value=\"road\"/></tags></component>" +
+            "<component type=\"IsoBody\" x=\"1\" y=\"1\" z=\"1\"/><component type=\"Display\"/></components></entity></entities>");
+        foreach (Vector3 pos in new[] { new Vector3(0.5f, 0.5f, 0), new Vector3(1.5f, 0.5f, 0) })
+        {
+            EntityController road = Place(TagEnum.road, pos);
+            road.m_maxStats.AddNonPersistent(TagEnum.GOLD_RATE, 3600);
+            road.m_maxStats.AddNonPersistent(TagEnum.TOLL_GOLD, 100);
+        }
+        TollMgr tolls = TollMgr.instance;
+        long now = (long)Main.getTime();
+        main.pm.AddTollCollectTime(now - 40);
+        main.pm.AddTollCollectTime(now - 100);
+
+        Assert.Equal(200, tolls.GetAllMaxTollGold());
+        Assert.Equal(140, tolls.GetResourceAvailable());
+        main.pm.AddNonPersistent(TagEnum.TOLL_BONUS, 50);
+        Assert.Equal(210, tolls.GetResourceAvailable());
+        Assert.Equal(300, tolls.GetAllMaxTollGold());
+
+        Assert.Equal(105, tolls.CollectToll(0.5f));
+        Assert.InRange(tolls.GetResourceAvailable(), 104, 106);
+        main.TimeWarp(1000);
+        Assert.Equal(300, tolls.GetResourceAvailable());
+    }
 }
