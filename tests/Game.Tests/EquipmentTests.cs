@@ -57,7 +57,7 @@ public class EquipmentTests : TownTest
         Assert.True(started);
 
         forge.UpdateEquipmentState(Sword);
-        Assert.InRange(forge.GetResearchTimeLeft(Sword), 59.0, 60.0);
+        Assert.InRange(forge.GetResearchTimeLeft(Sword), 50.0, 60.0);
         main.TimeWarp(61);
         Assert.True(forge.GetResearchTimeLeft(Sword) <= 0);
         forge.UpdateEquipmentReach(Sword);

@@ -69,13 +69,13 @@ public class TradeTests : TownTest
         foreach (Vector3 pos in new[] { new Vector3(0.5f, 0.5f, 0), new Vector3(1.5f, 0.5f, 0) })
         {
             EntityController road = Place(TagEnum.road, pos);
-            road.m_maxStats.AddNonPersistent(TagEnum.GOLD_RATE, 3600);
+            road.m_maxStats.AddNonPersistent(TagEnum.GOLD_RATE, 360);
             road.m_maxStats.AddNonPersistent(TagEnum.TOLL_GOLD, 100);
         }
         TollMgr tolls = TollMgr.instance;
         long now = (long)Main.getTime();
-        main.pm.AddTollCollectTime(now - 40);
-        main.pm.AddTollCollectTime(now - 100);
+        main.pm.AddTollCollectTime(now - 400);
+        main.pm.AddTollCollectTime(now - 1000);
 
         Assert.Equal(200, tolls.GetAllMaxTollGold());
         Assert.Equal(140, tolls.GetResourceAvailable());
@@ -84,8 +84,8 @@ public class TradeTests : TownTest
         Assert.Equal(300, tolls.GetAllMaxTollGold());
 
         Assert.Equal(105, tolls.CollectToll(0.5f));
-        Assert.InRange(tolls.GetResourceAvailable(), 104, 106);
-        main.TimeWarp(1000);
+        Assert.Equal(105, tolls.GetResourceAvailable());
+        main.TimeWarp(10000);
         Assert.Equal(300, tolls.GetResourceAvailable());
     }
 }
