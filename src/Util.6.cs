@@ -723,9 +723,16 @@ public static partial class Util
         }
     }
 
+    /// <summary>The entity as EntityController.LoadPersistenceData and the loaders of saved objects read it.</summary>
     public static Dictionary<string, object> GameObjectToDictionary(EntityController ec)
     {
-        return ec.GetSaveObject() as Dictionary<string, object>;
+        List<Dictionary<string, object>> components = new List<Dictionary<string, object>>();
+        if (ec.isobody != null)
+        {
+            components.Add(new Dictionary<string, object> { { "componentType", "IsoBody" }, { "data", ec.isobody.GetSaveObject() } });
+        }
+        components.Add(new Dictionary<string, object> { { "componentType", "EntityController" }, { "data", ec.GetSaveObject() } });
+        return new Dictionary<string, object> { { "entityId", Tag.GetStringFromTag(ec.entityId) }, { "components", components } };
     }
 
     /// <summary>
