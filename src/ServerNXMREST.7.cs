@@ -311,12 +311,13 @@ public partial class ServerNXMREST
     }
 
     /// <summary>
-    /// One "replay url|attack json" record of the attack history reply.
+    /// One "replay url|attack" record of the attack history reply. The records are split at commas,
+    /// so the attack's JSON comes packed as the server's other texts are: Base64 gzip, "H4...".
     /// </summary>
     AttackHistoryData GetAttackHistoryData(string ahdJson, string replayUrl)
     {
         AttackHistoryData ahd = new AttackHistoryData();
-        ahd.LoadObjectWorldWar(JsonReader.Deserialize(ahdJson), replayUrl, 0);
+        ahd.LoadObjectWorldWar(DeserializeStringData(ahdJson), replayUrl, 0);
         return ahd;
     }
 

@@ -1,0 +1,287 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using EquipmentSystem;
+using JsonFx.Json;
+using UnityEngine;
+using Xunit;
+
+// J20-J24: matchmaking, the battle's rules, campaign maps, replays and attack history, visits.
+public class BattleTests : GameTest, IDisposable
+{
+    void IDisposable.Dispose()
+    {
+        SpellMgr.instance = null;
+        GameObjectFactory.FlushEntityPool();
+        Dispose();
+    }
+
+    // Main with what InitCore and CreateOtherGameSystems give the jobs here; its own frames are off
+    // (they stop at the scene objects that are not there), the tests run what they need.
+    static Main Game(string sections = "")
+    {
+        Main main = NewMain();
+        Application.RegisterLogCallback((c, st, t) => File.AppendAllText("/tmp/t4/log.txt", t + ": " + c + "\n" + (t == LogType.Exception ? st : "")));
+        main.enabled = false;
+        LoadConfig(sections);
+        EquipmentManger.CreateInstance();
+        main.pm = Model(5, "Ann");
+        main.player = new Player();
+        main.player.id = main.pm.id;
+        main.tagQuery = new TagQuery();
+        main.m_world = new World();
+        main.troopMgr = new TroopMgr();
+        main.campaignMgr = new CampaignMgr();
+        SpellMgr.instance = new SpellMgr();
+        SpellMgr.instance.Init(main.pm);
+        return main;
+    }
+
+    // A player model as a loaded blob gives it.
+    static PlayerModel Model(int id, string name)
+    {
+        PlayerModel pm = new PlayerModel();
+        pm.LoadData(new Dictionary<string, object> { { "stats", new Dictionary<string, object>() }, { "attribs", new Dictionary<string, object>() }, { "id", id }, { "name", name } });
+        return pm;
+    }
+
+    const string Tower =
+        "<entity id=\"tower\"><components><component type=\"Tag\"><tags><tag value=\"building\"/></tags></component>" +
+        "<component type=\"IsoBody\" x=\"2\" y=\"2\" z=\"1\"/><component type=\"Display\"/></components></entity>";
+
+    // J20: the match list of users/matches: five rating deltas per match, the loss delta, bots;
+    // an id of -1 is dropped. The request names the players already seen.
+    [Fact]
+    public void FindPeopleToAttackReadsTheServersMatches()
+    {
+        Main main = Game();
+        List<string> posted = new List<string>();
+        string lossElo = ",\"LossELO\":[6,16,26]";
+        using (GameServer host = new GameServer((path, data) =>
+        {
+            if (!path.Contains("users/matches"))
+            {
+                return "{}";
+            }
+            posted.Add(data);
+            return "{\"status_code\":0,\"data\":{\"matches\":[{\"userId\":7,\"name\":\"Cleo\",\"rating\":1200,\"bot\":true},{\"userId\":-1,\"rating\":0},{\"userId\":8,\"rating\":900}]," +
+                "\"ELO\":[1,2,3,4,5,11,12,13,14,15,21,22,23,24,25]" + lossElo + "}}";
+        }))
+        {
+            host.Attach(main);
+            List<PlayerStatusModel> found = null;
+            PlayerStatusQuery.FindPeopleToAttack(new List<int> { 3 }, 1, 2, list => found = list);
+            host.RunUntil(() => found != null);
+
+            Dictionary<string, object> request = JsonReader.Deserialize(posted[0]) as Dictionary<string, object>;
+            Assert.Equal(new[] { 3 }, request["excluded_players"]);
+            Assert.Equal(2, found.Count);
+            Assert.Equal(new object[] { 7, "Cleo", 1200, true }, new object[] { found[0].playerId.id, found[0].playerId.name, (int)found[0].rating, found[0].isBot });
+            Assert.Equal(new[] { 1, 2, 3, 4, 5 }, found[0].rating_delta);
+            Assert.Equal(new[] { 21, 22, 23, 24, 25 }, found[1].rating_delta);
+            Assert.Equal(new object[] { 8, "", false, 26 }, new object[] { found[1].playerId.id, found[1].playerId.name, found[1].isBot, found[1].loss_rating_delta });
+
+            // Without LossELO the loss is the third delta of the match's own five.
+            lossElo = "";
+            found = null;
+            PlayerStatusQuery.FindPeopleToAttack(new List<int>(), 1, 2, list => found = list);
+            host.RunUntil(() => found != null);
+            Assert.Equal(new[] { 3, 23 }, found.ConvertAll(p => p.loss_rating_delta));
+        }
+    }
+
+    // J23: a replay saved with the attack result comes back from its URL the same: the seed, the
+    // commands and their ticks, both players and the defender's buildings where they stood.
+    [Fact]
+    public void ReplaySavedWithTheAttackLoadsBackFromItsUrl()
+    {
+        Main main = Game("<entities>" + Tower + "</entities>");
+        string stored = null;
+        using (GameServer host = new GameServer((path, data) =>
+        {
+            if (path.Contains("users/attack_result"))
+            {
+                stored = (string)(JsonReader.Deserialize(data) as Dictionary<string, object>)["replayCommands"];
+                return "{\"status_code\":0,\"data\":{}}";
+            }
+            return path.StartsWith("/replays/7") ? stored : "{}";
+        }))
+        {
+            ServerNXMREST server = host.Attach(main);
+            PlayerModel defender = Model(9, "Bob");
+            Replay replay = new Replay();
+            replay.data.SetAttackerModelSnapshot(main.pm.GetSaveData());
+            replay.data.SetDefenderModelSnapshot(defender.GetSaveData());
+            EntityController tower = GameObjectFactory.CreateEntityByConfig(TagEnum.tower, defender);
+            tower.ForcePosition(new Vector3(4f, 6f, 0f));
+            replay.data.SetInitialWorldObjects(new List<EntityController> { tower });
+            replay.data.SetStartingRandomSeed(1234);
+            replay.data.AddCommand(new TroopRequestReplayCommand { troopModel = new TroopModel(TagEnum.archer, 2, TagEnum.ROME, 3, 0, null), position = new Vector3(1.5f, 2.25f, 0f) }, 17);
+            replay.data.AddCommand(new EndBattleCommand(), 99);
+            AttackHistoryData ahd = new AttackHistoryData();
+            ahd.attackee.id = 9;
+            bool saved = false;
+            server.InsertAttackHistory(main.player.id, ahd, replay, reply => saved = true);
+            host.RunUntil(() => saved);
+
+            Replay loaded = new Replay();
+            loaded.m_replayUrl = host.Url + "/replays/7";
+            bool done = false;
+            loaded.LoadDataBlob(() => done = true);
+            host.RunUntil(() => done);
+
+            ReplayData data = loaded.data;
+            Assert.Equal(1234, data.GetStartingRandomSeed());
+            Assert.Equal(new List<int> { 17, 99 }, data.GetCommandTimes());
+            TroopRequestReplayCommand troops = Assert.IsType<TroopRequestReplayCommand>(data.GetCommands()[0]);
+            Assert.Equal(new object[] { TagEnum.archer, 2, 3, 1.5f, 2.25f }, new object[] { troops.troopModel.troopType, troops.troopModel.level, troops.troopModel.numTroops, troops.position.x, troops.position.y });
+            Assert.IsType<EndBattleCommand>(data.GetCommands()[1]);
+            Assert.Equal("Ann", data.attackerModel.id.name);
+            Assert.Equal(9, data.defenderModel.id.id);
+            EntityController building = Assert.Single(data.GetWorldObjects());
+            Assert.Equal(TagEnum.tower, building.entityId);
+            Assert.Equal(new Vector3(4f, 6f, 0f), building.isobody.position);
+            Assert.Same(data.defenderModel, building.pm);
+        }
+    }
+
+    // J23: the history reply is "replay url|attack" records, each attack packed as Base64 gzip;
+    // the player's own attacks and the attacks on them are split, newest first, others dropped.
+    [Fact]
+    public void AttackHistorySplitsAttacksAndDefensesNewestFirst()
+    {
+        Main main = Game();
+        string reply = Record("u1", 5, 9, 100) + Record("u2", 9, 5, 300) + Record("u3", 8, 5, 200) + Record("u4", 7, 8, 400);
+        using (GameServer host = new GameServer((path, data) => path.Contains("users/attackHistory") ? reply : "{}"))
+        {
+            host.Attach(main);
+            bool done = false;
+            main.LoadAttackAndDefenseHistory(() => done = true);
+            host.RunUntil(() => done);
+            File.AppendAllText("/tmp/t4/log.txt", "DONE " + done + " " + main.getPlayerAttackHistory().Count + " " + main.getPlayerDefenseHistory().Count + "\n");
+
+            AttackHistoryData attack = Assert.Single(main.getPlayerAttackHistory());
+            Assert.Equal(new object[] { "u1", 9, "p9", 100.0, 3, 250 }, new object[] { attack.replayUrl, attack.attackee.id, attack.attackee.name, attack.attackTime, attack.starsWon, attack.goldStolen });
+            Assert.Equal(new[] { "u2", "u3" }, main.getPlayerDefenseHistory().ConvertAll(a => a.replayUrl).ToArray());
+            Assert.Equal(new[] { 9, 8 }, main.getPlayerDefenseHistory().ConvertAll(a => a.attacker.id).ToArray());
+        }
+    }
+
+    // One record of the history reply: the attack as the game saves it.
+    static string Record(string url, int attacker, int attackee, double time)
+    {
+        AttackHistoryData ahd = new AttackHistoryData();
+        ahd.attacker.id = attacker;
+        ahd.attacker.name = "p" + attacker;
+        ahd.attackee.id = attackee;
+        ahd.attackee.name = "p" + attackee;
+        ahd.attackTime = time;
+        ahd.starsWon = 3;
+        ahd.goldStolen = 250;
+        string json = JsonWriter.Serialize(ahd.GetSaveObject());
+        return url + "|" + Convert.ToBase64String(Util.CompressGZIP(Encoding.UTF8.GetBytes(json))) + ",";
+    }
+}
+
+// A game server on this machine: the handler gets the path and the request's data field (the POST
+// body's data=, unpacked when the query says xo) and returns the reply, or null for a 404.
+public sealed class GameServer : IDisposable
+{
+    readonly HttpListener m_listener = new HttpListener();
+    readonly Func<string, string, string> m_answer;
+    public readonly string Url;
+
+    public GameServer(Func<string, string, string> answer)
+    {
+        m_answer = answer;
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        Url = "http://127.0.0.1:" + port;
+        m_listener.Prefixes.Add(Url + "/");
+        m_listener.Start();
+        new Thread(Serve) { IsBackground = true }.Start();
+    }
+
+    void Serve()
+    {
+        while (m_listener.IsListening)
+        {
+            HttpListenerContext context;
+            try
+            {
+                context = m_listener.GetContext();
+            }
+            catch (Exception)
+            {
+                return;
+            }
+            string path = context.Request.Url.PathAndQuery;
+            File.AppendAllText("/tmp/t4/log.txt", "REQ " + path + "\n");
+            string reply = null;
+            try
+            {
+                reply = m_answer(path, Data(path, new StreamReader(context.Request.InputStream).ReadToEnd()));
+            }
+            catch (Exception e)
+            {
+                File.AppendAllText("/tmp/t4/log.txt", "EXC " + e + "\n");
+            }
+            File.AppendAllText("/tmp/t4/log.txt", "ANS " + (reply == null ? "null" : reply.Substring(0, Math.Min(200, reply.Length))) + "\n");
+            context.Response.StatusCode = reply == null ? 404 : 200;
+            byte[] bytes = Encoding.UTF8.GetBytes(reply ?? "");
+            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            context.Response.Close();
+        }
+    }
+
+    static string Data(string path, string body)
+    {
+        if (!body.StartsWith("data="))
+        {
+            return body;
+        }
+        string data = body.Substring(5);
+        if (path.Contains("xo"))
+        {
+            data = Encoding.UTF8.GetString(Util.DecompressGZIP(Convert.FromBase64String(Uri.UnescapeDataString(data)))).Substring(5);
+        }
+        return data;
+    }
+
+    // The game's server object pointed here, as Main.InitServer sets it up, with the session that
+    // the login request starts under the player's id.
+    public ServerNXMREST Attach(Main main)
+    {
+        ServerNXMREST server = main.gameObject.AddComponent<ServerNXMREST>();
+        ServerInitValues values = new ServerInitValues();
+        values.baseURL = Url + "/";
+        server.Init(values);
+        server.m_dataTransfer.SingleLogin(main.player.id.id, "device", 1, 0, "", 0, "", "", "", "", "", "", "en", 0, "", new ServerCallbacks { dataReturnedCallback = delegate { } });
+        typeof(Main).GetField("m_server", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(main, server);
+        PlayerStatusQuery.SetServer(server);
+        return server;
+    }
+
+    // Frames, with the server's queue update that Main.Update makes, until done or 2 s have passed.
+    public void RunUntil(Func<bool> done)
+    {
+        for (int i = 0; i < 400 && !done(); i++)
+        {
+            Main.GetInstance().GetServer().Update();
+            EngineLoop.Step();
+            Thread.Sleep(5);
+        }
+    }
+
+    public void Dispose()
+    {
+        m_listener.Close();
+    }
+}
