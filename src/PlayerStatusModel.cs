@@ -58,9 +58,10 @@ public class PlayerStatusModel
 		FromSerializable(dict);
 	}
 
-	public static PlayerStatusModel FromDictionary(Dictionary<string, object> dict)
+	public static PlayerStatusModel FromDictionary(Dictionary<string, object> dict, PlayerID playerId)
 	{
 		PlayerStatusModel psm = new PlayerStatusModel();
+		psm.playerId = playerId;
 		psm.FromSerializable(dict);
 		return psm;
 	}

@@ -178,7 +178,7 @@ public partial class ServerNXMREST
         Action<Dictionary<string, System.Object>> strippedOC = (retData) =>
         {
             // A null result is passed on as a null model instead of being parsed.
-            OnComplete((retData != null) ? PlayerStatusModel.FromDictionary(retData) : null);
+            OnComplete((retData != null) ? PlayerStatusModel.FromDictionary(retData, playerID) : null);
         };
 
         Dictionary<string, System.Object> parms = new Dictionary<string, System.Object>();

@@ -172,6 +172,70 @@ public class BattleTests : GameTest, IDisposable
         }
     }
 
+    // J24: a visit asks for the player's status by id, then for that player's model, knapsack and
+    // buildings in one batched get, and rebuilds the base from the saved buildings.
+    [Fact]
+    public void VisitLoadsTheVisitedPlayersBase()
+    {
+        Main main = Game("<entities>" + Tower + "</entities>");
+        PlayerModel bob = Model(9, "Bob");
+        EntityController tower = GameObjectFactory.CreateEntityByConfig(TagEnum.tower, bob);
+        tower.ForcePosition(new Vector3(3f, -2f, 0f));
+        string savedTower = JsonWriter.Serialize(Util.GameObjectToDictionary(tower));
+        PlayerStatusModel shield = new PlayerStatusModel();
+        shield.shieldEndTime = 5000.0;
+        Dictionary<string, object> blobs = new Dictionary<string, object>
+        {
+            { "PSM", shield.ToSerializable() },
+            { "Model", bob.GetSaveData() },
+            { "Knapsack", new Dictionary<string, object>() },
+            { "object", new Dictionary<string, object> { { "101", savedTower } } },
+        };
+        List<int> asked = new List<int>();
+        using (GameServer host = new GameServer((path, data) =>
+        {
+            if (!path.Contains("users/batchget"))
+            {
+                return "{}";
+            }
+            List<object> answers = new List<object>();
+            foreach (Dictionary<string, object> request in (Dictionary<string, object>[])JsonReader.Deserialize(data))
+            {
+                asked.Add((int)request["playerId"]);
+                answers.Add((int)request["playerId"] == 9 ? blobs[(string)request["blobType"]] : null);
+            }
+            return JsonWriter.Serialize(answers);
+        }))
+        {
+            ServerNXMREST server = host.Attach(main);
+            PlayerID visited = new PlayerID();
+            visited.id = 9;
+            PlayerStatusModel psm = null;
+            PlayerStatusQuery.GetPlayerStatusData(visited, status => psm = status);
+            server.FlushBatch(ServerNXMREST.BatchType.NONE);
+            host.RunUntil(() => psm != null);
+            Assert.Equal(9, psm.playerId.id);
+            Assert.Equal(5000.0, psm.shieldEndTime);
+
+            // As BattleMgr._LoadPlayer asks for the base of the status's player.
+            Dictionary<string, object> model = null;
+            Dictionary<string, object> objects = null;
+            PlayerModel defender = new PlayerModel();
+            server.GetPlayerBlob(psm.playerId, Player.PlayerBlobType.Model, data => model = data);
+            server.GetKnapsackBlob(psm.playerId, Player.PlayerBlobType.Knapsack, data => { });
+            server.GetPlayerGameObjectsFromPersistence(psm.playerId, defender, data => objects = data);
+            server.FlushBatch(ServerNXMREST.BatchType.NONE);
+            host.RunUntil(() => objects != null);
+
+            Assert.Equal(new[] { 9, 9, 9, 9 }, asked.ToArray());
+            defender.LoadData(model);
+            Assert.Equal("Bob", defender.id.name);
+            EntityController building = Assert.Single(Util.GetEntitiesFromJSONData(objects, defender));
+            Assert.Equal(TagEnum.tower, building.entityId);
+            Assert.Equal(new Vector3(3f, -2f, 0f), building.isobody.position);
+        }
+    }
+
     // One record of the history reply: the attack as the game saves it.
     static string Record(string url, int attacker, int attackee, double time)
     {
