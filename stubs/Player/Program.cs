@@ -20,6 +20,7 @@ public static class Program
             Console.WriteLine("The game's Main component is not in the build yet: nothing to start.");
             return 0;
         }
+        EngineLoop.LoadedLevel = "Battle";
         GameObject main = new GameObject("Main");
         try
         {

@@ -86,7 +86,7 @@ namespace UnityEngine
         public static bool isPlaying { get { return true; } }
         public static string productName { get { return "Game"; } }
         public static string unityVersion { get { return "5.6.0f1"; } }
-        public static string loadedLevelName { get { return ""; } }
+        public static string loadedLevelName { get { return EngineLoop.LoadedLevel; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static bool runInBackground { get; set; }

@@ -123,6 +123,8 @@ namespace UnityEngine
         public static float FrameTime = 1f / 30f;
         /// <summary>Time.realtimeSinceStartup follows the wall clock when true (RunRealTime sets it).</summary>
         public static bool RealTime;
+        /// <summary>Name of the scene the host loaded (Application.loadedLevelName); the player loads the game's scene, Battle.</summary>
+        public static string LoadedLevel = string.Empty;
         /// <summary>True once Application.Quit was called.</summary>
         public static bool QuitRequested { get { return s_QuitRequested; } }
 

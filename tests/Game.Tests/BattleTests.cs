@@ -17,6 +17,8 @@ public class BattleTests : GameTest, IDisposable
     void IDisposable.Dispose()
     {
         SpellMgr.instance = null;
+        ParticleEffectsMgr.instance = null;
+        EngineLoop.LoadedLevel = string.Empty;
         GameObjectFactory.FlushEntityPool();
         Dispose();
     }
@@ -26,10 +28,11 @@ public class BattleTests : GameTest, IDisposable
     static Main Game(string sections = "")
     {
         Main main = NewMain();
-        Application.RegisterLogCallback((c, st, t) => File.AppendAllText("/tmp/t4/log.txt", t + ": " + c + "\n" + (t == LogType.Exception ? st : "")));
         main.enabled = false;
         LoadConfig(sections);
         EquipmentManger.CreateInstance();
+        GlobalVars.localStatisticser = new LocalStatistics();
+        GlobalVars.localStatisticser.Init(null);
         main.pm = Model(5, "Ann");
         main.player = new Player();
         main.player.id = main.pm.id;
@@ -50,9 +53,50 @@ public class BattleTests : GameTest, IDisposable
         return pm;
     }
 
+    // The battle scene's systems: the world grid, the battle manager, particles; the buildings are
+    // built at level 1, placed where given and added to the simulation as a loaded base is.
+    static List<EntityController> Battle(Main main, params object[] buildings)
+    {
+        main.m_world.Init(40, 40);
+        Util.SetWorld(main.m_world);
+        EngineLoop.LoadedLevel = "Battle";
+        main.battleMgr = new BattleMgr();
+        main.battleMgr.Init();
+        main.battleMgr.Reset();
+        ParticleEffectsMgr.instance = new ParticleEffectsMgr();
+        main.SetCurrentPlayState(Main.GamePlayState.Home);
+        List<EntityController> placed = new List<EntityController>();
+        for (int i = 0; i < buildings.Length; i += 2)
+        {
+            EntityController building = GameObjectFactory.CreateEntityByConfig((TagEnum)buildings[i], main.pm);
+            building.SetLevel(1);
+            building.ForcePosition(new Vector3((float)buildings[i + 1], 0f, 0f));
+            main.AddToSimulation(building);
+            placed.Add(building);
+        }
+        main.ProcessAddToSimulationQueueNow();
+        return placed;
+    }
+
+    static string Building(string id, int health, string tags, string helpers = "")
+    {
+        return "<entity id=\"" + id + "\"><components><component type=\"Tag\"><tags><tag value=\"building\"/><tag value=\"attackable\"/><tag value=\"path_blocker\"/>" + tags + "</tags></component>" +
+            "<component type=\"IsoBody\" x=\"2\" y=\"2\" z=\"1\"/><component type=\"Display\"/><component type=\"EntityController\"><buildingHelper><maxHealth value=\"" + health + "\"/></buildingHelper>" +
+            "<upgradeHelper><upgrade/></upgradeHelper>" + helpers + "</component></components></entity>";
+    }
+
+    static void SetField(object target, string name, object value)
+    {
+        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+    }
+
     const string Tower =
         "<entity id=\"tower\"><components><component type=\"Tag\"><tags><tag value=\"building\"/></tags></component>" +
         "<component type=\"IsoBody\" x=\"2\" y=\"2\" z=\"1\"/><component type=\"Display\"/></components></entity>";
+
+    const string Archer =
+        "<entity id=\"archer\"><components><component type=\"Tag\"><tags><tag value=\"troop\"/></tags></component>" +
+        "<component type=\"IsoBody\" x=\"1\" y=\"1\" z=\"1\" speed=\"1\"/><component type=\"Display\"/></components></entity>";
 
     // J20: the match list of users/matches: five rating deltas per match, the loss delta, bots;
     // an id of -1 is dropped. The request names the players already seen.
@@ -93,6 +137,82 @@ public class BattleTests : GameTest, IDisposable
             host.RunUntil(() => found != null);
             Assert.Equal(new[] { 3, 23 }, found.ConvertAll(p => p.loss_rating_delta));
         }
+    }
+
+    // J21: each destroyed building adds its full health to the damage; 50% and 75% of the starting
+    // health and 100% earn a star each, and so does the last civic building.
+    [Fact]
+    public void DestroyedBuildingsEarnTheStars()
+    {
+        Main main = Game("<entities>" + Building("tower", 500, "") + Building("library", 1000, "<tag value=\"attack_goal_civic\"/>") + "</entities>");
+        List<EntityController> buildings = Battle(main, TagEnum.tower, -4f, TagEnum.library, 0f, TagEnum.tower, 4f);
+        main.SetCurrentPlayState(Main.GamePlayState.Replay);
+        BattleMgr battle = main.battleMgr;
+        // What SignalBattleStart and GatherStartingStats set up; both need the battle window.
+        SetField(battle, "m_isBattleRaging", true);
+        SetField(battle, "m_startingHP", 2000);
+        SetField(battle, "m_civicBuildings", main.tagQuery.Get(TagEnum.attack_goal_civic));
+        buildings.ForEach(b => b.FillHealth());
+
+        buildings[0].UpdateHealth(-500f);
+        Assert.True(buildings[0].IsDead());
+        Assert.Equal(new[] { 25, 0 }, new[] { battle.GetDamagePercent(), battle.GetVictoryCount() });
+        buildings[1].UpdateHealth(-1000f);
+        Assert.Equal(new[] { 75, 3 }, new[] { battle.GetDamagePercent(), battle.GetVictoryCount() });
+        buildings[2].UpdateHealth(-900f);
+        Assert.Equal(new[] { 100, 4 }, new[] { battle.GetDamagePercent(), battle.GetVictoryCount() });
+        Assert.Equal(new List<TagEnum> { TagEnum.victory_50, TagEnum.victory_75, TagEnum.victory_civic, TagEnum.victory_100 }, battle.GetVictoryMessages());
+    }
+
+    // J21: a damage building hurts the defenders within its range by a share of their full health,
+    // once per battle pulse of fixed ticks.
+    [Fact]
+    public void DamageBuildingHitsDefendersInRangeOncePerPulse()
+    {
+        Main main = Game("<entities>" + Building("library", 250, "<tag value=\"defender\"/>") + Building("tower", 100, "", "<damageHelper/>") + "</entities>");
+        List<EntityController> placed = Battle(main, TagEnum.tower, 0f, TagEnum.library, 2f, TagEnum.library, 8f);
+        main.SetCurrentPlayState(Main.GamePlayState.Attack_Single_Player);
+        EntityController fire = placed[0], near = placed[1], far = placed[2];
+        near.FillHealth();
+        far.FillHealth();
+        // The hit effect is already on them, so the pulse plays no new one (its prefab needs the bundles).
+        near.TrackParticleEffect(TagEnum.death_small);
+        far.TrackParticleEffect(TagEnum.death_small);
+        fire.SetResource(TagEnum.battle_pulse, 1);
+        fire.SetResource(TagEnum.damage_amount, 20);
+        fire.SetResource(TagEnum.RANGE, 3);
+        Time.fixedDeltaTime = Main.FIXED_UPDATE_TIME;
+
+        List<float> health = new List<float>();
+        for (int tick = 1; tick <= 16; tick++)
+        {
+            fire.SimTick();
+            health.Add(near.GetHealth());
+        }
+        // 0.13 s ticks: the first pulse comes on the ninth, once a second has passed.
+        Assert.Equal(8, health.FindIndex(h => h < 250f));
+        Assert.Equal(200f, health[15]);
+        Assert.Equal(250f, far.GetHealth());
+    }
+
+    // J21: range to a standing target is measured to the edge of its footprint, to a moving one
+    // from centre to centre.
+    [Fact]
+    public void AttackRangeReachesTheFootprintOfAStandingTarget()
+    {
+        Main main = Game("<entities>" + Tower + Archer + "</entities>");
+        EntityController tower = GameObjectFactory.CreateEntityByConfig(TagEnum.tower, main.pm);
+        EntityController archer = GameObjectFactory.CreateEntityByConfig(TagEnum.archer, main.pm);
+        EntityController other = GameObjectFactory.CreateEntityByConfig(TagEnum.archer, main.pm);
+        tower.ForcePosition(Vector3.zero);
+        archer.ForcePosition(new Vector3(2.5f, 0f, 0f));
+        other.ForcePosition(new Vector3(2.5f, 2f, 0f));
+
+        Assert.True(Util.AttackerRangeCheck(tower, archer, 1.5f));
+        Assert.False(Util.AttackerRangeCheck(tower, archer, 1.4f));
+        Assert.True(Util.AttackerRangeCheck(archer, other, 2f));
+        Assert.False(Util.AttackerRangeCheck(other, tower, 3.1f));
+        Assert.True(Util.AttackerRangeCheck(other, tower, 3.3f));
     }
 
     // J23: a replay saved with the attack result comes back from its URL the same: the seed, the
@@ -163,7 +283,6 @@ public class BattleTests : GameTest, IDisposable
             bool done = false;
             main.LoadAttackAndDefenseHistory(() => done = true);
             host.RunUntil(() => done);
-            File.AppendAllText("/tmp/t4/log.txt", "DONE " + done + " " + main.getPlayerAttackHistory().Count + " " + main.getPlayerDefenseHistory().Count + "\n");
 
             AttackHistoryData attack = Assert.Single(main.getPlayerAttackHistory());
             Assert.Equal(new object[] { "u1", 9, "p9", 100.0, 3, 250 }, new object[] { attack.replayUrl, attack.attackee.id, attack.attackee.name, attack.attackTime, attack.starsWon, attack.goldStolen });
@@ -287,17 +406,14 @@ public sealed class GameServer : IDisposable
                 return;
             }
             string path = context.Request.Url.PathAndQuery;
-            File.AppendAllText("/tmp/t4/log.txt", "REQ " + path + "\n");
             string reply = null;
             try
             {
                 reply = m_answer(path, Data(path, new StreamReader(context.Request.InputStream).ReadToEnd()));
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                File.AppendAllText("/tmp/t4/log.txt", "EXC " + e + "\n");
             }
-            File.AppendAllText("/tmp/t4/log.txt", "ANS " + (reply == null ? "null" : reply.Substring(0, Math.Min(200, reply.Length))) + "\n");
             context.Response.StatusCode = reply == null ? 404 : 200;
             byte[] bytes = Encoding.UTF8.GetBytes(reply ?? "");
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
