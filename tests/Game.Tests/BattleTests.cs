@@ -215,6 +215,62 @@ public class BattleTests : GameTest, IDisposable
         Assert.True(Util.AttackerRangeCheck(other, tower, 3.3f));
     }
 
+    const string Campaigns =
+        "<campaigns><campaignLevels><campaignLevel id=\"stone_age\" level=\"1\"/><campaignLevel id=\"iron\" level=\"2\"/></campaignLevels>" +
+        "<campaign id=\"stone_age\"><dots><dot id=\"1\"/><dot id=\"2\" canAttack=\"true\"/><dot id=\"3\" canAttack=\"true\"/></dots>" +
+        "<edges><edge origin=\"1\" destination=\"2\"/><edge origin=\"2\" destination=\"3\"/></edges></campaign>" +
+        "<campaign id=\"iron\"><dots><dot id=\"1\"/></dots></campaign></campaigns>";
+
+    // J22: a won map keeps its best stars and opens the dots joined to it; each result is reported
+    // (-2 closed, -1 open but unplayed, else the stars); when every dot is won the next campaign opens.
+    [Fact]
+    public void CampaignOpensDotsAndTheNextCampaignAsMapsAreWon()
+    {
+        Main main = Game(Campaigns);
+        List<Dictionary<string, object>> reported = new List<Dictionary<string, object>>();
+        using (GameServer host = new GameServer((path, data) =>
+        {
+            if (path.Contains("users/updatePVE"))
+            {
+                reported.Add((Dictionary<string, object>)(JsonReader.Deserialize(data) as Dictionary<string, object>)["pvedata"]);
+            }
+            return "{}";
+        }))
+        {
+            host.Attach(main);
+            CampaignMgr campaigns = main.campaignMgr;
+            campaigns.LoadCampaign();
+            CampaignDotConfig second = campaigns.dots[1], third = campaigns.dots[2];
+            Assert.True(campaigns.CanBeReached(second));
+            Assert.False(campaigns.CanBeReached(third));
+
+            campaigns.StartAttack(second);
+            campaigns.EndAttack(true, Stars(3));
+            campaigns.StartAttack(second);
+            campaigns.EndAttack(true, Stars(1));
+            Assert.Equal(3, campaigns.GetResourceForCampaign("stone_age_2", TagEnum.STARS));
+            Assert.Equal(2, campaigns.GetPlayCount("stone_age_2"));
+            Assert.True(campaigns.CanBeReached(third));
+            Assert.False(campaigns.ShouldAdvanceCampaign());
+
+            campaigns.StartAttack(third);
+            campaigns.EndAttack(true, Stars(5));
+            Assert.True(campaigns.ShouldAdvanceCampaign());
+            campaigns.AdvanceToNextCampaign();
+            campaigns.LoadCampaign();
+            Assert.Equal(TagEnum.iron, campaigns.GetCurrentCampaign());
+
+            host.RunUntil(() => reported.Count == 3);
+            Assert.Equal(new Dictionary<string, object> { { "1_1", -2 }, { "1_2", 3 }, { "1_3", -1 }, { "2_1", -2 } }, reported[0]);
+            Assert.Equal(5, reported[2]["1_3"]);
+        }
+    }
+
+    static Dictionary<TagEnum, int> Stars(int stars)
+    {
+        return new Dictionary<TagEnum, int> { { TagEnum.STARS, stars } };
+    }
+
     // J23: a replay saved with the attack result comes back from its URL the same: the seed, the
     // commands and their ticks, both players and the defender's buildings where they stood.
     [Fact]
