@@ -326,6 +326,37 @@ public class BattleTests : GameTest, IDisposable
         }
     }
 
+    // J23: a replay without "v" is read in the old form (buildings as a list); one from a newer
+    // version loads nothing.
+    [Fact]
+    public void ReplayDataReadsTheOldFormAndSkipsANewerVersion()
+    {
+        Main main = Game("<entities>" + Tower + "</entities>");
+        PlayerModel bob = Model(9, "Bob");
+        EntityController tower = GameObjectFactory.CreateEntityByConfig(TagEnum.tower, bob);
+        tower.ForcePosition(new Vector3(1f, 1f, 0f));
+        Dictionary<string, object> old = new Dictionary<string, object>
+        {
+            { "m_serializableAttackerModel", main.pm.GetSaveData() },
+            { "m_serializableDefenderModel", bob.GetSaveData() },
+            { "worldObjects", new[] { Util.GameObjectToDictionary(tower) } },
+            { "commands", new[] { new EndBattleCommand().GetSaveObject() } },
+            { "commandTimes", new[] { 42 } },
+        };
+        ReplayData data = new ReplayData();
+        data.DeserializeJsonString(JsonWriter.Serialize(old));
+        Assert.IsType<EndBattleCommand>(Assert.Single(data.GetCommands()));
+        Assert.Equal(new List<int> { 42 }, data.GetCommandTimes());
+        Assert.Equal("Bob", data.defenderModel.id.name);
+        Assert.Equal(new Vector3(1f, 1f, 0f), Assert.Single(data.GetWorldObjects()).isobody.position);
+
+        old["v"] = ReplayData.VERSION + 1;
+        ReplayData newer = new ReplayData();
+        newer.DeserializeJsonString(JsonWriter.Serialize(old));
+        Assert.Empty(newer.GetCommands());
+        Assert.Empty(newer.GetWorldObjects());
+    }
+
     // J23: the history reply is "replay url|attack" records, each attack packed as Base64 gzip;
     // the player's own attacks and the attacks on them are split, newest first, others dropped.
     [Fact]
