@@ -723,6 +723,7 @@ public static partial class Util
         }
     }
 
+    /// <summary>The entity as EntityController.LoadPersistenceData and the loaders of saved objects read it.</summary>
     public static Dictionary<string, object> GameObjectToDictionary(EntityController ec)
     {
         Dictionary<string, object> data = new Dictionary<string, object>();

@@ -1,0 +1,554 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using EquipmentSystem;
+using JsonFx.Json;
+using UnityEngine;
+using Xunit;
+
+// J20-J24: matchmaking, the battle's rules, campaign maps, replays and attack history, visits.
+public class BattleTests : GameTest, IDisposable
+{
+    void IDisposable.Dispose()
+    {
+        SpellMgr.instance = null;
+        ParticleEffectsMgr.instance = null;
+        EngineLoop.LoadedLevel = string.Empty;
+        GameObjectFactory.FlushEntityPool();
+        Dispose();
+    }
+
+    // Main with what InitCore and CreateOtherGameSystems give the jobs here; its own frames are off
+    // (they stop at the scene objects that are not there), the tests run what they need.
+    static Main Game(string sections = "")
+    {
+        Main main = NewMain();
+        main.enabled = false;
+        LoadConfig(sections);
+        EquipmentManger.CreateInstance();
+        GlobalVars.localStatisticser = new LocalStatistics();
+        GlobalVars.localStatisticser.Init(null);
+        main.pm = Model(5, "Ann");
+        main.player = new Player();
+        main.player.id = main.pm.id;
+        main.tagQuery = new TagQuery();
+        main.m_world = new World();
+        main.troopMgr = new TroopMgr();
+        main.campaignMgr = new CampaignMgr();
+        SpellMgr.instance = new SpellMgr();
+        SpellMgr.instance.Init(main.pm);
+        return main;
+    }
+
+    // A player model as a loaded blob gives it.
+    static PlayerModel Model(int id, string name)
+    {
+        PlayerModel pm = new PlayerModel();
+        pm.LoadData(new Dictionary<string, object> { { "stats", new Dictionary<string, object>() }, { "attribs", new Dictionary<string, object>() }, { "id", id }, { "name", name } });
+        return pm;
+    }
+
+    // The battle scene's systems: the world grid, the battle manager, particles; the buildings are
+    // built at level 1, placed where given and added to the simulation as a loaded base is.
+    static List<EntityController> Battle(Main main, params object[] buildings)
+    {
+        main.m_world.Init(40, 40);
+        Util.SetWorld(main.m_world);
+        EngineLoop.LoadedLevel = "Battle";
+        main.battleMgr = new BattleMgr();
+        main.battleMgr.Init();
+        main.battleMgr.Reset();
+        ParticleEffectsMgr.instance = new ParticleEffectsMgr();
+        main.SetCurrentPlayState(Main.GamePlayState.Home);
+        List<EntityController> placed = new List<EntityController>();
+        for (int i = 0; i < buildings.Length; i += 2)
+        {
+            EntityController building = GameObjectFactory.CreateEntityByConfig((TagEnum)buildings[i], main.pm);
+            building.SetLevel(1);
+            building.ForcePosition(new Vector3((float)buildings[i + 1], 0f, 0f));
+            main.AddToSimulation(building);
+            placed.Add(building);
+        }
+        main.ProcessAddToSimulationQueueNow();
+        return placed;
+    }
+
+    static string Building(string id, int health, string tags, string helpers = "")
+    {
+        return "<entity id=\"" + id + "\"><components><component type=\"Tag\"><tags><tag value=\"building\"/><tag value=\"attackable\"/><tag value=\"path_blocker\"/>" + tags + "</tags></component>" +
+            "<component type=\"IsoBody\" x=\"2\" y=\"2\" z=\"1\"/><component type=\"Display\"/><component type=\"EntityController\"><buildingHelper><maxHealth value=\"" + health + "\"/></buildingHelper>" +
+            "<upgradeHelper><upgrade/></upgradeHelper>" + helpers + "</component></components></entity>";
+    }
+
+    static void SetField(object target, string name, object value)
+    {
+        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    const string Tower =
+        "<entity id=\"tower\"><components><component type=\"Tag\"><tags><tag value=\"building\"/></tags></component>" +
+        "<component type=\"IsoBody\" x=\"2\" y=\"2\" z=\"1\"/><component type=\"Display\"/></components></entity>";
+
+    const string Archer =
+        "<entity id=\"archer\"><components><component type=\"Tag\"><tags><tag value=\"troop\"/></tags></component>" +
+        "<component type=\"IsoBody\" x=\"1\" y=\"1\" z=\"1\" speed=\"1\"/><component type=\"Display\"/></components></entity>";
+
+    // J20: the match list of users/matches: five rating deltas per match, the loss delta, bots;
+    // an id of -1 is dropped. The request names the players already seen.
+    [Fact]
+    public void FindPeopleToAttackReadsTheServersMatches()
+    {
+        Main main = Game();
+        List<string> posted = new List<string>();
+        string lossElo = ",\"LossELO\":[6,16,26]";
+        using (GameServer host = new GameServer((path, data) =>
+        {
+            if (!path.Contains("users/matches"))
+            {
+                return "{}";
+            }
+            posted.Add(data);
+            return "{\"status_code\":0,\"data\":{\"matches\":[{\"userId\":7,\"name\":\"Cleo\",\"rating\":1200,\"bot\":true},{\"userId\":-1,\"rating\":0},{\"userId\":8,\"rating\":900}]," +
+                "\"ELO\":[1,2,3,4,5,11,12,13,14,15,21,22,23,24,25]" + lossElo + "}}";
+        }))
+        {
+            host.Attach(main);
+            List<PlayerStatusModel> found = null;
+            PlayerStatusQuery.FindPeopleToAttack(new List<int> { 3 }, 1, 2, list => found = list);
+            host.RunUntil(() => found != null);
+
+            Dictionary<string, object> request = JsonReader.Deserialize(posted[0]) as Dictionary<string, object>;
+            Assert.Equal(new[] { 3 }, request["excluded_players"]);
+            Assert.Equal(2, found.Count);
+            Assert.Equal(new object[] { 7, "Cleo", 1200, true }, new object[] { found[0].playerId.id, found[0].playerId.name, (int)found[0].rating, found[0].isBot });
+            Assert.Equal(new[] { 1, 2, 3, 4, 5 }, found[0].rating_delta);
+            Assert.Equal(new[] { 21, 22, 23, 24, 25 }, found[1].rating_delta);
+            Assert.Equal(new object[] { 8, "", false, 26 }, new object[] { found[1].playerId.id, found[1].playerId.name, found[1].isBot, found[1].loss_rating_delta });
+
+            // Without LossELO the loss is the third delta of the match's own five.
+            lossElo = "";
+            found = null;
+            PlayerStatusQuery.FindPeopleToAttack(new List<int>(), 1, 2, list => found = list);
+            host.RunUntil(() => found != null);
+            Assert.Equal(new[] { 3, 23 }, found.ConvertAll(p => p.loss_rating_delta));
+        }
+    }
+
+    // J21: each destroyed building adds its full health to the damage; 50% and 75% of the starting
+    // health and 100% earn a star each, and so does the last civic building.
+    [Fact]
+    public void DestroyedBuildingsEarnTheStars()
+    {
+        Main main = Game("<entities>" + Building("tower", 500, "") + Building("library", 1000, "<tag value=\"attack_goal_civic\"/>") + "</entities>");
+        List<EntityController> buildings = Battle(main, TagEnum.tower, -4f, TagEnum.library, 0f, TagEnum.tower, 4f);
+        main.SetCurrentPlayState(Main.GamePlayState.Replay);
+        BattleMgr battle = main.battleMgr;
+        // What SignalBattleStart and GatherStartingStats set up; both need the battle window.
+        SetField(battle, "m_isBattleRaging", true);
+        SetField(battle, "m_startingHP", 2000);
+        SetField(battle, "m_civicBuildings", main.tagQuery.Get(TagEnum.attack_goal_civic));
+        buildings.ForEach(b => b.FillHealth());
+
+        buildings[0].UpdateHealth(-500f);
+        Assert.True(buildings[0].IsDead());
+        Assert.Equal(new[] { 25, 0 }, new[] { battle.GetDamagePercent(), battle.GetVictoryCount() });
+        buildings[1].UpdateHealth(-1000f);
+        Assert.Equal(new[] { 75, 3 }, new[] { battle.GetDamagePercent(), battle.GetVictoryCount() });
+        buildings[2].UpdateHealth(-900f);
+        Assert.Equal(new[] { 100, 4 }, new[] { battle.GetDamagePercent(), battle.GetVictoryCount() });
+        Assert.Equal(new List<TagEnum> { TagEnum.victory_50, TagEnum.victory_75, TagEnum.victory_civic, TagEnum.victory_100 }, battle.GetVictoryMessages());
+    }
+
+    // J21: a damage building hurts the defenders within its range by a share of their full health,
+    // once per battle pulse of fixed ticks.
+    [Fact]
+    public void DamageBuildingHitsDefendersInRangeOncePerPulse()
+    {
+        Main main = Game("<entities>" + Building("library", 250, "<tag value=\"defender\"/>") + Building("tower", 100, "", "<damageHelper/>") + "</entities>");
+        List<EntityController> placed = Battle(main, TagEnum.tower, 0f, TagEnum.library, 2f, TagEnum.library, 8f);
+        main.SetCurrentPlayState(Main.GamePlayState.Attack_Single_Player);
+        EntityController fire = placed[0], near = placed[1], far = placed[2];
+        near.FillHealth();
+        far.FillHealth();
+        // The hit effect is already on them, so the pulse plays no new one (its prefab needs the bundles).
+        near.TrackParticleEffect(TagEnum.death_small);
+        far.TrackParticleEffect(TagEnum.death_small);
+        fire.SetResource(TagEnum.battle_pulse, 1);
+        fire.SetResource(TagEnum.damage_amount, 20);
+        fire.SetResource(TagEnum.RANGE, 3);
+        Time.fixedDeltaTime = Main.FIXED_UPDATE_TIME;
+
+        List<float> health = new List<float>();
+        for (int tick = 1; tick <= 16; tick++)
+        {
+            fire.SimTick();
+            health.Add(near.GetHealth());
+        }
+        // 0.13 s ticks: the first pulse comes on the ninth, once a second has passed.
+        Assert.Equal(8, health.FindIndex(h => h < 250f));
+        Assert.Equal(200f, health[15]);
+        Assert.Equal(250f, far.GetHealth());
+    }
+
+    // J21: range to a standing target is measured to the edge of its footprint, to a moving one
+    // from centre to centre.
+    [Fact]
+    public void AttackRangeReachesTheFootprintOfAStandingTarget()
+    {
+        Main main = Game("<entities>" + Tower + Archer + "</entities>");
+        EntityController tower = GameObjectFactory.CreateEntityByConfig(TagEnum.tower, main.pm);
+        EntityController archer = GameObjectFactory.CreateEntityByConfig(TagEnum.archer, main.pm);
+        EntityController other = GameObjectFactory.CreateEntityByConfig(TagEnum.archer, main.pm);
+        tower.ForcePosition(Vector3.zero);
+        archer.ForcePosition(new Vector3(2.5f, 0f, 0f));
+        other.ForcePosition(new Vector3(2.5f, 2f, 0f));
+
+        Assert.True(Util.AttackerRangeCheck(tower, archer, 1.5f));
+        Assert.False(Util.AttackerRangeCheck(tower, archer, 1.4f));
+        Assert.True(Util.AttackerRangeCheck(archer, other, 2f));
+        Assert.False(Util.AttackerRangeCheck(other, tower, 3.1f));
+        Assert.True(Util.AttackerRangeCheck(other, tower, 3.3f));
+    }
+
+    const string Campaigns =
+        "<campaigns><campaignLevels><campaignLevel id=\"stone_age\" level=\"1\"/><campaignLevel id=\"iron\" level=\"2\"/></campaignLevels>" +
+        "<campaign id=\"stone_age\"><dots><dot id=\"1\"/><dot id=\"2\" canAttack=\"true\"/><dot id=\"3\" canAttack=\"true\"/></dots>" +
+        "<edges><edge origin=\"1\" destination=\"2\"/><edge origin=\"2\" destination=\"3\"/></edges></campaign>" +
+        "<campaign id=\"iron\"><dots><dot id=\"1\"/></dots></campaign></campaigns>";
+
+    // J22: a won map keeps its best stars and opens the dots joined to it; each result is reported
+    // (-2 closed, -1 open but unplayed, else the stars); when every dot is won the next campaign opens.
+    [Fact]
+    public void CampaignOpensDotsAndTheNextCampaignAsMapsAreWon()
+    {
+        Main main = Game(Campaigns);
+        List<Dictionary<string, object>> reported = new List<Dictionary<string, object>>();
+        using (GameServer host = new GameServer((path, data) =>
+        {
+            if (path.Contains("users/updatePVE"))
+            {
+                reported.Add((Dictionary<string, object>)(JsonReader.Deserialize(data) as Dictionary<string, object>)["pvedata"]);
+            }
+            return "{}";
+        }))
+        {
+            host.Attach(main);
+            CampaignMgr campaigns = main.campaignMgr;
+            campaigns.LoadCampaign();
+            CampaignDotConfig second = campaigns.dots[1], third = campaigns.dots[2];
+            Assert.True(campaigns.CanBeReached(second));
+            Assert.False(campaigns.CanBeReached(third));
+
+            campaigns.StartAttack(second);
+            campaigns.EndAttack(true, Stars(3));
+            campaigns.StartAttack(second);
+            campaigns.EndAttack(true, Stars(1));
+            Assert.Equal(3, campaigns.GetResourceForCampaign("stone_age_2", TagEnum.STARS));
+            Assert.Equal(2, campaigns.GetPlayCount("stone_age_2"));
+            Assert.True(campaigns.CanBeReached(third));
+            Assert.False(campaigns.ShouldAdvanceCampaign());
+
+            campaigns.StartAttack(third);
+            campaigns.EndAttack(true, Stars(5));
+            Assert.True(campaigns.ShouldAdvanceCampaign());
+            campaigns.AdvanceToNextCampaign();
+            campaigns.LoadCampaign();
+            Assert.Equal(TagEnum.iron, campaigns.GetCurrentCampaign());
+
+            host.RunUntil(() => reported.Count == 3);
+            Assert.Equal(new Dictionary<string, object> { { "1_1", -2 }, { "1_2", 3 }, { "1_3", -1 }, { "2_1", -2 } }, reported[0]);
+            Assert.Equal(5, reported[2]["1_3"]);
+        }
+    }
+
+    static Dictionary<TagEnum, int> Stars(int stars)
+    {
+        return new Dictionary<TagEnum, int> { { TagEnum.STARS, stars } };
+    }
+
+    // J23: a replay saved with the attack result comes back from its URL the same: the seed, the
+    // commands and their ticks, both players and the defender's buildings where they stood.
+    [Fact]
+    public void ReplaySavedWithTheAttackLoadsBackFromItsUrl()
+    {
+        Main main = Game("<entities>" + Tower + "</entities>");
+        string stored = null;
+        using (GameServer host = new GameServer((path, data) =>
+        {
+            if (path.Contains("users/attack_result"))
+            {
+                stored = (string)(JsonReader.Deserialize(data) as Dictionary<string, object>)["replayCommands"];
+                return "{\"status_code\":0,\"data\":{}}";
+            }
+            return path.StartsWith("/replays/7") ? stored : "{}";
+        }))
+        {
+            ServerNXMREST server = host.Attach(main);
+            PlayerModel defender = Model(9, "Bob");
+            Replay replay = new Replay();
+            replay.data.SetAttackerModelSnapshot(main.pm.GetSaveData());
+            replay.data.SetDefenderModelSnapshot(defender.GetSaveData());
+            EntityController tower = GameObjectFactory.CreateEntityByConfig(TagEnum.tower, defender);
+            tower.ForcePosition(new Vector3(4f, 6f, 0f));
+            replay.data.SetInitialWorldObjects(new List<EntityController> { tower });
+            replay.data.SetStartingRandomSeed(1234);
+            replay.data.AddCommand(new TroopRequestReplayCommand { troopModel = new TroopModel(TagEnum.archer, 2, TagEnum.ROME, 3, 0, null), position = new Vector3(1.5f, 2.25f, 0f) }, 17);
+            replay.data.AddCommand(new EndBattleCommand(), 99);
+            AttackHistoryData ahd = new AttackHistoryData();
+            ahd.attackee.id = 9;
+            bool saved = false;
+            server.InsertAttackHistory(main.player.id, ahd, replay, reply => saved = true);
+            host.RunUntil(() => saved);
+
+            Replay loaded = new Replay();
+            loaded.m_replayUrl = host.Url + "/replays/7";
+            bool done = false;
+            loaded.LoadDataBlob(() => done = true);
+            host.RunUntil(() => done);
+
+            ReplayData data = loaded.data;
+            Assert.Equal(1234, data.GetStartingRandomSeed());
+            Assert.Equal(new List<int> { 17, 99 }, data.GetCommandTimes());
+            TroopRequestReplayCommand troops = Assert.IsType<TroopRequestReplayCommand>(data.GetCommands()[0]);
+            Assert.Equal(new object[] { TagEnum.archer, 2, 3, 1.5f, 2.25f }, new object[] { troops.troopModel.troopType, troops.troopModel.level, troops.troopModel.numTroops, troops.position.x, troops.position.y });
+            Assert.IsType<EndBattleCommand>(data.GetCommands()[1]);
+            Assert.Equal("Ann", data.attackerModel.id.name);
+            Assert.Equal(9, data.defenderModel.id.id);
+            EntityController building = Assert.Single(data.GetWorldObjects());
+            Assert.Equal(TagEnum.tower, building.entityId);
+            Assert.Equal(new Vector3(4f, 6f, 0f), building.isobody.position);
+            Assert.Same(data.defenderModel, building.pm);
+        }
+    }
+
+    // J23: a replay without "v" is read in the old form (buildings as a list); one from a newer
+    // version loads nothing.
+    [Fact]
+    public void ReplayDataReadsTheOldFormAndSkipsANewerVersion()
+    {
+        Main main = Game("<entities>" + Tower + "</entities>");
+        PlayerModel bob = Model(9, "Bob");
+        EntityController tower = GameObjectFactory.CreateEntityByConfig(TagEnum.tower, bob);
+        tower.ForcePosition(new Vector3(1f, 1f, 0f));
+        Dictionary<string, object> old = new Dictionary<string, object>
+        {
+            { "m_serializableAttackerModel", main.pm.GetSaveData() },
+            { "m_serializableDefenderModel", bob.GetSaveData() },
+            { "worldObjects", new[] { Util.GameObjectToDictionary(tower) } },
+            { "commands", new[] { new EndBattleCommand().GetSaveObject() } },
+            { "commandTimes", new[] { 42 } },
+        };
+        ReplayData data = new ReplayData();
+        data.DeserializeJsonString(JsonWriter.Serialize(old));
+        Assert.IsType<EndBattleCommand>(Assert.Single(data.GetCommands()));
+        Assert.Equal(new List<int> { 42 }, data.GetCommandTimes());
+        Assert.Equal("Bob", data.defenderModel.id.name);
+        Assert.Equal(new Vector3(1f, 1f, 0f), Assert.Single(data.GetWorldObjects()).isobody.position);
+
+        old["v"] = ReplayData.VERSION + 1;
+        ReplayData newer = new ReplayData();
+        newer.DeserializeJsonString(JsonWriter.Serialize(old));
+        Assert.Empty(newer.GetCommands());
+        Assert.Empty(newer.GetWorldObjects());
+    }
+
+    // J23: the history reply is "replay url|attack" records, each attack packed as Base64 gzip;
+    // the player's own attacks and the attacks on them are split, newest first, others dropped.
+    [Fact]
+    public void AttackHistorySplitsAttacksAndDefensesNewestFirst()
+    {
+        Main main = Game();
+        string reply = Record("u1", 5, 9, 100) + Record("u2", 9, 5, 300) + Record("u3", 8, 5, 200) + Record("u4", 7, 8, 400);
+        using (GameServer host = new GameServer((path, data) => path.Contains("users/attackHistory") ? reply : "{}"))
+        {
+            host.Attach(main);
+            bool done = false;
+            main.LoadAttackAndDefenseHistory(() => done = true);
+            host.RunUntil(() => done);
+
+            AttackHistoryData attack = Assert.Single(main.getPlayerAttackHistory());
+            Assert.Equal(new object[] { "u1", 9, "p9", 100.0, 3, 250 }, new object[] { attack.replayUrl, attack.attackee.id, attack.attackee.name, attack.attackTime, attack.starsWon, attack.goldStolen });
+            Assert.Equal(new[] { "u2", "u3" }, main.getPlayerDefenseHistory().ConvertAll(a => a.replayUrl).ToArray());
+            Assert.Equal(new[] { 9, 8 }, main.getPlayerDefenseHistory().ConvertAll(a => a.attacker.id).ToArray());
+        }
+    }
+
+    // J24: a visit asks for the player's status by id, then for that player's model, knapsack and
+    // buildings in one batched get, and rebuilds the base from the saved buildings.
+    [Fact]
+    public void VisitLoadsTheVisitedPlayersBase()
+    {
+        Main main = Game("<entities>" + Tower + "</entities>");
+        PlayerModel bob = Model(9, "Bob");
+        EntityController tower = GameObjectFactory.CreateEntityByConfig(TagEnum.tower, bob);
+        tower.ForcePosition(new Vector3(3f, -2f, 0f));
+        string savedTower = JsonWriter.Serialize(Util.GameObjectToDictionary(tower));
+        PlayerStatusModel shield = new PlayerStatusModel();
+        shield.shieldEndTime = 5000.0;
+        Dictionary<string, object> blobs = new Dictionary<string, object>
+        {
+            { "PSM", shield.ToSerializable() },
+            { "Model", bob.GetSaveData() },
+            { "Knapsack", new Dictionary<string, object>() },
+            { "object", new Dictionary<string, object> { { "101", savedTower } } },
+        };
+        List<int> asked = new List<int>();
+        using (GameServer host = new GameServer((path, data) =>
+        {
+            if (!path.Contains("users/batchget"))
+            {
+                return "{}";
+            }
+            List<object> answers = new List<object>();
+            foreach (Dictionary<string, object> request in (Dictionary<string, object>[])JsonReader.Deserialize(data))
+            {
+                asked.Add((int)request["playerId"]);
+                answers.Add((int)request["playerId"] == 9 ? blobs[(string)request["blobType"]] : null);
+            }
+            return JsonWriter.Serialize(answers);
+        }))
+        {
+            ServerNXMREST server = host.Attach(main);
+            PlayerID visited = new PlayerID();
+            visited.id = 9;
+            PlayerStatusModel psm = null;
+            PlayerStatusQuery.GetPlayerStatusData(visited, status => psm = status);
+            server.FlushBatch(ServerNXMREST.BatchType.NONE);
+            host.RunUntil(() => psm != null);
+            Assert.Equal(9, psm.playerId.id);
+            Assert.Equal(5000.0, psm.shieldEndTime);
+
+            // As BattleMgr._LoadPlayer asks for the base of the status's player.
+            Dictionary<string, object> model = null;
+            Dictionary<string, object> objects = null;
+            PlayerModel defender = new PlayerModel();
+            server.GetPlayerBlob(psm.playerId, Player.PlayerBlobType.Model, data => model = data);
+            server.GetKnapsackBlob(psm.playerId, Player.PlayerBlobType.Knapsack, data => { });
+            server.GetPlayerGameObjectsFromPersistence(psm.playerId, defender, data => objects = data);
+            server.FlushBatch(ServerNXMREST.BatchType.NONE);
+            host.RunUntil(() => objects != null);
+
+            Assert.Equal(new[] { 9, 9, 9, 9 }, asked.ToArray());
+            defender.LoadData(model);
+            Assert.Equal("Bob", defender.id.name);
+            EntityController building = Assert.Single(Util.GetEntitiesFromJSONData(objects, defender));
+            Assert.Equal(TagEnum.tower, building.entityId);
+            Assert.Equal(new Vector3(3f, -2f, 0f), building.isobody.position);
+        }
+    }
+
+    // One record of the history reply: the attack as the game saves it.
+    static string Record(string url, int attacker, int attackee, double time)
+    {
+        AttackHistoryData ahd = new AttackHistoryData();
+        ahd.attacker.id = attacker;
+        ahd.attacker.name = "p" + attacker;
+        ahd.attackee.id = attackee;
+        ahd.attackee.name = "p" + attackee;
+        ahd.attackTime = time;
+        ahd.starsWon = 3;
+        ahd.goldStolen = 250;
+        string json = JsonWriter.Serialize(ahd.GetSaveObject());
+        return url + "|" + Convert.ToBase64String(Util.CompressGZIP(Encoding.UTF8.GetBytes(json))) + ",";
+    }
+}
+
+// A game server on this machine: the handler gets the path and the request's data field (the POST
+// body's data=, unpacked when the query says xo) and returns the reply, or null for a 404.
+public sealed class GameServer : IDisposable
+{
+    readonly HttpListener m_listener = new HttpListener();
+    readonly Func<string, string, string> m_answer;
+    public readonly string Url;
+
+    public GameServer(Func<string, string, string> answer)
+    {
+        m_answer = answer;
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        Url = "http://127.0.0.1:" + port;
+        m_listener.Prefixes.Add(Url + "/");
+        m_listener.Start();
+        new Thread(Serve) { IsBackground = true }.Start();
+    }
+
+    void Serve()
+    {
+        while (m_listener.IsListening)
+        {
+            HttpListenerContext context;
+            try
+            {
+                context = m_listener.GetContext();
+            }
+            catch (Exception)
+            {
+                return;
+            }
+            string path = context.Request.Url.PathAndQuery;
+            string reply = null;
+            try
+            {
+                reply = m_answer(path, Data(path, new StreamReader(context.Request.InputStream).ReadToEnd()));
+            }
+            catch (Exception)
+            {
+            }
+            context.Response.StatusCode = reply == null ? 404 : 200;
+            byte[] bytes = Encoding.UTF8.GetBytes(reply ?? "");
+            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            context.Response.Close();
+        }
+    }
+
+    static string Data(string path, string body)
+    {
+        if (!body.StartsWith("data="))
+        {
+            return body;
+        }
+        string data = body.Substring(5);
+        if (path.Contains("xo"))
+        {
+            data = Encoding.UTF8.GetString(Util.DecompressGZIP(Convert.FromBase64String(Uri.UnescapeDataString(data)))).Substring(5);
+        }
+        return data;
+    }
+
+    // The game's server object pointed here, as Main.InitServer sets it up, with the session that
+    // the login request starts under the player's id.
+    public ServerNXMREST Attach(Main main)
+    {
+        ServerNXMREST server = main.gameObject.AddComponent<ServerNXMREST>();
+        ServerInitValues values = new ServerInitValues();
+        values.baseURL = Url + "/";
+        server.Init(values);
+        server.m_dataTransfer.SingleLogin(main.player.id.id, "device", 1, 0, "", 0, "", "", "", "", "", "", "en", 0, "", new ServerCallbacks { dataReturnedCallback = delegate { } });
+        typeof(Main).GetField("m_server", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(main, server);
+        PlayerStatusQuery.SetServer(server);
+        return server;
+    }
+
+    // Frames, with the server's queue update that Main.Update makes, until done or 2 s have passed.
+    public void RunUntil(Func<bool> done)
+    {
+        for (int i = 0; i < 400 && !done(); i++)
+        {
+            Main.GetInstance().GetServer().Update();
+            EngineLoop.Step();
+            Thread.Sleep(5);
+        }
+    }
+
+    public void Dispose()
+    {
+        m_listener.Close();
+    }
+}
