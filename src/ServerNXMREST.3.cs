@@ -548,7 +548,7 @@ public partial class ServerNXMREST
 
         cb.dataReturnedCallback = delegate(ServerTransportData returnData)
         {
-            handleResponse((ChatServerData)JsonReader.Deserialize(returnData.StringData, typeof(ChatServerData)));
+            ChatMessageCallback(returnData, state, handleResponse);
         };
         
         string url = baseUrl + state.getRestPath();

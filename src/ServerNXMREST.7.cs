@@ -88,12 +88,8 @@ public partial class ServerNXMREST
             serverNotificationCallback = null,
             dataReturnedCallback = new TroopRequestFulfillmentSave2_c__AnonStorey102 { parent = this, OnComplete = OnComplete }.OnResponse
         };
-        Dictionary<string, object> fulfillment = new Dictionary<string, object>();
+        Dictionary<string, object> fulfillment = model.troopModel.GetSaveObject();
         fulfillment["name"] = model.donaterName;
-        fulfillment["nation"] = model.troopModel.nation.ToString();
-        fulfillment["level"] = model.troopModel.level;
-        fulfillment["type"] = model.troopModel.troopType.ToString();
-        fulfillment["number"] = model.troopModel.numTroops;
         m_dataTransfer.SendTroopRequestFulfillment(model.requesterId, model.requesterTime.ToString(), pm.GetClanId2(), CoreMessage.Type.TROOP_REQUEST.ToString(), model.troopModel.numTroops, JsonWriter.Serialize(fulfillment), callbacks);
     }
 

@@ -25,6 +25,7 @@ public abstract class SocialTest : GameTest, IDisposable
     protected static Main NewPlayer(int clanId = -1, string sections = "")
     {
         Main main = NewMain();
+        new GameObject("LtDebugObject").AddComponent<LtDebugObject>();
         main.miscMessagesMgr = new MiscMessageMgr();
         LoadConfig(sections);
         string file = IOUtil.GetLocalFilePath("en-us.csv", LocMgr.LOCALIZATION_GAME_LOCATION);
@@ -83,6 +84,7 @@ public abstract class SocialTest : GameTest, IDisposable
         SetField(typeof(WinMgr), "m_instance", null);
         SetField(typeof(LocMgr), "m_instance", null);
         SetField(typeof(LeagueMgr), "m_instance", null);
+        LtDebugObject.Instance = null;
         typeof(LTGame.NetworkManager).GetProperty("Connector").SetValue(null, null);
         SetField(typeof(GlobalMessage), "m_messages", new Queue<KeyValuePair<string, Action>>());
         SetField(typeof(GlobalMessage), "m_isPlaying", false);
