@@ -85,7 +85,11 @@ public abstract class SocialTest : GameTest, IDisposable
         SetField(typeof(LocMgr), "m_instance", null);
         SetField(typeof(LeagueMgr), "m_instance", null);
         LtDebugObject.Instance = null;
-        typeof(LTGame.NetworkManager).GetProperty("Connector").SetValue(null, null);
+        if (LTGame.NetworkManager.Connector != null)
+        {
+            LTGame.NetworkManager.Connector.Disconnect();
+            typeof(LTGame.NetworkManager).GetProperty("Connector").SetValue(null, null);
+        }
         SetField(typeof(GlobalMessage), "m_messages", new Queue<KeyValuePair<string, Action>>());
         SetField(typeof(GlobalMessage), "m_isPlaying", false);
         base.Dispose();
