@@ -390,9 +390,8 @@ public class WorldWarMgr
 
 	private IEnumerator DoOnComplete(Action OnComplete)
 	{
-		// Waits only while both lookups are pending. The loop ends as soon as either alliance is
-		// ready, so OnComplete can run while the other alliance is still null.
-		while (!this.goodAllianceReady && !this.badAllianceReady)
+		// Waits until both alliances' member lists are in, so OnComplete sees both alliances.
+		while (!this.goodAllianceReady || !this.badAllianceReady)
 		{
 			yield return new WaitForFixedUpdate();
 		}

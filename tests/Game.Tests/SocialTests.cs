@@ -19,7 +19,7 @@ public abstract class SocialTest : GameTest, IDisposable
 
     /// <summary>
     /// Main with the local player 4711 "Me", who is in alliance clanId (-1: in none), over the
-    /// configuration with the given sections, and a loaded localisation with no strings (the game
+    /// configuration with the given sections (a worldWar section replaces the default one), and a loaded localisation with no strings (the game
     /// then shows a message's id).
     /// </summary>
     protected static Main NewPlayer(int clanId = -1, string sections = "")
@@ -27,7 +27,13 @@ public abstract class SocialTest : GameTest, IDisposable
         Main main = NewMain();
         new GameObject("LtDebugObject").AddComponent<LtDebugObject>();
         main.miscMessagesMgr = new MiscMessageMgr();
-        LoadConfig(sections);
+        System.Xml.XmlDocument config = ConfigXml(sections);
+        System.Xml.XmlNodeList worldWar = config.DocumentElement.SelectNodes("worldWar");
+        if (worldWar.Count > 1)
+        {
+            config.DocumentElement.RemoveChild(worldWar[0]);
+        }
+        LoadConfig(config);
         string file = IOUtil.GetLocalFilePath("en-us.csv", LocMgr.LOCALIZATION_GAME_LOCATION);
         File.WriteAllText(file, "id,text\n");
         LocMgr.instance.SetLanguage("en-us");

@@ -1,0 +1,166 @@
+using System;
+using System.Collections.Generic;
+using Xunit;
+
+public class WorldWarTests : SocialTest
+{
+    const string Config =
+        "<worldWar>" +
+        "<var attrib=\"WorldWarLength\" value=\"86400\"/><var attrib=\"PlanningDayLength\" value=\"3600\"/><var attrib=\"PlayerAttackCount\" value=\"3\"/>" +
+        "<var attrib=\"WinnerCoefficient\" value=\"3\"/><var attrib=\"LoserCoefficient\" value=\"1\"/><var attrib=\"TieCoefficient\" value=\"2\"/>" +
+        "<var attrib=\"ContentionStarReq\"/><var attrib=\"ConquerStarReq\"/><var attrib=\"RecommendedThresholdSmall_Down\"/><var attrib=\"RecommendedThresholdSmall_Up\"/>" +
+        "<var attrib=\"RecommendedThresholdMedium_Down\"/><var attrib=\"RecommendedThresholdMedium_Up\"/><var attrib=\"bestBattleThreshold\"/><var attrib=\"debugMode\"/>" +
+        "<var attrib=\"debugWorldWarUseDebugPlayers\"/><var attrib=\"debugWorldWarGoodGuys\"/><var attrib=\"debugWorldWarBadGuys\"/><var attrib=\"debugWorldWarGoodPlayer\"/>" +
+        "<var attrib=\"debugWorldWarBadPlayer\"/><var attrib=\"debugUseCurrentPlayer\"/><var attrib=\"debugStartingState\" value=\"IDLE\"/>" +
+        "<var attrib=\"debugNumberOfGoodPlayers\"/><var attrib=\"debugNumberOfBadPlayers\"/>" +
+        "<var attrib=\"continentMap\"><config key=\"0\" value=\"Africa\"/><config key=\"1\" value=\"Asia\"/></var>" +
+        "<var attrib=\"statsConfig\"/>" +
+        "<var attrib=\"worldWarCombatants\"><config amount=\"25\"/><config amount=\"10\"/></var>" +
+        "</worldWar>" +
+        "<globalVars><var attrib=\"levelXpReqs\"><config key=\"1\" value=\"0\"/></var></globalVars>";
+
+    static string Dot(int user, int alliance, string name, string position, int defensiveLevel, int attacks, int defenses, int held)
+    {
+        return "{\"clan_member_user_id\":" + user + ",\"clan_member_alliance_id\":" + alliance + ",\"clan_member_name\":\"" + name +
+            "\",\"level\":10,\"nation\":\"ROME\",\"age\":3,\"position\":\"" + position + "\",\"offensive_level\":5,\"defensive_level\":" + defensiveLevel +
+            ",\"best_attack_history\":{},\"total_attack_count\":" + attacks + ",\"total_defenses\":" + defenses + ",\"successful_defenses\":" + held + "}";
+    }
+
+    static string Members(int alliance, string name, int user, string rank)
+    {
+        return "{\"status_code\":200,\"data\":{\"alliance\":{\"id\":" + alliance + ",\"ownerId\":" + user + ",\"name\":\"" + name + "\",\"memberData\":[" +
+            "{\"name\":\"x\",\"userId\":" + user + ",\"age\":3,\"xp\":0,\"level\":1,\"rating\":1,\"assistGiven\":0,\"assistReceived\":0,\"rank\":\"" + rank + "\"}]}}}";
+    }
+
+    // J29: the war data the world war server sends puts the player's alliance on the good side,
+    // places each member on the map, and the load completes once both alliances' members are in.
+    [Fact]
+    public void LoadingTheWarPutsThePlayersAllianceOnTheGoodSide()
+    {
+        bool released = false;
+        string war = "{\"status_code\":0,\"data\":{\"isUpdated\":true,\"war_data\":{\"warState\":\"WAR_STATE_PLANNING\",\"warId\":5,\"mapId\":0," +
+            "\"warStartTimeMS\":1500000,\"warEndTimeMS\":9000000," +
+            "\"alliance_1_war_data\":[" + Dot(20, 9, "Foe", "0_2", 8, 2, 3, 1) + "]," +
+            "\"alliance_2_war_data\":[" + Dot(MyId, 7, "Me", "1_3", 4, 2, 0, 0) + "," + Dot(12, 7, "Bob", "0_1", 9, 1, 2, 2) + "]}}}";
+        using (LocalGameServer server = new LocalGameServer(request =>
+            request.Path.Contains("worldwar/hitme") ? war :
+            request.Path.Contains("alliance_id=7") ? Members(7, "Rome", 12, "leader") :
+            released ? Members(9, "Gaul", 20, "member") : null))
+        {
+            Main main = NewPlayer(7, Config);
+            NewWinMgr();
+            server.Connect(main);
+            WorldWarMgr mgr = main.worldWarMgr;
+            mgr.Init();
+            bool loaded = false;
+
+            mgr.ServerLoadData(() => loaded = true);
+
+            Assert.True(server.StepUntil(() => mgr.GetGoodAlliance() != null));
+            for (int i = 0; i < 10; i++)
+            {
+                UnityEngine.EngineLoop.Step();
+            }
+            Assert.False(loaded);
+            released = true;
+            server.Release();
+            Assert.True(server.StepUntil(() => loaded));
+
+            Assert.Contains("\"msg_subtype\":\"C2S_WAR_DATA_REQUEST\"", server.Requests[0].Body);
+            Assert.Contains("\"alliance_id\":7", server.Requests[0].Body);
+            Assert.Equal(WorldWarState.PLANNING_DAY, mgr.GetState());
+            Assert.Equal(5, mgr.GetWarID());
+            Assert.Equal(WorldWarMap.TWENTY, mgr.GetMap());
+            Assert.Equal(1500.0, mgr.GetStartTime());
+            Assert.Equal(new List<int> { 12, MyId }, mgr.GetGoodGuys().ConvertAll(d => d.clanMember.id.id));
+            Assert.Equal(20, Assert.Single(mgr.GetBadGuys()).clanMember.id.id);
+            Assert.Equal("Asia03", mgr.GetMyDotData().position);
+            Assert.Equal("1_3", mgr.GetTerritoryID("Asia03"));
+            Assert.Equal("Bob", mgr.GetDot("Africa01").clanMember.id.name);
+            Assert.Equal("LEADER", mgr.GetDot(12).clanMember.rank);
+            Assert.Equal("Rome", mgr.GetGoodAlliance().info.clanName);
+            Assert.Equal("Gaul", mgr.GetBadAlliance().info.clanName);
+            Assert.False(mgr.IsObserver());
+            Assert.Equal(2, mgr.GetAttackCount());
+            Assert.True(mgr.CanAttack());
+            Assert.Equal(3, mgr.GetAttacksUsed(true));
+            Assert.Equal(2, mgr.GetAttacksWon(true));
+            Assert.Equal(1, mgr.GetAttacksLost(true));
+            Assert.Equal(2, mgr.GetAttacksUsed(false));
+            Assert.Equal(0, mgr.GetAttacksWon(false));
+            Assert.Equal(new List<int> { 10, 25 }, main.worldWarMgr.GetConfig().worldWarCombatants);
+        }
+    }
+
+    // The results keep the server's average destruction for each side, and the loot the results
+    // screen shows grows with the outcome: a win pays 6 times, a tie 2.4 and a loss 1.8.
+    [Fact]
+    public void TheResultsScaleTheLootByTheOutcome()
+    {
+        int winner = 7;
+        Func<string> war = () => "{\"status_code\":0,\"data\":{\"isUpdated\":true,\"war_data\":{\"warState\":\"WAR_STATE_COMPLETE\",\"warId\":6,\"mapId\":2," +
+            "\"winnerAllianceId\":" + winner + ",\"alliance1AvgDmg\":40.5,\"alliance2AvgDmg\":62," +
+            "\"alliance_1_war_data\":[" + Dot(20, 9, "Foe", "0_2", 8, 2, 3, 1) + "]," +
+            "\"alliance_2_war_data\":[" + Dot(MyId, 7, "Me", "1_3", 4, 3, 2, 2) + "]}}}";
+        using (LocalGameServer server = new LocalGameServer(request =>
+            request.Path.Contains("worldwar/hitme") ? war() :
+            request.Path.Contains("alliance_id=7") ? Members(7, "Rome", MyId, "leader") : Members(9, "Gaul", 20, "member")))
+        {
+            Main main = NewPlayer(7, Config);
+            NewWinMgr();
+            server.Connect(main);
+            WorldWarMgr mgr = main.worldWarMgr;
+            mgr.Init();
+            List<int> loot = new List<int>();
+
+            foreach (int outcome in new[] { 7, -1, 9 })
+            {
+                winner = outcome;
+                bool loaded = false;
+                mgr.ServerLoadData(() => loaded = true);
+                Assert.True(server.StepUntil(() => loaded));
+                loot.Add(WorldWarMgr.GetResultWarLoot(1000));
+            }
+
+            Assert.Equal(WorldWarState.RESULTS, mgr.GetState());
+            Assert.Equal(WorldWarMap.HUNDRED, mgr.GetMap());
+            Assert.Equal(62f, mgr.GetAverageDestruction(true));
+            Assert.Equal(40.5f, mgr.GetAverageDestruction(false));
+            Assert.Single(mgr.GetGoodGuys());
+            Assert.Equal(new List<int> { 6000, 2400, 1800 }, loot);
+        }
+    }
+
+    // A war plan's bonds fill its tiers in order; a tier's bonus counts once it is completed and
+    // the player's stat for the plan unlocks it, and each bond costs more as the plan fills.
+    [Fact]
+    public void WarPlanBondsFillTheTiersInOrder()
+    {
+        Main main = NewPlayer(7, "<worldWarPlans><warPlan id=\"war_participation_stat\" baseCostKey=\"GOLD\" baseCostAmount=\"5\">" +
+            "<tier id=\"0\" bondsRequired=\"10\"><delta name=\"DONATE\" amount=\"4\"/></tier>" +
+            "<tier id=\"1\" bondsRequired=\"20\"><delta name=\"DONATE\" amount=\"6\"/></tier></warPlan></worldWarPlans>");
+        WorldWarPlanMgr plans = main.worldWarMgr.GetGoodPlanManager();
+        TagEnum plan = TagEnum.war_participation_stat;
+
+        plans.LoadData(new Dictionary<string, object> { { "tierProgress", new Dictionary<string, object> { { "war_participation_stat", 15 } } } }, 7);
+        plans.AddProgress(plan, 5);
+
+        Assert.Equal(20, plans.GetProgress(plan));
+        Assert.Equal(1, plans.GetCurrentTier(plan));
+        Assert.Equal(10, plans.GetCurrentTierProgress(plan));
+        Assert.Equal(20, plans.GetCurrentBondsRequired(plan));
+        Assert.Equal(0, plans.GetHighestCompletedTier(plan));
+        Assert.False(plans.AtMaxTier(plan));
+        Assert.Equal(2000, plans.GetBondCost(plan));
+        Assert.Equal(TagEnum.GOLD, plans.GetBondCostKey(plan));
+
+        main.pm.AddNonPersistent(plan, 1);
+        plans.AddProgress(plan, 10);
+        int before = main.pm.GetTotalStat(TagEnum.DONATE);
+        plans.ApplyPlanBonuses();
+        Assert.Equal(before + 4, main.pm.GetTotalStat(TagEnum.DONATE));
+        Assert.True(plans.AtMaxTier(plan));
+        plans.RemovePlanBonuses();
+        Assert.Equal(before, main.pm.GetTotalStat(TagEnum.DONATE));
+    }
+}
