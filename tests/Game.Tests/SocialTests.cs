@@ -19,10 +19,11 @@ public abstract class SocialTest : GameTest, IDisposable
 
     /// <summary>
     /// Main with the local player 4711 "Me", who is in alliance clanId (-1: in none), over the
-    /// configuration with the given sections (a worldWar section replaces the default one), and a loaded localisation with no strings (the game
-    /// then shows a message's id).
+    /// configuration with the given sections (a worldWar section replaces the default one), and
+    /// a loaded localisation of the given "id,\"text\"" lines (a misc message without a string
+    /// shows its id).
     /// </summary>
-    protected static Main NewPlayer(int clanId = -1, string sections = "")
+    protected static Main NewPlayer(int clanId = -1, string sections = "", string strings = "")
     {
         Main main = NewMain();
         new GameObject("LtDebugObject").AddComponent<LtDebugObject>();
@@ -35,7 +36,7 @@ public abstract class SocialTest : GameTest, IDisposable
         }
         LoadConfig(config);
         string file = IOUtil.GetLocalFilePath("en-us.csv", LocMgr.LOCALIZATION_GAME_LOCATION);
-        File.WriteAllText(file, "id,text\n");
+        File.WriteAllText(file, "id,text\n" + strings);
         LocMgr.instance.SetLanguage("en-us");
         Assert.True(LocMgr.instance.Load(false));
         File.Delete(file);
@@ -91,6 +92,9 @@ public abstract class SocialTest : GameTest, IDisposable
         SetField(typeof(LocMgr), "m_instance", null);
         SetField(typeof(LeagueMgr), "m_instance", null);
         LtDebugObject.Instance = null;
+        AchievementMgr.instance = null;
+        QuestMgr.instance = null;
+        SetField(typeof(Analytics), "Events", new Dictionary<ulong, AnalyticsEvent>());
         if (LTGame.NetworkManager.Connector != null)
         {
             LTGame.NetworkManager.Connector.Disconnect();
