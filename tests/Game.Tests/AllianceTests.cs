@@ -33,6 +33,31 @@ public class AllianceTests : SocialTest
         }
     }
 
+    // A new alliance goes to the server with its settings and takes the id the server gives it;
+    // a refusal gives -1.
+    [Fact]
+    public void CreatingAnAllianceTakesTheServersId()
+    {
+        string reply = "{\"status_code\":200,\"data\":{\"alliance\":{\"id\":77,\"name\":\"Rome\"}}}";
+        using (LocalGameServer server = new LocalGameServer(request => reply))
+        {
+            server.Connect(NewPlayer());
+            Clan2 rome = new Clan2 { clanName = "Rome", crest = 3, motto = "SPQR", privacy = "PUBLIC", ratingRequirement = 500, language = "ENGLISH" };
+            List<int> ids = new List<int>();
+
+            rome.Save(id => ids.Add(id));
+            Assert.True(server.StepUntil(() => ids.Count == 1));
+            reply = "{\"status_code\":1001}";
+            rome.Save(id => ids.Add(id));
+            Assert.True(server.StepUntil(() => ids.Count == 2));
+
+            Assert.Equal(new List<int> { 77, -1 }, ids);
+            Assert.Contains("alliance/create?", server.Requests[0].Path);
+            Assert.Contains("\"name\":\"Rome\",\"crest\":3,\"motto\":\"SPQR\"", server.Requests[0].Body);
+            Assert.Contains("\"ratingRequirement\":500", server.Requests[0].Body);
+        }
+    }
+
     // Joining and accepting a join request succeed or fail, with the player told why, by the
     // status the server answers.
     [Fact]
