@@ -1,6 +1,6 @@
-// Support shared by the alliance, chat, world war and league tests (J25-J30): a player in a Main,
-// the game's server object logged in to a local game server, localisation that answers with the
-// message ids, and the statics these tests touch put back afterwards.
+// Support shared by the alliance, chat, world war and league tests (J25-J30): a player in a Main
+// with a loaded configuration and localisation, the game's server object logged in to a local
+// game server, and the statics these tests touch put back afterwards.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
