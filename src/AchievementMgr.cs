@@ -114,9 +114,7 @@ public class AchievementMgr
     {
     	Dictionary<string, object> obj2 = obj as Dictionary<string, object>;
 
-    	// The check is on obj, not the cast result, so a non-dictionary obj reaches ContainsKey on
-    	// null.
-    	if(obj != null)
+    	if(obj2 != null)
     	{
 			foreach(Achievement achievement in achievements)
 			{

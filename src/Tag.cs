@@ -130,10 +130,10 @@ public class Tag {
 	[XLua.BlackList]
 	public static void StaticInit() {
 		m_stringToTagLookups = new Dictionary< string, TagEnum >();
-		// Maps every value from NULL through 3641 by name. Enum values above that are never
-		// mapped, and gaps in the enum are added under their number. A repeated name makes Add
-		// throw.
-		for (TagEnum tag = TagEnum.NULL; (int)tag <= 3641; tag = tag + 1) {
+		// Maps every member by name, the ones added after none included. A repeated name makes
+		// Add throw.
+		int count = System.Enum.GetValues(typeof(TagEnum)).Length;
+		for (TagEnum tag = TagEnum.NULL; (int)tag < count; tag = tag + 1) {
 			m_stringToTagLookups.Add(tag.ToString(), tag);
 		}
 	}

@@ -1,0 +1,154 @@
+// Base of the shop, activity, quest, achievement, tutorial and mail tests: a player at home in the
+// town, as the login leaves it, with the game's server pointed at a server on this machine.
+// - Home(sections) loads the configuration (analytics events filtered out by the configuration's
+//   own analytics filters, so none is sent), adds Main with a fresh player model at the given age,
+//   the tag query, the misc messages, the local statistics and the server, and a WinMgr whose
+//   LAYP window is there and not initialised (its UpdateUI then does nothing).
+// - The server is the game's ServerNXMREST with ServerInitValues pointing at Server, a local
+//   HttpListener that records every request and answers with Answer(path, body). Requests leave
+//   only when Pump() runs the server's Update, as Main.Update does.
+// - Dispose puts back the static managers these tests set (AchievementMgr, QuestMgr, ...).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+
+public abstract class HomeTest : GameTest, IDisposable
+{
+    protected const string NoAnalytics =
+        "<analytics><filter event=\"om_econ_earn\"/><filter event=\"om_econ_spend\"/><filter event=\"om_revenue\"/><filter event=\"om_funnel_ftue\"/><filter event=\"om_shield\"/></analytics>";
+
+    protected Main main;
+    protected LocalGameServer Server;
+    protected Func<string, string, string> Answer = (path, body) => "{\"status_code\":200,\"data\":{}}";
+
+    protected Main Home(string sections = "", int age = 3)
+    {
+        main = NewMain();
+        LoadConfig(NoAnalytics + sections);
+        main.miscMessagesMgr = new MiscMessageMgr();
+        GlobalVars.localStatisticser = new LocalStatistics();
+        GlobalVars.localStatisticser.Init(null);
+        main.pm = new PlayerModel();
+        main.pm.attribs.attribs["AGE"] = age.ToString();
+        main.tagQuery = new TagQuery();
+        main.SetCurrentPlayState(Main.GamePlayState.Home);
+        main.enabled = false;
+        Server = new LocalGameServer((path, body) => Answer(path, body));
+        ServerNXMREST server = new ServerNXMREST();
+        ServerInitValues values = new ServerInitValues();
+        values.baseURL = Server.Url + "/";
+        values.appURLPrefix = "callalio/";
+        values.appVersion = "1";
+        values.buildHash = "1";
+        server.Init(values);
+        SetField(main, "m_server", server);
+        WinMgr win = new GameObject("WinMgr").AddComponent<WinMgr>();
+        SetField(win, "m_laypWin", new GameObject("LAYPWin").AddComponent<LAYPWinController>());
+        return main;
+    }
+
+    // Runs frames and the server's Update until done() or about two seconds have passed.
+    protected void Pump(Func<bool> done)
+    {
+        for (int i = 0; i < 200 && !done(); i++)
+        {
+            EngineLoop.Step();
+            main.GetServer().Update();
+            Thread.Sleep(10);
+        }
+    }
+
+    protected static void SetField(object target, string name, object value)
+    {
+        Type type = target is Type ? (Type)target : target.GetType();
+        FieldInfo field = null;
+        for (; field == null && type != null; type = type.BaseType)
+        {
+            field = type.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
+        }
+        field.SetValue(target is Type ? null : target, value);
+    }
+
+    public new void Dispose()
+    {
+        if (Server != null)
+        {
+            Server.Dispose();
+        }
+        AchievementMgr.instance = null;
+        QuestMgr.instance = null;
+        SetField(typeof(WinMgr), "m_instance", null);
+        base.Dispose();
+    }
+
+    public sealed class LocalGameServer : IDisposable
+    {
+        readonly HttpListener m_listener = new HttpListener();
+        readonly Func<string, string, string> m_answer;
+        readonly List<string> m_requests = new List<string>();
+        public readonly string Url;
+
+        public LocalGameServer(Func<string, string, string> answer)
+        {
+            m_answer = answer;
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Url = "http://127.0.0.1:" + port;
+            m_listener.Prefixes.Add(Url + "/");
+            m_listener.Start();
+            new Thread(Serve) { IsBackground = true }.Start();
+        }
+
+        // Path and query, then the body, of each request so far.
+        public List<string> Requests
+        {
+            get
+            {
+                lock (m_requests)
+                {
+                    return new List<string>(m_requests);
+                }
+            }
+        }
+
+        void Serve()
+        {
+            while (m_listener.IsListening)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = m_listener.GetContext();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                string body = new StreamReader(context.Request.InputStream).ReadToEnd();
+                string path = context.Request.Url.PathAndQuery;
+                lock (m_requests)
+                {
+                    m_requests.Add(path + " " + body);
+                }
+                string reply = m_answer(path, body);
+                context.Response.StatusCode = reply == null ? 404 : 200;
+                byte[] bytes = Encoding.UTF8.GetBytes(reply ?? "");
+                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                context.Response.Close();
+            }
+        }
+
+        public void Dispose()
+        {
+            m_listener.Close();
+        }
+    }
+}
