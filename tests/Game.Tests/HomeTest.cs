@@ -2,8 +2,10 @@
 // town, as the login leaves it, with the game's server pointed at a server on this machine.
 // - Home(sections) loads the configuration (analytics events filtered out by the configuration's
 //   own analytics filters, so none is sent), adds Main with a fresh player model at the given age,
-//   the tag query, the misc messages, the local statistics and the server, and a WinMgr whose
-//   LAYP window is there and not initialised (its UpdateUI then does nothing).
+//   the tag query, the misc messages, the local statistics, the server, RailsMgr and the citizens,
+//   and a WinMgr with a global message label and a LAYP window that is not initialised (its
+//   UpdateUI then does nothing). The strings count as loaded with none known, so a misc message
+//   reads as its id.
 // - The server is the game's ServerNXMREST with ServerInitValues pointing at Server, a local
 //   HttpListener that records every request and answers with Answer(path, body). Requests leave
 //   only when Pump() runs the server's Update, as Main.Update does.
@@ -32,13 +34,19 @@ public abstract class HomeTest : GameTest, IDisposable
         main = NewMain();
         LoadConfig(NoAnalytics + sections);
         main.miscMessagesMgr = new MiscMessageMgr();
+        SetField(LocMgr.instance, "loaded", true);
         GlobalVars.localStatisticser = new LocalStatistics();
         GlobalVars.localStatisticser.Init(null);
         main.pm = new PlayerModel();
         main.pm.attribs.attribs["AGE"] = age.ToString();
         main.tagQuery = new TagQuery();
+        main.player = new Player();
+        main.player.id = new PlayerID();
+        main.player.id.id = 1;
         main.SetCurrentPlayState(Main.GamePlayState.Home);
         main.enabled = false;
+        main.gameObject.AddComponent<RailsMgr>();
+        main.citizenManager = main.gameObject.AddComponent<CitizenManager>();
         Server = new LocalGameServer((path, body) => Answer(path, body));
         ServerNXMREST server = new ServerNXMREST();
         ServerInitValues values = new ServerInitValues();
@@ -47,9 +55,14 @@ public abstract class HomeTest : GameTest, IDisposable
         values.appVersion = "1";
         values.buildHash = "1";
         server.Init(values);
+        // Signed in as player 1, as SingleLogin leaves the session.
+        SetField(GetField(server, "m_dataTransfer"), "m_fuzzeduuid", FuzzedInt.Create(ref ServerDataTransferNXMREST.idCoefficients, 1));
         SetField(main, "m_server", server);
         WinMgr win = new GameObject("WinMgr").AddComponent<WinMgr>();
         SetField(win, "m_laypWin", new GameObject("LAYPWin").AddComponent<LAYPWinController>());
+        GameObject messages = new GameObject("GlobalMessageLabel");
+        new GameObject("Label").AddComponent<UILabel>().transform.parent = messages.transform;
+        SetField(win, "m_globalMessageWin", messages);
         return main;
     }
 
@@ -62,6 +75,11 @@ public abstract class HomeTest : GameTest, IDisposable
             main.GetServer().Update();
             Thread.Sleep(10);
         }
+    }
+
+    protected static object GetField(object target, string name)
+    {
+        return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
     }
 
     protected static void SetField(object target, string name, object value)
@@ -84,6 +102,12 @@ public abstract class HomeTest : GameTest, IDisposable
         AchievementMgr.instance = null;
         QuestMgr.instance = null;
         SetField(typeof(WinMgr), "m_instance", null);
+        SetField(typeof(PackageConfig), "s_instance", null);
+        SetField(typeof(RailsMgr), "instance", null);
+        SetField(typeof(LocMgr), "m_instance", null);
+        AssemblyCSharp.OnlineSDK.PayAnswersPaid = false;
+        ((Queue<KeyValuePair<string, Action>>)typeof(GlobalMessage).GetField("m_messages", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        SetField(typeof(GlobalMessage), "m_isPlaying", false);
         base.Dispose();
     }
 

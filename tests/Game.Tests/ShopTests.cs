@@ -25,4 +25,66 @@ public class ShopTests : HomeTest
 
         Assert.Equal(new List<TagEnum> { TagEnum.purchased_gold, TagEnum.purchased_gems }, items.ConvertAll(i => i.tag));
     }
+
+    // J31: a cash purchase goes to the billing service through SDK.pay; the stand-in answers
+    // unpaid, so nothing is granted and the purchase state is reset for the next try.
+    [Fact]
+    public void AnUnpaidPurchaseGrantsNothing()
+    {
+        Home();
+        PackageConfig.instance.openSDK = true;
+        main.m_purchaseMgr = new PurchaseMgr();
+        main.m_purchaseMgr.Init(null, null);
+        SetField(WinMgr.GetInstance(), "m_purchaseCrownWin", new GameObject("CrownPurchaseWin").AddComponent<CrownPurchaseWinController>());
+        WinMgr.GetInstance().purchaseCrownWin.gameObject.SetActive(false);
+        int id = main.m_purchaseMgr.AddPurchasableItem(new PurchaseItemInit { chargeId = "gems_small" });
+        SDK sdk = SDK.Instance;
+        EngineLoop.Run(2);
+        string granted = null;
+
+        main.m_purchaseMgr.PurchaseItem(TagEnum.purchased_gems, id, 1, product => granted = product, cancelled => { }, TagEnum.CASH);
+        Assert.Equal("Purchasing", main.pm.GetCurrentPurchaseState());
+        EngineLoop.Run(2);
+
+        Assert.Null(granted);
+        Assert.Equal(0, main.pm.GetTotalStat(TagEnum.GEMS));
+        Assert.Equal("None", main.pm.GetCurrentPurchaseState());
+    }
+
+    // J31: a gem-priced package is paid from the player's gems and granted at once, and the
+    // server is told of the purchase.
+    [Fact]
+    public void AGemPackageIsPaidAndGranted()
+    {
+        Home("<entities><entity id=\"experience_book_small\"><components><component type=\"EntityController\"><purchasedResourceHelper>" +
+            "<resource costType=\"GEMS\" costAmount=\"20\" resourceKey=\"heroExperence\" amount=\"100\"/></purchasedResourceHelper></component></components></entity></entities>");
+        main.pm.SetM_stats(TagEnum.GEMS, 50);
+
+        new ItemPurchaser().PurchaseResourcePackage(TagEnum.experience_book_small, null, TagEnum.GEMS, null);
+
+        Assert.Equal(30, main.pm.GetTotalStat(TagEnum.GEMS));
+        Assert.Equal(100, main.pm.GetTotalStat(TagEnum.heroExperence));
+        Pump(() => Server.Requests.Exists(r => r.Contains("itemBuySuccess")));
+        Assert.Contains(Server.Requests, r => r.Contains("users/itemBuySuccess") && r.Contains("experience_book_small"));
+    }
+
+    // A shortfall's gem price rises along the plateaus, interpolated and rounded up; oil has its
+    // own, smaller plateaus; time has the same kind of table.
+    [Fact]
+    public void ShortfallsArePricedAlongThePlateaus()
+    {
+        Assert.Equal(0, BuyoutCalculator.ConvertResourcesToGems(0, TagEnum.GOLD));
+        Assert.Equal(1, BuyoutCalculator.ConvertResourcesToGems(100, TagEnum.GOLD));
+        Assert.Equal(4, BuyoutCalculator.ConvertResourcesToGems(550, TagEnum.FOOD));
+        Assert.Equal(6, BuyoutCalculator.ConvertResourcesToGems(1000, TagEnum.GOLD));
+        Assert.Equal(309541, BuyoutCalculator.ConvertResourcesToGems(int.MaxValue, TagEnum.GOLD));
+        Assert.Equal(4, BuyoutCalculator.ConvertResourcesToGems(8, TagEnum.OIL));
+        Assert.Equal(6, BuyoutCalculator.ConvertResourcesToGems(15, TagEnum.OIL));
+
+        Assert.Equal(0, BuyoutCalculator.ConvertTimeToGems(0));
+        Assert.Equal(1, BuyoutCalculator.ConvertTimeToGems(60));
+        Assert.Equal(12, BuyoutCalculator.ConvertTimeToGems(1830));
+        Assert.Equal(23, BuyoutCalculator.ConvertTimeToGems(3600));
+        Assert.Equal(3588, BuyoutCalculator.ConvertTimeToGems(1e8));
+    }
 }
