@@ -80,8 +80,6 @@ public class ConsumerActivity
         }
         foreach (string key in target.Keys)
         {
-            // One instance is reused for every id in this key, so every list entry ends up holding
-            // the last id and status read.
             ConsumerStatus status = new ConsumerStatus();
             Dictionary<string, object> value = target[key] as Dictionary<string, object>;
             List<ConsumerStatus> list = new List<ConsumerStatus>();

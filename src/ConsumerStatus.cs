@@ -1,7 +1,7 @@
 /// <summary>
 /// Claim status of one consumer activity reward, by reward index.
 /// </summary>
-public class ConsumerStatus
+public struct ConsumerStatus
 {
     public int idex;
     public int status;

@@ -9,7 +9,8 @@
 // - The server is the game's ServerNXMREST with ServerInitValues pointing at Server, a local
 //   HttpListener that records every request and answers with Answer(path, body). Requests leave
 //   only when Pump() runs the server's Update, as Main.Update does.
-// - Dispose puts back the static managers these tests set (AchievementMgr, QuestMgr, ...).
+// - Dispose puts back the statics these tests set (AchievementMgr, QuestMgr, LocMgr, the queued
+//   global messages, ...).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -105,6 +106,8 @@ public abstract class HomeTest : GameTest, IDisposable
         SetField(typeof(PackageConfig), "s_instance", null);
         SetField(typeof(RailsMgr), "instance", null);
         SetField(typeof(LocMgr), "m_instance", null);
+        SetField(typeof(SpecialDealMgr), "m_instance", null);
+        SetField(typeof(SpecialDealMgr), "m_currentDealID", -1);
         AssemblyCSharp.OnlineSDK.PayAnswersPaid = false;
         ((Queue<KeyValuePair<string, Action>>)typeof(GlobalMessage).GetField("m_messages", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         SetField(typeof(GlobalMessage), "m_isPlaying", false);

@@ -1,0 +1,101 @@
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class ActivityTests : HomeTest
+{
+    HudWinController Hud()
+    {
+        HudWinController hud = new GameObject("HudWin").AddComponent<HudWinController>();
+        hud.specialDealButton = new GameObject("SpecialDeal");
+        hud.specialDealTimer = hud.specialDealButton.AddComponent<UILabel>();
+        hud.specialDealIcon = new GameObject("SpecialDealIcon").AddComponent<UISprite>();
+        hud.blackMarketBtn = new GameObject("BlackMarket");
+        SetField(WinMgr.GetInstance(), "m_hudWin", hud);
+        return hud;
+    }
+
+    // J32: the HUD offers the first deal, by priority, of those that are on, fit the player's age
+    // and are running now; a deal that names another passing deal as related gives way to it.
+    [Fact]
+    public void TheHudOffersTheFirstDealThatPasses()
+    {
+        Home("<conf_activity>" +
+            "<acitivity id=\"5\" state=\"1\" priority=\"2\" hudIcon=\"deal_five\"/>" +
+            "<acitivity id=\"6\" state=\"1\" priority=\"1\" ageReq=\"4\"/>" +
+            "<acitivity id=\"7\" state=\"0\" priority=\"0\"/>" +
+            "<acitivity id=\"8\" state=\"1\" priority=\"0\" haveTime=\"true\" startTime=\"2200-01-01 00:00:00\" endTime=\"2201-01-01 00:00:00\"/>" +
+            "<acitivity id=\"9\" state=\"1\" priority=\"3\" haveTime=\"true\" startTime=\"2000-01-01 00:00:00\" endTime=\"2200-01-01 00:00:00\"/>" +
+            "<acitivity id=\"4\" state=\"1\" priority=\"0\" relevanceID=\"9\"/>" +
+            "</conf_activity>");
+        HudWinController hud = Hud();
+
+        SpecialDealMgr.instance.RefreshSpecialDeals();
+
+        Assert.Equal(5, hud.m_specialDealID);
+        Assert.True(hud.specialDealButton.activeSelf);
+        Assert.True(SpecialDealMgr.instance.RefreshSpecialDealsFlag);
+        Assert.Equal(new List<string> { "5", "9" }, ActivityConfig.PassCondition(Main.gameConfig.activityConfig).ConvertAll(a => a.activityId));
+    }
+
+    [Fact]
+    public void WithNoDealPassingTheButtonIsHidden()
+    {
+        Home("<conf_activity><acitivity id=\"6\" state=\"1\" endAge=\"2\"/></conf_activity>");
+        HudWinController hud = Hud();
+        hud.specialDealButton.SetActive(true);
+
+        SpecialDealMgr.instance.RefreshSpecialDeals();
+
+        Assert.False(hud.specialDealButton.activeSelf);
+        Assert.False(SpecialDealMgr.instance.RefreshSpecialDealsFlag);
+    }
+
+    // The login reply's spend rebate data: targets by kind (0 when absent) and each reward's
+    // claim status by reward index.
+    [Fact]
+    public void SpendRebatesReadTargetsAndEachRewardsStatus()
+    {
+        Dictionary<string, object> data = (Dictionary<string, object>)JsonFx.Json.JsonReader.Deserialize(
+            "{\"crownConsumeNum\":\"300\",\"goldOutputNum\":12,\"lastTime\":5.5,\"reward\":{\"2\":{\"100\":\"1\",\"200\":\"0\"}}}");
+
+        ConsumerActivity activity = new ConsumerActivity(data);
+
+        Assert.Equal(300, activity.TargetNums(COST_TYPE.TYPE_CROWN_CONSUMER));
+        Assert.Equal(12, activity.TargetNums(COST_TYPE.TYPE_GOLD_COLLECTS));
+        Assert.Equal(0, activity.TargetNums(COST_TYPE.TYPE_OIL_CONSUMER));
+        var statuses = (Dictionary<COST_TYPE, List<ConsumerStatus>>)typeof(ConsumerActivity)
+            .GetField("consumerStatusDic", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(activity);
+        List<ConsumerStatus> crowns = statuses[COST_TYPE.TYPE_CROWN_CONSUMER];
+        Assert.Equal(new List<int> { 100, 200 }, crowns.ConvertAll(s => s.idex));
+        Assert.Equal(new List<int> { 1, 0 }, crowns.ConvertAll(s => s.status));
+    }
+
+    // The black market lists the offers that are running now and that the player may see: no
+    // treaty below age 3, none past its item's last age, no starter pack once bought.
+    [Fact]
+    public void TheBlackMarketListsTheOffersThePlayerMayBuyNow()
+    {
+        const string Always = " startTime=\"2000-01-01 00:00:00\" endTime=\"2200-01-01 00:00:00\"";
+        Home("<market>" +
+            "<marketItem name=\"purchased_gold\" buildingPreReq=\"TAG_NONE\"/>" +
+            "<marketItem name=\"purchased_food\" buildingPreReq=\"TAG_NONE\"/>" +
+            "<marketItem name=\"purchased_oil\" buildingPreReq=\"TAG_NONE\" maxShowAge=\"1\"/>" +
+            "<marketItem name=\"purchased_crowns_starter\" buildingPreReq=\"TAG_NONE\"/>" +
+            "<marketItem name=\"treaty_store_small\" purchaseType=\"treaty\" buildingPreReq=\"TAG_NONE\"/>" +
+            "</market><conf_black_market><blackMarket tagId=\"1\">" +
+            "<Market id=\"1\" costtype=\"2\" count=\"10\" itemName=\"purchased_gold\"" + Always + "/>" +
+            "<Market id=\"2\" costtype=\"2\" count=\"10\" itemName=\"purchased_food\" haveTime=\"true\" startTime=\"2200-01-01 00:00:00\" endTime=\"2201-01-01 00:00:00\"/>" +
+            "<Market id=\"3\" costtype=\"2\" count=\"10\" itemName=\"purchased_oil\"" + Always + "/>" +
+            "<Market id=\"4\" costtype=\"1\" count=\"6\" itemName=\"purchased_crowns_starter\"" + Always + "/>" +
+            "</blackMarket><blackMarket tagId=\"2\">" +
+            "<Market id=\"5\" costtype=\"2#4\" count=\"10#500\" itemName=\"treaty_store_small\" haveTime=\"true\"" + Always + "/>" +
+            "</blackMarket></conf_black_market>", 2);
+        main.pm.SetM_stats(TagEnum.STAT_STARTER_PACK_PURCHASED, 1);
+
+        Assert.Equal(new List<int> { 1 }, BlackMarketConfig.PassCondition(Main.gameConfig.blackMarketConfigs).ConvertAll(m => (int)GetField(m, "clientId")));
+        main.pm.attribs.attribs["AGE"] = "3";
+        Assert.Equal(new List<int> { 1, 5 }, BlackMarketConfig.PassCondition(Main.gameConfig.blackMarketConfigs).ConvertAll(m => (int)GetField(m, "clientId")));
+    }
+}
