@@ -2,7 +2,8 @@
 // town, as the login leaves it, with the game's server pointed at a server on this machine.
 // - Home(sections) loads the configuration (analytics events filtered out by the configuration's
 //   own analytics filters, so none is sent), adds Main with a fresh player model at the given age,
-//   the tag query, the misc messages, the local statistics, the server, RailsMgr and the citizens,
+//   the tag query, the misc messages, the local statistics, the server, RailsMgr, the citizens, the
+//   achievement and quest managers (empty),
 //   and a WinMgr with a global message label and a LAYP window that is not initialised (its
 //   UpdateUI then does nothing). The strings count as loaded with none known, so a misc message
 //   reads as its id.
@@ -23,8 +24,14 @@ using UnityEngine;
 
 public abstract class HomeTest : GameTest, IDisposable
 {
-    protected const string NoAnalytics =
-        "<analytics><filter event=\"om_econ_earn\"/><filter event=\"om_econ_spend\"/><filter event=\"om_revenue\"/><filter event=\"om_funnel_ftue\"/><filter event=\"om_shield\"/></analytics>";
+    // Every analytics event type the game sends, each filtered out by the configuration.
+    static readonly string NoAnalytics = "<analytics>" + string.Join("", Array.ConvertAll(new[]
+    {
+        "alliance", "alliance_user", "battle_defense_stats", "battle_funnel_pvp", "battle_load", "battle_pvp", "building",
+        "dialog", "econ_earn", "econ_spend", "error", "event", "experiment", "funnel_ftue", "funnel_load", "funnel_payment",
+        "league", "load", "memory_error", "notification_click", "quest", "revenue", "server", "shield", "uid", "user",
+        "user_network", "war", "war_user",
+    }, type => "<filter event=\"om_" + type + "\"/>")) + "</analytics>";
 
     protected Main main;
     protected LocalGameServer Server;
@@ -48,6 +55,9 @@ public abstract class HomeTest : GameTest, IDisposable
         main.enabled = false;
         main.gameObject.AddComponent<RailsMgr>();
         main.citizenManager = main.gameObject.AddComponent<CitizenManager>();
+        AchievementMgr.instance = new AchievementMgr();
+        QuestMgr.instance = new QuestMgr();
+        TimedQuestMgr.instance = new TimedQuestMgr();
         Server = new LocalGameServer((path, body) => Answer(path, body));
         ServerNXMREST server = new ServerNXMREST();
         ServerInitValues values = new ServerInitValues();
@@ -102,6 +112,7 @@ public abstract class HomeTest : GameTest, IDisposable
         }
         AchievementMgr.instance = null;
         QuestMgr.instance = null;
+        TimedQuestMgr.instance = null;
         SetField(typeof(WinMgr), "m_instance", null);
         SetField(typeof(PackageConfig), "s_instance", null);
         SetField(typeof(RailsMgr), "instance", null);

@@ -1,0 +1,128 @@
+using System.Collections.Generic;
+using Xunit;
+
+public class QuestTests : HomeTest
+{
+    const string Gems10 = "<persistentPlayerDeltas><delta name=\"GEMS\" amount=\"10\"/></persistentPlayerDeltas>";
+
+    // Two military quests, the second after the first; an economy quest of a later age; a quest
+    // line of two economy quests counting library research from where the one before ends.
+    const string Quests = "<quests>" +
+        "<quest name=\"train_troops\" category=\"military\" quest_type=\"lifetime_stat_absolute\" lifetimeStatId=\"train_troops\" amount=\"5\">" + Gems10 + "</quest>" +
+        "<quest name=\"donate_troop\" category=\"military\" quest_type=\"lifetime_stat_absolute\" lifetimeStatId=\"donate_troop\" amount=\"2\"><prereqs><prereq type=\"quest\" value=\"train_troops\"/></prereqs></quest>" +
+        "<quest name=\"explore_gold\" category=\"economy\" quest_type=\"lifetime_stat_absolute\" lifetimeStatId=\"explore_gold\" amount=\"3\" age=\"4\"/>" +
+        "<quest name=\"library_research\" category=\"economy\" quest_type=\"lifetime_stat_delta\" lifetimeStatId=\"library_research\" amount=\"2\"/>" +
+        "<quest name=\"industrial_library_research\" category=\"economy\" quest_type=\"lifetime_stat_delta\" lifetimeStatId=\"library_research\" amount=\"3\"><prereqs><prereq type=\"quest\" value=\"library_research\"/></prereqs></quest>" +
+        "</quests>";
+
+    QuestMgr Start()
+    {
+        Home(Quests);
+        QuestMgr.instance.Init(Main.gameConfig.quests);
+        QuestMgr.instance.Start();
+        return QuestMgr.instance;
+    }
+
+    static List<TagEnum> Names(QuestMgr mgr)
+    {
+        return mgr.GetCurrentQuests().ConvertAll(q => q.config.name);
+    }
+
+    // J33: one quest a category is offered as its prerequisites and age allow; the lifetime stat
+    // completes it; claiming pays the reward once and opens the quests that wait for it.
+    [Fact]
+    public void AQuestIsOfferedCompletedAndClaimed()
+    {
+        QuestMgr mgr = Start();
+        Assert.Equal(new List<TagEnum> { TagEnum.train_troops, TagEnum.library_research }, Names(mgr));
+        Assert.False(mgr.CanClaimReward());
+
+        QuestMgr.AddLifetimeStat(TagEnum.train_troops, 5);
+        Assert.True(mgr.GetCurrentQuest(TagEnum.train_troops).CanClaimReward());
+        mgr.ClaimReward(TagEnum.train_troops);
+
+        Assert.Equal(10, main.pm.GetTotalStat(TagEnum.GEMS));
+        Assert.Equal(new List<TagEnum> { TagEnum.library_research, TagEnum.donate_troop }, Names(mgr));
+        Assert.False(mgr.CanClaimReward());
+    }
+
+    // A quest line on one stat: the next quest counts on from where the one before ends.
+    [Fact]
+    public void TheNextQuestOfALineCountsOnFromThePreviousOne()
+    {
+        QuestMgr mgr = Start();
+        QuestMgr.AddLifetimeStat(TagEnum.library_research, 2);
+        mgr.ClaimReward(TagEnum.library_research);
+
+        Quest next = mgr.GetCurrentQuest(TagEnum.industrial_library_research);
+        Assert.Equal(0, next.GetCurrentAmount());
+        Assert.Equal(3, next.GetTotalAmount());
+        QuestMgr.AddLifetimeStat(TagEnum.library_research, 2);
+        Assert.Equal(2, next.GetCurrentAmount());
+        Assert.False(next.IsComplete());
+    }
+
+    // A dismissed quest leaves without its reward, is not offered again and does not count as
+    // done for the quests that wait for it.
+    [Fact]
+    public void ADismissedQuestIsGoneAndUnlocksNothing()
+    {
+        QuestMgr mgr = Start();
+
+        mgr.DismissQuest(TagEnum.library_research);
+
+        Assert.Equal(new List<TagEnum> { TagEnum.train_troops }, Names(mgr));
+        Assert.Equal(0, main.pm.GetTotalStat(TagEnum.GEMS));
+    }
+
+    // The quest blob keeps the current quests with their progress and what was done.
+    [Fact]
+    public void TheQuestsComeBackFromTheirBlob()
+    {
+        QuestMgr mgr = Start();
+        QuestMgr.AddLifetimeStat(TagEnum.train_troops, 5);
+        mgr.ClaimReward(TagEnum.train_troops);
+        QuestMgr.AddLifetimeStat(TagEnum.donate_troop, 1);
+        string blob = JsonFx.Json.JsonWriter.Serialize(mgr.GetSaveData());
+
+        QuestMgr.instance = new QuestMgr();
+        QuestMgr.instance.Init(Main.gameConfig.quests);
+        QuestMgr.instance.LoadData(JsonFx.Json.JsonReader.Deserialize(blob));
+
+        Assert.Equal(new List<TagEnum> { TagEnum.library_research, TagEnum.donate_troop }, Names(QuestMgr.instance));
+        Assert.Equal(1, QuestMgr.instance.GetCurrentQuest(TagEnum.donate_troop).GetCurrentAmount());
+    }
+
+    // Past the tutorial, timed quests fill the free slots from the pool of the player's streak: a
+    // quest done in time adds a point and rests for its cooldown; a dismissed one takes a point.
+    [Fact]
+    public void TimedQuestsComeFromThePoolOfTheStreak()
+    {
+        Home("<timedQuests>" +
+            "<quest name=\"campaign_victory\" category=\"timed_quest\" difficulty=\"easy_quest\" availableTime=\"3600\" quest_type=\"lifetime_stat_zeroed\" lifetimeStatId=\"campaign_victory\" amount=\"9\">" +
+            "<objectives><objective age=\"3\" amount=\"2\"/></objectives></quest>" +
+            "<quest name=\"alliances_joined\" category=\"timed_quest\" difficulty=\"medium_quest\" availableTime=\"3600\" quest_type=\"lifetime_stat_zeroed\" lifetimeStatId=\"alliances_joined\" amount=\"1\"/>" +
+            "</timedQuests>");
+        GlobalVars.EasyTimedQuestCooldown = 3600;
+        GlobalVars.MediumTimedQuestCooldown = 3600;
+        main.pm.SetM_stats(TagEnum.STAT_FTUE_INITIAL_FINISHED, 1);
+        QuestMgr mgr = QuestMgr.instance;
+        mgr.Init(Main.gameConfig.quests);
+        TimedQuestMgr.instance.Init(Main.gameConfig.timedQuests);
+
+        mgr.Start();
+        Assert.Equal(new List<TagEnum> { TagEnum.campaign_victory }, Names(mgr));
+        Assert.Equal(2, mgr.GetCurrentQuest(TagEnum.campaign_victory).GetTotalAmount());
+        QuestMgr.AddLifetimeStat(TagEnum.campaign_victory, 2);
+        mgr.ClaimReward(TagEnum.campaign_victory);
+
+        Assert.Equal(1, TimedQuestMgr.instance.GetCompletedPoints());
+        Assert.Empty(mgr.GetCurrentQuests());
+
+        TimedQuestMgr.instance.SetCompletedPoints(3);
+        mgr.Start();
+        Assert.Equal(new List<TagEnum> { TagEnum.alliances_joined }, Names(mgr));
+        mgr.DismissQuest(TagEnum.alliances_joined);
+        Assert.Equal(2, TimedQuestMgr.instance.GetCompletedPoints());
+    }
+}
