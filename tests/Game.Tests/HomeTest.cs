@@ -4,7 +4,7 @@
 //   own analytics filters, so none is sent), adds Main with a fresh player model at the given age,
 //   the tag query, the misc messages, the local statistics, the server, RailsMgr, the citizens, the
 //   achievement and quest managers (empty),
-//   and a WinMgr with a global message label and a LAYP window that is not initialised (its
+//   the UI root and a WinMgr with a global message label and a LAYP window that is not initialised (its
 //   UpdateUI then does nothing). The strings count as loaded with none known, so a misc message
 //   reads as its id.
 // - The server is the game's ServerNXMREST with ServerInitValues pointing at Server, a local
@@ -69,6 +69,7 @@ public abstract class HomeTest : GameTest, IDisposable
         // Signed in as player 1, as SingleLogin leaves the session.
         SetField(GetField(server, "m_dataTransfer"), "m_fuzzeduuid", FuzzedInt.Create(ref ServerDataTransferNXMREST.idCoefficients, 1));
         SetField(main, "m_server", server);
+        main.uiRoot = new GameObject("UIRoot");
         WinMgr win = new GameObject("WinMgr").AddComponent<WinMgr>();
         SetField(win, "m_laypWin", new GameObject("LAYPWin").AddComponent<LAYPWinController>());
         GameObject messages = new GameObject("GlobalMessageLabel");
@@ -122,6 +123,7 @@ public abstract class HomeTest : GameTest, IDisposable
         AssemblyCSharp.OnlineSDK.PayAnswersPaid = false;
         ((Queue<KeyValuePair<string, Action>>)typeof(GlobalMessage).GetField("m_messages", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         SetField(typeof(GlobalMessage), "m_isPlaying", false);
+        ((Dictionary<string, GameObject>)typeof(UIAssetMgr).GetField("prefabs", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         base.Dispose();
     }
 

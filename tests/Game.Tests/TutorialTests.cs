@@ -1,0 +1,100 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class TutorialTests : HomeTest
+{
+    static string Step(string tags, string attribs = "")
+    {
+        string xml = "<railStep><tags>";
+        foreach (string tag in tags.Split(' '))
+        {
+            xml += "<tag value=\"" + tag + "\"/>";
+        }
+        return xml + "</tags><attribs>" + attribs + "</attribs></railStep>";
+    }
+
+    // A rail: tap anywhere (no store meanwhile); buy two houses, a checkpoint; tap to end.
+    static readonly string Rails = "<rails><rail id=\"intro\">" +
+        Step("click_anywhere no_store") +
+        Step("purchase checkpoint", "<attrib name=\"OBJECT_NAME\" value=\"house\"/><attrib name=\"AMOUNT\" value=\"2\"/>") +
+        Step("click_anywhere end_rails") +
+        "</rail></rails>";
+
+    RailsMgr Start()
+    {
+        Home(Rails);
+        main.GetType().GetField("m_inputArbitrator", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(main, new GameInputArbitrator());
+        Dictionary<string, GameObject> prefabs = (Dictionary<string, GameObject>)typeof(UIAssetMgr).GetField("prefabs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+        prefabs["arrowSprite"] = new GameObject("arrowSprite");
+        new GameObject("MainCamera").AddComponent<Camera>().tag = "MainCamera";
+        return RailsMgr.Instance;
+    }
+
+    // J35: Go starts the rail's first step on the next frame; each step's trigger ends it and
+    // starts the next; a checkpoint saves where to resume; end_rails finishes the tutorial.
+    [Fact]
+    public void ARailRunsStepByStepToItsEnd()
+    {
+        RailsMgr rails = Start();
+
+        rails.Go("intro");
+        EngineLoop.Step();
+        Assert.True(rails.IsEnabled());
+        Assert.True(rails.NoStore());
+
+        rails.OnUIClick(new GameObject("anything"));
+        EngineLoop.Step();
+        Assert.False(rails.NoStore());
+        Assert.True(rails.IsPurchaseStep());
+
+        rails.OnPurchase(TagEnum.house, 1);
+        EngineLoop.Step();
+        Assert.True(rails.IsPurchaseStep());
+        rails.OnPurchase(TagEnum.house, 1);
+        EngineLoop.Step();
+        Assert.False(rails.IsPurchaseStep());
+        Assert.Equal("intro", main.pm.attribs.attribs["rail"]);
+        Assert.Equal("2", main.pm.attribs.attribs["rail_child"]);
+
+        rails.OnUIClick(new GameObject("anything"));
+        EngineLoop.Step();
+        Assert.False(rails.IsEnabled());
+        Assert.False(rails.IsGuiding());
+        Assert.Null(rails.RailId);
+    }
+
+    // After a restart the tutorial resumes at the saved step; -1 means nothing to resume.
+    [Fact]
+    public void LoadObjectResumesAtTheSavedStep()
+    {
+        RailsMgr rails = Start();
+        main.pm.attribs.attribs["rail"] = "intro";
+        main.pm.attribs.attribs["rail_child"] = "-1";
+        rails.LoadObject();
+        Assert.False(rails.IsGuiding());
+
+        main.pm.attribs.attribs["rail_child"] = "1";
+        rails.LoadObject();
+
+        Assert.Equal("intro", rails.RailId);
+        Assert.True(rails.IsEnabled());
+        Assert.True(rails.IsPurchaseStep());
+    }
+
+    // Finish stops a running rail: no step is current and its gates are lifted.
+    [Fact]
+    public void FinishStopsTheRail()
+    {
+        RailsMgr rails = Start();
+        rails.Go("intro");
+        EngineLoop.Step();
+
+        rails.Finish();
+
+        Assert.False(rails.IsEnabled());
+        Assert.False(rails.IsGuiding());
+        Assert.False(rails.NoStore());
+        Assert.Null(rails.RailId);
+    }
+}
