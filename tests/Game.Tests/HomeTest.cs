@@ -62,12 +62,14 @@ public abstract class HomeTest : GameTest, IDisposable
         ServerNXMREST server = new ServerNXMREST();
         ServerInitValues values = new ServerInitValues();
         values.baseURL = Server.Url + "/";
+        values.noticeURL = Server.Url + "/";
         values.appURLPrefix = "callalio/";
         values.appVersion = "1";
         values.buildHash = "1";
         server.Init(values);
-        // Signed in as player 1, as SingleLogin leaves the session.
+        // Signed in as player 1 on API v1, as SingleLogin and its reply leave the session.
         SetField(GetField(server, "m_dataTransfer"), "m_fuzzeduuid", FuzzedInt.Create(ref ServerDataTransferNXMREST.idCoefficients, 1));
+        SetField(GetField(server, "m_dataTransfer"), "serverVersionString", "v1/");
         SetField(main, "m_server", server);
         main.uiRoot = new GameObject("UIRoot");
         WinMgr win = new GameObject("WinMgr").AddComponent<WinMgr>();
@@ -107,6 +109,7 @@ public abstract class HomeTest : GameTest, IDisposable
 
     public new void Dispose()
     {
+        base.Dispose();
         if (Server != null)
         {
             Server.Dispose();
@@ -124,7 +127,6 @@ public abstract class HomeTest : GameTest, IDisposable
         ((Queue<KeyValuePair<string, Action>>)typeof(GlobalMessage).GetField("m_messages", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         SetField(typeof(GlobalMessage), "m_isPlaying", false);
         ((Dictionary<string, GameObject>)typeof(UIAssetMgr).GetField("prefabs", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-        base.Dispose();
     }
 
     public sealed class LocalGameServer : IDisposable
@@ -178,11 +180,19 @@ public abstract class HomeTest : GameTest, IDisposable
                 {
                     m_requests.Add(path + " " + body);
                 }
-                string reply = m_answer(path, body);
-                context.Response.StatusCode = reply == null ? 404 : 200;
-                byte[] bytes = Encoding.UTF8.GetBytes(reply ?? "");
-                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                context.Response.Close();
+                try
+                {
+                    string reply = m_answer(path, body);
+                    context.Response.StatusCode = reply == null ? 404 : 200;
+                    byte[] bytes = Encoding.UTF8.GetBytes(reply ?? "");
+                    context.Response.ContentLength64 = bytes.Length;
+                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    context.Response.Close();
+                }
+                catch (Exception)
+                {
+                    // The test ended and closed the listener meanwhile.
+                }
             }
         }
 

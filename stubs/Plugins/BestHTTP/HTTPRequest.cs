@@ -104,6 +104,10 @@ namespace BestHTTP
                         body.Write(RawData, 0, RawData.Length);
                     }
                 }
+                else if (m_method == HTTPMethods.Post)
+                {
+                    request.ContentLength = 0;
+                }
                 HttpWebResponse webResponse;
                 try
                 {
