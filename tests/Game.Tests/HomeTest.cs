@@ -1,15 +1,16 @@
 // Base of the shop, activity, quest, achievement, tutorial and mail tests: a player at home in the
 // town, as the login leaves it, with the game's server pointed at a server on this machine.
-// - Home(sections) loads the configuration (analytics events filtered out by the configuration's
-//   own analytics filters, so none is sent), adds Main with a fresh player model at the given age,
-//   the tag query, the misc messages, the local statistics, the server, RailsMgr, the citizens, the
-//   achievement and quest managers (empty),
-//   the UI root and a WinMgr with a global message label and a LAYP window that is not initialised (its
-//   UpdateUI then does nothing). The strings count as loaded with none known, so a misc message
-//   reads as its id.
-// - The server is the game's ServerNXMREST with ServerInitValues pointing at Server, a local
-//   HttpListener that records every request and answers with Answer(path, body). Requests leave
-//   only when Pump() runs the server's Update, as Main.Update does.
+// - Home(sections, age) loads the configuration (every analytics event type filtered out by the
+//   configuration's own analytics filters, so none is sent) and adds Main with a fresh player model
+//   at the given age, the player, the tag query, the misc messages, the local statistics, the
+//   server, RailsMgr, the citizens, the (empty) achievement and quest managers, the UI root and a
+//   WinMgr with a global message label and a LAYP window that is not initialised (its UpdateUI
+//   then does nothing). The strings count as loaded with none known: a misc message reads as its
+//   id. Main itself is disabled, so its Update and FixedUpdate (which need the scene) don't run.
+// - The server is the game's ServerNXMREST, signed in as player 1 on API v1, with ServerInitValues
+//   pointing at Server, a local HttpListener that records every request and answers with
+//   Answer(path, body). Requests go out at once; their replies come back on the engine's frames,
+//   so Pump(done) runs frames (and the server's Update, as Main.Update does) until done().
 // - Dispose puts back the statics these tests set (AchievementMgr, QuestMgr, LocMgr, the queued
 //   global messages, ...).
 using System;

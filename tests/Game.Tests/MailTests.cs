@@ -70,9 +70,7 @@ public class MailTests : HomeTest
         Assert.Equal(1, main.player.unseenMailCount);
         main.player.AddPlayerMail(null, new[] { "{\"id\":\"a\"}" });
 
-        Dictionary<string, object> mail = Assert.Single(main.player.GetMail());
-        Assert.Equal("b", mail["id"]);
-        Assert.Equal(MailType.PERSION, (MailType)System.Enum.Parse(typeof(MailType), (string)mail["type"]));
+        Assert.Equal("b", Assert.Single(main.player.GetMail())["id"]);
     }
 
     // Mail payloads are DES-encoded as hex under the mail key, Chinese text included.

@@ -49,6 +49,7 @@ public class ShopTests : HomeTest
         Assert.Null(granted);
         Assert.Equal(0, main.pm.GetTotalStat(TagEnum.GEMS));
         Assert.Equal("None", main.pm.GetCurrentPurchaseState());
+        Assert.Equal("pay_fail", WinMgr.GetInstance().globalMessageWin.GetComponentInChildren<UILabel>().text);
     }
 
     // J31: a gem-priced package is paid from the player's gems and granted at once, and the

@@ -24,10 +24,10 @@ public class TutorialTests : HomeTest
     RailsMgr Start()
     {
         Home(Rails);
-        main.GetType().GetField("m_inputArbitrator", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(main, new GameInputArbitrator());
-        Dictionary<string, GameObject> prefabs = (Dictionary<string, GameObject>)typeof(UIAssetMgr).GetField("prefabs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-        prefabs["arrowSprite"] = new GameObject("arrowSprite");
+        // The input arbitrator InitCore makes, the main camera and the arrow prefab of the scene.
+        SetField(main, "m_inputArbitrator", new GameInputArbitrator());
         new GameObject("MainCamera").AddComponent<Camera>().tag = "MainCamera";
+        ((Dictionary<string, GameObject>)typeof(UIAssetMgr).GetField("prefabs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null))["arrowSprite"] = new GameObject("arrowSprite");
         return RailsMgr.Instance;
     }
 
