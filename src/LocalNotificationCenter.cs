@@ -45,8 +45,8 @@ public class LocalNotificationCenter
     }
 
     /// <summary>
-    /// With no hotfix installed, this and the other widget or scheduling entry points with empty
-    /// bodies do nothing.
+    /// With no hotfix installed, this and the other widget entry points with empty bodies do
+    /// nothing.
     /// </summary>
     public void AddWidgetTimer(TagEnum key, System.DateTime finishTime, string name = "", bool initialBuild = false)
     {
@@ -103,13 +103,13 @@ public class LocalNotificationCenter
     }
 
     /// <summary>
-    /// The citizen and citizen_f lists are merged. This appends to the list returned by tagQuery,
-    /// which may be the query's own list.
+    /// The citizen and citizen_f lists are merged into a copy, so the query's own lists stay as
+    /// they are.
     /// </summary>
     private void ScheduleCitizenLocalNotifications()
     {
         if (__Hitfix0_ScheduleCitizenLocalNotifications != null) { __Hitfix0_ScheduleCitizenLocalNotifications(this); return; }
-        List<EntityController> list = Main.GetInstance().tagQuery.Get(TagEnum.citizen);
+        List<EntityController> list = new List<EntityController>(Main.GetInstance().tagQuery.Get(TagEnum.citizen));
         list.AddRange(Main.GetInstance().tagQuery.Get(TagEnum.citizen_f));
         EntityController entityController = null;
         foreach (EntityController item in list)
@@ -238,6 +238,16 @@ public class LocalNotificationCenter
     public void ScheduleLocalNotifications()
     {
         if (__Hitfix0_ScheduleLocalNotifications != null) { __Hitfix0_ScheduleLocalNotifications(this); return; }
+        ScheduleUpgradeLocalNotifications();
+        ScheduleTroopFactoryLocalNotifications();
+        ScheduleCitizenLocalNotifications();
+        ScheduleClearingLocalNotifications();
+        ScheduleFarmCapLocalNotifications();
+        ScheduleOilWellCapLocalNotifications();
+        ScheduleCaravanCapLocalNotifications();
+        SchedulePeaceTreatyLocalNotifications();
+        ScheduleCTWNotifications();
+        ScheduleEventSystemNotifications();
     }
 
     /// <summary>
