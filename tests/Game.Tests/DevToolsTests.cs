@@ -1,0 +1,155 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using JsonFx.Json;
+using UnityEngine;
+using Xunit;
+
+// J41-J43: the combat test tool's hero levels, the world editor's map files, the terminal and the
+// debug cheats.
+public class DevToolsTests : GameTest
+{
+    // J41: CombatTestHeroConfig.Init (the tool's "update heroes" button and OnEnable) reads the
+    // hero levels from herosData.xml beside the game; unlisted items are level 1, a reload takes
+    // the edited file and a missing file keeps what was read.
+    [Fact]
+    public void HeroTestLevelsComeFromTheHeroesFileAndReload()
+    {
+        Tag.StaticInit();
+        string file = Application.dataPath + "/ResourcesSrc/TextAsset/HeroModel/herosData.xml";
+        Directory.CreateDirectory(Path.GetDirectoryName(file));
+        File.WriteAllText(file, "<config><hero id=\"general_napoleon\" level=\"12\" stage=\"3\"><equipments><equipment id=\"spell_marker\" level=\"4\"/></equipments><spells><spell id=\"spell_terracotta\" level=\"2\"/></spells></hero><hero id=\"general_cleopatra\" level=\"5\" stage=\"1\"/></config>");
+        try
+        {
+            CombatTestHeroConfig heroes = new CombatTestHeroConfig();
+            heroes.Init();
+            CombatTestHeroDeltaConfig napoleon = heroes.deltaConfigs[TagEnum.general_napoleon];
+            Assert.Equal(12, napoleon.level);
+            Assert.Equal(3, napoleon.stage);
+            Assert.Equal(4, napoleon.GetEquipmentLevel(TagEnum.spell_marker));
+            Assert.Equal(1, napoleon.GetEquipmentLevel(TagEnum.spell_terracotta));
+            Assert.Equal(2, napoleon.GetSpellLevel(TagEnum.spell_terracotta));
+            Assert.Equal(5, heroes.deltaConfigs[TagEnum.general_cleopatra].level);
+
+            File.WriteAllText(file, "<config><hero id=\"general_napoleon\" level=\"20\" stage=\"4\"/></config>");
+            heroes.Init();
+            Assert.Equal(20, Assert.Single(heroes.deltaConfigs).Value.level);
+            File.Delete(file);
+            heroes.Init();
+            Assert.Equal(20, heroes.deltaConfigs[TagEnum.general_napoleon].level);
+        }
+        finally
+        {
+            File.Delete(file);
+        }
+    }
+
+    // J42: WorldEditorWinController.SaveFile writes Main.GetSaveData with the hash keys a-d that
+    // BattleMgr.LoadFile checks, and never writes over the starting map or without a loaded map.
+    [Fact]
+    public void WorldEditorSavesMapsWithHashesAndRefusesTheStartingMap()
+    {
+        LoadConfig();
+        Main main = NewMain();
+        main.pm = new PlayerModel();
+        IntegrityTests.SetField(main.pm, "m_loadComplete", true);
+        main.campaignMgr = new CampaignMgr();
+        EquipmentSystem.EquipmentManger.CreateInstance();
+        AchievementMgr.instance = new AchievementMgr();
+        TimedQuestMgr.instance = new TimedQuestMgr();
+        IntegrityTests.SetField(main, "m_entitiesInSimulation", new HashSet<EntityController>());
+        GameObject window = new GameObject("WorldEditor");
+        window.SetActive(false);
+        WorldEditorWinController editor = window.AddComponent<WorldEditorWinController>();
+        MethodInfo save = typeof(WorldEditorWinController).GetMethod("SaveFile", BindingFlags.NonPublic | BindingFlags.Instance);
+        string dir = Path.Combine(Application.persistentDataPath, "editor");
+        Directory.CreateDirectory(dir);
+        string map = Path.Combine(dir, "pve1_3.txt");
+        string start = Path.Combine(dir, "startingmap.txt");
+        File.Delete(map);
+        File.Delete(start);
+
+        save.Invoke(editor, new object[] { map });
+        Assert.False(File.Exists(map));
+        IntegrityTests.SetField(editor, "fileContent", "{\"player\":{},\"entities\":[]}");
+        save.Invoke(editor, new object[] { start });
+        Assert.False(File.Exists(start));
+        save.Invoke(editor, new object[] { map });
+
+        Dictionary<string, object> saved = JsonReader.Deserialize<Dictionary<string, object>>(File.ReadAllText(map));
+        Assert.True(saved.ContainsKey("player"));
+        Assert.True(saved.ContainsKey("Knapsack"));
+        Assert.Equal(32, ((string)saved["a"]).Length);
+        Assert.True(Util.CheckHashForFile(saved["player"].ToString(), (string)saved["c"], (int)saved["d"]));
+        Assert.False(Util.CheckHashForFile(saved["player"].ToString(), (string)saved["a"], (int)saved["b"]));
+        File.Delete(map);
+    }
+
+    // J43: terminal commands match their first word in any case, get the typed words, and unknown
+    // ones are echoed in red; "help noverbose" lists names only.
+    [Fact]
+    public void TerminalRunsCommandsByNameAndListsThem()
+    {
+        GameObject go = new GameObject("Terminal");
+        foreach (string label in new[] { "TerminalLabel", "GhostLabel", "HelpLabel" })
+        {
+            new GameObject(label).AddComponent<UILabel>().transform.parent = go.transform;
+        }
+        Terminal terminal = go.AddComponent<Terminal>();
+        terminal.Init();
+        List<string[]> calls = new List<string[]>();
+        terminal.AddCommand("Give", "give <stat> <amount>", "adds to a stat", (t, args) => calls.Add(args));
+
+        terminal.ExecuteCommand("GIVE gold 500");
+        Assert.Equal(new[] { "GIVE", "gold", "500" }, Assert.Single(calls));
+        terminal.ExecuteCommand("take gold");
+        Assert.Single(calls);
+        string text = go.transform.FindChild("TerminalLabel").GetComponent<UILabel>().text;
+        Assert.Contains("[FFFFFF]GIVE gold 500[-]", text);
+        Assert.Contains("[FF0000]take gold[-]", text);
+
+        terminal.ExecuteCommand("help noverbose");
+        text = go.transform.FindChild("TerminalLabel").GetComponent<UILabel>().text;
+        Assert.Contains("give", text);
+        Assert.DoesNotContain("adds to a stat", text);
+        terminal.ExecuteCommand("help");
+        Assert.Contains("adds to a stat", go.transform.FindChild("TerminalLabel").GetComponent<UILabel>().text);
+    }
+
+    // J43: time warp moves the game clock and is kept on the player model; god mode stops saving.
+    [Fact]
+    public void TimeWarpMovesTheGameClockAndGodModeStopsSaving()
+    {
+        Tag.StaticInit();
+        Main main = NewMain();
+        main.pm = new PlayerModel();
+        main.SetTimeOffset(0);
+        try
+        {
+            main.TimeWarp(3600);
+            main.TimeWarp(1800);
+            Assert.InRange(Main.getTime() - Main.getUnwarpedTime(), 5399.0, 5401.0);
+            Assert.Equal(5400.0, main.pm.GetTimeWarpTime());
+            GlobalVars.isShipBuild = true;
+            Assert.InRange(Main.getTime() - Main.getUnwarpedTime(), -1.0, 1.0);
+            GlobalVars.isShipBuild = false;
+            main.ResetTimeWarp();
+            Assert.Equal(0.0, main.pm.GetTimeWarpTime());
+
+            IntegrityTests.SetField(main, "m_isPlayerLoaded", true);
+            IntegrityTests.SetField(main, "m_currentPlayState", Main.GamePlayState.Home);
+            MethodInfo shouldPersist = typeof(Main).GetMethod("ShouldPersist", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.True((bool)shouldPersist.Invoke(main, new object[] { false }));
+            main.ToggleGodMode();
+            Assert.True(Main.godMode);
+            Assert.False((bool)shouldPersist.Invoke(main, new object[] { false }));
+            main.ToggleGodMode();
+            Assert.True((bool)shouldPersist.Invoke(main, new object[] { false }));
+        }
+        finally
+        {
+            main.SetTimeOffset(0);
+            Main.godMode = false;
+        }
+    }
+}
