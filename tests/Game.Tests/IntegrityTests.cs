@@ -86,7 +86,8 @@ public class IntegrityTests : GameTest
     public void RefusedBetaKeyLeavesThePlayerOutAndDropsTheKeyFile()
     {
         Main main = NewMain();
-        MainThreadQueue.Initialize();
+        // Before InitCore the main-thread queue runs callbacks at once, as NewMain leaves it.
+        typeof(MainThreadQueue).GetField("queue", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         string keyFile = Application.persistentDataPath + "/sncbeta.key";
         File.WriteAllText(keyFile, "some-key\n");
         using (StandInServer server = new StandInServer(request => "{\"status_code\":0,\"data\":{\"key\":1}}"))

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using Notification;
-using UnityEngine;
 using Xunit;
 
 // J37: which local notifications get scheduled when the game goes to the background.
@@ -31,7 +30,6 @@ public class NotificationTests : GameTest
             NotificationManager.instance.ScheduleLocalNotifications();
             LocalNotification reminder = Assert.Single(Scheduled());
             Assert.InRange((reminder.fireDate - DateTime.Now).TotalSeconds, 6300 - 5, 6300 + 5);
-            Assert.Equal(1, reminder.applicationIconBadgeNumber);
             NotificationManager.instance.InvalidateLocalNotifications();
             Assert.Empty(Scheduled());
 

@@ -87,6 +87,7 @@ public class SettingsTests : GameTest
         }
         finally
         {
+            typeof(GameReviewRatingMgr).GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             texts.Clear();
             NativeServices.WipeNativePrompts();
         }
