@@ -59,7 +59,11 @@ public class PackageConfig
     /// </summary>
     public string gameChannel = string.Empty;
 
-    public bool openSDK;
+    /// <summary>
+    /// Sign-in and payment go through the publisher SDK. Without it a cash purchase is granted
+    /// with no payment, so it stays on.
+    /// </summary>
+    public bool openSDK = true;
     public bool openFaceBook;
     public bool iphoneIAPSwitch;
     public bool showRobort;

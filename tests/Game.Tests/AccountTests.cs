@@ -22,8 +22,6 @@ public class AccountTests : BootTest
             : null))
         {
             Main main = StartedMain(host.Url);
-            PackageConfig.instance.openSDK = true;
-            SingletonMono<SDK>.Instance.accountServerUri = host.Url;
 
             Login(main);
             RunUntil(() => host.Paths.Exists(p => p.Contains("/v1/login/login")));
@@ -50,8 +48,6 @@ public class AccountTests : BootTest
         {
             Main main = StartedMain(host.Url);
             PreConfigStrings("invalid_E-mail_address", "please_check_email");
-            PackageConfig.instance.openSDK = true;
-            SingletonMono<SDK>.Instance.accountServerUri = host.Url;
             LoginByEmail window = new GameObject("LoginByEmail").AddComponent<LoginByEmail>();
             UILabel message = WinMgr.GetInstance().globalMessageWin.GetComponentInChildren<UILabel>();
 

@@ -11,7 +11,8 @@ using UnityEngine;
 using Xunit;
 
 // A game server, account server and resource host on this machine: it records each request (path and body)
-// and answers what the test's handler returns (a string or bytes; null is a 404).
+// and answers what the test's handler returns (a string or bytes; null is a 404, except on the account
+// server's /User/ paths, where it is a refused sign-in).
 public sealed class LocalServer : IDisposable
 {
     readonly HttpListener m_listener = new HttpListener();
@@ -70,6 +71,10 @@ public sealed class LocalServer : IDisposable
             catch (Exception)
             {
                 reply = null;
+            }
+            if (reply == null && path.StartsWith("/User/"))
+            {
+                reply = "{\"status\":0}";
             }
             lock (m_paths)
             {
@@ -211,7 +216,7 @@ public abstract class BootTest : GameTest, IDisposable
 
     // Main after Awake, with what StartInit and the scene would have given it (build version, data version,
     // messages, coroutine host, window manager with its loading windows and popups, debug object), the
-    // configuration of Data/config.xml, and the game server and resource host at the given URL.
+    // configuration of Data/config.xml, and the game server, resource host and account server at the given URL.
     protected static Main StartedMain(string url)
     {
         Main main = NewMain();
@@ -246,6 +251,7 @@ public abstract class BootTest : GameTest, IDisposable
         {
             Set(main, "m_server", NewServer(url));
             CALLALIOTransferUtility.assetServer = url + "/res";
+            SingletonMono<SDK>.Instance.accountServerUri = url;
         }
         return main;
     }

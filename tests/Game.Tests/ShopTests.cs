@@ -32,7 +32,6 @@ public class ShopTests : HomeTest
     public void AnUnpaidPurchaseGrantsNothing()
     {
         Home();
-        PackageConfig.instance.openSDK = true;
         main.m_purchaseMgr = new PurchaseMgr();
         main.m_purchaseMgr.Init(null, null);
         SetField(WinMgr.GetInstance(), "m_purchaseCrownWin", new GameObject("CrownPurchaseWin").AddComponent<CrownPurchaseWinController>());
