@@ -1,0 +1,245 @@
+// A town at the player's peaceful home for the town jobs (J08-J13): Main with the parts of InitCore and
+// CreateOtherGameSystems these jobs reach (input, citizens, tag query, world grid, troops, spells), a player,
+// the configuration's entities, and the least UI the helpers draw into (the progress bar prefab). Analytics
+// events are filtered out by the configuration's own analytics filters; the server's background statistics
+// go to a recording server. Entities are made the way the game makes them: GameObjectFactory.CreateEntityByConfig
+// from the configuration, then Main.AddToSimulation; time moves through Main's time offset.
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class RecordingServer : ServerNXMREST
+{
+    public int statistics;
+
+    public override void SendplayerResources(Dictionary<string, object> info, Action<Dictionary<string, object>> OnComplete)
+    {
+        statistics++;
+    }
+
+    public override void SendplayerItems(Dictionary<string, object> info, Action<Dictionary<string, object>> OnComplete)
+    {
+        statistics++;
+    }
+}
+
+public abstract class TownTest : GameTest, IDisposable
+{
+    const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+
+    static readonly string[] Events =
+    {
+        "om_alliance", "om_alliance_user", "om_building", "om_dialog", "om_econ_earn", "om_econ_spend", "om_error", "om_event",
+        "om_experiment", "om_funnel_ftue", "om_funnel_load", "om_funnel_payment", "om_league", "om_load", "om_notification_click",
+        "om_quest", "om_revenue", "om_server", "om_shield", "om_uid", "om_user", "om_user_network", "om_war", "om_war_user",
+    };
+
+    readonly List<FieldInfo> m_muted = new List<FieldInfo>();
+
+    protected Main main;
+    protected PlayerModel pm;
+    protected RecordingServer server;
+
+    protected static string Entity(string id, string tags, string box, string helpers)
+    {
+        string tagList = string.Empty;
+        foreach (string tag in tags.Split(' '))
+        {
+            tagList += "<tag value=\"" + tag + "\"/>";
+        }
+        string[] xy = box.Split('x');
+        return "<entity id=\"" + id + "\"><components><component type=\"Tag\"><tags>" + tagList + "</tags></component>" +
+            "<component type=\"IsoBody\" x=\"" + xy[0] + "\" y=\"" + xy[1] + "\" z=\"1\"/><component type=\"Display\"/>" +
+            "<component type=\"EntityController\">" + helpers + "</component></components></entity>";
+    }
+
+    // One upgrade level: <upgrade level=".." time="minutes" numCitizens=".."> with its cost and the deltas given.
+    protected static string Level(int level, float minutes, int citizens, string cost, string deltas = "")
+    {
+        string costXml = cost.Length == 0 ? string.Empty : "<persistentCostDeltas>" + Deltas(cost) + "</persistentCostDeltas>";
+        return "<upgrade level=\"" + level + "\" time=\"" + minutes.ToString(System.Globalization.CultureInfo.InvariantCulture) +
+            "\" numCitizens=\"" + citizens + "\">" + costXml + deltas + "</upgrade>";
+    }
+
+    // "GOLD 100 MAX_FOOD 50" -> <delta name="GOLD" amount="100"/><delta name="MAX_FOOD" amount="50"/>
+    protected static string Deltas(string pairs)
+    {
+        string xml = string.Empty;
+        string[] parts = pairs.Split(' ');
+        for (int i = 0; i + 1 < parts.Length; i += 2)
+        {
+            xml += "<delta name=\"" + parts[i] + "\" amount=\"" + parts[i + 1] + "\"/>";
+        }
+        return xml;
+    }
+
+    protected void Town(string entities, string sections = "")
+    {
+        ClearFactory();
+        main = NewMain();
+        string filters = string.Empty;
+        foreach (string e in Events)
+        {
+            filters += "<filter event=\"" + e + "\"/>";
+        }
+        LoadConfig("<entities>" + entities + "</entities><analytics>" + filters + "</analytics>" + sections);
+        new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
+        GlobalVars.localStatisticser = new LocalStatistics();
+        GlobalVars.localStatisticser.Init(null);
+        typeof(LocMgr).GetField("loaded", Any).SetValue(LocMgr.instance, true);
+
+        // InitCore's part
+        main.miscMessagesMgr = new MiscMessageMgr();
+        GameInputArbitrator input = new GameInputArbitrator();
+        Set(main, "m_inputArbitrator", input);
+        input.Init();
+        main.gameObject.AddComponent<RailsMgr>();
+        // CreateOtherGameSystems' part
+        ParticleEffectsMgr.instance = new ParticleEffectsMgr();
+        main.citizenManager = main.gameObject.AddComponent<CitizenManager>();
+        main.tagQuery = new TagQuery();
+        main.m_world = new World();
+        main.troopMgr = new TroopMgr();
+        SpellMgr.instance = new SpellMgr();
+        // SharedInitOtherGameSystems' part
+        main.m_world.Init(60, 60);
+        Util.SetWorld(main.m_world);
+        main.troopMgr.Init();
+        main.SetCurrentPlayState(Main.GamePlayState.Home);
+        main.pm = pm = new PlayerModel();
+        main.psm = new PlayerStatusModel();
+        server = new RecordingServer();
+        Set(main, "m_server", server);
+        GlobalVars.isWorldFinishedPopulating = true;
+
+        WinMgr winMgr = new GameObject("WinMgr").AddComponent<WinMgr>();
+        UIPrefabFactory prefabs = new GameObject("UIPrefabs").AddComponent<UIPrefabFactory>();
+        foreach (FieldInfo field in typeof(UIPrefabFactory).GetFields())
+        {
+            if (field.FieldType == typeof(GameObject))
+            {
+                field.SetValue(prefabs, field.Name.StartsWith("progressBar") ? ProgressBarPrefab() : IconPrefab(field.Name));
+            }
+        }
+        Set(winMgr, "m_uiPrefabs", prefabs);
+        ActionWinController actions = new GameObject("ActionWin").AddComponent<ActionWinController>();
+        actions.titleLabel = new GameObject("title").AddComponent<UILabel>();
+        actions.titleLabelBacking = new GameObject("backing");
+        Set(actions, "titleTween", actions.titleLabel.gameObject.AddComponent<TweenAlpha>());
+        Set(actions, "titleBackingTween", actions.titleLabelBacking.AddComponent<TweenAlpha>());
+        Set(actions, "hud", new GameObject("hud").AddComponent<TweenPosition>());
+        FieldInfo children = typeof(ActionWinController).GetField("m_currentChildren", Any);
+        children.SetValue(actions, Activator.CreateInstance(children.FieldType));
+        Set(actions, "m_instance", actions);
+        actions.gameObject.SetActive(false);
+        Mute(typeof(Main), "updateHud");
+    }
+
+    static GameObject ProgressBarPrefab()
+    {
+        GameObject bar = new GameObject("progressBar");
+        bar.AddComponent<ProgressBarController>();
+        bar.AddComponent<UIPanel>();
+        new GameObject("Foreground").AddComponent<UISprite>().transform.parent = bar.transform;
+        new GameObject("Label").AddComponent<UILabel>().transform.parent = bar.transform;
+        bar.SetActive(false);
+        return bar;
+    }
+
+    // A guitar pick or other marker: an object with an IconSprite child.
+    static GameObject IconPrefab(string name)
+    {
+        GameObject icon = new GameObject(name);
+        new GameObject("IconSprite").AddComponent<UISprite>().transform.parent = icon.transform;
+        icon.SetActive(false);
+        return icon;
+    }
+
+    // A saved entity as the game loads it from the objects blob (CreateEntityByConfig with its saved
+    // data), then added to the simulation as InitializeNewWorld does.
+    protected EntityController Place(TagEnum id, float x, float y, int level = 1)
+    {
+        Dictionary<string, object> body = new Dictionary<string, object>
+        {
+            { "positionX", x }, { "positionY", y }, { "positionZ", 0f },
+        };
+        Dictionary<string, object> upgrade = new Dictionary<string, object>
+        {
+            { "level", level.ToString() }, { "nextState", UpgradeHelper.STATE_IDLE }, { "m_startTime", "0" },
+        };
+        Dictionary<string, object> saved = new Dictionary<string, object>
+        {
+            { "components", new[]
+                {
+                    new Dictionary<string, object> { { "componentType", "IsoBody" }, { "data", body } },
+                    new Dictionary<string, object> { { "componentType", "EntityController" }, { "data", new Dictionary<string, object> { { "upgradeHelper", upgrade } } } },
+                }
+            },
+        };
+        EntityController ec = GameObjectFactory.CreateEntityByConfig(id, pm, saved);
+        ec.OnPreAddedToSimulation();
+        main.AddToSimulation(ec);
+        main.ProcessAddToSimulationQueueNow();
+        return ec;
+    }
+
+    // Moves the game clock on by the given seconds.
+    protected void Wait(double seconds)
+    {
+        main.SetTimeOffset((double)typeof(Main).GetField("timeOffset", Any).GetValue(null) + seconds);
+    }
+
+    // Silences a method through its hotfix hook, as a patch would (for UI that no scene holds here).
+    protected void Mute(Type type, string method)
+    {
+        FieldInfo field = type.GetField("__Hitfix0_" + method, Any);
+        MethodInfo invoke = field.FieldType.GetMethod("Invoke");
+        ParameterExpression[] parameters = Array.ConvertAll(invoke.GetParameters(), p => Expression.Parameter(p.ParameterType));
+        Expression body = invoke.ReturnType == typeof(void) ? (Expression)Expression.Empty() : Expression.Default(invoke.ReturnType);
+        field.SetValue(null, Expression.Lambda(field.FieldType, body, parameters).Compile());
+        m_muted.Add(field);
+    }
+
+    protected static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, Any).SetValue(target, value);
+    }
+
+    protected static T Get<T>(object target, string field)
+    {
+        return (T)target.GetType().GetField(field, Any).GetValue(target);
+    }
+
+    static void ClearFactory()
+    {
+        foreach (FieldInfo field in typeof(GameObjectFactory).GetFields(Any))
+        {
+            if (!field.IsLiteral && !field.IsInitOnly)
+            {
+                field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+            }
+        }
+        typeof(GameObjectFactory).TypeInitializer.Invoke(null, null);
+    }
+
+    void IDisposable.Dispose()
+    {
+        foreach (FieldInfo field in m_muted)
+        {
+            field.SetValue(null, null);
+        }
+        typeof(Main).GetField("timeOffset", Any).SetValue(null, 0.0);
+        typeof(LocMgr).GetField("m_instance", Any).SetValue(null, null);
+        typeof(ActionWinController).GetField("m_instance", Any).SetValue(null, null);
+        typeof(WinMgr).GetField("m_instance", Any).SetValue(null, null);
+        ParticleEffectsMgr.instance = null;
+        SpellMgr.instance = null;
+        Util.SetWorld(null);
+        GameInputArbitrator.currentlySelectedObject = null;
+        ClearFactory();
+        Dispose();
+    }
+}
