@@ -4205,6 +4205,7 @@ public class PlayerModel
             ProcessNonPersistentNationDelta(GetNation(), true);
 
             attribs.attribs[ATTRIB_NATION] = TagEnum.DEFAULT.ToString();
+            m_nation = TagEnum.DEFAULT;
 
             attribs.attribs.Remove(ATTRIB_DESIRED_NATION);
 

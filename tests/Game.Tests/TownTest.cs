@@ -11,19 +11,32 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class RecordingServer : ServerNXMREST
+// The game server's side of the wire: records each request the server layer sends and never answers.
+public class RecordingTransport : IServerTransport
 {
-    public int statistics;
+    public readonly List<string> urls = new List<string>();
 
-    public override void SendplayerResources(Dictionary<string, object> info, Action<Dictionary<string, object>> OnComplete)
-    {
-        statistics++;
-    }
-
-    public override void SendplayerItems(Dictionary<string, object> info, Action<Dictionary<string, object>> OnComplete)
-    {
-        statistics++;
-    }
+    public bool InitTransport(ServerInitValues initValues, Action<TimeoutRequestModel> OnTimeout) { return true; }
+    public void SendRequest(ServerTransportData data, ServerCallbacks callback, bool s3 = false, bool absolute = false) { urls.Add(data.URL); }
+    public void SendAbsoluteRequest(ServerTransportData data, ServerCallbacks callback) { urls.Add(data.URL); }
+    public void SendAnalyticsRequest(ServerTransportData data, ServerCallbacks callback) { urls.Add(data.URL); }
+    public void SetDataReceivedCallback(ServerCallbacks callback) { }
+    public void CloseTransport() { }
+    public int GetQueueSize() { return 0; }
+    public int GetLastResponseTimeMilliseconds() { return 0; }
+    public double GetMedianLatency() { return 0; }
+    public string GetErrorType() { return string.Empty; }
+    public string GetErrorLog() { return string.Empty; }
+    public void Update() { }
+    public void Reset() { }
+    public void ClearAuthCache() { }
+    public void SyncRequest(ServerTransportData data, ServerCallbacks callback) { urls.Add(data.URL); }
+    public void EnqueueRequest(ServerTransportData data, ServerCallbacks confirmationCallback) { urls.Add(data.URL); }
+    public void EnqueueRequestAbsolute(ServerTransportData data, ServerCallbacks confirmationCallback) { urls.Add(data.URL); }
+    public float GetSyncDelta() { return 0f; }
+    public float GetCPUTimeBehind() { return 0f; }
+    public float GetWallTimeBehind() { return 0f; }
+    public void SplunkLog(ServerTransportData data, ServerCallbacks callback) { }
 }
 
 public abstract class TownTest : GameTest, IDisposable
@@ -37,11 +50,18 @@ public abstract class TownTest : GameTest, IDisposable
         "om_quest", "om_revenue", "om_server", "om_shield", "om_uid", "om_user", "om_user_network", "om_war", "om_war_user",
     };
 
+    // The effects the town jobs play (the particle prefabs come with the configuration's names).
+    static readonly string[] Effects =
+    {
+        "ageUp", "animalTap", "buildingFinish", "buildingTap", "citizenTap", "crown_burst", "fireworks", "forest_clear",
+        "gold_mine", "moveComplete",
+    };
+
     readonly List<FieldInfo> m_muted = new List<FieldInfo>();
 
     protected Main main;
     protected PlayerModel pm;
-    protected RecordingServer server;
+    protected RecordingTransport server;
 
     protected static string Entity(string id, string tags, string box, string helpers)
     {
@@ -85,7 +105,12 @@ public abstract class TownTest : GameTest, IDisposable
         {
             filters += "<filter event=\"" + e + "\"/>";
         }
-        LoadConfig("<entities>" + entities + "</entities><analytics>" + filters + "</analytics>" + sections);
+        string effects = string.Empty;
+        foreach (string e in Effects)
+        {
+            effects += "<effect name=\"" + e + "\"><particle path=\"" + e + "\" sizeMax=\"100\"/></effect>";
+        }
+        LoadConfig("<entities>" + entities + "</entities><analytics>" + filters + "</analytics><particleEffects>" + effects + "</particleEffects>" + sections);
         new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
         GlobalVars.localStatisticser = new LocalStatistics();
         GlobalVars.localStatisticser.Init(null);
@@ -99,20 +124,41 @@ public abstract class TownTest : GameTest, IDisposable
         main.gameObject.AddComponent<RailsMgr>();
         // CreateOtherGameSystems' part
         ParticleEffectsMgr.instance = new ParticleEffectsMgr();
+        Dictionary<ParticleVariationConfig, GameObject> particles = Get<Dictionary<ParticleVariationConfig, GameObject>>(ParticleEffectsMgr.instance, "m_prefabs");
+        foreach (ParticleConfig effect in Main.gameConfig.particles.Values)
+        {
+            GameObject particle = new GameObject(effect.particleName.ToString());
+            particle.AddComponent<ParticleSystem>();
+            particle.SetActive(false);
+            particles[effect.variations[0]] = particle;
+        }
         main.citizenManager = main.gameObject.AddComponent<CitizenManager>();
         main.tagQuery = new TagQuery();
         main.m_world = new World();
         main.troopMgr = new TroopMgr();
         SpellMgr.instance = new SpellMgr();
+        AchievementMgr.instance = new AchievementMgr();
         // SharedInitOtherGameSystems' part
         main.m_world.Init(60, 60);
         Util.SetWorld(main.m_world);
         main.troopMgr.Init();
+        AchievementMgr.instance.Init(Main.gameConfig.achievements);
+        QuestMgr.instance.Init(Main.gameConfig.quests);
         main.SetCurrentPlayState(Main.GamePlayState.Home);
+        // InitPlayer's part
+        main.player = new Player();
+        main.player.id = new PlayerID();
+        main.player.id.id = 7;
         main.pm = pm = new PlayerModel();
         main.psm = new PlayerStatusModel();
-        server = new RecordingServer();
-        Set(main, "m_server", server);
+        main.player.SetPlayerStatusModel(main.psm);
+        // InitServer's part, over a transport that records what is sent
+        ServerNXMREST rest = new ServerNXMREST();
+        ServerDataTransferNXMREST transfer = new ServerDataTransferNXMREST();
+        server = new RecordingTransport();
+        transfer.InitDataTransfer(server, new ServerInitValues());
+        Set(rest, "m_dataTransfer", transfer);
+        Set(main, "m_server", rest);
         GlobalVars.isWorldFinishedPopulating = true;
 
         WinMgr winMgr = new GameObject("WinMgr").AddComponent<WinMgr>();
@@ -125,6 +171,24 @@ public abstract class TownTest : GameTest, IDisposable
             }
         }
         Set(winMgr, "m_uiPrefabs", prefabs);
+        // The message labels, as the UI asset manager caches its prefabs.
+        Dictionary<string, GameObject> windows = (Dictionary<string, GameObject>)typeof(UIAssetMgr).GetField("prefabs", Any).GetValue(null);
+        foreach (string label in new[] { "AgeUpLabel", "GlobalMessageLabel" })
+        {
+            GameObject window = new GameObject(label);
+            window.AddComponent<UILabel>();
+            window.SetActive(false);
+            windows[label] = window;
+        }
+        HudWinController hud = new GameObject("HudWin").AddComponent<HudWinController>();
+        Widgets(hud);
+        Set(winMgr, "m_hudWin", hud);
+        GameObject marketObject = new GameObject("MarketWin");
+        marketObject.SetActive(false);
+        MarketWinController market = marketObject.AddComponent<MarketWinController>();
+        Widgets(market);
+        Set(market, "m_isInitialized", true);
+        Set(winMgr, "m_marketWin", market);
         ActionWinController actions = new GameObject("ActionWin").AddComponent<ActionWinController>();
         actions.titleLabel = new GameObject("title").AddComponent<UILabel>();
         actions.titleLabelBacking = new GameObject("backing");
@@ -147,6 +211,27 @@ public abstract class TownTest : GameTest, IDisposable
         new GameObject("Label").AddComponent<UILabel>().transform.parent = bar.transform;
         bar.SetActive(false);
         return bar;
+    }
+
+    // The screen's plain widgets (objects, labels, sprites, tweens), as its prefab would hold them.
+    static void Widgets(MonoBehaviour screen)
+    {
+        foreach (FieldInfo field in screen.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+        {
+            Type type = field.FieldType;
+            if (field.GetValue(screen) as UnityEngine.Object != null)
+            {
+                continue;
+            }
+            if (type == typeof(GameObject))
+            {
+                field.SetValue(screen, new GameObject(field.Name));
+            }
+            else if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && (type.Name.StartsWith("UI") || type.Name.StartsWith("Tween")))
+            {
+                field.SetValue(screen, new GameObject(field.Name).AddComponent(type));
+            }
+        }
     }
 
     // A guitar pick or other marker: an object with an IconSprite child.
@@ -227,6 +312,7 @@ public abstract class TownTest : GameTest, IDisposable
 
     void IDisposable.Dispose()
     {
+        Dispose();
         foreach (FieldInfo field in m_muted)
         {
             field.SetValue(null, null);
@@ -237,9 +323,13 @@ public abstract class TownTest : GameTest, IDisposable
         typeof(WinMgr).GetField("m_instance", Any).SetValue(null, null);
         ParticleEffectsMgr.instance = null;
         SpellMgr.instance = null;
+        AchievementMgr.instance = null;
+        QuestMgr.instance = null;
         Util.SetWorld(null);
         GameInputArbitrator.currentlySelectedObject = null;
         ClearFactory();
-        Dispose();
+        ((Dictionary<string, GameObject>)typeof(UIAssetMgr).GetField("prefabs", Any).GetValue(null)).Clear();
+        typeof(GlobalMessage).GetField("m_isPlaying", Any).SetValue(null, false);
+        ((Queue<KeyValuePair<string, Action>>)typeof(GlobalMessage).GetField("m_messages", Any).GetValue(null)).Clear();
     }
 }

@@ -42,4 +42,81 @@ public class UpgradeTests : TownTest
         Assert.False(library.IsUpgrading());
         Assert.False(library.CanUpgrade());
     }
+
+    // Cancelling refunds the whole cost inside the free-cancel buffer and half after it; a building
+    // still under construction is taken off the map.
+    [Fact]
+    public void CancelRefundsAllInsideTheFreeBufferHalfAfterAndRemovesAnUnbuiltBuilding()
+    {
+        Library();
+        pm.SimAdd(TagEnum.GOLD, 400);
+        EntityController library = Place(TagEnum.library, 1, 1, 1);
+
+        library.StartUpgrade();
+        library.CancelUpgrade();
+        Assert.Equal(400, pm.GetTotalStat(TagEnum.GOLD));
+        Assert.False(library.IsUpgrading());
+
+        library.StartUpgrade();
+        Wait(30);
+        library.CancelUpgrade();
+        Assert.Equal(250, pm.GetTotalStat(TagEnum.GOLD));
+        Assert.Equal(1, library.GetLevel());
+
+        EntityController site = Place(TagEnum.library, 6, 6, 0);
+        site.StartUpgrade();
+        Assert.Equal(150, pm.GetTotalStat(TagEnum.GOLD));
+        site.CancelUpgrade();
+        Assert.Equal(250, pm.GetTotalStat(TagEnum.GOLD));
+        Assert.DoesNotContain(site, main.tagQuery.Get(TagEnum.building));
+    }
+
+    void TownHall(int level)
+    {
+        Town(Entity("town_hall", "building path_blocker town_hall", "4x4", "<upgradeHelper>" + Level(0, 0, 0, "") +
+                Level(1, 0, 0, "") + Level(2, 1, 0, "GEMS 10") + Level(3, 1, 0, "GEMS 10") + Level(4, 1, 0, "GEMS 10") + "</upgradeHelper>"),
+            "<nations><nation id=\"ROME\"/></nations>");
+        pm.AddNonPersistent(TagEnum.LEVEL_TOWN_HALL, 4);
+        pm.attribs.attribs["AGE"] = pm.attribs.attribs["STARTED_AGE"] = level.ToString();
+        pm.SimAdd(TagEnum.GEMS, 100);
+    }
+
+    // From age 2 on the town hall's timer only makes it age-ready; the player then ages up.
+    [Fact]
+    public void TownHallBecomesAgeReadyThenAgesUp()
+    {
+        TownHall(3);
+        EntityController hall = Place(TagEnum.town_hall, 0, 0, 3);
+
+        hall.StartUpgrade();
+        Wait(70);
+        hall.SimTick();
+        hall.SimTick();
+        Assert.Equal(3, hall.GetLevel());
+        Assert.True(hall.CanHarvest());
+
+        hall.CompleteResearch(false);
+        hall.SimTick();
+        Assert.Equal(4, hall.GetLevel());
+        Assert.Equal(4, pm.GetAge());
+        Assert.False(hall.CanHarvest());
+        Assert.Contains(server.urls, url => url.StartsWith("clientTool/upgradeAge?uid=7&age=4"));
+    }
+
+    // The nation is picked while the town hall goes up to age 3 (the bronze emissary); cancelling
+    // that upgrade undoes the pick, cancelling a later one keeps the player's nation.
+    [Theory]
+    [InlineData(2, TagEnum.DEFAULT)]
+    [InlineData(3, TagEnum.ROME)]
+    public void CancellingTheUpgradeIntoAgeThreeUndoesTheNationPick(int age, TagEnum nationAfter)
+    {
+        TownHall(age);
+        EntityController hall = Place(TagEnum.town_hall, 0, 0, age);
+        hall.StartUpgrade();
+        pm.SetNation(TagEnum.ROME);
+
+        hall.CancelUpgrade();
+
+        Assert.Equal(nationAfter, pm.GetNation());
+    }
 }
