@@ -397,9 +397,9 @@ public class ExpansionHelper : IHelper
 
 	public TagEnum GetRampingCostType()
 	{
-		// Uses purchased plus one as the index without a bounds check, unlike the amount and time
-		// lookups.
-		int num = ec.pm.GetTotalStat(TagEnum.EXPANSIONS_PURCHASED) + 1;
+		// Uses the purchased count as the index, the tier the amount is read from, without a bounds
+		// check, unlike the amount and time lookups.
+		int num = ec.pm.GetTotalStat(TagEnum.EXPANSIONS_PURCHASED);
 		return ExpansionsConfig.GetRampingCost(num).resource;
 	}
 

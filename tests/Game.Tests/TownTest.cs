@@ -66,7 +66,7 @@ public abstract class TownTest : GameTest, IDisposable
     protected static string Entity(string id, string tags, string box, string helpers)
     {
         string tagList = string.Empty;
-        foreach (string tag in tags.Split(' '))
+        foreach (string tag in (id + " " + tags).Split(' '))
         {
             tagList += "<tag value=\"" + tag + "\"/>";
         }

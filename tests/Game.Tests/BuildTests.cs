@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// J09: build or place a new building.
+public class BuildTests : TownTest
+{
+    const string Storage = "<upgradeHelper><upgrade level=\"0\"/><upgrade level=\"1\"><nonPersistentItemDeltas><delta name=\"MAX_GOLD\" amount=\"1000\"/></nonPersistentItemDeltas></upgrade></upgradeHelper>" +
+        "<resourceContainerHelper><list><stat type=\"GOLD\"/></list></resourceContainerHelper>";
+
+    void Market()
+    {
+        Town(Entity("gold_storage", "building path_blocker storage gold_store", "2x2", Storage) +
+            Entity("library", "building path_blocker moveable", "3x3", "<upgradeHelper>" + Level(0, 0, 0, "") +
+                Level(1, 1, 0, "GOLD 100") + Level(2, 2, 0, "GOLD 300") + "</upgradeHelper>"));
+        pm.AddNonPersistent(TagEnum.LEVEL_LIBRARY, 2);
+        Place(TagEnum.gold_storage, -10, -10);
+        pm.SimAdd(TagEnum.GOLD, 400);
+    }
+
+    [Fact]
+    public void PurchasePlacesTheBuildingPaysAndStartsConstruction()
+    {
+        Market();
+        ItemPurchaser purchaser = new ItemPurchaser();
+
+        ConfirmationOverlay overlay = purchaser.StartPurchase(TagEnum.library, true);
+        Assert.NotNull(overlay);
+        Assert.Null(purchaser.CompletePurchase());
+        main.ProcessAddToSimulationQueueNow();
+
+        EntityController library = Assert.Single(main.tagQuery.GetByEntityId(TagEnum.library));
+        Assert.Equal(300, pm.GetTotalStat(TagEnum.GOLD));
+        Assert.Equal(0, library.GetLevel());
+        Assert.True(library.IsUpgrading());
+        Assert.False(Util.BuildingPlacementAllowed(GameObjectFactory.CreateEntityByConfig(TagEnum.library, pm)));
+    }
+
+    const string Expansions = "<expansions citizenCost=\"0\"><ageLimits><limit age=\"1\" amount=\"5\"/></ageLimits><rampingCosts>" +
+        "<cost number=\"1\" costType=\"GOLD\" costAmount=\"100\" time=\"1\"/><cost number=\"2\" costType=\"FOOD\" costAmount=\"50\" time=\"2\"/>" +
+        "</rampingCosts><spawnGroups><tier name=\"0\"><group><resource name=\"XP\" amount=\"7\"/></group></tier></spawnGroups></expansions>";
+
+    // Land expansion: the first clear costs the first ramping tier (its amount and its resource),
+    // takes its time, then the plot leaves the map and the tier's rewards are given.
+    [Fact]
+    public void ClearingAnExpansionPaysTheTierTakesItsTimeAndGivesTheLand()
+    {
+        Town(Entity("gold_storage", "building path_blocker storage gold_store", "2x2", Storage) +
+            Entity("expansion_quadrant", "expansion", "4x4", "<expansionHelper/>"), Expansions);
+        Place(TagEnum.gold_storage, -10, -10);
+        pm.SimAdd(TagEnum.GOLD, 400);
+        EntityController plot = Place(TagEnum.expansion_quadrant, 10, 10);
+        Assert.True(plot.CanClear());
+
+        plot.StartClear();
+        plot.SimTick();
+        Assert.Equal(300, pm.GetTotalStat(TagEnum.GOLD));
+        Wait(70);
+        plot.SimTick();
+        plot.SimTick();
+        Assert.True(plot.CanHarvest());
+
+        plot.DoHarvest();
+        Assert.Equal(1, pm.GetTotalStat(TagEnum.EXPANSIONS_PURCHASED));
+        Assert.Equal(7, pm.GetTotalStat(TagEnum.XP));
+        Assert.Empty(main.tagQuery.Get(TagEnum.expansion));
+    }
+}
