@@ -110,7 +110,13 @@ public abstract class TownTest : GameTest, IDisposable
         {
             effects += "<effect name=\"" + e + "\"><particle path=\"" + e + "\" sizeMax=\"100\"/></effect>";
         }
-        LoadConfig("<entities>" + entities + "</entities><analytics>" + filters + "</analytics><particleEffects>" + effects + "</particleEffects>" + sections);
+        // The camera's zoom from the configuration: 384 world units over the 768-pixel-high screen.
+        string camera = "<var attrib=\"CAMERA_SOFT_CLOSE_ZOOM\" value=\"384\"/><var attrib=\"CAMERA_DEFAULT_ZOOM\" value=\"384\"/><var attrib=\"CAMERA_HARD_CLOSE_ZOOM\" value=\"100\"/><var attrib=\"CAMERA_HARD_FAR_ZOOM\" value=\"1000\"/>";
+        sections = sections.Contains("<globalVars>") ? sections.Replace("<globalVars>", "<globalVars>" + camera) : sections + "<globalVars>" + camera + "</globalVars>";
+        // The move arrows a selected building shows.
+        string images = "<images><image id=\"multidropArrowUp\" type=\"static_image\" collection=\"ui\" collectionId=\"arrow_up\"/>" +
+            "<image id=\"multidropArrowDown\" type=\"static_image\" collection=\"ui\" collectionId=\"arrow_down\"/></images>";
+        LoadConfig("<entities>" + entities + "</entities><analytics>" + filters + "</analytics><particleEffects>" + effects + "</particleEffects>" + images + sections);
         new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
         GlobalVars.localStatisticser = new LocalStatistics();
         GlobalVars.localStatisticser.Init(null);
@@ -122,6 +128,14 @@ public abstract class TownTest : GameTest, IDisposable
         Set(main, "m_inputArbitrator", input);
         input.Init();
         main.gameObject.AddComponent<RailsMgr>();
+        // The scene's no-troop-zone overlay
+        main.noTroopsZoneManager = new GameObject("NoTroopZoneRender");
+        main.noTroopsZoneManager.SetActive(false);
+        GameObject zoneMesh = new GameObject("zones");
+        zoneMesh.AddComponent<MeshFilter>();
+        zoneMesh.AddComponent<MeshRenderer>();
+        main.noTroopsZoneManager.AddComponent<NoTroopsZoneManager>().displayObject = zoneMesh;
+        main.noTroopsZoneManager.SetActive(true);
         // CreateOtherGameSystems' part
         ParticleEffectsMgr.instance = new ParticleEffectsMgr();
         Dictionary<ParticleVariationConfig, GameObject> particles = Get<Dictionary<ParticleVariationConfig, GameObject>>(ParticleEffectsMgr.instance, "m_prefabs");
@@ -167,7 +181,8 @@ public abstract class TownTest : GameTest, IDisposable
         {
             if (field.FieldType == typeof(GameObject))
             {
-                field.SetValue(prefabs, field.Name.StartsWith("progressBar") ? ProgressBarPrefab() : IconPrefab(field.Name));
+                field.SetValue(prefabs, field.Name.StartsWith("progressBar") ? ProgressBarPrefab() :
+                    field.Name == "selectedInfoWin" ? ScreenPrefab<SelectedInfoWinController>(field.Name) : IconPrefab(field.Name));
             }
         }
         Set(winMgr, "m_uiPrefabs", prefabs);
@@ -232,6 +247,14 @@ public abstract class TownTest : GameTest, IDisposable
                 field.SetValue(screen, new GameObject(field.Name).AddComponent(type));
             }
         }
+    }
+
+    static GameObject ScreenPrefab<T>(string name) where T : MonoBehaviour
+    {
+        GameObject screen = new GameObject(name);
+        screen.SetActive(false);
+        Widgets(screen.AddComponent<T>());
+        return screen;
     }
 
     // A guitar pick or other marker: an object with an IconSprite child.
