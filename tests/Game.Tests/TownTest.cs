@@ -54,7 +54,7 @@ public abstract class TownTest : GameTest, IDisposable
     static readonly string[] Effects =
     {
         "ageUp", "animalTap", "buildingFinish", "buildingTap", "citizenTap", "crown_burst", "fireworks", "forest_clear",
-        "gold_mine", "moveComplete",
+        "gold_mine", "moveComplete", "fruit_particle", "food_damage", "gold_damage", "oil_damage",
     };
 
     readonly List<FieldInfo> m_muted = new List<FieldInfo>();

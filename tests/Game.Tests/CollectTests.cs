@@ -1,0 +1,60 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// J11: collect resources and clear the map.
+public class CollectTests : TownTest
+{
+    static string Granary(int capacity)
+    {
+        return Entity("granary", "building path_blocker storage food_store", "2x2",
+            "<upgradeHelper>" + Level(0, 0, 0, "") + Level(1, 0, 0, "", "<nonPersistentItemDeltas>" + Deltas("MAX_FOOD " + capacity) + "</nonPersistentItemDeltas>") + "</upgradeHelper>" +
+            "<resourceContainerHelper><list><stat type=\"FOOD\"/></list></resourceContainerHelper>");
+    }
+
+    // A farm making 3600 food an hour (one a second) and holding up to 300.
+    const string Farm = "<buildingHelper><maxHealth value=\"100\"/></buildingHelper><harvestHelper resource=\"FOOD\" maxResource=\"MAX_FOOD\" resourceRate=\"FOOD_RATE\"/>" +
+        "<upgradeHelper><upgrade level=\"0\"/><upgrade level=\"1\"><nonPersistentItemDeltas><delta name=\"MAX_FOOD\" amount=\"300\"/><delta name=\"MAX_FOOD_RATE\" amount=\"3600\"/></nonPersistentItemDeltas></upgrade></upgradeHelper>";
+
+    void Farmland(int granary)
+    {
+        Town(Granary(granary) + Entity("food_mine", "building path_blocker selectable", "2x2", Farm),
+            "<globalVars><var attrib=\"harvest_icon_storage_threshold\" value=\"0.25\"/><var attrib=\"harvest_icon_time_threshold\" value=\"10\"/></globalVars>");
+        Place(TagEnum.granary, -10, -10);
+    }
+
+    // Tapping a farm with enough food ready collects it into storage instead of selecting it.
+    [Fact]
+    public void TappingARipeFarmCollectsItsFoodIntoStorage()
+    {
+        Farmland(500);
+        EntityController farm = Place(TagEnum.food_mine, 0.5f, 0.5f);
+        Wait(50);
+        Assert.False(farm.ShouldHarvestOnTap());
+        Wait(50);
+        Assert.InRange(farm.GetFoodAvailableInGenerator(), 100, 102);
+        Assert.True(farm.ShouldHarvestOnTap());
+
+        main.GameInput.OnHomeObjectTap(farm);
+
+        Assert.InRange(pm.GetTotalStat(TagEnum.FOOD), 100, 102);
+        Assert.Equal(0, farm.GetFoodAvailableInGenerator());
+        Assert.Null(main.GameInput.SelectedObject);
+    }
+
+    // What storage cannot hold stays on the farm; the farm stops at its own capacity.
+    [Fact]
+    public void HarvestKeepsWhatStorageCannotHoldAndStopsAtCapacity()
+    {
+        Farmland(60);
+        EntityController farm = Place(TagEnum.food_mine, 0.5f, 0.5f);
+        Wait(1000);
+        Assert.Equal(300, farm.GetFoodAvailableInGenerator());
+
+        farm.DoHarvest();
+
+        Assert.Equal(60, pm.GetTotalStat(TagEnum.FOOD));
+        Assert.Equal(240, farm.GetFoodAvailableInGenerator());
+        Assert.False(farm.CanHarvest());
+    }
+}
