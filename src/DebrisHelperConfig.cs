@@ -39,6 +39,10 @@ public class DebrisHelperConfig {
         fuzzedCostAmount = FuzzedInt.Create(ref amountCoefficients, Util.XmlInt(config, "costAmount", 0));
         fuzzedXPReward = FuzzedInt.Create(ref amountCoefficients, Util.XmlInt(config, "xpReward", 0));
         fuzzedCitizens = FuzzedInt.Create(ref amountCoefficients, Util.XmlInt(config, "numCitizens", 0));
+        crownRewardWeights = new List<FuzzedInt>();
+        foreach (BXmlNode weight in config.FindChild("crownRewardWeights").FindChildren("weight")) {
+            crownRewardWeights.Add(FuzzedInt.Create(ref amountCoefficients, Util.XmlInt(weight, "value", 0)));
+        }
     }
 
     public double clearTime {

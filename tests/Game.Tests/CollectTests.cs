@@ -57,4 +57,33 @@ public class CollectTests : TownTest
         Assert.Equal(240, farm.GetFoodAvailableInGenerator());
         Assert.False(farm.CanHarvest());
     }
+
+    const string Storage = "<upgradeHelper><upgrade level=\"0\"/><upgrade level=\"1\"><nonPersistentItemDeltas><delta name=\"MAX_GOLD\" amount=\"1000\"/></nonPersistentItemDeltas></upgrade></upgradeHelper>" +
+        "<resourceContainerHelper><list><stat type=\"GOLD\"/></list></resourceContainerHelper>";
+
+    // Clearing debris from its action icon: pays the cost, takes the clear time, then gives its XP
+    // and crown reward and leaves the map.
+    [Fact]
+    public void ClearingDebrisPaysWaitsAndRewards()
+    {
+        Town(Entity("gold_storage", "building path_blocker storage gold_store", "2x2", Storage) +
+            Entity("debris_2x2", "debris path_blocker selectable", "2x2", "<debrisHelper costType=\"GOLD\" costAmount=\"50\" clearTime=\"30\" xpReward=\"5\">" +
+                "<crownRewardWeights><weight value=\"2\"/></crownRewardWeights></debrisHelper>"));
+        Place(TagEnum.gold_storage, -10, -10);
+        pm.SimAdd(TagEnum.GOLD, 400);
+        EntityController debris = Place(TagEnum.debris_2x2, 4.5f, 4.5f);
+
+        debris.GetActionIconDataList().Find(a => a.id == "action_clear").action();
+        debris.SimTick();
+        Assert.Equal(350, pm.GetTotalStat(TagEnum.GOLD));
+        Wait(20);
+        debris.SimTick();
+        Assert.Contains(debris, main.tagQuery.Get(TagEnum.debris));
+        Wait(15);
+        debris.SimTick();
+
+        Assert.Equal(5, pm.GetTotalStat(TagEnum.XP));
+        Assert.Equal(2, pm.GetTotalStat(TagEnum.GEMS));
+        Assert.Empty(main.tagQuery.Get(TagEnum.debris));
+    }
 }

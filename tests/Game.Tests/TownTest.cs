@@ -54,7 +54,8 @@ public abstract class TownTest : GameTest, IDisposable
     static readonly string[] Effects =
     {
         "ageUp", "animalTap", "buildingFinish", "buildingTap", "citizenTap", "crown_burst", "fireworks", "forest_clear",
-        "gold_mine", "moveComplete", "fruit_particle", "food_damage", "gold_damage", "oil_damage",
+        "gold_mine", "moveComplete", "fruit_particle", "food_damage", "gold_damage", "oil_damage", "on_large_rock_clear", "on_small_rock_clear",
+        "on_large_tree_clear", "on_small_tree_clear",
     };
 
     readonly List<FieldInfo> m_muted = new List<FieldInfo>();
