@@ -95,6 +95,7 @@ public static partial class Util
         Main.GetInstance().AddToSimulation(troopEc);
         if (addToTroopCamp)
         {
+            barracks.AddTroop(troop);
             if (methodToFormation == TroopCampHelper.MethodToFormation.SNAP)
             {
                 barracks.AddTroopToCamp(troopEc, false);

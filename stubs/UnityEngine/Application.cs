@@ -86,7 +86,8 @@ namespace UnityEngine
         public static bool isPlaying { get { return true; } }
         public static string productName { get { return "Game"; } }
         public static string unityVersion { get { return "5.6.0f1"; } }
-        public static string loadedLevelName { get { return ""; } }
+        // The game ships one scene, "Battle" (BattleMgr refuses to load anywhere else).
+        public static string loadedLevelName { get { return "Battle"; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static bool runInBackground { get; set; }

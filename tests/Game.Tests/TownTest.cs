@@ -124,11 +124,11 @@ public abstract class TownTest : GameTest, IDisposable
         typeof(LocMgr).GetField("loaded", Any).SetValue(LocMgr.instance, true);
 
         // InitCore's part
+        new GameObject("LtDebugObject").AddComponent<LtDebugObject>();
         main.miscMessagesMgr = new MiscMessageMgr();
         GameInputArbitrator input = new GameInputArbitrator();
         Set(main, "m_inputArbitrator", input);
         input.Init();
-        main.gameObject.AddComponent<RailsMgr>();
         // The scene's no-troop-zone overlay
         main.noTroopsZoneManager = new GameObject("NoTroopZoneRender");
         main.noTroopsZoneManager.SetActive(false);
@@ -137,8 +137,8 @@ public abstract class TownTest : GameTest, IDisposable
         zoneMesh.AddComponent<MeshRenderer>();
         main.noTroopsZoneManager.AddComponent<NoTroopsZoneManager>().displayObject = zoneMesh;
         main.noTroopsZoneManager.SetActive(true);
-        // CreateOtherGameSystems' part
-        ParticleEffectsMgr.instance = new ParticleEffectsMgr();
+        main.gameObject.AddComponent<RailsMgr>();
+        typeof(Main).GetMethod("CreateOtherGameSystems", Any).Invoke(main, null);
         Dictionary<ParticleVariationConfig, GameObject> particles = Get<Dictionary<ParticleVariationConfig, GameObject>>(ParticleEffectsMgr.instance, "m_prefabs");
         foreach (ParticleConfig effect in Main.gameConfig.particles.Values)
         {
@@ -147,19 +147,6 @@ public abstract class TownTest : GameTest, IDisposable
             particle.SetActive(false);
             particles[effect.variations[0]] = particle;
         }
-        main.citizenManager = main.gameObject.AddComponent<CitizenManager>();
-        main.tagQuery = new TagQuery();
-        main.m_world = new World();
-        main.troopMgr = new TroopMgr();
-        SpellMgr.instance = new SpellMgr();
-        AchievementMgr.instance = new AchievementMgr();
-        // SharedInitOtherGameSystems' part
-        main.m_world.Init(60, 60);
-        Util.SetWorld(main.m_world);
-        main.troopMgr.Init();
-        AchievementMgr.instance.Init(Main.gameConfig.achievements);
-        QuestMgr.instance.Init(Main.gameConfig.quests);
-        main.SetCurrentPlayState(Main.GamePlayState.Home);
         // InitPlayer's part
         main.player = new Player();
         main.player.id = new PlayerID();
@@ -167,6 +154,16 @@ public abstract class TownTest : GameTest, IDisposable
         main.pm = pm = new PlayerModel();
         main.psm = new PlayerStatusModel();
         main.player.SetPlayerStatusModel(main.psm);
+        // SharedInitOtherGameSystems' part
+        main.battleMgr.Init();
+        SpellMgr.instance.Init(pm);
+        main.m_world.Init(60, 60);
+        Util.SetWorld(main.m_world);
+        main.troopMgr.Init();
+        AchievementMgr.instance.Init(Main.gameConfig.achievements);
+        QuestMgr.instance.Init(Main.gameConfig.quests);
+        main.battleMgr.Reset();
+        main.SetCurrentPlayState(Main.GamePlayState.Home);
         // InitServer's part, over a transport that records what is sent
         ServerNXMREST rest = new ServerNXMREST();
         ServerDataTransferNXMREST transfer = new ServerDataTransferNXMREST();
@@ -346,8 +343,10 @@ public abstract class TownTest : GameTest, IDisposable
         typeof(ActionWinController).GetField("m_instance", Any).SetValue(null, null);
         typeof(WinMgr).GetField("m_instance", Any).SetValue(null, null);
         ParticleEffectsMgr.instance = null;
+        LtDebugObject.Instance = null;
         SpellMgr.instance = null;
         AchievementMgr.instance = null;
+        TimedQuestMgr.instance = null;
         QuestMgr.instance = null;
         Util.SetWorld(null);
         GameInputArbitrator.currentlySelectedObject = null;

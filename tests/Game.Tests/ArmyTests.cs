@@ -1,0 +1,50 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// J12: train the army.
+public class ArmyTests : TownTest
+{
+    // A barracks that trains soldiers into its own camp (room for 20), soldiers costing 2 population
+    // and 30 seconds each; the army's cap is the player's TROOPS.
+    const string Troops = "<troops><troop name=\"soldier\" maxLevel=\"1\"><config level=\"1\" popValue=\"2\" buildTime=\"30\" buildCostType=\"FOOD\" buildCostAmount=\"10\" maxHealth=\"10\"/></troop></troops>" +
+        "<unitsprites><unitsprite entityid=\"soldier\"><bundle_configs><bundle_config level=\"1\" bundle=\"soldier\"/></bundle_configs></unitsprite></unitsprites>";
+
+    static readonly string Barracks = Entity("barracks", "building path_blocker troop_camp troop_factory", "3x3",
+        "<buildingHelper><maxHealth value=\"100\"/></buildingHelper><troopFactoryHelper capStat=\"TROOPS\"><troopTypes><stat type=\"soldier\"/></troopTypes></troopFactoryHelper>" +
+        "<troopContainerHelper/><troopCampHelper/><upgradeHelper><upgrade level=\"0\"/><upgrade level=\"1\"><nonPersistentItemDeltas>" +
+        "<delta name=\"MAX_CONTAINED_TROOPS\" amount=\"20\"/></nonPersistentItemDeltas></upgrade></upgradeHelper>");
+
+    static readonly string Soldier = Entity("soldier", "troop player_troop barracks_troop", "1x1", "<troopHelper/>").Replace("z=\"1\"/>", "z=\"1\" speed=\"1\"/>");
+
+    EntityController Army(int cap)
+    {
+        Town(Barracks + Soldier, Troops);
+        pm.AddNonPersistent(TagEnum.TROOPS, cap);
+        return Place(TagEnum.barracks, 0, 0);
+    }
+
+    [Fact]
+    public void QueuedTroopsTrainOneAfterAnotherIntoTheArmy()
+    {
+        EntityController barracks = Army(10);
+        barracks.EnqueueTroopProduction(TagEnum.soldier);
+        barracks.EnqueueTroopProduction(TagEnum.soldier);
+        barracks.SimTick();
+        Wait(20);
+        barracks.SimTick();
+        Assert.Equal(0, barracks.GetTroopCount());
+
+        Wait(15);
+        barracks.SimTick();
+        main.ProcessAddToSimulationQueueNow();
+        Assert.Equal(1, barracks.GetTroopCount());
+        Assert.Equal(2, main.troopMgr.GetTotalTroopPopulation(TagEnum.TROOPS));
+        Assert.Single(main.tagQuery.Get(TagEnum.player_troop));
+
+        Wait(30);
+        barracks.SimTick();
+        Assert.Equal(2, barracks.GetTroopCount());
+        Assert.Equal(0, barracks.GetTroopFactoryHelper().GetEnqueuedTroopPopulation());
+    }
+}
