@@ -47,4 +47,29 @@ public class ArmyTests : TownTest
         Assert.Equal(2, barracks.GetTroopCount());
         Assert.Equal(0, barracks.GetTroopFactoryHelper().GetEnqueuedTroopPopulation());
     }
+
+    // Training stops at the army's cap; what does not fit stays queued, and finishing it early with
+    // gems is refused while there is no room.
+    [Fact]
+    public void TrainingStopsAtTheArmyCap()
+    {
+        EntityController barracks = Army(4);
+        pm.SimAdd(TagEnum.GEMS, 1000);
+        for (int i = 0; i < 3; i++)
+        {
+            barracks.EnqueueTroopProduction(TagEnum.soldier);
+        }
+        barracks.SimTick();
+        Wait(200);
+        for (int i = 0; i < 4; i++)
+        {
+            barracks.SimTick();
+            main.ProcessAddToSimulationQueueNow();
+        }
+
+        Assert.Equal(2, barracks.GetTroopCount());
+        Assert.True(main.troopMgr.IsAtTroopCapacity(TagEnum.TROOPS));
+        Assert.Equal(2, barracks.GetTroopFactoryHelper().GetEnqueuedTroopPopulation());
+        Assert.False(barracks.GetTroopFactoryHelper().CanBuyThrough());
+    }
 }
