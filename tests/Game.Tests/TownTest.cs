@@ -174,6 +174,7 @@ public abstract class TownTest : GameTest, IDisposable
         GlobalVars.isWorldFinishedPopulating = true;
 
         WinMgr winMgr = new GameObject("WinMgr").AddComponent<WinMgr>();
+        MarketWinController market;
         UIPrefabFactory prefabs = new GameObject("UIPrefabs").AddComponent<UIPrefabFactory>();
         foreach (FieldInfo field in typeof(UIPrefabFactory).GetFields())
         {
@@ -196,12 +197,10 @@ public abstract class TownTest : GameTest, IDisposable
         HudWinController hud = new GameObject("HudWin").AddComponent<HudWinController>();
         Widgets(hud);
         Set(winMgr, "m_hudWin", hud);
-        GameObject marketObject = new GameObject("MarketWin");
-        marketObject.SetActive(false);
-        MarketWinController market = marketObject.AddComponent<MarketWinController>();
-        Widgets(market);
-        Set(market, "m_isInitialized", true);
+        // The windows these jobs look at, closed.
+        Set(market = ScreenPrefab<MarketWinController>("MarketWin").GetComponent<MarketWinController>(), "m_isInitialized", true);
         Set(winMgr, "m_marketWin", market);
+        Set(winMgr, "m_libraryWin", ScreenPrefab<LibraryTreeWinController>("LibraryTreeWin").GetComponent<LibraryTreeWinController>());
         ActionWinController actions = new GameObject("ActionWin").AddComponent<ActionWinController>();
         actions.titleLabel = new GameObject("title").AddComponent<UILabel>();
         actions.titleLabelBacking = new GameObject("backing");
@@ -220,6 +219,7 @@ public abstract class TownTest : GameTest, IDisposable
         GameObject bar = new GameObject("progressBar");
         bar.AddComponent<ProgressBarController>();
         bar.AddComponent<UIPanel>();
+        bar.AddComponent<UISlider>();
         new GameObject("Foreground").AddComponent<UISprite>().transform.parent = bar.transform;
         new GameObject("Label").AddComponent<UILabel>().transform.parent = bar.transform;
         bar.SetActive(false);

@@ -1,0 +1,67 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// J13: research in the library.
+public class ResearchTests : TownTest
+{
+    const string Storage = "<upgradeHelper><upgrade level=\"0\"/><upgrade level=\"1\"><nonPersistentItemDeltas><delta name=\"MAX_GOLD\" amount=\"1000\"/></nonPersistentItemDeltas></upgrade></upgradeHelper>" +
+        "<resourceContainerHelper><list><stat type=\"GOLD\"/></list></resourceContainerHelper>";
+
+    static string Tech(string id, int minutes, int gold, string requirements, string deltas)
+    {
+        return "<tech id=\"" + id + "\" time=\"" + minutes + "\"><requirements>" + requirements + "</requirements>" +
+            "<persistentCostDeltas><delta name=\"GOLD\" amount=\"" + gold + "\"/></persistentCostDeltas>" +
+            "<nonPersistentPlayerDeltas>" + deltas + "</nonPersistentPlayerDeltas></tech>";
+    }
+
+    EntityController Library()
+    {
+        Town(Entity("gold_storage", "building path_blocker storage gold_store", "2x2", Storage) +
+            Entity("library", "building path_blocker", "3x3", "<libraryHelper/><upgradeHelper>" + Level(0, 0, 0, "") + Level(1, 0, 0, "") + "</upgradeHelper>"),
+            "<techs>" + Tech("farming", 1, 100, "<requirement type=\"LEVEL\" value=\"1\"/>", Deltas("HARVEST_FOOD_BONUS 10")) +
+            Tech("irrigation", 1, 100, "<requirement type=\"LEVEL\" value=\"1\"/><requirement type=\"TECH\" value=\"farming\"/>", Deltas("HARVEST_FOOD_BONUS 5")) +
+            Tech("masonry", 1, 100, "<requirement type=\"LEVEL\" value=\"2\"/>", string.Empty) + "</techs>");
+        Place(TagEnum.gold_storage, -10, -10);
+        pm.SimAdd(TagEnum.GOLD, 400);
+        return Place(TagEnum.library, 0, 0);
+    }
+
+    [Fact]
+    public void ResearchPaysTakesItsTimeAndAppliesTheTech()
+    {
+        EntityController library = Library();
+        TechConfig farming = TechConfig.Get("farming");
+        Assert.True(library.CanStartLibraryResearch(farming));
+
+        library.StartLibraryResearch(farming);
+        library.SimTick();
+        Assert.Equal(300, pm.GetTotalStat(TagEnum.GOLD));
+        Assert.True(library.IsResearching());
+        Wait(40);
+        library.SimTick();
+        Assert.False(library.CanHarvest());
+        Wait(25);
+        library.SimTick();
+        library.SimTick();
+        Assert.True(library.CanHarvest());
+
+        library.CompleteResearch(true);
+
+        Assert.True(library.HasResearchedTech(farming));
+        Assert.Equal(10, pm.GetTotalStat(TagEnum.HARVEST_FOOD_BONUS));
+        Assert.False(library.IsResearching());
+    }
+
+    // A tech needs the library's level and the techs it builds on.
+    [Fact]
+    public void ResearchNeedsTheLibraryLevelAndThePriorTech()
+    {
+        EntityController library = Library();
+
+        Assert.False(library.CanStartLibraryResearch(TechConfig.Get("masonry")));
+        Assert.False(library.CanStartLibraryResearch(TechConfig.Get("irrigation")));
+        library.InstantResearch(TechConfig.Get("farming"));
+        Assert.True(library.CanStartLibraryResearch(TechConfig.Get("irrigation")));
+    }
+}
