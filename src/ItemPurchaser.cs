@@ -254,7 +254,7 @@ public class ItemPurchaser
 				entity.SetLevel(stashLevel);
 			}
 		}
-		else if (m_itemToPurchase != null && !m_itemToPurchase.IsDragging())
+		else if (m_itemToPurchase == null || !m_itemToPurchase.IsDragging())
 		{
 			entity.isobody.MarkPositionSafeForPersistence();
 			entity.OnCompletePurchase(false, previouslyPurchased.Count);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -65,5 +66,39 @@ public class BuildTests : TownTest
         Assert.Equal(1, pm.GetTotalStat(TagEnum.EXPANSIONS_PURCHASED));
         Assert.Equal(7, pm.GetTotalStat(TagEnum.XP));
         Assert.Empty(main.tagQuery.Get(TagEnum.expansion));
+    }
+
+    // Walls go down in a row: after one piece is placed, the next pieces are offered on the free
+    // sides of the last one (not where a building stands), and tapping one places it there.
+    [Fact]
+    public void WallPiecesAreOfferedOnTheFreeSidesOfTheLastOne()
+    {
+        Town(Entity("gold_storage", "building path_blocker storage gold_store", "2x2", Storage) +
+            Entity("library", "building path_blocker", "3x3", "<upgradeHelper>" + Level(0, 0, 0, "") + Level(1, 0, 0, "") + "</upgradeHelper>") +
+            Entity("wall", "path_blocker selectable", "1x1", "<buildingHelper><maxHealth value=\"10\"/></buildingHelper><multidropHelper/><upgradeHelper>" + Level(0, 0, 0, "") + Level(1, 0, 0, "GOLD 10") + "</upgradeHelper>"));
+        Place(TagEnum.gold_storage, -10, -10);
+        pm.SimAdd(TagEnum.GOLD, 400);
+        pm.AddNonPersistent(TagEnum.LEVEL_WALL, 1);
+        ItemPurchaser purchaser = new ItemPurchaser();
+        HashSet<Vector3> claimed;
+
+        purchaser.StartPurchase(TagEnum.wall, true, true);
+        Assert.Null(purchaser.CompletePurchase(out claimed));
+        main.ProcessAddToSimulationQueueNow();
+        EntityController first = Assert.Single(main.tagQuery.GetByEntityId(TagEnum.wall));
+        Vector3 at = first.isobody.position;
+        Place(TagEnum.library, at.x + 2f, at.y);
+
+        ConfirmationOverlay next = purchaser.StartPurchase(TagEnum.wall, false, true, claimed);
+        next.SetConfirmationAction(() => purchaser.CompletePurchase(out claimed));
+        next.SetCancelAction(purchaser.CancelPurchase);
+        List<EntityController> offered = Get<ICollection<EntityController>>(purchaser, "m_multidropHelpers").Where(h => !h.display.IsHidden()).ToList();
+        Assert.Equal(new[] { new Vector3(-1, 0, 0), new Vector3(0, -1, 0), new Vector3(0, 1, 0) }, offered.Select(h => h.isobody.position));
+
+        main.GameInput.OnHomeObjectTap(offered[0]);
+        main.ProcessAddToSimulationQueueNow();
+        Assert.Equal(2, main.tagQuery.GetByEntityId(TagEnum.wall).Count);
+        Assert.Equal(new Vector3(at.x - 1, at.y, 0), offered[0].isobody.position);
+        Assert.Equal(380, pm.GetTotalStat(TagEnum.GOLD));
     }
 }
