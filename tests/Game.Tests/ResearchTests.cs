@@ -64,4 +64,36 @@ public class ResearchTests : TownTest
         library.InstantResearch(TechConfig.Get("farming"));
         Assert.True(library.CanStartLibraryResearch(TechConfig.Get("irrigation")));
     }
+
+    // The armory researches the next level of a troop: it pays that level's research cost, takes
+    // its research time, then the player's troops are one level up.
+    [Fact]
+    public void ArmoryResearchRaisesTheTroopLevel()
+    {
+        Town(Entity("gold_storage", "building path_blocker storage gold_store", "2x2", Storage) +
+            Entity("armory", "building path_blocker", "3x3", "<armoryHelper><troopTypes><stat type=\"soldier\"/></troopTypes></armoryHelper><upgradeHelper>" +
+                Level(0, 0, 0, "") + Level(1, 0, 0, "") + "</upgradeHelper>") + Entity("soldier", "troop", "1x1", string.Empty),
+            "<troops><troop name=\"soldier\" maxLevel=\"2\"><config level=\"1\" popValue=\"1\"/>" +
+            "<config level=\"2\" popValue=\"1\" researchCostType=\"GOLD\" researchCostAmount=\"150\" researchTime=\"60\"/></troop></troops>");
+        Place(TagEnum.gold_storage, -10, -10);
+        pm.SimAdd(TagEnum.GOLD, 400);
+        EntityController armory = Place(TagEnum.armory, 0, 0);
+        Assert.Equal(1, pm.GetTroopLevel(TagEnum.soldier));
+
+        armory.StartResearch(TagEnum.soldier);
+        armory.SimTick();
+        Assert.Equal(250, pm.GetTotalStat(TagEnum.GOLD));
+        Wait(40);
+        armory.SimTick();
+        Assert.False(armory.CanHarvest());
+        Wait(25);
+        armory.SimTick();
+        armory.SimTick();
+        Assert.True(armory.CanHarvest());
+
+        armory.CompleteResearch(true);
+
+        Assert.Equal(2, pm.GetTroopLevel(TagEnum.soldier));
+        Assert.False(armory.IsResearching());
+    }
 }

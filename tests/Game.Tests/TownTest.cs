@@ -201,6 +201,7 @@ public abstract class TownTest : GameTest, IDisposable
         Set(market = ScreenPrefab<MarketWinController>("MarketWin").GetComponent<MarketWinController>(), "m_isInitialized", true);
         Set(winMgr, "m_marketWin", market);
         Set(winMgr, "m_libraryWin", ScreenPrefab<LibraryTreeWinController>("LibraryTreeWin").GetComponent<LibraryTreeWinController>());
+        Set(winMgr, "m_researchWin", ScreenPrefab<ResearchWinController>("ResearchWin").GetComponent<ResearchWinController>());
         ActionWinController actions = new GameObject("ActionWin").AddComponent<ActionWinController>();
         actions.titleLabel = new GameObject("title").AddComponent<UILabel>();
         actions.titleLabelBacking = new GameObject("backing");
