@@ -86,4 +86,29 @@ public class CollectTests : TownTest
         Assert.Equal(2, pm.GetTotalStat(TagEnum.GEMS));
         Assert.Empty(main.tagQuery.Get(TagEnum.debris));
     }
+
+    // The vault keeps a deposit until its withdrawal time has passed, then
+    // gives it back with the interest tech's share.
+    [Fact]
+    public void VaultReturnsTheDepositWithInterestAfterItsWait()
+    {
+        Town(Entity("gold_storage", "building path_blocker storage gold_store", "2x2", Storage) +
+            Entity("vault", "building path_blocker", "2x2", "<vaultHelper/><upgradeHelper><upgrade level=\"0\"/><upgrade level=\"1\"><nonPersistentItemDeltas>" +
+                Deltas("vault_capacity 150 vault_withdrawal_time 60") + "</nonPersistentItemDeltas></upgrade></upgradeHelper>"));
+        Place(TagEnum.gold_storage, -10, -10);
+        pm.SimAdd(TagEnum.GOLD, 400);
+        pm.AddNonPersistent(TagEnum.TECH_VAULT_INTEREST, 10);
+        EntityController vault = Place(TagEnum.vault, 0.5f, 0.5f);
+
+        vault.Deposit(TagEnum.GOLD, 100);
+        Assert.Equal(300, pm.GetTotalStat(TagEnum.GOLD));
+        Wait(30);
+        Assert.False(vault.CanHarvest());
+        Wait(40);
+        Assert.True(vault.CanHarvest());
+
+        vault.Withdraw();
+        Assert.Equal(410, pm.GetTotalStat(TagEnum.GOLD));
+        Assert.False(vault.CanHarvest());
+    }
 }
