@@ -7,17 +7,13 @@ using Xunit;
 // J09: build or place a new building.
 public class BuildTests : TownTest
 {
-    const string Storage = "<upgradeHelper><upgrade level=\"0\"/><upgrade level=\"1\"><nonPersistentItemDeltas><delta name=\"MAX_GOLD\" amount=\"1000\"/></nonPersistentItemDeltas></upgrade></upgradeHelper>" +
-        "<resourceContainerHelper><list><stat type=\"GOLD\"/></list></resourceContainerHelper>";
-
     void Market()
     {
-        Town(Entity("gold_storage", "building path_blocker storage gold_store", "2x2", Storage) +
+        Town(GoldStorage +
             Entity("library", "building path_blocker moveable", "3x3", "<upgradeHelper>" + Level(0, 0, 0, "") +
                 Level(1, 1, 0, "GOLD 100") + Level(2, 2, 0, "GOLD 300") + "</upgradeHelper>"));
         pm.AddNonPersistent(TagEnum.LEVEL_LIBRARY, 2);
-        Place(TagEnum.gold_storage, -10, -10);
-        pm.SimAdd(TagEnum.GOLD, 400);
+        Gold(400);
     }
 
     [Fact]
@@ -47,10 +43,9 @@ public class BuildTests : TownTest
     [Fact]
     public void ClearingAnExpansionPaysTheTierTakesItsTimeAndGivesTheLand()
     {
-        Town(Entity("gold_storage", "building path_blocker storage gold_store", "2x2", Storage) +
+        Town(GoldStorage +
             Entity("expansion_quadrant", "expansion", "4x4", "<expansionHelper/>"), Expansions);
-        Place(TagEnum.gold_storage, -10, -10);
-        pm.SimAdd(TagEnum.GOLD, 400);
+        Gold(400);
         EntityController plot = Place(TagEnum.expansion_quadrant, 10, 10);
         Assert.True(plot.CanClear());
 
@@ -73,11 +68,10 @@ public class BuildTests : TownTest
     [Fact]
     public void WallPiecesAreOfferedOnTheFreeSidesOfTheLastOne()
     {
-        Town(Entity("gold_storage", "building path_blocker storage gold_store", "2x2", Storage) +
+        Town(GoldStorage +
             Entity("library", "building path_blocker", "3x3", "<upgradeHelper>" + Level(0, 0, 0, "") + Level(1, 0, 0, "") + "</upgradeHelper>") +
             Entity("wall", "path_blocker selectable", "1x1", "<buildingHelper><maxHealth value=\"10\"/></buildingHelper><multidropHelper/><upgradeHelper>" + Level(0, 0, 0, "") + Level(1, 0, 0, "GOLD 10") + "</upgradeHelper>"));
-        Place(TagEnum.gold_storage, -10, -10);
-        pm.SimAdd(TagEnum.GOLD, 400);
+        Gold(400);
         pm.AddNonPersistent(TagEnum.LEVEL_WALL, 1);
         ItemPurchaser purchaser = new ItemPurchaser();
         HashSet<Vector3> claimed;

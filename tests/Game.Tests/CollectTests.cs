@@ -58,19 +58,15 @@ public class CollectTests : TownTest
         Assert.False(farm.CanHarvest());
     }
 
-    const string Storage = "<upgradeHelper><upgrade level=\"0\"/><upgrade level=\"1\"><nonPersistentItemDeltas><delta name=\"MAX_GOLD\" amount=\"1000\"/></nonPersistentItemDeltas></upgrade></upgradeHelper>" +
-        "<resourceContainerHelper><list><stat type=\"GOLD\"/></list></resourceContainerHelper>";
-
     // Clearing debris from its action icon: pays the cost, takes the clear time, then gives its XP
     // and crown reward and leaves the map.
     [Fact]
     public void ClearingDebrisPaysWaitsAndRewards()
     {
-        Town(Entity("gold_storage", "building path_blocker storage gold_store", "2x2", Storage) +
+        Town(GoldStorage +
             Entity("debris_2x2", "debris path_blocker selectable", "2x2", "<debrisHelper costType=\"GOLD\" costAmount=\"50\" clearTime=\"30\" xpReward=\"5\">" +
                 "<crownRewardWeights><weight value=\"2\"/></crownRewardWeights></debrisHelper>"));
-        Place(TagEnum.gold_storage, -10, -10);
-        pm.SimAdd(TagEnum.GOLD, 400);
+        Gold(400);
         EntityController debris = Place(TagEnum.debris_2x2, 4.5f, 4.5f);
 
         debris.GetActionIconDataList().Find(a => a.id == "action_clear").action();
@@ -92,11 +88,10 @@ public class CollectTests : TownTest
     [Fact]
     public void VaultReturnsTheDepositWithInterestAfterItsWait()
     {
-        Town(Entity("gold_storage", "building path_blocker storage gold_store", "2x2", Storage) +
+        Town(GoldStorage +
             Entity("vault", "building path_blocker", "2x2", "<vaultHelper/><upgradeHelper><upgrade level=\"0\"/><upgrade level=\"1\"><nonPersistentItemDeltas>" +
                 Deltas("vault_capacity 150 vault_withdrawal_time 60") + "</nonPersistentItemDeltas></upgrade></upgradeHelper>"));
-        Place(TagEnum.gold_storage, -10, -10);
-        pm.SimAdd(TagEnum.GOLD, 400);
+        Gold(400);
         pm.AddNonPersistent(TagEnum.TECH_VAULT_INTEREST, 10);
         EntityController vault = Place(TagEnum.vault, 0.5f, 0.5f);
 

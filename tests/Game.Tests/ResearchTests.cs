@@ -5,9 +5,6 @@ using Xunit;
 // J13: research in the library.
 public class ResearchTests : TownTest
 {
-    const string Storage = "<upgradeHelper><upgrade level=\"0\"/><upgrade level=\"1\"><nonPersistentItemDeltas><delta name=\"MAX_GOLD\" amount=\"1000\"/></nonPersistentItemDeltas></upgrade></upgradeHelper>" +
-        "<resourceContainerHelper><list><stat type=\"GOLD\"/></list></resourceContainerHelper>";
-
     static string Tech(string id, int minutes, int gold, string requirements, string deltas)
     {
         return "<tech id=\"" + id + "\" time=\"" + minutes + "\"><requirements>" + requirements + "</requirements>" +
@@ -17,13 +14,12 @@ public class ResearchTests : TownTest
 
     EntityController Library()
     {
-        Town(Entity("gold_storage", "building path_blocker storage gold_store", "2x2", Storage) +
+        Town(GoldStorage +
             Entity("library", "building path_blocker", "3x3", "<libraryHelper/><upgradeHelper>" + Level(0, 0, 0, "") + Level(1, 0, 0, "") + "</upgradeHelper>"),
             "<techs>" + Tech("farming", 1, 100, "<requirement type=\"LEVEL\" value=\"1\"/>", Deltas("HARVEST_FOOD_BONUS 10")) +
             Tech("irrigation", 1, 100, "<requirement type=\"LEVEL\" value=\"1\"/><requirement type=\"TECH\" value=\"farming\"/>", Deltas("HARVEST_FOOD_BONUS 5")) +
             Tech("masonry", 1, 100, "<requirement type=\"LEVEL\" value=\"2\"/>", string.Empty) + "</techs>");
-        Place(TagEnum.gold_storage, -10, -10);
-        pm.SimAdd(TagEnum.GOLD, 400);
+        Gold(400);
         return Place(TagEnum.library, 0, 0);
     }
 
@@ -70,13 +66,12 @@ public class ResearchTests : TownTest
     [Fact]
     public void ArmoryResearchRaisesTheTroopLevel()
     {
-        Town(Entity("gold_storage", "building path_blocker storage gold_store", "2x2", Storage) +
+        Town(GoldStorage +
             Entity("armory", "building path_blocker", "3x3", "<armoryHelper><troopTypes><stat type=\"soldier\"/></troopTypes></armoryHelper><upgradeHelper>" +
                 Level(0, 0, 0, "") + Level(1, 0, 0, "") + "</upgradeHelper>") + Entity("soldier", "troop", "1x1", string.Empty),
             "<troops><troop name=\"soldier\" maxLevel=\"2\"><config level=\"1\" popValue=\"1\"/>" +
             "<config level=\"2\" popValue=\"1\" researchCostType=\"GOLD\" researchCostAmount=\"150\" researchTime=\"60\"/></troop></troops>");
-        Place(TagEnum.gold_storage, -10, -10);
-        pm.SimAdd(TagEnum.GOLD, 400);
+        Gold(400);
         EntityController armory = Place(TagEnum.armory, 0, 0);
         Assert.Equal(1, pm.GetTroopLevel(TagEnum.soldier));
 

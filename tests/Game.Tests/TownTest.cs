@@ -64,6 +64,18 @@ public abstract class TownTest : GameTest, IDisposable
     protected PlayerModel pm;
     protected RecordingTransport server;
 
+    // A gold storage holding up to 1000 gold: at home the player's gold lives in such storages.
+    protected static readonly string GoldStorage = Entity("gold_storage", "building path_blocker storage gold_store", "2x2",
+        "<upgradeHelper><upgrade level=\"0\"/><upgrade level=\"1\"><nonPersistentItemDeltas><delta name=\"MAX_GOLD\" amount=\"1000\"/></nonPersistentItemDeltas></upgrade></upgradeHelper>" +
+        "<resourceContainerHelper><list><stat type=\"GOLD\"/></list></resourceContainerHelper>");
+
+    // Places the gold storage out of the way and fills it with the gold given.
+    protected void Gold(int amount)
+    {
+        Place(TagEnum.gold_storage, -10, -10);
+        pm.SimAdd(TagEnum.GOLD, amount);
+    }
+
     protected static string Entity(string id, string tags, string box, string helpers)
     {
         string tagList = string.Empty;
@@ -334,6 +346,10 @@ public abstract class TownTest : GameTest, IDisposable
 
     void IDisposable.Dispose()
     {
+        if (main != null && main.GameInput != null)
+        {
+            main.GameInput.DisableInput();
+        }
         Dispose();
         foreach (FieldInfo field in m_muted)
         {

@@ -5,24 +5,20 @@ using Xunit;
 // J10: upgrade a building, age up.
 public class UpgradeTests : TownTest
 {
-    const string Storage = "<upgradeHelper><upgrade level=\"0\"/><upgrade level=\"1\"><nonPersistentItemDeltas><delta name=\"MAX_GOLD\" amount=\"1000\"/></nonPersistentItemDeltas></upgrade></upgradeHelper>" +
-        "<resourceContainerHelper><list><stat type=\"GOLD\"/></list></resourceContainerHelper>";
-
     void Library()
     {
-        Town(Entity("gold_storage", "building path_blocker storage gold_store", "2x2", Storage) +
+        Town(GoldStorage +
             Entity("library", "building path_blocker", "2x2", "<upgradeHelper>" + Level(0, 0, 0, "") +
                 Level(1, 1, 0, "GOLD 100") + Level(2, 2, 0, "GOLD 300") + Level(3, 4, 0, "GOLD 500") + "</upgradeHelper>"),
             "<globalVars><var attrib=\"FREE_CANCEL_BUFFER\" value=\"10\"/></globalVars>");
         pm.AddNonPersistent(TagEnum.LEVEL_LIBRARY, 3);
-        Place(TagEnum.gold_storage, -10, -10);
+        Gold(400);
     }
 
     [Fact]
     public void UpgradeSpendsTheCostFromStorageTakesItsTimeAndLevelsUp()
     {
         Library();
-        pm.SimAdd(TagEnum.GOLD, 400);
         EntityController library = Place(TagEnum.library, 1, 1, 1);
         Assert.Equal(400, pm.GetTotalStat(TagEnum.GOLD));
         Assert.True(library.CanUpgrade());
@@ -49,7 +45,6 @@ public class UpgradeTests : TownTest
     public void CancelRefundsAllInsideTheFreeBufferHalfAfterAndRemovesAnUnbuiltBuilding()
     {
         Library();
-        pm.SimAdd(TagEnum.GOLD, 400);
         EntityController library = Place(TagEnum.library, 1, 1, 1);
 
         library.StartUpgrade();
