@@ -1,9 +1,13 @@
-// A town at the player's peaceful home for the town jobs (J08-J13): Main with the parts of InitCore and
-// CreateOtherGameSystems these jobs reach (input, citizens, tag query, world grid, troops, spells), a player,
-// the configuration's entities, and the least UI the helpers draw into (the progress bar prefab). Analytics
-// events are filtered out by the configuration's own analytics filters; the server's background statistics
-// go to a recording server. Entities are made the way the game makes them: GameObjectFactory.CreateEntityByConfig
-// from the configuration, then Main.AddToSimulation; time moves through Main's time offset.
+// A town at the player's peaceful home for the town jobs (J08-J13), set up as the start path does: InitCore's
+// part (input, RailsMgr, messages), Main.CreateOtherGameSystems itself, InitPlayer's part (player, model,
+// status), SharedInitOtherGameSystems' part (world grid, troops, spells, quests), and the server layer
+// (ServerNXMREST over a transport that records each request). The configuration carries the test's entities
+// plus analytics filters (the game's own filter silences analytics), particle effects and camera zoom.
+// Scene objects and prefabs no scene holds here are built plainly: WinMgr with the UI prefab factory
+// (progress bars, guitar picks, selected-info window), the HUD and closed market/library/research windows
+// (their public widgets filled), the action window, the no-troop-zone overlay, LtDebugObject. Main.updateHud
+// is silenced through its hotfix hook. Entities come from GameObjectFactory.CreateEntityByConfig with saved
+// data, as PreparePlayerWorld loads them; time moves through Main's time offset (Wait).
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
