@@ -4,7 +4,7 @@ using JsonFx.Json;
 using UnityEngine;
 using Xunit;
 
-public class BagTests : TownTest
+public class BagTests : HomeTownTest
 {
     // A material and a gift pack that gives 5 crowns and 2 of the material.
     const string Config =

@@ -18,7 +18,6 @@ public class BattleTests : GameTest, IDisposable
     {
         SpellMgr.instance = null;
         ParticleEffectsMgr.instance = null;
-        EngineLoop.LoadedLevel = string.Empty;
         GameObjectFactory.FlushEntityPool();
         Dispose();
     }
@@ -59,7 +58,6 @@ public class BattleTests : GameTest, IDisposable
     {
         main.m_world.Init(40, 40);
         Util.SetWorld(main.m_world);
-        EngineLoop.LoadedLevel = "Battle";
         main.battleMgr = new BattleMgr();
         main.battleMgr.Init();
         main.battleMgr.Reset();

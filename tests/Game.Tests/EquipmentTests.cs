@@ -4,7 +4,7 @@ using JsonFx.Json;
 using UnityEngine;
 using Xunit;
 
-public class EquipmentTests : TownTest
+public class EquipmentTests : HomeTownTest
 {
     // A bronze sword of two levels, forged in 60 s for 10 crowns and 2 goods or at once for 7
     // crowns, once its technology is researched; its second level needs a further technology.

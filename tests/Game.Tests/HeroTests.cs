@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using JsonFx.Json;
 using Xunit;
 
-public class HeroTests : TownTest
+public class HeroTests : HomeTownTest
 {
     // A hero of three levels (100 and 300 xp) with a free passive spell and a paid active one.
     const string Config =

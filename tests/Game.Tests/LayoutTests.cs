@@ -8,7 +8,7 @@ using Xunit;
 
 // A town at home for the tests of jobs J14-J19: Main with a fresh player model, tag query, 60x60
 // world grid and rails, built from the configuration sections given.
-public abstract class TownTest : GameTest, IDisposable
+public abstract class HomeTownTest : GameTest, IDisposable
 {
     static readonly Type[] s_singletons =
     {
@@ -25,7 +25,7 @@ public abstract class TownTest : GameTest, IDisposable
 
     protected Main main;
 
-    protected TownTest()
+    protected HomeTownTest()
     {
         ResetTown();
     }
@@ -191,7 +191,7 @@ public abstract class TownTest : GameTest, IDisposable
     }
 }
 
-public class LayoutTests : TownTest
+public class LayoutTests : HomeTownTest
 {
     // J14: switching the active base layout puts each building on its spot of that layout; one
     // that would overlap a building already placed there, or has no spot, is refused.

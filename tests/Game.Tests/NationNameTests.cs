@@ -5,7 +5,7 @@ using Solnoren;
 using UnityEngine;
 using Xunit;
 
-public class NationNameTests : TownTest
+public class NationNameTests : HomeTownTest
 {
     static XmlDocument Names(string entries)
     {

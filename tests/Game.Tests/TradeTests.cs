@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-public class TradeTests : TownTest
+public class TradeTests : HomeTownTest
 {
     const string Goods =
         "<collectibles><collectible id=\"collectible_type1\" collectType=\"type_collectible\"/>" +

@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// J09: build or place a new building.
+public class BuildTests : TownTest
+{
+    void Market()
+    {
+        Town(GoldStorage +
+            Entity("library", "building path_blocker moveable", "3x3", "<upgradeHelper>" + Level(0, 0, 0, "") +
+                Level(1, 1, 0, "GOLD 100") + Level(2, 2, 0, "GOLD 300") + "</upgradeHelper>"));
+        pm.AddNonPersistent(TagEnum.LEVEL_LIBRARY, 2);
+        Gold(400);
+    }
+
+    [Fact]
+    public void PurchasePlacesTheBuildingPaysAndStartsConstruction()
+    {
+        Market();
+        ItemPurchaser purchaser = new ItemPurchaser();
+
+        ConfirmationOverlay overlay = purchaser.StartPurchase(TagEnum.library, true);
+        Assert.NotNull(overlay);
+        Assert.Null(purchaser.CompletePurchase());
+        main.ProcessAddToSimulationQueueNow();
+
+        EntityController library = Assert.Single(main.tagQuery.GetByEntityId(TagEnum.library));
+        Assert.Equal(300, pm.GetTotalStat(TagEnum.GOLD));
+        Assert.Equal(0, library.GetLevel());
+        Assert.True(library.IsUpgrading());
+        Assert.False(Util.BuildingPlacementAllowed(GameObjectFactory.CreateEntityByConfig(TagEnum.library, pm)));
+    }
+
+    const string Expansions = "<expansions citizenCost=\"0\"><ageLimits><limit age=\"1\" amount=\"5\"/></ageLimits><rampingCosts>" +
+        "<cost number=\"1\" costType=\"GOLD\" costAmount=\"100\" time=\"1\"/><cost number=\"2\" costType=\"FOOD\" costAmount=\"50\" time=\"2\"/>" +
+        "</rampingCosts><spawnGroups><tier name=\"0\"><group><resource name=\"XP\" amount=\"7\"/></group></tier></spawnGroups></expansions>";
+
+    // Land expansion: the first clear costs the first ramping tier (its amount and its resource),
+    // takes its time, then the plot leaves the map and the tier's rewards are given.
+    [Fact]
+    public void ClearingAnExpansionPaysTheTierTakesItsTimeAndGivesTheLand()
+    {
+        Town(GoldStorage +
+            Entity("expansion_quadrant", "expansion", "4x4", "<expansionHelper/>"), Expansions);
+        Gold(400);
+        EntityController plot = Place(TagEnum.expansion_quadrant, 10, 10);
+        Assert.True(plot.CanClear());
+
+        plot.StartClear();
+        plot.SimTick();
+        Assert.Equal(300, pm.GetTotalStat(TagEnum.GOLD));
+        Wait(70);
+        plot.SimTick();
+        plot.SimTick();
+        Assert.True(plot.CanHarvest());
+
+        plot.DoHarvest();
+        Assert.Equal(1, pm.GetTotalStat(TagEnum.EXPANSIONS_PURCHASED));
+        Assert.Equal(7, pm.GetTotalStat(TagEnum.XP));
+        Assert.Empty(main.tagQuery.Get(TagEnum.expansion));
+    }
+
+    // Walls go down in a row: after one piece is placed, the next pieces are offered on the free
+    // sides of the last one (not where a building stands), and tapping one places it there.
+    [Fact]
+    public void WallPiecesAreOfferedOnTheFreeSidesOfTheLastOne()
+    {
+        Town(GoldStorage +
+            Entity("library", "building path_blocker", "3x3", "<upgradeHelper>" + Level(0, 0, 0, "") + Level(1, 0, 0, "") + "</upgradeHelper>") +
+            Entity("wall", "path_blocker selectable", "1x1", "<buildingHelper><maxHealth value=\"10\"/></buildingHelper><multidropHelper/><upgradeHelper>" + Level(0, 0, 0, "") + Level(1, 0, 0, "GOLD 10") + "</upgradeHelper>"));
+        Gold(400);
+        pm.AddNonPersistent(TagEnum.LEVEL_WALL, 1);
+        ItemPurchaser purchaser = new ItemPurchaser();
+        HashSet<Vector3> claimed;
+
+        purchaser.StartPurchase(TagEnum.wall, true, true);
+        Assert.Null(purchaser.CompletePurchase(out claimed));
+        main.ProcessAddToSimulationQueueNow();
+        EntityController first = Assert.Single(main.tagQuery.GetByEntityId(TagEnum.wall));
+        Vector3 at = first.isobody.position;
+        Place(TagEnum.library, at.x + 2f, at.y);
+
+        ConfirmationOverlay next = purchaser.StartPurchase(TagEnum.wall, false, true, claimed);
+        next.SetConfirmationAction(() => purchaser.CompletePurchase(out claimed));
+        next.SetCancelAction(purchaser.CancelPurchase);
+        List<EntityController> offered = Get<ICollection<EntityController>>(purchaser, "m_multidropHelpers").Where(h => !h.display.IsHidden()).ToList();
+        Assert.Equal(new[] { new Vector3(-1, 0, 0), new Vector3(0, -1, 0), new Vector3(0, 1, 0) }, offered.Select(h => h.isobody.position));
+
+        main.GameInput.OnHomeObjectTap(offered[0]);
+        main.ProcessAddToSimulationQueueNow();
+        Assert.Equal(2, main.tagQuery.GetByEntityId(TagEnum.wall).Count);
+        Assert.Equal(new Vector3(at.x - 1, at.y, 0), offered[0].isobody.position);
+        Assert.Equal(380, pm.GetTotalStat(TagEnum.GOLD));
+    }
+}

@@ -1,0 +1,94 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// J13: research in the library.
+public class ResearchTests : TownTest
+{
+    static string Tech(string id, int minutes, int gold, string requirements, string deltas)
+    {
+        return "<tech id=\"" + id + "\" time=\"" + minutes + "\"><requirements>" + requirements + "</requirements>" +
+            "<persistentCostDeltas><delta name=\"GOLD\" amount=\"" + gold + "\"/></persistentCostDeltas>" +
+            "<nonPersistentPlayerDeltas>" + deltas + "</nonPersistentPlayerDeltas></tech>";
+    }
+
+    EntityController Library()
+    {
+        Town(GoldStorage +
+            Entity("library", "building path_blocker", "3x3", "<libraryHelper/><upgradeHelper>" + Level(0, 0, 0, "") + Level(1, 0, 0, "") + "</upgradeHelper>"),
+            "<techs>" + Tech("farming", 1, 100, "<requirement type=\"LEVEL\" value=\"1\"/>", Deltas("HARVEST_FOOD_BONUS 10")) +
+            Tech("irrigation", 1, 100, "<requirement type=\"LEVEL\" value=\"1\"/><requirement type=\"TECH\" value=\"farming\"/>", Deltas("HARVEST_FOOD_BONUS 5")) +
+            Tech("masonry", 1, 100, "<requirement type=\"LEVEL\" value=\"2\"/>", string.Empty) + "</techs>");
+        Gold(400);
+        return Place(TagEnum.library, 0, 0);
+    }
+
+    [Fact]
+    public void ResearchPaysTakesItsTimeAndAppliesTheTech()
+    {
+        EntityController library = Library();
+        TechConfig farming = TechConfig.Get("farming");
+        Assert.True(library.CanStartLibraryResearch(farming));
+
+        library.StartLibraryResearch(farming);
+        library.SimTick();
+        Assert.Equal(300, pm.GetTotalStat(TagEnum.GOLD));
+        Assert.True(library.IsResearching());
+        Wait(40);
+        library.SimTick();
+        Assert.False(library.CanHarvest());
+        Wait(25);
+        library.SimTick();
+        library.SimTick();
+        Assert.True(library.CanHarvest());
+
+        library.CompleteResearch(true);
+
+        Assert.True(library.HasResearchedTech(farming));
+        Assert.Equal(10, pm.GetTotalStat(TagEnum.HARVEST_FOOD_BONUS));
+        Assert.False(library.IsResearching());
+    }
+
+    // A tech needs the library's level and the techs it builds on.
+    [Fact]
+    public void ResearchNeedsTheLibraryLevelAndThePriorTech()
+    {
+        EntityController library = Library();
+
+        Assert.False(library.CanStartLibraryResearch(TechConfig.Get("masonry")));
+        Assert.False(library.CanStartLibraryResearch(TechConfig.Get("irrigation")));
+        library.InstantResearch(TechConfig.Get("farming"));
+        Assert.True(library.CanStartLibraryResearch(TechConfig.Get("irrigation")));
+    }
+
+    // The armory researches the next level of a troop: it pays that level's research cost, takes
+    // its research time, then the player's troops are one level up.
+    [Fact]
+    public void ArmoryResearchRaisesTheTroopLevel()
+    {
+        Town(GoldStorage +
+            Entity("armory", "building path_blocker", "3x3", "<armoryHelper><troopTypes><stat type=\"soldier\"/></troopTypes></armoryHelper><upgradeHelper>" +
+                Level(0, 0, 0, "") + Level(1, 0, 0, "") + "</upgradeHelper>") + Entity("soldier", "troop", "1x1", string.Empty),
+            "<troops><troop name=\"soldier\" maxLevel=\"2\"><config level=\"1\" popValue=\"1\"/>" +
+            "<config level=\"2\" popValue=\"1\" researchCostType=\"GOLD\" researchCostAmount=\"150\" researchTime=\"60\"/></troop></troops>");
+        Gold(400);
+        EntityController armory = Place(TagEnum.armory, 0, 0);
+        Assert.Equal(1, pm.GetTroopLevel(TagEnum.soldier));
+
+        armory.StartResearch(TagEnum.soldier);
+        armory.SimTick();
+        Assert.Equal(250, pm.GetTotalStat(TagEnum.GOLD));
+        Wait(40);
+        armory.SimTick();
+        Assert.False(armory.CanHarvest());
+        Wait(25);
+        armory.SimTick();
+        armory.SimTick();
+        Assert.True(armory.CanHarvest());
+
+        armory.CompleteResearch(true);
+
+        Assert.Equal(2, pm.GetTroopLevel(TagEnum.soldier));
+        Assert.False(armory.IsResearching());
+    }
+}
