@@ -354,10 +354,9 @@ public class LocalNotificationCenter
             if (item2.IsUpgrading() && item2.GetJobTimeLeft() >= num)
             {
                 LocalNotification upgradeLocalNotification2 = item2.GetUpgradeLocalNotification();
-                // fireDate is read before the null check, so a null notification throws here.
-                AddWidgetTimer(item2.entityId, upgradeLocalNotification2.fireDate, item2.GetDisplayName(), item2.GetLevel() == 0);
                 if (upgradeLocalNotification2 != null)
                 {
+                    AddWidgetTimer(item2.entityId, upgradeLocalNotification2.fireDate, item2.GetDisplayName(), item2.GetLevel() == 0);
                     LocalNotificationService.Instance.ScheduleNotification(upgradeLocalNotification2);
                 }
             }
@@ -368,9 +367,9 @@ public class LocalNotificationCenter
             if (item3.IsUpgrading() && item3.GetJobTimeLeft() >= num)
             {
                 LocalNotification upgradeLocalNotification3 = item3.GetUpgradeLocalNotification();
-                AddWidgetTimer(item3.entityId, upgradeLocalNotification3.fireDate, item3.GetDisplayName(), item3.GetLevel() == 0);
                 if (upgradeLocalNotification3 != null)
                 {
+                    AddWidgetTimer(item3.entityId, upgradeLocalNotification3.fireDate, item3.GetDisplayName(), item3.GetLevel() == 0);
                     LocalNotificationService.Instance.ScheduleNotification(upgradeLocalNotification3);
                 }
             }
@@ -394,9 +393,9 @@ public class LocalNotificationCenter
             if (upgradingRoad != null)
             {
                 LocalNotification upgradeLocalNotification4 = upgradingRoad.GetUpgradeLocalNotification();
-                AddWidgetTimer(upgradingRoad.entityId, upgradeLocalNotification4.fireDate, upgradingRoad.GetDisplayName(), upgradingRoad.GetLevel() == 0);
                 if (upgradeLocalNotification4 != null)
                 {
+                    AddWidgetTimer(upgradingRoad.entityId, upgradeLocalNotification4.fireDate, upgradingRoad.GetDisplayName(), upgradingRoad.GetLevel() == 0);
                     LocalNotificationService.Instance.ScheduleNotification(upgradeLocalNotification4);
                 }
             }

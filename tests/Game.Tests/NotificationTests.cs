@@ -67,4 +67,50 @@ public class NotificationTests : GameTest
     {
         return (List<LocalNotification>)typeof(LocalNotificationService).GetField("m_scheduled", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(LocalNotificationService.Instance);
     }
+
+    // A trap upgrading for over an hour gets no reminder during the tutorial (it has no upgrade
+    // notification then) and one once the tutorial is finished.
+    [Fact]
+    public void ALongTrapUpgradeIsRemindedOnlyAfterTheTutorial()
+    {
+        LoadConfig("<entities><entity id=\"trap_spike_pit\"><components><component type=\"Tag\"><tags><tag value=\"trap_spike_pit\"/><tag value=\"trap\"/></tags></component>" +
+            "<component type=\"IsoBody\" x=\"1\" y=\"1\" z=\"1\"/><component type=\"Display\"/><component type=\"EntityController\"><upgradeHelper>" +
+            "<upgrade level=\"0\"/><upgrade level=\"1\" time=\"120\"/><upgrade level=\"2\" time=\"120\"/></upgradeHelper></component></components></entity></entities>");
+        Main main = NewMain();
+        main.tagQuery = new TagQuery();
+        main.miscMessagesMgr = new MiscMessageMgr();
+        main.pm = new PlayerModel();
+        GlobalVars.localStatisticser = new LocalStatistics();
+        GlobalVars.localStatisticser.Init(null);
+        IntegrityTests.SetField(main, "m_currentPlayState", Main.GamePlayState.Home);
+        using (StandInServer server = new StandInServer(request => null))
+        {
+            server.Attach(main);
+            main.player = new Player();
+            main.player.Init(8, null);
+            Dictionary<string, object> upgrade = new Dictionary<string, object> { { "level", "1" }, { "nextState", UpgradeHelper.STATE_UPGRADING }, { "m_startTime", Main.getTime().ToString() } };
+            EntityController trap = GameObjectFactory.CreateEntityByConfig(TagEnum.trap_spike_pit, main.pm, new Dictionary<string, object>
+            {
+                { "components", new[] { new Dictionary<string, object> { { "componentType", "EntityController" }, { "data", new Dictionary<string, object> { { "upgradeHelper", upgrade } } } } } },
+            });
+            main.tagQuery.AddTag(trap.GetTagComponent());
+            Assert.True(trap.IsUpgrading());
+
+            NotificationManager.instance.ScheduleLocalNotifications();
+            Assert.Empty(Scheduled());
+
+            main.pm.SetM_stats(TagEnum.STAT_FTUE_INITIAL_FINISHED, 1);
+            IntegrityTests.SetField(LocMgr.instance, "loaded", true);
+            try
+            {
+                NotificationManager.instance.ScheduleLocalNotifications();
+                Assert.InRange((Assert.Single(Scheduled()).fireDate - DateTime.Now).TotalSeconds, 7200 - 5, 7200 + 5);
+            }
+            finally
+            {
+                NotificationManager.instance.InvalidateLocalNotifications();
+                typeof(LocMgr).GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            }
+        }
+    }
 }
