@@ -817,9 +817,7 @@ public class TradeHelper : IHelper
 		RecipeConfig recipe = GetRecipe(recipeName);
 		foreach (DeltaConfig input in recipe.inputs)
 		{
-			// Stock is read from TradeGoodsManager, while DeductCost subtracts from the player
-			// model.
-			if (TradeGoodsManager.Instance.GetTradeGoodCountByTag(input.tag) < input.GetAmount())
+			if (ec.pm.GetTotalStat(input.tag) < input.GetAmount())
 			{
 				return false;
 			}

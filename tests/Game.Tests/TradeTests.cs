@@ -88,4 +88,24 @@ public class TradeTests : HomeTownTest
         main.TimeWarp(10000);
         Assert.Equal(300, tolls.GetResourceAvailable());
     }
+
+    // A recipe paid in crowns counts the player's crowns, as its cost and missing list do.
+    [Fact]
+    public void RecipePaidInCrownsCountsThePlayersCrowns()
+    {
+        Town(Goods + Market.Replace("goods_crowns", "crowns_goods").Replace("<input name=\"collectible_type1\" amount=\"2\"/>", "<input name=\"GEMS\" amount=\"5\"/>")
+            .Replace("<output name=\"GEMS\" type=\"RESOURCE\" amount=\"5\"/>", "<output name=\"collectible_type1\" type=\"RESOURCE\" amount=\"2\"/>"));
+        Server();
+        EntityController market = Place(TagEnum.market, Vector3.zero);
+        main.pm.SimAdd(TagEnum.GEMS, 4);
+
+        Assert.False(market.CanCreateRecipe("crowns_goods"));
+        Assert.Equal(new List<KeyValuePair<TagEnum, int>> { new KeyValuePair<TagEnum, int>(TagEnum.GEMS, 1) }, market.GetMissingComponents("crowns_goods"));
+        main.pm.SimAdd(TagEnum.GEMS, 1);
+        Assert.True(market.CanCreateRecipe("crowns_goods"));
+        market.StartRecipeDelivery("crowns_goods");
+
+        Assert.Equal(0, main.pm.GetTotalStat(TagEnum.GEMS));
+        Assert.Equal(2, TradeGoodsManager.Instance.GetTradeGoodCountByTag(TagEnum.collectible_type1));
+    }
 }
