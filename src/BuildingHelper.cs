@@ -551,9 +551,7 @@ public class BuildingHelper : IHelper
       {
          if (RailsMgr.Instance.TutUseRush())
          {
-            // The cast applies to the whole ratio before it is multiplied by 100, so p works out
-            // to 0 or 100 and never anything between.
-            var p = (int)(1f - m_health / ec.GetMaxHealth()) * 100;
+            var p = (int)((1f - m_health / ec.GetMaxHealth()) * 100);
             RailsMgr.Instance.OnAttarckBuildingCheck(ec, p);
          }
       }

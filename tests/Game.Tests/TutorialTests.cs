@@ -97,4 +97,34 @@ public class TutorialTests : HomeTest
         Assert.False(rails.NoStore());
         Assert.Null(rails.RailId);
     }
+
+    // A step that has the troops wear down the tutorial tower adds up, hit by hit, the percentage
+    // of the tower's health lost so far, and ends at AMOUNT while the tower still stands.
+    [Fact]
+    public void WearingDownTheTowerEndsItsStepByTheShareOfHealthLost()
+    {
+        Home("<entities><entity id=\"tower\"><components><component type=\"Tag\"><tags><tag value=\"building\"/></tags></component>" +
+            "<component type=\"IsoBody\" x=\"2\" y=\"2\" z=\"1\"/><component type=\"Display\"/><component type=\"EntityController\">" +
+            "<buildingHelper><maxHealth value=\"1000\"/></buildingHelper><upgradeHelper><upgrade/></upgradeHelper></component></components></entity></entities>" +
+            "<rails><rail id=\"siege\">" + Step("summon_troops create_ftue_hero no_summon_troops",
+                "<attrib name=\"CHECK_BUILDING_NAME\" value=\"tower\"/><attrib name=\"AMOUNT\" value=\"50\"/><attrib name=\"PERCENT\" value=\"50\"/>") +
+            Step("click_anywhere end_rails") + "</rail></rails>", 1);
+        SetField(main, "m_inputArbitrator", new GameInputArbitrator());
+        new GameObject("MainCamera").AddComponent<Camera>().tag = "MainCamera";
+        ((Dictionary<string, GameObject>)typeof(UIAssetMgr).GetField("prefabs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null))["arrowSprite"] = new GameObject("arrowSprite");
+        RailsMgr rails = RailsMgr.Instance;
+        EntityController tower = GameObjectFactory.CreateEntityByConfig(TagEnum.tower, main.pm);
+        tower.SetLevel(1);
+        tower.FillHealth();
+        rails.Go("siege");
+        EngineLoop.Step();
+
+        tower.UpdateHealth(-300f, false);
+        EngineLoop.Run(2);
+        Assert.True(rails.TutUseRush());
+        tower.UpdateHealth(-100f, false);
+        EngineLoop.Run(2);
+        Assert.Equal(600f, tower.GetHealth());
+        Assert.False(rails.TutUseRush());
+    }
 }
