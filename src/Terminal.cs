@@ -379,18 +379,18 @@ public class Terminal : MonoBehaviour
 
 		if(input.Length > 0)
 		{
-			input = split[0];
+			input = split[0].ToLower();
 
 			foreach(Command command in m_commands)
 			{
 				if(hasargs)
 				{
-					if(command.name == split[0])
+					if(command.name == input)
 						m_matches.Add(command);
 				}
 				else
 				{
-					if(command.name.StartsWith(split[0]))
+					if(command.name.StartsWith(input))
 						m_matches.Add(command);
 				}
 			}

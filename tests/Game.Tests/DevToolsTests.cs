@@ -152,4 +152,26 @@ public class DevToolsTests : GameTest
             Main.godMode = false;
         }
     }
+
+    // J43: the command hint matches the typed start of a name in any case, as running it does.
+    [Fact]
+    public void TerminalHintsCommandsTypedInAnyCase()
+    {
+        GameObject go = new GameObject("Terminal");
+        foreach (string label in new[] { "TerminalLabel", "GhostLabel", "HelpLabel" })
+        {
+            new GameObject(label).AddComponent<UILabel>().transform.parent = go.transform;
+        }
+        Terminal terminal = go.AddComponent<Terminal>();
+        terminal.Init();
+        terminal.AddCommand("Give", "give <stat> <amount>", "adds to a stat", (t, args) => { });
+        UILabel ghost = go.transform.FindChild("GhostLabel").GetComponent<UILabel>();
+
+        foreach (string typed in new[] { "gi", "GI", "GIVE gold" })
+        {
+            IntegrityTests.SetField(terminal, "m_currentCommand", typed);
+            terminal.Refresh();
+            Assert.Equal("[449944]> give", ghost.text);
+        }
+    }
 }
