@@ -288,8 +288,9 @@ public class LocMgr
                                     
                             string locText = res[1];
                             // A quoted empty text such as "" is shorter than 3 characters and is
-                            // stored as empty.
-                            if (locText.Length < 3)
+                            // stored as empty; a short bare integer is still a reference.
+                            int shortRefID;
+                            if (locText.Length < 3 && !int.TryParse(locText, out shortRefID))
                             {
                                 locText = string.Empty;
                                 DBG.Log("Line " + index.ToString() + " is empty!.", DBG.LogSeverity.INFO, DBG.Category.Localization);

@@ -174,4 +174,18 @@ public class ContentTests : BootTest
             File.Delete(pre);
         }
     }
+
+    // J06: a row whose text is a bare id takes the text of that earlier row, however short the id;
+    // a quoted empty text stays empty.
+    [Fact]
+    public void StringTableRowsReferToEarlierRowsByAnyId()
+    {
+        StartedMain(null);
+        File.WriteAllText(IOUtil.GetLocalFilePath("fr-fr.csv", LocMgr.LOCALIZATION_GAME_LOCATION), "3\n5,\"Cinq\"\n6,5\n7,\"\"\n");
+        LocMgr.instance.SetLanguage("fr-fr");
+
+        Assert.True(LocMgr.instance.Load(false));
+
+        Assert.Equal(new[] { "Cinq", "Cinq", "" }, new[] { LocMgr.instance.Get(5), LocMgr.instance.Get(6), LocMgr.instance.Get(7) });
+    }
 }
