@@ -1146,10 +1146,10 @@ public class UpgradeHelper : IHelper
 
 		if (level == 0 && MarketItemConfig.HasRampingCosts(ec.entityId))
 		{
-			// The ramping price is looked up at Count + 1, the same index that StartUpgrade
-			// charged when tagQuery did not yet include this building. This only gives the paid
-			// amount back if the count has not changed since the building was bought.
-			int currentCount = Main.GetInstance().tagQuery.Get(type).Count + 1;
+			// The building is on the map now, so Count is the index StartUpgrade charged (Count + 1
+			// before it was added). This only gives the paid amount back if the count has not
+			// changed since the building was bought.
+			int currentCount = Main.GetInstance().tagQuery.Get(type).Count;
 			return new KeyValuePair<TagEnum, int>(MarketItemConfig.GetRampingCost(ec.entityId, currentCount).tag,
 				                                  MarketItemConfig.GetRampingCost(ec.entityId, currentCount).GetAmount() / divider);
 		}

@@ -114,4 +114,27 @@ public class UpgradeTests : TownTest
 
         Assert.Equal(nationAfter, pm.GetNation());
     }
+
+    // A building whose price rises with each one owned gets back, when its construction is
+    // cancelled, the price it was bought at, not the next one's.
+    [Fact]
+    public void CancellingANewBuildingWithRisingPricesRefundsWhatItCost()
+    {
+        Town(GoldStorage +
+            Entity("library", "building path_blocker moveable", "3x3", "<upgradeHelper>" + Level(0, 0, 0, "") + Level(1, 1, 0, "GOLD 100") + "</upgradeHelper>"),
+            "<market><marketItem name=\"library\" buildingPreReq=\"TAG_NONE\"><rampingCosts><cost costType=\"GOLD\" costAmount=\"100\"/>" +
+            "<cost costType=\"GOLD\" costAmount=\"300\"/></rampingCosts></marketItem></market><globalVars><var attrib=\"FREE_CANCEL_BUFFER\" value=\"10\"/></globalVars>");
+        pm.AddNonPersistent(TagEnum.LEVEL_LIBRARY, 2);
+        Gold(400);
+        ItemPurchaser purchaser = new ItemPurchaser();
+        purchaser.StartPurchase(TagEnum.library, true);
+        Assert.Null(purchaser.CompletePurchase());
+        main.ProcessAddToSimulationQueueNow();
+        EntityController library = Assert.Single(main.tagQuery.GetByEntityId(TagEnum.library));
+        Assert.Equal(300, pm.GetTotalStat(TagEnum.GOLD));
+
+        library.CancelUpgrade();
+
+        Assert.Equal(400, pm.GetTotalStat(TagEnum.GOLD));
+    }
 }
