@@ -503,7 +503,7 @@ public class TroopFactoryHelper : IHelper
 		{
 			num3 -= ec.pm.GetTotalStat(TagEnum.TECH_OIL_BARRACKS_TRAINING_TIME_DISCOUNT);
 		}
-		if (ec.HasTag(TagEnum.soldier))
+		if (TroopConfig.HasTag(troopType, TagEnum.soldier))
 		{
 			num3 -= ec.pm.GetTotalStat(TagEnum.TECH_SOLDIER_TRAINING_TIME_BONUS);
 		}

@@ -72,4 +72,20 @@ public class ArmyTests : TownTest
         Assert.Equal(2, barracks.GetTroopFactoryHelper().GetEnqueuedTroopPopulation());
         Assert.False(barracks.GetTroopFactoryHelper().CanBuyThrough());
     }
+
+    // The soldier training-time tech shortens a soldier's training.
+    [Fact]
+    public void TheSoldierTrainingBonusShortensASoldiersTraining()
+    {
+        EntityController barracks = Army(10);
+        pm.AddNonPersistent(TagEnum.TECH_SOLDIER_TRAINING_TIME_BONUS, 50);
+        barracks.EnqueueTroopProduction(TagEnum.soldier);
+        Assert.Equal(15.0, barracks.GetTroopFactoryHelper().QueueTime);
+        barracks.SimTick();
+        Wait(20);
+        barracks.SimTick();
+        main.ProcessAddToSimulationQueueNow();
+
+        Assert.Equal(1, barracks.GetTroopCount());
+    }
 }
