@@ -71,7 +71,7 @@ public class LibraryHelper : IHelper
 					if(m_researchedTechs != null && m_researchedTechs.Contains(kvp.Value)) techReqMet = true;
 					break;
 				case "LEVEL":
-					if(Main.GetInstance().pm.GetAge() < Int32.Parse(kvp.Value)) levelReqMet = false;
+					if(ec.GetLevel() < Int32.Parse(kvp.Value)) levelReqMet = false;
 					break;
 				}
 			}

@@ -91,4 +91,24 @@ public class ResearchTests : TownTest
         Assert.Equal(2, pm.GetTroopLevel(TagEnum.soldier));
         Assert.False(armory.IsResearching());
     }
+
+    // The library's reminder counts a tech as affordable only once the library reaches the level
+    // the tech requires, as research itself does, whatever the player's age.
+    [Fact]
+    public void TheResearchReminderWaitsForTheLibraryLevel()
+    {
+        Town(GoldStorage +
+            Entity("library", "building path_blocker", "3x3", "<libraryHelper/><upgradeHelper>" + Level(0, 0, 0, "") + Level(1, 0, 0, "") + Level(2, 0, 0, "") + "</upgradeHelper>"),
+            "<techs>" + Tech("farming", 1, 100, "<requirement type=\"LEVEL\" value=\"1\"/>", string.Empty) +
+            Tech("irrigation", 1, 100, "<requirement type=\"LEVEL\" value=\"2\"/><requirement type=\"TECH\" value=\"farming\"/>", string.Empty) + "</techs>");
+        Gold(400);
+        pm.attribs.attribs["AGE"] = "3";
+        EntityController library = Place(TagEnum.library, 0, 0);
+        library.InstantResearch(TechConfig.Get("farming"));
+        LibraryHelper helper = Get<LibraryHelper>(library, "m_library");
+
+        Assert.False(helper.CanAffordTech());
+        library.SetLevel(2);
+        Assert.True(helper.CanAffordTech());
+    }
 }
