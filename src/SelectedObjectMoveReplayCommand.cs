@@ -28,9 +28,8 @@ public class SelectedObjectMoveReplayCommand : IReplayCommand
     public void LoadObject(object _data)
     {
 		Dictionary<string, object> data = _data as Dictionary<string, object>;
-		// Expects the coordinates boxed as double, as after a round trip through a number-based
-		// serialiser; a boxed float would make these casts throw.
-		movePosition = new Vector3((float)((double)data["movePositionX"]), (float)((double)data["movePositionY"]), 0);
+		// The JSON gives a whole number back as an int, any other as a double.
+		movePosition = new Vector3(System.Convert.ToSingle(data["movePositionX"]), System.Convert.ToSingle(data["movePositionY"]), 0);
     }
 
     public void SetPlayerModel(PlayerModel pm)

@@ -40,9 +40,9 @@ public class TroopRequestReplayCommand : IReplayCommand
 		troopModel = new TroopModel();
 		troopModel.LoadObject(data["troopModel"] as Dictionary<string, object>);
 		position = new Vector3();
-		// Same double-boxing expectation as the other position commands; z stays zero.
-		position.x = (float)((double)data["posX"]);
-		position.y = (float)((double)data["posY"]);
+		// The JSON gives a whole number back as an int, any other as a double; z stays zero.
+		position.x = System.Convert.ToSingle(data["posX"]);
+		position.y = System.Convert.ToSingle(data["posY"]);
     }
 
     public void SetPlayerModel(PlayerModel pm)

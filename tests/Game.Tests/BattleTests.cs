@@ -454,6 +454,27 @@ public class BattleTests : GameTest, IDisposable
         string json = JsonWriter.Serialize(ahd.GetSaveObject());
         return url + "|" + Convert.ToBase64String(Util.CompressGZIP(Encoding.UTF8.GetBytes(json))) + ",";
     }
+
+    // J23: commands at whole-number positions (a troop dropped on a tile, a building moved to one)
+    // load back from the replay's JSON, which gives such numbers back as integers.
+    [Fact]
+    public void ReplayCommandsAtWholeNumberPositionsLoadBack()
+    {
+        Main main = Game("<entities>" + Tower + "</entities>");
+        PlayerModel bob = Model(9, "Bob");
+        ReplayData data = new ReplayData();
+        data.SetAttackerModelSnapshot(main.pm.GetSaveData());
+        data.SetDefenderModelSnapshot(bob.GetSaveData());
+        data.SetInitialWorldObjects(new List<EntityController> { GameObjectFactory.CreateEntityByConfig(TagEnum.tower, bob) });
+        data.AddCommand(new TroopRequestReplayCommand { troopModel = new TroopModel(TagEnum.archer, 2, TagEnum.ROME, 3, 0, null), position = new Vector3(6f, -13f, 0f) }, 5);
+        data.AddCommand(new SelectedObjectMoveReplayCommand { movePosition = new Vector3(4f, 7f, 0f) }, 6);
+
+        ReplayData loaded = new ReplayData();
+        loaded.DeserializeJsonString(data.GetJson());
+
+        Assert.Equal(new Vector3(6f, -13f, 0f), Assert.IsType<TroopRequestReplayCommand>(loaded.GetCommands()[0]).position);
+        Assert.Equal(new Vector3(4f, 7f, 0f), Assert.IsType<SelectedObjectMoveReplayCommand>(loaded.GetCommands()[1]).movePosition);
+    }
 }
 
 // A game server on this machine: the handler gets the path and the request's data field (the POST
