@@ -168,7 +168,7 @@ namespace Cyletix.Chat
                 {
                     if (serverData.success)
                     {
-                        Dictionary<string, object>[] respList = (Dictionary<string, object>[])JsonFx.Json.JsonReader.Deserialize(serverData.data);
+                        object[] respList = (object[])JsonFx.Json.JsonReader.Deserialize(serverData.data);
                         List<IMessage> messages = new List<IMessage>();
 
                         WinMgr.GetInstance().laypWin.InitUnseenClanMessageCount();
