@@ -97,6 +97,7 @@ public class ChatWinController : MonoBehaviour
     public void ClosePanel()
     {
         HideInspectWin();
+        Main.GetInstance().pm.SetLastMessageSeenTime(Main.getTime());
         WinMgr.GetInstance().OnChatChatClosedExternally();
         WinMgr.GetInstance().RemoveOpenedWindow(gameObject);
         panelAnimation.PlayReverse();
