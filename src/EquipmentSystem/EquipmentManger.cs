@@ -2374,6 +2374,9 @@ namespace EquipmentSystem
                 equipTagList.Add(equipment.tag);
             }
 
+            // The sets worn so far are removed first; those of the final list are added at the end.
+            this.CheckEquipmentIsSuit(equipTagList,true);
+
             #region 穿装备
 
             if (bagEquipList.Exists(x => x.defineID == wearId))
@@ -2401,10 +2404,6 @@ namespace EquipmentSystem
                 equipment.state = State.unequipped;
                 equipment.heroID = TagEnum.NULL;
                 TagEnum id = equipment.tag;
-
-                // Set skills are removed using the list that still includes the unloaded item's
-                // tag. The tag is then dropped, so the remaining sets are added back at the end.
-                this.CheckEquipmentIsSuit(equipTagList,true);
 
                 equipTagList.Remove(id);
 

@@ -133,4 +133,39 @@ public class EquipmentTests : HomeTownTest
         Assert.Equal(ResearchState.Idle, Sword.nowState);
         Assert.Single(forge.EquipmentsList);
     }
+
+    // J18: the skill of a set (bronze and iron swords) counts once while the set is worn: putting
+    // on a further item leaves it as it was, taking off a piece of the set removes it.
+    [Fact]
+    public void ASetSkillCountsOnceWhateverElseIsWorn()
+    {
+        string swords = "<equipment id=\"Equipment_weapon_IronSword\" tag=\"weapon\"><equipmentDataBase/><updateData><upgrade level=\"1\"/></updateData>" +
+            "<evolutions><evolution advanced=\"1\" minLevel=\"1\"/></evolutions><forgeDesData technologyId=\"Technology_weapon_Base1\" equipmentMax=\"1\"/></equipment>";
+        Town(Config.Replace("</equipments>", swords + swords.Replace("IronSword", "SteelSword") + "</equipments>").Replace("</conf_hero_equipment>",
+            "<equipmentGroups><equipmentGroup suitID=\"icon_equipment_suit_siege\" spellID=\"spell_marker\" category=\"2\" combinationIds=\"Equipment_weapon_BronzSword,Equipment_weapon_IronSword\"/></equipmentGroups></conf_hero_equipment>") +
+            "<spells><spell name=\"spell_marker\"><config level=\"1\"><tech name=\"TECH_SOLDIER_ATTACK_BONUS\" amount=\"10\"/></config><passiveConfig type=\"passiveSpell_enable_strategy_6\"/></spell></spells>");
+        EquipmentManger.CreateInstance();
+        EquipmentManger forge = EquipmentManger.GetInstance;
+        Windows();
+        Server();
+        forge.AddEquipment(TagEnum.Equipment_weapon_BronzSword);
+        forge.AddEquipment(TagEnum.Equipment_weapon_IronSword);
+        forge.AddEquipment(TagEnum.Equipment_weapon_SteelSword);
+        List<int> ids = forge.EquipmentsList.ConvertAll(e => e.defineID);
+        TagEnum hero = TagEnum.general_alexander;
+        new GameObject("LtDebugObject").AddComponent<LtDebugObject>();
+        try
+        {
+            forge.Set(hero, new List<int> { ids[0] }, ids[1], -1);
+            Assert.Equal(10, main.pm.GetTotalStat(TagEnum.TECH_SOLDIER_ATTACK_BONUS));
+            forge.Set(hero, new List<int> { ids[0], ids[1] }, ids[2], -1);
+            Assert.Equal(10, main.pm.GetTotalStat(TagEnum.TECH_SOLDIER_ATTACK_BONUS));
+            forge.Set(hero, new List<int> { ids[0], ids[1], ids[2] }, -1, ids[1]);
+            Assert.Equal(0, main.pm.GetTotalStat(TagEnum.TECH_SOLDIER_ATTACK_BONUS));
+        }
+        finally
+        {
+            LtDebugObject.Instance = null;
+        }
+    }
 }
