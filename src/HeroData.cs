@@ -21,7 +21,7 @@ public class HeroData
 	}
 
 	/// <summary>
-	/// The fuzzed values start at 0, so a new hero reads as Stage 0, Xp 0 and unlocked.
+	/// The fuzzed values start at 0, so a new hero reads as Stage 0, Xp 0 and locked.
 	/// </summary>
 	public HeroData()
 	{
