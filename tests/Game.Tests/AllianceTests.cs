@@ -12,25 +12,23 @@ public class AllianceTests : SocialTest
     [Fact]
     public void SearchListsTheAlliancesTheServerReturns()
     {
-        using (LocalGameServer server = new LocalGameServer(request =>
-            "{\"status_code\":200,\"data\":{\"alliances\":[{\"id\":7,\"name\":\"Rome\",\"memberCount\":12,\"rating\":900,\"privacy\":\"PUBLIC\"},{\"id\":9,\"name\":\"Gaul\"}]}}"))
-        {
-            ServerNXMREST rest = server.Connect(NewPlayer());
-            GetAlliancesListTELRILIOParameters search = new GetAlliancesListTELRILIOParameters();
-            search.SetSearch("Ro");
-            List<Clan2> found = null;
+        Answer = (path, body) =>
+            "{\"status_code\":200,\"data\":{\"alliances\":[{\"id\":7,\"name\":\"Rome\",\"memberCount\":12,\"rating\":900,\"privacy\":\"PUBLIC\"},{\"id\":9,\"name\":\"Gaul\"}]}}";
+        ServerNXMREST rest = NewPlayer().GetServer();
+        GetAlliancesListTELRILIOParameters search = new GetAlliancesListTELRILIOParameters();
+        search.SetSearch("Ro");
+        List<Clan2> found = null;
 
-            rest.GetAlliancesList(search, list => found = list);
+        rest.GetAlliancesList(search, list => found = list);
 
-            Assert.True(server.StepUntil(() => found != null));
-            Assert.Contains("alliance/search", server.Requests[0].Path);
-            Assert.Contains("\"search_like\":\"Ro\"", server.Requests[0].Body);
-            Assert.Equal(2, found.Count);
-            Assert.Equal(7, found[0].clanId);
-            Assert.Equal("Rome", found[0].clanName);
-            Assert.Equal(12, found[0].memberCount);
-            Assert.Equal("Gaul", found[1].clanName);
-        }
+        Assert.True(RunUntil(() => found != null));
+        Assert.Contains("alliance/search", host.Requests[0].Path);
+        Assert.Contains("\"search_like\":\"Ro\"", host.Requests[0].Body);
+        Assert.Equal(2, found.Count);
+        Assert.Equal(7, found[0].clanId);
+        Assert.Equal("Rome", found[0].clanName);
+        Assert.Equal(12, found[0].memberCount);
+        Assert.Equal("Gaul", found[1].clanName);
     }
 
     // A new alliance goes to the server with its settings and takes the id the server gives it;
@@ -39,23 +37,21 @@ public class AllianceTests : SocialTest
     public void CreatingAnAllianceTakesTheServersId()
     {
         string reply = "{\"status_code\":200,\"data\":{\"alliance\":{\"id\":77,\"name\":\"Rome\"}}}";
-        using (LocalGameServer server = new LocalGameServer(request => reply))
-        {
-            server.Connect(NewPlayer());
-            Clan2 rome = new Clan2 { clanName = "Rome", crest = 3, motto = "SPQR", privacy = "PUBLIC", ratingRequirement = 500, language = "ENGLISH" };
-            List<int> ids = new List<int>();
+        Answer = (path, body) => reply;
+        NewPlayer();
+        Clan2 rome = new Clan2 { clanName = "Rome", crest = 3, motto = "SPQR", privacy = "PUBLIC", ratingRequirement = 500, language = "ENGLISH" };
+        List<int> ids = new List<int>();
 
-            rome.Save(id => ids.Add(id));
-            Assert.True(server.StepUntil(() => ids.Count == 1));
-            reply = "{\"status_code\":1001}";
-            rome.Save(id => ids.Add(id));
-            Assert.True(server.StepUntil(() => ids.Count == 2));
+        rome.Save(id => ids.Add(id));
+        Assert.True(RunUntil(() => ids.Count == 1));
+        reply = "{\"status_code\":1001}";
+        rome.Save(id => ids.Add(id));
+        Assert.True(RunUntil(() => ids.Count == 2));
 
-            Assert.Equal(new List<int> { 77, -1 }, ids);
-            Assert.Contains("alliance/create?", server.Requests[0].Path);
-            Assert.Contains("\"name\":\"Rome\",\"crest\":3,\"motto\":\"SPQR\"", server.Requests[0].Body);
-            Assert.Contains("\"ratingRequirement\":500", server.Requests[0].Body);
-        }
+        Assert.Equal(new List<int> { 77, -1 }, ids);
+        Assert.Contains("alliance/create?", host.Requests[0].Path);
+        Assert.Contains("\"name\":\"Rome\",\"crest\":3,\"motto\":\"SPQR\"", host.Requests[0].Body);
+        Assert.Contains("\"ratingRequirement\":500", host.Requests[0].Body);
     }
 
     // Joining and accepting a join request succeed or fail, with the player told why, by the
@@ -64,30 +60,28 @@ public class AllianceTests : SocialTest
     public void JoinAndAcceptAnswerByTheServersStatus()
     {
         string reply = null;
-        using (LocalGameServer server = new LocalGameServer(request => reply))
-        {
-            ServerNXMREST rest = server.Connect(NewPlayer());
-            List<bool> results = new List<bool>();
-            Action<bool> done = ok => results.Add(ok);
+        Answer = (path, body) => reply;
+        ServerNXMREST rest = NewPlayer().GetServer();
+        List<bool> results = new List<bool>();
+        Action<bool> done = ok => results.Add(ok);
 
-            reply = "{\"status_code\":201}";
-            rest.AddAllianceMember(7, "let me in", done);
-            Assert.True(server.StepUntil(() => results.Count == 1));
-            reply = "{\"status_code\":1009}";
-            rest.AddAllianceMember(7, "let me in", done);
-            Assert.True(server.StepUntil(() => results.Count == 2));
-            reply = "{\"status_code\":200,\"data\":{\"name\":\"Bob\"}}";
-            rest.AcceptAllianceRequest(1000.5, 7, 12, done);
-            Assert.True(server.StepUntil(() => results.Count == 3));
-            reply = "{\"status_code\":1012}";
-            rest.AcceptAllianceRequest(1000.5, 7, 12, done);
-            Assert.True(server.StepUntil(() => results.Count == 4));
+        reply = "{\"status_code\":201}";
+        rest.AddAllianceMember(7, "let me in", done);
+        Assert.True(RunUntil(() => results.Count == 1));
+        reply = "{\"status_code\":1009}";
+        rest.AddAllianceMember(7, "let me in", done);
+        Assert.True(RunUntil(() => results.Count == 2));
+        reply = "{\"status_code\":200,\"data\":{\"name\":\"Bob\"}}";
+        rest.AcceptAllianceRequest(1000.5, 7, 12, done);
+        Assert.True(RunUntil(() => results.Count == 3));
+        reply = "{\"status_code\":1012}";
+        rest.AcceptAllianceRequest(1000.5, 7, 12, done);
+        Assert.True(RunUntil(() => results.Count == 4));
 
-            Assert.Equal(new List<bool> { true, false, true, false }, results);
-            Assert.Equal(new List<string> { "alliance_join_closed", "join_success", "alliance_join_request_invalid" }, GlobalMessages());
-            Assert.Contains("alliance/join?alliance_id=7", server.Requests[0].Path);
-            Assert.Contains("\"userId\":12", server.Requests[2].Body);
-        }
+        Assert.Equal(new List<bool> { true, false, true, false }, results);
+        Assert.Equal(new List<string> { "alliance_join_closed", "join_success", "alliance_join_request_invalid" }, GlobalMessages());
+        Assert.Contains("alliance/join?alliance_id=7", host.Requests[0].Path);
+        Assert.Contains("\"userId\":12", host.Requests[2].Body);
     }
 
     // The member list gives each member's total XP (the level's threshold plus the XP within the
@@ -97,30 +91,28 @@ public class AllianceTests : SocialTest
     {
         Main main = NewPlayer(7, LevelTable);
         long warEnd = (long)(Main.getTime() + 3600) * 1000;
-        using (LocalGameServer server = new LocalGameServer(request =>
+        Answer = (path, body) =>
             "{\"status_code\":200,\"data\":{\"alliance\":{\"id\":7,\"ownerId\":12,\"name\":\"Rome\",\"memberData\":[" +
             "{\"name\":\"Bob\",\"userId\":12,\"age\":3,\"xp\":50,\"level\":2,\"rating\":800,\"assistGiven\":4,\"assistReceived\":1,\"rank\":\"leader\",\"warPreference\":true,\"warEndTime\":" + warEnd + ",\"nation\":\"ROME\"}," +
-            "{\"name\":\"Ann\",\"userId\":13,\"age\":2,\"xp\":0,\"level\":3,\"rating\":500,\"assistGiven\":0,\"assistReceived\":0,\"rank\":\"Member\",\"warPreference\":true,\"league\":2,\"division\":1}]}}}"))
-        {
-            ServerNXMREST rest = server.Connect(main);
-            Alliance alliance = null;
+            "{\"name\":\"Ann\",\"userId\":13,\"age\":2,\"xp\":0,\"level\":3,\"rating\":500,\"assistGiven\":0,\"assistReceived\":0,\"rank\":\"Member\",\"warPreference\":true,\"league\":2,\"division\":1}]}}}";
+        ServerNXMREST rest = main.GetServer();
+        Alliance alliance = null;
 
-            rest.GetAllianceMembers(7, a => alliance = a);
+        rest.GetAllianceMembers(7, a => alliance = a);
 
-            Assert.True(server.StepUntil(() => alliance != null));
-            Assert.Equal("Rome", alliance.info.clanName);
-            ClanMember bob = alliance.members[0];
-            ClanMember ann = alliance.members[1];
-            Assert.Equal(150, bob.xp);
-            Assert.Equal("LEADER", bob.rank);
-            Assert.False(bob.worldWarPreference);
-            Assert.Equal(TagEnum.ROME, bob.nation);
-            Assert.Equal(12, bob.clan.ownerId);
-            Assert.Equal(250, ann.xp);
-            Assert.Equal("MEMBER", ann.rank);
-            Assert.True(ann.worldWarPreference);
-            Assert.Equal(2, ann.league);
-        }
+        Assert.True(RunUntil(() => alliance != null));
+        Assert.Equal("Rome", alliance.info.clanName);
+        ClanMember bob = alliance.members[0];
+        ClanMember ann = alliance.members[1];
+        Assert.Equal(150, bob.xp);
+        Assert.Equal("LEADER", bob.rank);
+        Assert.False(bob.worldWarPreference);
+        Assert.Equal(TagEnum.ROME, bob.nation);
+        Assert.Equal(12, bob.clan.ownerId);
+        Assert.Equal(250, ann.xp);
+        Assert.Equal("MEMBER", ann.rank);
+        Assert.True(ann.worldWarPreference);
+        Assert.Equal(2, ann.league);
     }
 
     // A leader's promote and demote buttons on a member's row move the member one rank up or down
@@ -129,29 +121,26 @@ public class AllianceTests : SocialTest
     public void PromoteAndDemoteMoveAMemberOneRank()
     {
         string reply = "{\"status_code\":200,\"data\":{}}";
-        using (LocalGameServer server = new LocalGameServer(request => reply))
-        {
-            Main main = NewPlayer(7, LevelTable);
-            main.pm.SetAllianceRank(AllianceRank.LEADER);
-            server.Connect(main);
-            AllianceSlotController slot = NewMemberSlot();
-            ClanMember bob = new ClanMember { id = new PlayerID { id = 12, name = "Bob" }, clan = new Clan2 { clanId = 7 }, rank = "MEMBER", xp = 120 };
-            slot.Init(bob, 3, MyId, AllianceRank.LEADER);
-            Assert.Equal("alliance_rank_member", slot.memberRankLabel.text);
-            Assert.Equal("2", slot.levelLabel.text);
+        Answer = (path, body) => reply;
+        Main main = NewPlayer(7, LevelTable);
+        main.pm.SetAllianceRank(AllianceRank.LEADER);
+        AllianceSlotController slot = NewMemberSlot();
+        ClanMember bob = new ClanMember { id = new PlayerID { id = 12, name = "Bob" }, clan = new Clan2 { clanId = 7 }, rank = "MEMBER", xp = 120 };
+        slot.Init(bob, 3, MyId, AllianceRank.LEADER);
+        Assert.Equal("alliance_rank_member", slot.memberRankLabel.text);
+        Assert.Equal("2", slot.levelLabel.text);
 
-            UICamera.Notify(slot.leaderPromoteButton, "OnClick", null);
-            Assert.True(server.StepUntil(() => slot.memberRankLabel.text != "alliance_rank_member"));
-            Assert.Equal("alliance_rank_coleader", slot.memberRankLabel.text);
-            Assert.Contains("alliance/promote?alliance_id=7", server.Requests[0].Path);
-            Assert.Contains("\"member_id\":12", server.Requests[0].Body);
+        UICamera.Notify(slot.leaderPromoteButton, "OnClick", null);
+        Assert.True(RunUntil(() => slot.memberRankLabel.text != "alliance_rank_member"));
+        Assert.Equal("alliance_rank_coleader", slot.memberRankLabel.text);
+        Assert.Contains("alliance/promote?alliance_id=7", host.Requests[0].Path);
+        Assert.Contains("\"member_id\":12", host.Requests[0].Body);
 
-            reply = "{\"status_code\":200,\"data\":{\"alliance\":{\"id\":7,\"name\":\"Rome\"}}}";
-            UICamera.Notify(slot.leaderDemoteButton, "OnClick", null);
-            Assert.True(server.StepUntil(() => slot.memberRankLabel.text != "alliance_rank_coleader"));
-            Assert.Equal("alliance_rank_member", slot.memberRankLabel.text);
-            Assert.Contains("alliance/demote?alliance_id=7", server.Requests[1].Path);
-        }
+        reply = "{\"status_code\":200,\"data\":{\"alliance\":{\"id\":7,\"name\":\"Rome\"}}}";
+        UICamera.Notify(slot.leaderDemoteButton, "OnClick", null);
+        Assert.True(RunUntil(() => slot.memberRankLabel.text != "alliance_rank_coleader"));
+        Assert.Equal("alliance_rank_member", slot.memberRankLabel.text);
+        Assert.Contains("alliance/demote?alliance_id=7", host.Requests[1].Path);
     }
 
     static AllianceSlotController NewMemberSlot()

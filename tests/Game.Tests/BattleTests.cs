@@ -1,27 +1,14 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Reflection;
 using System.Text;
-using System.Threading;
 using EquipmentSystem;
 using JsonFx.Json;
 using UnityEngine;
 using Xunit;
 
 // J20-J24: matchmaking, the battle's rules, campaign maps, replays and attack history, visits.
-public class BattleTests : GameTest, IDisposable
+public class BattleTests : GameTest
 {
-    void IDisposable.Dispose()
-    {
-        SpellMgr.instance = null;
-        ParticleEffectsMgr.instance = null;
-        GameObjectFactory.FlushEntityPool();
-        Dispose();
-    }
-
     // Main with what InitCore and CreateOtherGameSystems give the jobs here; its own frames are off
     // (they stop at the scene objects that are not there), the tests run what they need.
     static Main Game(string sections = "")
@@ -83,11 +70,6 @@ public class BattleTests : GameTest, IDisposable
             "<upgradeHelper><upgrade/></upgradeHelper>" + helpers + "</component></components></entity>";
     }
 
-    static void SetField(object target, string name, object value)
-    {
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-    }
-
     const string Tower =
         "<entity id=\"tower\"><components><component type=\"Tag\"><tags><tag value=\"building\"/></tags></component>" +
         "<component type=\"IsoBody\" x=\"2\" y=\"2\" z=\"1\"/><component type=\"Display\"/></components></entity>";
@@ -104,7 +86,7 @@ public class BattleTests : GameTest, IDisposable
         Main main = Game();
         List<string> posted = new List<string>();
         string lossElo = ",\"LossELO\":[6,16,26]";
-        using (GameServer host = new GameServer((path, data) =>
+        LocalServer host = Serve((path, data) =>
         {
             if (!path.Contains("users/matches"))
             {
@@ -113,28 +95,26 @@ public class BattleTests : GameTest, IDisposable
             posted.Add(data);
             return "{\"status_code\":0,\"data\":{\"matches\":[{\"userId\":7,\"name\":\"Cleo\",\"rating\":1200,\"bot\":true},{\"userId\":-1,\"rating\":0},{\"userId\":8,\"rating\":900}]," +
                 "\"ELO\":[1,2,3,4,5,11,12,13,14,15,21,22,23,24,25]" + lossElo + "}}";
-        }))
-        {
-            host.Attach(main);
-            List<PlayerStatusModel> found = null;
-            PlayerStatusQuery.FindPeopleToAttack(new List<int> { 3 }, 1, 2, list => found = list);
-            host.RunUntil(() => found != null);
+        });
+        Connect(main, host, 5);
+        List<PlayerStatusModel> found = null;
+        PlayerStatusQuery.FindPeopleToAttack(new List<int> { 3 }, 1, 2, list => found = list);
+        RunUntil(() => found != null);
 
-            Dictionary<string, object> request = JsonReader.Deserialize(posted[0]) as Dictionary<string, object>;
-            Assert.Equal(new[] { 3 }, request["excluded_players"]);
-            Assert.Equal(2, found.Count);
-            Assert.Equal(new object[] { 7, "Cleo", 1200, true }, new object[] { found[0].playerId.id, found[0].playerId.name, (int)found[0].rating, found[0].isBot });
-            Assert.Equal(new[] { 1, 2, 3, 4, 5 }, found[0].rating_delta);
-            Assert.Equal(new[] { 21, 22, 23, 24, 25 }, found[1].rating_delta);
-            Assert.Equal(new object[] { 8, "", false, 26 }, new object[] { found[1].playerId.id, found[1].playerId.name, found[1].isBot, found[1].loss_rating_delta });
+        Dictionary<string, object> request = JsonReader.Deserialize(posted[0]) as Dictionary<string, object>;
+        Assert.Equal(new[] { 3 }, request["excluded_players"]);
+        Assert.Equal(2, found.Count);
+        Assert.Equal(new object[] { 7, "Cleo", 1200, true }, new object[] { found[0].playerId.id, found[0].playerId.name, (int)found[0].rating, found[0].isBot });
+        Assert.Equal(new[] { 1, 2, 3, 4, 5 }, found[0].rating_delta);
+        Assert.Equal(new[] { 21, 22, 23, 24, 25 }, found[1].rating_delta);
+        Assert.Equal(new object[] { 8, "", false, 26 }, new object[] { found[1].playerId.id, found[1].playerId.name, found[1].isBot, found[1].loss_rating_delta });
 
-            // Without LossELO the loss is the third delta of the match's own five.
-            lossElo = "";
-            found = null;
-            PlayerStatusQuery.FindPeopleToAttack(new List<int>(), 1, 2, list => found = list);
-            host.RunUntil(() => found != null);
-            Assert.Equal(new[] { 3, 23 }, found.ConvertAll(p => p.loss_rating_delta));
-        }
+        // Without LossELO the loss is the third delta of the match's own five.
+        lossElo = "";
+        found = null;
+        PlayerStatusQuery.FindPeopleToAttack(new List<int>(), 1, 2, list => found = list);
+        RunUntil(() => found != null);
+        Assert.Equal(new[] { 3, 23 }, found.ConvertAll(p => p.loss_rating_delta));
     }
 
     // J21: each destroyed building adds its full health to the damage; 50% and 75% of the starting
@@ -226,42 +206,40 @@ public class BattleTests : GameTest, IDisposable
     {
         Main main = Game(Campaigns);
         List<Dictionary<string, object>> reported = new List<Dictionary<string, object>>();
-        using (GameServer host = new GameServer((path, data) =>
+        LocalServer host = Serve((path, data) =>
         {
             if (path.Contains("users/updatePVE"))
             {
                 reported.Add((Dictionary<string, object>)(JsonReader.Deserialize(data) as Dictionary<string, object>)["pvedata"]);
             }
             return "{}";
-        }))
-        {
-            host.Attach(main);
-            CampaignMgr campaigns = main.campaignMgr;
-            campaigns.LoadCampaign();
-            CampaignDotConfig second = campaigns.dots[1], third = campaigns.dots[2];
-            Assert.True(campaigns.CanBeReached(second));
-            Assert.False(campaigns.CanBeReached(third));
+        });
+        Connect(main, host, 5);
+        CampaignMgr campaigns = main.campaignMgr;
+        campaigns.LoadCampaign();
+        CampaignDotConfig second = campaigns.dots[1], third = campaigns.dots[2];
+        Assert.True(campaigns.CanBeReached(second));
+        Assert.False(campaigns.CanBeReached(third));
 
-            campaigns.StartAttack(second);
-            campaigns.EndAttack(true, Stars(3));
-            campaigns.StartAttack(second);
-            campaigns.EndAttack(true, Stars(1));
-            Assert.Equal(3, campaigns.GetResourceForCampaign("stone_age_2", TagEnum.STARS));
-            Assert.Equal(2, campaigns.GetPlayCount("stone_age_2"));
-            Assert.True(campaigns.CanBeReached(third));
-            Assert.False(campaigns.ShouldAdvanceCampaign());
+        campaigns.StartAttack(second);
+        campaigns.EndAttack(true, Stars(3));
+        campaigns.StartAttack(second);
+        campaigns.EndAttack(true, Stars(1));
+        Assert.Equal(3, campaigns.GetResourceForCampaign("stone_age_2", TagEnum.STARS));
+        Assert.Equal(2, campaigns.GetPlayCount("stone_age_2"));
+        Assert.True(campaigns.CanBeReached(third));
+        Assert.False(campaigns.ShouldAdvanceCampaign());
 
-            campaigns.StartAttack(third);
-            campaigns.EndAttack(true, Stars(5));
-            Assert.True(campaigns.ShouldAdvanceCampaign());
-            campaigns.AdvanceToNextCampaign();
-            campaigns.LoadCampaign();
-            Assert.Equal(TagEnum.iron, campaigns.GetCurrentCampaign());
+        campaigns.StartAttack(third);
+        campaigns.EndAttack(true, Stars(5));
+        Assert.True(campaigns.ShouldAdvanceCampaign());
+        campaigns.AdvanceToNextCampaign();
+        campaigns.LoadCampaign();
+        Assert.Equal(TagEnum.iron, campaigns.GetCurrentCampaign());
 
-            host.RunUntil(() => reported.Count == 3);
-            Assert.Equal(new Dictionary<string, object> { { "1_1", -2 }, { "1_2", 3 }, { "1_3", -1 }, { "2_1", -2 } }, reported[0]);
-            Assert.Equal(5, reported[2]["1_3"]);
-        }
+        RunUntil(() => reported.Count == 3);
+        Assert.Equal(new Dictionary<string, object> { { "1_1", -2 }, { "1_2", 3 }, { "1_3", -1 }, { "2_1", -2 } }, reported[0]);
+        Assert.Equal(5, reported[2]["1_3"]);
     }
 
     static Dictionary<TagEnum, int> Stars(int stars)
@@ -276,52 +254,50 @@ public class BattleTests : GameTest, IDisposable
     {
         Main main = Game("<entities>" + Tower + "</entities>");
         string stored = null;
-        using (GameServer host = new GameServer((path, data) =>
+        LocalServer host = Serve((path, sent) =>
         {
             if (path.Contains("users/attack_result"))
             {
-                stored = (string)(JsonReader.Deserialize(data) as Dictionary<string, object>)["replayCommands"];
+                stored = (string)(JsonReader.Deserialize(sent) as Dictionary<string, object>)["replayCommands"];
                 return "{\"status_code\":0,\"data\":{}}";
             }
             return path.StartsWith("/replays/7") ? stored : "{}";
-        }))
-        {
-            ServerNXMREST server = host.Attach(main);
-            PlayerModel defender = Model(9, "Bob");
-            Replay replay = new Replay();
-            replay.data.SetAttackerModelSnapshot(main.pm.GetSaveData());
-            replay.data.SetDefenderModelSnapshot(defender.GetSaveData());
-            EntityController tower = GameObjectFactory.CreateEntityByConfig(TagEnum.tower, defender);
-            tower.ForcePosition(new Vector3(4f, 6f, 0f));
-            replay.data.SetInitialWorldObjects(new List<EntityController> { tower });
-            replay.data.SetStartingRandomSeed(1234);
-            replay.data.AddCommand(new TroopRequestReplayCommand { troopModel = new TroopModel(TagEnum.archer, 2, TagEnum.ROME, 3, 0, null), position = new Vector3(1.5f, 2.25f, 0f) }, 17);
-            replay.data.AddCommand(new EndBattleCommand(), 99);
-            AttackHistoryData ahd = new AttackHistoryData();
-            ahd.attackee.id = 9;
-            bool saved = false;
-            server.InsertAttackHistory(main.player.id, ahd, replay, reply => saved = true);
-            host.RunUntil(() => saved);
+        });
+        ServerNXMREST server = Connect(main, host, 5);
+        PlayerModel defender = Model(9, "Bob");
+        Replay replay = new Replay();
+        replay.data.SetAttackerModelSnapshot(main.pm.GetSaveData());
+        replay.data.SetDefenderModelSnapshot(defender.GetSaveData());
+        EntityController tower = GameObjectFactory.CreateEntityByConfig(TagEnum.tower, defender);
+        tower.ForcePosition(new Vector3(4f, 6f, 0f));
+        replay.data.SetInitialWorldObjects(new List<EntityController> { tower });
+        replay.data.SetStartingRandomSeed(1234);
+        replay.data.AddCommand(new TroopRequestReplayCommand { troopModel = new TroopModel(TagEnum.archer, 2, TagEnum.ROME, 3, 0, null), position = new Vector3(1.5f, 2.25f, 0f) }, 17);
+        replay.data.AddCommand(new EndBattleCommand(), 99);
+        AttackHistoryData ahd = new AttackHistoryData();
+        ahd.attackee.id = 9;
+        bool saved = false;
+        server.InsertAttackHistory(main.player.id, ahd, replay, reply => saved = true);
+        RunUntil(() => saved);
 
-            Replay loaded = new Replay();
-            loaded.m_replayUrl = host.Url + "/replays/7";
-            bool done = false;
-            loaded.LoadDataBlob(() => done = true);
-            host.RunUntil(() => done);
+        Replay loaded = new Replay();
+        loaded.m_replayUrl = host.Url + "/replays/7";
+        bool done = false;
+        loaded.LoadDataBlob(() => done = true);
+        RunUntil(() => done);
 
-            ReplayData data = loaded.data;
-            Assert.Equal(1234, data.GetStartingRandomSeed());
-            Assert.Equal(new List<int> { 17, 99 }, data.GetCommandTimes());
-            TroopRequestReplayCommand troops = Assert.IsType<TroopRequestReplayCommand>(data.GetCommands()[0]);
-            Assert.Equal(new object[] { TagEnum.archer, 2, 3, 1.5f, 2.25f }, new object[] { troops.troopModel.troopType, troops.troopModel.level, troops.troopModel.numTroops, troops.position.x, troops.position.y });
-            Assert.IsType<EndBattleCommand>(data.GetCommands()[1]);
-            Assert.Equal("Ann", data.attackerModel.id.name);
-            Assert.Equal(9, data.defenderModel.id.id);
-            EntityController building = Assert.Single(data.GetWorldObjects());
-            Assert.Equal(TagEnum.tower, building.entityId);
-            Assert.Equal(new Vector3(4f, 6f, 0f), building.isobody.position);
-            Assert.Same(data.defenderModel, building.pm);
-        }
+        ReplayData data = loaded.data;
+        Assert.Equal(1234, data.GetStartingRandomSeed());
+        Assert.Equal(new List<int> { 17, 99 }, data.GetCommandTimes());
+        TroopRequestReplayCommand troops = Assert.IsType<TroopRequestReplayCommand>(data.GetCommands()[0]);
+        Assert.Equal(new object[] { TagEnum.archer, 2, 3, 1.5f, 2.25f }, new object[] { troops.troopModel.troopType, troops.troopModel.level, troops.troopModel.numTroops, troops.position.x, troops.position.y });
+        Assert.IsType<EndBattleCommand>(data.GetCommands()[1]);
+        Assert.Equal("Ann", data.attackerModel.id.name);
+        Assert.Equal(9, data.defenderModel.id.id);
+        EntityController building = Assert.Single(data.GetWorldObjects());
+        Assert.Equal(TagEnum.tower, building.entityId);
+        Assert.Equal(new Vector3(4f, 6f, 0f), building.isobody.position);
+        Assert.Same(data.defenderModel, building.pm);
     }
 
     // J23: a replay without "v" is read in the old form (buildings as a list); one from a newer
@@ -362,18 +338,16 @@ public class BattleTests : GameTest, IDisposable
     {
         Main main = Game();
         string reply = Record("u1", 5, 9, 100) + Record("u2", 9, 5, 300) + Record("u3", 8, 5, 200) + Record("u4", 7, 8, 400);
-        using (GameServer host = new GameServer((path, data) => path.Contains("users/attackHistory") ? reply : "{}"))
-        {
-            host.Attach(main);
-            bool done = false;
-            main.LoadAttackAndDefenseHistory(() => done = true);
-            host.RunUntil(() => done);
+        LocalServer host = Serve((path, data) => path.Contains("users/attackHistory") ? reply : "{}");
+        Connect(main, host, 5);
+        bool done = false;
+        main.LoadAttackAndDefenseHistory(() => done = true);
+        RunUntil(() => done);
 
-            AttackHistoryData attack = Assert.Single(main.getPlayerAttackHistory());
-            Assert.Equal(new object[] { "u1", 9, "p9", 100.0, 3, 250 }, new object[] { attack.replayUrl, attack.attackee.id, attack.attackee.name, attack.attackTime, attack.starsWon, attack.goldStolen });
-            Assert.Equal(new[] { "u2", "u3" }, main.getPlayerDefenseHistory().ConvertAll(a => a.replayUrl).ToArray());
-            Assert.Equal(new[] { 9, 8 }, main.getPlayerDefenseHistory().ConvertAll(a => a.attacker.id).ToArray());
-        }
+        AttackHistoryData attack = Assert.Single(main.getPlayerAttackHistory());
+        Assert.Equal(new object[] { "u1", 9, "p9", 100.0, 3, 250 }, new object[] { attack.replayUrl, attack.attackee.id, attack.attackee.name, attack.attackTime, attack.starsWon, attack.goldStolen });
+        Assert.Equal(new[] { "u2", "u3" }, main.getPlayerDefenseHistory().ConvertAll(a => a.replayUrl).ToArray());
+        Assert.Equal(new[] { 9, 8 }, main.getPlayerDefenseHistory().ConvertAll(a => a.attacker.id).ToArray());
     }
 
     // J24: a visit asks for the player's status by id, then for that player's model, knapsack and
@@ -396,7 +370,7 @@ public class BattleTests : GameTest, IDisposable
             { "object", new Dictionary<string, object> { { "101", savedTower } } },
         };
         List<int> asked = new List<int>();
-        using (GameServer host = new GameServer((path, data) =>
+        LocalServer host = Serve((path, data) =>
         {
             if (!path.Contains("users/batchget"))
             {
@@ -409,35 +383,33 @@ public class BattleTests : GameTest, IDisposable
                 answers.Add((int)request["playerId"] == 9 ? blobs[(string)request["blobType"]] : null);
             }
             return JsonWriter.Serialize(answers);
-        }))
-        {
-            ServerNXMREST server = host.Attach(main);
-            PlayerID visited = new PlayerID();
-            visited.id = 9;
-            PlayerStatusModel psm = null;
-            PlayerStatusQuery.GetPlayerStatusData(visited, status => psm = status);
-            server.FlushBatch(ServerNXMREST.BatchType.NONE);
-            host.RunUntil(() => psm != null);
-            Assert.Equal(9, psm.playerId.id);
-            Assert.Equal(5000.0, psm.shieldEndTime);
+        });
+        ServerNXMREST server = Connect(main, host, 5);
+        PlayerID visited = new PlayerID();
+        visited.id = 9;
+        PlayerStatusModel psm = null;
+        PlayerStatusQuery.GetPlayerStatusData(visited, status => psm = status);
+        server.FlushBatch(ServerNXMREST.BatchType.NONE);
+        RunUntil(() => psm != null);
+        Assert.Equal(9, psm.playerId.id);
+        Assert.Equal(5000.0, psm.shieldEndTime);
 
-            // As BattleMgr._LoadPlayer asks for the base of the status's player.
-            Dictionary<string, object> model = null;
-            Dictionary<string, object> objects = null;
-            PlayerModel defender = new PlayerModel();
-            server.GetPlayerBlob(psm.playerId, Player.PlayerBlobType.Model, data => model = data);
-            server.GetKnapsackBlob(psm.playerId, Player.PlayerBlobType.Knapsack, data => { });
-            server.GetPlayerGameObjectsFromPersistence(psm.playerId, defender, data => objects = data);
-            server.FlushBatch(ServerNXMREST.BatchType.NONE);
-            host.RunUntil(() => objects != null);
+        // As BattleMgr._LoadPlayer asks for the base of the status's player.
+        Dictionary<string, object> model = null;
+        Dictionary<string, object> objects = null;
+        PlayerModel defender = new PlayerModel();
+        server.GetPlayerBlob(psm.playerId, Player.PlayerBlobType.Model, data => model = data);
+        server.GetKnapsackBlob(psm.playerId, Player.PlayerBlobType.Knapsack, data => { });
+        server.GetPlayerGameObjectsFromPersistence(psm.playerId, defender, data => objects = data);
+        server.FlushBatch(ServerNXMREST.BatchType.NONE);
+        RunUntil(() => objects != null);
 
-            Assert.Equal(new[] { 9, 9, 9, 9 }, asked.ToArray());
-            defender.LoadData(model);
-            Assert.Equal("Bob", defender.id.name);
-            EntityController building = Assert.Single(Util.GetEntitiesFromJSONData(objects, defender));
-            Assert.Equal(TagEnum.tower, building.entityId);
-            Assert.Equal(new Vector3(3f, -2f, 0f), building.isobody.position);
-        }
+        Assert.Equal(new[] { 9, 9, 9, 9 }, asked.ToArray());
+        defender.LoadData(model);
+        Assert.Equal("Bob", defender.id.name);
+        EntityController building = Assert.Single(Util.GetEntitiesFromJSONData(objects, defender));
+        Assert.Equal(TagEnum.tower, building.entityId);
+        Assert.Equal(new Vector3(3f, -2f, 0f), building.isobody.position);
     }
 
     // One record of the history reply: the attack as the game saves it.
@@ -453,100 +425,5 @@ public class BattleTests : GameTest, IDisposable
         ahd.goldStolen = 250;
         string json = JsonWriter.Serialize(ahd.GetSaveObject());
         return url + "|" + Convert.ToBase64String(Util.CompressGZIP(Encoding.UTF8.GetBytes(json))) + ",";
-    }
-}
-
-// A game server on this machine: the handler gets the path and the request's data field (the POST
-// body's data=, unpacked when the query says xo) and returns the reply, or null for a 404.
-public sealed class GameServer : IDisposable
-{
-    readonly HttpListener m_listener = new HttpListener();
-    readonly Func<string, string, string> m_answer;
-    public readonly string Url;
-
-    public GameServer(Func<string, string, string> answer)
-    {
-        m_answer = answer;
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        Url = "http://127.0.0.1:" + port;
-        m_listener.Prefixes.Add(Url + "/");
-        m_listener.Start();
-        new Thread(Serve) { IsBackground = true }.Start();
-    }
-
-    void Serve()
-    {
-        while (m_listener.IsListening)
-        {
-            HttpListenerContext context;
-            try
-            {
-                context = m_listener.GetContext();
-            }
-            catch (Exception)
-            {
-                return;
-            }
-            string path = context.Request.Url.PathAndQuery;
-            string reply = null;
-            try
-            {
-                reply = m_answer(path, Data(path, new StreamReader(context.Request.InputStream).ReadToEnd()));
-            }
-            catch (Exception)
-            {
-            }
-            context.Response.StatusCode = reply == null ? 404 : 200;
-            byte[] bytes = Encoding.UTF8.GetBytes(reply ?? "");
-            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-            context.Response.Close();
-        }
-    }
-
-    static string Data(string path, string body)
-    {
-        if (!body.StartsWith("data="))
-        {
-            return body;
-        }
-        string data = body.Substring(5);
-        if (path.Contains("xo"))
-        {
-            data = Encoding.UTF8.GetString(Util.DecompressGZIP(Convert.FromBase64String(Uri.UnescapeDataString(data)))).Substring(5);
-        }
-        return data;
-    }
-
-    // The game's server object pointed here, as Main.InitServer sets it up, with the session that
-    // the login request starts under the player's id.
-    public ServerNXMREST Attach(Main main)
-    {
-        ServerNXMREST server = main.gameObject.AddComponent<ServerNXMREST>();
-        ServerInitValues values = new ServerInitValues();
-        values.baseURL = Url + "/";
-        server.Init(values);
-        server.m_dataTransfer.SingleLogin(main.player.id.id, "device", 1, 0, "", 0, "", "", "", "", "", "", "en", 0, "", new ServerCallbacks { dataReturnedCallback = delegate { } });
-        typeof(Main).GetField("m_server", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(main, server);
-        PlayerStatusQuery.SetServer(server);
-        return server;
-    }
-
-    // Frames, with the server's queue update that Main.Update makes, until done or 2 s have passed.
-    public void RunUntil(Func<bool> done)
-    {
-        for (int i = 0; i < 400 && !done(); i++)
-        {
-            Main.GetInstance().GetServer().Update();
-            EngineLoop.Step();
-            Thread.Sleep(5);
-        }
-    }
-
-    public void Dispose()
-    {
-        m_listener.Close();
     }
 }

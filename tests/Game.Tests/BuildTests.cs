@@ -86,7 +86,7 @@ public class BuildTests : TownTest
         ConfirmationOverlay next = purchaser.StartPurchase(TagEnum.wall, false, true, claimed);
         next.SetConfirmationAction(() => purchaser.CompletePurchase(out claimed));
         next.SetCancelAction(purchaser.CancelPurchase);
-        List<EntityController> offered = Get<ICollection<EntityController>>(purchaser, "m_multidropHelpers").Where(h => !h.display.IsHidden()).ToList();
+        List<EntityController> offered = ((ICollection<EntityController>)GetField(purchaser, "m_multidropHelpers")).Where(h => !h.display.IsHidden()).ToList();
         Assert.Equal(new[] { new Vector3(-1, 0, 0), new Vector3(0, -1, 0), new Vector3(0, 1, 0) }, offered.Select(h => h.isobody.position));
 
         main.GameInput.OnHomeObjectTap(offered[0]);

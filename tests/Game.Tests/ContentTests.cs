@@ -22,7 +22,7 @@ public class ContentTests : BootTest
         {
             res = host.Url + "/res";
             Main main = StartedMain(null);
-            Set(main, "m_server", NewServer("http://unused"));
+            NewServer(main, "http://unused");
             Assert.Equal("xxxx", DESCrypCode.Encode("a", "b"));
 
             Call(main, "PreLoad", "{\"data\":\"" + host.Url + "\"}", true);

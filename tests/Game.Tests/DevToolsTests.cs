@@ -52,12 +52,12 @@ public class DevToolsTests : GameTest
         LoadConfig();
         Main main = NewMain();
         main.pm = new PlayerModel();
-        IntegrityTests.SetField(main.pm, "m_loadComplete", true);
+        SetField(main.pm, "m_loadComplete", true);
         main.campaignMgr = new CampaignMgr();
         EquipmentSystem.EquipmentManger.CreateInstance();
         AchievementMgr.instance = new AchievementMgr();
         TimedQuestMgr.instance = new TimedQuestMgr();
-        IntegrityTests.SetField(main, "m_entitiesInSimulation", new HashSet<EntityController>());
+        SetField(main, "m_entitiesInSimulation", new HashSet<EntityController>());
         GameObject window = new GameObject("WorldEditor");
         window.SetActive(false);
         WorldEditorWinController editor = window.AddComponent<WorldEditorWinController>();
@@ -71,7 +71,7 @@ public class DevToolsTests : GameTest
 
         save.Invoke(editor, new object[] { map });
         Assert.False(File.Exists(map));
-        IntegrityTests.SetField(editor, "fileContent", "{\"player\":{},\"entities\":[]}");
+        SetField(editor, "fileContent", "{\"player\":{},\"entities\":[]}");
         save.Invoke(editor, new object[] { start });
         Assert.False(File.Exists(start));
         save.Invoke(editor, new object[] { map });
@@ -136,8 +136,8 @@ public class DevToolsTests : GameTest
             main.ResetTimeWarp();
             Assert.Equal(0.0, main.pm.GetTimeWarpTime());
 
-            IntegrityTests.SetField(main, "m_isPlayerLoaded", true);
-            IntegrityTests.SetField(main, "m_currentPlayState", Main.GamePlayState.Home);
+            SetField(main, "m_isPlayerLoaded", true);
+            SetField(main, "m_currentPlayState", Main.GamePlayState.Home);
             MethodInfo shouldPersist = typeof(Main).GetMethod("ShouldPersist", BindingFlags.NonPublic | BindingFlags.Instance);
             Assert.True((bool)shouldPersist.Invoke(main, new object[] { false }));
             main.ToggleGodMode();

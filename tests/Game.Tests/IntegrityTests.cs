@@ -86,22 +86,18 @@ public class IntegrityTests : GameTest
     public void RefusedBetaKeyLeavesThePlayerOutAndDropsTheKeyFile()
     {
         Main main = NewMain();
-        // Before InitCore the main-thread queue runs callbacks at once, as NewMain leaves it.
-        typeof(MainThreadQueue).GetField("queue", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         string keyFile = Application.persistentDataPath + "/sncbeta.key";
         File.WriteAllText(keyFile, "some-key\n");
-        using (StandInServer server = new StandInServer(request => "{\"status_code\":0,\"data\":{\"key\":1}}"))
-        {
-            server.Attach(main);
-            AndroidWhitelist.InitWhitelistCheck();
-            AndroidWhitelist.checker.GetKey(false);
-            Assert.True(AndroidWhitelist.checker.IsWaitingForServer());
-            Assert.True(server.Pump(() => !AndroidWhitelist.checker.IsWaitingForServer()));
+        LocalServer server = Serve((path, body) => "{\"status_code\":0,\"data\":{\"key\":1}}");
+        NewServer(main, server.Url);
+        AndroidWhitelist.InitWhitelistCheck();
+        AndroidWhitelist.checker.GetKey(false);
+        Assert.True(AndroidWhitelist.checker.IsWaitingForServer());
+        Assert.True(RunUntil(() => !AndroidWhitelist.checker.IsWaitingForServer()));
 
-            Assert.False(AndroidWhitelist.checker.CheckIfWhitelisted());
-            Assert.False(File.Exists(keyFile));
-            Assert.Matches("^/betakey/[0-9]+/[0-9A-F]+$", server.Paths[0]);
-        }
+        Assert.False(AndroidWhitelist.checker.CheckIfWhitelisted());
+        Assert.False(File.Exists(keyFile));
+        Assert.Matches("^/callalio/betakey/[0-9]+/[0-9A-F]+$", server.Paths[0].Split('?')[0]);
     }
 
     // Time cheating found by the server (status 509) stops saving, unless a soft reset is under way.
@@ -109,23 +105,20 @@ public class IntegrityTests : GameTest
     public void ServerTimeErrorStopsSavingOutsideASoftReset()
     {
         Main main = NewMain();
-        using (StandInServer server = new StandInServer(request => "{\"status_code\":509}"))
-        {
-            ServerNXMREST rest = server.Attach(main);
-            main.player = new Player();
-            main.player.Init(8, null);
-            StandInServer.LoggedIn(rest, 8);
-            GlobalVars.isInSoftReset = true;
-            rest.GetLeagueData(data => { });
-            Assert.True(server.Pump(() => server.Paths.Count == 1));
-            EngineLoop.Run(3);
-            Assert.False(GlobalVars.inPersistenceError);
+        LocalServer server = Serve((path, body) => "{\"status_code\":509}");
+        ServerNXMREST rest = Connect(main, server, 8);
+        main.player = new Player();
+        main.player.Init(8, null);
+        GlobalVars.isInSoftReset = true;
+        rest.GetLeagueData(data => { });
+        Assert.True(RunUntil(() => server.Paths.Count == 1));
+        EngineLoop.Run(3);
+        Assert.False(GlobalVars.inPersistenceError);
 
-            GlobalVars.isInSoftReset = false;
-            rest.GetLeagueData(data => { });
-            Assert.True(server.Pump(() => GlobalVars.inPersistenceError));
-            Assert.EndsWith("/leaderboard/league", server.Paths[1]);
-        }
+        GlobalVars.isInSoftReset = false;
+        rest.GetLeagueData(data => { });
+        Assert.True(RunUntil(() => GlobalVars.inPersistenceError));
+        Assert.EndsWith("/leaderboard/league", server.Paths[1].Split('?')[0]);
     }
 
     // Profile integers carry check keys: what is written reads back, a value edited in the file
@@ -181,93 +174,5 @@ public class IntegrityTests : GameTest
             sum += (sbyte)b;
         }
         return sum;
-    }
-
-    internal static void SetField(object target, string name, object value)
-    {
-        target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).SetValue(target, value);
-    }
-}
-
-// A game server stand-in on a free local port: records each request's path and body and answers
-// with the given function. Attach points Main's server at it, as Main.InitServer does.
-sealed class StandInServer : IDisposable
-{
-    readonly HttpListener m_listener = new HttpListener();
-    readonly Func<HttpListenerRequest, string> m_answer;
-    public readonly string Url;
-    public readonly List<string> Paths = new List<string>();
-    public readonly List<string> Bodies = new List<string>();
-
-    public StandInServer(Func<HttpListenerRequest, string> answer)
-    {
-        m_answer = answer;
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        Url = "http://127.0.0.1:" + port + "/";
-        m_listener.Prefixes.Add(Url);
-        m_listener.Start();
-        m_listener.BeginGetContext(OnContext, null);
-    }
-
-    void OnContext(IAsyncResult result)
-    {
-        HttpListenerContext context;
-        try
-        {
-            context = m_listener.EndGetContext(result);
-            m_listener.BeginGetContext(OnContext, null);
-        }
-        catch (Exception)
-        {
-            return;
-        }
-        string body = new StreamReader(context.Request.InputStream).ReadToEnd();
-        lock (Paths)
-        {
-            Paths.Add(context.Request.Url.AbsolutePath);
-            Bodies.Add(body);
-        }
-        byte[] answer = Encoding.UTF8.GetBytes(m_answer(context.Request) ?? string.Empty);
-        context.Response.ContentLength64 = answer.Length;
-        context.Response.OutputStream.Write(answer, 0, answer.Length);
-        context.Response.Close();
-    }
-
-    public ServerNXMREST Attach(Main main)
-    {
-        ServerNXMREST server = new ServerNXMREST();
-        server.Init(new ServerInitValues { apiVersion = 2, baseURL = Url, chatURL = Url, noticeURL = Url, s3URL = Url, wwURL = Url, appVersion = "1", configVersion = "2", buildHash = "1" });
-        IntegrityTests.SetField(main, "m_server", server);
-        if (main.buildVersion == null)
-        {
-            main.buildVersion = new GameObject("BuildVersion").AddComponent<BuildVersion>();
-        }
-        return server;
-    }
-
-    // What SingleLogin leaves behind for the session parameters: the player's id on the transfer layer.
-    public static void LoggedIn(ServerNXMREST server, int uuid)
-    {
-        IntegrityTests.SetField(server.m_dataTransfer, "m_fuzzeduuid", FuzzedInt.Create(ref ServerDataTransferNXMREST.idCoefficients, uuid));
-    }
-
-    // Runs engine frames until done() holds (the HTTP replies arrive on the main thread), at most 5 s.
-    public bool Pump(Func<bool> done)
-    {
-        DateTime end = DateTime.Now.AddSeconds(5);
-        while (!done() && DateTime.Now < end)
-        {
-            EngineLoop.Step();
-            Thread.Sleep(5);
-        }
-        return done();
-    }
-
-    public void Dispose()
-    {
-        m_listener.Close();
     }
 }

@@ -17,27 +17,24 @@ public class LeagueTests : SocialTest
     [Fact]
     public void LeagueRankingsGiveEachDivisionItsTrophyRange()
     {
-        using (LocalGameServer server = new LocalGameServer(request =>
-            "{\"status_code\":0,\"data\":{\"0_0\":0,\"0_1\":100,\"0_2\":200,\"1_0\":400,\"1_1\":600,\"1_2\":900}}"))
+        Answer = (path, body) =>
+            "{\"status_code\":0,\"data\":{\"0_0\":0,\"0_1\":100,\"0_2\":200,\"1_0\":400,\"1_1\":600,\"1_2\":900}}";
+        Main main = NewPlayer(-1, Leagues);
+
+        typeof(Main).GetMethod("InitLeagueRankings", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, null);
+
+        Assert.True(RunUntil(() => LeagueConfig.Get(1).GetMaxRating() != 0));
+        Assert.Contains("leaderboard/leaguelevel?", host.Requests[0].Path);
+        List<int[]> ranges = new List<int[]>();
+        foreach (LeagueConfig league in Main.gameConfig.leagues)
         {
-            Main main = NewPlayer(-1, Leagues);
-            server.Connect(main);
-
-            typeof(Main).GetMethod("InitLeagueRankings", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, null);
-
-            Assert.True(server.StepUntil(() => LeagueConfig.Get(1).GetMaxRating() != 0));
-            Assert.Contains("leaderboard/leaguelevel?", server.Requests[0].Path);
-            List<int[]> ranges = new List<int[]>();
-            foreach (LeagueConfig league in Main.gameConfig.leagues)
+            foreach (LeagueDivisionConfig division in league.divisions)
             {
-                foreach (LeagueDivisionConfig division in league.divisions)
-                {
-                    ranges.Add(new[] { division.minRating, division.maxRating });
-                }
+                ranges.Add(new[] { division.minRating, division.maxRating });
             }
-            Assert.Equal(new List<int[]> { new[] { 0, 100 }, new[] { 100, 200 }, new[] { 200, 400 }, new[] { 400, 600 }, new[] { 600, 900 }, new[] { 900, 900 } }, ranges);
-            Assert.Equal(400, LeagueConfig.Get(1).GetMinRating());
         }
+        Assert.Equal(new List<int[]> { new[] { 0, 100 }, new[] { 100, 200 }, new[] { 200, 400 }, new[] { 400, 600 }, new[] { 600, 900 }, new[] { 900, 900 } }, ranges);
+        Assert.Equal(400, LeagueConfig.Get(1).GetMinRating());
     }
 
     // The season's phase follows the server's times; the division the server gives the player
@@ -86,37 +83,35 @@ public class LeagueTests : SocialTest
     [Fact]
     public void TheLeaderboardReadsThePlayersTheServerLists()
     {
-        using (LocalGameServer server = new LocalGameServer(request =>
+        Answer = (path, body) =>
             "{\"status_code\":200,\"data\":{\"set1\":{\"DataList\":[" +
             "{\"id\":12,\"name\":\"Bob\",\"nation\":\"ROME\",\"xp\":300,\"age\":4,\"trophies\":1500,\"allianceName\":\"Rome\",\"allianceCrest\":3,\"league\":1,\"division\":2,\"season\":7}," +
-            "{\"id\":13,\"name\":\"Ann\",\"trophies\":900}]}}}"))
+            "{\"id\":13,\"name\":\"Ann\",\"trophies\":900}]}}}";
+        Main main = NewPlayer();
+        ServerNXMREST rest = main.GetServer();
+        List<Dictionary<string, object>> entries = null;
+
+        rest.GetLeaderboardData(list => entries = list);
+
+        Assert.True(RunUntil(() => entries != null));
+        Assert.Contains("leaderboard/leaderboard?target_id=4711", host.Requests[0].Path);
+        List<LeaderboardWinController.LeaderboardData> players = entries.ConvertAll(e =>
         {
-            Main main = NewPlayer();
-            ServerNXMREST rest = server.Connect(main);
-            List<Dictionary<string, object>> entries = null;
-
-            rest.GetLeaderboardData(list => entries = list);
-
-            Assert.True(server.StepUntil(() => entries != null));
-            Assert.Contains("leaderboard/leaderboard?target_id=4711", server.Requests[0].Path);
-            List<LeaderboardWinController.LeaderboardData> players = entries.ConvertAll(e =>
-            {
-                LeaderboardWinController.LeaderboardData data = new LeaderboardWinController.LeaderboardData();
-                data.LoadData(e);
-                return data;
-            });
-            Assert.Equal("Bob", players[0].id.name);
-            Assert.Equal(TagEnum.ROME, players[0].nation);
-            Assert.Equal(1500, players[0].trophies);
-            Assert.Equal(2, players[0].division);
-            Assert.Equal("Rome", players[0].allianceName);
-            Assert.Equal(13, players[1].id.id);
-            Assert.Equal(-1, players[1].league);
-            Assert.Equal(TagEnum.DEFAULT, players[1].nation);
-            LeaderboardWinController.LeaderboardData copy = new LeaderboardWinController.LeaderboardData();
-            copy.LoadData((Dictionary<string, object>)players[0].GetSaveObject());
-            Assert.Equal(7, copy.season);
-            Assert.Equal(3, copy.allianceCrest);
-        }
+            LeaderboardWinController.LeaderboardData data = new LeaderboardWinController.LeaderboardData();
+            data.LoadData(e);
+            return data;
+        });
+        Assert.Equal("Bob", players[0].id.name);
+        Assert.Equal(TagEnum.ROME, players[0].nation);
+        Assert.Equal(1500, players[0].trophies);
+        Assert.Equal(2, players[0].division);
+        Assert.Equal("Rome", players[0].allianceName);
+        Assert.Equal(13, players[1].id.id);
+        Assert.Equal(-1, players[1].league);
+        Assert.Equal(TagEnum.DEFAULT, players[1].nation);
+        LeaderboardWinController.LeaderboardData copy = new LeaderboardWinController.LeaderboardData();
+        copy.LoadData((Dictionary<string, object>)players[0].GetSaveObject());
+        Assert.Equal(7, copy.season);
+        Assert.Equal(3, copy.allianceCrest);
     }
 }

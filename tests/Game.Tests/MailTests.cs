@@ -25,7 +25,7 @@ public class MailTests : HomeTest
 
         codes.inputLabel.value = "SPRING";
         UICamera.Notify(codes.btnExchange, "OnClick", null);
-        Pump(() => main.pm.GetTotalStat(TagEnum.GEMS) != 5);
+        RunUntil(() => main.pm.GetTotalStat(TagEnum.GEMS) != 5);
 
         Assert.Equal(105, main.pm.GetTotalStat(TagEnum.GEMS));
         Assert.Equal(30, main.pm.GetTotalStat(TagEnum.FOOD));
@@ -43,7 +43,7 @@ public class MailTests : HomeTest
         int show = -1, server = -1;
 
         main.GetServer().RequestNoticeData((noticeCode, serverCode, list) => { show = noticeCode; server = serverCode; notices = list; });
-        Pump(() => notices != null);
+        RunUntil(() => notices != null);
 
         Assert.Equal(1, show);
         Assert.Equal(0, server);

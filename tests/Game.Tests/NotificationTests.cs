@@ -16,30 +16,28 @@ public class NotificationTests : GameTest
         Main main = NewMain();
         main.tagQuery = new TagQuery();
         main.miscMessagesMgr = new MiscMessageMgr();
-        IntegrityTests.SetField(main, "m_currentPlayState", Main.GamePlayState.Home);
-        using (StandInServer server = new StandInServer(request => null))
-        {
-            server.Attach(main);
-            main.player = new Player();
-            main.player.Init(8, null);
-            PlayerStatusModel psm = new PlayerStatusModel();
-            psm.shieldEndTime = Main.getUnwarpedTime() + 7200;
-            main.player.SetPlayerStatusModel(psm);
-            NotificationManager.instance.InvalidateLocalNotifications();
+        SetField(main, "m_currentPlayState", Main.GamePlayState.Home);
+        LocalServer server = Serve((path, body) => null);
+        NewServer(main, server.Url);
+        main.player = new Player();
+        main.player.Init(8, null);
+        PlayerStatusModel psm = new PlayerStatusModel();
+        psm.shieldEndTime = Main.getUnwarpedTime() + 7200;
+        main.player.SetPlayerStatusModel(psm);
+        NotificationManager.instance.InvalidateLocalNotifications();
 
-            NotificationManager.instance.ScheduleLocalNotifications();
-            LocalNotification reminder = Assert.Single(Scheduled());
-            Assert.InRange((reminder.fireDate - DateTime.Now).TotalSeconds, 6300 - 5, 6300 + 5);
-            NotificationManager.instance.InvalidateLocalNotifications();
-            Assert.Empty(Scheduled());
+        NotificationManager.instance.ScheduleLocalNotifications();
+        LocalNotification reminder = Assert.Single(Scheduled());
+        Assert.InRange((reminder.fireDate - DateTime.Now).TotalSeconds, 6300 - 5, 6300 + 5);
+        NotificationManager.instance.InvalidateLocalNotifications();
+        Assert.Empty(Scheduled());
 
-            psm.shieldEndTime = Main.getUnwarpedTime() + 600;
-            NotificationManager.instance.ScheduleLocalNotifications();
-            psm.shieldEndTime = Main.getUnwarpedTime() + 7200;
-            psm.shieldHidden = true;
-            NotificationManager.instance.ScheduleLocalNotifications();
-            Assert.Empty(Scheduled());
-        }
+        psm.shieldEndTime = Main.getUnwarpedTime() + 600;
+        NotificationManager.instance.ScheduleLocalNotifications();
+        psm.shieldEndTime = Main.getUnwarpedTime() + 7200;
+        psm.shieldHidden = true;
+        NotificationManager.instance.ScheduleLocalNotifications();
+        Assert.Empty(Scheduled());
     }
 
     // The citizen reminder looks at citizens of both kinds without adding one kind to the
@@ -50,17 +48,15 @@ public class NotificationTests : GameTest
         Main main = NewMain();
         main.tagQuery = new TagQuery();
         main.tagQuery.AddSingleTag(TagEnum.citizen_f);
-        using (StandInServer server = new StandInServer(request => null))
-        {
-            server.Attach(main);
-            main.player = new Player();
-            main.player.Init(8, null);
-            NotificationManager.instance.ScheduleLocalNotifications();
-            NotificationManager.instance.ScheduleLocalNotifications();
-            Assert.Empty(main.tagQuery.Get(TagEnum.citizen));
-            Assert.Single(main.tagQuery.Get(TagEnum.citizen_f));
-            Assert.Empty(Scheduled());
-        }
+        LocalServer server = Serve((path, body) => null);
+        NewServer(main, server.Url);
+        main.player = new Player();
+        main.player.Init(8, null);
+        NotificationManager.instance.ScheduleLocalNotifications();
+        NotificationManager.instance.ScheduleLocalNotifications();
+        Assert.Empty(main.tagQuery.Get(TagEnum.citizen));
+        Assert.Single(main.tagQuery.Get(TagEnum.citizen_f));
+        Assert.Empty(Scheduled());
     }
 
     static List<LocalNotification> Scheduled()

@@ -15,30 +15,28 @@ public class SettingsTests : GameTest
     {
         LoadConfig("<Audio><AudioClips><AudioClip tag=\"town_hall\" files=\"click\" interval=\"0\"/></AudioClips><AudioStreams/></Audio>");
         Main main = NewMain();
-        using (StandInServer server = new StandInServer(request => null))
-        {
-            server.Attach(main);
-            File.Delete(IOUtil.GetLocalFilePath("Profile_8.xml", "Profiles"));
-            main.player = new Player();
-            main.player.Init(8, null);
-            GlobalVars.AUDIO_MAX_CONCURRENT_CLIPS = GlobalVars.AUDIO_MAX_CONCURRENT_CLIPS_SD = 4;
-            AudioMgr.Initialize();
-            Assert.True(main.player.IsSoundEnabled());
-            Assert.True(AudioMgr.Play(TagEnum.town_hall));
+        LocalServer server = Serve((path, body) => null);
+        NewServer(main, server.Url);
+        File.Delete(IOUtil.GetLocalFilePath("Profile_8.xml", "Profiles"));
+        main.player = new Player();
+        main.player.Init(8, null);
+        GlobalVars.AUDIO_MAX_CONCURRENT_CLIPS = GlobalVars.AUDIO_MAX_CONCURRENT_CLIPS_SD = 4;
+        AudioMgr.Initialize();
+        Assert.True(main.player.IsSoundEnabled());
+        Assert.True(AudioMgr.Play(TagEnum.town_hall));
 
-            main.player.SetSoundEnabled(false);
-            main.player.SetMusicEnabled(false);
-            main.player.SetMusicEnabled(true);
-            Assert.False(AudioMgr.Play(TagEnum.town_hall));
+        main.player.SetSoundEnabled(false);
+        main.player.SetMusicEnabled(false);
+        main.player.SetMusicEnabled(true);
+        Assert.False(AudioMgr.Play(TagEnum.town_hall));
 
-            Player next = new Player();
-            next.Init(8, null);
-            Assert.False(next.IsSoundEnabled());
-            Assert.True(next.IsMusicEnabled());
-            Player other = new Player();
-            other.Init(9, null);
-            Assert.True(other.IsSoundEnabled());
-        }
+        Player next = new Player();
+        next.Init(8, null);
+        Assert.False(next.IsSoundEnabled());
+        Assert.True(next.IsMusicEnabled());
+        Player other = new Player();
+        other.Init(9, null);
+        Assert.True(other.IsSoundEnabled());
     }
 
     // Main.RerateApp asks once per game version; "not now" leads to the feedback prompt, and

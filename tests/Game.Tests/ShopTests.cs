@@ -64,8 +64,8 @@ public class ShopTests : HomeTest
 
         Assert.Equal(30, main.pm.GetTotalStat(TagEnum.GEMS));
         Assert.Equal(100, main.pm.GetTotalStat(TagEnum.heroExperence));
-        Pump(() => Server.Requests.Exists(r => r.Contains("itemBuySuccess")));
-        Assert.Contains(Server.Requests, r => r.Contains("users/itemBuySuccess") && r.Contains("experience_book_small"));
+        RunUntil(() => Server.Requests.Exists(r => r.Path.Contains("itemBuySuccess")));
+        Assert.Contains(Server.Requests, r => r.Path.Contains("users/itemBuySuccess") && r.Body.Contains("experience_book_small"));
     }
 
     // A shortfall's gem price rises along the plateaus, interpolated and rounded up; oil has its

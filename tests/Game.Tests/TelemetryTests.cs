@@ -64,35 +64,33 @@ public class TelemetryTests : GameTest
     public void SplunkBatchSendsEachWarningOnceAndEmpties()
     {
         Main main = NewMain();
-        IntegrityTests.SetField(main, "userId", 8);
-        using (StandInServer server = new StandInServer(request => "{\"status_code\":0}"))
+        SetField(main, "userId", 8);
+        LocalServer server = Serve((path, sent) => "{\"status_code\":0}");
+        NewServer(main, server.Url);
+        DBG.OnSoftReset();
+        for (int i = 0; i < 2; i++)
         {
-            server.Attach(main);
-            DBG.OnSoftReset();
-            for (int i = 0; i < 2; i++)
-            {
-                DBG.Log("Disk nearly full", DBG.LogSeverity.WARN);
-            }
-            DBG.Log("Loading town", DBG.LogSeverity.INFO);
-            DBG.Log("Not for the batch", DBG.LogSeverity.WARN, DBG.Category.Temp);
-            DBG.ProcessSplunkBatch(true);
-            Assert.True(server.Pump(() => server.Bodies.Count == 1));
-            Assert.Equal("/system/v1/clientTool/logpost", server.Paths[0]);
-            string body = server.Bodies[0];
-            Assert.Contains("messageInfomation=\"Disk nearly full\"", body);
-            Assert.Contains("severity=\"WARN\"", body);
-            Assert.Contains("playerId=\"8\"", body);
-            Assert.Equal(body.IndexOf("Disk nearly full"), body.LastIndexOf("Disk nearly full"));
-            Assert.DoesNotContain("Loading town", body);
-            Assert.DoesNotContain("Not for the batch", body);
-
-            // Without WriteToSplunk an unforced batch is dropped, not kept for later.
-            DBG.Log("Low memory", DBG.LogSeverity.WARN);
-            DBG.ProcessSplunkBatch(false);
-            DBG.ProcessSplunkBatch(true);
-            EngineLoop.Run(10);
-            Assert.Single(server.Bodies);
+            DBG.Log("Disk nearly full", DBG.LogSeverity.WARN);
         }
+        DBG.Log("Loading town", DBG.LogSeverity.INFO);
+        DBG.Log("Not for the batch", DBG.LogSeverity.WARN, DBG.Category.Temp);
+        DBG.ProcessSplunkBatch(true);
+        Assert.True(RunUntil(() => server.Requests.Count == 1));
+        Assert.Equal("/system/v1/clientTool/logpost", server.Paths[0].Split('?')[0]);
+        string body = server.Requests[0].Body;
+        Assert.Contains("messageInfomation=\"Disk nearly full\"", body);
+        Assert.Contains("severity=\"WARN\"", body);
+        Assert.Contains("playerId=\"8\"", body);
+        Assert.Equal(body.IndexOf("Disk nearly full"), body.LastIndexOf("Disk nearly full"));
+        Assert.DoesNotContain("Loading town", body);
+        Assert.DoesNotContain("Not for the batch", body);
+
+        // Without WriteToSplunk an unforced batch is dropped, not kept for later.
+        DBG.Log("Low memory", DBG.LogSeverity.WARN);
+        DBG.ProcessSplunkBatch(false);
+        DBG.ProcessSplunkBatch(true);
+        EngineLoop.Run(10);
+        Assert.Single(server.Requests);
     }
 
     // The totals the game keeps in PlayerPrefs read back as Main.StartInit reads them.

@@ -15,44 +15,43 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The game server's side of the wire: records each request the server layer sends and never answers.
-public class RecordingTransport : IServerTransport
-{
-    public readonly List<string> urls = new List<string>();
+// The player at home, as the login leaves the town (TownTest), and the setups of the other groups on it.
+// - AtHome(playerId, sections) is InitPlayer's part: Main with the configuration (every analytics event
+//   filtered out by the configuration's own filters, so none is sent; a worldWar section given
+//   replaces the default one), the misc messages, the local statistics, the player with its model and
+//   status, the tag query, and the game server signed in as the player at host, a LocalServer that
+//   answers with Answer(path, body) (by default {"status_code":200,"data":{}}).
+// - Town(entities, sections) is the town of the town jobs (J08-J13), set up as the start path does:
+//   InitCore's part (input, RailsMgr, messages), Main.CreateOtherGameSystems itself, the player 7,
+//   SharedInitOtherGameSystems' part (world grid, troops, spells, quests). The configuration carries the
+//   test's entities plus particle effects and camera zoom. Scene objects and prefabs no scene holds here
+//   are built plainly: WinMgr with the UI prefab factory (progress bars, guitar picks, selected-info
+//   window), the HUD and closed market/library/research windows (their public widgets filled), the
+//   action window, the no-troop-zone overlay, LtDebugObject. Main.updateHud is muted through its
+//   hotfix hook. Entities come from GameObjectFactory.CreateEntityByConfig with saved data, as
+//   PreparePlayerWorld loads them (Place); time moves through Main's time offset (Wait).
+// - HomeTest.Home (shop, activity, quest, achievement, tutorial, mail), HomeTownTest.Town (J14-J19) and
+//   SocialTest.NewPlayer (J25-J30) are the lighter setups those groups use, each on AtHome.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Xml;
+using UnityEngine;
+using Xunit;
 
-    public bool InitTransport(ServerInitValues initValues, Action<TimeoutRequestModel> OnTimeout) { return true; }
-    public void SendRequest(ServerTransportData data, ServerCallbacks callback, bool s3 = false, bool absolute = false) { urls.Add(data.URL); }
-    public void SendAbsoluteRequest(ServerTransportData data, ServerCallbacks callback) { urls.Add(data.URL); }
-    public void SendAnalyticsRequest(ServerTransportData data, ServerCallbacks callback) { urls.Add(data.URL); }
-    public void SetDataReceivedCallback(ServerCallbacks callback) { }
-    public void CloseTransport() { }
-    public int GetQueueSize() { return 0; }
-    public int GetLastResponseTimeMilliseconds() { return 0; }
-    public double GetMedianLatency() { return 0; }
-    public string GetErrorType() { return string.Empty; }
-    public string GetErrorLog() { return string.Empty; }
-    public void Update() { }
-    public void Reset() { }
-    public void ClearAuthCache() { }
-    public void SyncRequest(ServerTransportData data, ServerCallbacks callback) { urls.Add(data.URL); }
-    public void EnqueueRequest(ServerTransportData data, ServerCallbacks confirmationCallback) { urls.Add(data.URL); }
-    public void EnqueueRequestAbsolute(ServerTransportData data, ServerCallbacks confirmationCallback) { urls.Add(data.URL); }
-    public float GetSyncDelta() { return 0f; }
-    public float GetCPUTimeBehind() { return 0f; }
-    public float GetWallTimeBehind() { return 0f; }
-    public void SplunkLog(ServerTransportData data, ServerCallbacks callback) { }
-}
-
-public abstract class TownTest : GameTest, IDisposable
+public abstract class TownTest : GameTest
 {
     const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
 
-    static readonly string[] Events =
+    // Every analytics event type the game sends, each filtered out by the configuration.
+    static readonly string NoAnalytics = "<analytics>" + string.Join("", Array.ConvertAll(new[]
     {
-        "om_alliance", "om_alliance_user", "om_building", "om_dialog", "om_econ_earn", "om_econ_spend", "om_error", "om_event",
-        "om_experiment", "om_funnel_ftue", "om_funnel_load", "om_funnel_payment", "om_league", "om_load", "om_notification_click",
-        "om_quest", "om_revenue", "om_server", "om_shield", "om_uid", "om_user", "om_user_network", "om_war", "om_war_user",
-    };
+        "alliance", "alliance_user", "battle_defense_stats", "battle_funnel_pvp", "battle_load", "battle_pvp", "building",
+        "dialog", "econ_earn", "econ_spend", "error", "event", "experiment", "funnel_ftue", "funnel_load", "funnel_payment",
+        "league", "load", "memory_error", "notification_click", "quest", "revenue", "server", "shield", "uid", "user",
+        "user_network", "war", "war_user",
+    }, type => "<filter event=\"om_" + type + "\"/>")) + "</analytics>";
 
     // The effects the town jobs play (the particle prefabs come with the configuration's names).
     static readonly string[] Effects =
@@ -62,11 +61,47 @@ public abstract class TownTest : GameTest, IDisposable
         "on_large_tree_clear", "on_small_tree_clear",
     };
 
-    readonly List<FieldInfo> m_muted = new List<FieldInfo>();
-
     protected Main main;
     protected PlayerModel pm;
-    protected RecordingTransport server;
+    protected LocalServer host;
+    protected Func<string, string, object> Answer = (path, body) => "{\"status_code\":200,\"data\":{}}";
+
+    protected Main AtHome(int playerId, string sections)
+    {
+        main = NewMain();
+        XmlDocument config = ConfigXml(NoAnalytics + sections);
+        XmlNodeList worldWar = config.DocumentElement.SelectNodes("worldWar");
+        if (worldWar.Count > 1)
+        {
+            config.DocumentElement.RemoveChild(worldWar[0]);
+        }
+        LoadConfig(config);
+        main.miscMessagesMgr = new MiscMessageMgr();
+        GlobalVars.localStatisticser = new LocalStatistics();
+        GlobalVars.localStatisticser.Init(null);
+        main.player = new Player();
+        main.player.id = new PlayerID { id = playerId };
+        main.pm = pm = new PlayerModel();
+        main.psm = new PlayerStatusModel();
+        main.player.SetPlayerStatusModel(main.psm);
+        main.tagQuery = new TagQuery();
+        host = Serve((path, body) => Answer(path, body));
+        Connect(main, host, playerId);
+        return main;
+    }
+
+    // The window manager of the scene (made once) with its global message label.
+    protected static WinMgr Windows()
+    {
+        WinMgr winMgr = WinMgr.GetInstance() ?? new GameObject("WinMgr").AddComponent<WinMgr>();
+        if (GetField(winMgr, "m_globalMessageWin") == null)
+        {
+            GameObject messages = new GameObject("GlobalMessageLabel");
+            new GameObject("Label").AddComponent<UILabel>().transform.parent = messages.transform;
+            SetField(winMgr, "m_globalMessageWin", messages);
+        }
+        return winMgr;
+    }
 
     // A gold storage holding up to 1000 gold: at home the player's gold lives in such storages.
     protected static readonly string GoldStorage = Entity("gold_storage", "building path_blocker storage gold_store", "2x2",
@@ -115,13 +150,6 @@ public abstract class TownTest : GameTest, IDisposable
 
     protected void Town(string entities, string sections = "")
     {
-        ClearFactory();
-        main = NewMain();
-        string filters = string.Empty;
-        foreach (string e in Events)
-        {
-            filters += "<filter event=\"" + e + "\"/>";
-        }
         string effects = string.Empty;
         foreach (string e in Effects)
         {
@@ -133,17 +161,14 @@ public abstract class TownTest : GameTest, IDisposable
         // The move arrows a selected building shows.
         string images = "<images><image id=\"multidropArrowUp\" type=\"static_image\" collection=\"ui\" collectionId=\"arrow_up\"/>" +
             "<image id=\"multidropArrowDown\" type=\"static_image\" collection=\"ui\" collectionId=\"arrow_down\"/></images>";
-        LoadConfig("<entities>" + entities + "</entities><analytics>" + filters + "</analytics><particleEffects>" + effects + "</particleEffects>" + images + sections);
+        AtHome(7, "<entities>" + entities + "</entities><particleEffects>" + effects + "</particleEffects>" + images + sections);
         new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
-        GlobalVars.localStatisticser = new LocalStatistics();
-        GlobalVars.localStatisticser.Init(null);
-        typeof(LocMgr).GetField("loaded", Any).SetValue(LocMgr.instance, true);
+        SetField(LocMgr.instance, "loaded", true);
 
         // InitCore's part
         new GameObject("LtDebugObject").AddComponent<LtDebugObject>();
-        main.miscMessagesMgr = new MiscMessageMgr();
         GameInputArbitrator input = new GameInputArbitrator();
-        Set(main, "m_inputArbitrator", input);
+        SetField(main, "m_inputArbitrator", input);
         input.Init();
         // The scene's no-troop-zone overlay
         main.noTroopsZoneManager = new GameObject("NoTroopZoneRender");
@@ -154,8 +179,8 @@ public abstract class TownTest : GameTest, IDisposable
         main.noTroopsZoneManager.AddComponent<NoTroopsZoneManager>().displayObject = zoneMesh;
         main.noTroopsZoneManager.SetActive(true);
         main.gameObject.AddComponent<RailsMgr>();
-        typeof(Main).GetMethod("CreateOtherGameSystems", Any).Invoke(main, null);
-        Dictionary<ParticleVariationConfig, GameObject> particles = Get<Dictionary<ParticleVariationConfig, GameObject>>(ParticleEffectsMgr.instance, "m_prefabs");
+        Call(main, "CreateOtherGameSystems");
+        Dictionary<ParticleVariationConfig, GameObject> particles = (Dictionary<ParticleVariationConfig, GameObject>)GetField(ParticleEffectsMgr.instance, "m_prefabs");
         foreach (ParticleConfig effect in Main.gameConfig.particles.Values)
         {
             GameObject particle = new GameObject(effect.particleName.ToString());
@@ -163,13 +188,6 @@ public abstract class TownTest : GameTest, IDisposable
             particle.SetActive(false);
             particles[effect.variations[0]] = particle;
         }
-        // InitPlayer's part
-        main.player = new Player();
-        main.player.id = new PlayerID();
-        main.player.id.id = 7;
-        main.pm = pm = new PlayerModel();
-        main.psm = new PlayerStatusModel();
-        main.player.SetPlayerStatusModel(main.psm);
         // SharedInitOtherGameSystems' part
         main.battleMgr.Init();
         SpellMgr.instance.Init(pm);
@@ -180,13 +198,6 @@ public abstract class TownTest : GameTest, IDisposable
         QuestMgr.instance.Init(Main.gameConfig.quests);
         main.battleMgr.Reset();
         main.SetCurrentPlayState(Main.GamePlayState.Home);
-        // InitServer's part, over a transport that records what is sent
-        ServerNXMREST rest = new ServerNXMREST();
-        ServerDataTransferNXMREST transfer = new ServerDataTransferNXMREST();
-        server = new RecordingTransport();
-        transfer.InitDataTransfer(server, new ServerInitValues());
-        Set(rest, "m_dataTransfer", transfer);
-        Set(main, "m_server", rest);
         GlobalVars.isWorldFinishedPopulating = true;
 
         WinMgr winMgr = new GameObject("WinMgr").AddComponent<WinMgr>();
@@ -200,9 +211,9 @@ public abstract class TownTest : GameTest, IDisposable
                     field.Name == "selectedInfoWin" ? ScreenPrefab<SelectedInfoWinController>(field.Name) : IconPrefab(field.Name));
             }
         }
-        Set(winMgr, "m_uiPrefabs", prefabs);
+        SetField(winMgr, "m_uiPrefabs", prefabs);
         // The message labels, as the UI asset manager caches its prefabs.
-        Dictionary<string, GameObject> windows = (Dictionary<string, GameObject>)typeof(UIAssetMgr).GetField("prefabs", Any).GetValue(null);
+        Dictionary<string, GameObject> windows = (Dictionary<string, GameObject>)GetField(typeof(UIAssetMgr), "prefabs");
         foreach (string label in new[] { "AgeUpLabel", "GlobalMessageLabel" })
         {
             GameObject window = new GameObject(label);
@@ -212,21 +223,21 @@ public abstract class TownTest : GameTest, IDisposable
         }
         HudWinController hud = new GameObject("HudWin").AddComponent<HudWinController>();
         Widgets(hud);
-        Set(winMgr, "m_hudWin", hud);
+        SetField(winMgr, "m_hudWin", hud);
         // The windows these jobs look at, closed.
-        Set(market = ScreenPrefab<MarketWinController>("MarketWin").GetComponent<MarketWinController>(), "m_isInitialized", true);
-        Set(winMgr, "m_marketWin", market);
-        Set(winMgr, "m_libraryWin", ScreenPrefab<LibraryTreeWinController>("LibraryTreeWin").GetComponent<LibraryTreeWinController>());
-        Set(winMgr, "m_researchWin", ScreenPrefab<ResearchWinController>("ResearchWin").GetComponent<ResearchWinController>());
+        SetField(market = ScreenPrefab<MarketWinController>("MarketWin").GetComponent<MarketWinController>(), "m_isInitialized", true);
+        SetField(winMgr, "m_marketWin", market);
+        SetField(winMgr, "m_libraryWin", ScreenPrefab<LibraryTreeWinController>("LibraryTreeWin").GetComponent<LibraryTreeWinController>());
+        SetField(winMgr, "m_researchWin", ScreenPrefab<ResearchWinController>("ResearchWin").GetComponent<ResearchWinController>());
         ActionWinController actions = new GameObject("ActionWin").AddComponent<ActionWinController>();
         actions.titleLabel = new GameObject("title").AddComponent<UILabel>();
         actions.titleLabelBacking = new GameObject("backing");
-        Set(actions, "titleTween", actions.titleLabel.gameObject.AddComponent<TweenAlpha>());
-        Set(actions, "titleBackingTween", actions.titleLabelBacking.AddComponent<TweenAlpha>());
-        Set(actions, "hud", new GameObject("hud").AddComponent<TweenPosition>());
+        SetField(actions, "titleTween", actions.titleLabel.gameObject.AddComponent<TweenAlpha>());
+        SetField(actions, "titleBackingTween", actions.titleLabelBacking.AddComponent<TweenAlpha>());
+        SetField(actions, "hud", new GameObject("hud").AddComponent<TweenPosition>());
         FieldInfo children = typeof(ActionWinController).GetField("m_currentChildren", Any);
         children.SetValue(actions, Activator.CreateInstance(children.FieldType));
-        Set(actions, "m_instance", actions);
+        SetField(actions, "m_instance", actions);
         actions.gameObject.SetActive(false);
         Mute(typeof(Main), "updateHud");
     }
@@ -312,68 +323,149 @@ public abstract class TownTest : GameTest, IDisposable
     // Moves the game clock on by the given seconds.
     protected void Wait(double seconds)
     {
-        main.SetTimeOffset((double)typeof(Main).GetField("timeOffset", Any).GetValue(null) + seconds);
+        main.SetTimeOffset((double)GetField(typeof(Main), "timeOffset") + seconds);
+    }
+}
+
+// The player 1 at home at the given age, as the shop, activity, quest, achievement, tutorial and mail tests
+// need it: Main's frames off, the strings loaded with none known (a misc message reads as its id), RailsMgr,
+// the citizens, the (empty) achievement and quest managers, the UI root and the window manager with a LAYP
+// window that is not initialised (its UpdateUI then does nothing). Server is the local game server.
+public abstract class HomeTest : TownTest
+{
+    protected LocalServer Server
+    {
+        get { return host; }
     }
 
-    // Silences a method through its hotfix hook, as a patch would (for UI that no scene holds here).
-    protected void Mute(Type type, string method)
+    protected Main Home(string sections = "", int age = 3)
     {
-        FieldInfo field = type.GetField("__Hitfix0_" + method, Any);
-        MethodInfo invoke = field.FieldType.GetMethod("Invoke");
-        ParameterExpression[] parameters = Array.ConvertAll(invoke.GetParameters(), p => Expression.Parameter(p.ParameterType));
-        Expression body = invoke.ReturnType == typeof(void) ? (Expression)Expression.Empty() : Expression.Default(invoke.ReturnType);
-        field.SetValue(null, Expression.Lambda(field.FieldType, body, parameters).Compile());
-        m_muted.Add(field);
+        AtHome(1, sections);
+        main.enabled = false;
+        main.pm.attribs.attribs["AGE"] = age.ToString();
+        SetField(LocMgr.instance, "loaded", true);
+        main.SetCurrentPlayState(Main.GamePlayState.Home);
+        main.gameObject.AddComponent<RailsMgr>();
+        main.citizenManager = main.gameObject.AddComponent<CitizenManager>();
+        AchievementMgr.instance = new AchievementMgr();
+        QuestMgr.instance = new QuestMgr();
+        TimedQuestMgr.instance = new TimedQuestMgr();
+        main.uiRoot = new GameObject("UIRoot");
+        SetField(Windows(), "m_laypWin", new GameObject("LAYPWin").AddComponent<LAYPWinController>());
+        return main;
+    }
+}
+
+// The player 42 at home for the tests of jobs J14-J19: a fresh player model, the 60x60 world grid, rails and
+// citizens; the strings are the pre-config table's (Messages).
+public abstract class HomeTownTest : TownTest
+{
+    protected const string House =
+        "<entity id=\"house\"><components><component type=\"Tag\"><tags><tag value=\"building\"/><tag value=\"moveable\"/>" +
+        "<tag value=\"path_blocker\"/></tags></component><component type=\"IsoBody\" x=\"2\" y=\"2\" z=\"1\"/>" +
+        "<component type=\"Display\"/></components></entity>";
+
+    protected new Main Town(string sections = "")
+    {
+        AtHome(42, sections);
+        main.pm.PlayerModelReset();
+        main.m_world = new World();
+        main.m_world.Init(60, 60);
+        Util.SetWorld(main.m_world);
+        main.gameObject.AddComponent<RailsMgr>();
+        main.citizenManager = main.gameObject.AddComponent<CitizenManager>();
+        main.SetCurrentPlayState(Main.GamePlayState.Home);
+        return main;
     }
 
-    protected static void Set(object target, string field, object value)
+    // The game server the town saves to; its batch holds the saves.
+    protected ServerNXMREST Server()
     {
-        target.GetType().GetField(field, Any).SetValue(target, value);
+        return main.GetServer();
     }
 
-    protected static T Get<T>(object target, string field)
+    // An entity of the configuration placed at pos and added to the simulation as the game does.
+    protected EntityController Place(TagEnum id, Vector3 pos)
     {
-        return (T)target.GetType().GetField(field, Any).GetValue(target);
+        EntityController ec = GameObjectFactory.CreateEntityByConfig(id, main.pm);
+        ec.ForcePosition(pos);
+        main.AddToSimulation(ec);
+        main.ProcessAddToSimulationQueueNow();
+        return ec;
     }
 
-    static void ClearFactory()
+    protected static T Child<T>(GameObject parent, string name) where T : Component
     {
-        foreach (FieldInfo field in typeof(GameObjectFactory).GetFields(Any))
+        GameObject go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        return go.GetComponent<T>() ?? go.AddComponent<T>();
+    }
+
+    // The window manager with the chat, equipment and global message windows its prefabs would give.
+    protected new WinMgr Windows()
+    {
+        WinMgr winMgr = TownTest.Windows();
+        SetField(winMgr, "m_chatWin", new GameObject("ChatWin").AddComponent<ChatWinController>());
+        GameObject equipmentWin = new GameObject("EquipmentWin");
+        equipmentWin.SetActive(false);
+        SetField(winMgr, "m_equmentWin", equipmentWin);
+        return winMgr;
+    }
+
+    // The game's messages for the keys given (key, text, key, text ...), as the pre-config table
+    // of the language en-us holds them before the full localisation is loaded.
+    protected void Messages(params string[] pairs)
+    {
+        System.Text.StringBuilder csv = new System.Text.StringBuilder();
+        for (int i = 0; i < pairs.Length; i += 2)
         {
-            if (!field.IsLiteral && !field.IsInitOnly)
-            {
-                field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
-            }
+            csv.Append(pairs[i]).Append(",\"").Append(pairs[i + 1]).Append("\"\n");
         }
-        typeof(GameObjectFactory).TypeInitializer.Invoke(null, null);
+        Resource("Loc/pre-en-us.csv", csv.ToString());
+        LocMgr.instance.SetLanguage("en-us");
+        PreConfigLocMgr.instance.Load("en-us");
     }
 
-    void IDisposable.Dispose()
+    // A text resource the game loads with Resources.Load, written beside the tests for one test.
+    protected static void Resource(string name, string text)
     {
-        if (main != null && main.GameInput != null)
-        {
-            main.GameInput.DisableInput();
-        }
-        Dispose();
-        foreach (FieldInfo field in m_muted)
-        {
-            field.SetValue(null, null);
-        }
-        typeof(Main).GetField("timeOffset", Any).SetValue(null, 0.0);
-        typeof(LocMgr).GetField("m_instance", Any).SetValue(null, null);
-        typeof(ActionWinController).GetField("m_instance", Any).SetValue(null, null);
-        typeof(WinMgr).GetField("m_instance", Any).SetValue(null, null);
-        ParticleEffectsMgr.instance = null;
-        LtDebugObject.Instance = null;
-        SpellMgr.instance = null;
-        AchievementMgr.instance = null;
-        TimedQuestMgr.instance = null;
-        QuestMgr.instance = null;
-        Util.SetWorld(null);
-        GameInputArbitrator.currentlySelectedObject = null;
-        ClearFactory();
-        ((Dictionary<string, GameObject>)typeof(UIAssetMgr).GetField("prefabs", Any).GetValue(null)).Clear();
-        typeof(GlobalMessage).GetField("m_isPlaying", Any).SetValue(null, false);
-        ((Queue<KeyValuePair<string, Action>>)typeof(GlobalMessage).GetField("m_messages", Any).GetValue(null)).Clear();
+        string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", name);
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        File.WriteAllText(path, text);
+    }
+}
+
+// The player 4711 "Me" for the alliance, chat, world war and league tests (J25-J30), in alliance clanId (-1:
+// in none), with a loaded localisation of the given "id,\"text\"" lines (a misc message without a string
+// shows its id) and the world war manager.
+public abstract class SocialTest : TownTest
+{
+    protected const int MyId = 4711;
+
+    protected Main NewPlayer(int clanId = -1, string sections = "", string strings = "")
+    {
+        AtHome(MyId, sections);
+        new GameObject("LtDebugObject").AddComponent<LtDebugObject>();
+        string file = IOUtil.GetLocalFilePath("en-us.csv", LocMgr.LOCALIZATION_GAME_LOCATION);
+        File.WriteAllText(file, "id,text\n" + strings);
+        LocMgr.instance.SetLanguage("en-us");
+        Assert.True(LocMgr.instance.Load(false));
+        File.Delete(file);
+        main.player.id.name = "Me";
+        main.pm.id = main.player.id;
+        main.pm.attribs.attribs[PlayerModel.ATTRIB_ALLIANCE_ID] = clanId.ToString();
+        main.worldWarMgr = new WorldWarMgr();
+        return main;
+    }
+
+    // The window manager with the alliance window's unseen-message counter, as the HUD has it.
+    protected static WinMgr NewWinMgr()
+    {
+        WinMgr winMgr = new GameObject("WinMgr").AddComponent<WinMgr>();
+        LAYPWinController layp = new GameObject("LAYPWin").AddComponent<LAYPWinController>();
+        SetField(layp, "chatNotifSprite", new GameObject("chatNotif"));
+        SetField(layp, "chatNotifLabel", new GameObject("chatNotifLabel").AddComponent<UILabel>());
+        SetField(winMgr, "m_laypWin", layp);
+        return winMgr;
     }
 }

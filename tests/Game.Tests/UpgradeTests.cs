@@ -95,7 +95,8 @@ public class UpgradeTests : TownTest
         Assert.Equal(4, hall.GetLevel());
         Assert.Equal(4, pm.GetAge());
         Assert.False(hall.CanHarvest());
-        Assert.Contains(server.urls, url => url.StartsWith("clientTool/upgradeAge?uid=7&age=4"));
+        RunUntil(() => host.Paths.Exists(p => p.Contains("clientTool/upgradeAge")));
+        Assert.Contains(host.Paths, p => p.StartsWith("/callalio/v1/clientTool/upgradeAge?uid=7&age=4"));
     }
 
     // The nation is picked while the town hall goes up to age 3 (the bronze emissary); cancelling

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
+using UnityEngine;
 using Xunit;
 
 public class WorldWarTests : SocialTest
@@ -37,59 +39,55 @@ public class WorldWarTests : SocialTest
     [Fact]
     public void LoadingTheWarPutsThePlayersAllianceOnTheGoodSide()
     {
-        bool released = false;
+        ManualResetEvent release = new ManualResetEvent(false);
         string war = "{\"status_code\":0,\"data\":{\"isUpdated\":true,\"war_data\":{\"warState\":\"WAR_STATE_PLANNING\",\"warId\":5,\"mapId\":0," +
             "\"warStartTimeMS\":1500000,\"warEndTimeMS\":9000000," +
             "\"alliance_1_war_data\":[" + Dot(20, 9, "Foe", "0_2", 8, 2, 3, 1) + "]," +
             "\"alliance_2_war_data\":[" + Dot(MyId, 7, "Me", "1_3", 4, 2, 0, 0) + "," + Dot(12, 7, "Bob", "0_1", 9, 1, 2, 2) + "]}}}";
-        using (LocalGameServer server = new LocalGameServer(request =>
-            request.Path.Contains("worldwar/hitme") ? war :
-            request.Path.Contains("alliance_id=7") ? Members(7, "Rome", 12, "leader") :
-            released ? Members(9, "Gaul", 20, "member") : null))
+        Answer = (path, body) =>
+            path.Contains("worldwar/hitme") ? war :
+            path.Contains("alliance_id=7") ? Members(7, "Rome", 12, "leader") :
+            release.WaitOne(5000) ? Members(9, "Gaul", 20, "member") : null;
+        Main main = NewPlayer(7, Config);
+        NewWinMgr();
+        WorldWarMgr mgr = main.worldWarMgr;
+        mgr.Init();
+        bool loaded = false;
+
+        mgr.ServerLoadData(() => loaded = true);
+
+        Assert.True(RunUntil(() => mgr.GetGoodAlliance() != null));
+        for (int i = 0; i < 10; i++)
         {
-            Main main = NewPlayer(7, Config);
-            NewWinMgr();
-            server.Connect(main);
-            WorldWarMgr mgr = main.worldWarMgr;
-            mgr.Init();
-            bool loaded = false;
-
-            mgr.ServerLoadData(() => loaded = true);
-
-            Assert.True(server.StepUntil(() => mgr.GetGoodAlliance() != null));
-            for (int i = 0; i < 10; i++)
-            {
-                UnityEngine.EngineLoop.Step();
-            }
-            Assert.False(loaded);
-            released = true;
-            server.Release();
-            Assert.True(server.StepUntil(() => loaded));
-
-            Assert.Contains("\"msg_subtype\":\"C2S_WAR_DATA_REQUEST\"", server.Requests[0].Body);
-            Assert.Contains("\"alliance_id\":7", server.Requests[0].Body);
-            Assert.Equal(WorldWarState.PLANNING_DAY, mgr.GetState());
-            Assert.Equal(5, mgr.GetWarID());
-            Assert.Equal(WorldWarMap.TWENTY, mgr.GetMap());
-            Assert.Equal(1500.0, mgr.GetStartTime());
-            Assert.Equal(new List<int> { 12, MyId }, mgr.GetGoodGuys().ConvertAll(d => d.clanMember.id.id));
-            Assert.Equal(20, Assert.Single(mgr.GetBadGuys()).clanMember.id.id);
-            Assert.Equal("Asia03", mgr.GetMyDotData().position);
-            Assert.Equal("1_3", mgr.GetTerritoryID("Asia03"));
-            Assert.Equal("Bob", mgr.GetDot("Africa01").clanMember.id.name);
-            Assert.Equal("LEADER", mgr.GetDot(12).clanMember.rank);
-            Assert.Equal("Rome", mgr.GetGoodAlliance().info.clanName);
-            Assert.Equal("Gaul", mgr.GetBadAlliance().info.clanName);
-            Assert.False(mgr.IsObserver());
-            Assert.Equal(2, mgr.GetAttackCount());
-            Assert.True(mgr.CanAttack());
-            Assert.Equal(3, mgr.GetAttacksUsed(true));
-            Assert.Equal(2, mgr.GetAttacksWon(true));
-            Assert.Equal(1, mgr.GetAttacksLost(true));
-            Assert.Equal(2, mgr.GetAttacksUsed(false));
-            Assert.Equal(0, mgr.GetAttacksWon(false));
-            Assert.Equal(new List<int> { 10, 25 }, main.worldWarMgr.GetConfig().worldWarCombatants);
+            EngineLoop.Step();
         }
+        Assert.False(loaded);
+        release.Set();
+        Assert.True(RunUntil(() => loaded));
+
+        Assert.Contains("\"msg_subtype\":\"C2S_WAR_DATA_REQUEST\"", host.Requests[0].Body);
+        Assert.Contains("\"alliance_id\":7", host.Requests[0].Body);
+        Assert.Equal(WorldWarState.PLANNING_DAY, mgr.GetState());
+        Assert.Equal(5, mgr.GetWarID());
+        Assert.Equal(WorldWarMap.TWENTY, mgr.GetMap());
+        Assert.Equal(1500.0, mgr.GetStartTime());
+        Assert.Equal(new List<int> { 12, MyId }, mgr.GetGoodGuys().ConvertAll(d => d.clanMember.id.id));
+        Assert.Equal(20, Assert.Single(mgr.GetBadGuys()).clanMember.id.id);
+        Assert.Equal("Asia03", mgr.GetMyDotData().position);
+        Assert.Equal("1_3", mgr.GetTerritoryID("Asia03"));
+        Assert.Equal("Bob", mgr.GetDot("Africa01").clanMember.id.name);
+        Assert.Equal("LEADER", mgr.GetDot(12).clanMember.rank);
+        Assert.Equal("Rome", mgr.GetGoodAlliance().info.clanName);
+        Assert.Equal("Gaul", mgr.GetBadAlliance().info.clanName);
+        Assert.False(mgr.IsObserver());
+        Assert.Equal(2, mgr.GetAttackCount());
+        Assert.True(mgr.CanAttack());
+        Assert.Equal(3, mgr.GetAttacksUsed(true));
+        Assert.Equal(2, mgr.GetAttacksWon(true));
+        Assert.Equal(1, mgr.GetAttacksLost(true));
+        Assert.Equal(2, mgr.GetAttacksUsed(false));
+        Assert.Equal(0, mgr.GetAttacksWon(false));
+        Assert.Equal(new List<int> { 10, 25 }, main.worldWarMgr.GetConfig().worldWarCombatants);
     }
 
     // The results keep the server's average destruction for each side, and the loot the results
@@ -102,33 +100,30 @@ public class WorldWarTests : SocialTest
             "\"winnerAllianceId\":" + winner + ",\"alliance1AvgDmg\":40.5,\"alliance2AvgDmg\":62," +
             "\"alliance_1_war_data\":[" + Dot(20, 9, "Foe", "0_2", 8, 2, 3, 1) + "]," +
             "\"alliance_2_war_data\":[" + Dot(MyId, 7, "Me", "1_3", 4, 3, 2, 2) + "]}}}";
-        using (LocalGameServer server = new LocalGameServer(request =>
-            request.Path.Contains("worldwar/hitme") ? war() :
-            request.Path.Contains("alliance_id=7") ? Members(7, "Rome", MyId, "leader") : Members(9, "Gaul", 20, "member")))
+        Answer = (path, body) =>
+            path.Contains("worldwar/hitme") ? war() :
+            path.Contains("alliance_id=7") ? Members(7, "Rome", MyId, "leader") : Members(9, "Gaul", 20, "member");
+        Main main = NewPlayer(7, Config);
+        NewWinMgr();
+        WorldWarMgr mgr = main.worldWarMgr;
+        mgr.Init();
+        List<int> loot = new List<int>();
+
+        foreach (int outcome in new[] { 7, -1, 9 })
         {
-            Main main = NewPlayer(7, Config);
-            NewWinMgr();
-            server.Connect(main);
-            WorldWarMgr mgr = main.worldWarMgr;
-            mgr.Init();
-            List<int> loot = new List<int>();
-
-            foreach (int outcome in new[] { 7, -1, 9 })
-            {
-                winner = outcome;
-                bool loaded = false;
-                mgr.ServerLoadData(() => loaded = true);
-                Assert.True(server.StepUntil(() => loaded));
-                loot.Add(WorldWarMgr.GetResultWarLoot(1000));
-            }
-
-            Assert.Equal(WorldWarState.RESULTS, mgr.GetState());
-            Assert.Equal(WorldWarMap.HUNDRED, mgr.GetMap());
-            Assert.Equal(62f, mgr.GetAverageDestruction(true));
-            Assert.Equal(40.5f, mgr.GetAverageDestruction(false));
-            Assert.Single(mgr.GetGoodGuys());
-            Assert.Equal(new List<int> { 6000, 2400, 1800 }, loot);
+            winner = outcome;
+            bool loaded = false;
+            mgr.ServerLoadData(() => loaded = true);
+            Assert.True(RunUntil(() => loaded));
+            loot.Add(WorldWarMgr.GetResultWarLoot(1000));
         }
+
+        Assert.Equal(WorldWarState.RESULTS, mgr.GetState());
+        Assert.Equal(WorldWarMap.HUNDRED, mgr.GetMap());
+        Assert.Equal(62f, mgr.GetAverageDestruction(true));
+        Assert.Equal(40.5f, mgr.GetAverageDestruction(false));
+        Assert.Single(mgr.GetGoodGuys());
+        Assert.Equal(new List<int> { 6000, 2400, 1800 }, loot);
     }
 
     // A war plan's bonds fill its tiers in order; a tier's bonus counts once it is completed and

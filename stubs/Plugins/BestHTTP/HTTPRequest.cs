@@ -63,12 +63,12 @@ namespace BestHTTP
         public HTTPRequest Send()
         {
             State = HTTPRequestStates.Processing;
-            HTTPDispatcher.Ensure();
-            ThreadPool.QueueUserWorkItem(delegate { Run(); });
+            HTTPDispatcher dispatcher = HTTPDispatcher.Ensure();
+            ThreadPool.QueueUserWorkItem(delegate { Run(dispatcher); });
             return this;
         }
 
-        private void Run()
+        private void Run(HTTPDispatcher dispatcher)
         {
             HTTPResponse response = null;
             try
@@ -137,7 +137,7 @@ namespace BestHTTP
                 State = HTTPRequestStates.Error;
                 Debug.LogWarning("HTTPRequest " + m_uri + ": " + e.Message);
             }
-            HTTPDispatcher.Post(delegate
+            dispatcher.Post(delegate
             {
                 if (response == null && m_onFailed != null)
                 {
@@ -197,14 +197,15 @@ namespace BestHTTP
     }
 
     /// <summary>
-    /// Runs the finished requests' callbacks from the engine's frame loop.
+    /// Runs the finished requests' callbacks from the engine's frame loop; the callbacks of requests
+    /// sent under a dispatcher that has been destroyed since (the engine was reset) are dropped.
     /// </summary>
     internal class HTTPDispatcher : MonoBehaviour
     {
-        private static readonly Queue<Action> s_pending = new Queue<Action>();
+        private readonly Queue<Action> m_pending = new Queue<Action>();
         private static HTTPDispatcher s_instance;
 
-        internal static void Ensure()
+        internal static HTTPDispatcher Ensure()
         {
             if (s_instance == null)
             {
@@ -213,13 +214,14 @@ namespace BestHTTP
                 UnityEngine.Object.DontDestroyOnLoad(go);
                 s_instance = go.AddComponent<HTTPDispatcher>();
             }
+            return s_instance;
         }
 
-        internal static void Post(Action action)
+        internal void Post(Action action)
         {
-            lock (s_pending)
+            lock (m_pending)
             {
-                s_pending.Enqueue(action);
+                m_pending.Enqueue(action);
             }
         }
 
@@ -228,13 +230,13 @@ namespace BestHTTP
             while (true)
             {
                 Action action;
-                lock (s_pending)
+                lock (m_pending)
                 {
-                    if (s_pending.Count == 0)
+                    if (m_pending.Count == 0)
                     {
                         return;
                     }
-                    action = s_pending.Dequeue();
+                    action = m_pending.Dequeue();
                 }
                 action();
             }
