@@ -79,7 +79,7 @@ public abstract class BootTest : GameTest
     }
 
     // Frames of 0.1 s (retry and message timers run in game time) until done.
-    protected static new bool RunUntil(Func<bool> done)
+    protected static bool RunUntil(Func<bool> done)
     {
         return GameTest.RunUntil(done, 0.1f);
     }

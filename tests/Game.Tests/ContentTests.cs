@@ -144,34 +144,27 @@ public class ContentTests : BootTest
         string pre = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "Loc", "pre-fr-fr.txt");
         Directory.CreateDirectory(Path.GetDirectoryName(pre));
         File.WriteAllText(pre, "asset_config_downloader_Downloading,\"Chargement, patience\"\n");
-        try
+        using (LocalServer host = new LocalServer((path, body) => path == "/res//0/Loc/fr-fr.csv.gz" ? Gzip(Encoding.UTF8.GetBytes(csv)) : null))
         {
-            using (LocalServer host = new LocalServer((path, body) => path == "/res//0/Loc/fr-fr.csv.gz" ? Gzip(Encoding.UTF8.GetBytes(csv)) : null))
+            Main main = StartedMain(host.Url);
+            IOUtil.WriteValueToLocalProfile("language", "fr-fr");
+            Call(main, "SetLanguage");
+            Assert.Equal("fr-fr", LocMgr.instance.Language);
+            Assert.Equal("Chargement, patience", main.miscMessagesMgr.GetWithLoc("asset_config_downloader_Downloading"));
+
+            System.Collections.IEnumerator init = (System.Collections.IEnumerator)typeof(Main).GetMethod("InitLocalization", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(main, new object[] { null, false });
+            while (init.MoveNext())
             {
-                Main main = StartedMain(host.Url);
-                IOUtil.WriteValueToLocalProfile("language", "fr-fr");
-                Call(main, "SetLanguage");
-                Assert.Equal("fr-fr", LocMgr.instance.Language);
-                Assert.Equal("Chargement, patience", main.miscMessagesMgr.GetWithLoc("asset_config_downloader_Downloading"));
-
-                System.Collections.IEnumerator init = (System.Collections.IEnumerator)typeof(Main).GetMethod("InitLocalization", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(main, new object[] { null, false });
-                while (init.MoveNext())
-                {
-                }
-
-                Assert.True(main.initLocComplete);
-                Assert.Equal(3, LocMgr.instance.GetLocVersion());
-                Assert.Equal("Bonjour", LocMgr.instance.Get(100));
-                Assert.Equal("Deux\nlignes, \"entre guillemets\"", LocMgr.instance.Get(101));
-                Assert.Equal("Bonjour", LocMgr.instance.Get(102));
-                Assert.Equal("Bonjour !", LocMgr.instance.Get(103));
-                LoadConfig("<miscMessages><message id=\"asset_config_downloader_Downloading\" textID=\"103\"/></miscMessages>");
-                Assert.Equal("Bonjour !", main.miscMessagesMgr.GetWithLoc("asset_config_downloader_Downloading"));
             }
-        }
-        finally
-        {
-            File.Delete(pre);
+
+            Assert.True(main.initLocComplete);
+            Assert.Equal(3, LocMgr.instance.GetLocVersion());
+            Assert.Equal("Bonjour", LocMgr.instance.Get(100));
+            Assert.Equal("Deux\nlignes, \"entre guillemets\"", LocMgr.instance.Get(101));
+            Assert.Equal("Bonjour", LocMgr.instance.Get(102));
+            Assert.Equal("Bonjour !", LocMgr.instance.Get(103));
+            LoadConfig("<miscMessages><message id=\"asset_config_downloader_Downloading\" textID=\"103\"/></miscMessages>");
+            Assert.Equal("Bonjour !", main.miscMessagesMgr.GetWithLoc("asset_config_downloader_Downloading"));
         }
     }
 }

@@ -66,8 +66,6 @@ public class DevToolsTests : GameTest
         Directory.CreateDirectory(dir);
         string map = Path.Combine(dir, "pve1_3.txt");
         string start = Path.Combine(dir, "startingmap.txt");
-        File.Delete(map);
-        File.Delete(start);
 
         save.Invoke(editor, new object[] { map });
         Assert.False(File.Exists(map));
@@ -123,33 +121,24 @@ public class DevToolsTests : GameTest
         Tag.StaticInit();
         Main main = NewMain();
         main.pm = new PlayerModel();
-        main.SetTimeOffset(0);
-        try
-        {
-            main.TimeWarp(3600);
-            main.TimeWarp(1800);
-            Assert.InRange(Main.getTime() - Main.getUnwarpedTime(), 5399.0, 5401.0);
-            Assert.Equal(5400.0, main.pm.GetTimeWarpTime());
-            GlobalVars.isShipBuild = true;
-            Assert.InRange(Main.getTime() - Main.getUnwarpedTime(), -1.0, 1.0);
-            GlobalVars.isShipBuild = false;
-            main.ResetTimeWarp();
-            Assert.Equal(0.0, main.pm.GetTimeWarpTime());
+        main.TimeWarp(3600);
+        main.TimeWarp(1800);
+        Assert.InRange(Main.getTime() - Main.getUnwarpedTime(), 5399.0, 5401.0);
+        Assert.Equal(5400.0, main.pm.GetTimeWarpTime());
+        GlobalVars.isShipBuild = true;
+        Assert.InRange(Main.getTime() - Main.getUnwarpedTime(), -1.0, 1.0);
+        GlobalVars.isShipBuild = false;
+        main.ResetTimeWarp();
+        Assert.Equal(0.0, main.pm.GetTimeWarpTime());
 
-            SetField(main, "m_isPlayerLoaded", true);
-            SetField(main, "m_currentPlayState", Main.GamePlayState.Home);
-            MethodInfo shouldPersist = typeof(Main).GetMethod("ShouldPersist", BindingFlags.NonPublic | BindingFlags.Instance);
-            Assert.True((bool)shouldPersist.Invoke(main, new object[] { false }));
-            main.ToggleGodMode();
-            Assert.True(Main.godMode);
-            Assert.False((bool)shouldPersist.Invoke(main, new object[] { false }));
-            main.ToggleGodMode();
-            Assert.True((bool)shouldPersist.Invoke(main, new object[] { false }));
-        }
-        finally
-        {
-            main.SetTimeOffset(0);
-            Main.godMode = false;
-        }
+        SetField(main, "m_isPlayerLoaded", true);
+        SetField(main, "m_currentPlayState", Main.GamePlayState.Home);
+        MethodInfo shouldPersist = typeof(Main).GetMethod("ShouldPersist", BindingFlags.NonPublic | BindingFlags.Instance);
+        Assert.True((bool)shouldPersist.Invoke(main, new object[] { false }));
+        main.ToggleGodMode();
+        Assert.True(Main.godMode);
+        Assert.False((bool)shouldPersist.Invoke(main, new object[] { false }));
+        main.ToggleGodMode();
+        Assert.True((bool)shouldPersist.Invoke(main, new object[] { false }));
     }
 }

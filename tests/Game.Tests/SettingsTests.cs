@@ -17,7 +17,6 @@ public class SettingsTests : GameTest
         Main main = NewMain();
         LocalServer server = Serve((path, body) => null);
         NewServer(main, server.Url);
-        File.Delete(IOUtil.GetLocalFilePath("Profile_8.xml", "Profiles"));
         main.player = new Player();
         main.player.Init(8, null);
         GlobalVars.AUDIO_MAX_CONCURRENT_CLIPS = GlobalVars.AUDIO_MAX_CONCURRENT_CLIPS_SD = 4;
@@ -52,7 +51,6 @@ public class SettingsTests : GameTest
         main.miscMessagesMgr = new MiscMessageMgr();
         GlobalVars.localStatisticser = new LocalStatistics();
         GlobalVars.ENABLE_GAME_REVIEW_RATING_RE_PROMPT = true;
-        typeof(GameReviewRatingMgr).GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Dictionary<string, string> texts = (Dictionary<string, string>)typeof(PreConfigLocMgr).GetField("m_locs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(PreConfigLocMgr.instance);
         texts["game_review_rating_button_positive"] = "Rate";
         texts["game_review_rating_button_negative"] = "Not now";
@@ -60,35 +58,25 @@ public class SettingsTests : GameTest
         texts["game_feedback_button_negative"] = "No thanks";
         List<string> log = new List<string>();
         Application.RegisterLogCallback((text, stack, type) => log.Add(text));
+        main.RerateApp();
+        Assert.Equal("Rate", Prompt());
+        Assert.Equal(main.buildVersion.VersionMajor, main.pm.GetTotalStat(TagEnum.STAT_GAME_RATING_VERSION));
+        Tap("Rate");
+        Assert.Contains("Application.OpenURL: market://details?id=game", log);
         NativeServices.WipeNativePrompts();
-        try
-        {
-            main.RerateApp();
-            Assert.Equal("Rate", Prompt());
-            Assert.Equal(main.buildVersion.VersionMajor, main.pm.GetTotalStat(TagEnum.STAT_GAME_RATING_VERSION));
-            Tap("Rate");
-            Assert.Contains("Application.OpenURL: market://details?id=game", log);
-            NativeServices.WipeNativePrompts();
-            main.RerateApp();
-            Assert.Null(Prompt());
+        main.RerateApp();
+        Assert.Null(Prompt());
 
-            main.pm.DebugSetResource(TagEnum.STAT_GAME_RATING_VERSION, main.buildVersion.VersionMajor - 1);
-            main.RerateApp();
-            Tap("Not now");
-            Assert.Equal("Write", Prompt());
-            Tap("No thanks");
-            Assert.Null(Prompt());
-            Assert.Equal(1, main.pm.GetTotalStat(TagEnum.STAT_GAME_RATING_DONT_SHOW));
-            main.pm.DebugSetResource(TagEnum.STAT_GAME_RATING_VERSION, 0);
-            main.RerateApp();
-            Assert.Null(Prompt());
-        }
-        finally
-        {
-            typeof(GameReviewRatingMgr).GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            texts.Clear();
-            NativeServices.WipeNativePrompts();
-        }
+        main.pm.DebugSetResource(TagEnum.STAT_GAME_RATING_VERSION, main.buildVersion.VersionMajor - 1);
+        main.RerateApp();
+        Tap("Not now");
+        Assert.Equal("Write", Prompt());
+        Tap("No thanks");
+        Assert.Null(Prompt());
+        Assert.Equal(1, main.pm.GetTotalStat(TagEnum.STAT_GAME_RATING_DONT_SHOW));
+        main.pm.DebugSetResource(TagEnum.STAT_GAME_RATING_VERSION, 0);
+        main.RerateApp();
+        Assert.Null(Prompt());
     }
 
     // The first button of the alert on screen, null when none is.

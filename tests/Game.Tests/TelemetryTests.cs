@@ -14,7 +14,6 @@ public class TelemetryTests : GameTest
     [Fact]
     public void GetEventSharesOneLiveEventPerTypeAndOwner()
     {
-        Analytics.EndAllEvents();
         LoadStepEvent load = Analytics.GetEvent<LoadStepEvent>();
         Assert.Same(load, Analytics.GetEvent<LoadStepEvent>());
         Assert.NotSame(load, Analytics.GetEvent<LoadStepEvent>("battle"));
@@ -35,9 +34,7 @@ public class TelemetryTests : GameTest
     public void QueuedEventsAreSignedAndSurviveARestart()
     {
         NewMain().buildVersion = new GameObject("BuildVersion").AddComponent<BuildVersion>();
-        typeof(Omniata).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         string saved = IOUtil.GetLocalFilePath("saved_analytics.txt", "Analytics");
-        File.Delete(saved);
 
         OmniataCall call = new OmniataCall("om_funnel_ftue");
         call["ftue_step"] = "tap house";
@@ -55,7 +52,6 @@ public class TelemetryTests : GameTest
         Omniata.Instance.EnqueueCall(new OmniataCall("om_battle_pve"));
         Omniata.Instance.Flush();
         Assert.Equal(new[] { url }, JsonReader.Deserialize<string[]>(File.ReadAllText(saved)));
-        File.Delete(saved);
     }
 
     // Warnings go to the Splunk batch once per second and place; the batch goes to the log

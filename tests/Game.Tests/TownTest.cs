@@ -1,20 +1,3 @@
-// A town at the player's peaceful home for the town jobs (J08-J13), set up as the start path does: InitCore's
-// part (input, RailsMgr, messages), Main.CreateOtherGameSystems itself, InitPlayer's part (player, model,
-// status), SharedInitOtherGameSystems' part (world grid, troops, spells, quests), and the server layer
-// (ServerNXMREST over a transport that records each request). The configuration carries the test's entities
-// plus analytics filters (the game's own filter silences analytics), particle effects and camera zoom.
-// Scene objects and prefabs no scene holds here are built plainly: WinMgr with the UI prefab factory
-// (progress bars, guitar picks, selected-info window), the HUD and closed market/library/research windows
-// (their public widgets filled), the action window, the no-troop-zone overlay, LtDebugObject. Main.updateHud
-// is silenced through its hotfix hook. Entities come from GameObjectFactory.CreateEntityByConfig with saved
-// data, as PreparePlayerWorld loads them; time moves through Main's time offset (Wait).
-using System;
-using System.Collections.Generic;
-using System.Linq.Expressions;
-using System.Reflection;
-using UnityEngine;
-using Xunit;
-
 // The player at home, as the login leaves the town (TownTest), and the setups of the other groups on it.
 // - AtHome(playerId, sections) is InitPlayer's part: Main with the configuration (every analytics event
 //   filtered out by the configuration's own filters, so none is sent; a worldWar section given
@@ -365,7 +348,7 @@ public abstract class HomeTownTest : TownTest
         "<tag value=\"path_blocker\"/></tags></component><component type=\"IsoBody\" x=\"2\" y=\"2\" z=\"1\"/>" +
         "<component type=\"Display\"/></components></entity>";
 
-    protected new Main Town(string sections = "")
+    protected Main Town(string sections = "")
     {
         AtHome(42, sections);
         main.pm.PlayerModelReset();
