@@ -9,7 +9,7 @@ using Xunit;
 public abstract class BootTest : GameTest
 {
     // Main after Awake, with what StartInit and the scene would have given it (build version, data version,
-    // messages, coroutine host, window manager with its loading windows and popups, debug object), the
+    // messages, coroutine host, main-thread queue, window manager with its loading windows and popups, debug object), the
     // configuration of Data/config.xml, and the game server, resource host and account server at the given URL.
     protected static Main StartedMain(string url)
     {
@@ -24,6 +24,7 @@ public abstract class BootTest : GameTest
         DataVersion.GetInstance().Init();
         main.miscMessagesMgr = new MiscMessageMgr();
         main.initCoroutines = new GameObject("InitCoroutines").AddComponent<InitCoroutines>();
+        MainThreadQueue.Initialize();
         GlobalVars.localStatisticser = new LocalStatistics();
         GlobalVars.localStatisticser.Init(null);
         GlobalVars.SparseMemoryMode = true;

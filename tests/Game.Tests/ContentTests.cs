@@ -72,12 +72,14 @@ public class ContentTests : BootTest
         return Gzip(file.ToArray());
     }
 
+    // Until the player is asked to accept the download size, the bundles are complete, or the failure has reached
+    // the main thread.
     static void UpdateBundles(Action<AssetBundleDownloader.Error> onFailure)
     {
+        bool failed = false;
         AssetBundleDownloader.Initialize();
-        AssetBundleDownloader.LoadFromCacheOrDownload(() => { }, (error, e) => onFailure(error));
-        RunUntil(() => AssetBundleDownloader.tipTotalDownloadSize || AssetBundleDownloader.Status == AssetBundleDownloader.State.Complete
-            || AssetBundleDownloader.Status == AssetBundleDownloader.State.Error);
+        AssetBundleDownloader.LoadFromCacheOrDownload(() => { }, (error, e) => { onFailure(error); failed = true; });
+        RunUntil(() => AssetBundleDownloader.tipTotalDownloadSize || AssetBundleDownloader.Status == AssetBundleDownloader.State.Complete || failed);
     }
 
     // J05: the bundle index names the bundles; after the player accepts the download size the missing ones are
@@ -128,7 +130,8 @@ public class ContentTests : BootTest
             index = BundleIndex("", "ui/hud-1-hud.unity3d", 5);
             UpdateBundles(errors.Add);
             Call(main, "OnBundleUpdateConfirmed");
-            RunUntil(() => AssetBundleDownloader.Status == AssetBundleDownloader.State.Error);
+            RunUntil(() => errors.Count > 0);
+            Assert.Equal(AssetBundleDownloader.State.Error, AssetBundleDownloader.Status);
             Assert.Equal(new List<AssetBundleDownloader.Error> { AssetBundleDownloader.Error.FAILED_TO_DOWNLOAD_ASSET_BUNDLE }, errors);
             Assert.Empty(AssetBundleCache.GetCachedAssetBundleRecords());
         }
