@@ -22,7 +22,7 @@ public class ContentTests : BootTest
         {
             res = host.Url + "/res";
             Main main = StartedMain(null);
-            Set(main, "m_server", NewServer("http://unused"));
+            NewServer(main, "http://unused");
             Assert.Equal("xxxx", DESCrypCode.Encode("a", "b"));
 
             Call(main, "PreLoad", "{\"data\":\"" + host.Url + "\"}", true);
@@ -72,12 +72,14 @@ public class ContentTests : BootTest
         return Gzip(file.ToArray());
     }
 
+    // Until the player is asked to accept the download size, the bundles are complete, or the failure has reached
+    // the main thread.
     static void UpdateBundles(Action<AssetBundleDownloader.Error> onFailure)
     {
+        bool failed = false;
         AssetBundleDownloader.Initialize();
-        AssetBundleDownloader.LoadFromCacheOrDownload(() => { }, (error, e) => onFailure(error));
-        RunUntil(() => AssetBundleDownloader.tipTotalDownloadSize || AssetBundleDownloader.Status == AssetBundleDownloader.State.Complete
-            || AssetBundleDownloader.Status == AssetBundleDownloader.State.Error);
+        AssetBundleDownloader.LoadFromCacheOrDownload(() => { }, (error, e) => { onFailure(error); failed = true; });
+        RunUntil(() => AssetBundleDownloader.tipTotalDownloadSize || AssetBundleDownloader.Status == AssetBundleDownloader.State.Complete || failed);
     }
 
     // J05: the bundle index names the bundles; after the player accepts the download size the missing ones are
@@ -128,7 +130,8 @@ public class ContentTests : BootTest
             index = BundleIndex("", "ui/hud-1-hud.unity3d", 5);
             UpdateBundles(errors.Add);
             Call(main, "OnBundleUpdateConfirmed");
-            RunUntil(() => AssetBundleDownloader.Status == AssetBundleDownloader.State.Error);
+            RunUntil(() => errors.Count > 0);
+            Assert.Equal(AssetBundleDownloader.State.Error, AssetBundleDownloader.Status);
             Assert.Equal(new List<AssetBundleDownloader.Error> { AssetBundleDownloader.Error.FAILED_TO_DOWNLOAD_ASSET_BUNDLE }, errors);
             Assert.Empty(AssetBundleCache.GetCachedAssetBundleRecords());
         }
@@ -144,34 +147,27 @@ public class ContentTests : BootTest
         string pre = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "Loc", "pre-fr-fr.txt");
         Directory.CreateDirectory(Path.GetDirectoryName(pre));
         File.WriteAllText(pre, "asset_config_downloader_Downloading,\"Chargement, patience\"\n");
-        try
+        using (LocalServer host = new LocalServer((path, body) => path == "/res//0/Loc/fr-fr.csv.gz" ? Gzip(Encoding.UTF8.GetBytes(csv)) : null))
         {
-            using (LocalServer host = new LocalServer((path, body) => path == "/res//0/Loc/fr-fr.csv.gz" ? Gzip(Encoding.UTF8.GetBytes(csv)) : null))
+            Main main = StartedMain(host.Url);
+            IOUtil.WriteValueToLocalProfile("language", "fr-fr");
+            Call(main, "SetLanguage");
+            Assert.Equal("fr-fr", LocMgr.instance.Language);
+            Assert.Equal("Chargement, patience", main.miscMessagesMgr.GetWithLoc("asset_config_downloader_Downloading"));
+
+            System.Collections.IEnumerator init = (System.Collections.IEnumerator)typeof(Main).GetMethod("InitLocalization", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(main, new object[] { null, false });
+            while (init.MoveNext())
             {
-                Main main = StartedMain(host.Url);
-                IOUtil.WriteValueToLocalProfile("language", "fr-fr");
-                Call(main, "SetLanguage");
-                Assert.Equal("fr-fr", LocMgr.instance.Language);
-                Assert.Equal("Chargement, patience", main.miscMessagesMgr.GetWithLoc("asset_config_downloader_Downloading"));
-
-                System.Collections.IEnumerator init = (System.Collections.IEnumerator)typeof(Main).GetMethod("InitLocalization", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(main, new object[] { null, false });
-                while (init.MoveNext())
-                {
-                }
-
-                Assert.True(main.initLocComplete);
-                Assert.Equal(3, LocMgr.instance.GetLocVersion());
-                Assert.Equal("Bonjour", LocMgr.instance.Get(100));
-                Assert.Equal("Deux\nlignes, \"entre guillemets\"", LocMgr.instance.Get(101));
-                Assert.Equal("Bonjour", LocMgr.instance.Get(102));
-                Assert.Equal("Bonjour !", LocMgr.instance.Get(103));
-                LoadConfig("<miscMessages><message id=\"asset_config_downloader_Downloading\" textID=\"103\"/></miscMessages>");
-                Assert.Equal("Bonjour !", main.miscMessagesMgr.GetWithLoc("asset_config_downloader_Downloading"));
             }
-        }
-        finally
-        {
-            File.Delete(pre);
+
+            Assert.True(main.initLocComplete);
+            Assert.Equal(3, LocMgr.instance.GetLocVersion());
+            Assert.Equal("Bonjour", LocMgr.instance.Get(100));
+            Assert.Equal("Deux\nlignes, \"entre guillemets\"", LocMgr.instance.Get(101));
+            Assert.Equal("Bonjour", LocMgr.instance.Get(102));
+            Assert.Equal("Bonjour !", LocMgr.instance.Get(103));
+            LoadConfig("<miscMessages><message id=\"asset_config_downloader_Downloading\" textID=\"103\"/></miscMessages>");
+            Assert.Equal("Bonjour !", main.miscMessagesMgr.GetWithLoc("asset_config_downloader_Downloading"));
         }
     }
 

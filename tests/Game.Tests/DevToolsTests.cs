@@ -52,12 +52,12 @@ public class DevToolsTests : GameTest
         LoadConfig();
         Main main = NewMain();
         main.pm = new PlayerModel();
-        IntegrityTests.SetField(main.pm, "m_loadComplete", true);
+        SetField(main.pm, "m_loadComplete", true);
         main.campaignMgr = new CampaignMgr();
         EquipmentSystem.EquipmentManger.CreateInstance();
         AchievementMgr.instance = new AchievementMgr();
         TimedQuestMgr.instance = new TimedQuestMgr();
-        IntegrityTests.SetField(main, "m_entitiesInSimulation", new HashSet<EntityController>());
+        SetField(main, "m_entitiesInSimulation", new HashSet<EntityController>());
         GameObject window = new GameObject("WorldEditor");
         window.SetActive(false);
         WorldEditorWinController editor = window.AddComponent<WorldEditorWinController>();
@@ -66,12 +66,10 @@ public class DevToolsTests : GameTest
         Directory.CreateDirectory(dir);
         string map = Path.Combine(dir, "pve1_3.txt");
         string start = Path.Combine(dir, "startingmap.txt");
-        File.Delete(map);
-        File.Delete(start);
 
         save.Invoke(editor, new object[] { map });
         Assert.False(File.Exists(map));
-        IntegrityTests.SetField(editor, "fileContent", "{\"player\":{},\"entities\":[]}");
+        SetField(editor, "fileContent", "{\"player\":{},\"entities\":[]}");
         save.Invoke(editor, new object[] { start });
         Assert.False(File.Exists(start));
         save.Invoke(editor, new object[] { map });
@@ -123,34 +121,25 @@ public class DevToolsTests : GameTest
         Tag.StaticInit();
         Main main = NewMain();
         main.pm = new PlayerModel();
-        main.SetTimeOffset(0);
-        try
-        {
-            main.TimeWarp(3600);
-            main.TimeWarp(1800);
-            Assert.InRange(Main.getTime() - Main.getUnwarpedTime(), 5399.0, 5401.0);
-            Assert.Equal(5400.0, main.pm.GetTimeWarpTime());
-            GlobalVars.isShipBuild = true;
-            Assert.InRange(Main.getTime() - Main.getUnwarpedTime(), -1.0, 1.0);
-            GlobalVars.isShipBuild = false;
-            main.ResetTimeWarp();
-            Assert.Equal(0.0, main.pm.GetTimeWarpTime());
+        main.TimeWarp(3600);
+        main.TimeWarp(1800);
+        Assert.InRange(Main.getTime() - Main.getUnwarpedTime(), 5399.0, 5401.0);
+        Assert.Equal(5400.0, main.pm.GetTimeWarpTime());
+        GlobalVars.isShipBuild = true;
+        Assert.InRange(Main.getTime() - Main.getUnwarpedTime(), -1.0, 1.0);
+        GlobalVars.isShipBuild = false;
+        main.ResetTimeWarp();
+        Assert.Equal(0.0, main.pm.GetTimeWarpTime());
 
-            IntegrityTests.SetField(main, "m_isPlayerLoaded", true);
-            IntegrityTests.SetField(main, "m_currentPlayState", Main.GamePlayState.Home);
-            MethodInfo shouldPersist = typeof(Main).GetMethod("ShouldPersist", BindingFlags.NonPublic | BindingFlags.Instance);
-            Assert.True((bool)shouldPersist.Invoke(main, new object[] { false }));
-            main.ToggleGodMode();
-            Assert.True(Main.godMode);
-            Assert.False((bool)shouldPersist.Invoke(main, new object[] { false }));
-            main.ToggleGodMode();
-            Assert.True((bool)shouldPersist.Invoke(main, new object[] { false }));
-        }
-        finally
-        {
-            main.SetTimeOffset(0);
-            Main.godMode = false;
-        }
+        SetField(main, "m_isPlayerLoaded", true);
+        SetField(main, "m_currentPlayState", Main.GamePlayState.Home);
+        MethodInfo shouldPersist = typeof(Main).GetMethod("ShouldPersist", BindingFlags.NonPublic | BindingFlags.Instance);
+        Assert.True((bool)shouldPersist.Invoke(main, new object[] { false }));
+        main.ToggleGodMode();
+        Assert.True(Main.godMode);
+        Assert.False((bool)shouldPersist.Invoke(main, new object[] { false }));
+        main.ToggleGodMode();
+        Assert.True((bool)shouldPersist.Invoke(main, new object[] { false }));
     }
 
     // J43: the command hint matches the typed start of a name in any case, as running it does.

@@ -14,7 +14,6 @@ public class TelemetryTests : GameTest
     [Fact]
     public void GetEventSharesOneLiveEventPerTypeAndOwner()
     {
-        Analytics.EndAllEvents();
         LoadStepEvent load = Analytics.GetEvent<LoadStepEvent>();
         Assert.Same(load, Analytics.GetEvent<LoadStepEvent>());
         Assert.NotSame(load, Analytics.GetEvent<LoadStepEvent>("battle"));
@@ -35,9 +34,7 @@ public class TelemetryTests : GameTest
     public void QueuedEventsAreSignedAndSurviveARestart()
     {
         NewMain().buildVersion = new GameObject("BuildVersion").AddComponent<BuildVersion>();
-        typeof(Omniata).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         string saved = IOUtil.GetLocalFilePath("saved_analytics.txt", "Analytics");
-        File.Delete(saved);
 
         OmniataCall call = new OmniataCall("om_funnel_ftue");
         call["ftue_step"] = "tap house";
@@ -55,7 +52,6 @@ public class TelemetryTests : GameTest
         Omniata.Instance.EnqueueCall(new OmniataCall("om_battle_pve"));
         Omniata.Instance.Flush();
         Assert.Equal(new[] { url }, JsonReader.Deserialize<string[]>(File.ReadAllText(saved)));
-        File.Delete(saved);
     }
 
     // Warnings go to the Splunk batch once per second and place; the batch goes to the log
@@ -64,35 +60,33 @@ public class TelemetryTests : GameTest
     public void SplunkBatchSendsEachWarningOnceAndEmpties()
     {
         Main main = NewMain();
-        IntegrityTests.SetField(main, "userId", 8);
-        using (StandInServer server = new StandInServer(request => "{\"status_code\":0}"))
+        SetField(main, "userId", 8);
+        LocalServer server = Serve((path, sent) => "{\"status_code\":0}");
+        NewServer(main, server.Url);
+        DBG.OnSoftReset();
+        for (int i = 0; i < 2; i++)
         {
-            server.Attach(main);
-            DBG.OnSoftReset();
-            for (int i = 0; i < 2; i++)
-            {
-                DBG.Log("Disk nearly full", DBG.LogSeverity.WARN);
-            }
-            DBG.Log("Loading town", DBG.LogSeverity.INFO);
-            DBG.Log("Not for the batch", DBG.LogSeverity.WARN, DBG.Category.Temp);
-            DBG.ProcessSplunkBatch(true);
-            Assert.True(server.Pump(() => server.Bodies.Count == 1));
-            Assert.Equal("/system/v1/clientTool/logpost", server.Paths[0]);
-            string body = server.Bodies[0];
-            Assert.Contains("messageInfomation=\"Disk nearly full\"", body);
-            Assert.Contains("severity=\"WARN\"", body);
-            Assert.Contains("playerId=\"8\"", body);
-            Assert.Equal(body.IndexOf("Disk nearly full"), body.LastIndexOf("Disk nearly full"));
-            Assert.DoesNotContain("Loading town", body);
-            Assert.DoesNotContain("Not for the batch", body);
-
-            // Without WriteToSplunk an unforced batch is dropped, not kept for later.
-            DBG.Log("Low memory", DBG.LogSeverity.WARN);
-            DBG.ProcessSplunkBatch(false);
-            DBG.ProcessSplunkBatch(true);
-            EngineLoop.Run(10);
-            Assert.Single(server.Bodies);
+            DBG.Log("Disk nearly full", DBG.LogSeverity.WARN);
         }
+        DBG.Log("Loading town", DBG.LogSeverity.INFO);
+        DBG.Log("Not for the batch", DBG.LogSeverity.WARN, DBG.Category.Temp);
+        DBG.ProcessSplunkBatch(true);
+        Assert.True(RunUntil(() => server.Requests.Count == 1));
+        Assert.Equal("/system/v1/clientTool/logpost", server.Paths[0].Split('?')[0]);
+        string body = server.Requests[0].Body;
+        Assert.Contains("messageInfomation=\"Disk nearly full\"", body);
+        Assert.Contains("severity=\"WARN\"", body);
+        Assert.Contains("playerId=\"8\"", body);
+        Assert.Equal(body.IndexOf("Disk nearly full"), body.LastIndexOf("Disk nearly full"));
+        Assert.DoesNotContain("Loading town", body);
+        Assert.DoesNotContain("Not for the batch", body);
+
+        // Without WriteToSplunk an unforced batch is dropped, not kept for later.
+        DBG.Log("Low memory", DBG.LogSeverity.WARN);
+        DBG.ProcessSplunkBatch(false);
+        DBG.ProcessSplunkBatch(true);
+        EngineLoop.Run(10);
+        Assert.Single(server.Requests);
     }
 
     // The totals the game keeps in PlayerPrefs read back as Main.StartInit reads them.
