@@ -78,35 +78,24 @@ public class NotificationTests : GameTest
         main.pm = new PlayerModel();
         GlobalVars.localStatisticser = new LocalStatistics();
         GlobalVars.localStatisticser.Init(null);
-        IntegrityTests.SetField(main, "m_currentPlayState", Main.GamePlayState.Home);
-        using (StandInServer server = new StandInServer(request => null))
+        SetField(main, "m_currentPlayState", Main.GamePlayState.Home);
+        NewServer(main, Serve((path, body) => null).Url);
+        main.player = new Player();
+        main.player.Init(8, null);
+        Dictionary<string, object> upgrade = new Dictionary<string, object> { { "level", "1" }, { "nextState", UpgradeHelper.STATE_UPGRADING }, { "m_startTime", Main.getTime().ToString() } };
+        EntityController trap = GameObjectFactory.CreateEntityByConfig(TagEnum.trap_spike_pit, main.pm, new Dictionary<string, object>
         {
-            server.Attach(main);
-            main.player = new Player();
-            main.player.Init(8, null);
-            Dictionary<string, object> upgrade = new Dictionary<string, object> { { "level", "1" }, { "nextState", UpgradeHelper.STATE_UPGRADING }, { "m_startTime", Main.getTime().ToString() } };
-            EntityController trap = GameObjectFactory.CreateEntityByConfig(TagEnum.trap_spike_pit, main.pm, new Dictionary<string, object>
-            {
-                { "components", new[] { new Dictionary<string, object> { { "componentType", "EntityController" }, { "data", new Dictionary<string, object> { { "upgradeHelper", upgrade } } } } } },
-            });
-            main.tagQuery.AddTag(trap.GetTagComponent());
-            Assert.True(trap.IsUpgrading());
+            { "components", new[] { new Dictionary<string, object> { { "componentType", "EntityController" }, { "data", new Dictionary<string, object> { { "upgradeHelper", upgrade } } } } } },
+        });
+        main.tagQuery.AddTag(trap.GetTagComponent());
+        Assert.True(trap.IsUpgrading());
 
-            NotificationManager.instance.ScheduleLocalNotifications();
-            Assert.Empty(Scheduled());
+        NotificationManager.instance.ScheduleLocalNotifications();
+        Assert.Empty(Scheduled());
 
-            main.pm.SetM_stats(TagEnum.STAT_FTUE_INITIAL_FINISHED, 1);
-            IntegrityTests.SetField(LocMgr.instance, "loaded", true);
-            try
-            {
-                NotificationManager.instance.ScheduleLocalNotifications();
-                Assert.InRange((Assert.Single(Scheduled()).fireDate - DateTime.Now).TotalSeconds, 7200 - 5, 7200 + 5);
-            }
-            finally
-            {
-                NotificationManager.instance.InvalidateLocalNotifications();
-                typeof(LocMgr).GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            }
-        }
+        main.pm.SetM_stats(TagEnum.STAT_FTUE_INITIAL_FINISHED, 1);
+        SetField(LocMgr.instance, "loaded", true);
+        NotificationManager.instance.ScheduleLocalNotifications();
+        Assert.InRange((Assert.Single(Scheduled()).fireDate - DateTime.Now).TotalSeconds, 7200 - 5, 7200 + 5);
     }
 }

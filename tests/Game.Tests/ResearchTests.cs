@@ -105,7 +105,7 @@ public class ResearchTests : TownTest
         pm.attribs.attribs["AGE"] = "3";
         EntityController library = Place(TagEnum.library, 0, 0);
         library.InstantResearch(TechConfig.Get("farming"));
-        LibraryHelper helper = Get<LibraryHelper>(library, "m_library");
+        LibraryHelper helper = (LibraryHelper)GetField(library, "m_library");
 
         Assert.False(helper.CanAffordTech());
         library.SetLevel(2);
