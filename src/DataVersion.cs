@@ -60,9 +60,9 @@ public class DataVersion
             VersionMajor = bv.VersionMajor;
             VersionMinor = bv.VersionMinor;
 
-            docEle.SetAttribute("DataMajor", m_versionMajor.ToString());
-            docEle.SetAttribute("DataMinor", m_versionMinor.ToString());
-            docEle.SetAttribute("DataVersion", m_version.ToString());
+            docEle.SetAttribute("DataMajor", VersionMajor.ToString());
+            docEle.SetAttribute("DataMinor", VersionMinor.ToString());
+            docEle.SetAttribute("DataVersion", Version.ToString());
 
             doc.Save(filename);
 		}

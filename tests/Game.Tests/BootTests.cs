@@ -235,4 +235,16 @@ public class BootTests : BootTest
             Assert.Equal(2, logins);
         }
     }
+
+    // J01: the data version file the first start writes is read back at the next start, so a start with the
+    // same build keeps its major version and does not wipe the cached configs, languages and bundles again.
+    [Fact]
+    public void DataVersionWrittenAtTheFirstStartIsReadBack()
+    {
+        Main main = StartedMain(null);
+        SetField(typeof(DataVersion), "m_instance", null);
+        DataVersion.GetInstance().Init();
+        Assert.Equal(main.buildVersion.VersionMajor, DataVersion.GetInstance().VersionMajor);
+        Assert.Equal(main.buildVersion.VersionMinor, DataVersion.GetInstance().VersionMinor);
+    }
 }
