@@ -34,14 +34,15 @@ public class Equipment : ItemBase
         // A save taken mid-research whose timer has since run out counts as finished here: the
         // level is raised once on load. GetResearchTimeLeft gets this instance before level
         // changes, so it must see the stored researchStartTime, which is set on the line above.
-        if (calcState == ResearchState.Studying && EquipmentManger.GetInstance.GetResearchTimeLeft(this) <= 0)
+        bool finished = EquipmentManger.GetInstance.GetResearchTimeLeft(this) <= 0;
+        if (calcState == ResearchState.Studying && finished)
         {
             level += 1;
         }
-        // The timer is read again after the level bump, so an elapsed study always loads as Idle,
-        // and a stored Studying state survives only while time is left. Keep this after the
-        // increment, or a finished study would load as Studying and could be counted twice.
-        nowState = EquipmentManger.GetInstance.GetResearchTimeLeft(this) <= 0 ? ResearchState.Idle : calcState;
+        // The timer read before the level bump decides, so an elapsed study always loads as Idle
+        // (the next level's longer time would leave it Studying and count it twice), and a stored
+        // Studying state survives only while time is left.
+        nowState = finished ? ResearchState.Idle : calcState;
         locateState = LocateState.Normal;
     }
 

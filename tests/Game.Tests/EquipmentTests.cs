@@ -168,4 +168,25 @@ public class EquipmentTests : HomeTownTest
             LtDebugObject.Instance = null;
         }
     }
+
+    // J18: an upgrade whose time ran out while the game was closed is done at the next start: the
+    // item is a level up and no longer upgrading, also when the next level takes longer.
+    [Fact]
+    public void AnUpgradeThatRanOutWhileAwayLoadsDone()
+    {
+        Town(Config.Replace("<upgrade level=\"1\" ", "<upgrade level=\"1\" time=\"60\" ").Replace("<upgrade level=\"2\"/>", "<upgrade level=\"2\" time=\"600\"/>"));
+        EquipmentManger.CreateInstance();
+        EquipmentManger forge = EquipmentManger.GetInstance;
+        Windows();
+        Server();
+        forge.AddEquipment(TagEnum.Equipment_weapon_BronzSword);
+        Equipment sword = forge.EquipmentsList[0];
+        forge.StartUpgrade(sword);
+        Dictionary<string, object> saved = sword.writeData();
+        main.TimeWarp(61);
+
+        Equipment loaded = new Equipment(saved);
+        Assert.Equal(2, loaded.level);
+        Assert.Equal(ResearchState.Idle, loaded.nowState);
+    }
 }
