@@ -63,7 +63,7 @@ public class DraggablePurchaseHelper : object, IHelper
             bool hasRampingCosts = MarketItemConfig.HasRampingCosts(this.ec.entityId);
             if (hasRampingCosts)
             {
-                DeltaConfig rampingCost = MarketItemConfig.GetRampingCost(this.ec.entityId, ownedCount);
+                DeltaConfig rampingCost = MarketItemConfig.GetRampingCost(this.ec.entityId, ownedCount + 1);
                 costType = rampingCost.tag;
             }
             else

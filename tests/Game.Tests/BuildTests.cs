@@ -95,4 +95,27 @@ public class BuildTests : TownTest
         Assert.Equal(new Vector3(at.x - 1, at.y, 0), offered[0].isobody.position);
         Assert.Equal(380, pm.GetTotalStat(TagEnum.GOLD));
     }
+
+    // A dragged row of walls is checked against the resource its pieces are charged in: the tier
+    // of the next piece, not of the last one placed (the first wall costs crowns, the later ones gold).
+    [Fact]
+    public void ADraggedRowIsCheckedAgainstTheResourceOfItsPieces()
+    {
+        Town(GoldStorage + Entity("wall", "path_blocker", "1x1", "<draggablePurchaseHelper/>"),
+            "<market><marketItem name=\"wall\" buildingPreReq=\"TAG_NONE\"><rampingCosts><cost costType=\"GEMS\" costAmount=\"10\"/>" +
+            "<cost costType=\"GOLD\" costAmount=\"10\"/></rampingCosts></marketItem></market>");
+        Gold(100);
+        pm.AddNonPersistent(TagEnum.wall, 10);
+        Place(TagEnum.wall, 0, 0);
+        EntityController row = GameObjectFactory.CreateEntityByConfig(TagEnum.wall, pm);
+        row.gameObject.SetActive(true);
+        row.SetDragger(Vector3.zero);
+        row.OnMoving(new Vector3(1, 0, 0));
+
+        Assert.Null(row.CanMakeDraggablePurchase(new GameObject("overlay").AddComponent<SimpleConfirmationOverlay>()));
+        main.ProcessAddToSimulationQueueNow();
+        int bought = main.tagQuery.GetByEntityId(TagEnum.wall).Count - 1;
+        Assert.True(bought > 0);
+        Assert.Equal(100 - 10 * bought, pm.GetTotalStat(TagEnum.GOLD));
+    }
 }
