@@ -45,8 +45,8 @@ public class HuntableSpawnerHelper : IHelper
 			if (num > RespawnRate())
 			{
 				// Catch-up spawning: each elapsed respawn interval adds one animal, capped by
-				// MaxAnimals. The loop uses <=, so e.g. 2.5 intervals spawn 3 animals.
-				for (int i = 0; (double)i <= Mathf.Min(Mathf.Floor((float)(num / RespawnRate())), MaxAnimals()); i++)
+				// MaxAnimals. For example, 2.5 intervals spawn 2 animals.
+				for (int i = 0; (double)i < Mathf.Min(Mathf.Floor((float)(num / RespawnRate())), MaxAnimals()); i++)
 				{
 					Vector3 randomPointInExpansionArea = Util.GetRandomPointInExpansionArea();
 					EntityController entityController = GameObjectFactory.CreateEntityByConfig(GetRandomHuntable(), ec.pm);

@@ -106,4 +106,26 @@ public class CollectTests : TownTest
         Assert.Equal(410, pm.GetTotalStat(TagEnum.GOLD));
         Assert.False(vault.CanHarvest());
     }
+    // The animal spawner fills an empty map up to its maximum, and after that adds one animal for
+    // each respawn interval that has passed.
+    [Fact]
+    public void AnimalSpawnerAddsOneAnimalPerIntervalUpToTheMapMaximum()
+    {
+        Town(Entity("deer", "huntable", "1x1", "<huntableHelper><huntable age=\"1\" numCitizens=\"1\" amount=\"10\" health=\"10\"/></huntableHelper>") +
+            Entity("huntable_spawner", "huntableSpawner", "1x1", "<huntableSpawnerHelper><huntable tag=\"deer\" weight=\"1\" max=\"10\" bonusWeight=\"1\"/>" +
+                "<respawnRates><rate age=\"1\" time=\"60\"/></respawnRates><maxAnimalsOnMap><animals age=\"1\" max=\"3\"/></maxAnimalsOnMap>" +
+                "<maxStagsOnMap><stags age=\"1\" max=\"0\"/></maxStagsOnMap><stagRespawnRate min=\"1\" max=\"2\"/></huntableSpawnerHelper>"));
+        EntityController spawner = Place(TagEnum.huntable_spawner, 10, 10);
+
+        spawner.SimTick();
+        main.ProcessAddToSimulationQueueNow();
+        Assert.Equal(3, main.tagQuery.Get(TagEnum.huntable).Count);
+
+        main.RemoveFromSimulation(main.tagQuery.Get(TagEnum.huntable)[0]);
+        main.ProcessAddToSimulationQueueNow();
+        Wait(90);
+        spawner.SimTick();
+        main.ProcessAddToSimulationQueueNow();
+        Assert.Equal(3, main.tagQuery.Get(TagEnum.huntable).Count);
+    }
 }
