@@ -501,10 +501,9 @@ public partial class Main : MonoBehaviour
 
     public string GetNationTerrain(TagEnum nation)
     {
-        // This checks the player's nation, yet it reads the terrain from the nation passed in, and
-        // it returns the first terrain asset listed; without a set nation or a Terrain entry the
-        // result is "default".
-        if (pm.GetNation() != default(TagEnum) && pm.GetNation() != TagEnum.DEFAULT && NationConfig.Get(nation).assetConfigs.ContainsKey("Terrain"))
+        // The first terrain asset listed for the nation given; without a set nation or a Terrain
+        // entry the result is "default".
+        if (nation != default(TagEnum) && nation != TagEnum.DEFAULT && NationConfig.Get(nation).assetConfigs.ContainsKey("Terrain"))
         {
             List<DisplayAssetConfig> terrainConfigs = NationConfig.Get(nation).assetConfigs["Terrain"];
             return terrainConfigs[0].assetName;

@@ -119,4 +119,18 @@ public class NationNameTests : HomeTownTest
         Assert.Equal(string.Empty, win.errorLabel.text);
         Assert.Equal(new List<string> { "done" }, GlobalMessages());
     }
+    // The terrain shown for a base is the terrain of the nation given (the player's own at home, the
+    // owner's on a visited base): a nation without one, or no nation, shows the default terrain.
+    [Fact]
+    public void TerrainFollowsTheNationGiven()
+    {
+        Town("<nations><nation id=\"ROME\"><displayCollectionInfo><collection name=\"Terrain\"><asset name=\"terrain_rome\"/></collection></displayCollectionInfo></nation>" +
+            "<nation id=\"GREECE\"/></nations>");
+
+        Assert.Equal("terrain_rome", main.GetNationTerrain(TagEnum.ROME));
+        Assert.Equal("default", main.GetNationTerrain(TagEnum.GREECE));
+
+        main.pm.SetNation(TagEnum.ROME);
+        Assert.Equal("default", main.GetNationTerrain(TagEnum.DEFAULT));
+    }
 }
