@@ -237,7 +237,7 @@ public class TroopConfig
     public static double GetBuildingSuppressionDuration(TagEnum troopType, TagEnum nation, int level, int stage = 0)
     {
 		if (__Hitfix0_GetBuildingSuppressionDuration != null) { return __Hitfix0_GetBuildingSuppressionDuration(troopType, nation, level, stage); }
-		TroopStageConfig stageConfig = GetStageConfig(troopType, stage);
+		TroopStageConfig stageConfig = GetStageConfig(troopType, nation, stage);
         double stageBuildingSuppressionDuration = (stageConfig != null ? stageConfig.buildingSuppressionDuration : 0);
 
         LtDebugObject.Instance.LogSpell(troopType, String.Format("total-buildingSuppressionDuration:{0} level:{1} stage:{2}", 
@@ -378,7 +378,7 @@ public class TroopConfig
     public static float GetDamage(TagEnum troopType, TagEnum nation, int level, int stage = 0, List<Equipment> eq = null)
     {
 		if (__Hitfix1_GetDamage != null) { return __Hitfix1_GetDamage(troopType, nation, level, stage, eq); }
-		TroopStageConfig stageConfig = GetStageConfig(troopType, stage);
+		TroopStageConfig stageConfig = GetStageConfig(troopType, nation, stage);
         float stageDmg = (stageConfig != null ? stageConfig.damage : 0);
 
 		float eqDmg = 0;
@@ -1093,7 +1093,7 @@ public class TroopConfig
     {
 		if (__Hitfix0_GetMeleeAttackRadius != null) { return __Hitfix0_GetMeleeAttackRadius(troopType, nation, level, stage); }
 		TroopStageConfig stageConfig = GetStageConfig(troopType, nation, stage);
-        float stageSpeed = (stageConfig != null ? stageConfig.meleeAttackSpeed : 0);
+        float stageSpeed = (stageConfig != null ? stageConfig.meleeAttackRadius : 0);
 
         LtDebugObject.Instance.LogSpell(troopType, String.Format("total-meleeAttackRadius:{0} level:{1} stage:{2}",
             GetLevelConfig(troopType, nation, level).meleeAttackRadius + stageSpeed,
@@ -1106,7 +1106,7 @@ public class TroopConfig
     public static float GetMeleeAttackSpeed(TagEnum troopType, TagEnum nation, int level, int stage = 0)
     {
 		if (__Hitfix0_GetMeleeAttackSpeed != null) { return __Hitfix0_GetMeleeAttackSpeed(troopType, nation, level, stage); }
-		TroopStageConfig stageConfig = GetStageConfig(troopType, stage);
+		TroopStageConfig stageConfig = GetStageConfig(troopType, nation, stage);
         float stageSpeed = (stageConfig != null ? stageConfig.meleeAttackSpeed : 0);
 
         LtDebugObject.Instance.LogSpell(troopType, String.Format("total-stageMeleeAttackSpeed:{0} level:{1} stage:{2}",
@@ -1431,7 +1431,7 @@ public class TroopConfig
     public static int GetStrafingDistance(TagEnum troopType, TagEnum nation, int level, int stage = 0)
     {
 		if (__Hitfix0_GetStrafingDistance != null) { return __Hitfix0_GetStrafingDistance(troopType, nation, level, stage); }
-		TroopStageConfig stageConfig = GetStageConfig(troopType, stage);
+		TroopStageConfig stageConfig = GetStageConfig(troopType, nation, stage);
         int stageDistance = (stageConfig != null ? stageConfig.strafingDistance : 0);
 
         LtDebugObject.Instance.LogSpell(troopType, String.Format("total-strafingDistance:{0} level:{1} stage:{2}",
@@ -1445,7 +1445,7 @@ public class TroopConfig
     public static int GetStrafingRuns(TagEnum troopType, TagEnum nation, int level, int stage = 0)
     {
 		if (__Hitfix0_GetStrafingRuns != null) { return __Hitfix0_GetStrafingRuns(troopType, nation, level, stage); }
-		TroopStageConfig stageConfig = GetStageConfig(troopType, stage);
+		TroopStageConfig stageConfig = GetStageConfig(troopType, nation, stage);
         int stageRuns = (stageConfig != null ? stageConfig.strafingRuns : 0);
 
         LtDebugObject.Instance.LogSpell(troopType, String.Format("total-strafingRuns:{0} level:{1} stage:{2}",

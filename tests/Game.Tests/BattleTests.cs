@@ -447,4 +447,20 @@ public class BattleTests : GameTest
         Assert.Equal(new Vector3(6f, -13f, 0f), Assert.IsType<TroopRequestReplayCommand>(loaded.GetCommands()[0]).position);
         Assert.Equal(new Vector3(4f, 7f, 0f), Assert.IsType<SelectedObjectMoveReplayCommand>(loaded.GetCommands()[1]).movePosition);
     }
+
+    // J21: a troop of another nation (a defender's) takes its stage's stats from its own nation's
+    // rows, as its level's are; the melee reach adds the stage's reach.
+    [Fact]
+    public void ATroopsStageStatsComeFromItsOwnNation()
+    {
+        Game("<troops><troop name=\"archer\" maxLevel=\"1\" maxStage=\"1\"><config level=\"1\" damage=\"10\" meleeAttackRadius=\"2\" strafingRuns=\"1\"/>" +
+            "<stageConfig stage=\"1\" damage=\"1\" meleeAttackRadius=\"1\" meleeAttackSpeed=\"5\" strafingRuns=\"1\"/>" +
+            "<stageConfig stage=\"1\" nation=\"ROME\" damage=\"6\" meleeAttackRadius=\"3\" meleeAttackSpeed=\"7\" strafingRuns=\"4\"/></troop></troops>");
+        new GameObject("LtDebugObject").AddComponent<LtDebugObject>();
+
+        Assert.Equal(16f, TroopConfig.GetDamage(TagEnum.archer, TagEnum.ROME, 1, 1));
+        Assert.Equal(5, TroopConfig.GetStrafingRuns(TagEnum.archer, TagEnum.ROME, 1, 1));
+        Assert.Equal(5f, TroopConfig.GetMeleeAttackRadius(TagEnum.archer, TagEnum.ROME, 1, 1));
+        Assert.Equal(3f, TroopConfig.GetMeleeAttackRadius(TagEnum.archer, TagEnum.DEFAULT, 1, 1));
+    }
 }
