@@ -66,11 +66,11 @@ public class UpgradeTests : TownTest
         Assert.DoesNotContain(site, main.tagQuery.Get(TagEnum.building));
     }
 
-    void TownHall(int level)
+    void TownHall(int level, string entities = "", string sections = "")
     {
         Town(Entity("town_hall", "building path_blocker town_hall", "4x4", "<upgradeHelper>" + Level(0, 0, 0, "") +
-                Level(1, 0, 0, "") + Level(2, 1, 0, "GEMS 10") + Level(3, 1, 0, "GEMS 10") + Level(4, 1, 0, "GEMS 10") + "</upgradeHelper>"),
-            "<nations><nation id=\"ROME\"/></nations>");
+                Level(1, 0, 0, "") + Level(2, 1, 0, "GEMS 10") + Level(3, 1, 0, "GEMS 10") + Level(4, 1, 0, "GEMS 10") + "</upgradeHelper>") + entities,
+            "<nations><nation id=\"ROME\"/></nations>" + sections);
         pm.AddNonPersistent(TagEnum.LEVEL_TOWN_HALL, 4);
         pm.attribs.attribs["AGE"] = pm.attribs.attribs["STARTED_AGE"] = level.ToString();
         pm.SimAdd(TagEnum.GEMS, 100);
@@ -137,5 +137,23 @@ public class UpgradeTests : TownTest
         library.CancelUpgrade();
 
         Assert.Equal(400, pm.GetTotalStat(TagEnum.GOLD));
+    }
+
+    // Cancelling the upgrade into age three also takes the nation's bonus troop, one of which is
+    // out in the town, out of the barracks.
+    [Fact]
+    public void CancellingTheUpgradeIntoAgeThreeTakesTheBonusTroopOutOfTheBarracks()
+    {
+        TownHall(2, Entity("barracks", "building path_blocker barracks", "3x3", "<troopContainerHelper/>") + Entity("cavalry", "troop bonus_troop", "1x1", ""),
+            "<troops><troop name=\"cavalry\"><config level=\"1\"/></troop></troops>");
+        EntityController hall = Place(TagEnum.town_hall, 0, 0, 2);
+        EntityController barracks = Place(TagEnum.barracks, 10, 10);
+        barracks.AddTroop(TagEnum.cavalry);
+        Place(TagEnum.cavalry, 20, 20);
+        hall.StartUpgrade();
+
+        hall.CancelUpgrade();
+
+        Assert.Equal(0, barracks.GetTroopCount(TagEnum.cavalry));
     }
 }

@@ -158,4 +158,32 @@ public class WorldWarTests : SocialTest
         plans.RemovePlanBonuses();
         Assert.Equal(before, main.pm.GetTotalStat(TagEnum.DONATE));
     }
+
+    // The war's loot goes to the command post that keeps it, times the outcome's coefficient (a
+    // loss here), up to what the post can hold.
+    [Fact]
+    public void TheWarsLootGoesToTheCommandPost()
+    {
+        Main main = NewPlayer(7, Config + "<entities>" + Entity("command_post", "building world_war_loot_container", "2x2", "<worldWarLootHelper/>") + "</entities>");
+        main.m_world = new World();
+        main.m_world.Init(40, 40);
+        Util.SetWorld(main.m_world);
+        main.SetCurrentPlayState(Main.GamePlayState.Home);
+        EntityController post = GameObjectFactory.CreateEntityByConfig(TagEnum.command_post, main.pm);
+        post.ForcePosition(new Vector3(5f, 5f, 0f));
+        post.GetMaxStats().Set(TagEnum.GOLD, 150);
+        post.GetMaxStats().Set(TagEnum.FOOD, 500);
+        main.AddToSimulation(post);
+        main.ProcessAddToSimulationQueueNow();
+        WorldWarMgr mgr = main.worldWarMgr;
+        mgr.Init();
+        mgr.SetLoot(TagEnum.GOLD, 200);
+        mgr.SetLoot(TagEnum.FOOD, 300);
+
+        mgr.DistributeLoot();
+
+        Assert.Same(post, main.tagQuery.GetOne(TagEnum.command_post));
+        Assert.Equal(150, post.GetStats().Get(TagEnum.GOLD));
+        Assert.Equal(300, post.GetStats().Get(TagEnum.FOOD));
+    }
 }
