@@ -550,10 +550,7 @@ public class SpellMgr
 				}
 				else
 				{
-					// Assigns into the shared effect config, so this target type change stays for
-					// every later cast of this spell.
-					effect.targetType = TagEnum.player_troop;
-					flag2 = Util.DoAoeConvert_Defender(spell.radius, targetLocation, effect.targetType, effect.amount + num6, effect.attackSpeedBonus, effect.damageBonus);
+					flag2 = Util.DoAoeConvert_Defender(spell.radius, targetLocation, TagEnum.player_troop, effect.amount + num6, effect.attackSpeedBonus, effect.damageBonus);
 				}
 				break;
 			}

@@ -463,4 +463,18 @@ public class BattleTests : GameTest
         Assert.Equal(5f, TroopConfig.GetMeleeAttackRadius(TagEnum.archer, TagEnum.ROME, 1, 1));
         Assert.Equal(3f, TroopConfig.GetMeleeAttackRadius(TagEnum.archer, TagEnum.DEFAULT, 1, 1));
     }
+
+    // J21: a defender's cast of a convert spell turns player troops and leaves the spell as
+    // configured, so the attacker's casts of it still turn defenders.
+    [Fact]
+    public void ADefendersConvertLeavesTheSpellTurningDefenders()
+    {
+        Main main = Game("<spells><spell name=\"betrayal\"><display radius=\"3\"/><config level=\"1\"><effect type=\"convert\" targetType=\"defender\" amount=\"1\"/></config></spell></spells>");
+        Battle(main);
+        SetField(main.battleMgr, "m_battleConfig", new BattleConfig { attackerModel = main.pm, defenderModel = Model(9, "Bob") });
+
+        Assert.False(SpellMgr.instance.CastSpell(TagEnum.NULL, false, TagEnum.betrayal, new Vector3(5f, 5f, 0f), false, false, false));
+
+        Assert.Equal(TagEnum.defender, SpellConfig.Get(TagEnum.betrayal).GetSpellLevel(1).effects[0].targetType);
+    }
 }
