@@ -1640,9 +1640,7 @@ public class WorldWarMgr
 						case WorldWarState.PLANNING_DAY:
 						case WorldWarState.BATTLE_DAY:
 							this.ServerLoadData(null);
-							// key is a raw server string. The only keys that reach this case are
-							// those mapped to PLANNING_DAY or BATTLE_DAY in the lookup table.
-							if (WinMgr.GetInstance().IsWorldWarActive() && key == "ACTIVE_WAR_STATE_PLANNING")
+							if (WinMgr.GetInstance().IsWorldWarActive() && key == "WAR_STATE_PLANNING")
 							{
 								GlobalMessage.Add(Main.GetInstance().miscMessagesMgr.GetWithLoc("world_war_planning_title"));
 							}

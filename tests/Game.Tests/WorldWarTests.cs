@@ -158,4 +158,25 @@ public class WorldWarTests : SocialTest
         plans.RemovePlanBonuses();
         Assert.Equal(before, main.pm.GetTotalStat(TagEnum.DONATE));
     }
+
+    // While the alliance searches for an opponent, the heartbeat asks for the war status; once the
+    // server reports the planning day, the war is loaded and the open war map tells the player.
+    [Fact]
+    public void TheHeartbeatAnnouncesThePlanningDay()
+    {
+        Answer = (path, body) => body.Contains("C2S_ALLIANCE_WAR_STATUS") ? "{\"status_code\":0,\"data\":{\"war_state\":\"WAR_STATE_PLANNING\"}}" : null;
+        Main main = NewPlayer(7, Config);
+        NewWinMgr();
+        SetField(Windows(), "m_worldWarWin", new GameObject("WorldWarWin").AddComponent<WorldWarWinController>());
+        SetField(main, "m_currentPlayState", Main.GamePlayState.Home);
+        WorldWarMgr mgr = main.worldWarMgr;
+        mgr.Init();
+        SetField(mgr, "m_state", WorldWarState.SEARCHING);
+
+        mgr.WorldWarHeartbeat();
+
+        Assert.True(RunUntil(() => host.Requests.Count == 2));
+        Assert.Contains("\"msg_subtype\":\"C2S_WAR_DATA_REQUEST\"", host.Requests[1].Body);
+        Assert.Equal(new List<string> { "world_war_planning_title" }, GlobalMessages());
+    }
 }
