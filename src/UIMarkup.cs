@@ -165,7 +165,7 @@ using UnityEngine;
 				case TagEnum.FOOD:
 					return foodIcon;
 				case TagEnum.FOODLARGE :
-					return foodIcon;
+					return foodLargeIcon;
 				case TagEnum.OIL:
 					return oilIcon;
 				case TagEnum.OILLARGE :

@@ -142,6 +142,28 @@ public class BattleTests : GameTest
         Assert.Equal(new List<TagEnum> { TagEnum.victory_50, TagEnum.victory_75, TagEnum.victory_civic, TagEnum.victory_100 }, battle.GetVictoryMessages());
     }
 
+    // J21: the result screen counts the looted gold and food up under their large icons.
+    [Fact]
+    public void TheResultScreenShowsTheLootUnderTheLargeIcons()
+    {
+        Main main = Game();
+        SetField(main.pm, "m_goldLooted", 300);
+        SetField(main.pm, "m_foodLooted", 500);
+        GameObject window = new GameObject("BattleResultWin");
+        window.SetActive(false);
+        BattleResultWinController result = window.AddComponent<BattleResultWinController>();
+        result.goldLabel = new GameObject("gold").AddComponent<UILabel>();
+        result.foodLabel = new GameObject("food").AddComponent<UILabel>();
+        result.oilLabel = new GameObject("oil").AddComponent<UILabel>();
+        result.m_gridLab = new GameObject("grid").AddComponent<UIGrid>();
+        SetField(result, "m_onEnableTimestamp", Main.getUnwarpedTime() - 3);
+
+        result.Update();
+
+        Assert.Equal("[coinlarge]300", result.goldLabel.text);
+        Assert.Equal("[foodlarge]500", result.foodLabel.text);
+    }
+
     // J21: a damage building hurts the defenders within its range by a share of their full health,
     // once per battle pulse of fixed ticks.
     [Fact]
