@@ -340,8 +340,7 @@ public class CampaignMgr {
     if(dotID == 0)
       return false;
 
-    // The lookup uses the loaded campaign's dots even when campaignID names another campaign.
-    CampaignDotConfig dotConfig = dots.Find(wc => wc.id.Equals(dotID));
+    CampaignDotConfig dotConfig = CampaignConfig.GetCampaignConfig(campaignID).campaignDots.Find(wc => wc.id.Equals(dotID));
     // Dots that cannot be attacked count as conquered so they never block finishing or
     // reachability.
     if(dotConfig != null && dotConfig.canAttack == false) {
@@ -474,9 +473,8 @@ public class CampaignMgr {
   }
 
   public void RevertToPreviousCampaign() {
-    // The index can reach 0, below the first level; LoadCampaign would then ask for a level that
-    // may not exist.
-    if(m_currentCampaignIndex > 0) 
+    // Stops at the first level, as AdvanceToNextCampaign stops at the last.
+    if(m_currentCampaignIndex > 1) 
     {
       m_currentCampaignIndex--;
     }

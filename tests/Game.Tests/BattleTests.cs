@@ -242,6 +242,26 @@ public class BattleTests : GameTest
         Assert.Equal(5, reported[2]["1_3"]);
     }
 
+    // J22: a world map node waiting on a dot of another campaign reads that campaign's dots (a dot
+    // that can't be attacked counts as won, one that can needs its stars), not the loaded campaign's;
+    // moving back through the campaigns stops at the first.
+    [Fact]
+    public void ADotOfAnotherCampaignIsJudgedByThatCampaign()
+    {
+        Main main = Game("<campaigns><campaignLevels><campaignLevel id=\"stone_age\" level=\"1\"/><campaignLevel id=\"iron\" level=\"2\"/></campaignLevels>" +
+            "<campaign id=\"stone_age\"><dots><dot id=\"1\" canAttack=\"true\"/><dot id=\"2\"/></dots></campaign>" +
+            "<campaign id=\"iron\"><dots><dot id=\"1\"/><dot id=\"2\" canAttack=\"true\"/></dots></campaign></campaigns>");
+        CampaignMgr campaigns = main.campaignMgr;
+        campaigns.SetCampaign(2);
+        Assert.Equal(TagEnum.iron, campaigns.GetCurrentCampaign());
+        Assert.False(campaigns.IsConquered(1, TagEnum.stone_age));
+        Assert.True(campaigns.IsConquered(2, TagEnum.stone_age));
+        Assert.False(campaigns.IsConquered(2));
+
+        campaigns.SetCampaign(0);
+        Assert.Equal(TagEnum.stone_age, campaigns.GetCurrentCampaign());
+    }
+
     static Dictionary<TagEnum, int> Stars(int stars)
     {
         return new Dictionary<TagEnum, int> { { TagEnum.STARS, stars } };
