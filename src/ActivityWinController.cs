@@ -309,9 +309,7 @@ public class ActivityWinController : MonoBehaviour
         }
         if (this.m_consumerWin != null)
         {
-            // The consumer panel is always hidden here, even when the consumer type is selected,
-            // and ShowView does not show it again.
-            this.m_consumerWin.SetActive(false);
+            this.m_consumerWin.SetActive(type == ACTIVTY_TYPE.ACTIVITY_CONSUMER);
         }
         if (this.m_buildingWin != null)
         {

@@ -52,6 +52,26 @@ public class ActivityTests : HomeTest
         Assert.False(SpecialDealMgr.instance.RefreshSpecialDealsFlag);
     }
 
+    // J32: picking an activity in the activity window shows its own panel and hides the others; the
+    // spend rebate's panel comes back when it is picked again after another tab.
+    [Fact]
+    public void EachActivityPickedShowsItsOwnPanel()
+    {
+        GameObject holder = new GameObject("ActivityWin");
+        holder.SetActive(false);
+        ActivityWinController win = holder.AddComponent<ActivityWinController>();
+        GameObject news = new GameObject("NewsWin"), rebate = new GameObject("ConsumerRebateWin");
+        SetField(win, "m_newsWin", news);
+        SetField(win, "m_consumerWin", rebate);
+
+        Call(win, "InitGameObjectVisiable", ACTIVTY_TYPE.ACTIVITY_NEWS);
+        Assert.True(news.activeSelf);
+        Assert.False(rebate.activeSelf);
+        Call(win, "InitGameObjectVisiable", ACTIVTY_TYPE.ACTIVITY_CONSUMER);
+        Assert.False(news.activeSelf);
+        Assert.True(rebate.activeSelf);
+    }
+
     // The login reply's spend rebate data: targets by kind (0 when absent) and each reward's
     // claim status by reward index.
     [Fact]
