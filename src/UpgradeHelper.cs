@@ -339,9 +339,9 @@ public class UpgradeHelper : IHelper
 
 		if (ec.GetTagComponent().HasTag(TagEnum.town_hall))
 		{
-			// GetAge() == 2 here means the town hall was moving into age 3. The nation bonuses and
+			// GetAge() == 3 here means the town hall was moving into age 3. The nation bonuses and
 			// bonus troop granted on that path are undone.
-			if (ec.GetAge() == 2)
+			if (ec.GetAge() == 3)
 			{
 				// If we were upgrading to age 3, clear nation bonuses just in case
 				ec.pm.ClearNationBonuses(true, true);

@@ -99,11 +99,12 @@ public class UpgradeTests : TownTest
         Assert.Contains(host.Paths, p => p.StartsWith("/callalio/v1/clientTool/upgradeAge?uid=7&age=4"));
     }
 
-    // The nation is picked while the town hall goes up to age 3 (the bronze emissary); cancelling
-    // that upgrade undoes the pick, cancelling a later one keeps the player's nation.
+    // The nation is picked during the town hall's upgrade from its third level (NationSelecterHelper:
+    // GetAge() == 3 while upgrading); cancelling that upgrade undoes the pick, cancelling a later
+    // one keeps the player's nation.
     [Theory]
-    [InlineData(2, TagEnum.DEFAULT)]
-    [InlineData(3, TagEnum.ROME)]
+    [InlineData(3, TagEnum.DEFAULT)]
+    [InlineData(4, TagEnum.ROME)]
     public void CancellingTheUpgradeIntoAgeThreeUndoesTheNationPick(int age, TagEnum nationAfter)
     {
         TownHall(age);
@@ -144,9 +145,9 @@ public class UpgradeTests : TownTest
     [Fact]
     public void CancellingTheUpgradeIntoAgeThreeTakesTheBonusTroopOutOfTheBarracks()
     {
-        TownHall(2, Entity("barracks", "building path_blocker barracks", "3x3", "<troopContainerHelper/>") + Entity("cavalry", "troop bonus_troop", "1x1", ""),
+        TownHall(3, Entity("barracks", "building path_blocker barracks", "3x3", "<troopContainerHelper/>") + Entity("cavalry", "troop bonus_troop", "1x1", ""),
             "<troops><troop name=\"cavalry\"><config level=\"1\"/></troop></troops>");
-        EntityController hall = Place(TagEnum.town_hall, 0, 0, 2);
+        EntityController hall = Place(TagEnum.town_hall, 0, 0, 3);
         EntityController barracks = Place(TagEnum.barracks, 10, 10);
         barracks.AddTroop(TagEnum.cavalry);
         Place(TagEnum.cavalry, 20, 20);
