@@ -484,12 +484,12 @@ public class Quest
     }
 
     /// <summary>
-    /// Convert.ToInt32 rounds to the nearest integer. The test is true for exact integers, and also
-    /// for every value whose fraction rounds down. In those cases 0.5 is added.
+    /// A start time on a whole second is moved by 0.5, so that it is saved with a fraction and
+    /// loads back as a double.
     /// </summary>
     private void TryToFixCastedDouble()
     {
-        if (m_startTime > 0 && Convert.ToInt32(m_startTime) - m_startTime < 0.01f) //Worried about a bug with double -> int?
+        if (m_startTime > 0 && Math.Abs(Convert.ToInt32(m_startTime) - m_startTime) < 0.01f) //Worried about a bug with double -> int?
         {
             m_startTime += 0.5;
         }

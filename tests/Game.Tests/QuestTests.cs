@@ -125,4 +125,18 @@ public class QuestTests : HomeTest
         mgr.DismissQuest(TagEnum.alliances_joined);
         Assert.Equal(2, TimedQuestMgr.instance.GetCompletedPoints());
     }
+
+    // A quest's start time goes to its blob as it is; one on a whole second is written half a
+    // second later, once, so the blob keeps a fraction and loads back as a double.
+    [Fact]
+    public void SavingAQuestKeepsItsStartTime()
+    {
+        Quest quest = new Quest();
+        SetField(quest, "m_startTime", 1000.25);
+        Assert.Equal(1000.25, ((Dictionary<string, object>)quest.GetSaveData())["startTime"]);
+
+        SetField(quest, "m_startTime", 2000.0);
+        quest.GetSaveData();
+        Assert.Equal(2000.5, ((Dictionary<string, object>)quest.GetSaveData())["startTime"]);
+    }
 }
