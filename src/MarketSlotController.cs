@@ -1458,11 +1458,11 @@ public class MarketSlotController : MonoBehaviour
 			}
 			if (!flag)
 			{
-				// The cash price is held in hundredths. For example, 499 shows as "4.99" and 500
-				// shows as "5". A remainder below 10 gets no leading zero, so 405 shows as "4.5".
+				// The cash price is held in hundredths. For example, 499 shows as "4.99", 405 as
+				// "4.05" and 500 as "5".
 				if (m_costAmount.Get(ref costAmountCoefficients) % 100 != 0)
 				{
-					text2 = NumericFormatter.ToDelimitedString(m_costAmount.Get(ref costAmountCoefficients) / 100) + "." + NumericFormatter.ToDelimitedString(m_costAmount.Get(ref costAmountCoefficients) % 100);
+					text2 = NumericFormatter.ToDelimitedString(m_costAmount.Get(ref costAmountCoefficients) / 100) + "." + (m_costAmount.Get(ref costAmountCoefficients) % 100).ToString("00");
 					text2 = Util.GetChargeFormat(text2);
 				}
 				else

@@ -87,4 +87,32 @@ public class ShopTests : HomeTest
         Assert.Equal(23, BuyoutCalculator.ConvertTimeToGems(3600));
         Assert.Equal(3588, BuyoutCalculator.ConvertTimeToGems(1e8));
     }
+
+    // J31: a cash package's card shows its price from the hundredths it is configured in.
+    [Theory]
+    [InlineData(405, "4.05")]
+    [InlineData(600, "6")]
+    public void ACashPackageCardShowsItsPrice(int hundredths, string price)
+    {
+        Home("<market><marketItem name=\"purchased_gems\" category=\"treasure\" purchaseType=\"resource_package\" buildingPreReq=\"TAG_NONE\"/></market>" +
+            "<entities><entity id=\"purchased_gems\"><components><component type=\"EntityController\"><descriptionHelper/><purchasedResourceHelper>" +
+            "<resource costType=\"CASH\" costAmount=\"" + hundredths + "\" resourceKey=\"GEMS\" amount=\"100\"/></purchasedResourceHelper></component></components></entity></entities>");
+        MarketSlotController card = new GameObject("MarketSlot").AddComponent<MarketSlotController>();
+        foreach (System.Reflection.FieldInfo field in typeof(MarketSlotController).GetFields())
+        {
+            if (field.FieldType == typeof(GameObject))
+            {
+                field.SetValue(card, new GameObject(field.Name));
+            }
+            else if (typeof(Component).IsAssignableFrom(field.FieldType))
+            {
+                field.SetValue(card, new GameObject(field.Name).AddComponent(field.FieldType));
+            }
+        }
+
+        card.init(null, "purchased_gems", "treasure");
+        card.UpdateUI();
+
+        Assert.Equal(Util.GetChargeFormat(price), card.costLabel.text);
+    }
 }
