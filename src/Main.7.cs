@@ -99,8 +99,7 @@ public partial class Main : MonoBehaviour
         {
             SpellMgr.instance.LoadObject(gameStateData["spells"]);
         }
-        this.DeserializeEntityJSONObjects(this.pm, gameStateData["entities"] as object[], delegate (List<EntityController> ec) {
-        });
+        this.DeserializeEntityJSONObjects(this.pm, gameStateData["entities"] as object[], new LoadEntireGameStateByFile_c__AnonStoreyCC { parent = this, OnComplete = OnComplete, reassignAllUniqueIds = reassignAllUniqueIds }.m__162);
     }
 
     /// <summary>

@@ -71,4 +71,36 @@ public class MapTests : TownTest
         Assert.Equal(new Vector3(0f, 8f, 0f), library.isobody.position);
         Assert.True(Covered(0f, 8f));
     }
+
+    // J01: a new player's town is the starting map (a text resource): its buildings join the world
+    // with fresh ids, and then the new player's set-up (gems, the tutorial) runs.
+    [Fact]
+    public void TheStartingMapBecomesTheNewPlayersTown()
+    {
+        Town(GoldStorage, "<nations><nation id=\"ROME\"/></nations>");
+        main.enabled = false;
+        pm.SetNation(TagEnum.ROME);
+        SetField(WinMgr.GetInstance(), "m_laypWin", new GameObject("LAYPWin").AddComponent<LAYPWinController>());
+        string storage = "{\"entityId\":\"gold_storage\",\"components\":[{\"componentType\":\"IsoBody\",\"data\":{\"positionX\":4,\"positionY\":4,\"positionZ\":0}}," +
+            "{\"componentType\":\"EntityController\",\"data\":{\"uniqueId\":900,\"upgradeHelper\":{\"level\":\"1\",\"nextState\":\"idle\",\"m_startTime\":\"0\"}}}]}";
+        string path = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "startingmap.txt");
+        System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
+        System.IO.File.WriteAllText(path, "{\"achievements\":{},\"QuestMgr\":{},\"campaign\":{},\"entities\":[" + storage + "]}");
+        AssetBundleDownloader.State bundles = AssetBundleDownloader.Status;
+        AssetBundleDownloader.Status = AssetBundleDownloader.State.Complete;
+        try
+        {
+            bool setUp = false;
+            main.LoadEntireGameStateByFile("startingmap", true, () => setUp = true);
+
+            Assert.True(RunUntil(() => setUp));
+            EntityController loaded = Assert.Single(main.tagQuery.GetByEntityId(TagEnum.gold_storage));
+            Assert.NotEqual(900, loaded.uniqueId);
+            Assert.True(Covered(4f, 4f));
+        }
+        finally
+        {
+            AssetBundleDownloader.Status = bundles;
+        }
+    }
 }
