@@ -29,7 +29,6 @@ public class ChatWinController : MonoBehaviour
     public bool panelShown;
     public GameObject chatSlot;
     public UITable slotTable;
-    public UIScrollView scrollView;
     public UIInput inputMessage;
     public GameObject sendButton;
 

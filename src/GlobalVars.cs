@@ -10,20 +10,6 @@ using UnityEngine;
 /// </summary>
 public static class GlobalVars
 {
-    public enum BASE_TYPE
-    {
-        NONE,
-        FF_EASTER_EGG
-    }
-
-    public enum ConnType
-    {
-        None,
-        Carrier,
-        Wifi
-    }
-
-    public const int DEVICE_STATE_IDLE = 1;
     public const int DEVICE_STATE_PERF_AWAKE = 2;
 
     // World and layout
@@ -35,8 +21,6 @@ public static class GlobalVars
     public static int currentLayout;
     public static int currentWorldWarLayout;
     public static bool useWorldWarLayout;
-    public static BASE_TYPE base_type;
-    public static int BASE_TYPE_MAX_COMPONENT_LEVELS;
     public static int BASE_MOVE_COST;
     public static int InitSpeed = 10;
     public static int initCounter;
@@ -170,8 +154,6 @@ public static class GlobalVars
     public static List<TagEnum> availableExperenceBooks = new List<TagEnum>();
     public static List<TagEnum> deployAttackBuild = new List<TagEnum>();
     public static List<TagEnum> deployDefenceBuild = new List<TagEnum>();
-    public static int FTUEUpgradeArmyThreshold;
-    public static int FTUEUpgradeArmyAgeThreshold;
 
     // Economy and buildings
     public static int STARTING_GEMS;
@@ -288,7 +270,6 @@ public static class GlobalVars
     public static bool ENABLE_GAME_REVIEW_RATING_RE_PROMPT;
 
     // Game state
-    public static bool isInGame;
     public static bool isSceneReady;
     public static bool isLoadingPlayer;
     public static bool isLoadingFromFile;
@@ -303,14 +284,12 @@ public static class GlobalVars
     public static bool inMapEditorMode;
     public static bool inUnitTestMode;
     public static bool openWindows;
-    public static bool resetTime;
     public static bool hasShownNetworkErrorPopup;
     public static bool IsMessageInQueue;
     public static bool forceLowMemoryModeOnSoftReset;
     public static int requiredConfigFileVersion;
     public static int requiredAssetBundlesMajorVersion;
     public static int deviceState;
-    public static ConnType connectionState;
     public static string MAP_EDIT_KEY = "map_edit";
 
     // Persistence checks
@@ -403,8 +382,6 @@ public static class GlobalVars
     public static double lastLowMemWarningTime;
     public static double lastLowMemoryCleanupTime;
     public static float timeSinceLowMemMemoryCorrection;
-    public static int lowMemMode_CleanupState;
-    public static bool allowMemoryCheck;
     public static bool allowMemoryCorrection;
     public static bool allowInitNewWorldMemoryCorrection;
     public static bool allowResetHelperMemoryCorrection;
@@ -429,8 +406,6 @@ public static class GlobalVars
     /// or per count, or a single amount under key 0.
     /// </summary>
     static readonly Dictionary<string, SortedList<int, double>> s_tables = new Dictionary<string, SortedList<int, double>>();
-
-    static int s_totalInitGameSteps;
 
     /// <summary>
     /// Each child of the section carries the key in "attrib" (a field name, or the table name a
@@ -605,27 +580,7 @@ public static class GlobalVars
         return reqs;
     }
 
-    public static void SetTotalInitGameSteps(int steps)
-    {
-        s_totalInitGameSteps = steps;
-    }
-
-    /// <summary>
-    /// Periodic refresh of the device-dependent state: the kind of network connection.
-    /// </summary>
     public static void Update()
     {
-        switch (Application.internetReachability)
-        {
-            case NetworkReachability.ReachableViaLocalAreaNetwork:
-                connectionState = ConnType.Wifi;
-                break;
-            case NetworkReachability.ReachableViaCarrierDataNetwork:
-                connectionState = ConnType.Carrier;
-                break;
-            default:
-                connectionState = ConnType.None;
-                break;
-        }
     }
 }

@@ -22,7 +22,6 @@ public partial class Main : MonoBehaviour
 
     public bool disableCloudChat;
     private bool m_runFromLocalConfig;
-    private Dictionary<string, object> m_loginFromLocalConfig;
     private Dictionary<string, object> m_dataFromServer;
     private bool isInHardReset;
     private bool isInGlobalvarsUpdateCoroutine;
@@ -86,15 +85,6 @@ public partial class Main : MonoBehaviour
         iterator.euq = entityArray;
         iterator.eus = OnComplete;
         return iterator;
-    }
-
-    private void StartSingleLogin(Action onStarted)
-    {
-        SingleLogin();
-        if (onStarted != null)
-        {
-            onStarted();
-        }
     }
 
     /// <summary>

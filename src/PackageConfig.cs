@@ -49,8 +49,6 @@ public class PackageConfig
         }
     }
 
-    public static bool skipCloudTiles;
-
     public ServerLinkUrl serverType = ServerLinkUrl.NONE;
     public NoticeServerLinkUrl noticeServerType = NoticeServerLinkUrl.NONE;
 

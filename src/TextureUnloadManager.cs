@@ -1,18 +1,13 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// Keeps loaded textures under a memory cap by unloading the ones not in use, except those
 /// marked permanent. Nothing is drawn here, so no texture is loaded through it and none ever
-/// needs unloading: it keeps the cap, the permanent objects and the cloned materials.
+/// needs unloading.
 /// </summary>
 public class TextureUnloadManager
 {
     private static TextureUnloadManager s_instance;
-
-    private readonly HashSet<object> m_permanent = new HashSet<object>();
-    private readonly Dictionary<Material, Material> m_clonedFrom = new Dictionary<Material, Material>();
-    private long m_capBytes;
 
     public static TextureUnloadManager getInstance()
     {
@@ -25,28 +20,18 @@ public class TextureUnloadManager
 
     public void EnableWithCap(long capBytes)
     {
-        m_capBytes = capBytes;
     }
 
     public void MarkAsPermanent(object owner)
     {
-        m_permanent.Add(owner);
     }
 
-    /// <summary>
-    /// A clone shares its source's textures, so they stay loaded while either is used.
-    /// </summary>
     public void OnCloneMaterial(Material source, Material clone)
     {
-        m_clonedFrom[clone] = source;
     }
 
-    /// <summary>
-    /// The world's objects are gone, and with them the materials cloned for them.
-    /// </summary>
     public void OnResetWorld()
     {
-        m_clonedFrom.Clear();
     }
 
     /// <summary>

@@ -24,13 +24,8 @@ public static partial class Util
         OutOfBounds
     }
 
-    /// <summary>A straight walk from a start point to an end point in world cells.</summary>
     public class LineWalkInfo
     {
-        public float startX;
-        public float startY;
-        public float endX;
-        public float endY;
     }
 
     private const float PATH_NOISE = 0.25f;
@@ -174,22 +169,6 @@ public static partial class Util
             return false;
         }
         return DistanceToTarget(target, attacker.isobody.position) <= attackRadius;
-    }
-
-    /// <summary>With air set the test is made on the ground plane, so a flyer's height does not count.</summary>
-    public static bool AttackerRangeCheck(EntityController target, EntityController attacker, float attackRadius, bool air)
-    {
-        if (!air)
-        {
-            return AttackerRangeCheck(target, attacker, attackRadius);
-        }
-        if (target == null || attacker == null)
-        {
-            return false;
-        }
-        Vector3 from = V2D(attacker.isobody.position);
-        float distance = target.Moves() ? Vector3.Distance(V2D(target.isobody.position), from) : GetDistanceFromObjectBoundry(target, from);
-        return distance <= attackRadius;
     }
 
     private static TagEnum BlessingParticle(TagEnum boostType)
@@ -856,11 +835,6 @@ public static partial class Util
     {
         EntityConfig config = EntityConfig.Get(type);
         return config != null ? config.GetDescription() : string.Empty;
-    }
-
-    public static TagEnum GetDirectionFromV3(Vector3 dir, bool includeNS, bool includeEW)
-    {
-        return GetDirectionFromV3(dir, includeNS, includeEW, false);
     }
 
     /// <summary>

@@ -15,21 +15,18 @@ namespace UnityEngine
         WindowsEditor = 7,
         IPhonePlayer = 8,
         Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
+        LinuxPlayer = 13
     }
 
     public enum NetworkReachability
     {
-        NotReachable,
         ReachableViaCarrierDataNetwork,
         ReachableViaLocalAreaNetwork
     }
 
     public enum SystemLanguage
     {
-        English = 10,
-        Unknown = 42
+        English = 10
     }
 
     public enum LogType
@@ -48,20 +45,15 @@ namespace UnityEngine
         private static LogCallback s_LogCallback;
         private static LogCallback s_LogCallbackThreaded;
         private static string s_PersistentDataPath;
-        private static string s_TemporaryCachePath;
         [ThreadStatic] private static bool s_InCallback;
 
         /// <summary>The folder of the game's assembly, as the engine's Data folder.</summary>
         public static string dataPath { get { return AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\'); } }
         public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
-        /// <summary>PersistentData beside the game (its saves and PlayerPrefs), created on first use; TemporaryCache likewise.</summary>
+        /// <summary>PersistentData beside the game (its saves and PlayerPrefs), created on first use.</summary>
         public static string persistentDataPath
         {
             get { return s_PersistentDataPath ?? (s_PersistentDataPath = MakeDir(Path.Combine(dataPath, "PersistentData"))); }
-        }
-        public static string temporaryCachePath
-        {
-            get { return s_TemporaryCachePath ?? (s_TemporaryCachePath = MakeDir(Path.Combine(dataPath, "TemporaryCache"))); }
         }
 
         private static string MakeDir(string path)
@@ -124,7 +116,6 @@ namespace UnityEngine
         public static bool isDebugBuild { get { return true; } }
 
         public static void Log(object message) { Write(LogType.Log, message, null, null); }
-        public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args), null, null); }
         public static void LogWarning(object message) { Write(LogType.Warning, message, null, null); }
         public static void LogError(object message) { Write(LogType.Error, message, null, null); }
         public static void LogException(Exception exception) { LogException(exception, null); }
@@ -225,10 +216,7 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value); }
-        public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
         public static int GetInt(string key) { return Get(key, 0); }
-        public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
-        public static float GetFloat(string key) { return Get(key, 0f); }
         public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
         public static string GetString(string key) { return Get(key, ""); }
         public static bool HasKey(string key)
@@ -269,8 +257,6 @@ namespace UnityEngine
     {
         private readonly byte[] m_Bytes;
 
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text); }
         internal TextAsset(string name, byte[] bytes)
         {
             this.name = name;
@@ -315,26 +301,6 @@ namespace UnityEngine
         }
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
-        {
-            List<Object> list = new List<Object>();
-            if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return list.ToArray();
-            string dir = Path.Combine(Root, path.Replace('\\', '/'));
-            if (Directory.Exists(dir))
-            {
-                foreach (string f in Directory.GetFiles(dir, "*", SearchOption.AllDirectories))
-                {
-                    if (!f.EndsWith(".meta")) list.Add(LoadFile(f));
-                }
-            }
-            else
-            {
-                string f = FindFile(path);
-                if (f != null) list.Add(LoadFile(f));
-            }
-            return list.ToArray();
-        }
-        public static T[] LoadAll<T>(string path) where T : Object { return Array.ConvertAll(LoadAll(path, typeof(T)), o => (T)o); }
 
         public static Object GetBuiltinResource(Type type, string path)
         {
@@ -351,9 +317,6 @@ namespace UnityEngine
 
     public enum DeviceType
     {
-        Unknown,
-        Handheld,
-        Console,
         Desktop
     }
 

@@ -200,9 +200,6 @@ namespace UnityEngine
             return n;
         }
 
-        /// <summary>Sends OnApplicationPause(paused) to every active behaviour.</summary>
-        public static void Pause(bool paused) { Broadcast("OnApplicationPause", paused); }
-
         /// <summary>Ends the run as the engine does on quit: OnApplicationQuit, then every object destroyed, PlayerPrefs saved.</summary>
         public static void Shutdown()
         {
@@ -411,11 +408,6 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour mb, string method)
         {
             s_Invokes.RemoveAll(e => e.Target == (object)mb && (method == null || e.Method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour mb, string method)
-        {
-            return s_Invokes.Exists(e => e.Target == (object)mb && (method == null || e.Method == method));
         }
 
         private static void RunInvokes()

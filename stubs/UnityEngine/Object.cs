@@ -8,14 +8,9 @@ namespace UnityEngine
 {
     public enum HideFlags
     {
-        None = 0,
         HideInHierarchy = 1,
-        HideInInspector = 2,
         DontSaveInEditor = 4,
         NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
         HideAndDontSave = 61
     }
 
@@ -147,7 +142,6 @@ namespace UnityEngine
                 return true;
             }
         }
-        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public Collider collider { get { return GetComponent<Collider>(); } }
@@ -202,10 +196,8 @@ namespace UnityEngine
         {
             foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                {
-                    if (req != null && GetComponent(req) == null && !req.IsAbstract) AddComponent(req);
-                }
+                Type req = rc.m_Type0;
+                if (req != null && GetComponent(req) == null && !req.IsAbstract) AddComponent(req);
             }
             Component c = AddComponentInternal(componentType);
             MonoBehaviour mb = c as MonoBehaviour;
@@ -444,9 +436,7 @@ namespace UnityEngine
 
         public Renderer renderer { get { return m_GameObject.renderer; } }
         public Collider collider { get { return m_GameObject.collider; } }
-        public Camera camera { get { return m_GameObject.camera; } }
 
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
         public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
         public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
@@ -492,8 +482,6 @@ namespace UnityEngine
         }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Matrix4x4 localToWorldMatrix
         {
@@ -525,15 +513,6 @@ namespace UnityEngine
         public void Rotate(Vector3 eulerAngles) { localRotation = m_LocalRotation * Quaternion.Euler(eulerAngles); }
 
         public Transform parent { get { return m_Parent; } set { SetParent(value); } }
-        public Transform root
-        {
-            get
-            {
-                Transform t = this;
-                while (t.m_Parent != null) t = t.m_Parent;
-                return t;
-            }
-        }
         public int childCount { get { return m_Children.Count; } }
 
         public void SetParent(Transform parent)
@@ -760,7 +739,6 @@ namespace UnityEngine
 
     public class UnityException : SystemException
     {
-        public UnityException() { }
         public UnityException(string message) : base(message) { }
     }
 

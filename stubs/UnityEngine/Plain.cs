@@ -15,9 +15,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class TooltipAttribute : Attribute
     {
-        public readonly string tooltip;
-
-        public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
+        public TooltipAttribute(string tooltip) { }
     }
 
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
@@ -40,29 +38,26 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        internal readonly Type m_Type0, m_Type1, m_Type2;
+        internal readonly Type m_Type0;
 
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
     }
 
     public enum TextAnchor
     {
-        UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight
+        MiddleLeft, MiddleCenter
     }
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, BackQuote = 96,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow, Insert, Home, End, PageUp, PageDown,
-        LeftControl = 306, LeftCommand = 310, Mouse0 = 323, Mouse1, Mouse2
+        Backspace = 8, Tab = 9, Return = 13, Escape = 27, BackQuote = 96, P = 112, Q, V = 118,
+        Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow, Insert, Home, PageUp = 280, PageDown,
+        LeftControl = 306, LeftCommand = 310
     }
 
     public enum TouchPhase
     {
-        Began, Moved, Stationary, Ended, Canceled
+        Moved, Stationary, Ended, Canceled
     }
 
     public struct Touch
@@ -89,7 +84,7 @@ namespace UnityEngine
 
     public enum TouchScreenKeyboardType
     {
-        Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress
+        Default
     }
 
     public class TouchScreenKeyboard
@@ -154,7 +149,7 @@ namespace UnityEngine
 
     public enum RenderTextureFormat
     {
-        ARGB32 = 0, Depth, ARGBHalf
+        ARGB32
     }
 
     public class RenderTexture : Texture
@@ -168,8 +163,6 @@ namespace UnityEngine
         public static RenderTexture active { get; set; }
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format) { return new RenderTexture(width, height, depthBuffer); }
         public static void ReleaseTemporary(RenderTexture temp) { }
-        public bool Create() { return true; }
-        public void Release() { }
     }
 
     public class Material : Object
@@ -191,7 +184,6 @@ namespace UnityEngine
         public int renderQueue { get; set; }
 
         public void SetColor(string propertyName, Color color) { m_Props[propertyName] = color; }
-        public void SetFloat(string propertyName, float value) { m_Props[propertyName] = value; }
         public void SetTexture(string propertyName, Texture texture) { m_Props[propertyName] = texture; }
         public bool SetPass(int pass) { return true; }
     }
@@ -201,9 +193,7 @@ namespace UnityEngine
         public Vector3[] vertices { get; set; }
         public Vector2[] uv { get; set; }
         public int[] triangles { get; set; }
-        public Bounds bounds { get; set; }
-        public Vector3[] normals { get; set; }
-        public void RecalculateNormals() { normals = vertices == null ? null : new Vector3[vertices.Length]; }
+        public void RecalculateNormals() { }
         public void Clear() { vertices = null; uv = null; triangles = null; }
     }
 
@@ -212,7 +202,6 @@ namespace UnityEngine
         private Material m_Material;
 
         public bool enabled { get; set; } = true;
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
         public Material sharedMaterial { get; set; }
         public Material material
         {
@@ -224,7 +213,6 @@ namespace UnityEngine
             set { m_Material = value; sharedMaterial = value; }
         }
         public Material[] materials { get { return material == null ? new Material[0] : new[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
-        public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
         public bool castShadows { get; set; }
         public bool receiveShadows { get; set; }
     }
@@ -245,17 +233,8 @@ namespace UnityEngine
         }
     }
 
-    public class TextMesh : Component
-    {
-        public string text { get; set; }
-        public Color color { get; set; }
-        public Font font { get; set; }
-        public int fontSize { get; set; }
-    }
-
     public class Font : Object
     {
-        public Material material { get; set; }
     }
 
     public class Camera : Behaviour
@@ -264,7 +243,6 @@ namespace UnityEngine
         public bool orthographic { get; set; }
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
-        public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
         public Color backgroundColor { get; set; }
         public RenderTexture targetTexture { get; set; }
@@ -284,7 +262,6 @@ namespace UnityEngine
                 return null;
             }
         }
-        public static Camera current { get { return main; } }
 
         /// <summary>Orthographic mapping of world to pixels around the camera's position (the game's 2D view).</summary>
         public Vector3 WorldToScreenPoint(Vector3 position)
@@ -372,7 +349,6 @@ namespace UnityEngine
         public bool playOnAwake { get; set; } = true;
         public float panLevel { get; set; } = 1f;
         public float dopplerLevel { get; set; } = 1f;
-        public float time { get; set; }
         public bool isPlaying { get { return false; } }
         public void Play() { }
         public void Stop() { }
@@ -390,15 +366,11 @@ namespace UnityEngine
     /// <summary>Keeps its settings; emits nothing.</summary>
     public class ParticleSystem : Component
     {
-        private bool m_Playing;
-
-        public bool isPlaying { get { return m_Playing; } }
         public bool loop { get; set; }
         public float duration { get; set; } = 5f;
-        public void Play() { m_Playing = true; }
-        public void Play(bool withChildren) { m_Playing = true; }
-        public void Stop() { m_Playing = false; }
-        public void Stop(bool withChildren) { m_Playing = false; }
+        public void Play() { }
+        public void Stop() { }
+        public void Stop(bool withChildren) { }
         public void Clear() { }
         public void Clear(bool withChildren) { }
         public float time { get; set; }
@@ -408,13 +380,7 @@ namespace UnityEngine
 
     public struct Ray
     {
-        public Ray(Vector3 origin, Vector3 direction)
-        {
-            this.origin = origin;
-            this.direction = direction.normalized;
-        }
-        public Vector3 origin { get; set; }
-        public Vector3 direction { get; set; }
+        public Ray(Vector3 origin, Vector3 direction) { }
     }
 
     public struct RaycastHit
@@ -428,14 +394,12 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
     }
 
     public class BoxCollider : Collider
     {
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
-        public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)); } }
     }
 
     public class MeshCollider : Collider

@@ -9,8 +9,6 @@ public static class NGUIText
         Automatic,
         Left,
         Center,
-        Right,
-        Justified,
     }
 
     private static readonly Regex s_Markup = new Regex(@"\[(?:[0-9a-fA-F]{6}|[0-9a-fA-F]{8}|-|/?[bisuc]|/?sub|/?sup|url=[^\]]*|/url)\]");

@@ -1,6 +1,5 @@
 // Stands in for NGUI's UIButton: swaps its target sprite while pressed and runs its onClick delegates when clicked and enabled.
 using System.Collections.Generic;
-using UnityEngine;
 
 public class UIButton : UIButtonColor
 {

@@ -49,12 +49,6 @@ public class UIInput : MonoBehaviour
         }
     }
 
-    /// <summary>Runs the submit delegates, as the Enter key does.</summary>
-    public void Submit()
-    {
-        Execute(onSubmit);
-    }
-
     private void OnSelect(bool selected)
     {
         mSelected = selected;

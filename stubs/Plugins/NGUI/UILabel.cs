@@ -6,15 +6,12 @@ public class UILabel : UIWidget
     public enum Effect
     {
         None,
-        Shadow,
-        Outline,
         ShadowAndOutline,
     }
 
     public enum Overflow
     {
         ShrinkContent,
-        ClampContent,
         ResizeFreely,
         ResizeHeight,
     }

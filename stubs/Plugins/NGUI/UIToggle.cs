@@ -1,6 +1,5 @@
 // Stands in for NGUI's UIToggle: an on/off value that a click flips; turning one on turns off the others of its group.
 using System.Collections.Generic;
-using UnityEngine;
 
 public class UIToggle : UIWidgetContainer
 {

@@ -6,25 +6,20 @@ namespace NSpeex
     public enum BandMode
     {
         Narrow,
-        Wide,
-        UltraWide,
     }
 
     public class SpeexEncoder
     {
-        private readonly BandMode m_mode;
-
         public SpeexEncoder(BandMode mode)
         {
-            m_mode = mode;
         }
 
         /// <summary>
-        /// Samples per frame: 20 ms at 8, 16 or 32 kHz.
+        /// Samples per frame: 20 ms at 8 kHz.
         /// </summary>
         public int FrameSize
         {
-            get { return m_mode == BandMode.Narrow ? 160 : m_mode == BandMode.Wide ? 320 : 640; }
+            get { return 160; }
         }
 
         /// <summary>

@@ -15,7 +15,6 @@ public abstract class tk2dBaseSprite : MonoBehaviour
     private int mSpriteId;
     private Color mColor = Color.white;
     private Vector3 mScale = Vector3.one;
-    private bool mCanCacheMesh = true;
 
     public int spriteId
     {
@@ -54,7 +53,6 @@ public abstract class tk2dBaseSprite : MonoBehaviour
     /// <summary>Whether the mesh may be taken from and given to the shared mesh cache.</summary>
     public void SetCanCacheMesh(bool canCache)
     {
-        mCanCacheMesh = canCache;
     }
 
     /// <summary>Nothing to build: there is no mesh here.</summary>

@@ -1,7 +1,0 @@
-/// <summary>
-/// Names of the tracked startup steps.
-/// </summary>
-public static class AchievementTag
-{
-    public const string TAG_INIT_LOCALIZATION = "InitLocalization";
-}
