@@ -1,7 +1,6 @@
 // Stand-in for BestHTTP's HTTPRequest: sends the request through .NET's HttpWebRequest on a worker thread and delivers its callback on the engine's main thread.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Net;
 using System.Text;
 using System.Threading;
@@ -94,34 +93,13 @@ namespace BestHTTP
                 }
                 foreach (KeyValuePair<string, string> header in m_headers)
                 {
-                    SetWebHeader(request, header.Key, header.Value);
+                    WebCall.SetHeader(request, header.Key, header.Value);
                 }
-                if (RawData != null)
-                {
-                    request.ContentLength = RawData.Length;
-                    using (Stream body = request.GetRequestStream())
-                    {
-                        body.Write(RawData, 0, RawData.Length);
-                    }
-                }
-                else if (m_method == HTTPMethods.Post)
+                if (RawData == null && m_method == HTTPMethods.Post)
                 {
                     request.ContentLength = 0;
                 }
-                HttpWebResponse webResponse;
-                try
-                {
-                    webResponse = (HttpWebResponse)request.GetResponse();
-                }
-                catch (WebException e)
-                {
-                    webResponse = e.Response as HttpWebResponse;
-                    if (webResponse == null)
-                    {
-                        throw;
-                    }
-                }
-                using (webResponse)
+                using (HttpWebResponse webResponse = WebCall.Send(request, RawData))
                 {
                     response = new HTTPResponse(webResponse);
                 }
@@ -149,20 +127,6 @@ namespace BestHTTP
                 }
             });
         }
-
-        private static void SetWebHeader(HttpWebRequest request, string name, string value)
-        {
-            switch (name.ToLowerInvariant())
-            {
-                case "content-type": request.ContentType = value; break;
-                case "accept": request.Accept = value; break;
-                case "user-agent": request.UserAgent = value; break;
-                case "referer": request.Referer = value; break;
-                case "connection": request.KeepAlive = !string.Equals(value, "close", StringComparison.OrdinalIgnoreCase); break;
-                case "content-length": break;
-                default: request.Headers[name] = value; break;
-            }
-        }
     }
 
     public class HTTPResponse
@@ -174,12 +138,7 @@ namespace BestHTTP
         {
             StatusCode = (int)response.StatusCode;
             m_headers = response.Headers;
-            using (Stream stream = response.GetResponseStream())
-            using (MemoryStream data = new MemoryStream())
-            {
-                stream.CopyTo(data);
-                m_data = data.ToArray();
-            }
+            m_data = WebCall.ReadBody(response);
         }
 
         public int StatusCode { get; private set; }

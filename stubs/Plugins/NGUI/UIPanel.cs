@@ -61,18 +61,7 @@ public class UIPanel : UIRect
         get
         {
             Vector4 cr = finalClipRegion;
-            float x0 = cr.x - cr.z * 0.5f;
-            float y0 = cr.y - cr.w * 0.5f;
-            float x1 = x0 + cr.z;
-            float y1 = y0 + cr.w;
-            Transform t = transform;
-            return new Vector3[]
-            {
-                t.TransformPoint(x0, y0, 0f),
-                t.TransformPoint(x0, y1, 0f),
-                t.TransformPoint(x1, y1, 0f),
-                t.TransformPoint(x1, y0, 0f),
-            };
+            return WorldCorners(cr.x - cr.z * 0.5f, cr.y - cr.w * 0.5f, cr.z, cr.w);
         }
     }
 

@@ -18,6 +18,19 @@ public abstract class UIRect : MonoBehaviour
         }
     }
 
+    /// <summary>Bottom-left, top-left, top-right and bottom-right corners of a local rect in world space.</summary>
+    protected Vector3[] WorldCorners(float x0, float y0, float width, float height)
+    {
+        Transform t = transform;
+        return new Vector3[]
+        {
+            t.TransformPoint(x0, y0, 0f),
+            t.TransformPoint(x0, y0 + height, 0f),
+            t.TransformPoint(x0 + width, y0 + height, 0f),
+            t.TransformPoint(x0 + width, y0, 0f),
+        };
+    }
+
     public void SetAnchor(GameObject go)
     {
         SetAnchor(go != null ? go.transform : null);

@@ -108,18 +108,7 @@ public class UIWidget : UIRect
         get
         {
             Vector2 po = pivotOffset;
-            float x0 = -po.x * mWidth;
-            float y0 = -po.y * mHeight;
-            float x1 = x0 + mWidth;
-            float y1 = y0 + mHeight;
-            Transform t = transform;
-            return new Vector3[]
-            {
-                t.TransformPoint(x0, y0, 0f),
-                t.TransformPoint(x0, y1, 0f),
-                t.TransformPoint(x1, y1, 0f),
-                t.TransformPoint(x1, y0, 0f),
-            };
+            return WorldCorners(-po.x * mWidth, -po.y * mHeight, mWidth, mHeight);
         }
     }
 

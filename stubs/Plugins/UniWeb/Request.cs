@@ -1,7 +1,6 @@
 // Stand-in for UniWeb's HTTP.Request, HTTP.Response and headers: SendThreadSafe makes the request through .NET's HttpWebRequest and returns when it is done.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Net;
 using System.Text;
 
@@ -84,45 +83,9 @@ namespace HTTP
                 request.Method = method;
                 foreach (KeyValuePair<string, string> header in headers.Items)
                 {
-                    if (string.Equals(header.Key, "Content-Type", StringComparison.OrdinalIgnoreCase))
-                    {
-                        request.ContentType = header.Value;
-                    }
-                    else if (string.Equals(header.Key, "User-Agent", StringComparison.OrdinalIgnoreCase))
-                    {
-                        request.UserAgent = header.Value;
-                    }
-                    else if (string.Equals(header.Key, "Accept", StringComparison.OrdinalIgnoreCase))
-                    {
-                        request.Accept = header.Value;
-                    }
-                    else
-                    {
-                        request.Headers[header.Key] = header.Value;
-                    }
+                    WebCall.SetHeader(request, header.Key, header.Value);
                 }
-                if (Bytes != null)
-                {
-                    request.ContentLength = Bytes.Length;
-                    using (Stream body = request.GetRequestStream())
-                    {
-                        body.Write(Bytes, 0, Bytes.Length);
-                    }
-                }
-                HttpWebResponse webResponse;
-                try
-                {
-                    webResponse = (HttpWebResponse)request.GetResponse();
-                }
-                catch (WebException e)
-                {
-                    webResponse = e.Response as HttpWebResponse;
-                    if (webResponse == null)
-                    {
-                        throw;
-                    }
-                }
-                using (webResponse)
+                using (HttpWebResponse webResponse = WebCall.Send(request, Bytes))
                 {
                     response = new Response(webResponse);
                 }
@@ -150,12 +113,7 @@ namespace HTTP
             {
                 headers.Add(name, response.Headers[name]);
             }
-            using (Stream stream = response.GetResponseStream())
-            using (MemoryStream data = new MemoryStream())
-            {
-                stream.CopyTo(data);
-                Bytes = data.ToArray();
-            }
+            Bytes = WebCall.ReadBody(response);
         }
 
         public string Text
