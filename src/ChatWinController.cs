@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The alliance chat panel that slides in from the side, as FriendChatWinController's does. It
-/// keeps the alliance messages, newest on top, one chat slot each: troop and speed-up requests can
-/// be helped from their slot, join requests accepted or declined, and the player's own line sent
-/// from the input.
+/// The alliance chat panel: the alliance messages, newest on top, one chat slot each, and the
+/// player's own line sent from the input.
 /// </summary>
 public class ChatWinController : MonoBehaviour
 {

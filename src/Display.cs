@@ -4,11 +4,8 @@ using Holoville.HOTween;
 using UnityEngine;
 
 /// <summary>
-/// The look of one entity. Its sprites hang under the "display" object: the assets of the current
-/// state from the DisplayConfig (one main state, and one on the "secondary" layer), the body of a
-/// unit (built by ChangeDisplayStateHelper for its action and facing), the shadow, dust and general
-/// glow. It places itself at the entity's interpolated screen position, turns the facing into a
-/// compass direction, and keeps the hide, move, select, tint and front-most modes.
+/// The look of one entity: the sprites of its state, body, shadow, dust and glow under its
+/// "display" object, placed at the entity's interpolated screen position.
 /// </summary>
 public class Display : MonoBehaviour
 {

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// First-time tutorial of one entity. ReadyFTUE arms the rail that the config names for the
-/// entity's level; while armed, the FTUE guitar pick shows over the entity at home and the next
-/// harvest tap starts that rail instead of a harvest. ForceDisableFTUE switches the tutorial off
-/// for good, which is saved with the entity.
+/// First-time tutorial of one entity: ReadyFTUE arms the rail the config names for the entity's
+/// level, and the next harvest tap starts that rail instead of a harvest.
 /// </summary>
 public class FTUEHelper : IHelper
 {

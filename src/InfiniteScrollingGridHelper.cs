@@ -27,7 +27,6 @@ public class InfiniteScrollingGridHelper
         m_cellHeight = cellHeight;
         totalNumberCells = totalCells;
         m_firstElement = 0;
-        // A helper set up again drops the cells it made before.
         foreach (GameObject cell in m_cells)
         {
             if (cell != null)

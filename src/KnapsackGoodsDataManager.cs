@@ -5,9 +5,7 @@ using EquipmentSystem;
 
 /// <summary>
 /// Holds the bag: the player's items (bagData) and, in a battle or replay, the other player's
-/// items (otherBagData). The Knapsack blob is the item records keyed by list index ("0", "1" ...),
-/// each as ItemBase.writeData gives it. Changes to the player's bag are announced through
-/// UpdateBagDataEvents.
+/// (otherBagData). The Knapsack blob is the item records keyed by list index ("0", "1" ...).
 /// </summary>
 public class KnapsackGoodsDataManager
 {

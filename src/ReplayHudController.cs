@@ -36,7 +36,6 @@ public class ReplayHudController : MonoBehaviour
         UIEventListener.Get(playspeedButton).onClick += delegate(GameObject go)
         {
             DBG.AddEventHistory("replay_speed_toggle_click");
-            // Doubles up to the cap and then wraps back to 1, as the battle window's toggle does.
             UpdateReplaySpeed(m_speed >= GlobalVars.MAX_SPEEDUP_SCALE ? 1f : m_speed * 2f);
         };
         UIEventListener.Get(pauseButton).onClick += delegate(GameObject go)

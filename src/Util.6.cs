@@ -1685,7 +1685,6 @@ public static partial class Util
         {
             if (leftOver < open.Count)
             {
-                // Too little to split: one unit each to the first stores.
                 int units = leftOver;
                 leftOver = 0;
                 for (int i = 0; i < units; i++)

@@ -5,10 +5,8 @@ using UnityEngine;
 namespace AssemblyCSharp
 {
     /// <summary>
-    /// The publisher SDK's bridge. Its sign-in, sharing and billing services are not rebuilt: it
-    /// reports init done, sign-in and sharing failed, and every payment unpaid (PayAnswersPaid is
-    /// for a test's own call). Results reach SDK.SDKInitCallback on the next frame, as the native
-    /// side's messages would.
+    /// The publisher SDK's bridge, not rebuilt: init succeeds, sign-in and sharing fail and every
+    /// payment is unpaid (PayAnswersPaid is for a test's own call), on the next frame.
     /// </summary>
     public class OnlineSDK : MonoBehaviour
     {

@@ -4,10 +4,8 @@ using UnityEngine;
 namespace Solnoren
 {
     /// <summary>
-    /// A* search over a MapGride. Steps go to the four side neighbours and cost 10 each, only onto
-    /// EMPTY tiles; the estimate is the Manhattan distance times 10. The path found is marked on
-    /// the nodes and written to simpleMapQueue from start to end, both included; none found
-    /// leaves the queue empty.
+    /// A* search over a MapGride, four side neighbours at cost 10 onto EMPTY tiles. The path goes
+    /// to simpleMapQueue, start and end included; it stays empty when none is found.
     /// </summary>
     class Paths
     {
@@ -35,7 +33,6 @@ namespace Solnoren
 
             while (open.Count > 0)
             {
-                // The open node with the lowest g + h goes next; on a tie the one nearer the end.
                 int best = 0;
                 for (int i = 1; i < open.Count; i++)
                 {
