@@ -903,10 +903,7 @@ public partial class Main : MonoBehaviour
                 Util.StopActiveInput(true); // This means active user clicks have not been propagated onto the map yet
             }
 
-            if (OnComplete != null)
-            {
-                OnComplete();
-            }
+            new InitializeNewWorld_c__AnonStoreyD4 { parent = this, worldPM = worldPM, OnComplete = OnComplete ?? delegate { } }.m__17E(model);
         }, worldPM, true);
     }
 

@@ -77,7 +77,7 @@ public class MapTests : TownTest
     [Fact]
     public void TheStartingMapBecomesTheNewPlayersTown()
     {
-        Town(GoldStorage, "<nations><nation id=\"ROME\"/></nations>");
+        Town(GoldStorage + Entity("tilesetter", "tilesetter", "1x1", ""), "<nations><nation id=\"ROME\"/></nations>");
         main.enabled = false;
         pm.SetNation(TagEnum.ROME);
         SetField(WinMgr.GetInstance(), "m_laypWin", new GameObject("LAYPWin").AddComponent<LAYPWinController>());
@@ -94,6 +94,7 @@ public class MapTests : TownTest
             main.LoadEntireGameStateByFile("startingmap", true, () => setUp = true);
 
             Assert.True(RunUntil(() => setUp));
+            Assert.True(GlobalVars.isWorldFinishedPopulating);
             EntityController loaded = Assert.Single(main.tagQuery.GetByEntityId(TagEnum.gold_storage));
             Assert.NotEqual(900, loaded.uniqueId);
             Assert.True(Covered(4f, 4f));
