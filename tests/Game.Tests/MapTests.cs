@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -72,36 +73,70 @@ public class MapTests : TownTest
         Assert.True(Covered(0f, 8f));
     }
 
-    // J01: a new player's town is the starting map (a text resource): its buildings join the world
-    // with fresh ids, and then the new player's set-up (gems, the tutorial) runs.
+    // What the end of a world's loading touches at home, as the scene holds it: the market's purchaser,
+    // the HUD's action and LAYP windows, its resource labels in their containers, the player details
+    // and the anchored crowns window, and the loading window.
+    void HomeScene()
+    {
+        WinMgr winMgr = WinMgr.GetInstance();
+        SetField(winMgr, "m_laypWin", new GameObject("LAYPWin").AddComponent<LAYPWinController>());
+        SetField(winMgr, "m_loadingWin", new GameObject("LoadingWin").AddComponent<LoadingWinController>());
+        SetField(GetField(winMgr, "m_marketWin"), "m_itemPurchaser", new ItemPurchaser());
+        HudWinController hud = winMgr.hudWin;
+        hud.actionWin = (ActionWinController)GetField(typeof(ActionWinController), "m_instance");
+        hud.laypWin = (LAYPWinController)GetField(winMgr, "m_laypWin");
+        foreach (UILabel amount in new[] { hud.curGoldAmount, hud.curFoodAmount, hud.curOilAmount })
+        {
+            amount.transform.parent = new GameObject(amount.name + "Container").transform;
+        }
+        hud.playerDetails = new GameObject("playerDetails").AddComponent<DetailsWinController>();
+        hud.crownsWin.AddComponent<UIAnchor>();
+    }
+
+    // J01: a new player's town is the starting map (a text resource): its player model and buildings
+    // are loaded, the buildings join the world with fresh ids, the world is marked populated (so the
+    // game saves again), the new player's blobs and town go to the server, and then the new player's
+    // set-up (gems, the tutorial) runs.
     [Fact]
     public void TheStartingMapBecomesTheNewPlayersTown()
     {
         Town(GoldStorage + Entity("tilesetter", "tilesetter", "1x1", ""), "<nations><nation id=\"ROME\"/></nations>");
         main.enabled = false;
-        pm.SetNation(TagEnum.ROME);
-        SetField(WinMgr.GetInstance(), "m_laypWin", new GameObject("LAYPWin").AddComponent<LAYPWinController>());
+        HomeScene();
+        // As the login (LoadPlayer) and PrepareNewPlayer leave the game: the player loaded, its model's
+        // id, the engine's version read, the equipment manager up, a new player.
+        SetField(main, "m_isPlayerLoaded", true);
+        pm.id = main.player.id;
+        main.buildVersion.Init();
+        EquipmentSystem.EquipmentManger.CreateInstance();
+        main.newPlayer = true;
         string storage = "{\"entityId\":\"gold_storage\",\"components\":[{\"componentType\":\"IsoBody\",\"data\":{\"positionX\":4,\"positionY\":4,\"positionZ\":0}}," +
             "{\"componentType\":\"EntityController\",\"data\":{\"uniqueId\":900,\"upgradeHelper\":{\"level\":\"1\",\"nextState\":\"idle\",\"m_startTime\":\"0\"}}}]}";
         string path = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "startingmap.txt");
         System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
-        System.IO.File.WriteAllText(path, "{\"achievements\":{},\"QuestMgr\":{},\"campaign\":{},\"entities\":[" + storage + "]}");
-        AssetBundleDownloader.State bundles = AssetBundleDownloader.Status;
+        System.IO.File.WriteAllText(path, "{\"player\":{\"stats\":{},\"attribs\":{\"nation\":\"ROME\"}},\"achievements\":{},\"QuestMgr\":{},\"campaign\":{},\"entities\":[" + storage + "]}");
         AssetBundleDownloader.Status = AssetBundleDownloader.State.Complete;
-        try
-        {
-            bool setUp = false;
-            main.LoadEntireGameStateByFile("startingmap", true, () => setUp = true);
+        bool setUp = false;
+        main.LoadEntireGameStateByFile("startingmap", true, () => setUp = true);
 
-            Assert.True(RunUntil(() => setUp));
-            Assert.True(GlobalVars.isWorldFinishedPopulating);
-            EntityController loaded = Assert.Single(main.tagQuery.GetByEntityId(TagEnum.gold_storage));
-            Assert.NotEqual(900, loaded.uniqueId);
-            Assert.True(Covered(4f, 4f));
-        }
-        finally
+        Assert.True(RunUntil(() => setUp));
+        Assert.True(GlobalVars.isWorldFinishedPopulating);
+        Assert.False(main.newPlayer);
+        EntityController loaded = Assert.Single(main.tagQuery.GetByEntityId(TagEnum.gold_storage));
+        Assert.NotEqual(900, loaded.uniqueId);
+        Assert.True(Covered(4f, 4f));
+
+        // The next batch the game flushes carries the new player's blobs and town.
+        main.GetServer().FlushBatch(ServerNXMREST.BatchType.NONE);
+        Assert.True(RunUntil(() => host.Body("/users/batch") != null));
+        HashSet<string> inserted = new HashSet<string>();
+        foreach (Dictionary<string, object> blob in JsonFx.Json.JsonReader.Deserialize<Dictionary<string, object>[]>(host.Body("/users/batch")))
         {
-            AssetBundleDownloader.Status = bundles;
+            if ((string)blob["action"] == "insert")
+            {
+                inserted.Add((string)blob["blobType"] == "object" ? (string)JsonFx.Json.JsonReader.Deserialize<Dictionary<string, object>>((string)blob["blobData"])["entityId"] : (string)blob["blobType"]);
+            }
         }
+        Assert.Superset(new HashSet<string> { "Model", "Knapsack", "Achieve", "Campaign", "Leaderbd", "Quest", "gold_storage" }, inserted);
     }
 }
