@@ -112,7 +112,7 @@ public class TroopFactoryHelper : IHelper
 		for (int i = 0; i < m_troopBuckets.Count; i++)
 		{
 			TroopBucket troopBucket = m_troopBuckets[i];
-			num += TroopConfig.GetQueueCost(troopBucket.Type, ec.GetNation(), ec.pm.GetTroopLevel(troopBucket.Type));
+			num += troopBucket.Count * TroopConfig.GetQueueCost(troopBucket.Type, ec.GetNation(), ec.pm.GetTroopLevel(troopBucket.Type));
 		}
 		int troopCapacity = Main.GetInstance().troopMgr.GetTroopCapacity(ec.CapStat());
 		return GetBuyThroughCost() <= ec.pm.GetTotalStat(TagEnum.GEMS) && (troopCapacity >= num);

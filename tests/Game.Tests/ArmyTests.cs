@@ -88,4 +88,21 @@ public class ArmyTests : TownTest
 
         Assert.Equal(1, barracks.GetTroopCount());
     }
+
+    // Finishing the queue with gems needs room in the army for every queued unit, not for one unit of
+    // each kind queued.
+    [Fact]
+    public void FinishingTheQueueWithGemsNeedsRoomForEveryQueuedUnit()
+    {
+        EntityController barracks = Army(6);
+        pm.SimAdd(TagEnum.GEMS, 1000);
+        for (int i = 0; i < 3; i++)
+        {
+            barracks.EnqueueTroopProduction(TagEnum.soldier);
+        }
+        Assert.True(barracks.GetTroopFactoryHelper().CanBuyThrough());
+
+        barracks.EnqueueTroopProduction(TagEnum.soldier);
+        Assert.False(barracks.GetTroopFactoryHelper().CanBuyThrough());
+    }
 }
