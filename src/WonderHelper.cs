@@ -2647,7 +2647,7 @@ public class WonderHelper : IHelper
 			if (ec.IsUpgrading ()) {
 				return;
 			}
-			if (m_stateMachine.currentState == STATE_REPLACING2) {
+			if (m_stateMachine.currentState == STATE_WORKING2 || m_stateMachine.currentState == STATE_REPLACING2) {
 				UpdateProgressBar ();
 			} else if (IsConstructed () && CanBeHarvested () && OnCooldown () && ec.IsSelected()) {
 				UpdateCooldownBar ();

@@ -157,4 +157,26 @@ public class UpgradeTests : TownTest
 
         Assert.Equal(0, barracks.GetTroopCount(TagEnum.cavalry));
     }
+
+    // While the citizens work on a wonder's stage, its progress bar fills and counts down the
+    // stage's work time.
+    [Fact]
+    public void AWonderStageUnderWorkFillsItsProgressBar()
+    {
+        Town(GoldStorage + Entity("wonder_colosseum", "building path_blocker wonder", "3x3",
+            "<upgradeHelper>" + Level(0, 0, 0, "") + Level(1, 0, 0, "") + "</upgradeHelper>" +
+            "<wonderHelper contributionType=\"GOLD\" contributionAmount=\"500\" stages=\"5\" workTime=\"60\" totalXp=\"0\" numCitizens=\"0\"><bonuses/></wonderHelper>"));
+        Gold(400);
+        EntityController wonder = Place(TagEnum.wonder_colosseum, 1, 1, 0);
+        wonder.ContributeResources();
+        wonder.SimTick();
+        Assert.Equal(300, pm.GetTotalStat(TagEnum.GOLD));
+
+        Wait(30);
+        wonder.RenderTick();
+
+        Transform bar = wonder.GetOverlayComponent().progressBar.transform;
+        Assert.InRange(bar.FindChild("Foreground").GetComponent<UISprite>().fillAmount, 0.45f, 0.55f);
+        Assert.Equal(UIMarkup.GetTimeString(30), bar.FindChild("Label").GetComponent<UILabel>().text);
+    }
 }
