@@ -1414,7 +1414,6 @@ public class TroopHelper : IHelper
     public void StopSuppression()
     {
         m_suppression = false;
-        Util.HideBuffEffect(ec, TagEnum.empower);
     }
 
     public void SwitchToDefense()

@@ -519,4 +519,38 @@ public class BattleTests : GameTest
 
         Assert.Equal(TagEnum.defender, SpellConfig.Get(TagEnum.betrayal).GetSpellLevel(1).effects[0].targetType);
     }
+    // J21: a suppression running out leaves a berserk troop's empower effect playing; only the end
+    // of the berserk stops it.
+    [Fact]
+    public void TheEndOfASuppressionLeavesTheBerserkEffect()
+    {
+        Main main = Game("<entities><entity id=\"soldier\"><components><component type=\"Tag\"><tags><tag value=\"troop\"/><tag value=\"player_troop\"/></tags></component>" +
+            "<component type=\"IsoBody\" x=\"1\" y=\"1\" z=\"1\" speed=\"1\"/><component type=\"Display\"/><component type=\"EntityController\"><troopHelper/></component></components></entity></entities>" +
+            "<particleEffects><effect name=\"empower_buff\"><particle path=\"empower_buff\" sizeMax=\"100\"/></effect></particleEffects>");
+        Battle(main);
+        GameObject glow = new GameObject("empower_buff");
+        glow.AddComponent<ParticleSystem>().loop = true;
+        glow.SetActive(false);
+        Dictionary<ParticleVariationConfig, GameObject> prefabs = (Dictionary<ParticleVariationConfig, GameObject>)GetField(ParticleEffectsMgr.instance, "m_prefabs");
+        prefabs[Main.gameConfig.particles[TagEnum.empower_buff].variations[0]] = glow;
+        EntityController soldier = GameObjectFactory.CreateEntityByConfig(TagEnum.soldier, main.pm);
+        TroopHelper troop = soldier.GetTroopHelper();
+        Time.fixedDeltaTime = Main.FIXED_UPDATE_TIME;
+
+        troop.SetBerserk(true, 5, 0f, 0f);
+        troop.StartSuppression(1, 0f, 0.5f);
+        for (int tick = 0; tick < 10; tick++)
+        {
+            troop.FixedUpdate();
+        }
+        Assert.Equal(new[] { false, true }, new[] { troop.IsSuppressed(), troop.IsBerserk() });
+        Assert.Equal(1, soldier.NumParticlesTracked(TagEnum.empower_buff));
+
+        for (int tick = 0; tick < 40; tick++)
+        {
+            troop.FixedUpdate();
+        }
+        Assert.False(troop.IsBerserk());
+        Assert.Equal(0, soldier.NumParticlesTracked(TagEnum.empower_buff));
+    }
 }
