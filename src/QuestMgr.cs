@@ -1903,19 +1903,15 @@ public class QuestMgr
 		{
 			EntityController gift = GameObjectFactory.CreateEntityByConfig(reward.tag, Main.GetInstance().pm);
 			Vector3 pos = Vector3.zero;
-			// A gift that gets no special spot is only positioned and is not added to the rewards
-			// list, so it is neither inserted nor saved.
+			// A gift that gets no special spot is placed near the camera instead.
 			if (!Util.FindCanPlaceSpotSpecial(gift, out pos))
 			{
 				Util.FindCanPlaceSpot(gift, out pos, Util.GetCameraIsoPosition());
 			}
-			else
-			{
-				Main.GetInstance().AddToSimulation(gift);
-				gift.ForcePosition(pos);
-				rewards.Add(gift);
-				yield return new WaitForFixedUpdate();
-			}
+			Main.GetInstance().AddToSimulation(gift);
+			gift.ForcePosition(pos);
+			rewards.Add(gift);
+			yield return new WaitForFixedUpdate();
 		}
 
 		//Save the position in a safe place that won't get the entity blob destroyed

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Xunit;
+using UnityEngine;
 
 public class QuestTests : HomeTest
 {
@@ -138,5 +139,47 @@ public class QuestTests : HomeTest
         SetField(quest, "m_startTime", 2000.0);
         quest.GetSaveData();
         Assert.Equal(2000.5, ((Dictionary<string, object>)quest.GetSaveData())["startTime"]);
+    }
+}
+
+public class QuestEventTests : HomeTownTest
+{
+    // J33: an event's shipment reward drops every shipment into the town; with no free spot near
+    // the middle of the map, they land beside the camera. Main's fixed update (off here) adds the
+    // queued ones to the town.
+    [Fact]
+    public void EveryShipmentOfAnEventRewardLandsInTheTown()
+    {
+        Town("<entities>" + Entity("house", "building path_blocker", "2x2", "") + Entity("gold_storage", "building path_blocker", "34x34", "") + "</entities>");
+        Windows();
+        main.enabled = false;
+        Place(TagEnum.gold_storage, new Vector3(5f, 5f, 0f));
+        Camera camera = new GameObject("Main Camera").AddComponent<Camera>();
+        camera.tag = "MainCamera";
+        camera.transform.position = IsoTransform.iso2Screen(new Vector3(-18f, -18f, 0f));
+        QuestConfig config = new QuestConfig
+        {
+            name = TagEnum.event_quest1,
+            eventRewardType = QuestConfig.EventRewardType.Shipments,
+            rewards = new List<DeltaConfig> { DeltaConfig.Get(TagEnum.house, 2), DeltaConfig.Get(TagEnum.house, 0) },
+        };
+        QuestMgr mgr = QuestMgr.instance;
+        ((List<Quest>)GetField(mgr, "m_eventQuests")).Add(new Quest { config = config });
+        ((List<FuzzedInt>)GetField(mgr, "m_eventQuestRewardsReceived")).Add(FuzzedInt.Create(ref QuestConfig.questCoefficients, 0));
+
+        mgr.ClaimEventReward(1);
+        for (int i = 0; i < 3; i++)
+        {
+            main.ProcessAddToSimulationQueueNow();
+            EngineLoop.Step();
+        }
+
+        Assert.True(mgr.HasClaimedEvent(0));
+        Assert.False(mgr.isClaimingEventReward);
+        Assert.Equal(2, main.tagQuery.Get(TagEnum.house).Count);
+        foreach (EntityController shipment in main.tagQuery.Get(TagEnum.house))
+        {
+            Assert.True(Util.BuildingPlacementAllowed(shipment));
+        }
     }
 }
