@@ -163,9 +163,8 @@ public class TimedQuestMgr
 	}
 
 	/// <summary>
-	/// For each positive value within 0.01 below or any amount above its rounded integer, adds 0.05
-	/// so the value is no longer whole. Example: 1200.0 becomes 1200.05; 1200.5 rounds to 1200
-	/// (banker's rounding), diff -0.5, and also gets 0.05.
+	/// For each positive value within 0.01 of its rounded integer, adds 0.05 so the value is no
+	/// longer whole. Example: 1200.0 becomes 1200.05; 1200.25 is left as it is.
 	/// </summary>
 	private void FixDoubleCast( Dictionary<TagEnum, double> dic )
 	{
@@ -176,7 +175,7 @@ public class TimedQuestMgr
 			{
 				double intValue = Convert.ToDouble( Convert.ToInt32( kvp.Value ) );
 				double diff = intValue - kvp.Value;
-				if( diff < 0.01f )
+				if( Math.Abs( diff ) < 0.01f )
 				{
 					notFixed.Add( kvp.Key );
 				}

@@ -127,6 +127,29 @@ public class QuestTests : HomeTest
         Assert.Equal(2, TimedQuestMgr.instance.GetCompletedPoints());
     }
 
+    // A quest blob whose timed quest times were written as whole numbers loads through the
+    // tolerant reader; the next save moves only those whole times off the whole second, once.
+    [Fact]
+    public void ABlobWithWholeTimedQuestTimesIsRepairedOnTheNextSave()
+    {
+        Home("<timedQuests>" +
+            "<quest name=\"campaign_victory\" category=\"timed_quest\" difficulty=\"easy_quest\" availableTime=\"3600\" quest_type=\"lifetime_stat_zeroed\" lifetimeStatId=\"campaign_victory\" amount=\"2\"/>" +
+            "<quest name=\"alliances_joined\" category=\"timed_quest\" difficulty=\"easy_quest\" availableTime=\"3600\" quest_type=\"lifetime_stat_zeroed\" lifetimeStatId=\"alliances_joined\" amount=\"1\"/>" +
+            "</timedQuests>");
+        QuestMgr mgr = QuestMgr.instance;
+        mgr.Init(Main.gameConfig.quests);
+        TimedQuestMgr.instance.Init(Main.gameConfig.timedQuests);
+
+        mgr.LoadData(new Dictionary<string, object>
+        {
+            { "easyTimedQuests", new Dictionary<string, object> { { "campaign_victory", 1300 }, { "alliances_joined", 1200.25 } } },
+        });
+        Dictionary<string, object> easy = (Dictionary<string, object>)((Dictionary<string, object>)mgr.GetSaveData())["easyTimedQuests"];
+
+        Assert.Equal(1300.05, (double)easy["campaign_victory"], 3);
+        Assert.Equal(1200.25, (double)easy["alliances_joined"], 3);
+    }
+
     // A quest's start time goes to its blob as it is; one on a whole second is written half a
     // second later, once, so the blob keeps a fraction and loads back as a double.
     [Fact]
