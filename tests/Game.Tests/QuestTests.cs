@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Xunit;
+using UnityEngine;
 
 public class QuestTests : HomeTest
 {
@@ -126,6 +127,29 @@ public class QuestTests : HomeTest
         Assert.Equal(2, TimedQuestMgr.instance.GetCompletedPoints());
     }
 
+    // A quest blob whose timed quest times were written as whole numbers loads through the
+    // tolerant reader; the next save moves only those whole times off the whole second, once.
+    [Fact]
+    public void ABlobWithWholeTimedQuestTimesIsRepairedOnTheNextSave()
+    {
+        Home("<timedQuests>" +
+            "<quest name=\"campaign_victory\" category=\"timed_quest\" difficulty=\"easy_quest\" availableTime=\"3600\" quest_type=\"lifetime_stat_zeroed\" lifetimeStatId=\"campaign_victory\" amount=\"2\"/>" +
+            "<quest name=\"alliances_joined\" category=\"timed_quest\" difficulty=\"easy_quest\" availableTime=\"3600\" quest_type=\"lifetime_stat_zeroed\" lifetimeStatId=\"alliances_joined\" amount=\"1\"/>" +
+            "</timedQuests>");
+        QuestMgr mgr = QuestMgr.instance;
+        mgr.Init(Main.gameConfig.quests);
+        TimedQuestMgr.instance.Init(Main.gameConfig.timedQuests);
+
+        mgr.LoadData(new Dictionary<string, object>
+        {
+            { "easyTimedQuests", new Dictionary<string, object> { { "campaign_victory", 1300 }, { "alliances_joined", 1200.25 } } },
+        });
+        Dictionary<string, object> easy = (Dictionary<string, object>)((Dictionary<string, object>)mgr.GetSaveData())["easyTimedQuests"];
+
+        Assert.Equal(1300.05, (double)easy["campaign_victory"], 3);
+        Assert.Equal(1200.25, (double)easy["alliances_joined"], 3);
+    }
+
     // A quest's start time goes to its blob as it is; one on a whole second is written half a
     // second later, once, so the blob keeps a fraction and loads back as a double.
     [Fact]
@@ -138,5 +162,47 @@ public class QuestTests : HomeTest
         SetField(quest, "m_startTime", 2000.0);
         quest.GetSaveData();
         Assert.Equal(2000.5, ((Dictionary<string, object>)quest.GetSaveData())["startTime"]);
+    }
+}
+
+public class QuestEventTests : HomeTownTest
+{
+    // J33: an event's shipment reward drops every shipment into the town; with no free spot near
+    // the middle of the map, they land beside the camera. Main's fixed update (off here) adds the
+    // queued ones to the town.
+    [Fact]
+    public void EveryShipmentOfAnEventRewardLandsInTheTown()
+    {
+        Town("<entities>" + Entity("house", "building path_blocker", "2x2", "") + Entity("gold_storage", "building path_blocker", "34x34", "") + "</entities>");
+        Windows();
+        main.enabled = false;
+        Place(TagEnum.gold_storage, new Vector3(5f, 5f, 0f));
+        Camera camera = new GameObject("Main Camera").AddComponent<Camera>();
+        camera.tag = "MainCamera";
+        camera.transform.position = IsoTransform.iso2Screen(new Vector3(-18f, -18f, 0f));
+        QuestConfig config = new QuestConfig
+        {
+            name = TagEnum.event_quest1,
+            eventRewardType = QuestConfig.EventRewardType.Shipments,
+            rewards = new List<DeltaConfig> { DeltaConfig.Get(TagEnum.house, 2), DeltaConfig.Get(TagEnum.house, 0) },
+        };
+        QuestMgr mgr = QuestMgr.instance;
+        ((List<Quest>)GetField(mgr, "m_eventQuests")).Add(new Quest { config = config });
+        ((List<FuzzedInt>)GetField(mgr, "m_eventQuestRewardsReceived")).Add(FuzzedInt.Create(ref QuestConfig.questCoefficients, 0));
+
+        mgr.ClaimEventReward(1);
+        for (int i = 0; i < 3; i++)
+        {
+            main.ProcessAddToSimulationQueueNow();
+            EngineLoop.Step();
+        }
+
+        Assert.True(mgr.HasClaimedEvent(0));
+        Assert.False(mgr.isClaimingEventReward);
+        Assert.Equal(2, main.tagQuery.Get(TagEnum.house).Count);
+        foreach (EntityController shipment in main.tagQuery.Get(TagEnum.house))
+        {
+            Assert.True(Util.BuildingPlacementAllowed(shipment));
+        }
     }
 }
