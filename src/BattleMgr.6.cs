@@ -929,7 +929,7 @@ public partial class BattleMgr
         m_shouldGoToBattleVictoryScreen = false;
         m_checkingForAllTroopsExhausted = false;
         m_endReplayFlag = false;
-		m_shieldEvent = TagEnum.NULL;
+		m_shieldEvent = TagEnum.none;
 		m_deadTroops.Clear();
 		m_deployedCount.Clear();
 		m_hasDroppedDonatedTroops = false;

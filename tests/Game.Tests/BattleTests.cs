@@ -519,4 +519,27 @@ public class BattleTests : GameTest
 
         Assert.Equal(TagEnum.defender, SpellConfig.Get(TagEnum.betrayal).GetSpellLevel(1).effects[0].targetType);
     }
+    // J21: the civic star of a player attack shields the defender for the minor treaty's length; the
+    // 50% star then raises it to the medium one.
+    [Fact]
+    public void TheCivicStarShieldsTheDefender()
+    {
+        Main main = Game("<peaceTreaties><peaceTreaty id=\"treaty_battle_minor\" length=\"2\"/><peaceTreaty id=\"treaty_battle_medium\" length=\"8\"/></peaceTreaties>");
+        Battle(main);
+        Connect(main, Serve((path, data) => "{}"), 5);
+        BattleMgr battle = main.battleMgr;
+        battle.SetBattleConfig(new BattleConfig { attackerModel = main.pm, defenderModel = Model(9, "Bob") });
+        battle.playerAttack = true;
+        PlayerStatusModel status = new PlayerStatusModel();
+        status.playerId.id = 9;
+        SetField(battle, "m_playerBeingAttackedStatusModel", status);
+        double now = Main.getUnwarpedTime();
+
+        battle.GetVictoryMessages().Add(TagEnum.victory_civic);
+        Call(battle, "ConfigureShield");
+        Assert.InRange(status.shieldEndTime - now, 7200.0, 7210.0);
+        battle.GetVictoryMessages().Add(TagEnum.victory_50);
+        Call(battle, "ConfigureShield");
+        Assert.InRange(status.shieldEndTime - now, 28800.0, 28810.0);
+    }
 }
