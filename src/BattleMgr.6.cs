@@ -18,10 +18,7 @@ public partial class BattleMgr
 			if( isSearching && !GlobalVars.inFindingNextMatch )
 			{
 				TimeSpan timeSpan = ( DateTime.Now - battleStartTime );
-				// TimeSpan.Seconds is only the seconds component (0-59), not the total, so an
-				// elapsed time of 1:05 reads as 5 and the countdown jumps back up; this only holds
-				// while the search stays under a minute.
-				int time = GlobalVars.MAX_SEARCH_TIME - timeSpan.Seconds;
+				int time = GlobalVars.MAX_SEARCH_TIME - ( int )timeSpan.TotalSeconds;
 				WinMgr.GetInstance().battleWin.SetTimerLabelText( UIMarkup.GetTimeString( time ) );
 
 				if( time <= 0 )

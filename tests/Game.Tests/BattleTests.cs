@@ -542,4 +542,25 @@ public class BattleTests : GameTest
         Call(battle, "ConfigureShield");
         Assert.InRange(status.shieldEndTime - now, 28800.0, 28810.0);
     }
+    // J21: the search countdown counts the whole time since the search began, minutes included.
+    [Fact]
+    public void TheSearchCountdownCountsWholeMinutes()
+    {
+        Main main = Game();
+        main.miscMessagesMgr = new MiscMessageMgr();
+        Battle(main);
+        WinMgr winMgr = new GameObject("WinMgr").AddComponent<WinMgr>();
+        GameObject window = new GameObject("BattleWin");
+        window.SetActive(false);
+        BattleWinController battleWin = window.AddComponent<BattleWinController>();
+        battleWin.timerLabel = new GameObject("timer").AddComponent<UILabel>();
+        SetField(winMgr, "m_battleWin", battleWin);
+        GlobalVars.MAX_SEARCH_TIME = 120;
+        main.battleMgr.isSearching = true;
+        main.battleMgr.battleStartTime = DateTime.Now.AddSeconds(-65.5);
+
+        Call(main.battleMgr, "OnBattleFixedUpdate");
+
+        Assert.Equal(UIMarkup.GetTimeString(55), battleWin.timerLabel.text);
+    }
 }
