@@ -519,6 +519,7 @@ public class BattleTests : GameTest
 
         Assert.Equal(TagEnum.defender, SpellConfig.Get(TagEnum.betrayal).GetSpellLevel(1).effects[0].targetType);
     }
+
     // J21: the civic star of a player attack shields the defender for the minor treaty's length; the
     // 50% star then raises it to the medium one.
     [Fact]
@@ -542,6 +543,7 @@ public class BattleTests : GameTest
         Call(battle, "ConfigureShield");
         Assert.InRange(status.shieldEndTime - now, 28800.0, 28810.0);
     }
+
     // J21: the search countdown counts the whole time since the search began, minutes included.
     [Fact]
     public void TheSearchCountdownCountsWholeMinutes()
