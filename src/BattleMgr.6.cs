@@ -960,7 +960,8 @@ public partial class BattleMgr
 		Dictionary< TagEnum , int > resources = new Dictionary< TagEnum , int >( TagEnumComparer.Instance );
 		resources.Add( TagEnum.GOLD , GetResource( TagEnum.GOLD ) );
 		resources.Add( TagEnum.FOOD , GetResource( TagEnum.FOOD ) );
-		// Stars are saved as a resource entry next to gold, food and every configured collectible.
+		resources.Add( TagEnum.OIL , GetResource( TagEnum.OIL ) );
+		// Stars are saved as a resource entry next to gold, food, oil and every configured collectible.
 		resources.Add( TagEnum.STARS , m_victoryCount );
 
 		foreach( CollectibleConfig collectible in Main.gameConfig.collectibles )

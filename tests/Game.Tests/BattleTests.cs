@@ -565,4 +565,23 @@ public class BattleTests : GameTest
 
         Assert.Equal(UIMarkup.GetTimeString(55), battleWin.timerLabel.text);
     }
+
+    // J22: a campaign map saved during the attack keeps what its defender still holds of each
+    // resource, oil as well as gold.
+    [Fact]
+    public void ACampaignSaveKeepsWhatTheDefenderStillHolds()
+    {
+        Main main = Game(Campaigns + "<entities>" + Building("oil_storage", 100, "<tag value=\"attack_lootable\"/>",
+            "<resourceContainerHelper><list><stat type=\"GOLD\"/><stat type=\"OIL\"/></list></resourceContainerHelper>") + "</entities>");
+        EntityController storage = Battle(main, TagEnum.oil_storage, 0f)[0];
+        storage.InitLootableContainerGold(200);
+        storage.InitLootableContainerOil(300);
+        main.campaignMgr.LoadCampaign();
+        main.campaignMgr.StartAttack(main.campaignMgr.dots[1]);
+
+        main.battleMgr.SaveCampaignData();
+
+        Assert.Equal(200, main.campaignMgr.GetResourceForCampaign("stone_age_2", TagEnum.GOLD));
+        Assert.Equal(300, main.campaignMgr.GetResourceForCampaign("stone_age_2", TagEnum.OIL));
+    }
 }
