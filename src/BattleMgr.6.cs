@@ -18,10 +18,7 @@ public partial class BattleMgr
 			if( isSearching && !GlobalVars.inFindingNextMatch )
 			{
 				TimeSpan timeSpan = ( DateTime.Now - battleStartTime );
-				// TimeSpan.Seconds is only the seconds component (0-59), not the total, so an
-				// elapsed time of 1:05 reads as 5 and the countdown jumps back up; this only holds
-				// while the search stays under a minute.
-				int time = GlobalVars.MAX_SEARCH_TIME - timeSpan.Seconds;
+				int time = GlobalVars.MAX_SEARCH_TIME - ( int )timeSpan.TotalSeconds;
 				WinMgr.GetInstance().battleWin.SetTimerLabelText( UIMarkup.GetTimeString( time ) );
 
 				if( time <= 0 )
@@ -929,7 +926,7 @@ public partial class BattleMgr
         m_shouldGoToBattleVictoryScreen = false;
         m_checkingForAllTroopsExhausted = false;
         m_endReplayFlag = false;
-		m_shieldEvent = TagEnum.NULL;
+		m_shieldEvent = TagEnum.none;
 		m_deadTroops.Clear();
 		m_deployedCount.Clear();
 		m_hasDroppedDonatedTroops = false;
@@ -963,7 +960,8 @@ public partial class BattleMgr
 		Dictionary< TagEnum , int > resources = new Dictionary< TagEnum , int >( TagEnumComparer.Instance );
 		resources.Add( TagEnum.GOLD , GetResource( TagEnum.GOLD ) );
 		resources.Add( TagEnum.FOOD , GetResource( TagEnum.FOOD ) );
-		// Stars are saved as a resource entry next to gold, food and every configured collectible.
+		resources.Add( TagEnum.OIL , GetResource( TagEnum.OIL ) );
+		// Stars are saved as a resource entry next to gold, food, oil and every configured collectible.
 		resources.Add( TagEnum.STARS , m_victoryCount );
 
 		foreach( CollectibleConfig collectible in Main.gameConfig.collectibles )

@@ -519,6 +519,7 @@ public class BattleTests : GameTest
 
         Assert.Equal(TagEnum.defender, SpellConfig.Get(TagEnum.betrayal).GetSpellLevel(1).effects[0].targetType);
     }
+
     // J21: a suppression running out leaves a berserk troop's empower effect playing; only the end
     // of the berserk stops it.
     [Fact]
@@ -552,5 +553,70 @@ public class BattleTests : GameTest
         }
         Assert.False(troop.IsBerserk());
         Assert.Equal(0, soldier.NumParticlesTracked(TagEnum.empower_buff));
+    }
+
+    // J21: the civic star of a player attack shields the defender for the minor treaty's length; the
+    // 50% star then raises it to the medium one.
+    [Fact]
+    public void TheCivicStarShieldsTheDefender()
+    {
+        Main main = Game("<peaceTreaties><peaceTreaty id=\"treaty_battle_minor\" length=\"2\"/><peaceTreaty id=\"treaty_battle_medium\" length=\"8\"/></peaceTreaties>");
+        Battle(main);
+        Connect(main, Serve((path, data) => "{}"), 5);
+        BattleMgr battle = main.battleMgr;
+        battle.SetBattleConfig(new BattleConfig { attackerModel = main.pm, defenderModel = Model(9, "Bob") });
+        battle.playerAttack = true;
+        PlayerStatusModel status = new PlayerStatusModel();
+        status.playerId.id = 9;
+        SetField(battle, "m_playerBeingAttackedStatusModel", status);
+        double now = Main.getUnwarpedTime();
+
+        battle.GetVictoryMessages().Add(TagEnum.victory_civic);
+        Call(battle, "ConfigureShield");
+        Assert.InRange(status.shieldEndTime - now, 7200.0, 7210.0);
+        battle.GetVictoryMessages().Add(TagEnum.victory_50);
+        Call(battle, "ConfigureShield");
+        Assert.InRange(status.shieldEndTime - now, 28800.0, 28810.0);
+    }
+
+    // J21: the search countdown counts the whole time since the search began, minutes included.
+    [Fact]
+    public void TheSearchCountdownCountsWholeMinutes()
+    {
+        Main main = Game();
+        main.miscMessagesMgr = new MiscMessageMgr();
+        Battle(main);
+        WinMgr winMgr = new GameObject("WinMgr").AddComponent<WinMgr>();
+        GameObject window = new GameObject("BattleWin");
+        window.SetActive(false);
+        BattleWinController battleWin = window.AddComponent<BattleWinController>();
+        battleWin.timerLabel = new GameObject("timer").AddComponent<UILabel>();
+        SetField(winMgr, "m_battleWin", battleWin);
+        GlobalVars.MAX_SEARCH_TIME = 120;
+        main.battleMgr.isSearching = true;
+        main.battleMgr.battleStartTime = DateTime.Now.AddSeconds(-65.5);
+
+        Call(main.battleMgr, "OnBattleFixedUpdate");
+
+        Assert.Equal(UIMarkup.GetTimeString(55), battleWin.timerLabel.text);
+    }
+
+    // J22: a campaign map saved during the attack keeps what its defender still holds of each
+    // resource, oil as well as gold.
+    [Fact]
+    public void ACampaignSaveKeepsWhatTheDefenderStillHolds()
+    {
+        Main main = Game(Campaigns + "<entities>" + Building("oil_storage", 100, "<tag value=\"attack_lootable\"/>",
+            "<resourceContainerHelper><list><stat type=\"GOLD\"/><stat type=\"OIL\"/></list></resourceContainerHelper>") + "</entities>");
+        EntityController storage = Battle(main, TagEnum.oil_storage, 0f)[0];
+        storage.InitLootableContainerGold(200);
+        storage.InitLootableContainerOil(300);
+        main.campaignMgr.LoadCampaign();
+        main.campaignMgr.StartAttack(main.campaignMgr.dots[1]);
+
+        main.battleMgr.SaveCampaignData();
+
+        Assert.Equal(200, main.campaignMgr.GetResourceForCampaign("stone_age_2", TagEnum.GOLD));
+        Assert.Equal(300, main.campaignMgr.GetResourceForCampaign("stone_age_2", TagEnum.OIL));
     }
 }
