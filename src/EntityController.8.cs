@@ -517,7 +517,7 @@ public partial class EntityController : MonoBehaviour
 		};
 		if(m_troop != null)
 		{
-			m_troop.IsAttacking(tag);
+			return m_troop.IsAttacking(tag);
 		}
 		return false;
 	}

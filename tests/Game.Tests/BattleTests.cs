@@ -519,4 +519,25 @@ public class BattleTests : GameTest
 
         Assert.Equal(TagEnum.defender, SpellConfig.Get(TagEnum.betrayal).GetSpellLevel(1).effects[0].targetType);
     }
+
+    // J21: a troop reports what it is attacking: a defender whose target (as its search left it) is
+    // a player troop is attacking player troops and not defenders, so a call for help leaves it on it.
+    [Fact]
+    public void ATroopReportsTheSideItIsAttacking()
+    {
+        const string Troop = "<component type=\"Display\"/><component type=\"EntityController\"><troopHelper/></component></components></entity>";
+        Main main = Game("<entities><entity id=\"archer\"><components><component type=\"Tag\"><tags><tag value=\"troop\"/><tag value=\"player_troop\"/></tags></component>" +
+            "<component type=\"IsoBody\" x=\"1\" y=\"1\" z=\"1\" speed=\"1\"/>" + Troop +
+            "<entity id=\"soldier\"><components><component type=\"Tag\"><tags><tag value=\"defender\"/></tags></component>" +
+            "<component type=\"IsoBody\" x=\"1\" y=\"1\" z=\"1\" speed=\"1\"/>" + Troop + "</entities>");
+        Battle(main);
+        EntityController raider = GameObjectFactory.CreateEntityByConfig(TagEnum.archer, main.pm);
+        EntityController guard = GameObjectFactory.CreateEntityByConfig(TagEnum.soldier, main.pm);
+        Assert.False(guard.IsAttacking(TagEnum.player_troop));
+
+        SetField(GetField(GetField(guard.GetTroopHelper(), "m_attackStateMachineHelper"), "m_AI"), "m_currentTarget", raider);
+
+        Assert.True(guard.IsAttacking(TagEnum.player_troop));
+        Assert.False(guard.IsAttacking(TagEnum.defender));
+    }
 }
