@@ -439,9 +439,9 @@ public partial class ServerNXMREST
             {
                 if (j != null)
                 {
-                    // A missing "worldWarHistory" key or a wrong element type throws here. An
-                    // empty list gives OnComplete an empty result.
-                    List<System.Object> historyList = (List<System.Object>)j["worldWarHistory"];
+                    // The records come as a JSON array. A missing "worldWarHistory" key or a wrong
+                    // element type throws here. An empty list gives OnComplete an empty result.
+                    System.Object[] historyList = (System.Object[])j["worldWarHistory"];
                     List<WorldWarHistoryData> list = new List<WorldWarHistoryData>();
                     foreach (System.Object o in historyList)
                     {

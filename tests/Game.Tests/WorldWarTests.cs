@@ -207,4 +207,24 @@ public class WorldWarTests : SocialTest
         Assert.Contains("\"msg_subtype\":\"C2S_WAR_DATA_REQUEST\"", host.Requests[1].Body);
         Assert.Equal(new List<string> { "world_war_planning_title" }, GlobalMessages());
     }
+
+    // The alliance window's war history: the world war server lists the alliance's past wars, and
+    // each comes out seen from the player's alliance.
+    [Fact]
+    public void TheWarHistoryListsThePastWars()
+    {
+        Answer = (path, body) => body.Contains("C2S_ALLIANCE_WAR_HISTORY_REQUEST") ? "{\"status_code\":0,\"data\":{\"worldWarHistory\":[" +
+            "{\"warEndTimeMS\":1000,\"alliance1Id\":9,\"winnerAllianceId\":7,\"alliance1Name\":\"Gaul\",\"alliance2Name\":\"Rome\"," +
+            "\"winnerScore\":30,\"loserScore\":12,\"count\":10}]}}" : null;
+        Main main = NewPlayer(7);
+        List<WorldWarHistoryData> history = null;
+
+        main.GetServer().GetWorldWarHistory(7, list => history = list);
+
+        Assert.True(RunUntil(() => history != null));
+        WorldWarHistoryData war = Assert.Single(history);
+        Assert.Equal("Rome", war.goodAllianceTitle);
+        Assert.Equal(30, war.goodAllianceStars);
+        Assert.Equal(12, war.badAllianceStars);
+    }
 }
