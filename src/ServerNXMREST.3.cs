@@ -748,7 +748,7 @@ public virtual void StartWorldWarSearch(List<int> participants, Action<bool> OnC
         callbacks.dataReturnedCallback = delegate(ServerTransportData data)
         {
             int status = GetStatus(data);
-            if (status == OK)
+            if (status == Consts.SUCCESS)
             {
                 Dictionary<string, object> dataDict = DeserializeStringData(data.StringData);
                 

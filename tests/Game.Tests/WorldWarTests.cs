@@ -227,4 +227,21 @@ public class WorldWarTests : SocialTest
         Assert.Equal(30, war.goodAllianceStars);
         Assert.Equal(12, war.badAllianceStars);
     }
+
+    // Starting the search for an opponent: the world war server takes the chosen participants and
+    // answers 0, as it does to every request, and the search counts as started.
+    [Fact]
+    public void TheWorldWarServerStartsTheSearch()
+    {
+        Answer = (path, body) => body.Contains("C2S_START_WAR_REQUEST") ? "{\"status_code\":0,\"data\":{}}" : null;
+        Main main = NewPlayer(7, Config);
+        main.worldWarMgr.Init();
+        bool? started = null;
+
+        main.GetServer().StartWorldWarSearch(new List<int> { MyId, 12 }, ok => started = ok);
+
+        Assert.True(RunUntil(() => started != null));
+        Assert.Contains("\"participantIds\":[4711,12]", host.Requests[0].Body);
+        Assert.True(started);
+    }
 }
