@@ -99,6 +99,8 @@ public class TagQuery
         TagEnum.general_mongol,
         TagEnum.general_mongol_genghiskhan,
         TagEnum.supplywagon,
+        TagEnum.heals_players,
+        TagEnum.heals_defenders,
         TagEnum.player_troop,
         TagEnum.troop,
         TagEnum.mercenary,

@@ -640,4 +640,31 @@ public class BattleTests : GameTest
         Assert.True(guard.IsAttacking(TagEnum.player_troop));
         Assert.False(guard.IsAttacking(TagEnum.defender));
     }
+
+    // J21: a supply wagon's search finds the wounded troops that carry the healable tags it asks
+    // the tag registry for (the troop carries both, whichever its side's wagons ask for).
+    [Fact]
+    public void ASupplyWagonFindsAWoundedTroopToHeal()
+    {
+        const string Troop = "<component type=\"IsoBody\" x=\"1\" y=\"1\" z=\"1\" speed=\"1\"/><component type=\"Display\"/><component type=\"EntityController\"><troopHelper/></component></components></entity>";
+        Main main = Game("<entities><entity id=\"supplywagon\"><components><component type=\"Tag\"><tags><tag value=\"troop\"/><tag value=\"player_troop\"/></tags></component>" + Troop +
+            "<entity id=\"soldier\"><components><component type=\"Tag\"><tags><tag value=\"troop\"/><tag value=\"player_troop\"/><tag value=\"heals_players\"/><tag value=\"heals_defenders\"/></tags></component>" + Troop + "</entities>");
+        Battle(main);
+        main.battleCoroutines = main.gameObject.AddComponent<BattleCoroutines>();
+        new GameObject("LtDebugObject").AddComponent<LtDebugObject>();
+        main.SetCurrentPlayState(Main.GamePlayState.Attack_Single_Player);
+        EntityController wagon = GameObjectFactory.CreateEntityByConfig(TagEnum.supplywagon, main.pm);
+        EntityController wounded = GameObjectFactory.CreateEntityByConfig(TagEnum.soldier, main.pm);
+        // On the field, as the simulation leaves it.
+        wounded.gameObject.SetActive(true);
+        wounded.GetTroopHelper().maxHealth = 100f;
+        wounded.GetTroopHelper().health = 40f;
+        main.tagQuery.AddTag(wounded.GetTagComponent());
+        object ai = GetField(GetField(wagon.GetTroopHelper(), "m_attackStateMachineHelper"), "m_AI");
+
+        Call(ai, "StartSearchingForWoundedTargets");
+        EngineLoop.Run(2);
+
+        Assert.Same(wounded, GetField(ai, "m_bestHealingCandidate"));
+    }
 }
