@@ -205,10 +205,7 @@ public partial class Main : MonoBehaviour
     private ServerNXMREST m_server;
     private bool m_softReset;
     private int m_specificAge;
-    /// <summary>
-    /// "None" is a string sentinel, not null, so checks must compare against this text.
-    /// </summary>
-    private string m_specificNation = "None";
+    private string m_specificNation;
     private GameObject m_splashSprite;
     private UITexture m_splashTexture;
     private TweenAlpha m_splashTween;

@@ -247,4 +247,39 @@ public class BootTests : BootTest
         Assert.Equal(main.buildVersion.VersionMajor, DataVersion.GetInstance().VersionMajor);
         Assert.Equal(main.buildVersion.VersionMinor, DataVersion.GetInstance().VersionMinor);
     }
+
+    // J01: a returning player's login builds on the model the server saved for them (here while a battle on
+    // their base may still run, so the login stops at the wait notice): a login asks for no forced age.
+    [Fact]
+    public void ReturningPlayersLoginLoadsTheirSavedModel()
+    {
+        using (LocalServer host = new LocalServer((path, body) => Reply(200, "{}")))
+        {
+            Main main = StartedMain(host.Url);
+            Connect(main, host, 42);
+            PreConfigStrings("popup_battle_maybe_under_attack_title");
+            PopupWinController confirm = Popup("m_confirmWin");
+            main.player = new Player();
+            main.worldWarMgr = new WorldWarMgr();
+            EquipmentSystem.EquipmentManger.CreateInstance();
+            SetField(main, "initAssetsComplete", true);
+            SetField(main, "stuffNeedsHomeReady", true);
+            main.initLocComplete = true;
+            GlobalVars.isUnderAttack = true;
+            Dictionary<string, object> blobs = new Dictionary<string, object>
+            {
+                { "Model", "{\"stats\":{\"GEMS\":1234},\"attribs\":{\"AGE\":\"4\",\"clanId\":\"7\"}}" },
+                { "PSM", "{\"attacker_name\":\"\",\"attacker_id\":0,\"last_time_played\":0,\"shield_end_time\":0}" },
+            };
+            System.Collections.IEnumerator load = (System.Collections.IEnumerator)Call(main, "LoadPlayer", 42, false, new Dictionary<string, object> { { "blobs", blobs } });
+            while (load.MoveNext())
+            {
+            }
+
+            Assert.Equal(4, main.pm.GetAge());
+            Assert.Equal(1234, main.pm.GetTotalStat(TagEnum.GEMS));
+            Assert.True(confirm.gameObject.activeSelf);
+            Assert.Equal("popup_battle_maybe_under_attack_title", confirm.titleLabel.text);
+        }
+    }
 }
