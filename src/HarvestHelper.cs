@@ -769,14 +769,13 @@ public class HarvestHelper : IHelper
 	/// </summary>
 	public double GetTimeUntilCap(float percent)
 	{
-		double time = Main.getTime();
-		double num = time - m_lastTimeHarvested;
-		// The target is scaled from the cap. 0.75 of 400 is 300.
+		// The target is scaled from the cap. 0.75 of 400 is 300. What is ready now already holds
+		// the time since the last harvest, so only the rest is left to make.
 		float num2 = GetMaxResourceAmount() * ((!(percent >= 0f) || !(percent <= 1f)) ? 1f : percent);
 		float num3 = num2 - (float)GetHarvestResourceAvailable();
 		float maxResourceRate = GetMaxResourceRate();
 		double num4 = num3 / maxResourceRate * 3600f;
-		return num4 - num;
+		return num4;
 	}
 
 	/// <summary>

@@ -128,4 +128,19 @@ public class CollectTests : TownTest
         main.ProcessAddToSimulationQueueNow();
         Assert.Equal(3, main.tagQuery.Get(TagEnum.huntable).Count);
     }
+
+    // The "farm nearly full" reminder fires when the farm reaches three quarters of its capacity:
+    // 100 of 300 food made at one a second leaves 125 seconds to 225.
+    [Fact]
+    public void FarmReminderFiresWhenThreeQuartersFull()
+    {
+        Farmland(500);
+        pm.SimAdd(TagEnum.STAT_FTUE_INITIAL_FINISHED, 1);
+        EntityController farm = Place(TagEnum.food_mine, 0.5f, 0.5f);
+        Wait(100);
+
+        LocalNotification reminder = farm.GetFarmCapNotification();
+
+        Assert.InRange((reminder.fireDate - DateTime.Now).TotalSeconds, 120, 130);
+    }
 }
