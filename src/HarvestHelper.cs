@@ -105,10 +105,10 @@ public class HarvestHelper : IHelper
 		BgAnalysis.BackgroundAnalysis.StatisticsResourcesAdd(Config().resourceKey, harvestResourceAvailable, (BgAnalysis.ChangeReason)((!ec.HasTag(TagEnum.caravan)) ? ((!ec.HasTag(TagEnum.food_mine)) ? 49 : 43) : 25));
 		// The credited amount is split into base, tech and boost shares for analytics, with base
 		// filled first. With base 100, tech 20 and num 130, the base share is 100 and the tech
-		// share is 20.
+		// share is 20; with num 105 they are 100 and 5.
 		int num2 = (!((int)GetBaseHarvestResourceAvailable() <= num)) ? num : ((int)GetBaseHarvestResourceAvailable());
-		int num3 = (!((int)GetBaseHarvestResourceAvailable() + (int)GetTechHarvestResourceAvailable() <= num)) ? ((int)GetBaseHarvestResourceAvailable() + (int)GetTechHarvestResourceAvailable() - num) : ((int)GetTechHarvestResourceAvailable());
-		int num4 = (!((int)GetBaseHarvestResourceAvailable() + (int)GetTechHarvestResourceAvailable() + (int)GetBoostHarvestResourceAvailable() <= num)) ? ((int)GetBaseHarvestResourceAvailable() + (int)GetTechHarvestResourceAvailable() + (int)GetBoostHarvestResourceAvailable() - num) : ((int)GetBoostHarvestResourceAvailable());
+		int num3 = (!((int)GetBaseHarvestResourceAvailable() + (int)GetTechHarvestResourceAvailable() <= num)) ? Mathf.Max(0, num - (int)GetBaseHarvestResourceAvailable()) : ((int)GetTechHarvestResourceAvailable());
+		int num4 = (!((int)GetBaseHarvestResourceAvailable() + (int)GetTechHarvestResourceAvailable() + (int)GetBoostHarvestResourceAvailable() <= num)) ? Mathf.Max(0, num - (int)GetBaseHarvestResourceAvailable() - (int)GetTechHarvestResourceAvailable()) : ((int)GetBoostHarvestResourceAvailable());
 		Analytics.Platform.EarnEvent("harvest", "building", "economy", Config().resourceKey, num2 + num3, num2, num3, 0, Tag.GetStringFromTag(ec.entityId), ec.GetLevel(), 0, 1, totalStat, totalMaxStat);
 		if (Config().resourceKey == TagEnum.FOOD && num4 > 0)
 		{

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -142,5 +144,39 @@ public class CollectTests : TownTest
         LocalNotification reminder = farm.GetFarmCapNotification();
 
         Assert.InRange((reminder.fireDate - DateTime.Now).TotalSeconds, 120, 130);
+    }
+
+    // The harvest's earn event splits what was credited into base, tech and boost shares, base
+    // first: with 300 ready, no bonus and room for 60, it reports 60 of base and nothing else.
+    [Fact]
+    public void HarvestReportsOnlyWhatWasCredited()
+    {
+        Farmland(60);
+        Main.gameConfig.analyticsFilterConfigs.RemoveAll(f => f.eventType == "om_econ_earn");
+        AnalyticsCatcher catcher = new AnalyticsCatcher();
+        foreach (FieldInfo field in typeof(ServerNXMREST).GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
+        {
+            field.SetValue(catcher, field.GetValue(main.GetServer()));
+        }
+        SetField(main, "m_server", catcher);
+        EntityController farm = Place(TagEnum.food_mine, 0.5f, 0.5f);
+        Wait(1000);
+
+        farm.DoHarvest();
+
+        string earn = Assert.Single(catcher.Urls, u => u.Contains("om_econ_earn"));
+        Assert.Contains("free_amount=60&", earn);
+        Assert.Contains("base_amount=60&", earn);
+        Assert.Contains("tech_amount=0&", earn);
+    }
+
+    class AnalyticsCatcher : ServerNXMREST
+    {
+        public readonly List<string> Urls = new List<string>();
+
+        public override void SendAnalyticsRequest(string analyticsCallUrl, Action<string> onSuccess, Action<string> onFailure)
+        {
+            Urls.Add(analyticsCallUrl);
+        }
     }
 }
