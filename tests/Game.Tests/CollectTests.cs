@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -127,5 +129,54 @@ public class CollectTests : TownTest
         spawner.SimTick();
         main.ProcessAddToSimulationQueueNow();
         Assert.Equal(3, main.tagQuery.Get(TagEnum.huntable).Count);
+    }
+
+    // The "farm nearly full" reminder fires when the farm reaches three quarters of its capacity:
+    // 100 of 300 food made at one a second leaves 125 seconds to 225.
+    [Fact]
+    public void FarmReminderFiresWhenThreeQuartersFull()
+    {
+        Farmland(500);
+        pm.SimAdd(TagEnum.STAT_FTUE_INITIAL_FINISHED, 1);
+        EntityController farm = Place(TagEnum.food_mine, 0.5f, 0.5f);
+        Wait(100);
+
+        LocalNotification reminder = farm.GetFarmCapNotification();
+
+        Assert.InRange((reminder.fireDate - DateTime.Now).TotalSeconds, 120, 130);
+    }
+
+    // The harvest's earn event splits what was credited into base, tech and boost shares, base
+    // first: with 300 ready, no bonus and room for 60, it reports 60 of base and nothing else.
+    [Fact]
+    public void HarvestReportsOnlyWhatWasCredited()
+    {
+        Farmland(60);
+        Main.gameConfig.analyticsFilterConfigs.RemoveAll(f => f.eventType == "om_econ_earn");
+        AnalyticsCatcher catcher = new AnalyticsCatcher();
+        foreach (FieldInfo field in typeof(ServerNXMREST).GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
+        {
+            field.SetValue(catcher, field.GetValue(main.GetServer()));
+        }
+        SetField(main, "m_server", catcher);
+        EntityController farm = Place(TagEnum.food_mine, 0.5f, 0.5f);
+        Wait(1000);
+
+        farm.DoHarvest();
+
+        string earn = Assert.Single(catcher.Urls, u => u.Contains("om_econ_earn"));
+        Assert.Contains("free_amount=60&", earn);
+        Assert.Contains("base_amount=60&", earn);
+        Assert.Contains("tech_amount=0&", earn);
+    }
+
+    class AnalyticsCatcher : ServerNXMREST
+    {
+        public readonly List<string> Urls = new List<string>();
+
+        public override void SendAnalyticsRequest(string analyticsCallUrl, Action<string> onSuccess, Action<string> onFailure)
+        {
+            Urls.Add(analyticsCallUrl);
+        }
     }
 }
