@@ -518,7 +518,7 @@ public class RandomLevelBuilder : MonoBehaviour
 
 			foreach(RandomBuildingConfig building in m_size3Buildings)
 			{
-				if(building.buildingType != TagEnum.mongol_camp && building.buildingType != TagEnum.khan_building)
+				if(building.buildingType != TagEnum.mongol_camp && building.buildingType != TagEnum.khan_building && building.buildingType != TagEnum.debris_3x3)
 				{
 					CreateNewBuilding(building, ref buildingSlots_3x3);
 				}

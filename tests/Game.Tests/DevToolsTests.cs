@@ -164,3 +164,49 @@ public class DevToolsTests : GameTest
         }
     }
 }
+
+// J42: the random level builder on a town's slots (its save and load are stubs, so the current map is used).
+public class LevelBuilderTests : TownTest
+{
+    static RandomBuildingConfig Building(TagEnum type, int size)
+    {
+        return new RandomBuildingConfig { buildingType = type, size = size, minLevel = 1, maxLevel = 1, minNumber = 1, maxNumber = 1 };
+    }
+
+    static MongolLevelConfig Level(params RandomBuildingConfig[] buildings)
+    {
+        MongolLevelConfig level = (MongolLevelConfig)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(MongolLevelConfig));
+        level.level = 1;
+        level.excludedVariants = string.Empty;
+        level.levelBuildings = new List<RandomBuildingConfig>(buildings);
+        return level;
+    }
+
+    // In a fully random layout the camp goes first, then the other 3x3 buildings, and the slots left
+    // are filled with debris last, whatever the order of the level's buildings.
+    [Fact]
+    public void RandomLayoutFillsTheSlotsLeftWithDebrisLast()
+    {
+        Town(Entity("mongol_campslot_3x3", "hiddenObject", "3x3", "") + Entity("mongol_camp", "building", "3x3", "") +
+            Entity("debris_3x3", "debris", "3x3", "") + Entity("library", "building", "3x3", ""));
+        for (int i = 0; i < 4; i++)
+        {
+            Place(TagEnum.mongol_campslot_3x3, 5 * i, 0);
+        }
+        RandomLevelBuilder builder = new GameObject("LevelBuilderWin").AddComponent<RandomLevelBuilder>();
+        MongolLevelConfig level = Level(Building(TagEnum.mongol_camp, 3), Building(TagEnum.debris_3x3, 3), Building(TagEnum.library, 3));
+        System.Collections.IEnumerator lists = (System.Collections.IEnumerator)Call(builder, "InitBuildingLists", level.levelBuildings);
+        while (lists.MoveNext())
+        {
+        }
+        SetField(builder, "bProtectTownCenter", false);
+
+        System.Collections.IEnumerator steps = (System.Collections.IEnumerator)Call(builder, "AddBuildingsAndTraps", level);
+        while (steps.MoveNext())
+        {
+        }
+        Assert.Single(main.tagQuery.GetByEntityId(TagEnum.mongol_camp));
+        Assert.Single(main.tagQuery.GetByEntityId(TagEnum.library));
+        Assert.Equal(2, main.tagQuery.GetByEntityId(TagEnum.debris_3x3).Count);
+    }
+}
