@@ -1331,8 +1331,8 @@ public class RandomLevelBuilder : MonoBehaviour
 
 	private bool EnoughOpenTrapLocations(int numTraps)
 	{
-		//if null, then there are none of that type of slot on the map
-		if(Main.GetInstance().tagQuery.Get(TagEnum.trap_area)[0] == null)
+		//if empty, then there are none of that type of slot on the map
+		if(Main.GetInstance().tagQuery.Get(TagEnum.trap_area).Count == 0)
 		{
 			DBG.Log("No trap areas found. Need to add more.");
 			return false;

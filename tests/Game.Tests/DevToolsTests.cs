@@ -209,4 +209,16 @@ public class LevelBuilderTests : TownTest
         Assert.Single(main.tagQuery.GetByEntityId(TagEnum.library));
         Assert.Equal(2, main.tagQuery.GetByEntityId(TagEnum.debris_3x3).Count);
     }
+
+    // A level with traps on a map without trap areas is reported as short of slots.
+    [Fact]
+    public void TrapsWithoutTrapAreasAreReportedShortOfSlots()
+    {
+        Town(Entity("mongol_campslot_3x3", "hiddenObject", "3x3", ""));
+        Place(TagEnum.mongol_campslot_3x3, 0, 0);
+        RandomLevelBuilder builder = new GameObject("LevelBuilderWin").AddComponent<RandomLevelBuilder>();
+
+        Assert.True((bool)Call(builder, "IsLevelSlotCountGood", Level(Building(TagEnum.mongol_camp, 3))));
+        Assert.False((bool)Call(builder, "IsLevelSlotCountGood", Level(Building(TagEnum.mongol_camp, 3), Building(TagEnum.trap_caltrops, 1))));
+    }
 }
