@@ -1574,7 +1574,7 @@ public class InfoWinController: MonoBehaviour {
 		UIImageConfig info = UIImageConfig.Get (ec.entityId.ToString ());
 		if (string.IsNullOrEmpty(info.spriteName)) {
 			iconSprite.UsesTK = true;
-			SpriteConversionMgr.GetUISprite (info.spriteName, iconSprite);
+			SpriteConversionMgr.GetUISprite (info.tkSpriteName, iconSprite);
 			iconSprite.ScaleVertsToTransform (1.1f);
 			iconSprite.SetUIZPosition (-100.0f);
 		} else 	{

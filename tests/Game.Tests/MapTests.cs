@@ -139,4 +139,38 @@ public class MapTests : TownTest
         }
         Assert.Superset(new HashSet<string> { "Model", "Knapsack", "Achieve", "Campaign", "Leaderbd", "Quest", "gold_storage" }, inserted);
     }
+
+    // The info window of a selected building: a building drawn through 2D Toolkit (an image entry with a
+    // tk sprite name and no NGUI sprite name) shows that converted tk sprite as its icon.
+    [Fact]
+    public void TheInfoWindowShowsATkDrawnBuildingByItsTkSprite()
+    {
+        Town(Entity("library", "building path_blocker selectable", "3x3", "<upgradeHelper>" + Level(0, 0, 0, "") + Level(1, 1, 0, "") + "</upgradeHelper>"),
+            "<uiimages><image id=\"library\" tkSpriteName=\"library_tk\"/></uiimages>");
+        EntityController library = Place(TagEnum.library, 0f, 0f);
+        SpriteConversionMgr.StaticInit();
+        GameObject converted = new GameObject("tkUISprite_library_tk");
+        converted.AddComponent<tkUISprite>().spriteName = "library_tk";
+        ((Dictionary<string, GameObject>)GetField(typeof(SpriteConversionMgr), "m_ConvertedSprites"))["library_tk"] = converted;
+        InfoWinController infoWin = new GameObject("InfoWin").AddComponent<InfoWinController>();
+        foreach (System.Reflection.FieldInfo field in typeof(InfoWinController).GetFields())
+        {
+            if (field.FieldType == typeof(GameObject))
+            {
+                field.SetValue(infoWin, new GameObject(field.Name));
+            }
+            else if (typeof(UIWidget).IsAssignableFrom(field.FieldType) || field.FieldType == typeof(UIGrid) || field.FieldType == typeof(UIScrollView))
+            {
+                field.SetValue(infoWin, new GameObject(field.Name).AddComponent(field.FieldType));
+            }
+        }
+        GameObject statPanel = new GameObject("StatPanel");
+        statPanel.AddComponent<UIScrollView>();
+        statPanel.transform.parent = infoWin.statTopPanel.transform;
+
+        infoWin.SetGameObject(library);
+
+        Assert.True(infoWin.iconSprite.UsesTK);
+        Assert.Equal("library_tk", infoWin.iconSprite.spriteName);
+    }
 }
