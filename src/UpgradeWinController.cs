@@ -2181,7 +2181,7 @@ public class UpgradeWinController : MonoBehaviour
         TagEnum rampingCostType = this.ec.GetRampingCostType();
         int amount = this.ec.GetRampingCostAmount() - this.ec.pm.GetTotalStat(rampingCostType);
         int resourceGems = BuyoutCalculator.ConvertResourcesToGems(amount, rampingCostType);
-        int timeGems = BuyoutCalculator.ConvertTimeToGems(this.ec.GetJobTimeTotal(1), false);
+        int timeGems = BuyoutCalculator.ConvertTimeToGems(this.ec.GetJobTimeTotal(1), this.ec.FreeUnderFive());
         int totalGems = resourceGems + timeGems;
         int totalStat = this.ec.pm.GetTotalStat(TagEnum.GEMS);
         int maxStat = 0;

@@ -63,6 +63,49 @@ public class BuildTests : TownTest
         Assert.Empty(main.tagQuery.Get(TagEnum.expansion));
     }
 
+    // The upgrade window's instant clear of a land expansion charges the crowns it quotes: an
+    // 8-minute clear is quoted with the free-under-five discount, and the same price is taken.
+    [Fact]
+    public void AnInstantClearChargesTheCrownsTheWindowQuotes()
+    {
+        Town(GoldStorage + Entity("expansion_quadrant", "expansion", "4x4", "<expansionHelper/>"),
+            "<expansions citizenCost=\"0\"><ageLimits><limit age=\"1\" amount=\"5\"/><limit age=\"2\" amount=\"5\"/></ageLimits><rampingCosts>" +
+            "<cost number=\"1\" costType=\"GOLD\" costAmount=\"100\" time=\"8\"/></rampingCosts><spawnGroups><tier name=\"0\"><group/></tier></spawnGroups></expansions>" +
+            "<globalVars><var attrib=\"FREE_TIME\" value=\"5\"/></globalVars>");
+        pm.attribs.attribs["AGE"] = "2";
+        Gold(400);
+        pm.SimAdd(TagEnum.GEMS, 100);
+        EntityController plot = Place(TagEnum.expansion_quadrant, 10, 10);
+        UpgradeWinController window = new GameObject("UpgradeWin").AddComponent<UpgradeWinController>();
+        foreach (System.Reflection.FieldInfo field in typeof(UpgradeWinController).GetFields())
+        {
+            if (field.FieldType == typeof(GameObject))
+            {
+                field.SetValue(window, new GameObject(field.Name));
+            }
+            else if (typeof(UIWidget).IsAssignableFrom(field.FieldType) || field.FieldType == typeof(UIGrid) || field.FieldType == typeof(UIScrollView))
+            {
+                field.SetValue(window, new GameObject(field.Name).AddComponent(field.FieldType));
+            }
+        }
+        window.infoScrollViews = new UIScrollView[0];
+        window.upgradesWin.AddComponent<UIScrollView>();
+        GameObject topStats = new GameObject("TopStatPanel");
+        topStats.AddComponent<UIScrollView>();
+        topStats.transform.parent = window.unitStatTopPanel.transform;
+        window.m_upgradeType = TagEnum.expansion;
+        SetField(window, "ec", plot);
+
+        window.UpdateUI(false);
+        int quoted = int.Parse(new string(window.instantLabel.text.TakeWhile(char.IsDigit).ToArray()));
+        Assert.True(window.instantButton.activeSelf);
+        Call(window, "StartInstantExpansionClear");
+
+        Assert.Equal(BuyoutCalculator.ConvertTimeToGems(180), quoted);
+        Assert.Equal(100 - quoted, pm.GetTotalStat(TagEnum.GEMS));
+        Assert.Equal(300, pm.GetTotalStat(TagEnum.GOLD));
+    }
+
     // Walls go down in a row: after one piece is placed, the next pieces are offered on the free
     // sides of the last one (not where a building stands), and tapping one places it there.
     [Fact]
