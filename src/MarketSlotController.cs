@@ -464,7 +464,8 @@ public class MarketSlotController : MonoBehaviour
 				}
 			}
 			int totalStat = instance.pm.GetTotalStat(m_costType);
-			int a = m_costAmount.Get(ref costAmountCoefficients);
+			// A variable-amount package holds the resource amount; its price is that amount in gems.
+			int a = Tag.GetStringFromTag(m_type).Contains("_variable_amount") ? BuyoutCalculator.ConvertResourcesToGems(m_costAmount.Get(ref costAmountCoefficients), m_fillResourceKey) : m_costAmount.Get(ref costAmountCoefficients);
 			if (MarketItemConfig.HasRampingCosts(m_type))
 			{
 				if (m_type == TagEnum.house)
@@ -1488,7 +1489,7 @@ public class MarketSlotController : MonoBehaviour
 		{
 			text2 = string.Format(instance.miscMessagesMgr.GetWithLoc("market_in_stash"), NumericFormatter.ToDelimitedString(stashCount));
 		}
-		else if (instance.pm.GetTotalStat(m_costType) < m_costAmount.Get(ref costAmountCoefficients))
+		else if (instance.pm.GetTotalStat(m_costType) < (Tag.GetStringFromTag(m_type).Contains("_variable_amount") ? BuyoutCalculator.ConvertResourcesToGems(m_costAmount.Get(ref costAmountCoefficients), m_fillResourceKey) : m_costAmount.Get(ref costAmountCoefficients)))
 		{
 			int shownCost = m_costAmount.Get(ref costAmountCoefficients);
 			if (Tag.GetStringFromTag(m_type).Contains("_variable_amount"))

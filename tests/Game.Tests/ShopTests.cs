@@ -115,4 +115,40 @@ public class ShopTests : HomeTest
 
         Assert.Equal(Util.GetChargeFormat(price), card.costLabel.text);
     }
+
+    // J31: the resource window's card for a missing amount (a variable-amount package) is priced in
+    // crowns: 5000 food cost 15 crowns, so a player holding 100 crowns sees the price as affordable and
+    // may buy it.
+    [Fact]
+    public void AMissingAmountCardIsJudgedByItsCrownPrice()
+    {
+        Home("<market><marketItem name=\"purchased_food_variable_amount\" category=\"resources\" purchaseType=\"resource_package\" buildingPreReq=\"TAG_NONE\"/></market>" +
+            "<entities><entity id=\"purchased_food_variable_amount\"><components><component type=\"EntityController\"><descriptionHelper/><purchasedResourceHelper>" +
+            "<resource fillResource=\"FOOD\" percent=\"1\"/></purchasedResourceHelper></component></components></entity></entities>");
+        main.pm.AddNonPersistent(TagEnum.purchased_food_variable_amount, 1);
+        main.pm.SimAdd(TagEnum.GEMS, 100);
+        GameObject popup = new GameObject("OkCloseWin");
+        popup.SetActive(false);
+        SetField(Windows(), "m_okCloseWin", popup.AddComponent<PopupWinController>());
+        MarketSlotController card = new GameObject("MarketSlot").AddComponent<MarketSlotController>();
+        foreach (System.Reflection.FieldInfo field in typeof(MarketSlotController).GetFields())
+        {
+            if (field.FieldType == typeof(GameObject))
+            {
+                field.SetValue(card, new GameObject(field.Name));
+            }
+            else if (typeof(Component).IsAssignableFrom(field.FieldType))
+            {
+                field.SetValue(card, new GameObject(field.Name).AddComponent(field.FieldType));
+            }
+        }
+        card.init(null, "purchased_food_variable_amount", "resources");
+
+        card.SetBuyRemaining(5000);
+        card.UpdateUI();
+
+        Assert.Equal(15, BuyoutCalculator.ConvertResourcesToGems(5000, TagEnum.FOOD));
+        Assert.Equal("15" + UIMarkup.GetResourceTextIcon(TagEnum.GEMS), card.costLabel.text);
+        Assert.True((bool)Call(card, "CheckPurchaseRequirements", true, 0, false));
+    }
 }
