@@ -1129,9 +1129,8 @@ public class UpgradeWinController : MonoBehaviour
                     float oldAmount = currentEffect.amount * ((100f + Main.GetInstance().pm.GetTotalStat(TagEnum.TECH_TACTIC_DAMAGE)) / 100f);
                     float newAmount = nextEffect.amount * ((100f + Main.GetInstance().pm.GetTotalStat(TagEnum.TECH_TACTIC_DAMAGE)) / 100f);
                     float delta = newAmount - oldAmount;
-                    // The base amount is shown unscaled while the change is scaled, so the shown
-                    // change can be larger than the raw per-level step.
-                    amountText = NumericFormatter.ToDelimitedString(currentEffect.amount);
+                    // The base amount and the change are both shown scaled.
+                    amountText = NumericFormatter.ToDelimitedString(oldAmount);
                     // Changes below 1 are hidden; a small step or a decrease shows no change text.
                     amountChange = ((delta < 1f) ? string.Empty : NumericFormatter.ToDelimitedString(delta));
                     delta = nextEffect.amount - currentEffect.amount;

@@ -111,4 +111,47 @@ public class ResearchTests : TownTest
         library.SetLevel(2);
         Assert.True(helper.CanAffordTech());
     }
+
+    // The upgrade window of a tactic shows its damage as it hits now, with the tactic-damage tech,
+    // and the step to the next level on the same footing: 100 and 120 at +20% show 120 (+24).
+    [Fact]
+    public void ATacticsUpgradeWindowShowsItsDamageWithTheTechBonus()
+    {
+        Town(Entity("library", "building path_blocker", "3x3", "<upgradeHelper>" + Level(0, 0, 0, "") + Level(1, 0, 0, "") + "</upgradeHelper>"),
+            "<spells><spell name=\"betrayal\"><config level=\"1\"><effect type=\"damage\" amount=\"100\"/></config>" +
+            "<config level=\"2\" upgradeCostKey=\"GOLD\" upgradeCostAmount=\"50\"><effect type=\"damage\" amount=\"120\"/></config></spell></spells>");
+        pm.AddNonPersistent(TagEnum.TECH_TACTIC_DAMAGE, 20);
+        EntityController library = Place(TagEnum.library, 0, 0);
+        UpgradeWinController window = new GameObject("UpgradeWin").AddComponent<UpgradeWinController>();
+        foreach (System.Reflection.FieldInfo field in typeof(UpgradeWinController).GetFields())
+        {
+            if (field.FieldType == typeof(GameObject))
+            {
+                field.SetValue(window, new GameObject(field.Name));
+            }
+            else if (typeof(UIWidget).IsAssignableFrom(field.FieldType) || field.FieldType == typeof(UIGrid) || field.FieldType == typeof(UIScrollView))
+            {
+                field.SetValue(window, new GameObject(field.Name).AddComponent(field.FieldType));
+            }
+        }
+        window.infoScrollViews = new UIScrollView[0];
+        window.upgradesWin.AddComponent<UIScrollView>();
+        GameObject topStats = new GameObject("TopStatPanel");
+        topStats.AddComponent<UIScrollView>();
+        topStats.transform.parent = window.unitStatTopPanel.transform;
+        InfoBarController bar = window.duoInfoBar.AddComponent<InfoBarController>();
+        foreach (System.Reflection.FieldInfo field in typeof(InfoBarController).GetFields())
+        {
+            GameObject widget = new GameObject(field.Name);
+            widget.transform.parent = bar.transform;
+            field.SetValue(bar, field.FieldType == typeof(GameObject) ? (object)widget : widget.AddComponent(field.FieldType));
+        }
+
+        window.SetSpell(TagEnum.betrayal, library);
+
+        InfoBarController damage = window.tacticInfoBarGrid.transform.GetChild(1).GetComponent<InfoBarController>();
+        Assert.Equal(2, window.tacticInfoBarGrid.transform.childCount);
+        Assert.Equal("120", damage.titleLabel.text);
+        Assert.Equal("24", damage.additionsCountLabel.text);
+    }
 }
