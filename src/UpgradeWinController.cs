@@ -1139,9 +1139,8 @@ public class UpgradeWinController : MonoBehaviour
                     // Convert counts add flat bonuses on top of the base amount. Example: 3 base +
                     // 1 convert bonus + 1 tech = 5.
                     float convertAmount = currentEffect.amount + Main.GetInstance().pm.GetTotalStat(TagEnum.CONVERT_BONUS) + Main.GetInstance().pm.GetTotalStat(TagEnum.TECH_TACTIC_CONVERTS);
-                    // The flat bonuses are added to the delta as well, so a level step of 0 still
-                    // shows "+2" when the bonuses total 2.
-                    delta = (nextEffect.amount - currentEffect.amount) + Main.GetInstance().pm.GetTotalStat(TagEnum.CONVERT_BONUS) + Main.GetInstance().pm.GetTotalStat(TagEnum.TECH_TACTIC_CONVERTS);
+                    // The flat bonuses are the same at both levels, so the change is the level step.
+                    delta = nextEffect.amount - currentEffect.amount;
                     convertText = NumericFormatter.ToDelimitedString(convertAmount);
                     convertChange = ((delta < 1f) ? string.Empty : NumericFormatter.ToDelimitedString(delta));
                     float oldDuration = currentEffect.amount * ((100f + Main.GetInstance().pm.GetTotalStat(TagEnum.TECH_TACTIC_DURATION)) / 100f);

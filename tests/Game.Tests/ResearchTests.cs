@@ -113,14 +113,17 @@ public class ResearchTests : TownTest
     }
 
     // The upgrade window of a tactic shows its damage as it hits now, with the tactic-damage tech,
-    // and the step to the next level on the same footing: 100 and 120 at +20% show 120 (+24).
+    // and the step to the next level on the same footing: 100 and 120 at +20% show 120 (+24); its
+    // converts likewise, with the flat convert bonuses: 3 and 4 with bonuses of 1 and 1 show 5 (+1).
     [Fact]
     public void ATacticsUpgradeWindowShowsItsDamageWithTheTechBonus()
     {
         Town(Entity("library", "building path_blocker", "3x3", "<upgradeHelper>" + Level(0, 0, 0, "") + Level(1, 0, 0, "") + "</upgradeHelper>"),
-            "<spells><spell name=\"betrayal\"><config level=\"1\"><effect type=\"damage\" amount=\"100\"/></config>" +
-            "<config level=\"2\" upgradeCostKey=\"GOLD\" upgradeCostAmount=\"50\"><effect type=\"damage\" amount=\"120\"/></config></spell></spells>");
+            "<spells><spell name=\"betrayal\"><config level=\"1\"><effect type=\"damage\" amount=\"100\"/><effect type=\"convert\" amount=\"3\"/></config>" +
+            "<config level=\"2\" upgradeCostKey=\"GOLD\" upgradeCostAmount=\"50\"><effect type=\"damage\" amount=\"120\"/><effect type=\"convert\" amount=\"4\"/></config></spell></spells>");
         pm.AddNonPersistent(TagEnum.TECH_TACTIC_DAMAGE, 20);
+        pm.AddNonPersistent(TagEnum.CONVERT_BONUS, 1);
+        pm.AddNonPersistent(TagEnum.TECH_TACTIC_CONVERTS, 1);
         EntityController library = Place(TagEnum.library, 0, 0);
         UpgradeWinController window = new GameObject("UpgradeWin").AddComponent<UpgradeWinController>();
         foreach (System.Reflection.FieldInfo field in typeof(UpgradeWinController).GetFields())
@@ -150,8 +153,11 @@ public class ResearchTests : TownTest
         window.SetSpell(TagEnum.betrayal, library);
 
         InfoBarController damage = window.tacticInfoBarGrid.transform.GetChild(1).GetComponent<InfoBarController>();
-        Assert.Equal(2, window.tacticInfoBarGrid.transform.childCount);
+        InfoBarController converts = window.tacticInfoBarGrid.transform.GetChild(2).GetComponent<InfoBarController>();
+        Assert.Equal(5, window.tacticInfoBarGrid.transform.childCount);
         Assert.Equal("120", damage.titleLabel.text);
         Assert.Equal("24", damage.additionsCountLabel.text);
+        Assert.Equal("5", converts.titleLabel.text);
+        Assert.Equal("1", converts.additionsCountLabel.text);
     }
 }
