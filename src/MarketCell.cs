@@ -353,12 +353,12 @@ public class MarketCell : MonoBehaviour
     }
 
     /// <summary>
-    /// Disabling the card always closes the info side, but m_isFlipped is not reset, so the next
-    /// info click toggles it back to false and the description stays hidden until a second click.
+    /// Disabling the card always closes the info side, so the next info click opens it again.
     /// </summary>
     private void OnDisable()
     {
         this.CloseInfo();
+        this.m_isFlipped = false;
     }
 
     private TagEnum SwitchCostType(BUY_TYPE type)

@@ -151,4 +151,36 @@ public class ShopTests : HomeTest
         Assert.Equal("15" + UIMarkup.GetResourceTextIcon(TagEnum.GEMS), card.costLabel.text);
         Assert.True((bool)Call(card, "CheckPurchaseRequirements", true, 0, false));
     }
+
+    // J31: a market card's info side closes when the card is hidden; shown again, one tap on its info
+    // button opens the description.
+    [Fact]
+    public void AHiddenCardsInfoOpensAgainWithOneTap()
+    {
+        Home();
+        GameObject go = new GameObject("MarketCell");
+        go.SetActive(false);
+        MarketCell cell = go.AddComponent<MarketCell>();
+        foreach (System.Reflection.FieldInfo field in typeof(MarketCell).GetFields())
+        {
+            if (field.FieldType == typeof(GameObject))
+            {
+                field.SetValue(cell, new GameObject(field.Name));
+            }
+            else if (typeof(UIWidget).IsAssignableFrom(field.FieldType))
+            {
+                field.SetValue(cell, new GameObject(field.Name).AddComponent(field.FieldType));
+            }
+        }
+        go.SetActive(true);
+        Call(cell, "OnInfoButtonClick");
+        Assert.True(cell.descriptionLabel.gameObject.activeSelf);
+
+        go.SetActive(false);
+        Assert.False(cell.descriptionLabel.gameObject.activeSelf);
+        go.SetActive(true);
+        Call(cell, "OnInfoButtonClick");
+
+        Assert.True(cell.descriptionLabel.gameObject.activeSelf);
+    }
 }
