@@ -1633,6 +1633,7 @@ public class InfoWinController: MonoBehaviour {
 				string stringKVP = Tag.GetStringFromTag(kvp);
 				spellSpritesAndAmounts[stringKVP] = SpellMgr.instance.SpellInventory[kvp].Get(ref SpellMgr.spellCountCoefficients);
 			}
+			ResetTroopBar ();
 			foreach (string msaTxt in spellSpritesAndAmounts.Keys) {
 				BuildTroopBar (msaTxt, spellSpritesAndAmounts [msaTxt].ToString()).InitSpell (msaTxt, TagEnum.NULL, ec);
 			}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -140,18 +141,10 @@ public class MapTests : TownTest
         Assert.Superset(new HashSet<string> { "Model", "Knapsack", "Achieve", "Campaign", "Leaderbd", "Quest", "gold_storage" }, inserted);
     }
 
-    // The info window of a selected building: a building drawn through 2D Toolkit (an image entry with a
-    // tk sprite name and no NGUI sprite name) shows that converted tk sprite as its icon.
-    [Fact]
-    public void TheInfoWindowShowsATkDrawnBuildingByItsTkSprite()
+    // The building info window as its prefab holds it: its widgets, the stat panel's scroll view and
+    // the troop slot template (with its sprite and amount label).
+    static InfoWinController InfoWin()
     {
-        Town(Entity("library", "building path_blocker selectable", "3x3", "<upgradeHelper>" + Level(0, 0, 0, "") + Level(1, 1, 0, "") + "</upgradeHelper>"),
-            "<uiimages><image id=\"library\" tkSpriteName=\"library_tk\"/></uiimages>");
-        EntityController library = Place(TagEnum.library, 0f, 0f);
-        SpriteConversionMgr.StaticInit();
-        GameObject converted = new GameObject("tkUISprite_library_tk");
-        converted.AddComponent<tkUISprite>().spriteName = "library_tk";
-        ((Dictionary<string, GameObject>)GetField(typeof(SpriteConversionMgr), "m_ConvertedSprites"))["library_tk"] = converted;
         InfoWinController infoWin = new GameObject("InfoWin").AddComponent<InfoWinController>();
         foreach (System.Reflection.FieldInfo field in typeof(InfoWinController).GetFields())
         {
@@ -167,10 +160,46 @@ public class MapTests : TownTest
         GameObject statPanel = new GameObject("StatPanel");
         statPanel.AddComponent<UIScrollView>();
         statPanel.transform.parent = infoWin.statTopPanel.transform;
+        infoWin.troopSlot.AddComponent<InfoWinTroopController>().infoButton = new GameObject("infoButton");
+        new GameObject("FrontSprite").AddComponent<UISprite>().transform.parent = infoWin.troopSlot.transform;
+        new GameObject("AmountLabel").AddComponent<UILabel>().transform.parent = infoWin.troopSlot.transform;
+        return infoWin;
+    }
+
+    // The info window of a selected building: a building drawn through 2D Toolkit (an image entry with a
+    // tk sprite name and no NGUI sprite name) shows that converted tk sprite as its icon.
+    [Fact]
+    public void TheInfoWindowShowsATkDrawnBuildingByItsTkSprite()
+    {
+        Town(Entity("library", "building path_blocker selectable", "3x3", "<upgradeHelper>" + Level(0, 0, 0, "") + Level(1, 1, 0, "") + "</upgradeHelper>"),
+            "<uiimages><image id=\"library\" tkSpriteName=\"library_tk\"/></uiimages>");
+        EntityController library = Place(TagEnum.library, 0f, 0f);
+        SpriteConversionMgr.StaticInit();
+        GameObject converted = new GameObject("tkUISprite_library_tk");
+        converted.AddComponent<tkUISprite>().spriteName = "library_tk";
+        ((Dictionary<string, GameObject>)GetField(typeof(SpriteConversionMgr), "m_ConvertedSprites"))["library_tk"] = converted;
+        InfoWinController infoWin = InfoWin();
 
         infoWin.SetGameObject(library);
 
         Assert.True(infoWin.iconSprite.UsesTK);
         Assert.Equal("library_tk", infoWin.iconSprite.spriteName);
+    }
+
+    // The info window of the war academy lists the tactics in stock, one slot each with its count.
+    [Fact]
+    public void TheWarAcademysInfoWindowListsTheTacticsInStock()
+    {
+        Town(Entity("war_academy", "building path_blocker selectable war_academy", "3x3", "<upgradeHelper>" + Level(0, 0, 0, "") + Level(1, 1, 0, "") + "</upgradeHelper>"),
+            "<uiimages><image id=\"war_academy\" spriteName=\"war_academy\"/></uiimages>");
+        EntityController academy = Place(TagEnum.war_academy, 0f, 0f);
+        SpellMgr.instance.SetSpell(TagEnum.betrayal, 3);
+        InfoWinController infoWin = InfoWin();
+
+        infoWin.SetGameObject(academy);
+
+        Assert.True(infoWin.troopsWin.activeSelf);
+        Transform slot = Assert.Single(infoWin.troopsGrid.transform.Cast<Transform>());
+        Assert.Equal("3", slot.Find("AmountLabel").GetComponent<UILabel>().text);
     }
 }
