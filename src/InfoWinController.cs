@@ -1574,7 +1574,7 @@ public class InfoWinController: MonoBehaviour {
 		UIImageConfig info = UIImageConfig.Get (ec.entityId.ToString ());
 		if (string.IsNullOrEmpty(info.spriteName)) {
 			iconSprite.UsesTK = true;
-			SpriteConversionMgr.GetUISprite (info.spriteName, iconSprite);
+			SpriteConversionMgr.GetUISprite (info.tkSpriteName, iconSprite);
 			iconSprite.ScaleVertsToTransform (1.1f);
 			iconSprite.SetUIZPosition (-100.0f);
 		} else 	{
@@ -1633,6 +1633,7 @@ public class InfoWinController: MonoBehaviour {
 				string stringKVP = Tag.GetStringFromTag(kvp);
 				spellSpritesAndAmounts[stringKVP] = SpellMgr.instance.SpellInventory[kvp].Get(ref SpellMgr.spellCountCoefficients);
 			}
+			ResetTroopBar ();
 			foreach (string msaTxt in spellSpritesAndAmounts.Keys) {
 				BuildTroopBar (msaTxt, spellSpritesAndAmounts [msaTxt].ToString()).InitSpell (msaTxt, TagEnum.NULL, ec);
 			}

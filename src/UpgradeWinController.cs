@@ -1129,9 +1129,8 @@ public class UpgradeWinController : MonoBehaviour
                     float oldAmount = currentEffect.amount * ((100f + Main.GetInstance().pm.GetTotalStat(TagEnum.TECH_TACTIC_DAMAGE)) / 100f);
                     float newAmount = nextEffect.amount * ((100f + Main.GetInstance().pm.GetTotalStat(TagEnum.TECH_TACTIC_DAMAGE)) / 100f);
                     float delta = newAmount - oldAmount;
-                    // The base amount is shown unscaled while the change is scaled, so the shown
-                    // change can be larger than the raw per-level step.
-                    amountText = NumericFormatter.ToDelimitedString(currentEffect.amount);
+                    // The base amount and the change are both shown scaled.
+                    amountText = NumericFormatter.ToDelimitedString(oldAmount);
                     // Changes below 1 are hidden; a small step or a decrease shows no change text.
                     amountChange = ((delta < 1f) ? string.Empty : NumericFormatter.ToDelimitedString(delta));
                     delta = nextEffect.amount - currentEffect.amount;
@@ -1140,9 +1139,8 @@ public class UpgradeWinController : MonoBehaviour
                     // Convert counts add flat bonuses on top of the base amount. Example: 3 base +
                     // 1 convert bonus + 1 tech = 5.
                     float convertAmount = currentEffect.amount + Main.GetInstance().pm.GetTotalStat(TagEnum.CONVERT_BONUS) + Main.GetInstance().pm.GetTotalStat(TagEnum.TECH_TACTIC_CONVERTS);
-                    // The flat bonuses are added to the delta as well, so a level step of 0 still
-                    // shows "+2" when the bonuses total 2.
-                    delta = (nextEffect.amount - currentEffect.amount) + Main.GetInstance().pm.GetTotalStat(TagEnum.CONVERT_BONUS) + Main.GetInstance().pm.GetTotalStat(TagEnum.TECH_TACTIC_CONVERTS);
+                    // The flat bonuses are the same at both levels, so the change is the level step.
+                    delta = nextEffect.amount - currentEffect.amount;
                     convertText = NumericFormatter.ToDelimitedString(convertAmount);
                     convertChange = ((delta < 1f) ? string.Empty : NumericFormatter.ToDelimitedString(delta));
                     float oldDuration = currentEffect.amount * ((100f + Main.GetInstance().pm.GetTotalStat(TagEnum.TECH_TACTIC_DURATION)) / 100f);
@@ -2181,7 +2179,7 @@ public class UpgradeWinController : MonoBehaviour
         TagEnum rampingCostType = this.ec.GetRampingCostType();
         int amount = this.ec.GetRampingCostAmount() - this.ec.pm.GetTotalStat(rampingCostType);
         int resourceGems = BuyoutCalculator.ConvertResourcesToGems(amount, rampingCostType);
-        int timeGems = BuyoutCalculator.ConvertTimeToGems(this.ec.GetJobTimeTotal(1), false);
+        int timeGems = BuyoutCalculator.ConvertTimeToGems(this.ec.GetJobTimeTotal(1), this.ec.FreeUnderFive());
         int totalGems = resourceGems + timeGems;
         int totalStat = this.ec.pm.GetTotalStat(TagEnum.GEMS);
         int maxStat = 0;
