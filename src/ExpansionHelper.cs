@@ -688,9 +688,8 @@ public class ExpansionHelper : IHelper
 			if (!flag && !item3.CanHunt())
 			{
 				int num2 = (int)spawnBounds.min.x;
-				// The break only leaves the inner loop; the outer loop keeps running, so a placed
-				// object can be moved and added again.
-				while (num2 < (int)spawnBounds.max.x)
+				// The scan stops at the first free grid spot.
+				while (!flag && num2 < (int)spawnBounds.max.x)
 				{
 					int num3 = (int)spawnBounds.min.y;
 					while (num3 < (int)spawnBounds.max.y)

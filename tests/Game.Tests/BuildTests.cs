@@ -161,4 +161,22 @@ public class BuildTests : TownTest
         Assert.True(bought > 0);
         Assert.Equal(100 - 10 * bought, pm.GetTotalStat(TagEnum.GOLD));
     }
+
+    // A cleared plot's objects are placed apart: when the random spots all overlap an object already
+    // placed, the first free spot of the grid scan is kept (here the random spots lie at z 10 over a
+    // 2x2 area the 4x4 objects always cover, the grid's at z 0).
+    [Fact]
+    public void ClearedPlotObjectsKeepTheFreeSpotTheGridFinds()
+    {
+        Town(Entity("expansion_quadrant", "expansion", "4x4", "<expansionHelper/>") + Entity("tree", "", "4x4", "") +
+            Entity("tree_stump", "", "4x4", ""), Expansions.Replace("<group>", "<group><object name=\"tree\"/><object name=\"tree_stump\"/>"));
+        EntityController plot = Place(TagEnum.expansion_quadrant, 10, 10);
+
+        ((ExpansionHelper)GetField(plot, "m_expansion")).SpawnObjects(new Bounds(new Vector3(2f, 2f, 10f), new Vector3(2f, 2f, 0f)));
+        main.ProcessAddToSimulationQueueNow();
+
+        EntityController tree = Assert.Single(main.tagQuery.GetByEntityId(TagEnum.tree));
+        EntityController stump = Assert.Single(main.tagQuery.GetByEntityId(TagEnum.tree_stump));
+        Assert.False(tree.GetBounds().Intersects(stump.GetBounds()));
+    }
 }
