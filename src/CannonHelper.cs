@@ -141,7 +141,7 @@ public class CannonHelper : IHelper
 		m_sigmaDelta += Time.fixedDeltaTime;
 		// ATTACK_SPEED is stored in tenths of a second between shots, so 15 means 1.5 seconds; a
 		// larger value fires slower.
-		float fireRateSeconds = m_stats.Get(TagEnum.ATTACK_SPEED) / 10;
+		float fireRateSeconds = m_stats.Get(TagEnum.ATTACK_SPEED) / 10f;
 		
 		if (m_suppressed)
 		{
@@ -444,7 +444,7 @@ public class CannonHelper : IHelper
 		{	
 			// DPS
 			float damage = GetDamage();
-			float fireRateSeconds = m_stats.Get(TagEnum.ATTACK_SPEED) / 10;
+			float fireRateSeconds = m_stats.Get(TagEnum.ATTACK_SPEED) / 10f;
 			
 			int dps = 0;
 			if (fireRateSeconds > 0)
@@ -498,7 +498,7 @@ public class CannonHelper : IHelper
 		{	
 			// DPS
 			float damage = GetDamage();
-			float fireRateSeconds = m_stats.Get(TagEnum.ATTACK_SPEED) / 10;
+			float fireRateSeconds = m_stats.Get(TagEnum.ATTACK_SPEED) / 10f;
 			
 			int dps = 0;
 			if (fireRateSeconds > 0)

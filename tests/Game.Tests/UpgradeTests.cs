@@ -179,4 +179,22 @@ public class UpgradeTests : TownTest
         Assert.InRange(bar.FindChild("Foreground").GetComponent<UISprite>().fillAmount, 0.45f, 0.55f);
         Assert.Equal(UIMarkup.GetTimeString(30), bar.FindChild("Label").GetComponent<UILabel>().text);
     }
+
+    // A tower's ATTACK_SPEED is in tenths of a second between shots: 15 is 1.5 s, so damage 30 is 20
+    // per second, and the next level's extra 30 damage adds 20 more.
+    [Fact]
+    public void TowerDpsReadsTheAttackSpeedInTenthsOfASecond()
+    {
+        Town(Entity("cannon", "building path_blocker defender", "2x2", "<cannonHelper/><upgradeHelper>" + Level(0, 0, 0, "") +
+            Level(1, 0, 0, "", "<nonPersistentItemDeltas>" + Deltas("DAMAGE 30 ATTACK_SPEED 15") + "</nonPersistentItemDeltas>") +
+            Level(2, 0, 0, "", "<nonPersistentItemDeltas>" + Deltas("DAMAGE 30") + "</nonPersistentItemDeltas>") + "</upgradeHelper>"));
+        EntityController cannon = Place(TagEnum.cannon, 1, 1, 1);
+
+        System.Collections.Generic.List<InfoBarData> info = new System.Collections.Generic.List<InfoBarData>();
+        cannon.FillInfoBarDataList(info);
+        Assert.Equal(20f, info.Find(bar => bar.spriteId == "icon_action_dps").current);
+        info.Clear();
+        cannon.FillNextLevelDataList(info);
+        Assert.Equal("20", info.Find(bar => bar.spriteId == "icon_action_dps").changedAmount);
+    }
 }
