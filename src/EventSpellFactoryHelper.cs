@@ -110,7 +110,7 @@ public class EventSpellFactoryHelper : IHelper
         }
         if (flag)
         {
-            string text = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("wonder_received_bonus"), amount, (object) SpellConfig.Get(spell).GetDisplayName());
+            string text = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("wonder_received_bonus"), num1, (object) SpellConfig.Get(spell).GetDisplayName());
             ec.AddBubbleText(text);
             // The cooldown is measured from this moment. It is persisted as "m_startTime".
             m_startTime = Main.getTime();

@@ -179,4 +179,24 @@ public class CollectTests : TownTest
             Urls.Add(analyticsCallUrl);
         }
     }
+
+    // An event building tops the player's spells up to its amount, and its bubble tells how many it
+    // gave: with 1 of 3 held, tapping it gives 2 and says so.
+    [Fact]
+    public void EventSpellBuildingTopsSpellsUpAndTellsHowManyItGave()
+    {
+        Town(Entity("event_french_consulate", "building path_blocker", "2x2",
+                "<eventSpellFactoryHelper spell=\"event_summon_voltigeur_army_level\" amount=\"3\" time=\"60\"/>"),
+            "<spells><spell name=\"event_summon_voltigeur_army_level_2\"/></spells>" +
+            "<miscMessages><message id=\"wonder_received_bonus\" textID=\"7\"/></miscMessages>");
+        ((Dictionary<int, string>)GetField(LocMgr.instance, "m_locs"))[7] = "+{0} {1}";
+        pm.attribs.attribs["AGE"] = "6";
+        EntityController consulate = Place(TagEnum.event_french_consulate, 1, 1);
+        SpellMgr.instance.AddToSpellInventory(TagEnum.event_summon_voltigeur_army_level_2);
+
+        consulate.DoHarvest();
+
+        Assert.Equal(3, SpellMgr.instance.GetSpellCount(TagEnum.event_summon_voltigeur_army_level_2));
+        Assert.StartsWith("+2 ", (string)GetField(consulate, "m_bubbleTextMessage"));
+    }
 }
