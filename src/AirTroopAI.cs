@@ -333,7 +333,7 @@ public class AirTroopAI : TroopAI
 		{
 			if (this.troop.strafingRuns > 0)
 			{
-				if (this.attackCooldown <= 0f && Util.AttackerRangeCheck(this.CurrentTarget, this.ec, this.troop.attackRadius))
+				if (this.attackCooldown <= 0f && Util.AttackerRangeCheck(this.CurrentTarget, this.ec, this.troop.attackRadius, true))
 				{
 					this.attackCooldown = this.troop.attackSpeed;
 					this.attackHelper.attackTarget = this.CurrentTarget;

@@ -171,6 +171,18 @@ public static partial class Util
         return DistanceToTarget(target, attacker.isobody.position) <= attackRadius;
     }
 
+    /// <summary>With air set the test is made on the ground plane, so a flyer's height does not count.</summary>
+    public static bool AttackerRangeCheck(EntityController target, EntityController attacker, float attackRadius, bool air)
+    {
+        if (!air || target == null || attacker == null)
+        {
+            return AttackerRangeCheck(target, attacker, attackRadius);
+        }
+        Vector3 from = V2D(attacker.isobody.position);
+        float distance = target.Moves() ? Vector3.Distance(V2D(target.isobody.position), from) : GetDistanceFromObjectBoundry(target, from);
+        return distance <= attackRadius;
+    }
+
     private static TagEnum BlessingParticle(TagEnum boostType)
     {
         string name = boostType.ToString();

@@ -667,4 +667,37 @@ public class BattleTests : GameTest
 
         Assert.Same(wounded, GetField(ai, "m_bestHealingCandidate"));
     }
+
+    // J21: a fighter flying over a moving defender strafes it when the ground distance is within its
+    // reach; its height above the field does not count.
+    [Fact]
+    public void AFightersReachIsMeasuredOnTheGround()
+    {
+        const string Troop = "<component type=\"IsoBody\" x=\"1\" y=\"1\" z=\"1\" speed=\"1\"/><component type=\"Display\"/><component type=\"EntityController\"><troopHelper/></component></components></entity>";
+        Main main = Game("<troops><troop name=\"fighter\" maxLevel=\"1\"><config level=\"1\"/></troop></troops>" +
+            "<entities><entity id=\"fighter\"><components><component type=\"Tag\"><tags><tag value=\"troop\"/><tag value=\"player_troop\"/><tag value=\"air_unit\"/></tags></component>" + Troop +
+            "<entity id=\"soldier\"><components><component type=\"Tag\"><tags><tag value=\"defender\"/></tags></component>" + Troop + "</entities>" +
+            "<particleEffects><effect name=\"empower_buff\"><particle path=\"empower_buff\" sizeMax=\"100\"/></effect></particleEffects>");
+        Battle(main);
+        GameObject flash = new GameObject("empower_buff");
+        flash.AddComponent<ParticleSystem>();
+        flash.SetActive(false);
+        ((Dictionary<ParticleVariationConfig, GameObject>)GetField(ParticleEffectsMgr.instance, "m_prefabs"))[Main.gameConfig.particles[TagEnum.empower_buff].variations[0]] = flash;
+        EntityController fighter = GameObjectFactory.CreateEntityByConfig(TagEnum.fighter, main.pm);
+        EntityController guard = GameObjectFactory.CreateEntityByConfig(TagEnum.soldier, main.pm);
+        TroopHelper troop = fighter.GetTroopHelper();
+        troop.attackRadius = 2f;
+        troop.strafingRuns = 1;
+        troop.damageDelay = 1f;
+        troop.forwardAttackParticle = TagEnum.empower_buff;
+        fighter.ForcePosition(new Vector3(5f, 5f, -3f));
+        guard.ForcePosition(new Vector3(6f, 5f, 0f));
+        object ai = GetField(GetField(troop, "m_attackStateMachineHelper"), "m_AI");
+        Assert.IsType<AirTroopAI>(ai);
+        ((AirTroopAI)ai).CurrentTarget = guard;
+
+        Call(ai, "OnTargetApproachDepart");
+
+        Assert.Equal(1, GetField(ai, "m_attackCount"));
+    }
 }
