@@ -668,6 +668,20 @@ public class BattleTests : GameTest
         Assert.Same(wounded, GetField(ai, "m_bestHealingCandidate"));
     }
 
+    // A particle effect of that name whose prefab is in the pool (the bundles that hold them are not here).
+    static string Effect(string name)
+    {
+        return "<effect name=\"" + name + "\"><particle path=\"" + name + "\" sizeMax=\"100\"/></effect>";
+    }
+
+    static void Particle(TagEnum name)
+    {
+        GameObject prefab = new GameObject(name.ToString());
+        prefab.AddComponent<ParticleSystem>();
+        prefab.SetActive(false);
+        ((Dictionary<ParticleVariationConfig, GameObject>)GetField(ParticleEffectsMgr.instance, "m_prefabs"))[Main.gameConfig.particles[name].variations[0]] = prefab;
+    }
+
     // J21: a fighter flying over a moving defender strafes it when the ground distance is within its
     // reach; its height above the field does not count.
     [Fact]
@@ -677,12 +691,9 @@ public class BattleTests : GameTest
         Main main = Game("<troops><troop name=\"fighter\" maxLevel=\"1\"><config level=\"1\"/></troop></troops>" +
             "<entities><entity id=\"fighter\"><components><component type=\"Tag\"><tags><tag value=\"troop\"/><tag value=\"player_troop\"/><tag value=\"air_unit\"/></tags></component>" + Troop +
             "<entity id=\"soldier\"><components><component type=\"Tag\"><tags><tag value=\"defender\"/></tags></component>" + Troop + "</entities>" +
-            "<particleEffects><effect name=\"empower_buff\"><particle path=\"empower_buff\" sizeMax=\"100\"/></effect></particleEffects>");
+            "<particleEffects>" + Effect("empower_buff") + "</particleEffects>");
         Battle(main);
-        GameObject flash = new GameObject("empower_buff");
-        flash.AddComponent<ParticleSystem>();
-        flash.SetActive(false);
-        ((Dictionary<ParticleVariationConfig, GameObject>)GetField(ParticleEffectsMgr.instance, "m_prefabs"))[Main.gameConfig.particles[TagEnum.empower_buff].variations[0]] = flash;
+        Particle(TagEnum.empower_buff);
         EntityController fighter = GameObjectFactory.CreateEntityByConfig(TagEnum.fighter, main.pm);
         EntityController guard = GameObjectFactory.CreateEntityByConfig(TagEnum.soldier, main.pm);
         TroopHelper troop = fighter.GetTroopHelper();
@@ -699,5 +710,47 @@ public class BattleTests : GameTest
         Call(ai, "OnTargetApproachDepart");
 
         Assert.Equal(1, GetField(ai, "m_attackCount"));
+    }
+
+    // J21: an area damage tower hits a player troop within its range whether or not its range circle
+    // (a display matter) was ever built.
+    [Fact]
+    public void AnAreaTowerHitsATroopInRange()
+    {
+        Main main = Game("<troops><troop name=\"archer\"><config level=\"1\"/></troop></troops><entities>" + Building("tower", 100, "", "<doDamageAoEHelper/>") +
+            "<entity id=\"archer\"><components><component type=\"Tag\"><tags><tag value=\"troop\"/><tag value=\"player_troop\"/><tag value=\"ground_unit\"/></tags></component>" +
+            "<component type=\"IsoBody\" x=\"1\" y=\"1\" z=\"1\" speed=\"1\"/><component type=\"Display\"/><component type=\"EntityController\"><troopHelper/></component></components></entity></entities>" +
+            "<particleEffects>" + Effect("redoubt") + "</particleEffects>");
+        main.aoeManager = new AoeManager();
+        Battle(main);
+        Particle(TagEnum.redoubt);
+        new GameObject("LtDebugObject").AddComponent<LtDebugObject>();
+        EntityController tower = GameObjectFactory.CreateEntityByConfig(TagEnum.tower, main.pm);
+        tower.SetLevel(1);
+        tower.ForcePosition(new Vector3(10f, 10f, 0f));
+        tower.SetResource(TagEnum.RANGE, 4);
+        tower.SetResource(TagEnum.DAMAGE, 20);
+        tower.SetResource(TagEnum.ATTACK_SPEED, 5);
+        tower.SetAttackMode(true);
+        // Into the simulation as a loaded base goes (the queue's pre-add pass, then the adds).
+        main.AddToSimulation(tower);
+        tower.OnPreAddedToSimulation();
+        main.ProcessAddToSimulationQueueNow();
+        EntityController archer = GameObjectFactory.CreateEntityByConfig(TagEnum.archer, main.pm);
+        archer.ForcePosition(new Vector3(12f, 10f, 0f));
+        // On the field, as the simulation leaves it.
+        archer.gameObject.SetActive(true);
+        main.m_world.AddUnit(main.m_world.GamePosToWorldPosX(archer.isobody.position), main.m_world.GamePosToWorldPosY(archer.isobody.position), archer);
+        archer.GetTroopHelper().maxHealth = 100f;
+        archer.GetTroopHelper().health = 100f;
+        main.SetCurrentPlayState(Main.GamePlayState.Attack_Single_Player);
+        Time.fixedDeltaTime = Main.FIXED_UPDATE_TIME;
+
+        for (int tick = 0; tick < 5; tick++)
+        {
+            tower.SimTick();
+        }
+
+        Assert.Equal(80f, archer.GetHealth());
     }
 }
