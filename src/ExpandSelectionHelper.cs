@@ -300,7 +300,7 @@ public class ExpandSelectionHelper : IHelper
 		int num = 0;
 		int result;
 		// An empty selection falls back to ec's own cost. Example: three level-2 members costing
-		// 50 each and one level-3 member sum to 150 before the buffer adjustment.
+		// 50 each and one level-3 member sum to 150; each cost already has the activity buffer.
 		if (this.m_selected.Count < 1)
 		{
 			result = this.ec.GetUpgradeAmount();
@@ -314,7 +314,7 @@ public class ExpandSelectionHelper : IHelper
 					num += current.GetUpgradeAmount();
 				}
 			}
-			result = Singleton<BufferHelpManger>.Instance.GetBufferValue(num, this.ec.entityId, BufferType.resource);
+			result = num;
 		}
 		return result;
 	}

@@ -179,4 +179,25 @@ public class UpgradeTests : TownTest
         Assert.InRange(bar.FindChild("Foreground").GetComponent<UISprite>().fillAmount, 0.45f, 0.55f);
         Assert.Equal(UIMarkup.GetTimeString(30), bar.FindChild("Label").GetComponent<UILabel>().text);
     }
+    // With a sale on wall upgrades running, a row of walls upgraded together shows and checks the
+    // price it is charged: each wall's sale price, summed once (the sale is not taken off twice).
+    [Fact]
+    public void AnExpandedSelectionCostsWhatItsUpgradeCharges()
+    {
+        Town(GoldStorage + Entity("wall", "building path_blocker", "1x1", "<buildingHelper><maxHealth value=\"10\"/></buildingHelper><expandSelectionHelper/>" +
+                "<upgradeHelper>" + Level(0, 0, 0, "") + Level(1, 0, 0, "") + Level(2, 1, 0, "GOLD 100") + "</upgradeHelper>"),
+            "<conf_activity><acitivity id=\"50\" state=\"1\"/></conf_activity>" +
+            "<bufferhelpconfigs><buffer entityId=\"wall\" type=\"resource\" percent=\"50\" activityId=\"50\"/></bufferhelpconfigs>");
+        Gold(400);
+        EntityController wall = Place(TagEnum.wall, 5, 5);
+        EntityController next = Place(TagEnum.wall, 6, 5);
+        Assert.Equal(50, next.GetUpgradeAmount());
+
+        wall.DoDoubleTapAction();
+        Assert.True(wall.IsSelectionExpanded());
+        Assert.Equal(100, wall.GetUpgradeSelectionAmount());
+
+        wall.Upgrade_ExpandedSelection();
+        Assert.Equal(300, pm.GetTotalStat(TagEnum.GOLD));
+    }
 }
