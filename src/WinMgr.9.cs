@@ -12,11 +12,10 @@ public partial class WinMgr : MonoBehaviour {
 			if (addGemButton != null && addCitizenButton != null)
 			{
 				m_showAddButtons = value;
-				// Showing turns on only the gem button, while hiding turns off both, so the
-				// citizen button is never re-shown from here.
 				if (m_showAddButtons)
 				{
 					addGemButton.SetActive(true);
+					addCitizenButton.SetActive(true);
 				}
 				else
 				{

@@ -127,4 +127,29 @@ public class TutorialTests : HomeTest
         Assert.Equal(600f, tower.GetHealth());
         Assert.False(rails.TutUseRush());
     }
+    // A step tagged disable_add_buttons hides the HUD's add-crowns and add-citizens buttons; a
+    // later enable_add_buttons step shows both again.
+    [Fact]
+    public void TheAddButtonsComeBackWhenARailEnablesThem()
+    {
+        Home("<rails><rail id=\"shop\">" + Step("click_anywhere disable_add_buttons") + Step("click_anywhere enable_add_buttons") +
+            Step("click_anywhere end_rails") + "</rail></rails>");
+        SetField(main, "m_inputArbitrator", new GameInputArbitrator());
+        new GameObject("MainCamera").AddComponent<Camera>().tag = "MainCamera";
+        ((Dictionary<string, GameObject>)typeof(UIAssetMgr).GetField("prefabs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null))["arrowSprite"] = new GameObject("arrowSprite");
+        WinMgr winMgr = WinMgr.GetInstance();
+        winMgr.addGemButton = new GameObject("addCrownsButton");
+        winMgr.addCitizenButton = new GameObject("addCitizensButton");
+        RailsMgr rails = RailsMgr.Instance;
+
+        rails.Go("shop");
+        EngineLoop.Step();
+        Assert.False(winMgr.addGemButton.activeSelf);
+        Assert.False(winMgr.addCitizenButton.activeSelf);
+
+        rails.OnUIClick(new GameObject("anything"));
+        EngineLoop.Step();
+        Assert.True(winMgr.addGemButton.activeSelf);
+        Assert.True(winMgr.addCitizenButton.activeSelf);
+    }
 }
