@@ -322,22 +322,24 @@ public class AllianceViewController : MonoBehaviour
 			else
 			{
 				// Captured now so the join callback uses the clan shown at click time, even if
-				// currentClan is replaced by a later UpdateUI before the server answers.
+				// currentClan and currentClanId are replaced by a later UpdateUI before the server
+				// answers.
 				Clan2 clanToJoin = currentClan;
+				int clanIdToJoin = currentClanId;
 				StartPendingRequest();
 				Main.GetInstance().pm.JoinAlliance(currentClanId, "", (success) => {
 						if(success) {
 							Main.GetInstance().pm.Alliance = clanToJoin;
 							
-							Main.GetInstance().pm.SetClanId2(currentClanId);
+							Main.GetInstance().pm.SetClanId2(clanIdToJoin);
 							
 							Main.GetInstance().pm.SetAllianceNameAndCrest(clanToJoin.clanName, clanToJoin.crest);
 
-							Analytics.GetEvent<AllianceUserEvent>().Join(currentClanId);
+							Analytics.GetEvent<AllianceUserEvent>().Join(clanIdToJoin);
 							QuestMgr.AddLifetimeStat(TagEnum.alliances_joined, 1);
 							WinMgr.GetInstance().AllianceWin.SetBackButtonInactive();
 							WinMgr.GetInstance().AllianceWin.UpdateUI();
-							WinMgr.GetInstance().AllianceWin.RefreshAllianceView(currentClanId, true);
+							WinMgr.GetInstance().AllianceWin.RefreshAllianceView(clanIdToJoin, true);
 
 							// Chat updates start only once the stored clan id reflects the new
 							// membership.

@@ -143,6 +143,65 @@ public class AllianceTests : SocialTest
         Assert.Contains("alliance/demote?alliance_id=7", host.Requests[1].Path);
     }
 
+    // Joining the alliance on view takes that alliance's id for the player, even when the view has
+    // moved on (here back to the suggestions) before the server agrees.
+    [Fact]
+    public void JoiningKeepsTheIdOfTheAllianceJoined()
+    {
+        Answer = (path, body) => path.Contains("alliance/join") ? "{\"status_code\":201}" : null;
+        Main main = NewPlayer(-1, "<entities>" + Entity("alliance_gate", "building", "2x2", "<upgradeHelper><upgrade/></upgradeHelper>") + "</entities>");
+        QuestMgr.instance = new QuestMgr();
+        AchievementMgr.instance = new AchievementMgr();
+        EntityController gate = GameObjectFactory.CreateEntityByConfig(TagEnum.alliance_gate, main.pm);
+        gate.SetLevel(1);
+        main.tagQuery.AddTag(gate.GetTagComponent());
+        WinMgr winMgr = NewWinMgr();
+        SetField(winMgr, "m_loadingSnakeWin", Hidden<LoadingSnakeController>());
+        AllianceViewController view = Filled(Hidden<AllianceViewController>());
+        AllianceWinController allianceWin = Filled(Hidden<AllianceWinController>());
+        SetField(allianceWin, "allianceView", view.gameObject);
+        SetField(winMgr, "m_allianceWin", allianceWin);
+        view.Init();
+        SetField(view, "currentClanId", 7);
+        SetField(view, "currentClan", new Clan2 { clanId = 7, clanName = "Rome", crest = 3 });
+
+        UICamera.Notify(view.joinButton, "OnClick", null);
+        view.UpdateUI(-1);
+        Assert.True(RunUntil(() => main.pm.Alliance != null));
+
+        Assert.Contains(host.Requests, request => request.Path.Contains("alliance/join?alliance_id=7"));
+        Assert.Equal(7, main.pm.GetClanId2());
+        Assert.Equal("Rome", main.pm.Alliance.clanName);
+    }
+
+    static T Hidden<T>() where T : Component
+    {
+        GameObject go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        return go.AddComponent<T>();
+    }
+
+    // Every object and label field of a window filled, as its prefab has them.
+    static T Filled<T>(T win) where T : Component
+    {
+        foreach (System.Reflection.FieldInfo field in typeof(T).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+        {
+            if (field.FieldType == typeof(GameObject))
+            {
+                field.SetValue(win, new GameObject(field.Name));
+            }
+            else if (field.FieldType == typeof(UILabel))
+            {
+                field.SetValue(win, Label());
+            }
+            else if (field.FieldType == typeof(UILabel[]))
+            {
+                field.SetValue(win, new UILabel[] { Label() });
+            }
+        }
+        return win;
+    }
+
     static AllianceSlotController NewMemberSlot()
     {
         AllianceSlotController slot = new GameObject("slot").AddComponent<AllianceSlotController>();
