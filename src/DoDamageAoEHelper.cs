@@ -296,8 +296,8 @@ public class DoDamageAoEHelper : IHelper {
     }
 
     public void OnPreAddedToSimulation() {
-        this.m_range = (int)Math.Floor(GetRange() - this.ec.isobody.GetBounds().extents.x);
         if(m_rangeRadiusGraphic != null) {
+            this.m_range = (int)Math.Floor(GetRange() - this.ec.isobody.GetBounds().extents.x);
             m_rangeRadiusGraphic.transform.localScale = new Vector3(m_range / 3.5f, m_range / 3.5f, 1f);
         }
     }

@@ -363,6 +363,8 @@ public partial class EntityController : MonoBehaviour
 		if(m_eventPresentWorkshop != null) m_eventPresentWorkshop.InitOnceOnCreateNew();
 		if(m_eventSpellFactory != null) m_eventSpellFactory.InitOnceOnCreateNew();
 
+		InitRangeRadiusGraphic();
+
 		// Entities start out of select mode once every helper has been set up.
 		if (display != null)
 			display.SetSelectMode(false);

@@ -712,8 +712,8 @@ public class BattleTests : GameTest
         Assert.Equal(1, GetField(ai, "m_attackCount"));
     }
 
-    // J21: an area damage tower hits a player troop within its range whether or not its range circle
-    // (a display matter) was ever built.
+    // J21: an area damage tower hits a player troop within its range: a new entity builds its range
+    // circles, from whose setup the tower takes its range.
     [Fact]
     public void AnAreaTowerHitsATroopInRange()
     {
