@@ -132,26 +132,25 @@ public class QuestConfig {
 	}//GetByXml
 
 	/// <summary>
-	/// Both branches read the same ID, so event quests built from server data, which set
-	/// description as a string and never set descriptionID, look up ID 0.
+	/// Event quests built from server data carry their texts as strings, not IDs.
 	/// </summary>
 	public string GetDescription(){
 		if(category == TagEnum.event_main || category == TagEnum.event_quest){
-			return LocMgr.instance.Get(descriptionID);
+			return description;
 		}
 		return LocMgr.instance.Get( descriptionID );
 	}//GetDescription
 
 	public string GetDisplayName(){
 		if(category == TagEnum.event_main || category == TagEnum.event_quest){
-			return LocMgr.instance.Get( displayNameID );
+			return displayName;
 		}
 		return LocMgr.instance.Get( displayNameID );
 	}//GetDisplayName
 
 	public string GetFailed(){
 		if(category == TagEnum.event_main || category == TagEnum.event_quest){
-			return LocMgr.instance.Get(failedID);
+			return failed;
 		}
 		return LocMgr.instance.Get( failedID );
 	}//GetFailed
@@ -291,7 +290,7 @@ public class QuestConfig {
 	
 	public string GetSummary(){
 		if(category == TagEnum.event_main || category == TagEnum.event_quest){
-			return LocMgr.instance.Get(summaryID);
+			return summary;
 		}
 		return LocMgr.instance.Get( summaryID );
 	}//GetSummary

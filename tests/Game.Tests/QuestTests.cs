@@ -163,6 +163,30 @@ public class QuestTests : HomeTest
         quest.GetSaveData();
         Assert.Equal(2000.5, ((Dictionary<string, object>)quest.GetSaveData())["startTime"]);
     }
+
+    // J33: an event's texts come from the server as plain strings: the event and each tier show
+    // them, not the localization of an id they never have.
+    [Fact]
+    public void AnEventShowsTheTextsTheServerSent()
+    {
+        Home();
+        QuestMgr.instance.shouldResetEvent = true;
+        Dictionary<string, object> tier = new Dictionary<string, object> { { "tierGoalTarget", "event_main" }, { "tierGoalAmount", 25000 } };
+        QuestMgr.FillEvent(new Dictionary<string, object>
+        {
+            { "title", "Harvest" }, { "description", "Gather {0}" }, { "summary", "Gather food" },
+            { "tierGoal", "Reach {0}" }, { "tierGoalDescription", "Gather food for the tier" },
+            { "eventAgeData", new Dictionary<string, object> { { "tiers", new[] { tier } } } },
+        });
+
+        Quest main = QuestMgr.instance.GetEventQuest(TagEnum.event_main);
+        Quest first = QuestMgr.instance.GetEventQuest(TagEnum.event_quest1);
+        Assert.Equal("Harvest", main.config.GetDisplayName());
+        Assert.Equal("Gather 1", main.GetDescription());
+        Assert.Equal("Gather food", main.GetSummary());
+        Assert.Equal("Reach 25,000", first.config.GetDisplayName());
+        Assert.Equal("Gather food for the tier", first.config.GetDescription());
+    }
 }
 
 public class QuestEventTests : HomeTownTest
