@@ -260,12 +260,12 @@ public class TradeGoodContainerHelper : IHelper
         }
         else
         {
-            // Values at exactly 0.1 or 0.4, or at 0.1 and below, fall through to the empty state.
+            // Values at 0.1 and below fall through to the empty state.
             if (percent > 0.1f && percent < 0.4f)
             {
                 state = state + "_low";
             }
-            else if (percent > 0.4f && percent < 0.8f)
+            else if (percent >= 0.4f && percent < 0.8f)
             {
                 state = state + "_half";
             }

@@ -132,4 +132,24 @@ public class TradeTests : HomeTownTest
         Assert.Equal(0, main.pm.GetTotalStat(TagEnum.GEMS));
         Assert.Equal(2, TradeGoodsManager.Instance.GetTradeGoodCountByTag(TagEnum.collectible_type1));
     }
+
+    // A storehouse shows how full the trade-good storage is: the stored goods over the COLLECTIBLES
+    // capacity of each kind of good; 40% full is half full, as for the resource storages.
+    [Fact]
+    public void StorehouseShowsItsFillLevel()
+    {
+        Town(Goods + "<entities><entity id=\"storehouse\"><components><component type=\"Tag\"><tags><tag value=\"building\"/></tags></component>" +
+            "<component type=\"IsoBody\" x=\"2\" y=\"2\" z=\"1\"/><component type=\"Display\"><asset state=\"level_0_low\" layer=\"secondary\"/>" +
+            "<asset state=\"level_0_half\" layer=\"secondary\"/><asset state=\"level_0_full\" layer=\"secondary\"/></component>" +
+            "<component type=\"EntityController\"><tradeGoodContainerHelper/></component></components></entity></entities>");
+        EntityController storehouse = Place(TagEnum.storehouse, Vector3.zero);
+        main.pm.AddNonPersistent(TagEnum.COLLECTIBLES, 5 - main.pm.GetTotalStat(TagEnum.COLLECTIBLES));
+
+        TradeGoodsManager.Instance.InitTradeGoods(TagEnum.collectible_type2, 3);
+        storehouse.UpdateSecondaryDisplay();
+        Assert.Equal("level_0_low", GetField(storehouse.display, "m_secondaryState"));
+        TradeGoodsManager.Instance.InitTradeGoods(TagEnum.collectible_type2, 1);
+        storehouse.UpdateSecondaryDisplay();
+        Assert.Equal("level_0_half", GetField(storehouse.display, "m_secondaryState"));
+    }
 }
