@@ -243,7 +243,8 @@ public static partial class Util
 
     /// <summary>
     /// The footprint must lie in the playable area and touch no other active object, except that
-    /// a road may cross a gate. The out flags tell what lies under the footprint.
+    /// a road may cross a gate; walls and gates also keep their own placement rules. The out flags
+    /// tell what lies under the footprint.
     /// </summary>
     public static bool BuildingPlacementAllowed(EntityController building, out bool roadHere, out bool wallHere, out bool gateHere, HashSet<EntityController> expandedSelection)
     {
@@ -291,7 +292,8 @@ public static partial class Util
                 allowed = false;
             }
         }
-        return allowed;
+        // A gate may not stand on a corner of walls, nor may a wall make a gate beside it a corner.
+        return allowed && (building.IsGate() ? building.IsGatePlacementAllowed() : !building.IsWall() || building.IsWallPlacementAllowed());
     }
 
     public static void CameraFollowEntity(EntityController ec, float time, Action OnComplete)

@@ -179,4 +179,30 @@ public class BuildTests : TownTest
         EntityController stump = Assert.Single(main.tagQuery.GetByEntityId(TagEnum.tree_stump));
         Assert.False(tree.GetBounds().Intersects(stump.GetBounds()));
     }
+
+    // Walls and gates keep their own placement rules: a gate may not stand on a corner of walls
+    // (only in a straight run), and no wall may be put beside a gate so that it becomes a corner.
+    [Fact]
+    public void AGateStaysOutOfWallCornersAndNoWallMakesOneOfIt()
+    {
+        string helpers = "<buildingHelper><maxHealth value=\"10\"/></buildingHelper><upgradeHelper>" + Level(0, 0, 0, "") + Level(1, 0, 0, "") + "</upgradeHelper>";
+        Town(Entity("wall", "path_blocker", "1x1", "<wallHelper/>" + helpers) + Entity("gate", "wall path_blocker", "1x1", "<gateHelper/>" + helpers));
+        Place(TagEnum.wall, 1, 0);
+        Place(TagEnum.wall, 0, 1);
+        EntityController gate = GameObjectFactory.CreateEntityByConfig(TagEnum.gate, pm);
+        gate.ForcePosition(Vector3.zero);
+        Assert.False(Util.BuildingPlacementAllowed(gate));
+
+        Place(TagEnum.wall, 4, 0);
+        Place(TagEnum.wall, 6, 0);
+        gate.ForcePosition(new Vector3(5, 0, 0));
+        Assert.True(Util.BuildingPlacementAllowed(gate));
+
+        Place(TagEnum.gate, 5, 0);
+        EntityController wall = GameObjectFactory.CreateEntityByConfig(TagEnum.wall, pm);
+        wall.ForcePosition(new Vector3(5, 1, 0));
+        Assert.False(Util.BuildingPlacementAllowed(wall));
+        wall.ForcePosition(new Vector3(5, 2, 0));
+        Assert.True(Util.BuildingPlacementAllowed(wall));
+    }
 }
