@@ -244,4 +244,48 @@ public class WorldWarTests : SocialTest
         Assert.Contains("\"participantIds\":[4711,12]", host.Requests[0].Body);
         Assert.True(started);
     }
+
+    // J29: on battle day each star a territory takes lights in turn: once the first attack's star
+    // has played, a later attack's star plays as well.
+    [Fact]
+    public void EachNewStarOnATerritoryLights()
+    {
+        Main main = NewPlayer(7, "<particleEffects><effect name=\"world_war_star_burst\"><particle path=\"burst\" sizeMax=\"100\"/></effect></particleEffects>" +
+            "<images><image id=\"WorldWar_Age3\" type=\"static_image\" collection=\"ui\" collectionId=\"age3\"/></images>");
+        NewWinMgr();
+        GlobalVars.isWorldFinishedPopulating = true;
+        ParticleEffectsMgr.instance = new ParticleEffectsMgr();
+        GameObject burst = new GameObject("burst");
+        burst.AddComponent<ParticleSystem>();
+        burst.SetActive(false);
+        ((Dictionary<ParticleVariationConfig, GameObject>)GetField(ParticleEffectsMgr.instance, "m_prefabs"))[Main.gameConfig.particles[TagEnum.world_war_star_burst].variations[0]] = burst;
+        main.worldWarMgr.GetConfig().ContentionStarReq = 4;
+        main.worldWarMgr.GetConfig().ConquerStarReq = 5;
+        SetField(main.worldWarMgr, "m_state", WorldWarState.BATTLE_DAY);
+        WorldWarDotController controller = new GameObject("dot").AddComponent<WorldWarDotController>();
+        List<UISprite> stars = new List<UISprite>();
+        for (int i = 1; i <= 3; i++)
+        {
+            GameObject star = new GameObject("star_" + i);
+            star.SetActive(false);
+            stars.Add(star.AddComponent<UISprite>());
+        }
+        SetField(controller, "stars", stars);
+        SetField(controller, "starSlots", new List<UISprite>());
+        SetField(controller, "sprite", new GameObject("sprite").AddComponent<UISprite>());
+        SetField(controller, "donationSprite", new GameObject("donation").AddComponent<UISprite>());
+        WorldWarDotData dot = new WorldWarDotData();
+        dot.clanMember = new ClanMember();
+        dot.clanMember.age = 3;
+        SetField(controller, "m_dot", dot);
+
+        dot.stars = 1;
+        controller.PlayUpdateSequence();
+        EngineLoop.Run(100);
+        dot.stars = 2;
+        controller.PlayUpdateSequence();
+        EngineLoop.Run(100);
+
+        Assert.Equal(new[] { true, true, false }, stars.ConvertAll(s => s.gameObject.activeSelf).ToArray());
+    }
 }
