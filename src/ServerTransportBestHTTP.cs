@@ -290,6 +290,12 @@ public class ServerTransportBestHTTP : IServerTransport
 		{
 			RetryRequest(request, data);
 		}
+		else if (data.UsesDigestCredentials)
+		{
+			// The challenge sets up the digest header, and the retry sends the request signed.
+			m_helper.authHelper.GenerateAuthHeaderBestHTTP(data.Username, response);
+			RetryRequest(request, data);
+		}
 	}
 
 	private void ProcessNextQueuedRequest(ServerTransportRequestQueue queue)
