@@ -189,4 +189,31 @@ public class EquipmentTests : HomeTownTest
         Assert.Equal(2, loaded.level);
         Assert.Equal(ResearchState.Idle, loaded.nowState);
     }
+
+    // Cancelling an upgrade gives everything back, as cancelling a forge or a research does, unless
+    // no more than a minute is left; then half.
+    [Fact]
+    public void CancellingAnUpgradeRefundsHalfOnlyInItsLastMinute()
+    {
+        Town(Config.Replace("<upgrade level=\"1\" ", "<upgrade level=\"1\" time=\"600\" "));
+        EquipmentManger.CreateInstance();
+        EquipmentManger forge = EquipmentManger.GetInstance;
+        Windows();
+        Server();
+        forge.AddEquipment(TagEnum.Equipment_weapon_BronzSword);
+        Equipment sword = forge.EquipmentsList[0];
+        GameObject holder = new GameObject("UpgradeCard");
+        holder.SetActive(false);
+        EquipmentUpgradeCard card = holder.AddComponent<EquipmentUpgradeCard>();
+        SetField(card, "m_equipment", sword);
+
+        forge.StartUpgrade(sword);
+        main.TimeWarp(300);
+        Call(card, "CancelResourceCost");
+        Assert.Equal(3, main.pm.GetTotalStat(TagEnum.GEMS));
+
+        main.TimeWarp(250);
+        Call(card, "CancelResourceCost");
+        Assert.Equal(4, main.pm.GetTotalStat(TagEnum.GEMS));
+    }
 }
