@@ -392,14 +392,14 @@ public class HeroStageUpWin : MonoBehaviour
         };
         datas.Add(hpInfo);
         float damage = TroopConfig.GetDamageWithBonuses(heroName, level, NowStage);
-        float attackSpeed = TroopConfig.GetAttackSpeed(heroName, NowStage, 0);
+        float attackSpeed = TroopConfig.GetAttackSpeed(heroName, level, NowStage);
         int dps = 0;
         if (attackSpeed > 0)
         {            
             dps = (int)(damage / attackSpeed);
         }
         float maxdamage = TroopConfig.GetMaxLevelDamageWithBonuses(heroName);
-        float maxattackSpeed = TroopConfig.GetAttackSpeed(heroName, maxstage, 0);
+        float maxattackSpeed = TroopConfig.GetAttackSpeed(heroName, TroopConfig.GetMaxLevel(heroName), maxstage);
         int maxdps = 0;
         if (maxattackSpeed > 0)
         {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using JsonFx.Json;
+using UnityEngine;
 using Xunit;
 
 public class HeroTests : HomeTownTest
@@ -120,5 +121,53 @@ public class HeroTests : HomeTownTest
         Assert.Equal(new List<int> { 7 }, hero.equipsID);
         Assert.Equal(start, loaded.GetGeneralCooldown(Hero), 3);
         Assert.Equal(600, loaded.GetGeneralMaxCooldown(Hero));
+    }
+    // A window of the heroes screen with its part objects and widgets as its prefab has them.
+    static T Window<T>() where T : Component
+    {
+        GameObject go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        T win = go.AddComponent<T>();
+        foreach (System.Reflection.FieldInfo field in typeof(T).GetFields())
+        {
+            if (field.FieldType == typeof(GameObject))
+            {
+                field.SetValue(win, new GameObject(field.Name));
+            }
+            else if (typeof(UIWidget).IsAssignableFrom(field.FieldType) || field.FieldType == typeof(UIGrid) || field.FieldType == typeof(UIScrollView) || field.FieldType == typeof(InfoBarController))
+            {
+                field.SetValue(win, new GameObject(field.Name).AddComponent(field.FieldType));
+            }
+        }
+        return win;
+    }
+
+    // J17: the stage-up popup shows the new rank's DPS from the hero's level and new stage, and its
+    // bar against the last level at the last stage (level 2, stage 2: 300 / 3 = 100 of 500 / 4).
+    [Fact]
+    public void StageUpPopupShowsDpsOfTheLevelAtTheNewStage()
+    {
+        GlobalVars.availableHeros = new List<TagEnum> { Hero };
+        Town("<troops><troop name=\"general_alexander\" maxLevel=\"3\" maxStage=\"2\">" +
+            "<config level=\"1\" levelUpXp=\"0\" damage=\"100\" attackSpeed=\"1\"/><config level=\"2\" levelUpXp=\"100\" damage=\"200\" attackSpeed=\"2\"/>" +
+            "<config level=\"3\" levelUpXp=\"300\" damage=\"400\" attackSpeed=\"3\"/><stageConfig stage=\"1\"/><stageConfig stage=\"2\" damage=\"100\" attackSpeed=\"1\"/></troop></troops>");
+        new GameObject("LtDebugObject").AddComponent<LtDebugObject>();
+        HerosWinController heroes = Window<HerosWinController>();
+        InfoBarController slot = heroes.infoSlot;
+        foreach (System.Reflection.FieldInfo field in typeof(InfoBarController).GetFields())
+        {
+            GameObject widget = new GameObject(field.Name);
+            widget.transform.parent = slot.transform;
+            field.SetValue(slot, field.FieldType == typeof(GameObject) ? (object)widget : widget.AddComponent(field.FieldType));
+        }
+        heroes.CurrentHero = new HeroData { HeroName = Hero, Xp = 100, Stage = 2 };
+        HeroStageUpWin stageUp = Window<HeroStageUpWin>();
+        SetField(stageUp, "parent", heroes);
+
+        Call(stageUp, "SetAfterStageUpInfoBar");
+
+        InfoBarController dps = stageUp.stageUpGrid.transform.GetChild(1).GetComponent<InfoBarController>();
+        Assert.Equal("100", dps.titleLabel.text);
+        Assert.Equal(0.8f, dps.barSlider.value, 3);
     }
 }
