@@ -419,9 +419,9 @@ public class HeroStageUpWin : MonoBehaviour
         foreach (var item in parent.CurrentHero.Spells)
         {            
             // A spell is listed only if it first becomes available at this rank: it has a level at
-            // Stage - 1 and none at Stage - 2.
-            int oldUnLockSpellLevel = SpellConfig.GetMaxUnlockSpellLevelByStage(item.Value.SpellID, parent.CurrentHero.Stage - 2);
-            int nextUnLockSpellLevel = SpellConfig.GetMaxUnlockSpellLevelByStage(item.Value.SpellID, parent.CurrentHero.Stage - 1);
+            // Stage and none at Stage - 1.
+            int oldUnLockSpellLevel = SpellConfig.GetMaxUnlockSpellLevelByStage(item.Value.SpellID, parent.CurrentHero.Stage - 1);
+            int nextUnLockSpellLevel = SpellConfig.GetMaxUnlockSpellLevelByStage(item.Value.SpellID, parent.CurrentHero.Stage);
             if (nextUnLockSpellLevel > 0 && oldUnLockSpellLevel == 0)
             {
                 bool isActiveSpell = TroopConfig.Get(parent.CurrentHero.HeroName).activeSpell == item.Value.SpellID;

@@ -143,14 +143,17 @@ public class HeroTests : HomeTownTest
     }
 
     // J17: the stage-up popup shows the new rank's DPS from the hero's level and new stage, and its
-    // bar against the last level at the last stage (level 2, stage 2: 300 / 3 = 100 of 500 / 4).
+    // bar against the last level at the last stage (level 2, stage 2: 300 / 3 = 100 of 500 / 4); it
+    // lists the spells the new rank unlocks (terracotta at 2), not those of the rank before.
     [Fact]
     public void StageUpPopupShowsDpsOfTheLevelAtTheNewStage()
     {
         GlobalVars.availableHeros = new List<TagEnum> { Hero };
         Town("<troops><troop name=\"general_alexander\" maxLevel=\"3\" maxStage=\"2\">" +
             "<config level=\"1\" levelUpXp=\"0\" damage=\"100\" attackSpeed=\"1\"/><config level=\"2\" levelUpXp=\"100\" damage=\"200\" attackSpeed=\"2\"/>" +
-            "<config level=\"3\" levelUpXp=\"300\" damage=\"400\" attackSpeed=\"3\"/><stageConfig stage=\"1\"/><stageConfig stage=\"2\" damage=\"100\" attackSpeed=\"1\"/></troop></troops>");
+            "<config level=\"3\" levelUpXp=\"300\" damage=\"400\" attackSpeed=\"3\"/><stageConfig stage=\"1\"/><stageConfig stage=\"2\" damage=\"100\" attackSpeed=\"1\"/></troop></troops>" +
+            "<spells><spell name=\"spell_marker\"><config level=\"1\" needStage=\"1\"/></spell>" +
+            "<spell name=\"spell_terracotta\"><config level=\"1\" needStage=\"2\"/><config level=\"2\" needStage=\"2\"/></spell></spells>");
         new GameObject("LtDebugObject").AddComponent<LtDebugObject>();
         HerosWinController heroes = Window<HerosWinController>();
         InfoBarController slot = heroes.infoSlot;
@@ -161,6 +164,8 @@ public class HeroTests : HomeTownTest
             field.SetValue(slot, field.FieldType == typeof(GameObject) ? (object)widget : widget.AddComponent(field.FieldType));
         }
         heroes.CurrentHero = new HeroData { HeroName = Hero, Xp = 100, Stage = 2 };
+        heroes.CurrentHero.Spells[TagEnum.spell_marker] = new HeroSpellData { SpellID = TagEnum.spell_marker };
+        heroes.CurrentHero.Spells[TagEnum.spell_terracotta] = new HeroSpellData { SpellID = TagEnum.spell_terracotta };
         HeroStageUpWin stageUp = Window<HeroStageUpWin>();
         SetField(stageUp, "parent", heroes);
 
@@ -169,5 +174,7 @@ public class HeroTests : HomeTownTest
         InfoBarController dps = stageUp.stageUpGrid.transform.GetChild(1).GetComponent<InfoBarController>();
         Assert.Equal("100", dps.titleLabel.text);
         Assert.Equal(0.8f, dps.barSlider.value, 3);
+        Assert.Equal(3, stageUp.stageUpGrid.transform.childCount);
+        Assert.Equal("2", stageUp.stageUpGrid.transform.GetChild(2).GetComponent<InfoBarController>().titleLabel.text);
     }
 }
