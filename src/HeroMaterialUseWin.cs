@@ -371,7 +371,7 @@ public class HeroMaterialUseWin : MonoBehaviour
             // age-capped level's threshold.
             if (heroLevel >= heroLevelMaxLimitByAge)
             {
-                if (nowXP > TroopConfig.GetLevelConfig(GetCurrentHero().HeroName, heroLevel).levelUpXp)
+                if (nowXP > TroopConfig.GetLevelConfig(GetCurrentHero().HeroName, heroLevelMaxLimitByAge).levelUpXp)
                 {
                     addXp = TroopConfig.GetLevelConfig(GetCurrentHero().HeroName, heroLevelMaxLimitByAge).levelUpXp - GetCurrentHero().Xp;
                 }

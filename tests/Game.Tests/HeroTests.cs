@@ -122,24 +122,48 @@ public class HeroTests : HomeTownTest
         Assert.Equal(start, loaded.GetGeneralCooldown(Hero), 3);
         Assert.Equal(600, loaded.GetGeneralMaxCooldown(Hero));
     }
-    // A window of the heroes screen with its part objects and widgets as its prefab has them.
+    // A window of the heroes screen with its part objects, widgets and parts as its prefab has them
+    // (the parts that are windows of their own wait, inactive, until the code shows them).
     static T Window<T>() where T : Component
     {
         GameObject go = new GameObject(typeof(T).Name);
         go.SetActive(false);
-        T win = go.AddComponent<T>();
-        foreach (System.Reflection.FieldInfo field in typeof(T).GetFields())
+        return Filled(go.AddComponent<T>());
+    }
+
+    static T Filled<T>(T win) where T : Component
+    {
+        foreach (System.Reflection.FieldInfo field in win.GetType().GetFields())
         {
             if (field.FieldType == typeof(GameObject))
             {
                 field.SetValue(win, new GameObject(field.Name));
             }
-            else if (typeof(UIWidget).IsAssignableFrom(field.FieldType) || field.FieldType == typeof(UIGrid) || field.FieldType == typeof(UIScrollView) || field.FieldType == typeof(InfoBarController))
+            else if (typeof(UIWidget).IsAssignableFrom(field.FieldType) || field.FieldType == typeof(UIGrid) || field.FieldType == typeof(UIScrollView))
             {
                 field.SetValue(win, new GameObject(field.Name).AddComponent(field.FieldType));
             }
+            else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract && field.GetValue(win) == null)
+            {
+                GameObject part = new GameObject(field.Name);
+                part.SetActive(false);
+                field.SetValue(win, part.AddComponent(field.FieldType));
+            }
         }
         return win;
+    }
+
+    // The info bar the heroes screen copies for each stat, its widgets under it.
+    static void InfoSlot(HerosWinController heroes)
+    {
+        InfoBarController slot = new GameObject("infoSlot").AddComponent<InfoBarController>();
+        foreach (System.Reflection.FieldInfo field in typeof(InfoBarController).GetFields())
+        {
+            GameObject widget = new GameObject(field.Name);
+            widget.transform.parent = slot.transform;
+            field.SetValue(slot, field.FieldType == typeof(GameObject) ? (object)widget : widget.AddComponent(field.FieldType));
+        }
+        heroes.infoSlot = slot;
     }
 
     // J17: the stage-up popup shows the new rank's DPS from the hero's level and new stage, and its
@@ -156,13 +180,7 @@ public class HeroTests : HomeTownTest
             "<spell name=\"spell_terracotta\"><config level=\"1\" needStage=\"2\"/><config level=\"2\" needStage=\"2\"/></spell></spells>");
         new GameObject("LtDebugObject").AddComponent<LtDebugObject>();
         HerosWinController heroes = Window<HerosWinController>();
-        InfoBarController slot = heroes.infoSlot;
-        foreach (System.Reflection.FieldInfo field in typeof(InfoBarController).GetFields())
-        {
-            GameObject widget = new GameObject(field.Name);
-            widget.transform.parent = slot.transform;
-            field.SetValue(slot, field.FieldType == typeof(GameObject) ? (object)widget : widget.AddComponent(field.FieldType));
-        }
+        InfoSlot(heroes);
         heroes.CurrentHero = new HeroData { HeroName = Hero, Xp = 100, Stage = 2 };
         heroes.CurrentHero.Spells[TagEnum.spell_marker] = new HeroSpellData { SpellID = TagEnum.spell_marker };
         heroes.CurrentHero.Spells[TagEnum.spell_terracotta] = new HeroSpellData { SpellID = TagEnum.spell_terracotta };
@@ -176,5 +194,48 @@ public class HeroTests : HomeTownTest
         Assert.Equal(0.8f, dps.barSlider.value, 3);
         Assert.Equal(3, stageUp.stageUpGrid.transform.childCount);
         Assert.Equal("2", stageUp.stageUpGrid.transform.GetChild(2).GetComponent<InfoBarController>().titleLabel.text);
+    }
+
+    // J17: an experience book that would carry the hero past the level its age allows is cut to end
+    // at that level, also when the xp lands exactly on a higher level's threshold (50 + 250 = 300,
+    // level 3's, at age 1 where level 2 is the last: 50 xp are taken, not 250).
+    [Fact]
+    public void ABookStopsAtTheLevelTheAgeAllows()
+    {
+        GlobalVars.availableHeros = new List<TagEnum> { Hero };
+        GlobalVars.availableExperenceBooks = new List<TagEnum> { TagEnum.experience_book_small };
+        Town("<troops><troop name=\"general_alexander\" maxLevel=\"4\"><config level=\"1\" levelUpXp=\"0\" needAge=\"1\"/>" +
+            "<config level=\"2\" levelUpXp=\"100\" needAge=\"1\"/><config level=\"3\" levelUpXp=\"300\" needAge=\"2\"/><config level=\"4\" levelUpXp=\"600\" needAge=\"2\"/></troop></troops>" +
+            "<entities><entity id=\"experience_book_small\"><components><component type=\"EntityController\"><specialDealHelper>" +
+            "<stat statKey=\"heroExperence\" statAmount=\"250\"/></specialDealHelper></component></components></entity></entities>");
+        main.pm.attribs.attribs["AGE"] = "1";
+        main.pm.SetM_stats(TagEnum.experience_book_small, 3);
+        SpellMgr.instance = new SpellMgr();
+        SpellMgr.instance.Init(main.pm);
+        HeroMgr heroes = main.pm.GetHero();
+        heroes.PrepareHeros();
+        heroes.SetHeroUnLock(Hero);
+        heroes.AddHeroXp(Hero, 50);
+        HerosWinController.currentTab = HerosWinController.HeroTab.NONE;
+        HerosWinController heroesWin = Window<HerosWinController>();
+        InfoSlot(heroesWin);
+        SetField(heroesWin, "heroSlots", new List<HeroHeadSlot>());
+        heroesWin.CurrentHero = new HeroData { HeroName = Hero, Xp = 50, Stage = 1 };
+        HeroLevelUpWin levelUp = Window<HeroLevelUpWin>();
+        levelUp.Init(heroesWin);
+        GameObject panel = new GameObject("panel");
+        panel.AddComponent<UIPanel>();
+        panel.AddComponent<UIScrollView>();
+        levelUp.grid.transform.parent = panel.transform;
+        Filled(levelUp.sliderEffect).gameObject.SetActive(true);
+        HeroMaterialUseWin books = Window<HeroMaterialUseWin>();
+        Filled(books.slotPrefab);
+        books.Init(levelUp);
+        books.UpdateUI();
+
+        Assert.Equal(200, books.SetSlot(books.grid.transform.GetChild(0).GetComponent<HeroMaterialSlot>()));
+
+        Assert.Equal(100, heroes.GetHerosDic()[Hero].Xp);
+        Assert.Equal(2, heroesWin.CurrentHero.Level);
     }
 }
