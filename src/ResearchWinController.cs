@@ -79,8 +79,8 @@ public class ResearchWinController : MonoBehaviour
     
     public void Init()
     {
-        tabIconUnEnableColor = troopsButtonLabel.color;
-        tabLabelUnEnableColor = troopsIconSprite.color;
+        tabIconUnEnableColor = troopsIconSprite.color;
+        tabLabelUnEnableColor = troopsButtonLabel.color;
         
         // The templates stay parented to the window but hidden. Slots are cloned from them, so
         // they must never show in the grid themselves.

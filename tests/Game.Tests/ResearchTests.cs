@@ -160,4 +160,28 @@ public class ResearchTests : TownTest
         Assert.Equal("5", converts.titleLabel.text);
         Assert.Equal("1", converts.additionsCountLabel.text);
     }
+
+    // A tab that is not picked goes back to its own colours: its label to the label's first colour,
+    // its icon to the icon's.
+    [Fact]
+    public void TheResearchTabsNotPickedKeepTheirOwnColours()
+    {
+        Town(Entity("armory", "building path_blocker", "3x3", "<armoryHelper><troopTypes/><spellTypes/><generalTypes/><factoryTypes/><aircraftTypes/></armoryHelper>" +
+            "<upgradeHelper>" + Level(0, 0, 0, "") + Level(1, 0, 0, "") + "</upgradeHelper>"));
+        EntityController armory = Place(TagEnum.armory, 0, 0);
+        ResearchWinController window = (ResearchWinController)GetField(WinMgr.GetInstance(), "m_researchWin");
+        window.transform.parent = new GameObject("UIRoot").AddComponent<UIRoot>().transform;
+        window.itemSlot.AddComponent<BoxCollider>();
+        window.itemGrid.AddComponent<UIGrid>();
+        window.troopsButtonLabel.color = Color.white;
+        window.troopsIconSprite.color = Color.black;
+        window.Init();
+        window.SetArmory(armory);
+
+        window.SetCategory(ResearchWinController.CATEGORY_SPELLS);
+
+        Assert.Equal(Color.white, window.troopsButtonLabel.color);
+        Assert.Equal(Color.black, window.troopsIconSprite.color);
+        Assert.Equal(Color.black, window.factoryIconSprite.color);
+    }
 }
