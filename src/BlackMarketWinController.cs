@@ -150,7 +150,7 @@ public class BlackMarketWinController : MonoBehaviour
 		else
 		{
 			DestoryItems();
-			m_list = list;
+			m_list = new List<BlackMarketConfig>(list);
 			m_item_list = BlackMarketConfig.PassCondition(list);
 			m_tabCell = new TabCell[list.Count];
 			m_tab_index = 0;

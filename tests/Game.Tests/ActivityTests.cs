@@ -118,4 +118,48 @@ public class ActivityTests : HomeTest
         main.pm.attribs.attribs["AGE"] = "3";
         Assert.Equal(new List<int> { 1, 5 }, BlackMarketConfig.PassCondition(Main.gameConfig.blackMarketConfigs).ConvertAll(m => (int)GetField(m, "clientId")));
     }
+    // The black market window builds a tab only for a group with an offer running now, and leaves
+    // the configuration's groups alone: the group whose sale starts later is still there for the
+    // HUD button and the next opening.
+    [Fact]
+    public void TheBlackMarketWindowLeavesTheConfigurationsGroupsAlone()
+    {
+        string levels = string.Empty;
+        for (int level = 1; level < 10; level++)
+        {
+            levels += Level(level, 0, 0, string.Empty);
+        }
+        Home("<entities>" + Entity("town_hall", "building", "4x4", "<upgradeHelper>" + levels + "</upgradeHelper>") + "</entities>" +
+            "<market><marketItem name=\"purchased_gold\" buildingPreReq=\"TAG_NONE\"/><marketItem name=\"purchased_food\" buildingPreReq=\"TAG_NONE\"/></market>" +
+            "<conf_black_market><blackMarket tagId=\"1\">" +
+            "<Market id=\"1\" costtype=\"2\" count=\"10\" itemName=\"purchased_gold\" startTime=\"2000-01-01 00:00:00\" endTime=\"2200-01-01 00:00:00\"/>" +
+            "</blackMarket><blackMarket tagId=\"2\">" +
+            "<Market id=\"2\" costtype=\"2\" count=\"10\" itemName=\"purchased_food\" haveTime=\"true\" startTime=\"2200-01-01 00:00:00\" endTime=\"2201-01-01 00:00:00\"/>" +
+            "</blackMarket></conf_black_market>", 3);
+        GameObject window = new GameObject("BlackMarketWin");
+        window.SetActive(false);
+        BlackMarketWinController market = window.AddComponent<BlackMarketWinController>();
+        market.blackLab = new GameObject("title").AddComponent<UILabel>();
+        market.m_close = new GameObject("close");
+        market.m_tab_grid = new GameObject("tabs").AddComponent<UIGrid>();
+        market.m_tab_scrollview = new GameObject("tabView");
+        market.m_tab_scrollview.AddComponent<UIScrollView>();
+        market.m_market_grid = new GameObject("offers").AddComponent<UIGrid>();
+        market.m_market_scrollview = new GameObject("offerView");
+        market.m_market_scrollview.AddComponent<UIPanel>();
+        market.m_market_scrollview.AddComponent<UIScrollView>();
+        market.m_market_cell = new GameObject("offer");
+        market.m_tab_cell = new GameObject("tab");
+        TabCell tab = market.m_tab_cell.AddComponent<TabCell>();
+        tab.m_tabHight = new GameObject("picked");
+        tab.m_tabNormal = new GameObject("normal");
+        tab.m_title = new GameObject("name").AddComponent<UILabel>();
+        window.SetActive(true);
+
+        market.Init(Main.gameConfig.blackMarketConfigs, delegate { });
+        EngineLoop.Run(5);
+
+        Assert.Equal(1, market.m_tab_grid.transform.childCount);
+        Assert.Equal(2, Main.gameConfig.blackMarketConfigs.Count);
+    }
 }
