@@ -312,7 +312,7 @@ public class BlackMarketWinController : MonoBehaviour
 
 	private void DestoryItems()
 	{
-		if (m_market_grid.transform.childCount == 0)
+		if (m_market_grid.transform.childCount == 0 && m_tab_grid.transform.childCount == 0)
 		{
 			return;
 		}

@@ -118,11 +118,9 @@ public class ActivityTests : HomeTest
         main.pm.attribs.attribs["AGE"] = "3";
         Assert.Equal(new List<int> { 1, 5 }, BlackMarketConfig.PassCondition(Main.gameConfig.blackMarketConfigs).ConvertAll(m => (int)GetField(m, "clientId")));
     }
-    // The black market window builds a tab only for a group with an offer running now, and leaves
-    // the configuration's groups alone: the group whose sale starts later is still there for the
-    // HUD button and the next opening.
-    [Fact]
-    public void TheBlackMarketWindowLeavesTheConfigurationsGroupsAlone()
+    // The black market window as its prefab holds it, open, with a town hall whose levels unlock
+    // none of the offers (so no offer card is made) and the black market given.
+    BlackMarketWinController BlackMarket(string groups)
     {
         string levels = string.Empty;
         for (int level = 1; level < 10; level++)
@@ -130,12 +128,9 @@ public class ActivityTests : HomeTest
             levels += Level(level, 0, 0, string.Empty);
         }
         Home("<entities>" + Entity("town_hall", "building", "4x4", "<upgradeHelper>" + levels + "</upgradeHelper>") + "</entities>" +
-            "<market><marketItem name=\"purchased_gold\" buildingPreReq=\"TAG_NONE\"/><marketItem name=\"purchased_food\" buildingPreReq=\"TAG_NONE\"/></market>" +
-            "<conf_black_market><blackMarket tagId=\"1\">" +
-            "<Market id=\"1\" costtype=\"2\" count=\"10\" itemName=\"purchased_gold\" startTime=\"2000-01-01 00:00:00\" endTime=\"2200-01-01 00:00:00\"/>" +
-            "</blackMarket><blackMarket tagId=\"2\">" +
-            "<Market id=\"2\" costtype=\"2\" count=\"10\" itemName=\"purchased_food\" haveTime=\"true\" startTime=\"2200-01-01 00:00:00\" endTime=\"2201-01-01 00:00:00\"/>" +
-            "</blackMarket></conf_black_market>", 3);
+            "<market><marketItem name=\"purchased_gold\" buildingPreReq=\"TAG_NONE\"/><marketItem name=\"purchased_food\" buildingPreReq=\"TAG_NONE\"/>" +
+            "<marketItem name=\"purchased_oil\" buildingPreReq=\"TAG_NONE\" maxShowAge=\"3\"/></market>" +
+            "<conf_black_market>" + groups + "</conf_black_market>", 3);
         GameObject window = new GameObject("BlackMarketWin");
         window.SetActive(false);
         BlackMarketWinController market = window.AddComponent<BlackMarketWinController>();
@@ -155,11 +150,47 @@ public class ActivityTests : HomeTest
         tab.m_tabNormal = new GameObject("normal");
         tab.m_title = new GameObject("name").AddComponent<UILabel>();
         window.SetActive(true);
+        return market;
+    }
+
+    const string Always = " startTime=\"2000-01-01 00:00:00\" endTime=\"2200-01-01 00:00:00\"";
+
+    // The black market window builds a tab only for a group with an offer running now, and leaves
+    // the configuration's groups alone: the group whose sale starts later is still there for the
+    // HUD button and the next opening.
+    [Fact]
+    public void TheBlackMarketWindowLeavesTheConfigurationsGroupsAlone()
+    {
+        BlackMarketWinController market = BlackMarket("<blackMarket tagId=\"1\">" +
+            "<Market id=\"1\" costtype=\"2\" count=\"10\" itemName=\"purchased_gold\"" + Always + "/>" +
+            "</blackMarket><blackMarket tagId=\"2\">" +
+            "<Market id=\"2\" costtype=\"2\" count=\"10\" itemName=\"purchased_food\" haveTime=\"true\" startTime=\"2200-01-01 00:00:00\" endTime=\"2201-01-01 00:00:00\"/>" +
+            "</blackMarket>");
 
         market.Init(Main.gameConfig.blackMarketConfigs, delegate { });
         EngineLoop.Run(5);
 
         Assert.Equal(1, market.m_tab_grid.transform.childCount);
         Assert.Equal(2, Main.gameConfig.blackMarketConfigs.Count);
+    }
+
+    // When the offers on sale change, the window builds its tabs anew in place of the old ones,
+    // also when the tab shown had no offer card (none unlocked yet at the player's age).
+    [Fact]
+    public void TheBlackMarketWindowRebuildsItsTabsInPlaceOfTheOldOnes()
+    {
+        BlackMarketWinController market = BlackMarket("<blackMarket tagId=\"1\">" +
+            "<Market id=\"1\" costtype=\"2\" count=\"10\" itemName=\"purchased_gold\"" + Always + "/>" +
+            "<Market id=\"3\" costtype=\"2\" count=\"10\" itemName=\"purchased_oil\"" + Always + "/>" +
+            "</blackMarket>");
+        market.Init(Main.gameConfig.blackMarketConfigs, delegate { });
+        EngineLoop.Run(5);
+        Assert.Equal(1, market.m_tab_grid.transform.childCount);
+
+        main.pm.attribs.attribs["AGE"] = "4";
+        market.Init(Main.gameConfig.blackMarketConfigs, delegate { });
+        EngineLoop.Run(5);
+
+        Assert.Equal(1, market.m_tab_grid.transform.childCount);
     }
 }
