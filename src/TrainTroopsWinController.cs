@@ -391,13 +391,15 @@ public class TrainTroopsWinController : MonoBehaviour, IUIWindow
     }
 
     /// <summary>
-    /// Enqueued troops are counted across all troop factories, unlike UpdateCapacityLabel. At or
-    /// above capacity the hint turns red, otherwise a half-transparent white hint is shown.
+    /// Enqueued troops are counted from the factories of this factory's kind (air or ground), as in
+    /// UpdateCapacityLabel. At or above capacity the hint turns red, otherwise a half-transparent
+    /// white hint is shown.
     /// </summary>
     public void UpdateMessageWin()
     {
         int formationPopulation = 0;
-        foreach (EntityController each in Main.GetInstance().tagQuery.Get(TagEnum.troop_factory))
+        TagEnum barrackTag = m_troopFactory.CapStat() == TagEnum.AIR_TROOPS ? TagEnum.air_factory : TagEnum.ground_factory;
+        foreach (EntityController each in Main.GetInstance().tagQuery.Get(barrackTag))
         {
             formationPopulation += each.GetEnqueuedTroopPopulation();
         }

@@ -105,4 +105,40 @@ public class ArmyTests : TownTest
         barracks.EnqueueTroopProduction(TagEnum.soldier);
         Assert.False(barracks.GetTroopFactoryHelper().CanBuyThrough());
     }
+
+    // The train window's hint turns to "hit the limit" only when this factory's kind (ground here) is
+    // full: units queued in an air factory count against the air capacity, not against the ground one.
+    [Fact]
+    public void TheTrainWindowsLimitHintCountsOnlyTheQueuesOfItsOwnKind()
+    {
+        string airfield = Entity("airfield", "building path_blocker troop_factory air_factory", "3x3",
+            "<buildingHelper><maxHealth value=\"100\"/></buildingHelper><troopFactoryHelper capStat=\"AIR_TROOPS\"><troopTypes><stat type=\"soldier\"/></troopTypes></troopFactoryHelper>");
+        Town(Barracks.Replace("troop_factory", "troop_factory ground_factory") + airfield + Soldier, Troops);
+        pm.AddNonPersistent(TagEnum.TROOPS, 6);
+        pm.AddNonPersistent(TagEnum.AIR_TROOPS, 6);
+        EntityController barracks = Place(TagEnum.barracks, 0, 0);
+        EntityController air = Place(TagEnum.airfield, 10, 0);
+        for (int i = 0; i < 3; i++)
+        {
+            air.EnqueueTroopProduction(TagEnum.soldier);
+        }
+
+        GameObject go = new GameObject("TrainTroopsWin");
+        go.SetActive(false);
+        TrainTroopsWinController win = go.AddComponent<TrainTroopsWinController>();
+        win.messageTitle = new GameObject("title").AddComponent<UILabel>();
+        win.messageBody = new GameObject("body").AddComponent<UILabel>();
+        win.messageSprite = new GameObject("sprite").AddComponent<UISprite>();
+        string hint = main.miscMessagesMgr.GetWithLoc("global_hint");
+        string limit = main.miscMessagesMgr.GetWithLoc("traintroop_hit_limit_title");
+        Assert.NotEqual(hint, limit);
+
+        win.SetTroopFactory(barracks);
+        win.UpdateMessageWin();
+        Assert.Equal(hint, win.messageTitle.text);
+
+        win.SetTroopFactory(air);
+        win.UpdateMessageWin();
+        Assert.Equal(limit, win.messageTitle.text);
+    }
 }
