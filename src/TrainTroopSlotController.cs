@@ -335,8 +335,10 @@ public class TrainTroopSlotController : MonoBehaviour
                 else
                 {
                     int bsLevelReq = Util.GetBlacksmithRequirement(m_type);
+                    // The research building is named as on the slot's label (UpdateUI).
+                    EntityController spell_ec = Main.GetInstance().tagQuery.GetOne(TagEnum.spell_factory);
                     GlobalMessage.Add(string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("traintroop_research_building"),
-                                    bsLevelReq, m_troopFactory.GetDisplayName()));
+                                    bsLevelReq, spell_ec != null ? spell_ec.GetDisplayName() : Main.GetInstance().miscMessagesMgr.GetWithLoc("war_academy_postfix")));
                 }
             }
             else

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -140,5 +141,34 @@ public class ArmyTests : TownTest
         win.SetTroopFactory(air);
         win.UpdateMessageWin();
         Assert.Equal(limit, win.messageTitle.text);
+    }
+
+    // Tapping a troop still locked behind research names the research building (the spell factory,
+    // as the slot's own label does), not the barracks the troop trains in.
+    [Fact]
+    public void TappingATroopLockedBehindResearchNamesTheResearchBuilding()
+    {
+        string academy = Entity("academy", "building path_blocker spell_factory", "3x3",
+            "<buildingHelper><maxHealth value=\"100\"/></buildingHelper>").Replace("<entity id=\"academy\">", "<entity id=\"academy\" displayNameID=\"902\">");
+        Town(Barracks.Replace("<entity id=\"barracks\">", "<entity id=\"barracks\" displayNameID=\"903\">") + academy + Soldier,
+            Troops + "<miscMessages><message id=\"traintroop_research_building\" textID=\"901\"/></miscMessages>");
+        Dictionary<int, string> locs = (Dictionary<int, string>)GetField(LocMgr.instance, "m_locs");
+        locs[901] = "Needs {1}";
+        locs[902] = "Academy";
+        locs[903] = "Barracks";
+        pm.AddNonPersistent(TagEnum.TROOPS, 10);
+        EntityController barracks = Place(TagEnum.barracks, 0, 0);
+        Place(TagEnum.academy, 10, 0);
+        pm.AddNonPersistent(TagEnum.soldier_unlocked, -pm.GetTotalStat(TagEnum.soldier_unlocked));
+        Assert.False(pm.IsTroopUnlocked(TagEnum.soldier));
+
+        TrainTroopSlotController slot = new GameObject("slot").AddComponent<TrainTroopSlotController>();
+        SetField(slot, "m_valid", true);
+        SetField(slot, "m_type", TagEnum.soldier);
+        SetField(slot, "m_name", "soldier");
+        SetField(slot, "m_troopFactory", barracks);
+        slot.TryToBuyTroop();
+
+        Assert.Contains("Needs Academy", GlobalMessages());
     }
 }
