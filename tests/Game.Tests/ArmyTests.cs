@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -104,5 +105,70 @@ public class ArmyTests : TownTest
 
         barracks.EnqueueTroopProduction(TagEnum.soldier);
         Assert.False(barracks.GetTroopFactoryHelper().CanBuyThrough());
+    }
+
+    // The train window's hint turns to "hit the limit" only when this factory's kind (ground here) is
+    // full: units queued in an air factory count against the air capacity, not against the ground one.
+    [Fact]
+    public void TheTrainWindowsLimitHintCountsOnlyTheQueuesOfItsOwnKind()
+    {
+        string airfield = Entity("airfield", "building path_blocker troop_factory air_factory", "3x3",
+            "<buildingHelper><maxHealth value=\"100\"/></buildingHelper><troopFactoryHelper capStat=\"AIR_TROOPS\"><troopTypes><stat type=\"soldier\"/></troopTypes></troopFactoryHelper>");
+        Town(Barracks.Replace("troop_factory", "troop_factory ground_factory") + airfield + Soldier, Troops);
+        pm.AddNonPersistent(TagEnum.TROOPS, 6);
+        pm.AddNonPersistent(TagEnum.AIR_TROOPS, 6);
+        EntityController barracks = Place(TagEnum.barracks, 0, 0);
+        EntityController air = Place(TagEnum.airfield, 10, 0);
+        for (int i = 0; i < 3; i++)
+        {
+            air.EnqueueTroopProduction(TagEnum.soldier);
+        }
+
+        GameObject go = new GameObject("TrainTroopsWin");
+        go.SetActive(false);
+        TrainTroopsWinController win = go.AddComponent<TrainTroopsWinController>();
+        win.messageTitle = new GameObject("title").AddComponent<UILabel>();
+        win.messageBody = new GameObject("body").AddComponent<UILabel>();
+        win.messageSprite = new GameObject("sprite").AddComponent<UISprite>();
+        string hint = main.miscMessagesMgr.GetWithLoc("global_hint");
+        string limit = main.miscMessagesMgr.GetWithLoc("traintroop_hit_limit_title");
+        Assert.NotEqual(hint, limit);
+
+        win.SetTroopFactory(barracks);
+        win.UpdateMessageWin();
+        Assert.Equal(hint, win.messageTitle.text);
+
+        win.SetTroopFactory(air);
+        win.UpdateMessageWin();
+        Assert.Equal(limit, win.messageTitle.text);
+    }
+
+    // Tapping a troop still locked behind research names the research building (the spell factory,
+    // as the slot's own label does), not the barracks the troop trains in.
+    [Fact]
+    public void TappingATroopLockedBehindResearchNamesTheResearchBuilding()
+    {
+        string academy = Entity("academy", "building path_blocker spell_factory", "3x3",
+            "<buildingHelper><maxHealth value=\"100\"/></buildingHelper>").Replace("<entity id=\"academy\">", "<entity id=\"academy\" displayNameID=\"902\">");
+        Town(Barracks.Replace("<entity id=\"barracks\">", "<entity id=\"barracks\" displayNameID=\"903\">") + academy + Soldier,
+            Troops + "<miscMessages><message id=\"traintroop_research_building\" textID=\"901\"/></miscMessages>");
+        Dictionary<int, string> locs = (Dictionary<int, string>)GetField(LocMgr.instance, "m_locs");
+        locs[901] = "Needs {1}";
+        locs[902] = "Academy";
+        locs[903] = "Barracks";
+        pm.AddNonPersistent(TagEnum.TROOPS, 10);
+        EntityController barracks = Place(TagEnum.barracks, 0, 0);
+        Place(TagEnum.academy, 10, 0);
+        pm.AddNonPersistent(TagEnum.soldier_unlocked, -pm.GetTotalStat(TagEnum.soldier_unlocked));
+        Assert.False(pm.IsTroopUnlocked(TagEnum.soldier));
+
+        TrainTroopSlotController slot = new GameObject("slot").AddComponent<TrainTroopSlotController>();
+        SetField(slot, "m_valid", true);
+        SetField(slot, "m_type", TagEnum.soldier);
+        SetField(slot, "m_name", "soldier");
+        SetField(slot, "m_troopFactory", barracks);
+        slot.TryToBuyTroop();
+
+        Assert.Contains("Needs Academy", GlobalMessages());
     }
 }
