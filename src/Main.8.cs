@@ -464,8 +464,8 @@ public partial class Main : MonoBehaviour
 		EntityController.ResetCountByType();
 		InitCoroutines coroutines = initCoroutines;
 		stuffNeedsHomeReady = false;
-		coroutines.StopCoroutine(InitOtherGameSystemsOnSoftReset());
-		coroutines.StartCoroutine(InitOtherGameSystemsOnSoftReset());
+		coroutines.StopCoroutine(DoInitOtherGameSystemsOnSoftReset());
+		coroutines.StartCoroutine(DoInitOtherGameSystemsOnSoftReset());
 		if (controllerPrefabsReady && !m_initWinControllerPrefabsRunning)
 		{
 			controllerPrefabsReady = false;

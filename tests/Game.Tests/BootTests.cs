@@ -283,3 +283,27 @@ public class BootTests : BootTest
         }
     }
 }
+
+// J02/J06: a restart that changes the language or the configuration (ResetForChanges) sets the home systems up
+// again, so the player load that waits on them goes on.
+public class SoftResetTests : TownTest
+{
+    [Fact]
+    public void ResetForChangesSetsTheHomeSystemsUpAgain()
+    {
+        Town("");
+        main.enabled = false;
+        SetField(Windows(), "m_loadingWin", new GameObject("LoadingWin").AddComponent<LoadingWinController>());
+        main.initCoroutines = new GameObject("InitCoroutines").AddComponent<InitCoroutines>();
+        main.uiCamera = new GameObject("UICamera");
+        main.uiCamera.AddComponent<Camera>();
+        main.initConfigsComplete = true;
+        main.initLocComplete = true;
+        SetField(main, "initAssetsComplete", true);
+        Mute(typeof(CTWEventMgr), "Reset");
+
+        main.ResetForChanges();
+
+        Assert.True(RunUntil(() => (bool)GetField(main, "stuffNeedsHomeReady")));
+    }
+}
