@@ -240,7 +240,7 @@ public partial class Main : MonoBehaviour
             StopCoroutine("FlushPlayerAttribute");
             StartCoroutine("FlushPlayerAttribute");
             initChatComplete = false;
-            initCoroutines.StartCoroutine(InitChat());
+            initCoroutines.StartCoroutine(StartOtherStuffAfterLogin());
 
             Notification.NotificationManager.instance.PushRemoteToken();
             AdjustManager.TrackEvent("ADJUST_LOGIN_EVENT_TOKEN");

@@ -146,6 +146,32 @@ public class BootTests : BootTest
         }
     }
 
+    // J26: after the login, an alliance member's chat starts once the player is at home in a populated world:
+    // the game joins the alliance's chat channel.
+    [Fact]
+    public void LoginStartsAnAllianceMembersChat()
+    {
+        byte[] config = ConfigGz();
+        using (LocalServer host = new LocalServer((path, body) =>
+            path.Contains("/v1/login/login") ? Reply(200, LOGIN_DATA)
+            : path.EndsWith("/FilesHash.xml") ? "<root/>"
+            : path.EndsWith("/configs/Dev/5.bxml.gz") ? (object)config
+            : path.Contains("/chat/") ? "[]"
+            : null))
+        {
+            Main main = StartedMain(host.Url);
+            Login(main);
+            RunUntil(() => host.Paths.Exists(p => p.Contains("leaderboard/leaguelevel")));
+            main.pm.SetClanId2(7);
+            SetField(main, "m_isPlayerLoaded", true);
+            SetField(main, "initSimulationComplete", true);
+            main.SetCurrentPlayState(Main.GamePlayState.Home);
+            GlobalVars.isWorldFinishedPopulating = true;
+
+            Assert.True(RunUntil(() => host.Paths.Exists(p => p.Contains("/chat/get?"))));
+        }
+    }
+
     // J02: the server turns a login away with a code: an outdated app is sent to the store, a banned player is
     // told so (closing the notice tries the login again), another device's login and maintenance offer a retry,
     // and a server under maintenance answers any call with its end time.
