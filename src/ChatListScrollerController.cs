@@ -376,7 +376,7 @@ public class ChatListScrollerController : MonoBehaviour
 				{
 					if (publicChatScrollView.gameObject.transform.localPosition.y > publicCoordinate)
 					{
-						if ((publicTopIndex_data + chatPrefabsNum) <= friendChatID.Count)
+						if ((publicTopIndex_data + chatPrefabsNum) < friendChatID.Count)
 						{
 							// Ids below requestCount are request senders; the rest are dictionary
 							// keys.
