@@ -708,18 +708,18 @@ public class FriendChatWinController : MonoBehaviour
         if (ChatManager.requestMessageList.Contains(cm))
         {
             ChatManager.requestMessageList.Remove(cm);
-            // FindIndex gives -1 when no details were stored for this sender, and RemoveAt(-1)
-            // throws.
+            // FindIndex gives -1 when no details were stored for this sender.
             int index = requestMessagePlayerInformation.FindIndex((FriendInfo x)=>{ return x.friendId ==cm.senduid;});
-            requestMessagePlayerInformation.RemoveAt(index);
+            if (index >= 0)
+            {
+                requestMessagePlayerInformation.RemoveAt(index);
+            }
             // handle 0 means a refusal; other values remove the request without this notice.
             if (handle == 0)
             {
                 GlobalMessage.Add("你拒绝了对方的好友申请。");
             }
-            // The request list is passed as null here, so requests are left out until the next
-            // full redraw.
-            InitChatDataToScrollView(null,FriendWinTabs.PrivateTab, privateChatDict,null );
+            InitChatDataToScrollView(null,FriendWinTabs.PrivateTab, privateChatDict,ChatManager.requestMessageList );
         }
 
     }
