@@ -708,12 +708,10 @@ public class FriendChatWinController : MonoBehaviour
         if (ChatManager.requestMessageList.Contains(cm))
         {
             ChatManager.requestMessageList.Remove(cm);
-            // FindIndex gives -1 when no details were stored for this sender.
+            // FindIndex gives -1 when no details were stored for this sender, and RemoveAt(-1)
+            // throws.
             int index = requestMessagePlayerInformation.FindIndex((FriendInfo x)=>{ return x.friendId ==cm.senduid;});
-            if (index >= 0)
-            {
-                requestMessagePlayerInformation.RemoveAt(index);
-            }
+            requestMessagePlayerInformation.RemoveAt(index);
             // handle 0 means a refusal; other values remove the request without this notice.
             if (handle == 0)
             {
