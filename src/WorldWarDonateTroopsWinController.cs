@@ -47,7 +47,7 @@ public class WorldWarDonateTroopsWinController : MonoBehaviour
 		if (!psm.pendingTroopDonationsByTerritory.TryGetValue(m_territoryID, out pendingByTerritory)) {
 			pendingByTerritory = 0;
 		}
-		if (!psm.pendingTroopDonationsByTerritoryAsPop.TryGetValue(m_territoryID, out pendingPopByTerritory)) {
+		if (!psm.pendingTroopDonationsByTerritoryAsPop.TryGetValue(m_territoryName, out pendingPopByTerritory)) {
 			pendingPopByTerritory = 0;
 		}
 		
@@ -160,10 +160,10 @@ public class WorldWarDonateTroopsWinController : MonoBehaviour
 				if (playerState.pendingTroopDonationsByTerritory.TryGetValue(m_territoryID, out pending)) {
 					playerState.pendingTroopDonationsByTerritory[m_territoryID] = pending - 1;
 				}
-				if (playerState.pendingTroopDonationsByTerritoryAsPop.TryGetValue(m_territoryID, out pending)) {
+				if (playerState.pendingTroopDonationsByTerritoryAsPop.TryGetValue(m_territoryName, out pending)) {
 					// The pop counter is lowered by numTroops, the same amount added when the
 					// request was sent.
-					playerState.pendingTroopDonationsByTerritoryAsPop[m_territoryID] = pending - tm.numTroops;
+					playerState.pendingTroopDonationsByTerritoryAsPop[m_territoryName] = pending - tm.numTroops;
 				}
 				
 				WorldWarDotData territoryInfo = m_worldWarMgr.GetDot(m_territoryName);
@@ -221,10 +221,10 @@ public class WorldWarDonateTroopsWinController : MonoBehaviour
 			} else {
 				psm.pendingTroopDonationsByTerritory[m_territoryID] = 1;
 			}
-			if (psm.pendingTroopDonationsByTerritoryAsPop.TryGetValue(m_territoryID, out pendingCount)) {
-				psm.pendingTroopDonationsByTerritoryAsPop[m_territoryID] = pendingCount + tm.numTroops;
+			if (psm.pendingTroopDonationsByTerritoryAsPop.TryGetValue(m_territoryName, out pendingCount)) {
+				psm.pendingTroopDonationsByTerritoryAsPop[m_territoryName] = pendingCount + tm.numTroops;
 			} else {
-				psm.pendingTroopDonationsByTerritoryAsPop[m_territoryID] = tm.numTroops;
+				psm.pendingTroopDonationsByTerritoryAsPop[m_territoryName] = tm.numTroops;
 			}
 		}
 	}

@@ -288,4 +288,59 @@ public class WorldWarTests : SocialTest
 
         Assert.Equal(new[] { true, true, false }, stars.ConvertAll(s => s.gameObject.activeSelf).ToArray());
     }
+
+    // J29: a troop donated on planning day counts against the territory while the server answers,
+    // under the territory's name (its dot's position), which the territory's panel, its dot and the
+    // alliance list read; the donate window also reads it back from there.
+    [Fact]
+    public void APendingWarDonationCountsAgainstTheTerritory()
+    {
+        ManualResetEvent release = new ManualResetEvent(false);
+        Answer = (path, body) =>
+        {
+            release.WaitOne(5000);
+            return null;
+        };
+        Main main = NewPlayer(7, Config + "<troops><troop name=\"archer\" maxLevel=\"1\"><config level=\"1\" popValue=\"3\"/></troop></troops>");
+        NewWinMgr();
+        WorldWarMgr mgr = main.worldWarMgr;
+        mgr.Init();
+        WorldWarDotData dot = new WorldWarDotData();
+        dot.clanMember = new ClanMember();
+        dot.clanMember.id = new PlayerID { id = 12 };
+        dot.position = "Asia03";
+        dot.totalDonatedTroops = 5;
+        mgr.GetGoodGuys().Add(dot);
+        main.troopMgr = new TroopMgr();
+        main.troopMgr.Init();
+        main.troopMgr.GatherTroopsPredefined(new Dictionary<TagEnum, int> { { TagEnum.archer, 2 } }, new Dictionary<TagEnum, int>(), false);
+        GlobalVars.DonatableTroopsWW = new List<TagEnum> { TagEnum.archer };
+        GlobalVars.MAX_TROOP_DONATIONS = 5;
+        WorldWarHudController hud = new GameObject("WorldWarHud").AddComponent<WorldWarHudController>();
+        hud.swapWin = new GameObject("swap");
+        WorldWarDotController territory = new GameObject("Asia03").AddComponent<WorldWarDotController>();
+        SetField(territory, "m_dot", dot);
+        SetField(hud.swapWin.AddComponent<WorldWarSwapWinController>(), "selectedDotController", territory);
+        SetField(Windows(), "m_worldWarHud", hud);
+        WorldWarDonateTroopsWinController win = new GameObject("WorldWarDonateTroopsWin").AddComponent<WorldWarDonateTroopsWinController>();
+        win.grid = new GameObject("grid").AddComponent<UIGrid>();
+        win.closeButton = new GameObject("close");
+        win.buttonLabel = new GameObject("label").AddComponent<UILabel>();
+        DonateTroopsSlotController slot = new GameObject("slot").AddComponent<DonateTroopsSlotController>();
+        slot.slotBack = new GameObject("back").AddComponent<UISprite>();
+        slot.slotImage = new GameObject("image").AddComponent<UISprite>();
+        slot.countLabel = new GameObject("count").AddComponent<UILabel>();
+        slot.slotBack.transform.parent = slot.slotImage.transform.parent = slot.countLabel.transform.parent = slot.transform;
+        win.slot = slot.gameObject;
+        win.Init();
+        win.Open("Asia03");
+        GameObject archer = ((List<DonateTroopsSlotController>)GetField(win, "m_slots"))[0].gameObject;
+
+        UICamera.Notify(archer, "OnClick", null);
+        UICamera.Notify(archer, "OnClick", null);
+
+        Assert.Equal(3, main.psm.pendingTroopDonationsByTerritoryAsPop[dot.position]);
+        Assert.Equal(new List<string> { "worldwar_donate_error_no_room" }, GlobalMessages());
+        release.Set();
+    }
 }
