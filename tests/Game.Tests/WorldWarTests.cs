@@ -159,6 +159,27 @@ public class WorldWarTests : SocialTest
         Assert.Equal(before, main.pm.GetTotalStat(TagEnum.DONATE));
     }
 
+    // J29: after a bond is donated the plans are reloaded from the server, and the alliance's
+    // totals it sends replace the progress held, the player's own bond counted locally included.
+    [Fact]
+    public void AReloadOfTheWarPlansTakesTheServersTotals()
+    {
+        Main main = NewPlayer(7, Config);
+        WorldWarMgr mgr = main.worldWarMgr;
+        mgr.Init();
+        SetField(mgr, "goodAlliance", new Alliance(new Clan2 { clanId = 7 }, new List<ClanMember>()));
+        WorldWarPlanMgr plans = mgr.GetGoodPlanManager();
+        Func<int, Dictionary<string, object>> data = total => new Dictionary<string, object> { { "m_goodPlanMgr",
+            new Dictionary<string, object> { { "tierProgress", new Dictionary<string, object> { { "war_participation_stat", total } } } } } };
+
+        mgr.LoadWarPlanData(data(15));
+        plans.AddProgress(TagEnum.war_participation_stat, 1);
+        mgr.LoadWarPlanData(data(18));
+
+        Assert.Equal(18, plans.GetProgress(TagEnum.war_participation_stat));
+        Assert.Equal(7, plans.GetAllianceID());
+    }
+
     // The war's loot goes to the command post that keeps it, times the outcome's coefficient (a
     // loss here), up to what the post can hold.
     [Fact]
