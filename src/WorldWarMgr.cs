@@ -1146,10 +1146,12 @@ public class WorldWarMgr
 	{
 		if (data.ContainsKey("m_goodPlanMgr"))
 		{
+			this.m_goodPlanMgr.Reset();
 			this.m_goodPlanMgr.LoadData(data["m_goodPlanMgr"] as Dictionary<string, object>, this.goodAlliance.info.clanId);
 		}
 		if (data.ContainsKey("m_badPlanMgr"))
 		{
+			this.m_badPlanMgr.Reset();
 			this.m_badPlanMgr.LoadData(data["m_badPlanMgr"] as Dictionary<string, object>, this.badAlliance.info.clanId);
 		}
 	}

@@ -43,10 +43,9 @@ public class WorldWarPlanMgr
     public void LoadData(Dictionary<string, object> data, int allianceID)
     {
         this.allianceID = allianceID;
-        // The loaded totals replace what was held, so a reload from the server overwrites local
-        // progress.
+        // Entries are appended, not replaced. Reset should come before a second load, or
+        // duplicates would be ignored by the lookups.
         Dictionary<string, object> tierProgressData = data["tierProgress"] as Dictionary<string, object>;
-        tierProgress.Clear();
         foreach (KeyValuePair<string, object> item in tierProgressData)
         {
             tierProgress.Add(new KeyValuePair<TagEnum, FuzzedInt>(Tag.GetTagFromString(item.Key), FuzzedInt.Create(ref planCoefficients, Convert.ToInt32(item.Value))));
