@@ -104,7 +104,7 @@ public class PurchasedResourceHelper : IHelper
         }
 
         int currResourceAmount = ec.pm.GetTotalStat(config.resourceKey);
-        int currResourceMax = ec.pm.GetTotalStat(config.resourceKey);
+        int currResourceMax = ec.pm.GetTotalMaxStat(config.resourceKey);
         Analytics.Platform.EarnEvent("buy", "purchase", string.Empty, 
             config.resourceKey, quantity, 0, 0, 0,
             this.ec.name, 0, gemsSpent, 0, currResourceAmount, currResourceMax);

@@ -183,4 +183,39 @@ public class ShopTests : HomeTest
 
         Assert.True(cell.descriptionLabel.gameObject.activeSelf);
     }
+
+    // J31: a bought package's earn event reports the resource held and its cap before the grant:
+    // 40 gold held in a 1000-gold storage.
+    [Fact]
+    public void APackagesEarnEventReportsTheHeldResourceAndItsCap()
+    {
+        Town(GoldStorage + "<entity id=\"purchased_gold\"><components><component type=\"EntityController\"><purchasedResourceHelper>" +
+            "<resource costType=\"GEMS\" costAmount=\"20\" resourceKey=\"GOLD\" amount=\"100\"/></purchasedResourceHelper></component></components></entity>");
+        Gold(40);
+        main.pm.SetM_stats(TagEnum.GEMS, 50);
+        Main.gameConfig.analyticsFilterConfigs.RemoveAll(f => f.eventType == "om_econ_earn");
+        EventCatcher catcher = new EventCatcher();
+        foreach (System.Reflection.FieldInfo field in typeof(ServerNXMREST).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance))
+        {
+            field.SetValue(catcher, field.GetValue(main.GetServer()));
+        }
+        SetField(main, "m_server", catcher);
+
+        new ItemPurchaser().PurchaseResourcePackage(TagEnum.purchased_gold, null, TagEnum.GEMS, null);
+
+        Assert.Equal(140, main.pm.GetTotalStat(TagEnum.GOLD));
+        string earn = Assert.Single(catcher.Urls, u => u.Contains("om_econ_earn"));
+        Assert.EndsWith("&wallet_size=40", earn);
+        Assert.Contains("&resource_cap=1000&", earn);
+    }
+
+    class EventCatcher : ServerNXMREST
+    {
+        public readonly List<string> Urls = new List<string>();
+
+        public override void SendAnalyticsRequest(string analyticsCallUrl, System.Action<string> onSuccess, System.Action<string> onFailure)
+        {
+            Urls.Add(analyticsCallUrl);
+        }
+    }
 }
