@@ -95,8 +95,7 @@ public class ActivationHelper : IHelper
             // paid.
             BackgroundAnalysis.StatisticsResourcesSub(costType, CostToFill(), ChangeReason.FORTRESS_SUPPLEMENT);
 
-            // CostToFill is read again after this reset, so the spend event below reports zero
-            // rather than the amount paid.
+            int cost = CostToFill();
             m_fillLevel.Set(ref activeCoefficients, ec.GetStats().Get(TagEnum.ACTIVATION_COST));
             // The battle copy is synced at once so that the boosted look and any battle started
             // now use the new level.
@@ -104,7 +103,7 @@ public class ActivationHelper : IHelper
             
             ec.UpdateSecondaryDisplay();
             Platform.SpendEvent("fill", "building",
-                string.Empty, Config().resourceKey, CostToFill(),
+                string.Empty, Config().resourceKey, cost,
                 Convert.ToString(ec.entityId), ec.GetLevel(), 1, curTotal, curTotalMax);
 
             Main.GetInstance().SavePlayerState();

@@ -147,3 +147,37 @@ public class TelemetryTests : GameTest
         return hex.ToString();
     }
 }
+
+// J38 for a town building: the spend events of its actions.
+public class TownTelemetryTests : HomeTownTest
+{
+    // Filling a building's uses reports the resource it paid, taken before the fill level is topped
+    // up (a spend event of 10 is filtered here, any other amount would go to the rate-limited send).
+    [Fact]
+    public void FillingABuildingReportsTheAmountPaid()
+    {
+        Town("<entities><entity id=\"bunker\"><components><component type=\"Tag\"><tags><tag value=\"building\"/></tags></component>" +
+            "<component type=\"IsoBody\" x=\"2\" y=\"2\" z=\"1\"/><component type=\"Display\"/><component type=\"EntityController\">" +
+            "<upgradeHelper><upgrade/></upgradeHelper><activationHelper resourceKey=\"GEMS\"/></component></components></entity></entities>");
+        foreach (AnalyticsFilterConfig filter in Main.gameConfig.analyticsFilterConfigs)
+        {
+            if (filter.eventType == "om_econ_spend")
+            {
+                filter.rules["total_amount"] = "10";
+            }
+        }
+        CPlayerPrefs.SetString("PrevSendAnalyticsRequestDate", string.Format("{0:u}", System.DateTime.UtcNow));
+        List<string> log = new List<string>();
+        Application.RegisterLogCallback((text, stack, type) => log.Add(text));
+        EntityController bunker = Place(TagEnum.bunker, Vector3.zero);
+        bunker.SetLevel(1);
+        bunker.SetResource(TagEnum.ACTIVATION_COST, 10);
+        main.pm.SimAdd(TagEnum.GEMS, 25);
+
+        bunker.GetActionIconDataList().Find(a => a.id == "action_boost").action();
+
+        Assert.Equal(15, main.pm.GetTotalStat(TagEnum.GEMS));
+        Assert.Equal(10, bunker.GetFillLevel());
+        Assert.Contains("Filtered om_econ_spend event!", log);
+    }
+}
