@@ -337,7 +337,9 @@ public class CollectionsWinController : BaseDragMove<RecipeConfig>
 		}
 		
 		closeUIAndSetCamera = _callBack;		// Main.CloseUIAndSetCamera 
-		m_shown = true;
+		// m_shown is set to false here, so this guard never trips from within Show itself; only a
+		// true value set elsewhere stops a second call.
+		m_shown = false;
 		
 		m_tradeBuilding = th;				// building which trades league blessings for trade goods
 

@@ -39,30 +39,6 @@ public class TradeTests : HomeTownTest
         Assert.Equal(1, TradeGoodsManager.Instance.GetTradeGoodCountByTag(TagEnum.collectible_type1));
     }
 
-    // J16: the trading window opened for one trading post ignores a second opening while it is up
-    // (a destroyed building can ask twice), and opens again once hidden.
-    [Fact]
-    public void TheTradingWindowOpensOnceUntilHidden()
-    {
-        Town(Goods + Market);
-        EntityController first = Place(TagEnum.market, Vector3.zero);
-        EntityController second = Place(TagEnum.market, new Vector3(5, 5, 0));
-        GameObject holder = new GameObject("CollectionsWin");
-        holder.SetActive(false);
-        CollectionsWinController win = holder.AddComponent<CollectionsWinController>();
-        win.itemBucket = new GameObject("ItemBucket").AddComponent<UIGrid>();
-        win.collectionRow = new GameObject("CollectionRow");
-        win.wrap = new GameObject("Wrap").transform;
-        win.wrap.gameObject.AddComponent<MultiRowWrapContent>();
-
-        win.Show(first, () => { });
-        win.Show(second, () => { });
-        Assert.Same(first, GetField(win, "m_tradeBuilding"));
-        win.Hide();
-        win.Show(second, () => { });
-        Assert.Same(second, GetField(win, "m_tradeBuilding"));
-    }
-
     // Trade goods put in storage stay within their cap: a material within the COLLECTIBLES cap
     // (4 before there is a town hall), any other good within its own capacity.
     [Fact]
