@@ -112,6 +112,7 @@ public class WorldWarReportController : MonoBehaviour
 		{
 			WinMgr.GetInstance().HideWorldWarReport();
 			WinMgr.GetInstance().worldWarHud.HideReportsScreen();
+			m_isOpen = false;
 		});
 	}
 	

@@ -365,3 +365,24 @@ public class WorldWarTests : SocialTest
         release.Set();
     }
 }
+
+public class WorldWarReportTests : SocialTest
+{
+    // J29: the back key closes the war report as its close button does, so the war map shown again
+    // later (WinMgr.ShowWorldWar reopens the report while IsOpen holds) leaves it closed.
+    [Fact]
+    public void TheBackKeyClosesTheWarReport()
+    {
+        NewPlayer();
+        WinMgr winMgr = NewWinMgr();
+        SetField(winMgr, "m_worldWarHud", new GameObject("WorldWarHud").AddComponent<WorldWarHudController>());
+        WorldWarReportController report = new GameObject("WorldWarReport").AddComponent<WorldWarReportController>();
+        SetField(winMgr, "m_worldWarReport", report);
+        Assert.True(report.IsOpen());
+        List<KeyValuePair<GameObject, Action>> opened = (List<KeyValuePair<GameObject, Action>>)GetField(winMgr, "m_openedWindows");
+
+        opened[opened.Count - 1].Value();
+
+        Assert.False(report.IsOpen());
+    }
+}
