@@ -169,8 +169,8 @@ public class GroupHelper : IHelper {
     public void UpdateGroupPositions() {
         foreach (EntityController child in children) {
             // Each child must have an entry in m_childPositions, which ShowGroupObjects always
-            // adds.
-            child.ForcePosition(m_childPositions[child]);
+            // adds; the entry is an offset from the owner, as World reads it.
+            child.ForcePosition(ec.isobody.position + m_childPositions[child]);
         }
     }
 }

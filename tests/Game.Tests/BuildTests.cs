@@ -205,4 +205,22 @@ public class BuildTests : TownTest
         wall.ForcePosition(new Vector3(5, 2, 0));
         Assert.True(Util.BuildingPlacementAllowed(wall));
     }
+
+    // A group's children (a gate's road pieces) stand at their configured offsets from the owner, and
+    // follow it when it moves.
+    [Fact]
+    public void GroupChildrenStandAtTheirOffsetsFromTheOwner()
+    {
+        string helpers = "<upgradeHelper>" + Level(0, 0, 0, "") + Level(1, 0, 0, "") + "</upgradeHelper>";
+        Town(Entity("ne_road", "road", "1x1", helpers) + Entity("gate", "wall path_blocker", "1x1",
+            "<groupHelper><child id=\"ne_road\" positionX=\"1\" positionY=\"-1\" groupId=\"group1\"/></groupHelper>" + helpers));
+        EntityController gate = GameObjectFactory.CreateEntityByConfig(TagEnum.gate, pm);
+        gate.ForcePosition(new Vector3(5, 5, 0));
+        gate.ShowGroupObjects("group1");
+        EntityController road = Assert.Single(gate.GetGroupObjects());
+        Assert.Equal(new Vector3(6, 4, 0), road.isobody.position);
+
+        gate.ForcePosition(new Vector3(8, 2, 0));
+        Assert.Equal(new Vector3(9, 1, 0), road.isobody.position);
+    }
 }
