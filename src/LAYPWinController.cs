@@ -255,7 +255,7 @@ public class LAYPWinController : MonoBehaviour
                 {
                     AudioMgr.Play(TagEnum.quest_claimable);
                     this.questPingParticleSystem.Play();
-                    this.previousAchievementPingFireTime = Main.getUnwarpedTime();
+                    this.previousQuestPingFireTime = Main.getUnwarpedTime();
                 }
             }
         }

@@ -187,6 +187,28 @@ public class QuestTests : HomeTest
         Assert.Equal("Reach 25,000", first.config.GetDisplayName());
         Assert.Equal("Gather food for the tier", first.config.GetDescription());
     }
+
+    // J33: the quest button pings once when a quest becomes claimable and again every 5 s; the
+    // achievement button's ping keeps its own 5 s cycle.
+    [Fact]
+    public void TheQuestPingWaitsItsCycleAndLeavesTheAchievementPingAlone()
+    {
+        Home();
+        LAYPWinController layp = Windows().laypWin;
+        foreach (string ping in new[] { "questPingParticleSystem", "questCyclePingParticleSystem", "achievementPingParticleSystem" })
+        {
+            SetField(layp, ping, new GameObject(ping).AddComponent<ParticleSystem>());
+        }
+        SetField(layp, "<IsInitialized>k__BackingField", true);
+        layp.IsAchievementPingEnabled = true;
+        double enabledAt = Main.getUnwarpedTime();
+        layp.IsQuestPingEnabled = true;
+        Main.serverTimeAtLogin += 2000;
+
+        Call(layp, "Update");
+        Assert.True((double)GetField(layp, "previousQuestPingFireTime") < enabledAt + 1);
+        Assert.True((double)GetField(layp, "previousAchievementPingFireTime") >= enabledAt + 2);
+    }
 }
 
 public class QuestEventTests : HomeTownTest
