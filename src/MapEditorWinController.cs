@@ -2088,7 +2088,7 @@ public class MapEditorWinController : MonoBehaviour
     }
 
     /// <summary>
-    /// Recomputes the invalid and empty markers for layouts 0 to numLayouts - 1. Entities with
+    /// Recomputes the invalid and empty markers for every layout of the tab. Entities with
     /// inconsistent layout data are ignored.
     /// </summary>
     void CheckForInvalidBuildingLayouts(bool wraTab = false)
@@ -2102,7 +2102,7 @@ public class MapEditorWinController : MonoBehaviour
             it.SetActive(false);
         }
 
-        for (int i = 0; i < GlobalVars.numLayouts; i++)
+        for (int i = 0; i < (m_isWorldWarTab || wraTab ? GlobalVars.numWorldWarLayouts : GlobalVars.numLayouts); i++)
         {
             var layoutEmpty = m_isWorldWarTab || wraTab ? IsWarLayoutEmpty(i) : IsLayoutEmpty(i);
             var isLayoutInvalid = m_isWorldWarTab || wraTab ? !IsWarLayoutValid(i) : !IsLayoutValid(i);

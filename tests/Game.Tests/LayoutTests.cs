@@ -84,4 +84,30 @@ public class LayoutTests : HomeTownTest
         Assert.False(GlobalVars.useWorldWarLayout);
         Assert.Equal(new Vector3(4, 5, 0), a.isobody.position);
     }
+
+    // J14: on the war tab the editor marks every war layout that leaves a building unplaced (so it
+    // can't be activated), also those past the number of town layouts.
+    [Fact]
+    public void WarTabMarksEveryInvalidWarLayout()
+    {
+        GlobalVars.numWorldWarLayouts = 2;
+        Town("<entities>" + House + "</entities>");
+        EntityController a = Place(TagEnum.house, new Vector3(4, 5, 0));
+        a.isobody.SetInvalidLayouts();
+        GlobalVars.useWorldWarLayout = true;
+        main.pm.SetActiveBaseLayout(0);
+        a.ForcePosition(new Vector3(4, 5, 0));
+        GlobalVars.useWorldWarLayout = false;
+        MapEditorWinController editor = new GameObject("MapEditorWin").AddComponent<MapEditorWinController>();
+        List<GameObject> invalid = new List<GameObject> { new GameObject("Invalid0"), new GameObject("Invalid1") };
+        SetField(editor, "m_InvalidBuildingSprites", invalid);
+        SetField(editor, "m_EmptyLabels", new List<GameObject> { new GameObject("Empty0"), new GameObject("Empty1") });
+        editor.m_isWorldWarTab = true;
+
+        typeof(MapEditorWinController).GetMethod("CheckForInvalidBuildingLayouts", System.Reflection.BindingFlags.NonPublic
+            | System.Reflection.BindingFlags.Instance).Invoke(editor, new object[] { true });
+
+        Assert.False(invalid[0].activeSelf);
+        Assert.True(invalid[1].activeSelf);
+    }
 }
