@@ -140,8 +140,8 @@ public class WorldEditorWinController : MonoBehaviour
 					// The manager receives the change, not the new total. For example, with a
 					// stock of 5 and 8 typed in, it is asked to add 3.
 					TradeGoodsManager.Instance.InitTradeGoods(tradeKind, num - tradeNum);
-					tradeNum = num;
 				}
+				tradeNum = num;
 			}
 		}
 

@@ -152,4 +152,27 @@ public class TradeTests : HomeTownTest
         storehouse.UpdateSecondaryDisplay();
         Assert.Equal("level_0_half", GetField(storehouse.display, "m_secondaryState"));
     }
+
+    // J42: a trade row of the world editor sets the good's stock to the count typed; after a 0 has
+    // emptied it, the next count typed is the new stock.
+    [Fact]
+    public void WorldEditorTradeRowSetsTheTypedStock()
+    {
+        Town(Goods);
+        TradeGoodsManager goods = TradeGoodsManager.Instance;
+        goods.InitTradeGoods(TagEnum.collectible_type2, 3);
+        WorldEditorWinController.TradeGoodsUnit row = new WorldEditorWinController.TradeGoodsUnit
+        {
+            tradeKind = TagEnum.collectible_type2,
+            tradeInput = new GameObject("TradeCount").AddComponent<UIInput>()
+        };
+        row.Refresh();
+
+        row.tradeInput.value = "0";
+        row.setTrade();
+        Assert.Equal(0, goods.GetTradeGoodCountByTag(TagEnum.collectible_type2));
+        row.tradeInput.value = "3";
+        row.setTrade();
+        Assert.Equal(3, goods.GetTradeGoodCountByTag(TagEnum.collectible_type2));
+    }
 }
