@@ -581,9 +581,10 @@ public class MapEditorWinController : MonoBehaviour
             }
             else
             {
-                // Validity is checked on the source layout, not on the clicked target.
+                // Validity is checked on the source layout, not on the clicked target; the target is
+                // a layout of the tab showing.
                 var selectedLayoutIsValid = !m_isWorldWarTab ? IsLayoutValid(m_selectedSlotIndex) : IsWarLayoutValid(m_selectedWarSlotIndex);
-                var isActiveIndex = m_activeWarSlotIndex == index;
+                var isActiveIndex = (homeTabActive.activeSelf ? m_activeSlotIndex : m_activeWarSlotIndex) == index;
 
                 if (!selectedLayoutIsValid && isActiveIndex)
                 {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using JsonFx.Json;
 using UnityEngine;
 using Xunit;
@@ -109,5 +110,48 @@ public class LayoutTests : HomeTownTest
 
         Assert.False(invalid[0].activeSelf);
         Assert.True(invalid[1].activeSelf);
+    }
+
+    // J14: in copy mode a layout that leaves a building unplaced is never copied onto the active
+    // layout of the tab showing; on the town tab that is the active town layout.
+    [Fact]
+    public void CopyingAnInvalidLayoutOntoTheActiveTownLayoutIsRefused()
+    {
+        GlobalVars.numLayouts = 2;
+        GlobalVars.numWorldWarLayouts = 2;
+        Town("<entities>" + House + "</entities>");
+        WinMgr winMgr = Windows();
+        Messages("map_editor_layout_invalid_copy", "Not over the active layout");
+        EntityController a = Place(TagEnum.house, new Vector3(4, 5, 0));
+        a.isobody.SetInvalidLayouts();
+        MapEditorWinController editor = new GameObject("MapEditorWin").AddComponent<MapEditorWinController>();
+        editor.m_layoutsGrid = new GameObject("LayoutsGrid").AddComponent<UIGrid>();
+        editor.m_layoutSlot = new GameObject("LayoutSlot");
+        foreach (string name in new[] { "SlotTitleLabel", "IDLabel", "ActivateLabel" })
+        {
+            Child<UILabel>(editor.m_layoutSlot, name);
+        }
+        foreach (string name in new[] { "HighlightSprite", "ActiveLabel", "InvalidBuildingSprite" })
+        {
+            Child<Transform>(editor.m_layoutSlot, name);
+        }
+        Child<UITexture>(editor.m_layoutSlot, "Thumbnail");
+        editor.homeTabActive = new GameObject("HomeTabActive");
+        foreach (string list in new[] { "m_TitleLabel", "m_Highlights", "m_Active", "m_InvalidBuildingSprites", "m_LayoutThumbnails", "m_EmptyLabels", "slotDataList" })
+        {
+            FieldInfo field = typeof(MapEditorWinController).GetField(list, BindingFlags.NonPublic | BindingFlags.Instance);
+            field.SetValue(editor, System.Activator.CreateInstance(field.FieldType));
+        }
+        FieldInfo textures = typeof(MapEditorWinController).GetField("ThumbnailTextures", BindingFlags.NonPublic | BindingFlags.Static);
+        textures.SetValue(null, new RenderTexture[] { new RenderTexture(256, 256, 24, RenderTextureFormat.ARGB32) });
+        SetField(editor, "m_isCopyMode", true);
+        SetField(editor, "m_selectedSlotIndex", 1);
+        SetField(editor, "m_activeWarSlotIndex", 1);
+        typeof(MapEditorWinController).GetMethod("CreateLayoutSlot", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, new object[] { 0 });
+        textures.SetValue(null, null);
+
+        UICamera.Notify(editor.m_layoutsGrid.transform.GetChild(0).gameObject, "OnClick", null);
+
+        Assert.Equal("Not over the active layout", ((GameObject)GetField(winMgr, "m_globalMessageWin")).GetComponentInChildren<UILabel>().text);
     }
 }
