@@ -581,9 +581,10 @@ public class MapEditorWinController : MonoBehaviour
             }
             else
             {
-                // Validity is checked on the source layout, not on the clicked target.
+                // Validity is checked on the source layout, not on the clicked target; the target is
+                // a layout of the tab showing.
                 var selectedLayoutIsValid = !m_isWorldWarTab ? IsLayoutValid(m_selectedSlotIndex) : IsWarLayoutValid(m_selectedWarSlotIndex);
-                var isActiveIndex = m_activeWarSlotIndex == index;
+                var isActiveIndex = (homeTabActive.activeSelf ? m_activeSlotIndex : m_activeWarSlotIndex) == index;
 
                 if (!selectedLayoutIsValid && isActiveIndex)
                 {
@@ -2088,7 +2089,7 @@ public class MapEditorWinController : MonoBehaviour
     }
 
     /// <summary>
-    /// Recomputes the invalid and empty markers for layouts 0 to numLayouts - 1. Entities with
+    /// Recomputes the invalid and empty markers for every layout of the tab. Entities with
     /// inconsistent layout data are ignored.
     /// </summary>
     void CheckForInvalidBuildingLayouts(bool wraTab = false)
@@ -2102,7 +2103,7 @@ public class MapEditorWinController : MonoBehaviour
             it.SetActive(false);
         }
 
-        for (int i = 0; i < GlobalVars.numLayouts; i++)
+        for (int i = 0; i < (m_isWorldWarTab || wraTab ? GlobalVars.numWorldWarLayouts : GlobalVars.numLayouts); i++)
         {
             var layoutEmpty = m_isWorldWarTab || wraTab ? IsWarLayoutEmpty(i) : IsLayoutEmpty(i);
             var isLayoutInvalid = m_isWorldWarTab || wraTab ? !IsWarLayoutValid(i) : !IsLayoutValid(i);

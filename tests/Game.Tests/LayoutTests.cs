@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using JsonFx.Json;
 using UnityEngine;
 using Xunit;
@@ -83,5 +84,74 @@ public class LayoutTests : HomeTownTest
         Assert.Equal(new Vector3(-3, 2, 0), new Vector3(position.x, position.y, position.z));
         Assert.False(GlobalVars.useWorldWarLayout);
         Assert.Equal(new Vector3(4, 5, 0), a.isobody.position);
+    }
+
+    // J14: on the war tab the editor marks every war layout that leaves a building unplaced (so it
+    // can't be activated), also those past the number of town layouts.
+    [Fact]
+    public void WarTabMarksEveryInvalidWarLayout()
+    {
+        GlobalVars.numWorldWarLayouts = 2;
+        Town("<entities>" + House + "</entities>");
+        EntityController a = Place(TagEnum.house, new Vector3(4, 5, 0));
+        a.isobody.SetInvalidLayouts();
+        GlobalVars.useWorldWarLayout = true;
+        main.pm.SetActiveBaseLayout(0);
+        a.ForcePosition(new Vector3(4, 5, 0));
+        GlobalVars.useWorldWarLayout = false;
+        MapEditorWinController editor = new GameObject("MapEditorWin").AddComponent<MapEditorWinController>();
+        List<GameObject> invalid = new List<GameObject> { new GameObject("Invalid0"), new GameObject("Invalid1") };
+        SetField(editor, "m_InvalidBuildingSprites", invalid);
+        SetField(editor, "m_EmptyLabels", new List<GameObject> { new GameObject("Empty0"), new GameObject("Empty1") });
+        editor.m_isWorldWarTab = true;
+
+        typeof(MapEditorWinController).GetMethod("CheckForInvalidBuildingLayouts", System.Reflection.BindingFlags.NonPublic
+            | System.Reflection.BindingFlags.Instance).Invoke(editor, new object[] { true });
+
+        Assert.False(invalid[0].activeSelf);
+        Assert.True(invalid[1].activeSelf);
+    }
+
+    // J14: in copy mode a layout that leaves a building unplaced is never copied onto the active
+    // layout of the tab showing; on the town tab that is the active town layout.
+    [Fact]
+    public void CopyingAnInvalidLayoutOntoTheActiveTownLayoutIsRefused()
+    {
+        GlobalVars.numLayouts = 2;
+        GlobalVars.numWorldWarLayouts = 2;
+        Town("<entities>" + House + "</entities>");
+        WinMgr winMgr = Windows();
+        Messages("map_editor_layout_invalid_copy", "Not over the active layout");
+        EntityController a = Place(TagEnum.house, new Vector3(4, 5, 0));
+        a.isobody.SetInvalidLayouts();
+        MapEditorWinController editor = new GameObject("MapEditorWin").AddComponent<MapEditorWinController>();
+        editor.m_layoutsGrid = new GameObject("LayoutsGrid").AddComponent<UIGrid>();
+        editor.m_layoutSlot = new GameObject("LayoutSlot");
+        foreach (string name in new[] { "SlotTitleLabel", "IDLabel", "ActivateLabel" })
+        {
+            Child<UILabel>(editor.m_layoutSlot, name);
+        }
+        foreach (string name in new[] { "HighlightSprite", "ActiveLabel", "InvalidBuildingSprite" })
+        {
+            Child<Transform>(editor.m_layoutSlot, name);
+        }
+        Child<UITexture>(editor.m_layoutSlot, "Thumbnail");
+        editor.homeTabActive = new GameObject("HomeTabActive");
+        foreach (string list in new[] { "m_TitleLabel", "m_Highlights", "m_Active", "m_InvalidBuildingSprites", "m_LayoutThumbnails", "m_EmptyLabels", "slotDataList" })
+        {
+            FieldInfo field = typeof(MapEditorWinController).GetField(list, BindingFlags.NonPublic | BindingFlags.Instance);
+            field.SetValue(editor, System.Activator.CreateInstance(field.FieldType));
+        }
+        FieldInfo textures = typeof(MapEditorWinController).GetField("ThumbnailTextures", BindingFlags.NonPublic | BindingFlags.Static);
+        textures.SetValue(null, new RenderTexture[] { new RenderTexture(256, 256, 24, RenderTextureFormat.ARGB32) });
+        SetField(editor, "m_isCopyMode", true);
+        SetField(editor, "m_selectedSlotIndex", 1);
+        SetField(editor, "m_activeWarSlotIndex", 1);
+        typeof(MapEditorWinController).GetMethod("CreateLayoutSlot", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, new object[] { 0 });
+        textures.SetValue(null, null);
+
+        UICamera.Notify(editor.m_layoutsGrid.transform.GetChild(0).gameObject, "OnClick", null);
+
+        Assert.Equal("Not over the active layout", ((GameObject)GetField(winMgr, "m_globalMessageWin")).GetComponentInChildren<UILabel>().text);
     }
 }
