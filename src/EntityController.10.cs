@@ -893,6 +893,9 @@ public partial class EntityController : MonoBehaviour
         if (m_heal != null) {
             m_heal.Reset();
         }
+        if (m_damage != null) {
+            m_damage.Reset();
+        }
         if (m_tradeGoodContainer != null) {
             m_tradeGoodContainer.Reset();
         }

@@ -195,6 +195,47 @@ public class BattleTests : GameTest
         Assert.Equal(250f, far.GetHealth());
     }
 
+    // J21: a damage building taken again from the pool starts its pulse afresh, not from the
+    // timer of its last use.
+    [Fact]
+    public void PooledDamageBuildingStartsItsPulseAfresh()
+    {
+        Main main = Game("<entities>" + Building("library", 250, "<tag value=\"defender\"/>") + Building("tower", 100, "", "<damageHelper/>") + "</entities>");
+        List<EntityController> placed = Battle(main, TagEnum.tower, 0f, TagEnum.library, 2f);
+        main.SetCurrentPlayState(Main.GamePlayState.Attack_Single_Player);
+        EntityController fire = placed[0], near = placed[1];
+        near.FillHealth();
+        near.TrackParticleEffect(TagEnum.death_small);
+        Time.fixedDeltaTime = Main.FIXED_UPDATE_TIME;
+        fire.SetResource(TagEnum.battle_pulse, 1);
+        fire.SetResource(TagEnum.damage_amount, 20);
+        fire.SetResource(TagEnum.RANGE, 3);
+        for (int tick = 0; tick < 5; tick++)
+        {
+            fire.SimTick();
+        }
+        main.SetCurrentPlayState(Main.GamePlayState.Home);
+        GameObjectFactory.AddToEntityPool(TagEnum.tower, fire);
+
+        EntityController again = GameObjectFactory.CreateEntityByConfig(TagEnum.tower, main.pm);
+        Assert.Same(fire, again);
+        again.SetLevel(1);
+        again.ForcePosition(Vector3.zero);
+        main.AddToSimulation(again);
+        main.ProcessAddToSimulationQueueNow();
+        main.SetCurrentPlayState(Main.GamePlayState.Attack_Single_Player);
+        again.SetResource(TagEnum.battle_pulse, 1);
+        again.SetResource(TagEnum.damage_amount, 20);
+        again.SetResource(TagEnum.RANGE, 3);
+        List<float> health = new List<float>();
+        for (int tick = 0; tick < 10; tick++)
+        {
+            again.SimTick();
+            health.Add(near.GetHealth());
+        }
+        Assert.Equal(8, health.FindIndex(h => h < 250f));
+    }
+
     // J21: range to a standing target is measured to the edge of its footprint, to a moving one
     // from centre to centre.
     [Fact]
