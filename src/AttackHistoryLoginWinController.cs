@@ -87,9 +87,8 @@ public class AttackHistoryLoginWinController : MonoBehaviour
 
     public void ClearSlots()
     {
-        // Walks backwards so destroying a child does not shift the indices still to visit. Index 0
-        // is kept.
-        for(int i = attackHistoryLoginSlotContainer.transform.childCount - 1; i > 0 ; i--)
+        // Walks backwards so destroying a child does not shift the indices still to visit.
+        for(int i = attackHistoryLoginSlotContainer.transform.childCount - 1; i >= 0 ; i--)
         {
             NGUITools.Destroy(attackHistoryLoginSlotContainer.transform.GetChild(i).gameObject);
         }

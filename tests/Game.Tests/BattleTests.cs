@@ -433,6 +433,54 @@ public class BattleTests : GameTest
         Assert.Equal(new[] { 9, 8 }, main.getPlayerDefenseHistory().ConvertAll(a => a.attacker.id).ToArray());
     }
 
+    // J23: the login attack list is rebuilt from the server each time it is opened; the slots of
+    // the last opening all go first, so each defense shows once.
+    [Fact]
+    public void TheLoginAttackListShowsEachDefenseOnceWhenOpenedAgain()
+    {
+        Main main = Game();
+        main.miscMessagesMgr = new MiscMessageMgr();
+        ((Dictionary<string, string>)GetField(PreConfigLocMgr.instance, "m_locs"))["attack_history_time"] = "{0}";
+        string reply = Record("u2", 9, 5, 300) + Record("u3", 8, 5, 200) + Record("u4", 7, 8, 400);
+        Connect(main, Serve((path, data) => path.Contains("users/attackHistory") ? reply : "{}"), 5);
+        GameObject window = new GameObject("AttackLoginWin");
+        window.transform.parent = new GameObject("UIRoot").AddComponent<UIRoot>().transform;
+        AttackHistoryLoginWinController win = window.AddComponent<AttackHistoryLoginWinController>();
+        GameObject grid = win.attackHistoryLoginSlotContainer = new GameObject("Grid");
+        grid.AddComponent<UIGrid>();
+        win.attackHistoryLoginSlot = new GameObject("Slot");
+        win.attackHistoryLoginSlot.transform.parent = grid.transform;
+        AttackHistoryLoginSlotController slot = win.attackHistoryLoginSlot.AddComponent<AttackHistoryLoginSlotController>();
+        slot.attackerNameLabel = Child<UILabel>(win.attackHistoryLoginSlot, "name");
+        slot.attackerLevelLabel = Child<UILabel>(win.attackHistoryLoginSlot, "level");
+        slot.timeLabel = Child<UILabel>(win.attackHistoryLoginSlot, "time");
+        slot.trophyLabel = Child<UILabel>(win.attackHistoryLoginSlot, "trophy");
+        win.closeButton = new GameObject("Close");
+        win.titleLabel = new GameObject("Title").AddComponent<UILabel>();
+        win.Init();
+
+        List<Transform> shown = new List<Transform>();
+        for (int opening = 0; opening < 2; opening++)
+        {
+            List<Transform> before = new List<Transform>(shown);
+            win.UpdateUI(true);
+            Assert.True(RunUntil(() => grid.transform.childCount > 0 && !before.Contains(grid.transform.GetChild(grid.transform.childCount - 1))));
+            shown.Clear();
+            for (int i = 0; i < grid.transform.childCount; i++)
+            {
+                shown.Add(grid.transform.GetChild(i));
+            }
+            Assert.Equal(new[] { "p9", "p8" }, shown.ConvertAll(t => t.GetComponent<AttackHistoryLoginSlotController>().attackerNameLabel.text).ToArray());
+        }
+    }
+
+    static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        GameObject go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        return go.AddComponent<T>();
+    }
+
     // J24: a visit asks for the player's status by id, then for that player's model, knapsack and
     // buildings in one batched get, and rebuilds the base from the saved buildings.
     [Fact]
