@@ -177,6 +177,17 @@ public class MarketSlotController : MonoBehaviour
 		Main.GetInstance().m_purchaseMgr.BeginCashPurchase(m_type, OnPurchaseSuccess, OnPurchaseFail, m_itemPurchaser, m_costType);
 	}
 
+	// A variable-amount package holds the resource amount; its price is that amount in gems.
+	private int GetShownCost()
+	{
+		int cost = m_costAmount.Get(ref costAmountCoefficients);
+		if (Tag.GetStringFromTag(m_type).Contains("_variable_amount"))
+		{
+			cost = BuyoutCalculator.ConvertResourcesToGems(cost, m_fillResourceKey);
+		}
+		return cost;
+	}
+
 	private void BeginResourcePackagePurchase(string productId = null)
 	{
 		if (Tag.GetStringFromTag(m_type).Contains("_variable_amount"))
@@ -464,8 +475,7 @@ public class MarketSlotController : MonoBehaviour
 				}
 			}
 			int totalStat = instance.pm.GetTotalStat(m_costType);
-			// A variable-amount package holds the resource amount; its price is that amount in gems.
-			int a = Tag.GetStringFromTag(m_type).Contains("_variable_amount") ? BuyoutCalculator.ConvertResourcesToGems(m_costAmount.Get(ref costAmountCoefficients), m_fillResourceKey) : m_costAmount.Get(ref costAmountCoefficients);
+			int a = GetShownCost();
 			if (MarketItemConfig.HasRampingCosts(m_type))
 			{
 				if (m_type == TagEnum.house)
@@ -1489,22 +1499,14 @@ public class MarketSlotController : MonoBehaviour
 		{
 			text2 = string.Format(instance.miscMessagesMgr.GetWithLoc("market_in_stash"), NumericFormatter.ToDelimitedString(stashCount));
 		}
-		else if (instance.pm.GetTotalStat(m_costType) < (Tag.GetStringFromTag(m_type).Contains("_variable_amount") ? BuyoutCalculator.ConvertResourcesToGems(m_costAmount.Get(ref costAmountCoefficients), m_fillResourceKey) : m_costAmount.Get(ref costAmountCoefficients)))
+		else if (instance.pm.GetTotalStat(m_costType) < GetShownCost())
 		{
-			int shownCost = m_costAmount.Get(ref costAmountCoefficients);
-			if (Tag.GetStringFromTag(m_type).Contains("_variable_amount"))
-			{
-				shownCost = BuyoutCalculator.ConvertResourcesToGems(shownCost, m_fillResourceKey);
-			}
+			int shownCost = GetShownCost();
 			text2 = UIMarkup.errorColor + NumericFormatter.ToDelimitedString(shownCost) + UIMarkup.endMarkup + string.Empty + UIMarkup.GetResourceTextIcon(m_costType);
 		}
 		else
 		{
-			int shownCost = m_costAmount.Get(ref costAmountCoefficients);
-			if (Tag.GetStringFromTag(m_type).Contains("_variable_amount"))
-			{
-				shownCost = BuyoutCalculator.ConvertResourcesToGems(shownCost, m_fillResourceKey);
-			}
+			int shownCost = GetShownCost();
 			text2 = NumericFormatter.ToDelimitedString(shownCost) + string.Empty + UIMarkup.GetResourceTextIcon(m_costType);
 		}
 		costLabel.text = text2;

@@ -238,12 +238,7 @@ public class TrainTroopSlotController : MonoBehaviour
 
                 int bsLevelReq = Util.GetBlacksmithRequirement(m_type);
 
-                EntityController spell_ec = Main.GetInstance().tagQuery.GetOne(TagEnum.spell_factory);
-                string blacksmith_name = Main.GetInstance().miscMessagesMgr.GetWithLoc("war_academy_postfix");
-                if (spell_ec != null)
-                {
-                    blacksmith_name = spell_ec.GetDisplayName();
-                }
+                string blacksmith_name = ResearchBuildingName();
 
                 bool isSpecialBuildingTroop = 
                     (m_type == TagEnum.machinegun || m_type == TagEnum.commando || m_type == TagEnum.heavytank);
@@ -296,6 +291,13 @@ public class TrainTroopSlotController : MonoBehaviour
         return m_type;
     }
 
+    // The building that researches troops: the spell factory, or the war academy's name without one.
+    private string ResearchBuildingName()
+    {
+        EntityController spell_ec = Main.GetInstance().tagQuery.GetOne(TagEnum.spell_factory);
+        return spell_ec != null ? spell_ec.GetDisplayName() : Main.GetInstance().miscMessagesMgr.GetWithLoc("war_academy_postfix");
+    }
+
     public void TryToBuyTroop()
     {
         if (m_valid)
@@ -335,10 +337,8 @@ public class TrainTroopSlotController : MonoBehaviour
                 else
                 {
                     int bsLevelReq = Util.GetBlacksmithRequirement(m_type);
-                    // The research building is named as on the slot's label (UpdateUI).
-                    EntityController spell_ec = Main.GetInstance().tagQuery.GetOne(TagEnum.spell_factory);
                     GlobalMessage.Add(string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("traintroop_research_building"),
-                                    bsLevelReq, spell_ec != null ? spell_ec.GetDisplayName() : Main.GetInstance().miscMessagesMgr.GetWithLoc("war_academy_postfix")));
+                                    bsLevelReq, ResearchBuildingName()));
                 }
             }
             else
