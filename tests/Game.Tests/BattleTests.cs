@@ -474,13 +474,6 @@ public class BattleTests : GameTest
         }
     }
 
-    static T Child<T>(GameObject parent, string name) where T : Component
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        return go.AddComponent<T>();
-    }
-
     // J24: a visit asks for the player's status by id, then for that player's model, knapsack and
     // buildings in one batched get, and rebuilds the base from the saved buildings.
     [Fact]

@@ -166,6 +166,14 @@ public abstract class GameTest : IDisposable
         return done();
     }
 
+    // A new object of the given name under parent, carrying a T.
+    protected static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        GameObject go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        return go.GetComponent<T>() ?? go.AddComponent<T>();
+    }
+
     protected static object GetField(object target, string name)
     {
         return Field(target, name).GetValue(target is Type ? null : target);

@@ -377,13 +377,6 @@ public abstract class HomeTownTest : TownTest
         return ec;
     }
 
-    protected static T Child<T>(GameObject parent, string name) where T : Component
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        return go.GetComponent<T>() ?? go.AddComponent<T>();
-    }
-
     // The window manager with the chat, equipment and global message windows its prefabs would give.
     protected new WinMgr Windows()
     {
