@@ -104,9 +104,8 @@ public class GameConfig
             gc.leagueIconDrops = LeagueIconDropConfig.GetManyByXml(rootNode.FindChild("collectibles").FindChild("leagueIconDropTable").FindChildren("config"));
         using (new PrintProfileScope("peaceTreaties/peaceTreaty"))
             gc.peaceTreaties = PeaceTreatyConfig.GetManyByXml(rootNode.FindChild("peaceTreaties").FindChildren("peaceTreaty"));
-        // The special deals section is not read; the list is always empty after loading.
         using (new PrintProfileScope("specialDeals/specialDeal"))
-            gc.specialDeals = new List<SpecialDealConfig>();
+            gc.specialDeals = SpecialDealConfig.GetManyByXml(rootNode.FindChild("specialDeals").FindChildren("specialDeal"));
         using (new PrintProfileScope("nations/nation"))
             gc.nations = NationConfig.GetManyByXml(rootNode.FindChild("nations").FindChildren("nation"));
         // A DEFAULT nation is appended after the loaded nations, so the list is never empty and

@@ -52,6 +52,18 @@ public class ActivityTests : HomeTest
         Assert.False(SpecialDealMgr.instance.RefreshSpecialDealsFlag);
     }
 
+    // J32: the configuration's special deals are read in their order, and a store product is
+    // offered as the deal whose product id begins it.
+    [Fact]
+    public void TheConfigurationsSpecialDealsAreOffered()
+    {
+        LoadConfig("<specialDeals><specialDeal id=\"1\" productId=\"deal.starter\"/>" +
+            "<specialDeal id=\"2\" productId=\"deal.war\"/></specialDeals>");
+
+        Assert.Equal(new List<int> { 1, 2 }, Main.gameConfig.specialDeals.ConvertAll(d => d.id));
+        Assert.Equal(2, SpecialDealConfig.Get("deal.war.pack").id);
+    }
+
     // J32: picking an activity in the activity window shows its own panel and hides the others; the
     // spend rebate's panel comes back when it is picked again after another tab.
     [Fact]
