@@ -16,6 +16,7 @@ public class PlayerModel
 	public static int STACKING_XP_DELTA_PER_LEVEL = 5;
     public const int MAX_TOWN_HALL = 1;
     private const int MESSAGE_COOLDOWN = 3;
+    private IEnumerator m_chatLoop;
 
     public const string ATTRIB_NATION = "nation";
     public const string ATTRIB_DESIRED_NATION = "desired_nation";
@@ -939,7 +940,7 @@ public class PlayerModel
     public void EndChatUpdates()
     {
         DBG.Log("Ending current chat updates if exists", DBG.LogSeverity.INFO, DBG.Category.Player);
-        Main.GetInstance().StopCoroutine(UpdateChatLoop());
+        Main.GetInstance().StopCoroutine(m_chatLoop);
 
         Main.GetInstance().GetServer().CloseChat();
 
@@ -4117,7 +4118,7 @@ public class PlayerModel
                     chatMessages = messages;
                 }
 
-                Main.GetInstance().StartCoroutine(UpdateChatLoop());
+                Main.GetInstance().StartCoroutine(m_chatLoop = UpdateChatLoop());
             });
         }
     }
@@ -4141,7 +4142,7 @@ public class PlayerModel
     [LuaCallCSharp]
     public void StopChatUpdates()
     {
-        Main.GetInstance().StopCoroutine(UpdateChatLoop());
+        Main.GetInstance().StopCoroutine(m_chatLoop);
     }
 
     /// <summary>
