@@ -26,7 +26,7 @@ public class CellsControl : MonoBehaviour
 
     public List<GameObject> infoBarList;
 
-    private List<ItemBase> goods;
+    private List<ItemBase> goods = new List<ItemBase>();
 
     private int cellsRow = 4;
 

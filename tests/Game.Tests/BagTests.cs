@@ -69,4 +69,52 @@ public class BagTests : HomeTownTest
         Assert.Null(bag.GetOneBagGoods(TagEnum.collectible_type1));
         Assert.Equal(3, bag.GetBagGoods(TagEnum.bagGift).Count);
     }
+
+    // J19: the bag button opens the bag, whose cells show the goods in the knapsack.
+    [Fact]
+    public void OpeningTheBagShowsTheGoodsInItsCells()
+    {
+        Town(Config);
+        WinMgr winMgr = TownTest.Windows();
+        main.pm.SimAdd(TagEnum.new_gifts_test1, 3);
+        KnapsackAPI.Instance.AddOrSubMaterialBagGoods(TagEnum.collectible_type1, 2);
+        // The bag's prefab: its widgets and the cell it copies, each under it.
+        GameObject panel = new GameObject("KnapsackPanel");
+        panel.SetActive(false);
+        CellsControl prefab = panel.AddComponent<CellsControl>();
+        InitCellsShow cell = Child<InitCellsShow>(panel, "cell");
+        prefab.cell = cell.gameObject;
+        foreach (Component owner in new Component[] { prefab, cell })
+        {
+            foreach (FieldInfo field in owner.GetType().GetFields())
+            {
+                if (field.GetValue(owner) == null && (field.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(field.FieldType)))
+                {
+                    GameObject widget = Child<Transform>(owner.gameObject, field.Name).gameObject;
+                    field.SetValue(owner, field.FieldType == typeof(GameObject) ? (object)widget : widget.GetComponent(field.FieldType) ?? widget.AddComponent(field.FieldType));
+                }
+            }
+        }
+        prefab.cell.AddComponent<UISprite>();
+        prefab.cell.AddComponent<BoxCollider>();
+        prefab.parentsPosition.gameObject.AddComponent<UIPanel>();
+        prefab.parentsPosition.gameObject.AddComponent<UIScrollView>();
+        prefab.goodsShowParents.AddComponent<UIWidget>();
+        prefab.infoBarParent.AddComponent<UIGrid>();
+        prefab.descriptionStr.AddComponent<UILabel>();
+        prefab.cells = new List<GameObject>();
+        prefab.infoBarList = new List<GameObject>();
+        ((Dictionary<string, GameObject>)GetField(typeof(UIAssetMgr), "prefabs"))["KnapsackPanel"] = panel;
+        SetField(winMgr, "m_loadingSnakeWin", Child<LoadingSnakeController>(winMgr.gameObject, "LoadingSnakeWin"));
+
+        winMgr.CreateBagWin();
+
+        CellsControl bag = winMgr.bagWin.GetComponent<CellsControl>();
+        Assert.True(RunUntil(() => bag.isInit));
+        Assert.True(bag.gameObject.activeSelf);
+        Assert.Equal(new[] { TagEnum.collectible_type1, TagEnum.new_gifts_test1 }, bag.cells.GetRange(0, 2).ConvertAll(x => x.GetComponent<InitCellsShow>().item.tag).ToArray());
+        Assert.Equal("2", bag.cells[0].GetComponent<InitCellsShow>().count.text);
+        Assert.Equal("3", bag.cells[1].GetComponent<InitCellsShow>().count.text);
+        Assert.Null(bag.cells[2].GetComponent<InitCellsShow>().item);
+    }
 }
