@@ -111,7 +111,7 @@ public class GameConfig
             gc.nations = NationConfig.GetManyByXml(rootNode.FindChild("nations").FindChildren("nation"));
         // A DEFAULT nation is appended after the loaded nations, so the list is never empty and
         // its last entry always has the id DEFAULT.
-        var defaultNation = new NationConfig {id = TagEnum.DEFAULT};
+        var defaultNation = new NationConfig {id = TagEnum.DEFAULT, nonPersistentPlayerDeltas = new List<DeltaConfig>()};
         // This Add needs the list built just above; reordering it before the nations load would
         // fail on a null list.
         gc.nations.Add(defaultNation);

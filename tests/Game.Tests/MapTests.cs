@@ -141,6 +141,38 @@ public class MapTests : TownTest
         Assert.Superset(new HashSet<string> { "Model", "Knapsack", "Achieve", "Campaign", "Leaderbd", "Quest", "gold_storage" }, inserted);
     }
 
+    // J01: a returning player whose saved model names no nation (DEFAULT) logs in with the usual
+    // nations: the login builds the world from the saved blobs and the town is reached.
+    [Fact]
+    public void ALoginOfAPlayerWithoutANationReachesTheWorld()
+    {
+        Town(GoldStorage + Entity("tilesetter", "tilesetter", "1x1", ""), "<nations><nation id=\"ROME\"/></nations>");
+        main.enabled = false;
+        HomeScene();
+        EquipmentSystem.EquipmentManger.CreateInstance();
+        main.worldWarMgr = new WorldWarMgr();
+        SetField(main, "initAssetsComplete", true);
+        SetField(main, "stuffNeedsHomeReady", true);
+        main.initLocComplete = true;
+        AssetBundleDownloader.Status = AssetBundleDownloader.State.Complete;
+        string storage = "{\"entityId\":\"gold_storage\",\"components\":[{\"componentType\":\"IsoBody\",\"data\":{\"positionX\":4,\"positionY\":4,\"positionZ\":0}}," +
+            "{\"componentType\":\"EntityController\",\"data\":{\"uniqueId\":900,\"upgradeHelper\":{\"level\":\"1\",\"nextState\":\"idle\",\"m_startTime\":\"0\"}}}]}";
+        Dictionary<string, object> blobs = new Dictionary<string, object>
+        {
+            { "Model", "{\"stats\":{},\"attribs\":{\"nation\":\"\"}}" },
+            { "PSM", "{\"attacker_name\":\"\",\"attacker_id\":0,\"last_time_played\":0,\"shield_end_time\":0}" },
+            { "objects", JsonFx.Json.JsonWriter.Serialize(new Dictionary<string, object> { { "900", storage } }) },
+        };
+        System.Collections.IEnumerator load = (System.Collections.IEnumerator)Call(main, "LoadPlayer", 7, false, new Dictionary<string, object> { { "blobs", blobs } });
+        while (load.MoveNext())
+        {
+        }
+
+        Assert.Equal(TagEnum.DEFAULT, pm.GetNation());
+        Assert.True(RunUntil(() => GlobalVars.isWorldFinishedPopulating && !GlobalVars.isInWorldInitialization));
+        Assert.True(Covered(4f, 4f));
+    }
+
     // The building info window as its prefab holds it: its widgets, the stat panel's scroll view and
     // the troop slot template (with its sprite and amount label).
     static InfoWinController InfoWin()
