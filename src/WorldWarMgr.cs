@@ -1147,12 +1147,12 @@ public class WorldWarMgr
 		if (data.ContainsKey("m_goodPlanMgr"))
 		{
 			this.m_goodPlanMgr.Reset();
-			this.m_goodPlanMgr.LoadData(data["m_goodPlanMgr"] as Dictionary<string, object>, this.goodAlliance.info.clanId);
+			this.m_goodPlanMgr.LoadData(data["m_goodPlanMgr"] as Dictionary<string, object>, this.m_goodPlanMgr.GetAllianceID());
 		}
 		if (data.ContainsKey("m_badPlanMgr"))
 		{
 			this.m_badPlanMgr.Reset();
-			this.m_badPlanMgr.LoadData(data["m_badPlanMgr"] as Dictionary<string, object>, this.badAlliance.info.clanId);
+			this.m_badPlanMgr.LoadData(data["m_badPlanMgr"] as Dictionary<string, object>, this.m_badPlanMgr.GetAllianceID());
 		}
 	}
 
@@ -1418,6 +1418,8 @@ public class WorldWarMgr
 				});
 				if (GlobalVars.worldWarPlansEnabled)
 				{
+					this.m_goodPlanMgr.SetAllianceID(num3);
+					this.m_badPlanMgr.SetAllianceID(num4);
 					this.LoadWarPlanData(dictionary);
 				}
 			}

@@ -167,7 +167,7 @@ public class WorldWarTests : SocialTest
         Main main = NewPlayer(7, Config);
         WorldWarMgr mgr = main.worldWarMgr;
         mgr.Init();
-        SetField(mgr, "goodAlliance", new Alliance(new Clan2 { clanId = 7 }, new List<ClanMember>()));
+        mgr.GetGoodPlanManager().SetAllianceID(7);
         WorldWarPlanMgr plans = mgr.GetGoodPlanManager();
         Func<int, Dictionary<string, object>> data = total => new Dictionary<string, object> { { "m_goodPlanMgr",
             new Dictionary<string, object> { { "tierProgress", new Dictionary<string, object> { { "war_participation_stat", total } } } } } };
@@ -178,6 +178,35 @@ public class WorldWarTests : SocialTest
 
         Assert.Equal(18, plans.GetProgress(TagEnum.war_participation_stat));
         Assert.Equal(7, plans.GetAllianceID());
+    }
+
+    // J29: with war plans on, a war not loaded before brings in its plan totals with the alliance
+    // ids its war data holds, and the next load is not refused.
+    [Fact]
+    public void ANewWarLoadsItsPlanTotals()
+    {
+        GlobalVars.worldWarPlansEnabled = true;
+        string war = "{\"status_code\":0,\"data\":{\"isUpdated\":true,\"war_data\":{\"warState\":\"WAR_STATE_PLANNING\",\"warId\":5,\"mapId\":0," +
+            "\"m_goodPlanMgr\":{\"tierProgress\":{\"war_participation_stat\":15}},\"m_badPlanMgr\":{\"tierProgress\":{\"war_participation_stat\":4}}," +
+            "\"alliance_1_war_data\":[" + Dot(20, 9, "Foe", "0_2", 8, 2, 3, 1) + "],\"alliance_2_war_data\":[" + Dot(MyId, 7, "Me", "1_3", 4, 2, 0, 0) + "]}}}";
+        Answer = (path, body) =>
+            path.Contains("worldwar/hitme") ? war :
+            path.Contains("alliance_id=7") ? Members(7, "Rome", MyId, "leader") : Members(9, "Gaul", 20, "member");
+        Main main = NewPlayer(7, Config);
+        NewWinMgr();
+        WorldWarMgr mgr = main.worldWarMgr;
+        mgr.Init();
+        int loads = 0;
+
+        mgr.ServerLoadData(() => loads++);
+        Assert.True(RunUntil(() => loads == 1));
+        mgr.ServerLoadData(() => loads++);
+        Assert.True(RunUntil(() => loads == 2));
+
+        Assert.Equal(15, mgr.GetGoodPlanManager().GetProgress(TagEnum.war_participation_stat));
+        Assert.Equal(7, mgr.GetGoodPlanManager().GetAllianceID());
+        Assert.Equal(4, mgr.GetBadPlanManager().GetProgress(TagEnum.war_participation_stat));
+        Assert.Equal(9, mgr.GetBadPlanManager().GetAllianceID());
     }
 
     // The war's loot goes to the command post that keeps it, times the outcome's coefficient (a
