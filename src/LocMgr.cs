@@ -190,6 +190,19 @@ public class LocMgr
     private LocMgr()
     {
         m_locs = new Dictionary<int, string>();
+        m_languages = new Dictionary<string, string>();
+        m_languageKeys = new List<string>(new string[] { "en-us", "ja-jp", "ko-kr", "zh-tw", "zh-cn", "ru-ru", "1337" });
+        foreach (string language in m_languageKeys)
+        {
+            try
+            {
+                m_languages[language] = CultureInfo.GetCultureInfo(language).NativeName;
+            }
+            catch(ArgumentException)
+            {
+                m_languages[language] = language;
+            }
+        }
     }
 
     public static bool Is1337(string language)

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 // J39: the settings window's music and sound switches, and the rate-the-game prompt.
-public class SettingsTests : GameTest
+public class SettingsTests : HomeTest
 {
     // The switches are kept in the player's local profile (Player.Set*Enabled, as the settings
     // window's buttons call them) and sound effects play only while sound is on.
@@ -77,6 +77,50 @@ public class SettingsTests : GameTest
         main.pm.DebugSetResource(TagEnum.STAT_GAME_RATING_VERSION, 0);
         main.RerateApp();
         Assert.Null(Prompt());
+    }
+
+    // The HUD's settings button (WinMgr.ShowSettingsWin) opens the window with the current language's
+    // name; its music and sound buttons switch them, and an entry of its language list asks to load it.
+    [Fact]
+    public void SettingsWindowShowsTheLanguageAndItsButtonsWork()
+    {
+        Home();
+        main.player.Init(1, null);
+        main.pm.id = main.player.id;
+        main.buildVersion.Init();
+        SetField(main, "m_inputArbitrator", new GameInputArbitrator());
+        PopupWinController popup = new GameObject("OkCancelWin").AddComponent<PopupWinController>();
+        Widgets(popup);
+        SetField(popup, "bodyLabel", new GameObject("body").AddComponent<UILabel>());
+        SetField(WinMgr.GetInstance(), "m_okCancelWin", popup);
+        LocMgr.instance.SetLanguage("ja-jp");
+        GlobalVars.UnlockLanguages = true;
+        SettingsWinController win = new GameObject("SettingsWin").AddComponent<SettingsWinController>();
+        Widgets(win);
+        win.panelAnimation = win.gameObject.AddComponent<TweenScale>();
+        foreach (GameObject button in new[] { win.googlePlayButton, win.facebookButton, win.toyLogin })
+        {
+            Child<UISprite>(button, "Frame");
+            Child<UILabel>(button, "TitleLabel");
+            button.AddComponent<UIButton>();
+        }
+        Child<UILabel>(win.languageEntryButton, "TitleLabel");
+        Child<TweenScale>(win.musicButton, "checkSprite").gameObject.AddComponent<TweenAlpha>();
+        Child<TweenScale>(win.soundEffectsButton, "checkSprite").gameObject.AddComponent<TweenAlpha>();
+        SetField(WinMgr.GetInstance(), "m_settingsWin", win);
+
+        WinMgr.GetInstance().ShowSettingsWin();
+        Assert.Equal("日本語 (日本)", win.locLabel.text);
+        UICamera.Notify(win.musicButton, "OnClick", null);
+        Assert.False(main.player.IsMusicEnabled());
+        UICamera.Notify(win.soundEffectsButton, "OnClick", null);
+        Assert.False(main.player.IsSoundEnabled());
+        UICamera.Notify(win.languageButton, "OnClick", null);
+        Assert.Equal(7, win.scrollGrid.transform.childCount);
+        Transform english = win.scrollGrid.transform.GetChild(0);
+        Assert.Equal("English (United States)", english.GetComponentInChildren<UILabel>().text);
+        UICamera.Notify(english.gameObject, "OnClick", null);
+        Assert.Equal("language_change_title", popup.titleLabel.text);
     }
 
     // The first button of the alert on screen, null when none is.
