@@ -203,10 +203,6 @@ public partial class Main : MonoBehaviour
 
     private void OnEntityCreated(bool addToSimulation, EntityController ec)
     {
-        if (addToSimulation)
-        {
-            AddToSimulation(ec);
-        }
     }
 
     /// <summary>

@@ -104,12 +104,16 @@ public partial class Main : MonoBehaviour
                 WinMgr.GetInstance().FinishLoadingBarStep("go_home_from_visit");
                 WinMgr.GetInstance().StartLoadingBarStep("populate_world_from_visit", 2.5f);
                
-                // The restored objects are not used here; the callback only forwards completion.
+                // The restored objects repopulate the home world before completion is forwarded.
                 RestoreHomeObjects((objects) => {
-                    if (OnComplete != null)
-                    {
-                        OnComplete();
-                    }
+                    InitializeNewWorld(pm, objects, () => {
+                        WinMgr.GetInstance().FinishLoadingBarStep("populate_world_from_visit");
+                        GetInstance().worldWarMgr.GoHomeFromWar();
+                        if (OnComplete != null)
+                        {
+                            OnComplete();
+                        }
+                    });
                 });
                 
                 if (isVisiting)

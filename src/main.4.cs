@@ -975,12 +975,15 @@ public partial class Main : MonoBehaviour
 						OnEntityCreated(true, ent);						
 					}
 					
-					pm.ProcessBattleConsumptionHistory();
-					// The camera is not refocused when returning from a war preview.
-					if (previousState != GamePlayState.Home_WarPreview)
+					InitializeNewWorld(pm, restored, delegate()
 					{
-						FocusOnBuildingSimple();
-					}
+						pm.ProcessBattleConsumptionHistory();
+						// The camera is not refocused when returning from a war preview.
+						if (previousState != GamePlayState.Home_WarPreview)
+						{
+							FocusOnBuildingSimple();
+						}
+					});
 				}
 				//call back to go hoem from battle always do _FtueWent_Home, which will set up if didwin and tell callback to server done, 
 				// which will move player to the next step 

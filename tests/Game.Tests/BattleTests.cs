@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 // J20-J24: matchmaking, the battle's rules, campaign maps, replays and attack history, visits.
-public class BattleTests : GameTest
+public class BattleTests : TownTest
 {
     // Main with what InitCore and CreateOtherGameSystems give the jobs here; its own frames are off
     // (they stop at the scene objects that are not there), the tests run what they need.
@@ -834,5 +834,138 @@ public class BattleTests : GameTest
         }
 
         Assert.Equal(80f, archer.GetHealth());
+    }
+
+    // The player's town (a town hall and two houses) at age 3, the windows that leaving it and coming
+    // home touch, and the game server with Bob's (9) base: his model, knapsack and one house.
+    void TownNextToBob()
+    {
+        Town(Entity("town_hall", "building path_blocker", "4x4", "<townHallHelper/>") + Entity("house", "building path_blocker", "2x2", "") + Entity("tilesetter", "tilesetter", "1x1", ""),
+            "<nations><nation id=\"DEFAULT\"/></nations><troops><troop name=\"fighter\" maxLevel=\"1\"><config level=\"1\"/></troop><troop name=\"bomber\" maxLevel=\"1\"><config level=\"1\"/></troop></troops>");
+        main.enabled = false;
+        pm.attribs.attribs["AGE"] = "3";
+        Place(TagEnum.town_hall, 0f, 0f);
+        Place(TagEnum.house, 6f, 0f);
+        Place(TagEnum.house, -6f, 0f);
+        main.battleCoroutines = main.gameObject.AddComponent<BattleCoroutines>();
+        main.tilesets = new GameObject("Tilesets");
+        EquipmentManger.CreateInstance();
+        GlobalVars.SparseMemoryMode = true;
+        AssetBundleDownloader.Status = AssetBundleDownloader.State.Complete;
+        WinMgr winMgr = WinMgr.GetInstance();
+        SetField(winMgr, "m_loadingWin", new GameObject("LoadingWin").AddComponent<LoadingWinController>());
+        SetField(winMgr, "m_loadingGlobeWin", new GameObject("LoadingGlobeWin").AddComponent<LoadingGlobeWinController>());
+        SetField(winMgr, "m_laypWin", new GameObject("LAYPWin").AddComponent<LAYPWinController>());
+        SetField(GetField(winMgr, "m_marketWin"), "m_itemPurchaser", new ItemPurchaser());
+        BattleWinController battleWin = ScreenPrefab<BattleWinController>("BattleWin").GetComponent<BattleWinController>();
+        SetField(battleWin, "m_isInitialized", true);
+        DefenderWinController defenderWin = battleWin.defenderWin.AddComponent<DefenderWinController>();
+        Widgets(defenderWin);
+        defenderWin.Init(main.battleMgr);
+        Child<Transform>(battleWin.gameObject, "botGradient");
+        Child<Transform>(battleWin.gameObject, "playspeedButton");
+        battleWin.battleSpellPointWin = Child<BattleSpellPointWinController>(battleWin.gameObject, "spellPoints");
+        SetField(winMgr, "m_battleWin", battleWin);
+        QuestWinController questWin = ScreenPrefab<QuestWinController>("QuestWin").GetComponent<QuestWinController>();
+        SetField(questWin, "m_isInitialized", true);
+        SetField(winMgr, "m_questWin", questWin);
+        Mute(typeof(WinMgr), "HidePopups");
+        Mute(typeof(HudWinController), "PrepareUIForVisit");
+        Mute(typeof(HudWinController), "PrepareUIForPVPAttack");
+        Mute(typeof(HudWinController), "PrepareUIForDefaultPlay");
+        PlayerModel bob = Model(9, "Bob");
+        EntityController house = GameObjectFactory.CreateEntityByConfig(TagEnum.house, bob);
+        house.ForcePosition(new Vector3(3f, -2f, 0f));
+        Dictionary<string, object> blobs = new Dictionary<string, object>
+        {
+            { "PSM", new PlayerStatusModel().ToSerializable() },
+            { "Model", bob.GetSaveData() },
+            { "Knapsack", new Dictionary<string, object>() },
+            { "object", new Dictionary<string, object> { { "101", JsonWriter.Serialize(Util.GameObjectToDictionary(house)) } } },
+        };
+        Answer = (path, data) =>
+        {
+            if (path.Contains("users/matches"))
+            {
+                return "{\"status_code\":0,\"data\":{\"matches\":[{\"userId\":9,\"name\":\"Bob\",\"rating\":1200}],\"ELO\":[1,2,3,4,5]}}";
+            }
+            if (!path.Contains("users/batchget"))
+            {
+                return "{}";
+            }
+            List<object> answers = new List<object>();
+            foreach (Dictionary<string, object> request in (Dictionary<string, object>[])JsonReader.Deserialize(data))
+            {
+                answers.Add(blobs[(string)request["blobType"]]);
+            }
+            return JsonWriter.Serialize(answers);
+        };
+    }
+
+    // J21: an attack found through the combat window and ended there sends the player home, where
+    // their own buildings stand again where they were saved and the home simulation runs.
+    [Fact]
+    public void GoingHomeFromABattleBringsTheTownBack()
+    {
+        TownNextToBob();
+        CombatSelectWinController combat = ScreenPrefab<CombatSelectWinController>("CampaignWin").GetComponent<CombatSelectWinController>();
+        SetField(combat, "m_isInitialized", true);
+        SetField(combat, "m_excludedPlayers", new List<int>());
+        SetField(WinMgr.GetInstance(), "m_combatSelectWin", combat);
+        // The battle window's attacker panel, damage and troop trays, as their prefabs hold them.
+        BattleWinController battleWin = WinMgr.GetInstance().battleWin;
+        AttackerWinController attacker = battleWin.attackerWin.AddComponent<AttackerWinController>();
+        Widgets(attacker);
+        attacker.Init(main.battleMgr);
+        DamagePercentWinController damage = battleWin.damagePercentWin.AddComponent<DamagePercentWinController>();
+        Widgets(damage);
+        SetField(damage, "m_victoryAnims", Array.ConvertAll(new int[5], i => Child<Animation>(damage.gameObject, "star").transform));
+        DeployTroopsWinController troops = battleWin.deployTroopsWin.AddComponent<DeployTroopsWinController>();
+        Widgets(troops);
+        troops.clippingWin = Child<UIScrollView>(troops.gameObject, "clip");
+        troops.grid.AddComponent<UIGrid>();
+        for (int i = 0; i < 25; i++)
+        {
+            troops.m_slotControllers.Add(Child<DeployTroopsSlotController>(troops.grid, "slot"));
+        }
+        Mute(typeof(DeployTroopsSlotController), "Reset");
+        Mute(typeof(DeployTroopsSlotController), "UpdateUI");
+        SelectedTroopWinController selected = troops.selectedTroopWin.AddComponent<SelectedTroopWinController>();
+        Widgets(selected);
+        Child<UISlider>(selected.gameObject, "HealthBar");
+        selected.Init();
+        SetField(troops, "m_selectedTroopWinController", selected);
+        SetField(troops, "m_troopMgr", main.troopMgr);
+        main.noTroopsZoneManager.GetComponent<NoTroopsZoneManager>().displayObject.GetComponent<MeshRenderer>().material = new Material("zones");
+
+        WinMgr.GetInstance().FindNextMatchButtonPress();
+        Assert.True(RunUntil(() => main.IsInMultiplayerPlayerAttack() && GlobalVars.isWorldFinishedPopulating));
+        WinMgr.GetInstance().battleWin.DoEndBattle();
+        Assert.True(RunUntil(() => GlobalVars.isWorldFinishedPopulating));
+
+        Assert.True(main.IsAtPeacefulHome());
+        List<float> standing = main.tagQuery.Get(TagEnum.building).ConvertAll(b => b.isobody.position.x);
+        standing.Sort();
+        Assert.Equal(new[] { -6f, 0f, 6f }, standing.ToArray());
+    }
+
+    // J24: back home from a visit, the player's own buildings stand again where they were saved and
+    // the home simulation runs.
+    [Fact]
+    public void GoingHomeFromAVisitBringsTheTownBack()
+    {
+        TownNextToBob();
+        PlayerID bobId = new PlayerID();
+        bobId.id = 9;
+
+        main.StartPlayerVisit(bobId);
+        Assert.True(RunUntil(() => main.IsVisiting() && GlobalVars.isWorldFinishedPopulating));
+        main.GoHomeFromBattle();
+        Assert.True(RunUntil(() => GlobalVars.isWorldFinishedPopulating));
+
+        Assert.True(main.IsAtPeacefulHome());
+        List<float> standing = main.tagQuery.Get(TagEnum.building).ConvertAll(b => b.isobody.position.x);
+        standing.Sort();
+        Assert.Equal(new[] { -6f, 0f, 6f }, standing.ToArray());
     }
 }

@@ -238,7 +238,7 @@ public abstract class TownTest : GameTest
     }
 
     // The screen's plain widgets (objects, labels, sprites, tweens), as its prefab would hold them.
-    static void Widgets(MonoBehaviour screen)
+    protected static void Widgets(MonoBehaviour screen)
     {
         foreach (FieldInfo field in screen.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
         {
@@ -258,7 +258,7 @@ public abstract class TownTest : GameTest
         }
     }
 
-    static GameObject ScreenPrefab<T>(string name) where T : MonoBehaviour
+    protected static GameObject ScreenPrefab<T>(string name) where T : MonoBehaviour
     {
         GameObject screen = new GameObject(name);
         screen.SetActive(false);
