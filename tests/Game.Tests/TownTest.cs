@@ -258,7 +258,7 @@ public abstract class TownTest : GameTest
         }
     }
 
-    static GameObject ScreenPrefab<T>(string name) where T : MonoBehaviour
+    protected static GameObject ScreenPrefab<T>(string name) where T : MonoBehaviour
     {
         GameObject screen = new GameObject(name);
         screen.SetActive(false);
