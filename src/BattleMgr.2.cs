@@ -284,12 +284,16 @@ public partial class BattleMgr
 
         Main.GetInstance().ResetWorld();
 
-        // Entities come from a prebuilt array when one is present, or from JSON otherwise; the
-        // used source is cleared so a later start cannot reuse it.
+        // Entities come from a prebuilt array when one is present, the replay's own in a replay, or
+        // from JSON otherwise; the used source is cleared so a later start cannot reuse it.
         if (m_battleConfig.entitiesArray != null)
         {
             m_battleConfig.defenderWorldObjects = Util.GetEntitiesFromEntityArray(m_battleConfig.entitiesArray, m_battleConfig.defenderModel);
             m_battleConfig.entitiesArray = null;
+        }
+        else if (m_battleConfig.isReplay)
+        {
+            m_battleConfig.defenderWorldObjects = new List<EntityController>(m_battleConfig.replay.data.GetWorldObjects());
         }
         else
         {

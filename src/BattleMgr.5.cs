@@ -498,6 +498,7 @@ public partial class BattleMgr
 			Main.GetInstance().campaignMgr.LoadNextMedalConfig();
 #endif
 			WinMgr.GetInstance().FinishLoadingBarStep("play_replay");
+			m_battleConfig.startingRandomSeed = m_battleConfig.replay.data.GetStartingRandomSeed();
 			_SharedStartBattleCode(delegate
 			{
 #if KEPT_OUT
@@ -505,6 +506,10 @@ public partial class BattleMgr
 				WinMgr.GetInstance().HideGlobeButton();
 				Main.GetInstance().campaignMgr.StartRailsOrSkipScreens(Main.GetInstance().campaignMgr.GetFirstRails());
 #endif
+				m_battleConfig.replay.StartPlayback();
+				m_firstReplayCommandTime = m_battleConfig.replay.GetFirstCommandTimeInSeconds();
+				m_lastReplayCommandTime = m_battleConfig.replay.GetLastCommandTimeInSeconds();
+				m_replaySearchDuration = m_firstReplayCommandTime;
 				GlobalVars.isInReplayInitialization = false;
 #if KEPT_OUT
 				Main.GetInstance().loadingScreen = false;

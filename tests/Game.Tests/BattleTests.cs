@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Text;
 using EquipmentSystem;
 using JsonFx.Json;
@@ -834,5 +835,136 @@ public class BattleTests : GameTest
         }
 
         Assert.Equal(80f, archer.GetHealth());
+    }
+
+    // J23: the watch button of an attack-history row plays the replay saved with the attack: the
+    // defender's base as it stood, the recorded seed, each troop dropped on its recorded tick, and
+    // the replay ends on its last command with the result window.
+    [Fact]
+    public void WatchingAReplayRebuildsTheBaseAndDropsTheTroopsOnTheirTicks()
+    {
+        Main main = Game("<troops><troop name=\"archer\"><config level=\"1\"/></troop><troop name=\"fighter\"/><troop name=\"bomber\"/></troops>" +
+            "<entities>" + Building("granary", 300, "") + Building("house", 200, "") + Archer + "</entities><nations><nation id=\"ROME\"/></nations>");
+        Battle(main);
+        string stored = null;
+        LocalServer host = Serve((path, sent) =>
+        {
+            if (path.Contains("users/attack_result"))
+            {
+                stored = (string)(JsonReader.Deserialize(sent) as Dictionary<string, object>)["replayCommands"];
+                return "{\"status_code\":0,\"data\":{}}";
+            }
+            return path.StartsWith("/replays/7") ? stored : "{}";
+        });
+        ServerNXMREST server = Connect(main, host, 5);
+        PlayerModel defender = Model(9, "Bob");
+        defender.attribs.attribs[PlayerModel.ATTRIB_NATION] = "ROME";
+        Replay replay = new Replay();
+        replay.data.SetAttackerModelSnapshot(main.pm.GetSaveData());
+        replay.data.SetDefenderModelSnapshot(defender.GetSaveData());
+        List<EntityController> bobsBase = new List<EntityController>();
+        foreach (TagEnum building in new[] { TagEnum.granary, TagEnum.house, TagEnum.house })
+        {
+            bobsBase.Add(GameObjectFactory.CreateEntityByConfig(building, defender));
+            bobsBase[bobsBase.Count - 1].ForcePosition(new Vector3(6f * bobsBase.Count, 4f, 0f));
+        }
+        replay.data.SetInitialWorldObjects(bobsBase);
+        replay.data.SetStartingRandomSeed(4321);
+        replay.data.AddCommand(new TroopRequestReplayCommand { troopModel = new TroopModel(TagEnum.archer, 1, TagEnum.ROME, 1, 0, null), position = new Vector3(-6f, -6f, 0f) }, 5);
+        replay.data.AddCommand(new TroopRequestReplayCommand { troopModel = new TroopModel(TagEnum.archer, 1, TagEnum.ROME, 1, 0, null), position = new Vector3(-8f, -6f, 0f) }, 9);
+        replay.data.AddCommand(new EndBattleCommand(), 12);
+        AttackHistoryData ahd = new AttackHistoryData();
+        ahd.attackee.id = 9;
+        bool saved = false;
+        server.InsertAttackHistory(main.player.id, ahd, replay, reply => saved = true);
+        RunUntil(() => saved);
+        ahd.replayId = 7;
+        ahd.replayUrl = host.Url + "/replays/7";
+
+        // The game as the start leaves it: assets, strings and simulation ready, the systems and the
+        // scene objects a battle uses.
+        AssetBundleDownloader.Status = AssetBundleDownloader.State.Complete;
+        SetField(main, "initAssetsComplete", true);
+        SetField(main, "initSimulationComplete", true);
+        main.initLocComplete = true;
+        main.player.SetPlayerStatusModel(main.psm = new PlayerStatusModel());
+        main.miscMessagesMgr = new MiscMessageMgr();
+        main.gameObject.AddComponent<RailsMgr>();
+        main.citizenManager = main.gameObject.AddComponent<CitizenManager>();
+        main.aoeManager = new AoeManager();
+        main.healthBarMgr = new HealthBarMgr();
+        main.worldWarMgr = new WorldWarMgr();
+        main.troopMgr.Init();
+        new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
+        main.noTroopsZoneManager = new GameObject("NoTroopZoneRender");
+        main.noTroopsZoneManager.SetActive(false);
+        GameObject zoneMesh = new GameObject("zones");
+        zoneMesh.AddComponent<MeshFilter>();
+        zoneMesh.AddComponent<MeshRenderer>().sharedMaterial = new Material("zones");
+        main.noTroopsZoneManager.AddComponent<NoTroopsZoneManager>().displayObject = zoneMesh;
+        main.noTroopsZoneManager.SetActive(true);
+        // The window manager with the screens a replay goes through, each closed and built as its
+        // prefab holds it (a collider, a widget for each public field, the speed button); the
+        // attacker's and defender's panels sit in the battle window. The town HUD and the popups
+        // and quest window it closes are left out.
+        WinMgr windows = new GameObject("WinMgr").AddComponent<WinMgr>();
+        MonoBehaviour battleWin = null;
+        foreach (string screen in new[] { "LoadingWin", "LoadingGlobeWin", "QuestWin", "CombatSelectWin", "ReplayHud", "ReplayResultWin", "BattleWin", "AttackerWin", "DefenderWin" })
+        {
+            GameObject window = new GameObject(screen);
+            window.SetActive(false);
+            window.AddComponent<BoxCollider>();
+            Child<Transform>(window, "playspeedButton");
+            MonoBehaviour controller = (MonoBehaviour)window.AddComponent(Type.GetType(screen + "Controller, Game"));
+            foreach (FieldInfo field in controller.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
+                if (typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType))
+                {
+                    GameObject widget = Child<Transform>(window, field.Name).gameObject;
+                    field.SetValue(controller, field.FieldType == typeof(GameObject) ? widget : (object)widget.AddComponent(field.FieldType));
+                }
+            }
+            string name = char.ToLower(screen[0]) + screen.Substring(1);
+            if (battleWin == null)
+            {
+                SetField(windows, "m_" + name, controller);
+                battleWin = screen == "BattleWin" ? controller : null;
+            }
+            else
+            {
+                SetField(battleWin, name, window);
+                Call(controller, "Init", main.battleMgr);
+            }
+        }
+        SetField(windows, "m_hudWin", new GameObject("HudWin").AddComponent<HudWinController>());
+        windows.hudWin.gameObject.SetActive(false);
+        Mute(typeof(HudWinController), "PrepareUIForReplay");
+        Mute(typeof(WinMgr), "HidePopups");
+        Mute(typeof(WinMgr), "HideQuestWin");
+
+        AttackHistorySlotController slot = new GameObject("AttackHistorySlot").AddComponent<AttackHistorySlotController>();
+        SetField(slot, "m_ahd", ahd);
+        Call(slot, "ReplayButtonDelegate", slot.replayButton);
+        Assert.True(RunUntil(() => !GlobalVars.isInReplayInitialization));
+
+        Assert.Equal(Main.GamePlayState.Replay, main.GetCurrentPlayState());
+        Assert.Equal(4321, ((BattleConfig)GetField(main.battleMgr, "m_battleConfig")).startingRandomSeed);
+        List<EntityController> standing = new List<EntityController>(main.GetObjectsInSimulation());
+        Assert.Equal(new[] { TagEnum.granary, TagEnum.house, TagEnum.house }, standing.ConvertAll(e => e.entityId).ToArray());
+        Assert.Equal(new[] { 6f, 12f, 18f }, standing.ConvertAll(e => e.isobody.position.x).ToArray());
+        // The engine's fixed steps: the drops come on the ticks they were recorded on.
+        List<int> dropTicks = new List<int>();
+        while (!GlobalVars.isInBattleCompletion && main.GetFixedUpdateCount() < 50)
+        {
+            int troops = main.tagQuery.Get(TagEnum.troop).Count;
+            Call(main, "FixedUpdate");
+            if (main.tagQuery.Get(TagEnum.troop).Count > troops)
+            {
+                dropTicks.Add(main.GetFixedUpdateCount() - 1);
+            }
+        }
+        Assert.Equal(new List<int> { 5, 9 }, dropTicks);
+        Assert.Equal(13, main.GetFixedUpdateCount());
+        Assert.True(windows.replayResultWin.gameObject.activeSelf);
     }
 }
