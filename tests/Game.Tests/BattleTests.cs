@@ -838,11 +838,18 @@ public class BattleTests : TownTest
     }
 
     // The player's town (a town hall and two houses) at age 3, the windows that leaving it and coming
-    // home touch, and the game server with Bob's (9) base: his model, knapsack and one house.
+    // home touch (the combat window's find-match button, the battle window's panels), and the game
+    // server with Bob's (9) base: his model, knapsack, a house and a granary. Soldiers, camps, the
+    // battle's length and the move cost are configured.
     void TownNextToBob()
     {
-        Town(Entity("town_hall", "building path_blocker", "4x4", "<townHallHelper/>") + Entity("house", "building path_blocker", "2x2", "") + Entity("tilesetter", "tilesetter", "1x1", ""),
-            "<nations><nation id=\"DEFAULT\"/></nations><troops><troop name=\"fighter\" maxLevel=\"1\"><config level=\"1\"/></troop><troop name=\"bomber\" maxLevel=\"1\"><config level=\"1\"/></troop></troops>");
+        Town(Entity("town_hall", "building path_blocker", "4x4", "<townHallHelper/>") + Entity("house", "building path_blocker", "2x2", "") + Entity("tilesetter", "tilesetter", "1x1", "") +
+            Building("granary", 500, "") + Entity("barracks", "building path_blocker troop_camp", "3x3", "<troopContainerHelper/>") +
+            Entity("soldier", "troop ground_unit barracks_troop", "1x1", "<troopHelper/>").Replace("z=\"1\"/>", "z=\"1\" speed=\"1\"/>"),
+            "<nations><nation id=\"DEFAULT\"/></nations><troops><troop name=\"fighter\" maxLevel=\"1\"><config level=\"1\"/></troop><troop name=\"bomber\" maxLevel=\"1\"><config level=\"1\"/></troop>" +
+            "<troop name=\"soldier\" maxLevel=\"1\"><config level=\"1\" damage=\"10\" attackRadius=\"1\" attackSpeed=\"1\" maxHealth=\"100\"/></troop></troops>" +
+            "<unitsprites><unitsprite entityid=\"soldier\"><bundle_configs><bundle_config level=\"1\" bundle=\"soldier\"/></bundle_configs></unitsprite></unitsprites>" +
+            "<globalVars><var attrib=\"BATTLE_DURATION\" value=\"180\"/><var attrib=\"BASE_MOVE_COST\" value=\"10\"/></globalVars>");
         main.enabled = false;
         pm.attribs.attribs["AGE"] = "3";
         Place(TagEnum.town_hall, 0f, 0f);
@@ -866,6 +873,7 @@ public class BattleTests : TownTest
         Child<Transform>(battleWin.gameObject, "botGradient");
         Child<Transform>(battleWin.gameObject, "playspeedButton");
         battleWin.battleSpellPointWin = Child<BattleSpellPointWinController>(battleWin.gameObject, "spellPoints");
+        Widgets(battleWin.battleSpellPointWin);
         SetField(winMgr, "m_battleWin", battleWin);
         QuestWinController questWin = ScreenPrefab<QuestWinController>("QuestWin").GetComponent<QuestWinController>();
         SetField(questWin, "m_isInitialized", true);
@@ -874,15 +882,46 @@ public class BattleTests : TownTest
         Mute(typeof(HudWinController), "PrepareUIForVisit");
         Mute(typeof(HudWinController), "PrepareUIForPVPAttack");
         Mute(typeof(HudWinController), "PrepareUIForDefaultPlay");
+        CombatSelectWinController combat = ScreenPrefab<CombatSelectWinController>("CampaignWin").GetComponent<CombatSelectWinController>();
+        SetField(combat, "m_isInitialized", true);
+        SetField(combat, "m_excludedPlayers", new List<int>());
+        SetField(winMgr, "m_combatSelectWin", combat);
+        // The battle window's attacker panel, damage and troop trays, as their prefabs hold them.
+        AttackerWinController attacker = battleWin.attackerWin.AddComponent<AttackerWinController>();
+        Widgets(attacker);
+        attacker.Init(main.battleMgr);
+        DamagePercentWinController damage = battleWin.damagePercentWin.AddComponent<DamagePercentWinController>();
+        Widgets(damage);
+        SetField(damage, "m_victoryAnims", Array.ConvertAll(new int[5], i => Child<Animation>(damage.gameObject, "star").transform));
+        DeployTroopsWinController troops = battleWin.deployTroopsWin.AddComponent<DeployTroopsWinController>();
+        Widgets(troops);
+        troops.clippingWin = Child<UIScrollView>(troops.gameObject, "clip");
+        troops.grid.AddComponent<UIGrid>();
+        for (int i = 0; i < 25; i++)
+        {
+            troops.m_slotControllers.Add(Child<DeployTroopsSlotController>(troops.grid, "slot"));
+            Widgets(troops.m_slotControllers[i]);
+        }
+        Mute(typeof(DeployTroopsSlotController), "Reset");
+        Mute(typeof(DeployTroopsSlotController), "UpdateUI");
+        SelectedTroopWinController selected = troops.selectedTroopWin.AddComponent<SelectedTroopWinController>();
+        Widgets(selected);
+        Child<UISlider>(selected.gameObject, "HealthBar");
+        selected.Init();
+        SetField(troops, "m_selectedTroopWinController", selected);
+        SetField(troops, "m_troopMgr", main.troopMgr);
+        main.noTroopsZoneManager.GetComponent<NoTroopsZoneManager>().displayObject.GetComponent<MeshRenderer>().material = new Material("zones");
         PlayerModel bob = Model(9, "Bob");
         EntityController house = GameObjectFactory.CreateEntityByConfig(TagEnum.house, bob);
         house.ForcePosition(new Vector3(3f, -2f, 0f));
+        EntityController granary = GameObjectFactory.CreateEntityByConfig(TagEnum.granary, bob);
+        granary.ForcePosition(new Vector3(8f, 4f, 0f));
         Dictionary<string, object> blobs = new Dictionary<string, object>
         {
             { "PSM", new PlayerStatusModel().ToSerializable() },
             { "Model", bob.GetSaveData() },
             { "Knapsack", new Dictionary<string, object>() },
-            { "object", new Dictionary<string, object> { { "101", JsonWriter.Serialize(Util.GameObjectToDictionary(house)) } } },
+            { "object", new Dictionary<string, object> { { "101", JsonWriter.Serialize(Util.GameObjectToDictionary(house)) }, { "102", JsonWriter.Serialize(Util.GameObjectToDictionary(granary)) } } },
         };
         Answer = (path, data) =>
         {
@@ -909,36 +948,6 @@ public class BattleTests : TownTest
     public void GoingHomeFromABattleBringsTheTownBack()
     {
         TownNextToBob();
-        CombatSelectWinController combat = ScreenPrefab<CombatSelectWinController>("CampaignWin").GetComponent<CombatSelectWinController>();
-        SetField(combat, "m_isInitialized", true);
-        SetField(combat, "m_excludedPlayers", new List<int>());
-        SetField(WinMgr.GetInstance(), "m_combatSelectWin", combat);
-        // The battle window's attacker panel, damage and troop trays, as their prefabs hold them.
-        BattleWinController battleWin = WinMgr.GetInstance().battleWin;
-        AttackerWinController attacker = battleWin.attackerWin.AddComponent<AttackerWinController>();
-        Widgets(attacker);
-        attacker.Init(main.battleMgr);
-        DamagePercentWinController damage = battleWin.damagePercentWin.AddComponent<DamagePercentWinController>();
-        Widgets(damage);
-        SetField(damage, "m_victoryAnims", Array.ConvertAll(new int[5], i => Child<Animation>(damage.gameObject, "star").transform));
-        DeployTroopsWinController troops = battleWin.deployTroopsWin.AddComponent<DeployTroopsWinController>();
-        Widgets(troops);
-        troops.clippingWin = Child<UIScrollView>(troops.gameObject, "clip");
-        troops.grid.AddComponent<UIGrid>();
-        for (int i = 0; i < 25; i++)
-        {
-            troops.m_slotControllers.Add(Child<DeployTroopsSlotController>(troops.grid, "slot"));
-        }
-        Mute(typeof(DeployTroopsSlotController), "Reset");
-        Mute(typeof(DeployTroopsSlotController), "UpdateUI");
-        SelectedTroopWinController selected = troops.selectedTroopWin.AddComponent<SelectedTroopWinController>();
-        Widgets(selected);
-        Child<UISlider>(selected.gameObject, "HealthBar");
-        selected.Init();
-        SetField(troops, "m_selectedTroopWinController", selected);
-        SetField(troops, "m_troopMgr", main.troopMgr);
-        main.noTroopsZoneManager.GetComponent<NoTroopsZoneManager>().displayObject.GetComponent<MeshRenderer>().material = new Material("zones");
-
         WinMgr.GetInstance().FindNextMatchButtonPress();
         Assert.True(RunUntil(() => main.IsInMultiplayerPlayerAttack() && GlobalVars.isWorldFinishedPopulating));
         WinMgr.GetInstance().battleWin.DoEndBattle();
@@ -1099,5 +1108,38 @@ public class BattleTests : TownTest
         Assert.Equal(new List<int> { 5, 9 }, dropTicks);
         Assert.Equal(13, main.GetFixedUpdateCount());
         Assert.True(windows.replayResultWin.gameObject.activeSelf);
+    }
+
+    // J21: soldiers dropped in an attack found through the combat window walk to the defender's
+    // granary and damage it within the first 30 seconds of fixed ticks.
+    [Fact]
+    public void DroppedTroopsWalkToTheirTargetAndDamageIt()
+    {
+        TownNextToBob();
+        EntityController camp = Place(TagEnum.barracks, -12f, -12f);
+        camp.AddTroop(TagEnum.soldier);
+        camp.AddTroop(TagEnum.soldier);
+        WinMgr.GetInstance().FindNextMatchButtonPress();
+        Assert.True(RunUntil(() => main.IsInMultiplayerPlayerAttack() && GlobalVars.isWorldFinishedPopulating));
+        // The start's flags, which let Main's fixed step run the simulation.
+        SetField(main, "initAssetsComplete", true);
+        SetField(main, "initSimulationComplete", true);
+        main.initLocComplete = true;
+        EntityController granary = main.tagQuery.Get(TagEnum.attackable)[0];
+        float health = granary.GetHealth();
+
+        Vector3 drop = new Vector3(-8f, 0f, 0f);
+        main.troopMgr.SetActiveTroopType(TagEnum.soldier);
+        main.GameInput.Automation_DoBattleAction(drop);
+        main.GameInput.Automation_DoBattleAction(drop);
+        // Main's fixed step and the engine's (where a moving body takes its new position).
+        for (int tick = 0; tick < 230 && granary.GetHealth() == health; tick++)
+        {
+            Call(main, "FixedUpdate");
+            EngineLoop.Step(Main.FIXED_UPDATE_TIME);
+        }
+
+        Assert.Contains(main.tagQuery.Get(TagEnum.player_troop), soldier => soldier.isobody.position != drop);
+        Assert.True(granary.GetHealth() < health);
     }
 }

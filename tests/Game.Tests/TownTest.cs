@@ -36,12 +36,12 @@ public abstract class TownTest : GameTest
         "user_network", "war", "war_user",
     }, type => "<filter event=\"om_" + type + "\"/>")) + "</analytics>";
 
-    // The effects the town jobs play (the particle prefabs come with the configuration's names).
+    // The effects the town jobs and a battle's troops play (the particle prefabs come with the configuration's names).
     static readonly string[] Effects =
     {
         "ageUp", "animalTap", "buildingFinish", "buildingTap", "citizenTap", "crown_burst", "fireworks", "forest_clear",
         "gold_mine", "moveComplete", "fruit_particle", "food_damage", "gold_damage", "oil_damage", "on_large_rock_clear", "on_small_rock_clear",
-        "on_large_tree_clear", "on_small_tree_clear",
+        "on_large_tree_clear", "on_small_tree_clear", "troop_target",
     };
 
     protected Main main;
