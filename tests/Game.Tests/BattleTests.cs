@@ -942,6 +942,18 @@ public class BattleTests : TownTest
         };
     }
 
+    // Once the world has populated again: the player is at home, and the town hall and both houses
+    // stand where TownNextToBob placed them.
+    void TheTownStandsAgain()
+    {
+        Assert.True(RunUntil(() => GlobalVars.isWorldFinishedPopulating));
+
+        Assert.True(main.IsAtPeacefulHome());
+        List<float> standing = main.tagQuery.Get(TagEnum.building).ConvertAll(b => b.isobody.position.x);
+        standing.Sort();
+        Assert.Equal(new[] { -6f, 0f, 6f }, standing.ToArray());
+    }
+
     // J21: an attack found through the combat window and ended there sends the player home, where
     // their own buildings stand again where they were saved and the home simulation runs.
     [Fact]
@@ -951,12 +963,8 @@ public class BattleTests : TownTest
         WinMgr.GetInstance().FindNextMatchButtonPress();
         Assert.True(RunUntil(() => main.IsInMultiplayerPlayerAttack() && GlobalVars.isWorldFinishedPopulating));
         WinMgr.GetInstance().battleWin.DoEndBattle();
-        Assert.True(RunUntil(() => GlobalVars.isWorldFinishedPopulating));
 
-        Assert.True(main.IsAtPeacefulHome());
-        List<float> standing = main.tagQuery.Get(TagEnum.building).ConvertAll(b => b.isobody.position.x);
-        standing.Sort();
-        Assert.Equal(new[] { -6f, 0f, 6f }, standing.ToArray());
+        TheTownStandsAgain();
     }
 
     // J24: back home from a visit, the player's own buildings stand again where they were saved and
@@ -971,12 +979,8 @@ public class BattleTests : TownTest
         main.StartPlayerVisit(bobId);
         Assert.True(RunUntil(() => main.IsVisiting() && GlobalVars.isWorldFinishedPopulating));
         main.GoHomeFromBattle();
-        Assert.True(RunUntil(() => GlobalVars.isWorldFinishedPopulating));
 
-        Assert.True(main.IsAtPeacefulHome());
-        List<float> standing = main.tagQuery.Get(TagEnum.building).ConvertAll(b => b.isobody.position.x);
-        standing.Sort();
-        Assert.Equal(new[] { -6f, 0f, 6f }, standing.ToArray());
+        TheTownStandsAgain();
     }
 
     // J23: the watch button of an attack-history row plays the replay saved with the attack: the

@@ -20,9 +20,9 @@ public class EquipmentTests : HomeTownTest
         "<equipmentOptions><equipmentOption id=\"all\" colors=\"0,0,0\"/><equipmentOption id=\"weapon\" colors=\"0,0,0\"/></equipmentOptions>" +
         "</conf_hero_equipment>";
 
-    EquipmentManger Forge()
+    EquipmentManger Forge(string config = Config)
     {
-        Town(Config);
+        Town(config);
         EquipmentManger.CreateInstance();
         Windows();
         Server();
@@ -141,13 +141,9 @@ public class EquipmentTests : HomeTownTest
     {
         string swords = "<equipment id=\"Equipment_weapon_IronSword\" tag=\"weapon\"><equipmentDataBase/><updateData><upgrade level=\"1\"/></updateData>" +
             "<evolutions><evolution advanced=\"1\" minLevel=\"1\"/></evolutions><forgeDesData technologyId=\"Technology_weapon_Base1\" equipmentMax=\"1\"/></equipment>";
-        Town(Config.Replace("</equipments>", swords + swords.Replace("IronSword", "SteelSword") + "</equipments>").Replace("</conf_hero_equipment>",
+        EquipmentManger forge = Forge(Config.Replace("</equipments>", swords + swords.Replace("IronSword", "SteelSword") + "</equipments>").Replace("</conf_hero_equipment>",
             "<equipmentGroups><equipmentGroup suitID=\"icon_equipment_suit_siege\" spellID=\"spell_marker\" category=\"2\" combinationIds=\"Equipment_weapon_BronzSword,Equipment_weapon_IronSword\"/></equipmentGroups></conf_hero_equipment>") +
             "<spells><spell name=\"spell_marker\"><config level=\"1\"><tech name=\"TECH_SOLDIER_ATTACK_BONUS\" amount=\"10\"/></config><passiveConfig type=\"passiveSpell_enable_strategy_6\"/></spell></spells>");
-        EquipmentManger.CreateInstance();
-        EquipmentManger forge = EquipmentManger.GetInstance;
-        Windows();
-        Server();
         forge.AddEquipment(TagEnum.Equipment_weapon_BronzSword);
         forge.AddEquipment(TagEnum.Equipment_weapon_IronSword);
         forge.AddEquipment(TagEnum.Equipment_weapon_SteelSword);
@@ -174,11 +170,7 @@ public class EquipmentTests : HomeTownTest
     [Fact]
     public void AnUpgradeThatRanOutWhileAwayLoadsDone()
     {
-        Town(Config.Replace("<upgrade level=\"1\" ", "<upgrade level=\"1\" time=\"60\" ").Replace("<upgrade level=\"2\"/>", "<upgrade level=\"2\" time=\"600\"/>"));
-        EquipmentManger.CreateInstance();
-        EquipmentManger forge = EquipmentManger.GetInstance;
-        Windows();
-        Server();
+        EquipmentManger forge = Forge(Config.Replace("<upgrade level=\"1\" ", "<upgrade level=\"1\" time=\"60\" ").Replace("<upgrade level=\"2\"/>", "<upgrade level=\"2\" time=\"600\"/>"));
         forge.AddEquipment(TagEnum.Equipment_weapon_BronzSword);
         Equipment sword = forge.EquipmentsList[0];
         forge.StartUpgrade(sword);
@@ -195,11 +187,7 @@ public class EquipmentTests : HomeTownTest
     [Fact]
     public void CancellingAnUpgradeRefundsHalfOnlyInItsLastMinute()
     {
-        Town(Config.Replace("<upgrade level=\"1\" ", "<upgrade level=\"1\" time=\"600\" "));
-        EquipmentManger.CreateInstance();
-        EquipmentManger forge = EquipmentManger.GetInstance;
-        Windows();
-        Server();
+        EquipmentManger forge = Forge(Config.Replace("<upgrade level=\"1\" ", "<upgrade level=\"1\" time=\"600\" "));
         forge.AddEquipment(TagEnum.Equipment_weapon_BronzSword);
         Equipment sword = forge.EquipmentsList[0];
         GameObject holder = new GameObject("UpgradeCard");
