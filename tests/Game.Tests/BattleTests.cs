@@ -331,14 +331,12 @@ public class BattleTests : TownTest
         return new Dictionary<TagEnum, int> { { TagEnum.STARS, stars } };
     }
 
-    // J23: a replay saved with the attack result comes back from its URL the same: the seed, the
-    // commands and their ticks, both players and the defender's buildings where they stood.
-    [Fact]
-    public void ReplaySavedWithTheAttackLoadsBackFromItsUrl()
+    // The replay saved with an attack result on Bob (9) to a game server that keeps it and serves it
+    // back at /replays/7; the attack-history row that the player's history lists for it.
+    AttackHistoryData SaveWithAttack(Main main, Replay replay)
     {
-        Main main = Game("<entities>" + Tower + "</entities>");
         string stored = null;
-        LocalServer host = Serve((path, sent) =>
+        LocalServer server = Serve((path, sent) =>
         {
             if (path.Contains("users/attack_result"))
             {
@@ -347,7 +345,22 @@ public class BattleTests : TownTest
             }
             return path.StartsWith("/replays/7") ? stored : "{}";
         });
-        ServerNXMREST server = Connect(main, host, 5);
+        AttackHistoryData ahd = new AttackHistoryData();
+        ahd.attackee.id = 9;
+        bool saved = false;
+        Connect(main, server, 5).InsertAttackHistory(main.player.id, ahd, replay, reply => saved = true);
+        RunUntil(() => saved);
+        ahd.replayId = 7;
+        ahd.replayUrl = server.Url + "/replays/7";
+        return ahd;
+    }
+
+    // J23: a replay saved with the attack result comes back from its URL the same: the seed, the
+    // commands and their ticks, both players and the defender's buildings where they stood.
+    [Fact]
+    public void ReplaySavedWithTheAttackLoadsBackFromItsUrl()
+    {
+        Main main = Game("<entities>" + Tower + "</entities>");
         PlayerModel defender = Model(9, "Bob");
         Replay replay = new Replay();
         replay.data.SetAttackerModelSnapshot(main.pm.GetSaveData());
@@ -358,14 +371,10 @@ public class BattleTests : TownTest
         replay.data.SetStartingRandomSeed(1234);
         replay.data.AddCommand(new TroopRequestReplayCommand { troopModel = new TroopModel(TagEnum.archer, 2, TagEnum.ROME, 3, 0, null), position = new Vector3(1.5f, 2.25f, 0f) }, 17);
         replay.data.AddCommand(new EndBattleCommand(), 99);
-        AttackHistoryData ahd = new AttackHistoryData();
-        ahd.attackee.id = 9;
-        bool saved = false;
-        server.InsertAttackHistory(main.player.id, ahd, replay, reply => saved = true);
-        RunUntil(() => saved);
+        AttackHistoryData ahd = SaveWithAttack(main, replay);
 
         Replay loaded = new Replay();
-        loaded.m_replayUrl = host.Url + "/replays/7";
+        loaded.m_replayUrl = ahd.replayUrl;
         bool done = false;
         loaded.LoadDataBlob(() => done = true);
         RunUntil(() => done);
@@ -992,17 +1001,6 @@ public class BattleTests : TownTest
         Main main = Game("<troops><troop name=\"archer\"><config level=\"1\"/></troop><troop name=\"fighter\"/><troop name=\"bomber\"/></troops>" +
             "<entities>" + Building("granary", 300, "") + Building("house", 200, "") + Archer + "</entities><nations><nation id=\"ROME\"/></nations>");
         Battle(main);
-        string stored = null;
-        LocalServer host = Serve((path, sent) =>
-        {
-            if (path.Contains("users/attack_result"))
-            {
-                stored = (string)(JsonReader.Deserialize(sent) as Dictionary<string, object>)["replayCommands"];
-                return "{\"status_code\":0,\"data\":{}}";
-            }
-            return path.StartsWith("/replays/7") ? stored : "{}";
-        });
-        ServerNXMREST server = Connect(main, host, 5);
         PlayerModel defender = Model(9, "Bob");
         defender.attribs.attribs[PlayerModel.ATTRIB_NATION] = "ROME";
         Replay replay = new Replay();
@@ -1019,13 +1017,7 @@ public class BattleTests : TownTest
         replay.data.AddCommand(new TroopRequestReplayCommand { troopModel = new TroopModel(TagEnum.archer, 1, TagEnum.ROME, 1, 0, null), position = new Vector3(-6f, -6f, 0f) }, 5);
         replay.data.AddCommand(new TroopRequestReplayCommand { troopModel = new TroopModel(TagEnum.archer, 1, TagEnum.ROME, 1, 0, null), position = new Vector3(-8f, -6f, 0f) }, 9);
         replay.data.AddCommand(new EndBattleCommand(), 12);
-        AttackHistoryData ahd = new AttackHistoryData();
-        ahd.attackee.id = 9;
-        bool saved = false;
-        server.InsertAttackHistory(main.player.id, ahd, replay, reply => saved = true);
-        RunUntil(() => saved);
-        ahd.replayId = 7;
-        ahd.replayUrl = host.Url + "/replays/7";
+        AttackHistoryData ahd = SaveWithAttack(main, replay);
 
         // The game as the start leaves it: assets, strings and simulation ready, the systems and the
         // scene objects a battle uses.
