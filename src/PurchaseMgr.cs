@@ -82,7 +82,7 @@ public class PurchaseMgr
     {
         m_ItemsAvailable = new List<string>();
         m_isInPurchase = false;
-        m_isPurchasingSpecial = true;
+        m_isPurchasingSpecial = false;
         Main.GetInstance().initPurchasingComplete = true;
 
         m_defaultCompletionCallbacks = new System.Collections.Generic.Dictionary<string, PurchaseCallback>();

@@ -64,6 +64,41 @@ public class ActivityTests : HomeTest
         Assert.Equal(2, SpecialDealConfig.Get("deal.war.pack").id);
     }
 
+    // J32: after the login, a configured special deal's buy button asks the server for the pay type
+    // and goes on to the SDK, which answers unpaid; a player whose killStat is set is refused.
+    [Fact]
+    public void BuyingASpecialDealReachesTheSdkUnlessItIsBoughtAlready()
+    {
+        Home("<specialDeals><specialDeal id=\"1\" packageKey=\"purchased_crowns_moon\" productId=\"moon_12\" killStat=\"STAT_STARTER_PACK_PURCHASED\"/></specialDeals>" +
+            "<conf_activity><acitivity id=\"3\" state=\"1\" packageKey=\"purchased_crowns_moon\"/></conf_activity>" +
+            "<entities><entity id=\"purchased_crowns_moon\"><components><component type=\"EntityController\"><purchasedResourceHelper>" +
+            "<resource costType=\"CASH\" resourceKey=\"GEMS\" amount=\"100\" chargeId=\"moon_12\"/></purchasedResourceHelper></component></components></entity></entities>");
+        Answer = (path, body) => "{\"status_code\":200,\"data\":{\"type\":\"SDK\"}}";
+        main.DoInitPurchasing().MoveNext();
+        GameObject win = new GameObject("GiftDealWin");
+        win.SetActive(false);
+        ActivitySpecialDeal deal = win.AddComponent<ActivitySpecialDeal>();
+        deal.buyButton = new GameObject("Buy");
+        deal.titleLabel = new GameObject("Title").AddComponent<UILabel>();
+        deal.slotOneInfoButton = deal.slotTwoInfoButton = deal.slotCenterInfoButton = new GameObject("Info");
+        win.SetActive(true);
+        SetField(deal, "m_activity", Main.gameConfig.activityConfig[0]);
+        SetField(WinMgr.GetInstance(), "m_purchaseCrownWin", new GameObject("CrownPurchaseWin").AddComponent<CrownPurchaseWinController>());
+        WinMgr.GetInstance().purchaseCrownWin.gameObject.SetActive(false);
+        SDK sdk = SDK.Instance;
+
+        main.pm.SetM_stats(TagEnum.STAT_STARTER_PACK_PURCHASED, 1);
+        UICamera.Notify(deal.buyButton, "OnClick", null);
+        Assert.True(RunUntil(() => GetField(GetField(deal, "m_itemPurchaser"), "m_itemToPurchase") != null));
+        Assert.Contains(Server.Requests, r => r.Path.Contains("pay/getPayType"));
+        Assert.Equal("None", main.pm.GetCurrentPurchaseState());
+
+        main.pm.SetM_stats(TagEnum.STAT_STARTER_PACK_PURCHASED, 0);
+        UICamera.Notify(deal.buyButton, "OnClick", null);
+        Assert.True(RunUntil(() => GlobalMessages().Contains("pay_fail")));
+        Assert.Equal(0, main.pm.GetTotalStat(TagEnum.GEMS));
+    }
+
     // J32: picking an activity in the activity window shows its own panel and hides the others; the
     // spend rebate's panel comes back when it is picked again after another tab.
     [Fact]
