@@ -83,9 +83,7 @@ public class ActivityTests : HomeTest
         deal.slotOneInfoButton = deal.slotTwoInfoButton = deal.slotCenterInfoButton = new GameObject("Info");
         win.SetActive(true);
         SetField(deal, "m_activity", Main.gameConfig.activityConfig[0]);
-        SetField(WinMgr.GetInstance(), "m_purchaseCrownWin", new GameObject("CrownPurchaseWin").AddComponent<CrownPurchaseWinController>());
-        WinMgr.GetInstance().purchaseCrownWin.gameObject.SetActive(false);
-        SDK sdk = SDK.Instance;
+        Billing();
 
         main.pm.SetM_stats(TagEnum.STAT_STARTER_PACK_PURCHASED, 1);
         UICamera.Notify(deal.buyButton, "OnClick", null);

@@ -34,10 +34,8 @@ public class ShopTests : HomeTest
         Home();
         main.m_purchaseMgr = new PurchaseMgr();
         main.m_purchaseMgr.Init(null, null);
-        SetField(WinMgr.GetInstance(), "m_purchaseCrownWin", new GameObject("CrownPurchaseWin").AddComponent<CrownPurchaseWinController>());
-        WinMgr.GetInstance().purchaseCrownWin.gameObject.SetActive(false);
         int id = main.m_purchaseMgr.AddPurchasableItem(new PurchaseItemInit { chargeId = "gems_small" });
-        SDK sdk = SDK.Instance;
+        Billing();
         EngineLoop.Run(2);
         string granted = null;
 

@@ -337,6 +337,14 @@ public abstract class HomeTest : TownTest
         SetField(Windows(), "m_laypWin", new GameObject("LAYPWin").AddComponent<LAYPWinController>());
         return main;
     }
+
+    // Where a cash purchase goes: the SDK stand-in, and the crown-purchase window it refreshes, closed.
+    protected static SDK Billing()
+    {
+        SetField(WinMgr.GetInstance(), "m_purchaseCrownWin", new GameObject("CrownPurchaseWin").AddComponent<CrownPurchaseWinController>());
+        WinMgr.GetInstance().purchaseCrownWin.gameObject.SetActive(false);
+        return SDK.Instance;
+    }
 }
 
 // The player 42 at home for the tests of jobs J14-J19: a fresh player model, the 60x60 world grid, rails and
