@@ -97,7 +97,10 @@ public class Achievement {
         Dictionary<string, object> data = obj as Dictionary<string, object>;
         if (data != null){
             foreach (AchievementTier tier in this.tiers){
-                tier.LoadData(data[tier.GetNumber().ToString()]);
+                object tierData;
+                if (data.TryGetValue(tier.GetNumber().ToString(), out tierData)){
+                    tier.LoadData(tierData);
+                }
             }
         }
     }
