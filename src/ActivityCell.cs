@@ -73,6 +73,7 @@ public class ActivityCell : MonoBehaviour {
         m_activity = act;
         if (!act.isTimeAct)
         {
+            isShow = false;
             return;
         }
         // Only timed activities enable the per-frame countdown; untimed cells never start it.
