@@ -159,6 +159,13 @@ public class AllianceFriendsViewController : MonoBehaviour
 			}
 			m_lastSearchTime = Main.getTime();
 
+			// Pending request?
+			if (! bypass && m_pendingRequest)
+			{
+				GlobalMessage.Add(UIMarkup.errorColor + Main.GetInstance().miscMessagesMgr.GetWithLoc("action_cooldown"));
+				return;
+			}
+
 			m_lastSearch = searchLabel.text;
 			if (bypass)
 			{
@@ -168,15 +175,9 @@ public class AllianceFriendsViewController : MonoBehaviour
 			}
 			ClearSlots();
 			
-			// Pending request?
-			if (! bypass && m_pendingRequest)
-			{
-				GlobalMessage.Add(UIMarkup.errorColor + Main.GetInstance().miscMessagesMgr.GetWithLoc("action_cooldown"));
-				return;
-			}
 			StartPendingRequest();
 			
-			string nameOrDomain = Util.UnicodeEscape(Util.EscapeStringValue(m_lastSearch));
+			string nameOrDomain = Util.UnicodeEscape(Util.EscapeStringValue(searchLabel.text));
 		}
 	}
 }
