@@ -25,8 +25,6 @@ public class ArbicHelper
 	{
 		// Split string by space
 		char emptyChar = empty;
-		// For increase speed, save width of space.
-		float emptyWidth = NGUIText.CalculatePrintedSize(dealWithAr(emptyChar.ToString())).x;
 		// Save the original font size.
 		int fontSize = label.fontSize;
 
@@ -36,6 +34,8 @@ public class ArbicHelper
 		float maxWidth = (label.overflowMethod == UILabel.Overflow.ResizeHeight) ? label.width : float.MaxValue;
 
 		label.UpdateNGUIText();
+		// For increase speed, save width of space.
+		float emptyWidth = NGUIText.CalculatePrintedSize(dealWithAr(emptyChar.ToString())).x;
 
 
 		// Split sourece string by space char
@@ -262,7 +262,7 @@ public class ArbicHelper
 					else
 					{
 						// Get out whole valid format which start and end with '[' and ']'
-						string temp = currentStr.Substring(0, currentStr.IndexOf("]") + 1);
+						string temp = currentStr.Substring(0, currentStr.Contains("]") ? currentStr.IndexOf("]") + 1 : currentStr.Length);
 						// Save it.
 						ColorTextItem tempItem = new ColorTextItem() { color = currentColor.Peek(), text = temp, withEmptySymbol = isFirst };
 						isFirst = false;
