@@ -338,9 +338,16 @@ public static class AssetBundleDownloader
 			Exception ex = CALLALIOTransferUtility.Download(AssetBundleDownloader.LOCAL_XML_PATH + ".gz", url, source, 5);
 			if (ex == null)
 			{
-				byte[] bytes = Util.DecompressGZIP(File.ReadAllBytes((AssetBundleDownloader.LOCAL_XML_PATH + ".gz")));
-				File.WriteAllBytes(AssetBundleDownloader.LOCAL_XML_PATH, bytes);
-				File.Delete(AssetBundleDownloader.LOCAL_XML_PATH + ".gz");
+				try
+				{
+					byte[] bytes = Util.DecompressGZIP(File.ReadAllBytes((AssetBundleDownloader.LOCAL_XML_PATH + ".gz")));
+					File.WriteAllBytes(AssetBundleDownloader.LOCAL_XML_PATH, bytes);
+					File.Delete(AssetBundleDownloader.LOCAL_XML_PATH + ".gz");
+				}
+				catch (Exception decompressEx)
+				{
+					ex = decompressEx;
+				}
 			}
 			return ex;
 		}
@@ -375,7 +382,7 @@ public static class AssetBundleDownloader
 
 	public static Exception DownloadUnversionedIndexFile()
 	{
-		string url = AssetBundleDownloader.REMOTE_GZ_PATH_FORMAT.Replace("AssetBundles_{0}.xml.gz", "AssetBundles.xml");
+		string url = AssetBundleDownloader.REMOTE_GZ_PATH_FORMAT.Replace("AssetBundles_{0}.bxml.gz", "AssetBundles.xml");
 		Exception ex = CALLALIOTransferUtility.Download(AssetBundleDownloader.LOCAL_XML_PATH, url, CALLALIOTransferUtility.Server.S3, 5);
 		return ex;
 	}
