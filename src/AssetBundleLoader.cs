@@ -151,7 +151,7 @@ public static class AssetBundleLoader
 
         // Unload(false) frees the bundle's data but keeps the assets already loaded from it, so
         // the returned prefab stays usable.
-        if (!cacheBundle)
+        if (!cacheBundle && !loadedBundles.ContainsKey(assetBundleModel.Name))
         {
             Unload();
         }
