@@ -48,12 +48,9 @@ public class AssetBundleModel : IComparable<AssetBundleModel>, IComparer<AssetBu
         if ((left.type == ContentType.Unit || left.type == ContentType.Building)
             && (right.type == ContentType.Unit || right.type == ContentType.Building))
         {
-            // This checks this instance's level, not left's or right's. When this instance has
-            // level 0, two Unit or Building models are compared only by their type.
-            if (level != 0)
+            // Different levels decide the order; with equal levels the type decides it below.
+            if (left.level != right.level)
             {
-                // A Unit and a Building with the same level compare equal, so they can end up in
-                // either order.
                 return left.level.CompareTo(right.level);
             }
         }
@@ -132,8 +129,7 @@ public class AssetBundleModel : IComparable<AssetBundleModel>, IComparer<AssetBu
         BXmlNode assetsNode = xml.FindChild("Assets");
         BXmlNode FileLengthNode = xml.FindChild("FileLength");
 
-        // FileLength and ContentChecksum may be absent. However, a missing FileLength node still
-        // throws when it is read below.
+        // FileLength and ContentChecksum may be absent.
         if (compressedChecksumNode.IsNull || nameNode.IsNull || pathNode.IsNull || assetsNode.IsNull || decompressedChecksumNode.IsNull)
         {
             throw new Exception(string.Format("{0}\n is incorrectly formatted", xml.Name));
@@ -141,7 +137,12 @@ public class AssetBundleModel : IComparable<AssetBundleModel>, IComparer<AssetBu
 
         CompressedChecksum = compressedChecksumNode.FirstChild.Name;
         DecompressedChecksum = decompressedChecksumNode.FirstChild.Name;
-        FileLength = FileLengthNode.FirstChild.Name;
+        // An index without FileLength gives a length of 0, so the download size still adds up.
+        FileLength = "0";
+        if (FileLengthNode.IsValid)
+        {
+            FileLength = FileLengthNode.FirstChild.Name;
+        }
 
         // An index without ContentChecksum leaves this empty rather than null.
         ContentChecksum = string.Empty;
