@@ -49,8 +49,9 @@ public static class AssetBundleXMLParser
         catch (Exception ee)
         {
             // A malformed bundle node stops the loop. The models parsed before it are kept, and
-            // the method still returns null.
+            // the exception is returned as the error.
             Debug.LogError(ee.ToString());
+            return ee;
         }
 
         return null;
