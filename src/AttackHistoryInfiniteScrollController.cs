@@ -99,6 +99,14 @@ public class AttackHistoryInfiniteScrollController : MonoBehaviour
 		}
 		
 		// Clear the pool out
+		for (int c = attackHistorySlotContainer.transform.childCount - 1; c >= 0; c--)
+		{
+			GameObject child = attackHistorySlotContainer.transform.GetChild(c).gameObject;
+			if (child != attackHistorySlotPrefab)
+			{
+				NGUITools.Destroy(child);
+			}
+		}
         m_slotPool.Clear();
 		
 		// Fill the pool up to the list size
@@ -112,7 +120,7 @@ public class AttackHistoryInfiniteScrollController : MonoBehaviour
 		// Activate the first batch
 		for(var i = startIndex; i < (startIndex + m_listSize); i++)
 		{
-			if(i < listSize)
+			if(i < inData.Count)
 			{
 				ActivateAttackHistorySlot(i);
 			}
@@ -186,16 +194,21 @@ public class AttackHistoryInfiniteScrollController : MonoBehaviour
     }
 
     /// <summary>
-    /// removeFromBottom takes the last bufferIncrement children; otherwise it takes the first ones.
-    /// Each goes back on the pool stack.
+    /// removeFromBottom takes the last bufferIncrement active children; otherwise it takes the first
+    /// ones. Each is hidden and goes back on the pool stack.
     /// </summary>
     private void RemoveChildren(bool removeFromBottom, int bufferIncrement)
     {
+        var activeChildren = new List<Transform>();
+        foreach (Transform child in grid.transform)
+        {
+            if (child.gameObject.activeSelf) activeChildren.Add(child);
+        }
         int start, end;
         if (removeFromBottom)
         {
-            start = grid.transform.childCount - bufferIncrement;
-            end = grid.transform.childCount - 1;
+            start = activeChildren.Count - bufferIncrement;
+            end = activeChildren.Count - 1;
         }
         else
         {
@@ -205,7 +218,9 @@ public class AttackHistoryInfiniteScrollController : MonoBehaviour
 
         for (int i = start; i <= end; i++)
         {
-            var slot = grid.transform.GetChild(i).gameObject;
+            if (i < 0 || i >= activeChildren.Count) continue;
+            var slot = activeChildren[i].gameObject;
+            NGUITools.SetActive(slot, false);
             m_slotPool.Push(slot);
         }
     }
