@@ -59,7 +59,7 @@ public class AttackLimiter {
 	/// <summary>
 	/// Withdraws this attacker's estimate from its target's total. The estimate is recomputed now,
 	/// so the total only returns to its earlier value if the estimate has not changed since the
-	/// attack started. The attacker stays mapped to its target.
+	/// attack started. The attacker is no longer mapped to its target afterwards.
 	/// </summary>
 	public static void ReportEndAttack(EntityController attacker) {
 		if (__Hitfix0_ReportEndAttack != null) {
@@ -73,6 +73,7 @@ public class AttackLimiter {
 			return;
 		}
 		EntityController entityController = AttackLimiter.m_attackerTargets[attacker];
+		AttackLimiter.m_attackerTargets.Remove(attacker);
 		if (entityController.IsDead()) {
 			return;
 		}
