@@ -84,8 +84,12 @@ public class AttackerWinController : MonoBehaviour
 	{
 		float value = Mathf.Lerp(m_currentFood, targetFood, interpolationValue * Time.deltaTime);
 
-		// Rounding can stop the value short of its target when the remaining step rounds to zero,
-		// so that last gap is never closed.
+		// When the remaining step rounds to zero the value jumps to its target, so the last gap
+		// is closed.
+		if (Mathf.RoundToInt(value) == m_currentFood)
+		{
+			value = targetFood;
+		}
 		m_currentFood = Mathf.RoundToInt(value);
 		currentFoodLabel.text = NumericFormatter.ToDelimitedString(m_currentFood);
 
@@ -100,6 +104,10 @@ public class AttackerWinController : MonoBehaviour
 	{
 		float value = Mathf.Lerp(m_currentGold, targetGold, interpolationValue * Time.deltaTime);
 
+		if (Mathf.RoundToInt(value) == m_currentGold)
+		{
+			value = targetGold;
+		}
 		m_currentGold = Mathf.RoundToInt(value);
 		currentGoldLabel.text = NumericFormatter.ToDelimitedString(m_currentGold);
 
@@ -129,6 +137,10 @@ public class AttackerWinController : MonoBehaviour
 			
 			float value = Mathf.Lerp(m_currentOil, targetOil, interpolationValue * Time.deltaTime);
 
+			if (Mathf.RoundToInt(value) == m_currentOil)
+			{
+				value = targetOil;
+			}
 			m_currentOil = Mathf.RoundToInt(value);
 			currentOilLabel.text = NumericFormatter.ToDelimitedString(m_currentOil);
 
