@@ -24,6 +24,7 @@ public static class AudioMgr
     //Audio Clip
     private static Dictionary<AudioClipModel, double> recentlyPlayedClips;
     private static Dictionary<AudioClipModel, double> delayedClips;
+    private static Dictionary<AudioSource, double> delayedSources;
     private static AudioSource[] clipSources;
     #endregion
     
@@ -95,6 +96,7 @@ public static class AudioMgr
         
         recentlyPlayedClips = new Dictionary<AudioClipModel, double>();
         delayedClips = new Dictionary<AudioClipModel, double>();
+        delayedSources = new Dictionary<AudioSource, double>();
         
         // A re-initialize drops any fade in progress, since the stream source it referred to was
         // just destroyed.
@@ -134,10 +136,10 @@ public static class AudioMgr
                             {
                                 // Handle delayed clips to start after delay time
                                 double elapsedTime = 0;
-                                if (delayedClips.Count == 0 ||
-                                    !delayedClips.TryGetValue(audioClipModel, out elapsedTime))
+                                if (delayedSources.Count == 0 ||
+                                    !delayedSources.TryGetValue(source, out elapsedTime))
                                 {
-                                    //AudioClipModel doesn't have this clip cached as a delayed clip so destroy the model and set the audio clip on the sources to null.
+                                    //This source isn't waiting on a delayed clip so destroy the model and set the audio clip on the sources to null.
                                     audioClipModel.RemoveReference(source.clip);
                                     // Clearing clip and model returns the source to the free pool,
                                     // because Play picks only sources whose clip is null.
@@ -154,11 +156,11 @@ public static class AudioMgr
                                     if (elapsedTime >= audioClipModel.Delay)
                                     {
                                         source.Play();
-                                        delayedClips.Remove(audioClipModel);
+                                        delayedSources.Remove(source);
                                     }
                                     else
                                     {
-                                        delayedClips[audioClipModel] = elapsedTime;
+                                        delayedSources[source] = elapsedTime;
                                     }
                                 }
                             }
@@ -301,7 +303,7 @@ public static class AudioMgr
                         {
                             // The delay starts counting from zero in OnUpdate, which calls Play
                             // once the elapsed time reaches Delay.
-                            delayedClips[model] = 0;
+                            delayedSources[source] = 0;
                         }
                         else
                         {
