@@ -57,16 +57,16 @@ public class BXmlDocument {
     public void Load(XmlDocument source)
     {
         // Reset throws away all earlier content before the new tree is loaded.
-        Reset(source.FirstChild.Name);
+        Reset(source.DocumentElement.Name);
 
         int totalNodeCount = 0;
         int totalAttributeCount = 0;
         // Text nodes are stored as nodes too
-        BXmlHelper.XmlStats(source.FirstChild, ref totalNodeCount, ref totalAttributeCount, ref totalNodeCount);
+        BXmlHelper.XmlStats(source.DocumentElement, ref totalNodeCount, ref totalAttributeCount, ref totalNodeCount);
 
         nodeTable.EnsureCapacity(totalNodeCount + 10, totalAttributeCount + 10);       // Fudge to make sure the xml doc loads in one go
 
-        BXmlHelper.LoadXmlNodeRecursive(Root, source.FirstChild);
+        BXmlHelper.LoadXmlNodeRecursive(Root, source.DocumentElement);
 
         nodeTable.VerifySizes();
     }
