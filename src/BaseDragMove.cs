@@ -75,6 +75,10 @@ public class BaseDragMove<T> : MonoBehaviour
         {
             _callBack();
         }
+        else
+        {
+            WinMgr.GetInstance().HideSavingAnimation();
+        }
     }
     //set MultiWarpContent
     private void SetMultiWarpContent()
@@ -201,7 +205,10 @@ public class BaseDragMove<T> : MonoBehaviour
             return;
         }
         //总列数-行数
-        int act = dataList.Count / wrapContent.RowNum - m_cellRows;
+        int act = (dataList.Count + wrapContent.RowNum - 1) / wrapContent.RowNum - m_cellRows;
+        if (act <= 0) {
+            return;
+        }
         //row列,每行1个预设，row数等于列数
         if (scrollView.movement == UIScrollView.Movement.Vertical) {
             // Offset divided by scrollable length, e.g. act 6, item size 100, distance 0 and y 300
