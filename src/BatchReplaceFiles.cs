@@ -49,9 +49,9 @@ public class BatchReplaceFiles : MonoBehaviour
                 for (int i = 0; i < _s.Length; i++)
                 {
                   
-                    if (_s[i].Contains(@"namespace"))
+                    if (_s[i].TrimStart().StartsWith("namespace "))
                     {
-                        nameSpace = _s[i].Replace("namespace", string.Empty).Trim();
+                        nameSpace = _s[i].Trim().Substring("namespace".Length).Split('{', ';', '/')[0].Trim();
                     }
 
                     // A line with "class", angle brackets and the file name is treated as a
