@@ -65,12 +65,12 @@ public partial class BattleMgr
 	    {
 			var passiveDic = attacker ? passiveDestroyInfo_attacker : passiveDestroyInfo_defender;
 
-	    	// Mutates counts through the inner dictionary while enumerating it; assigning to an
-	    	// existing key changes its value only, so keys stay the same, but the runtime may
-	    	// still reject a set during enumeration.
+	    	// Mutates counts through the inner dictionary while enumerating a snapshot of it;
+	    	// assigning to an existing key changes its value only, so keys stay the same, and
+	    	// the snapshot keeps the set from breaking the enumeration.
 	    	foreach (var pair in passiveDic)
 	    	{
-	    		foreach (var spellPair in pair.Value)
+	    		foreach (var spellPair in pair.Value.ToList())
 	    		{
 	    			SpellConfig conf = spellPair.Key;
 	    			if(destoryEntity.HasTags(conf.passiveConfig.destroyTags)){
