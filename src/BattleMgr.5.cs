@@ -384,9 +384,9 @@ public partial class BattleMgr
 			int num = (int)dictionary["b"];
 			string text3 = (string)dictionary["c"];
 			int num2 = (int)dictionary["d"];
-			// In a ship build the battle is abandoned and the player sent home only when both hash
-			// checks fail. When the hash keys are missing, a ship build always goes home.
-			if (!Util.CheckHashForFile(obj.ToString(), text2, num) && !Util.CheckHashForFile(obj2.ToString(), text3, num2) && GlobalVars.isShipBuild)
+			// In a ship build the battle is abandoned and the player sent home when either hash
+			// check fails. When the hash keys are missing, a ship build always goes home.
+			if ((!Util.CheckHashForFile(obj.ToString(), text2, num) || !Util.CheckHashForFile(obj2.ToString(), text3, num2)) && GlobalVars.isShipBuild)
 			{
 				WinMgr.GetInstance().FinishLoadingBarStep("battle_load_file");
 				Main.GetInstance().GoHomeFromBattle();
