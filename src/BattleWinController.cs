@@ -404,7 +404,7 @@ public class BattleWinController : MonoBehaviour
 					// The shown loss is capped so the rating cannot drop below the starting
 					// trophies. With a start of 400, a rating of 410 and a loss of 25, the label
 					// reads -10.
-					if (Main.GetInstance().psm.rating - lossDelta  < GlobalVars.PLAYER_STARTING_TROPHIES)
+					else if (Main.GetInstance().psm.rating - lossDelta  < GlobalVars.PLAYER_STARTING_TROPHIES)
 					{
 						lossDelta = (int)Main.GetInstance().psm.rating - GlobalVars.PLAYER_STARTING_TROPHIES;
 					}
