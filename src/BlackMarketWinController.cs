@@ -138,10 +138,11 @@ public class BlackMarketWinController : MonoBehaviour
 		{
 			return;
 		}
-		// When the filtered count equals the cached count, the existing cells are reused and only
+		// When the filtered offers match the cached ones, the existing cells are reused and only
 		// the first tab is reselected.
-		if (m_item_list.Count == list2.Count)
+		if (SameOffers(list2))
 		{		
+			m_item_list = list2;
 			m_callBack();
 			ShowTabView(m_list[0].tagType);
 			m_tab_grid.Reposition();
@@ -158,6 +159,22 @@ public class BlackMarketWinController : MonoBehaviour
 			// itself after the last tab.
 			InvokeRepeating("LoadTab", 0f, 0.001f);
 		}
+	}
+
+	private bool SameOffers(List<Market> list)
+	{
+		if (m_item_list.Count != list.Count)
+		{
+			return false;
+		}
+		for (int i = 0; i < list.Count; i++)
+		{
+			if (m_item_list[i].tagType != list[i].tagType || m_item_list[i].itemName != list[i].itemName)
+			{
+				return false;
+			}
+		}
+		return true;
 	}
 
 	private void ShowMarket(TAG_TYPE type)
