@@ -40,6 +40,7 @@ public class CameraShake : MonoBehaviour
 			__Hitfix0_Shake(this);
 			return;
 		}
+		base.transform.position = base.transform.position - m_lastShakeOffset;
 		m_lastShakeOffset = Vector3.zero;
 		Shake(2f, 12f);
 	}
