@@ -321,6 +321,7 @@ public class CannonHelper : IHelper
 		// The aim point is captured now, so splash and impact effects land where the target stood
 		// when fired, even if it moves or dies before the hit.
 		var shotPosition = m_currentTarget.isobody.position;
+		EntityController shotTarget = m_currentTarget;
 		var projectilePosition = m_isoBody.position;
 		
 		if(source != Vector3.zero)
@@ -339,12 +340,12 @@ public class CannonHelper : IHelper
 			() => {
 				// Damage is computed at impact, not at launch, so boosts gained or lost in flight
 				// change the hit.
-				if (m_currentTarget != null)
+				if (shotTarget != null)
 				{
 					float damage = GetDamage();
 
 					if (Config().damageBonusAmount > 0.0f &&
-							   m_currentTarget.HasTag(Config().damageBonusTarget) == true)
+							   shotTarget.HasTag(Config().damageBonusTarget) == true)
 					{
 						damage *= Config().damageBonusAmount;
 					}
@@ -392,13 +393,13 @@ public class CannonHelper : IHelper
 					else
 					{
 						// Scoring, find out how much more of the troop's health is remaining so we know how much damage was actually done
-						float clampedHealth = m_currentTarget.GetClampedHealth();
-						m_currentTarget.UpdateHealth( -damage );
+						float clampedHealth = shotTarget.GetClampedHealth();
+						shotTarget.UpdateHealth( -damage );
 						//  ugly way of getting a number that accurately describes the damage the tower dealt
 						//  trying to avoid overkill numbers
-						m_damageDealt += clampedHealth - m_currentTarget.GetClampedHealth(); 
+						m_damageDealt += clampedHealth - shotTarget.GetClampedHealth(); 
 						
-						Util.ShowDamageAnimation(ec, m_currentTarget);
+						Util.ShowDamageAnimation(ec, shotTarget);
 					}						
 				}
 				
