@@ -62,13 +62,15 @@ public class ChangeTagEnum : MonoBehaviour
 						for (int k = 0; k < array4.Length; k++)
 						{
 							flag = false;
+							int num5 = 0;
 							string text2 = array4[k];
 							if (text2.Contains("(TagEnum)"))
 							{
-								// Index just past the last ')'; the first character after it must
+								// Index just past the cast; the first character after it must
 								// be a digit for the cast to count as numeric.
-								int num = text2.LastIndexOf(")") + 1;
-								if (num < text2.Length - 1)
+								num5 = text2.IndexOf("(TagEnum)");
+								int num = num5 + "(TagEnum)".Length;
+								if (num < text2.Length)
 								{
 									string text3 = text2.Substring(num, 1);
 									Debug.LogError("_s=====" + text3);
@@ -84,8 +86,7 @@ public class ChangeTagEnum : MonoBehaviour
 								}
 								else
 								{
-									text2 = array4[k].Replace("(TagEnum)", string.Empty);
-									flag = true;
+									flag = false;
 								}
 							}
 							string text4 = string.Empty;
@@ -114,16 +115,17 @@ public class ChangeTagEnum : MonoBehaviour
 								Debug.Log(text6.Length);
 								int value = Convert.ToInt32(text6, 16);
 								text2 = value.ToString();
+								num5 = 0;
 								Debug.Log(text2);
 							}
 							if (flag)
 							{
-								Match match = Regex.Match(text2, "(\\d+)");
+								Match match = new Regex("(\\d+)").Match(text2, num5);
 								string text7 = match.Groups[0].Value.ToString();
-								if (match.Groups.Count >= 2)
+								if (match.Success)
 								{
 									int num4 = text2.Length;
-									for (int m = 0; m < text2.Length; m++)
+									for (int m = num5; m < text2.Length; m++)
 									{
 										if (new Regex("^[0-9]+$").IsMatch(text2[m].ToString()))
 										{
@@ -150,7 +152,7 @@ public class ChangeTagEnum : MonoBehaviour
 								// Enum.Parse on a digit string returns that numeric value even if
 								// no member is defined for it; ToString then prints the number.
 								TagEnum tagEnum = (TagEnum)Enum.Parse(typeof(TagEnum), text2);
-								text8 = text8.Replace("none", tagEnum.ToString());
+								text8 = Enum.IsDefined(typeof(TagEnum), tagEnum) ? text8.Replace("none", tagEnum.ToString()) : "(TagEnum)" + text2;
 								text2 = text4 + text8 + text5;
 								flag2 = true;
 								Debug.Log(text2);
