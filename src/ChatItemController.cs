@@ -19,6 +19,8 @@ public class ChatItemController : MonoBehaviour
 
 	public ChatMessage cm;
 
+	private Texture2D loadedTex;
+
 	public void Init(ChatMessage _cm)
 	{
 		cm = _cm;
@@ -87,12 +89,18 @@ public class ChatItemController : MonoBehaviour
 			soundBtn.SetActive(false);
 			picture.gameObject.SetActive(true);
 
+			ChatMessage requested = cm;
 			ChatPicture.Ins.CheckAndDownloadPic(cm.content, "thumb",
 				bytes => {
+					if (cm != requested)
+						return;
 					// 128x128 is only the starting size; LoadImage resizes the texture to the
 					// image.
 					Texture2D tex = new Texture2D(128, 128);
 					tex.LoadImage(bytes);
+					if (loadedTex != null)
+						Destroy(loadedTex);
+					loadedTex = tex;
 					picture.mainTexture = tex;
 					picture.MakePixelPerfect();
 				});
