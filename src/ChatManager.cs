@@ -44,6 +44,7 @@ public class ChatManager
     public static Dictionary<string, List<ChatMessage>> privateChatDict = new Dictionary<string, List<ChatMessage>>();   //私聊
     public static List<ChatMessage> requestMessageList = new List<ChatMessage>();   //请求消息
     public static List<byte> Joined_Channels = new List<byte>();    //世界聊天是否加入过了
+    private static bool chatDataLoaded = false;
 
     /// <summary>
     /// The path is built once, when this class is first used, so the player id must already be set
@@ -53,7 +54,7 @@ public class ChatManager
 
     /// <summary>
     /// The first call adds both network components to the main object. Later calls reconnect the
-    /// existing socket instead. Saved private history is loaded in both cases.
+    /// existing socket instead. Saved private history is loaded only once, on the first call.
     /// </summary>
     public static void StartChatConnect()
     {
@@ -68,7 +69,11 @@ public class ChatManager
             SocketManager.Instance.Connect();
         }
 
-        LoadChatData();
+        if (!chatDataLoaded)
+        {
+            chatDataLoaded = true;
+            LoadChatData();
+        }
     }
 
     /// <summary>
