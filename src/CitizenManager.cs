@@ -283,8 +283,13 @@ public class CitizenManager : MonoBehaviour {
 		}
 
 		foreach (EntityController citizen in citizens) {
-			m_availableCitizens.Remove(citizen);
-			--m_availableCount;
+			if (m_availableCitizens.Remove(citizen)) {
+				--m_availableCount;
+			} else if (m_busyCitizens.Remove(citizen)) {
+				foreach (List<EntityController> workers in m_citizenConsumerJobs.Values) {
+					workers.Remove(citizen);
+				}
+			}
 
 			m_citizens.Remove(citizen);
 			Main.GetInstance().RemoveFromSimulation(citizen, true);
