@@ -125,7 +125,7 @@
                         // the total past the cap.
                         if ((amountSum + tradeGoodCountByTag) > capacity && capacity != -1)
                         {
-                            amountSum = capacity - tradeGoodCountByTag;
+                            amountSum = Mathf.Max(0, capacity - tradeGoodCountByTag);
                         }
                         // The bonus is assigned, not added. If more than one condition matches,
                         // the last match wins.
@@ -212,14 +212,14 @@
             int amountRand = 0;
             int tradeGoodCount = 0;
             // Up to keys-1 random chunks are cut from the pool, and the rest is appended after the
-            // loop. A pool of 1 or less stops the cutting early.
+            // loop. Once the pool is 1 or less, the remaining chunks are 0.
             for (int n = 0; n < config.tradeGoodKey.Length - 1; n++)
             {
                 if (lastResInput <= 1)
                 {
                     Debug.LogError(lastResInput);
-                    randAmountList.Add(lastResInput);
-                    break;
+                    randAmountList.Add(0);
+                    continue;
                 }
                 // Each chunk is at least 1 and is taken away from what remains. The remainder
                 // appended after the loop makes the chunks add up to the pool.
