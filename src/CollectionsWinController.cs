@@ -205,6 +205,12 @@ public class CollectionsWinController : BaseDragMove<RecipeConfig>
 		gameObject.SetActive(false);
 	}
 	
+	// The close button only deactivates the window, so the flag is cleared here too.
+	void OnDisable()
+	{
+		m_shown = false;
+	}
+	
 	/// <summary>
 	/// Init the window.
 	/// </summary>
@@ -337,9 +343,8 @@ public class CollectionsWinController : BaseDragMove<RecipeConfig>
 		}
 		
 		closeUIAndSetCamera = _callBack;		// Main.CloseUIAndSetCamera 
-		// m_shown is set to false here, so this guard never trips from within Show itself; only a
-		// true value set elsewhere stops a second call.
-		m_shown = false;
+		// m_shown is set to true here, so a second Show before Hide returns at the guard above.
+		m_shown = true;
 		
 		m_tradeBuilding = th;				// building which trades league blessings for trade goods
 
