@@ -285,7 +285,9 @@ public class CombatSelectWinController : MonoBehaviour
 				}
 				else
 				{
+					GlobalVars.inFindingNextMatch = false;
 					ClearTreaty();
+					return;
 				}
 				// The flag is cleared before returning so ClearTreaty's own FindNextMatch call, or
 				// a later button press, is treated as a fresh search.
