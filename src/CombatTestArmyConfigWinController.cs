@@ -441,8 +441,8 @@ public class CombatTestArmyConfigWinController : MonoBehaviour
 	void UpdateUI()
 	{
 		titleLabel.text = Age.GetAgeName(m_age);
-		// This indexes the level table with m_age, while Init uses m_level for the same label.
-		globalLevelLabel.text = Age.GetAgeName(m_levelInfo[m_age]);
+		// This indexes the level table with m_level, as Init does for the same label.
+		globalLevelLabel.text = Age.GetAgeName(m_levelInfo[m_level]);
 		
 		nationLabel.text = NationConfig.Get(m_nation).GetDisplayName();
 		
