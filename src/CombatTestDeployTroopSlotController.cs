@@ -5,9 +5,9 @@ public class CombatTestDeployTroopSlotController : MonoBehaviour
 {
 	private void OnAddTroopAge(GameObject go)
 	{
-		// levelInfo is keyed from 1, so Count - 1 is the highest level this step allows. With
-		// levels 1..5, Count is 5 and stepping up stops at level 4, not 5.
-		bool flag = this.m_level < this.levelInfo.Count - 1;
+		// levelInfo is keyed from 1, so Count is the highest level this step allows. With
+		// levels 1..5, Count is 5 and stepping up stops at level 5.
+		bool flag = this.m_level < this.levelInfo.Count;
 		if (flag)
 		{
 			this.m_level++;
@@ -93,6 +93,10 @@ public class CombatTestDeployTroopSlotController : MonoBehaviour
 					this.levelInfo[i + 1] = new KeyValuePair<int, TagEnum>(i + 1, TagEnum.NULL);
 				}
 			}
+			else
+			{
+				this.levelInfo[1] = new KeyValuePair<int, TagEnum>(1, TagEnum.NULL);
+			}
 		}
 		else
 		{
@@ -105,8 +109,7 @@ public class CombatTestDeployTroopSlotController : MonoBehaviour
 				TagEnum value = Util.XmlStatEnum(current, "type", TagEnum.NULL);
 				// The key comes from the "level" attribute. A node without it lands on 0, and a
 				// repeated level overwrites the earlier one. The lookup of level 1 below throws
-				// KeyNotFoundException unless some node gives level 1, and a building without
-				// upgradeHelperConfig hits the same lookup with levelInfo empty.
+				// KeyNotFoundException unless some node gives level 1.
 				this.levelInfo[key] = new KeyValuePair<int, TagEnum>(key2, value);
 			}
 		}
