@@ -647,6 +647,10 @@ public class CombatTestDeployTroopWinController : MonoBehaviour
 
     void StartCombatTestBattle(GameObject go)
     {
+        if (m_state != StateKind.Deploy)
+        {
+            return;
+        }
         // startTime is measured in scaled time, so the fight timer runs faster at a higher fight
         // speed.
         startTime = Time.time;
@@ -972,8 +976,11 @@ public class CombatTestDeployTroopWinController : MonoBehaviour
             return;
         }
 
-        // This needs a selected slot; with none chosen, m_selectedSlot is null and this line
-        // throws.
+        // This needs a selected slot; with none chosen, the click is ignored.
+        if (m_selectedSlot == null)
+        {
+            return;
+        }
         if (m_selectedSlot.m_type == TagEnum.building)
         {
             TagEnum tag = m_selectedSlot.m_key;
