@@ -188,9 +188,8 @@ public class CustomerSupportInfiniteScrollController : MonoBehaviour {
 
 
 
-			// The comparison uses an absolute index against a count, so a nonzero startIndex shows
-			// fewer rows.
-			if (i < listSize)
+			// Every index up to the last question gets a row, whatever startIndex is.
+			if (i < m_questions.Count)
 
 			{
 
@@ -279,11 +278,11 @@ public class CustomerSupportInfiniteScrollController : MonoBehaviour {
 
 		{
 
-			// Recycles the last bufferIncrement children by transform order, or the first
+			// Recycles the rows holding the last bufferIncrement question indices, or the first
 			// bufferIncrement when removeFromBottom is false.
-			startIndex = table.transform.childCount - bufferIncrement;
+			startIndex = m_BottomIndex + 1 - bufferIncrement;
 
-			endIndex = table.transform.childCount;
+			endIndex = m_BottomIndex + 1;
 
 		}
 
@@ -291,19 +290,29 @@ public class CustomerSupportInfiniteScrollController : MonoBehaviour {
 
 		{
 
-			startIndex = 0;
+			startIndex = m_TopIndex;
 
-			endIndex = bufferIncrement;
+			endIndex = m_TopIndex + bufferIncrement;
 
 		}
 
 
 
-		for (int i = startIndex; i < endIndex; i ++)
+		for (int i = 0; i < table.transform.childCount; i ++)
 
 		{
 
-			DeactivateChild(table.transform.GetChild(i));
+			Transform child = table.transform.GetChild(i);
+
+			if (!child.gameObject.activeSelf)
+
+				continue;
+
+			int q = child.GetComponent<CustomerSupportSlotController>().questionNumber;
+
+			if (q >= startIndex && q < endIndex)
+
+				DeactivateChild(child);
 
 		}
 
