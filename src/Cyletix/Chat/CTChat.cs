@@ -544,7 +544,7 @@ namespace Cyletix.Chat
             string messangerName = String.Empty;
             int capacity = 0;
             int entityId = 0;
-            // JOIN_REQUEST has no case, so it is sent with an empty message and name.
+            // Each listed type copies the message text and sender name from its class.
             switch (coreMessage.type)
             {
                  case CoreMessage.Type.STANDARD:
@@ -569,6 +569,13 @@ namespace Cyletix.Chat
                         messangerName = m.messangerName;
                         capacity = m.capacity;
                         entityId = m.uniqueEntityId;
+                        break;
+                    }
+                case CoreMessage.Type.JOIN_REQUEST:
+                    {
+                        JoinRequestMessage m = (JoinRequestMessage)message;
+                        messageString = m.messageString;
+                        messangerName = m.messangerName;
                         break;
                     }
                 case CoreMessage.Type.JOIN_MESSAGE:
