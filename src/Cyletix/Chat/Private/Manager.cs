@@ -167,7 +167,7 @@ using Cyletix.Chat;
 
             // The old path takes plain form fields, the new one a JSON "data" field; both carry
             // the same five values.
-            string data = "userId=" + userId + "&username=" + username + "&password=" + password + "&channelId=" + channelId + "&language=" + language;
+            string data = "userId=" + userId + "&username=" + Uri.EscapeDataString(username ?? "") + "&password=" + Uri.EscapeDataString(password ?? "") + "&channelId=" + channelId + "&language=" + language;
             Dictionary<string, object> dic = new Dictionary<string, object>();
             dic.Add("userId", userId);
             dic.Add("username", username);
