@@ -93,7 +93,7 @@ namespace Cyletix.Chat
             try
             {
                 object data = JsonFx.Json.JsonReader.Deserialize(serverData.data);
-                if (data.GetType().Equals(typeof(Dictionary<string, object>)))
+                if (data != null && data.GetType().Equals(typeof(Dictionary<string, object>)))
                 {
                     Dictionary<string, object> dict = (Dictionary<string, object>)data;
                     object code = null;
