@@ -318,7 +318,7 @@ public class DBG
     {
         // Only logs once a player id exists; a null or "-1" pid, or a null message, drops the call
         // with no output of any kind.
-        if (Main.GetInstance().pid == null || Main.GetInstance().pid == "-1" || message == null)
+        if (Main.GetInstance() == null || Main.GetInstance().pid == null || Main.GetInstance().pid == "-1" || message == null)
         {
             return;
         }
