@@ -30,12 +30,12 @@ public class DebrisSpawnerHelper : IHelper
 		double num = Main.getTime() - this.m_lastSpawnTime;
 		if (num > this.RespawnRate())
 		{
-			if (Main.GetInstance().tagQuery.Get(TagEnum.debris).Count < this.MaxDebris())
+			if (Main.GetInstance().tagQuery.Get(TagEnum.debris).Count < this.MaxDebris() && this.CanSpawnDebris())
 			{
-				EntityController entityController = GameObjectFactory.CreateEntityByConfig(this.GetRandomDebris(), this.ec.pm);
 				Vector3 zero = Vector3.zero;
 				if (Util.TryToGetDestination(out zero))
 				{
+					EntityController entityController = GameObjectFactory.CreateEntityByConfig(this.GetRandomDebris(), this.ec.pm);
 					entityController.ForcePosition(zero);
 					entityController.isobody.MarkPositionSafeForPersistence();
 					Main.GetInstance().AddToSimulation(entityController);
@@ -56,6 +56,20 @@ public class DebrisSpawnerHelper : IHelper
 		{
 			this.m_searchForLoc = false;
 		}
+	}
+
+	private bool CanSpawnDebris()
+	{
+		int num = 0;
+		foreach (FuzzedInt current in this.ec.c.debrisSpawnerHelperConfig.debrisWeights)
+		{
+			if (Main.GetInstance().tagQuery.Get(this.ec.c.debrisSpawnerHelperConfig.debrisTags[num]).Count < this.ec.c.debrisSpawnerHelperConfig.debrisMaximums[num].Get(ref DebrisSpawnerHelperConfig.debrisSpawnerCoefficients) && current.Get(ref DebrisSpawnerHelperConfig.debrisSpawnerCoefficients) > 0)
+			{
+				return true;
+			}
+			num++;
+		}
+		return false;
 	}
 
 	private TagEnum GetRandomDebris()
