@@ -111,7 +111,8 @@ public class DefenderWinController : MonoBehaviour
         // Mathf.Lerp clamps its fraction to 0..1, so each step closes about interpolationValue *
         // deltaTime of the gap; at 10 and a 0.02 s step, 0 toward 1000 shows 200 first, then 360.
         float t = Mathf.Lerp(m_currentFood, targetFood, interpolationValue * Time.deltaTime);
-        m_currentFood = (int)Mathf.RoundToInt(t);
+        int nextFood = (int)Mathf.RoundToInt(t);
+        m_currentFood = (nextFood == m_currentFood) ? targetFood : nextFood;
 
         currentFoodLabel.text = NumericFormatter.ToDelimitedString(m_currentFood);
     }
