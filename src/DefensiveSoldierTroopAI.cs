@@ -219,7 +219,7 @@ public class DefensiveSoldierTroopAI : TroopAI
         foreach (EntityController tempEntity in entities)
         {
             if (!Util.RangeCheck(levelConfig.maxRadius, this.ec.isobody.position, tempEntity))
-                break;
+                continue;
 
             // A negative minRadius turns off the inner exclusion ring. Otherwise units within
             // minRadius are not used as cast centres.
@@ -283,16 +283,16 @@ public class DefensiveSoldierTroopAI : TroopAI
             SpellStrategyConditionConfig condition = conditions[i];
 
             if (list.Count < condition.minNum)
-                break;
+                continue;
 
             int validNum = 0;
             for (int k = 0; k < list.Count; k++)
             {
                 if (condition.target != TagEnum.NULL && list[k].entityId != condition.target)
-                    break;
+                    continue;
 
                 if (condition.target == TagEnum.NULL && !list[k].HasTag(condition.targetTag))
-                    break;
+                    continue;
 
                 // A unit counts only when its missing health is above lostBloodValue and its
                 // missing percentage is above lostBloodPecent. For example, with a max of 200 and
@@ -374,7 +374,7 @@ public class DefensiveSoldierTroopAI : TroopAI
                     m_waypointer.ClearWaypoints();
                     m_searchingForCurrentTarget = true;
                     m_targetSelector.Search(m_currentTarget, delegate (TargetSelectorSearchResult result) {
-                        if (m_currentTarget == null)
+                        if (result.target == null)
                         {
                             // The flag is cleared only after SEARCH_AGAIN_COOLDOWN, which holds
                             // off another re-path for that time.
@@ -699,7 +699,7 @@ public class DefensiveSoldierTroopAI : TroopAI
         m_cachedSpeedValid = false;
         m_interruptTime = 0f;
         m_currentTarget = null;
-        m_usesCommandoAI = false;
+        m_usesCommandoAI = ec.HasTag(TagEnum.uses_commando_AI);
         // The attack speed is zeroed here and set again by OnTargetFound.
         m_attackSpeed = 0f;
         m_waypointer.ClearWaypoints();
