@@ -128,6 +128,8 @@ public class DraggablePlacementHelper : IHelper {
             else {
                 m_anchorPosition = this.m_nextAnchorPosition;
             }
+        } else if(!m_anchorPositionReady) {
+            return;
         }
         m_anchorPositionReady = true;
 
@@ -136,10 +138,11 @@ public class DraggablePlacementHelper : IHelper {
         m_OnOkClick(this);
         m_totalObjectsPlaced += m_objectsToPlace.Count;
 
-        // Once the budget is used up, placement mode ends. The steps after this still run on the
-        // helper once it is disabled.
+        // Once the budget is used up, placement mode ends. The steps after this do not run once
+        // the helper is disabled.
         if(m_numDraggables == m_totalObjectsPlaced) {
             ExitDraggablePlacementMode();
+            return;
         }
 
         // Redraws from the new anchor. posDiff is zero here, so this only releases the previews.
