@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Drop donated troops replay command.
@@ -44,8 +45,8 @@ public class DropDonatedTroopsReplayCommand : IReplayCommand
 		// Only x and y are saved. On load z stays 0.
 		Dictionary<string, object> data = new Dictionary<string, object>();
 		data["type"] = TYPE;
-		data["posX"] = m_pos.x.ToString();
-		data["posY"] = m_pos.y.ToString();
+		data["posX"] = m_pos.x.ToString(CultureInfo.InvariantCulture);
+		data["posY"] = m_pos.y.ToString(CultureInfo.InvariantCulture);
 		return data;
 	}
 	
@@ -54,10 +55,10 @@ public class DropDonatedTroopsReplayCommand : IReplayCommand
 		Dictionary<string, object> data = _data as Dictionary<string, object>;
 	
 		m_pos = new Vector3 ();
-		// float.Parse with no culture argument uses the current culture, the same as the ToString
+		// float.Parse uses the invariant culture, the same as the ToString
 		// calls that wrote these values.
-		m_pos.x = float.Parse(data["posX"]as string);
-		m_pos.y = float.Parse(data["posY"]as string);
+		m_pos.x = float.Parse(data["posX"]as string, CultureInfo.InvariantCulture);
+		m_pos.y = float.Parse(data["posY"]as string, CultureInfo.InvariantCulture);
 	}
 
 	public void SetPlayerModel(PlayerModel pm)
