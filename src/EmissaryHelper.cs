@@ -293,15 +293,15 @@ public class EmissaryHelper : IHelper
 
             m_unpackCooldown = Convert.ToDouble((string)dict["m_unpackCooldown"]);
 
-            // A saved destination means the walk is treated as done: the envoy is placed there and
-            // goes straight to working.
+            // For an envoy saved while moving, the walk is treated as done: it is placed at the saved
+            // destination and goes straight to working.
             if (dict.ContainsKey("m_finalDestinationX"))
             {
                 m_finalDestination = new Vector3(
                     (float) Convert.ToDouble(dict["m_finalDestinationX"]),
                     (float) Convert.ToDouble(dict["m_finalDestinationY"])
                 );
-                if (m_stateMachine.nextState != STATE_WORKING)
+                if (m_stateMachine.nextState == STATE_MOVING)
                 {
                     ec.isobody.position = m_finalDestination;
                     m_stateMachine.nextState = STATE_WORKING;
