@@ -31,6 +31,7 @@ public class EncodingASCII : MonoBehaviour
 
     public static string Encode(string number)
     {
+        newStr = string.Empty;
         if (newStr == string.Empty)
         {
             number = Reverse(number);
