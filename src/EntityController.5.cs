@@ -376,11 +376,11 @@ public partial class EntityController : MonoBehaviour
 		// Only the gold mine and goody hut are consulted here; goody camps report 0.
 		if (m_goldMine != null)
 		{
-			return m_goldMine.GetCooldownTime();
+			return m_goldMine.GetCooldownTimeLeft();
 		}
 		if (m_goodyHut != null)
 		{
-			return m_goodyHut.GetCooldownTime();
+			return m_goodyHut.GetCooldownTimeLeft();
 		}
 		return 0.0;
 	}
