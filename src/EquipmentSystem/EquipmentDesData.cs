@@ -30,8 +30,7 @@ namespace EquipmentSystem
         public EquipmentConfig parent;
 
         /// <summary>
-        /// This constructor never sets parent, so the step-based getters need an instance from the
-        /// other constructor.
+        /// This constructor sets parent from the owning config, so the step-based getters can use it.
         /// </summary>
         public EquipmentDesData(BXmlNode node, EquipmentConfig cf)
         {
@@ -52,6 +51,7 @@ namespace EquipmentSystem
             disAdvantageTextID = Util.XmlInt(node, "disAdvantageTextID");
             targetText = Util.XmlString(node, "targetText");
             // The max level is the number of level deltas in the owning config.
+            parent = cf;
             maxLevel = cf.m_equipmentDataDeltasList.Count;
         }
 
