@@ -63,18 +63,24 @@ public class EquipmentMakeCard : UnityEngine.MonoBehaviour
         UIEventListener.Get(m_finisbutton).onClick = QuickFinishMission;
         UIEventListener.Get(m_inforButton).onClick = (go) => { WinMgr.GetInstance().ShowForgeInfoWin(m_cf); };
         // When an equipment is added while this card is inactive, the forging state is cleared so
-        // the countdown is not shown on next display; the handler is never removed.
-        EquipmentManger.GetInstance.UpdateChangeSingleDataEvent += (stae, cf) =>
-        {
-            if (stae == BagState.Add)
-            {
-                if (!gameObject.activeSelf)
-                {
-                   m_isValid = false;                
-                }           
-            }
+        // the countdown is not shown on next display; the handler is removed when the card is destroyed.
+        EquipmentManger.GetInstance.UpdateChangeSingleDataEvent += OnChangeSingleData;
+    }
 
-        };
+    private void OnChangeSingleData(BagState stae, object cf)
+    {
+        if (stae == BagState.Add)
+        {
+            if (!gameObject.activeSelf)
+            {
+               m_isValid = false;                
+            }           
+        }
+    }
+
+    void OnDestroy()
+    {
+        EquipmentManger.GetInstance.UpdateChangeSingleDataEvent -= OnChangeSingleData;
     }
     public void Init(EquipmentConfig cf, EvoluteType type)
     {
