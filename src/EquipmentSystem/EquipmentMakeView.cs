@@ -196,9 +196,9 @@ namespace EquipmentSystem
                 NGUITools.SetActive(m_selectPanel, false);
             };
 
-            // On data change the list is rebuilt for the "all" tag without reopening the window,
-            // whatever tag is shown.
-            EquipmentManger.GetInstance.UpdateChangeForityDataEvent += (list) => { LoadBox(TagEnum.all, false); };
+            // On data change the list is rebuilt for the tag being shown without reopening the
+            // window.
+            EquipmentManger.GetInstance.UpdateChangeForityDataEvent += (list) => { LoadBox(m_noticeTag, false); };
 
             m_prefabs = new List<Transform>();
            
