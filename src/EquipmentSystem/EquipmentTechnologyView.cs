@@ -153,8 +153,8 @@ namespace EquipmentSystem
         }
         private void SetData(TagEnum tag)
         {
-            m_isRefresh = false;
             LoadTalentData(tag);
+            m_isRefresh = false;
             SetLine(tag);
         }
 
@@ -368,6 +368,15 @@ namespace EquipmentSystem
                 if( go.name.Contains(m_tagEnum.ToString()) )
                 {
                     UIPoolMgr.DestroyTargetChildren( go , m_leaf );
+                    List<FortifyInforBar> bars;
+                    if (m_fortifyDic.TryGetValue(m_tagEnum, out bars))
+                    {
+                        foreach (var bar in bars)
+                        {
+                            m_callBack -= bar.SetSelect;
+                            m_updateTechnology -= bar.UpdateTechnology;
+                        }
+                    }
                     // Removing the entry makes the next ShowForgingArtView rebuild this category
                     // from scratch.
                     m_fortifyDic.Remove( m_tagEnum );
@@ -443,7 +452,7 @@ namespace EquipmentSystem
             m_fortifyDic[m_tagEnum].Add(fortifyInforBar);
             //添加方法到事件中
             fortifyInforBar.Init(_list[k]);
-            // These handlers pile up on every load. DestoryTalent and the other LoadTalentData
+            // DestroyLeaf removes these handlers again. DestoryTalent and the other LoadTalentData
             // overload reset the delegates to null.
             m_callBack += fortifyInforBar.SetSelect;
             m_updateTechnology += fortifyInforBar.UpdateTechnology;
@@ -542,7 +551,7 @@ namespace EquipmentSystem
                 fortifyInforBar.Init(technologyConfig);                
             }
             // Scrolling to the current research only happens when the view was opened with
-            // isRefresh. SetData clears the flag first.
+            // isRefresh. SetData clears the flag afterwards.
             if (m_isRefresh)
             {
                 GetTargetTechnology(tag , dataList);
