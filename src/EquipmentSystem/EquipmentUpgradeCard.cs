@@ -68,13 +68,21 @@ namespace EquipmentSystem
             };
             // A change that arrives while the card is inactive clears m_isValid, so a stale timer
             // is not shown when the card is next opened.
-            EquipmentManger.GetInstance.UpdateChangeSingleDataEvent += delegate(BagState stae, Equipment cf) {
-                if (stae == BagState.Change)
-                {
-                    if (!gameObject.activeSelf)
-                        m_isValid = false;
-                } 
-            };
+            EquipmentManger.GetInstance.UpdateChangeSingleDataEvent += OnChangeSingleData;
+        }
+
+        void OnChangeSingleData(BagState stae, Equipment cf)
+        {
+            if (stae == BagState.Change)
+            {
+                if (!gameObject.activeSelf)
+                    m_isValid = false;
+            }
+        }
+
+        void OnDestroy()
+        {
+            EquipmentManger.GetInstance.UpdateChangeSingleDataEvent -= OnChangeSingleData;
         }
         //升级界面初始化
         public void Init(Equipment cf)
@@ -283,6 +291,8 @@ namespace EquipmentSystem
             string body = Main.GetInstance().miscMessagesMgr.GetWithLoc(canceledResource);
             WinMgr.GetInstance().ShowYesNoPopup(title, body, delegate()
             {
+                if (EquipmentManger.GetInstance.GetResearchTimeLeft(m_equipment) <= 0f)
+                    return;
                 // The refund is made before the manager ends the upgrade.
                 CancelResourceCost();
                 EquipmentManger.GetInstance.EndEquipmentStudying(m_equipment);
@@ -392,8 +402,8 @@ namespace EquipmentSystem
             // Trims pooled info bars until their count equals the data count.
             for (int i = f__switch_list.Count, c = list.Count; c < i; c++)
             {
-                UIPoolMgr.DestroyObject(f__switch_list[i - c], m_duoInfoBar);
-                f__switch_list.RemoveAt(i - c);
+                UIPoolMgr.DestroyObject(f__switch_list[i - c - 1], m_duoInfoBar);
+                f__switch_list.RemoveAt(i - c - 1);
             }
             
             for (int i = 0; i < list.Count; i++)
