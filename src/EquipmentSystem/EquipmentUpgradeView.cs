@@ -247,10 +247,13 @@ namespace EquipmentSystem
                 {
                     if (stae == BagState.Change)
                     {
-                        // A changed item is expected to have a cell in m_cellDic; the lookup
-                        // throws otherwise.
-                        var cell = m_cellDic[cf.defineID].GetComponent<EquipmentCell>();
-                        cell.SetOnEnable(cf);
+                        // A changed item has a cell in m_cellDic only while a pooled cell
+                        // shows it.
+                        GameObject cellGo;
+                        if (m_cellDic.TryGetValue(cf.defineID, out cellGo))
+                        {
+                            cellGo.GetComponent<EquipmentCell>().SetOnEnable(cf);
+                        }
                         SetAttribute(cf);
                     }
                     else if (stae == BagState.Add)
@@ -609,15 +612,13 @@ namespace EquipmentSystem
                 // Data index of the moved cell. E.g. with 5 visible rows, 60 pooled cells and
                 // m_index 5, the first recycle shows items 60 to 63.
                 var o = m_prefabs.Count + i + m_line_cells * (m_index - m_cellRows);
+                UnmapCell(trans.gameObject);
                 if ( o< m_list.Count)
                 {
                     cell.SetOnEnable(m_list[o]);
                     trans.name = m_list[o].defineID.ToString();
                     cell.m_select.SetActive(m_list[o].defineID == m_markDefineID);
-                    if (m_cellDic.ContainsKey(m_list[o].defineID) == false)
-                    {
-                        m_cellDic.Add(m_list[o].defineID,trans.gameObject);
-                    }
+                    m_cellDic[m_list[o].defineID] = trans.gameObject;
                 }
                 else
                 {
@@ -661,17 +662,31 @@ namespace EquipmentSystem
                 // Data index for the row re-entering at the top. E.g. with 5 visible rows and
                 // m_index 16, cells take items 40 to 43.
                 var o = (i) + m_line_cells * (m_index  - 1 - m_cellRows);
+                UnmapCell(trans1.gameObject);
                 cell.SetOnEnable(m_list[o]);
                 trans1.name = m_list[o].defineID.ToString();
                 cell.m_select.SetActive(m_list[o].defineID == m_markDefineID);
-                if (m_cellDic.ContainsKey(m_list[o].defineID) == false)
-                {
-                    m_cellDic.Add(m_list[o].defineID, trans1.gameObject);
-                }
+                m_cellDic[m_list[o].defineID] = trans1.gameObject;
             }
             m_index--;
             minHeight = minHeight +distance;
             maxHeight = maxHeight + distance;
+        }
+
+        private void UnmapCell(GameObject go)
+        {
+            var keys = new List<int>();
+            foreach (var pair in m_cellDic)
+            {
+                if (pair.Value == go)
+                {
+                    keys.Add(pair.Key);
+                }
+            }
+            foreach (var key in keys)
+            {
+                m_cellDic.Remove(key);
+            }
         }
 
         private void RefreshScrollBar()
