@@ -176,8 +176,8 @@ namespace EquipmentSystem
             m_makegArtHight.SetActive(type == TabType.Tab_Make);
             m_forgingHight.SetActive(type == TabType.Tab_Upgrade);
             m_forgingArtGameObject.SetActive(type == TabType.Tab_Technology);
-            m_makeGameObject.SetActive(false);
-            m_forgingGameObject.SetActive(false);
+            m_makeGameObject.SetActive(type == TabType.Tab_Make);
+            m_forgingGameObject.SetActive(type == TabType.Tab_Upgrade);
             SetCloseButtonActive(true);
             // Must run after the highlight objects are toggled, because SetAnimation reads their
             // activeSelf.
