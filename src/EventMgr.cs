@@ -34,7 +34,7 @@ public class EventMgr
     public void Dispatch (string eventName)
     {
         if (m_events.ContainsKey (eventName)) {
-            foreach (Action cb in m_events[eventName]) {
+            foreach (Action cb in m_events[eventName].ToArray ()) {
                 cb ();
             }
         }
