@@ -178,7 +178,7 @@ public class EventWinController : MonoBehaviour
 			DBG.AddEventHistory("event_close_click");
 			// The close button does nothing while the "event_system" rail holds the player in this
 			// window.
-			if (!RailsMgr.Instance.IsEnabled() && RailsMgr.Instance.RailId != "event_system")
+			if (!(RailsMgr.Instance.IsEnabled() && RailsMgr.Instance.RailId == "event_system"))
 			{
 				WinMgr.GetInstance().HideEventWin();
 			}
