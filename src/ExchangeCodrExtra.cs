@@ -18,14 +18,14 @@ public class ExchangeCodrExtra : MonoBehaviour {
 
     void OnEnable()
     {
-        // Handlers are added on every enable, so repeated opening stacks extra listeners on the
+        // Handlers are assigned on every enable, replacing any earlier listener on the
         // same buttons.
-        UIEventListener.Get(btnExchange).onClick += delegate(GameObject go)
+        UIEventListener.Get(btnExchange).onClick = delegate(GameObject go)
         {
             SendExchangeCode();
         };
 
-        UIEventListener.Get(btnClose).onClick += delegate(GameObject go)
+        UIEventListener.Get(btnClose).onClick = delegate(GameObject go)
         {
             OnClose();
         };
