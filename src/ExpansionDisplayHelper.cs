@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Timers;
 using System.Collections.Generic;
+using System.Linq;
 using Holoville.HOTween;
 using UnityEngine;
 using Random=UnityEngine.Random;
@@ -352,7 +353,7 @@ public class ExpansionDisplayHelper : IHelper {
             }
 
             this.m_index = -1;
-            foreach (ExpansionDisplayLayer.ExpansionDisplayQuadrant ed in forest.PartialQuadrants)
+            foreach (ExpansionDisplayLayer.ExpansionDisplayQuadrant ed in forest.PartialQuadrants.Distinct())
             {
                 if (nation == TagEnum.ARABIC)
                 {
