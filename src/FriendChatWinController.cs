@@ -132,6 +132,7 @@ public class FriendChatWinController : MonoBehaviour
     /// </summary>
     private void Awake()
     {
+        VoiceChatDataPath = Application.persistentDataPath + "/voice";
         Init();
         instance = this;
 
@@ -280,7 +281,7 @@ public class FriendChatWinController : MonoBehaviour
             // SqrMagnitude avoids a square root, so 1000 is a squared distance: about 31.6 pixels
             // of total drag ends recording.
             if (Vector2.SqrMagnitude(soundBtnDragVector) > 1000)
-                soundRecording = false;
+                stopVoiceRecording();
         }
 	}
 
@@ -708,10 +709,11 @@ public class FriendChatWinController : MonoBehaviour
         if (ChatManager.requestMessageList.Contains(cm))
         {
             ChatManager.requestMessageList.Remove(cm);
-            // FindIndex gives -1 when no details were stored for this sender, and RemoveAt(-1)
-            // throws.
+            // FindIndex gives -1 when no details were stored for this sender, so RemoveAt runs
+            // only for a found entry.
             int index = requestMessagePlayerInformation.FindIndex((FriendInfo x)=>{ return x.friendId ==cm.senduid;});
-            requestMessagePlayerInformation.RemoveAt(index);
+            if (index >= 0)
+                requestMessagePlayerInformation.RemoveAt(index);
             // handle 0 means a refusal; other values remove the request without this notice.
             if (handle == 0)
             {
@@ -857,10 +859,9 @@ public class FriendChatWinController : MonoBehaviour
     string upLoadDiskUrl = "http://netvoice.example/empire/sendfile.php";
     string downLoadDiskUrl = "http://netvoice.example/empire/uploads/";
     /// <summary>
-    /// A static initializer runs when the class is first used, so persistentDataPath is read at
-    /// that point.
+    /// Set in Awake, since persistentDataPath cannot be read while the scene is being loaded.
     /// </summary>
-    private static string VoiceChatDataPath = Application.persistentDataPath + "/voice";
+    private static string VoiceChatDataPath;
     public void CheckAndDownloadAndPlayVoice(string filename)
     {
         // The filename comes from a chat message, so it must stay under the voice folder before it
