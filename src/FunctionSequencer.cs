@@ -91,6 +91,7 @@ public class FunctionSequencer: MonoBehaviour
     public void Stop()
     {
         m_enabled = false;
+        StopCoroutine("functionCompleteCoroutine");
     }
 
     // Update is called once per frame
