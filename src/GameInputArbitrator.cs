@@ -145,7 +145,7 @@ public class GameInputArbitrator
 		// The early return triggers when no troop is active, no spells are held, and the active
 		// spell is not a combat tactic. SpellConfig.Get is null-checked only in this guard. The
 		// spell branch below assumes the active spell has a config.
-		if (!instance.HasActiveTroop() && !SpellMgr.instance.HasSpells && SpellConfig.Get(SpellMgr.instance.ActiveSpell) != null && !SpellConfig.Get(SpellMgr.instance.ActiveSpell).combatTactic && !Main.GetInstance().battleMgr.HasActiveGeneral())
+		if (!instance.HasActiveTroop() && !SpellMgr.instance.HasSpells && (SpellConfig.Get(SpellMgr.instance.ActiveSpell) == null || !SpellConfig.Get(SpellMgr.instance.ActiveSpell).combatTactic) && !Main.GetInstance().battleMgr.HasActiveGeneral())
         {
             if (!instance.HasTroops())
             {
