@@ -53,8 +53,8 @@ public class GameObjectFactory
 
 	public static void AddToProgressBarPool(TagEnum type, GameObject progressBar)
 	{
-	    // The queue for this type must already exist. GetFromProgressBarPool creates it, and
-	    // CreateProgressBar always calls it before allocating.
+	    // The queue for this type must already exist. GetFromProgressBarPool and
+	    // AllocateProgressBarPool create it, and CreateProgressBar always calls the former first.
 	    m_availableProgressBarPool[type].Enqueue(progressBar);
 	    progressBar.SetActive(false);
 	}
@@ -109,6 +109,7 @@ public class GameObjectFactory
 	    int amountToAllocate;
 	    if (!m_availableProgressBarPool.ContainsKey(type))
 	    {
+	        m_availableProgressBarPool[type] = new Queue<GameObject>();
 	        amountToAllocate = desiredAmountToAllocate;
 	    } else
 	    {
@@ -180,6 +181,11 @@ public class GameObjectFactory
 	    for (int i = 0; i < amountToAllocate; i++)
 	    {
 	        GameObject sprite = CreateNewSprite(imageId);
+	        // A missing image config gives no sprite; it is logged by CreateNewSprite.
+	        if (sprite == null)
+	        {
+	            return;
+	        }
 	        sprite.name = imageId;
 	        AddToSpritePool(imageId, sprite);
 	    }
@@ -271,6 +277,7 @@ public class GameObjectFactory
 	        if (imageConfig == null)
 	        {
 	            DBG.Log(string.Format("COULD NOT FIND {0} in config/images/image", imageId), DBG.LogSeverity.SEVERE);
+	            return null;
 	        }
 	        switch (imageConfig.type)
 	        {
