@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class GatherableHelper : IHelper
@@ -677,9 +678,9 @@ public class GatherableHelper : IHelper
 	{
 		Dictionary<string, object> dictionary = new Dictionary<string, object>();
 		dictionary["nextState"] = m_stateMachine.nextState;
-		// The start time is stored as text and read back with double.Parse. Both use the current
-		// culture.
-		dictionary["m_startTime"] = m_startTime.ToString();
+		// The start time is stored as text and read back with double.Parse. Both use the invariant
+		// culture; LoadObject also reads the comma that older saves wrote under comma cultures.
+		dictionary["m_startTime"] = m_startTime.ToString("R", CultureInfo.InvariantCulture);
 		return dictionary;
 	}
 
@@ -767,7 +768,7 @@ public class GatherableHelper : IHelper
 		// The save is expected to hold nextState as a string and m_startTime as text, written by
 		// GetSaveObject. A missing key or a non-dictionary object throws here.
 		m_stateMachine.nextState = (string)dictionary["nextState"];
-		m_startTime = double.Parse((string)dictionary["m_startTime"]);
+		m_startTime = double.Parse(((string)dictionary["m_startTime"]).Replace(',', '.'), CultureInfo.InvariantCulture);
 		// An "empty" saved state is treated as ready.
 		if (m_stateMachine.nextState == "empty")
 		{
