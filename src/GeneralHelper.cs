@@ -206,9 +206,10 @@ public class GeneralHelper : IHelper
 	[Hotfix]
 	public void FillInfoBarDataList(List<InfoBarData> infoBarDataList)
 	{
-		// The assigned general is listed here when it is off cooldown, and GetActiveGenerals lists
-		// it again below regardless of cooldown.
-		if (m_general != TagEnum.NULL && !ec.pm.GetHero().IsGeneralCoolDown(m_general))
+		// The assigned general is listed here when it is off cooldown and no world-war list applies,
+		// and the loop over GetActiveGenerals below skips it.
+		bool worldWar = GlobalVars.worldWarEnabled && !Main.GetInstance().IsAtPeacefulHome() && Main.GetInstance().battleMgr.IsWorldWar();
+		if (!worldWar && m_general != TagEnum.NULL && !ec.pm.GetHero().IsGeneralCoolDown(m_general))
 		{
 			InfoBarData infoBarData = new InfoBarData();
 			infoBarData.type = TagEnum.info_bar_general_defense;
@@ -219,6 +220,10 @@ public class GeneralHelper : IHelper
 		}
 		foreach (TagEnum item in GetActiveGenerals())
 		{
+			if (item == m_general)
+			{
+				continue;
+			}
 			InfoBarData infoBarData2 = new InfoBarData();
 			infoBarData2.type = TagEnum.info_bar_general_defense;
 			infoBarData2.entityType = item;
@@ -237,8 +242,7 @@ public class GeneralHelper : IHelper
 				infoBarData3.entityStage = ec.pm.GetHero().GetStage(worldWarGeneral);
 				infoBarDataList.Add(infoBarData3);
 			}
-			// The world-war generals are added after the normal ones, so a general in both lists
-			// shows twice.
+			// In a world-war battle the world-war generals replace the normal ones.
 			return;
 		}
 	}
