@@ -231,7 +231,7 @@ public class HeroEquipmentBagWin : MonoBehaviour
         bgSp.SetActive(true);
         // With an empty bag, the selection sprite is moved far off-screen instead of being hidden.
         selectSp.transform.position = equipments.Count > 0 ? bagIcons[0][0].transform.position : new Vector3(3000, 3000, 1);
-        selectedEp = equipments.Count > 0 ? equipments[0] : null;
+        selectedEp = equipments.Count > 0 ? bagIcons[0][0].GetData() as Equipment : null;
         // Falls back to the first tile even when it is empty, so selectEqSlot is never null after
         // UpdateUI.
         selectEqSlot = tmpEp == null ? bagIcons[0][0] : tmpEp;
