@@ -32,8 +32,7 @@ public class HeroLevelUpWin : MonoBehaviour
     private List<InfoBarController> slotCache;
 
     /// <summary>
-    /// Values from the previous UpdateUI call, used to detect whether the hero's XP has changed
-    /// since the last refresh.
+    /// Values from the previous UpdateUI call.
     /// </summary>
     int lastLevel;
     int lastXp;
@@ -73,11 +72,9 @@ public class HeroLevelUpWin : MonoBehaviour
             // 500 and 420 XP, the bar shows 120/200 = 0.6.
             int totalXp = nextConfig.levelUpXp - config.levelUpXp;
             int xpCost = parent.CurrentHero.Xp - config.levelUpXp;
-            //if progress not finished yet
-            if (parent.CurrentHero.Xp != lastXp)
-            {
-            }
-            else if (!isLevelUp)
+            // During a level-up sliderEffect moves the bar and the XP label; otherwise they are
+            // set here, also after a change of hero or of XP.
+            if (!isLevelUp)
             {
                 // The divisor is guarded so that equal thresholds give 0 progress instead of a
                 // division by zero.
