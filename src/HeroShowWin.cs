@@ -458,7 +458,14 @@ public class HeroShowWin : MonoBehaviour
 
 	public List<EntityController> GetCanPlace(bool getAttack)
 	{
-		return GetCanPlace(getAttack);
+		List<EntityController> list = new List<EntityController>();
+		List<EntityController> all = Main.GetInstance().tagQuery.Get(TagEnum.generalDeployBuilding);
+		for (int i = 0; i < all.Count; i++)
+		{
+			if (all[i].c.generalHelperConfig.canDeployCount > 0 && getAttack == all[i].c.generalHelperConfig.isAttackbuild)
+				list.Add(all[i]);
+		}
+		return list;
 	}
 
 	/// <summary>
