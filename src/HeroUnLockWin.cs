@@ -94,7 +94,7 @@ public class HeroUnLockWin : MonoBehaviour {
             datas.Add (barData);
 		}
 		// Slots are pooled. New ones are only added when there are more traits than cached slots,
-		// and a surplus of cached slots is left as it is.
+		// and a surplus of cached slots is hidden.
 		int cacheCount = slotCache.Count;
 		if (cacheCount < datas.Count) {
 			for (int i = cacheCount; i < datas.Count; i++) {
@@ -104,6 +104,9 @@ public class HeroUnLockWin : MonoBehaviour {
 				// this panel.
 				slotObj.transform.localScale = slotObj.transform.localScale * 0.75f;
 			}
+		}
+		for (int i = 0; i < slotCache.Count; i++) {
+			slotCache [i].gameObject.SetActive (i < datas.Count);
 		}
 		grid.Reposition ();
 		grid.transform.parent.GetComponent<UIScrollView>().ResetPosition ();
