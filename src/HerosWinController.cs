@@ -135,6 +135,7 @@ public class HerosWinController : MonoBehaviour {
     public void Init(EntityController entity, List<Equipment> equipments, List<HeroData> _heros, HeroTab table,
                          TagEnum startHero = TagEnum.NULL, Action CloseCallBack = null) {
         this.ec = entity;
+        this.equipments = equipments;
         List<HeroData> _heroLst = _heros;
 
         RegisterButton();
