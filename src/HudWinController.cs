@@ -1151,7 +1151,7 @@ public class HudWinController : MonoBehaviour
             !editorButton.activeSelf) {
                 editorButton.SetActive(true);
             }
-            else if (!Main.GetInstance().IsLoggedIn()) {
+            else if (age >= (int)Main.AGE.FRIENDS && !Main.GetInstance().IsLoggedIn()) {
                 editorButton.SetActive(true);
             }
             if (specialDealTimer != null && m_specialDealID < 1) {
