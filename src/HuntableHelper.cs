@@ -826,7 +826,6 @@ public class HuntableHelper : IHelper
 				{
 					Die();
 				}
-				Main.GetInstance().DeleteGameObject(ec);
 				// The clock restarts so the fade waits FADE_TIME seconds after cleanup begins.
 				m_startTime = Main.getTime();
 			});
