@@ -35,14 +35,14 @@ namespace ICSharpCode.SharpZipLib.Tar
 namespace ICSharpCode.SharpZipLib.Zip
 {
     /// <summary>
-    /// Values are the method numbers stored in zip headers, so gaps such as 8 to 11 are deliberate.
+    /// Values are the method numbers stored in zip headers, so gaps such as 9 to 12 are deliberate.
     /// </summary>
     public enum CompressionMethod
     {
         Stored = 0,
         Deflated = 8,
         Deflate64 = 9,
-        BZip2 = 11,
+        BZip2 = 12,
         WinZipAES = 99,
     }
 
