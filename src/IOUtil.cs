@@ -412,8 +412,11 @@ public class IOUtil
 		// Needs all three keys. An element written by the two-key scheme is replaced here.
 		if (v == null || !v.HasAttribute("k1") || !v.HasAttribute("k2") || !v.HasAttribute("k3"))
 		{
-			v = m_LocalProfile.CreateElement(key);
-			m_LocalProfileRoot.AppendChild(v);
+			if (v == null)
+			{
+				v = m_LocalProfile.CreateElement(key);
+				m_LocalProfileRoot.AppendChild(v);
+			}
 			int newk1;
 			int newk2;
 			int newk3;
@@ -605,7 +608,13 @@ public class IOUtil
 				Debug.Log("Default profile does not exist");
 			}
 		}
-		// If the file is missing, the new document has no root and DocumentElement is null here.
+		// If the file is missing, the new document has no root, so a ROOT element is created first.
+		if (defaultProfile.DocumentElement == null)
+		{
+			XmlElement root = defaultProfile.CreateElement("ROOT");
+			root.SetAttribute("profilename", "default");
+			defaultProfile.AppendChild(root);
+		}
 		XmlElement v = defaultProfile.DocumentElement[key];
 		if (v == null)
 		{
