@@ -109,8 +109,8 @@ public class InboxSlotController : MonoBehaviour {
 					linkButton.SetActive(true);
 					linkButton.collider.enabled = true;
 					linkButtonLabel.text = Main.GetInstance().miscMessagesMgr.ContainID(button) ? Main.GetInstance().miscMessagesMgr.GetWithLoc(button) : button;
-					// Handlers are added with +=, so calling Init again on the same slot stacks
-					// click handlers.
+					// Handlers are added with +=; InboxInfiniteScrollController clears them when it
+					// recycles the slot, before the next Init.
 					UIEventListener.Get(linkButton).onClick += delegate (GameObject go) {
 						if(url != null)
 						{
@@ -486,6 +486,7 @@ public class InboxSlotController : MonoBehaviour {
 				Vector3 start;
 				EntityController ec = GameObjectFactory.CreateEntityByConfig(entitysBag[i].entityId, Main.GetInstance().pm);
 				bool result = Util.FindCanPlaceSpot(ec, out start, Util.GetCameraIsoPosition());
+				UnityEngine.Object.Destroy(ec.gameObject);
 				if(!result) {
 					GlobalMessage.Add(Main.GetInstance().miscMessagesMgr.GetWithLoc("no_extra_space"));
 					return false;
