@@ -308,6 +308,7 @@ public class LeagueBoatHelper : IHelper {
 				switch(rewardKey)
 				{
 					case TagEnum.collectible_type1:
+					case TagEnum.collectible_type2:
 					case TagEnum.collectible_type3:
 					case TagEnum.collectible_type4:
 					case TagEnum.collectible_type5:
