@@ -119,9 +119,9 @@ public class LeagueBonusWinController : MonoBehaviour {
 
 	#region CALLBACK METHODS
 	public void UpdateUI(){
-		// Keeps the current rewards out of play: the list becomes null and the callback does
+		// Keeps the current rewards out of play: the list becomes empty and the callback does
 		// nothing.
-		UpdateUI (delegate(int reward) { }, null);	
+		UpdateUI (delegate(int reward) { }, new List<KeyValuePair<TagEnum, int>>());	
 	}
 
 	public void UpdateUI(System.Action<System.Int32> OnComplete, System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<TagEnum, System.Int32>> rewards) {
