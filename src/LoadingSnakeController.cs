@@ -15,10 +15,10 @@ public class LoadingSnakeController:MonoBehaviour
 
     public void SetDuration(float ts)
     {
-        // Stopping by name only affects a coroutine started by name; this one is started from an
-        // IEnumerator.
+        // Stopping by name only affects a coroutine started by name, so this one is started by
+        // name too.
         StopCoroutine("AutoCloseView");
-        StartCoroutine(AutoCloseView(ts));
+        StartCoroutine("AutoCloseView", ts);
     }
 
     /// <summary>
