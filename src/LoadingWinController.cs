@@ -295,8 +295,8 @@ public class LoadingWinController : MonoBehaviour
                 }
 
                 // A small floor keeps the bar from reading as empty. With m_totalTime zero the
-                // division gives infinity or NaN.
-                progressBar.value = Math.Max(progressValue / m_totalTime, 0.0001f);
+                // secondary progress is shown instead.
+                progressBar.value = m_totalTime > 0 ? Math.Max(progressValue / m_totalTime, 0.0001f) : Math.Max(this.m_secondaryProgress, 0.0001f);
             }
             else if (this.m_totalTime != 0)
             {
