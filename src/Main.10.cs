@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
@@ -105,12 +106,12 @@ public partial class Main : MonoBehaviour
 				newUser = (bool) data["new_user"];
 			}
 			GlobalVars.newUser = newUser;
-			if (!data.ContainsKey("config_id"))
+			if (data != null && !data.ContainsKey("config_id"))
 			{
 				data.Add("config_id", null);
 			}
             bool downloadConfig = false;
-			if (data != null && data.ContainsKey("config_id"))
+			if (data != null && data.ContainsKey("config_id") && data["config_id"] != null)
 			{
 				var configId = (int)data["config_id"];
 				GlobalVars.version = configId;				
@@ -484,7 +485,12 @@ public partial class Main : MonoBehaviour
 
     public void StartCoroutine(Coroutine coroutine)
     {
-        StartCoroutine(coroutine);
+        base.StartCoroutine(WaitForStartedCoroutine(coroutine));
+    }
+
+    private IEnumerator WaitForStartedCoroutine(Coroutine coroutine)
+    {
+        yield return coroutine;
     }
 
 	public void StartDeferSavePlayerState()
