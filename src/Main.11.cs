@@ -99,7 +99,7 @@ public partial class Main : MonoBehaviour
 
 		if (!GlobalVars.inStartPlayerAttack)
 		{
-			GlobalVars.inStartPlayerAttack = false;
+			GlobalVars.inStartPlayerAttack = true;
 			//save the state of the model BEFORE the battle
 			FlushPersistenceQueues();	// Ensure other changes persist first
 			m_currentBattleConfig = new BattleConfig();
