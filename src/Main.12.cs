@@ -258,14 +258,15 @@ public partial class Main : MonoBehaviour
             ChillaxMgr.instance.EnterBreakMode("Idle");
             WarningPopup.DisplayConfirmPopup("", "main_win_chillaxing", "OK", () =>
             {
+                idleDialogOkPressed = true;
                 if (!GlobalVars.isShipBuild)
                 {
                     DBG.Log("Idle force quit", DBG.LogSeverity.WARN );
                 }
                 SoftReset();
             });
-            // After three minutes the game stops, because idleDialogOkPressed is never set to true
-            // in this method.
+            // After three minutes the game stops, unless the OK button of the idle popup was
+            // pressed first.
             StartCoroutine(
                 WaitFor(3*60, () =>
                 {
