@@ -401,7 +401,7 @@ public partial class Main : MonoBehaviour
                                     this.isDownLoadComplete = this.parent.DownLoadLanguageFile();
                                 }
                             }
-                            if (!alreadyLoaded && !this.isDownLoadComplete)
+                            if (this.filename == null && !alreadyLoaded && !this.isDownLoadComplete)
                             {
                                 LocMgr.instance.ResetToDefault();
                                 DBG.Log("Change Language Fail,recover to default language");
