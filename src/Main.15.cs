@@ -138,9 +138,9 @@ public partial class Main : MonoBehaviour {
 	private IEnumerator ShowWorldWarIntro()
 	{
 		yield return new WaitForSeconds(10f);
-		// Wait until world population is no longer flagged before running the timed intro
+		// Wait until the world has finished populating before running the timed intro
 		// sequence.
-		while (GlobalVars.isWorldFinishedPopulating)
+		while (!GlobalVars.isWorldFinishedPopulating)
 			yield return 0;
 		yield return new WaitForSeconds(8f);
 		WinMgr.GetInstance().ShowWorldWar(false);
