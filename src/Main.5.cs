@@ -1010,6 +1010,7 @@ public partial class Main : MonoBehaviour
                             // LangVersion changes only after a fresh download.
                             dataVersion.LangVersion = parsedLocFileVersion;
                             loadSucceed = true;
+                            ((BXmlDocument)m_language).FindChild(GLOBAL_LOC_MGR_TREE_ID).AddChild(((BXmlDocument)m_language).FindChild(configLocMgrTreeId));
                         }
                     }
                 }
@@ -1116,7 +1117,7 @@ public partial class Main : MonoBehaviour
         yield return new WaitForEndOfFrame();
 
         // This must be last as it causes localization refreshes
-        InitLocalization(DataVersion.GetInstance().LanguageKey, true);
+        yield return StartCoroutine(InitLocalization(DataVersion.GetInstance().LanguageKey, true));
 
         //Now that the initial configs are loaded it's time to load the AB manifest
         yield return WinMgr.GetInstance().StartCoroutine(InitAssets());
