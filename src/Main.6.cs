@@ -370,7 +370,7 @@ public partial class Main : MonoBehaviour
     IEnumerator InitWinControllerPrefabs()
     {
         // This loads every WinController found under the UI resources path in one call.
-        WinController[] all_windows = Resources.LoadAll<WinController>("UI/*");
+        WinController[] all_windows = Resources.LoadAll<WinController>("UI");
         
         yield return All_Win_Controllers = all_windows;
     }
@@ -449,7 +449,7 @@ public partial class Main : MonoBehaviour
         // exhausted.
         int allocatedMB = System.Math.Max(maxCapMB, textureMemMinQuality);
         // The cap is passed in bytes. For example, 315 MB becomes 315 * 1024 * 1024.
-        TextureUnloadManager.getInstance().EnableWithCap(allocatedMB * 1024 * 1024);
+        TextureUnloadManager.getInstance().EnableWithCap(allocatedMB * 1024L * 1024);
     }
 
 #if KEPT_OUT
@@ -676,6 +676,7 @@ public partial class Main : MonoBehaviour
                 }
 
 
+                angGarageSiteList.Remove(new AttackGarageSite(entity));
                 AttackGarageSite site = new AttackGarageSite(entity);
                 angGarageSiteList.Add(site);
 
@@ -706,17 +707,19 @@ public partial class Main : MonoBehaviour
             // Start pop earlier, pop time will be decreased every second according
             // to the amount in cure army buffer
     
+            if (troopTypeConfig.troopConfig.garrisonConfig == null)
+                continue;
             int curePopInterval = troopTypeConfig.troopConfig.garrisonConfig.popIntervalInMinute;
 
             if (garagePlayerId == player.id)
             {
                 curePopInterval -= (int)living_curearmy_buffers;
-                // The pop interval is capped at 2 minutes for the local player's garages after the
-                // cure-army buffer is subtracted.
-                if (curePopInterval > 2)
+                // The pop interval is kept at a minimum of 2 minutes for the local player's garages
+                // after the cure-army buffer is subtracted.
+                if (curePopInterval < 2)
                 {
-                    curePopInterval = 2;
                     DBG.Assert(curePopInterval < 2, "Garage pop interval is less then 2 min");
+                    curePopInterval = 2;
                 }
             }
 
