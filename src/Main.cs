@@ -409,8 +409,8 @@ public partial class Main : MonoBehaviour
     public string noticeTitle = "";
 
     //本地存储路径
-    public static readonly string MAIL_HISTORY = Application.persistentDataPath + "/MailHistory.txt";
-    public static readonly string MAIL_CURRENT = Application.persistentDataPath + "/MailCurrent.txt";
+    public static readonly string MAIL_HISTORY;
+    public static readonly string MAIL_CURRENT;
 
     public static Dictionary<string, FileHash> fileHashConfig;
 
