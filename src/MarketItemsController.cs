@@ -99,6 +99,7 @@ public class MarketItemsController : MonoBehaviour
 				{
 					this.bagIcons[i][j].m_isFlipped = false;
 					this.initIndexRight++;
+					this.bagIcons[i][j].gameObject.SetActive(true);
 					this.bagIcons[i][j].SetIsEnabled(true);
 					this.bagIcons[i][j].init(this.m_itemPurchaser, marketItemConfigs[num].tag.ToString(), marketItemConfigs[num].category, marketItemConfigs[num].maxShowAge, marketItemConfigs[num], false, null);
 					this.bagIcons[i][j].gameObject.name = marketItemConfigs[num].tag.ToString();
