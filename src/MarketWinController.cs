@@ -746,7 +746,12 @@ public class MarketWinController : BaseDragMove<MarketItemConfig>
     public override void InitData(ref List<MarketItemConfig> itemList)
     {
         base.InitData(ref itemList);
-        itemList = this.GetMarketItemsList((Main.MarketTabType)System.Enum.Parse(typeof(Main.MarketTabType), Main.GetInstance().pm.GetCurrentStoreTab()));
+        Main.MarketTabType tabType = (Main.MarketTabType)System.Enum.Parse(typeof(Main.MarketTabType), Main.GetInstance().pm.GetCurrentStoreTab());
+        if (tabType == Main.MarketTabType.None)
+        {
+            tabType = Main.MarketTabType.army;
+        }
+        itemList = this.GetMarketItemsList(tabType);
     }
 
     public override void InitPrefab(ref GameObject _slotPrefab)
