@@ -63,12 +63,15 @@ public class MessageListContainer
 	{
 		m_CurStartLine += num_lines_to_scroll;
 		m_CurStartLine = Math.Max(0, m_CurStartLine);
-		// With no more lines than fit, only the lower bound of zero applies, so the start stays at
-		// 0.
+		// With no more lines than fit, the start is held at 0.
 		if (m_Lines.Count > m_ViewableLines)
 		{
 			// Caps the start so the last page is full, e.g. 12 lines and 5 visible cap it at 7.
 			m_CurStartLine = Math.Min(m_Lines.Count - m_ViewableLines, m_CurStartLine);
+		}
+		else
+		{
+			m_CurStartLine = 0;
 		}
 	}
 
