@@ -70,11 +70,11 @@ public class MultiRowWrapContent : UIWrapContent {
 	public override void WrapContent(){
 		float extents;
 		if (mHorizontal){
-			// Half the span of full columns or rows. Integer division drops a partial one: 10
-			// children with RowNum 3 give 3 columns, so extents = 1.5*itemSize.
-			extents = itemSize * (mChildren.Count / RowNum) * 0.5f;
+			// Half the span of columns or rows, counting a partial one: 10
+			// children with RowNum 3 give 4 columns, so extents = 2*itemSize.
+			extents = itemSize * ((mChildren.Count + RowNum - 1) / RowNum) * 0.5f;
 		}else{
-            extents = itemSizey * (mChildren.Count / RowNum) * 0.5f;
+            extents = itemSizey * ((mChildren.Count + RowNum - 1) / RowNum) * 0.5f;
         }
 
 		Vector3[] corners = mPanel.worldCorners;
