@@ -44,6 +44,7 @@ public static class NativeServices {
 		GUI.Label(new Rect(m_boxWidth/2 - buttonWidth/2, okHeight, buttonWidth, buttonHeight), m_message);
 		
 		if (GUI.Button(new Rect(m_boxWidth/2 - okWidth/2, m_boxHeight - okHeight*2, okWidth, okHeight), m_okText)) {
+			m_message = null;
 			m_okClick();
 		}
 	}
