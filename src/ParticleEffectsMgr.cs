@@ -41,6 +41,10 @@ public class ParticleEffectsMgr
         foreach( ParticleInfo particle in m_loopedParticles )
         {
             particle.gameObject.SetActive( false );
+            if( particle.assignedEntity != null )
+            {
+                particle.assignedEntity.UntrackParticleEffect( particle.effect );
+            }
             AddBackToPool( particle.gameObject );
         }
         m_loopedParticles.Clear();
