@@ -838,7 +838,7 @@ public class Player
             double delta = Main.GetUnwarpedTimeMilliseconds() - serverTime;
             if (Math.Abs(delta) > (GlobalVars.TIME_BEHIND_FOR_ERROR * 1000f))
             {
-                softReset = false;
+                softReset = true;
             }
         }
 
