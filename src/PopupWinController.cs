@@ -206,6 +206,7 @@ public class PopupWinController : MonoBehaviour
 		m_dontCallback = null;
 		m_doCallback = null;
 		m_doWithReturnCallback = null;
+		m_onUpdate = null;
 		m_manualClose = false;
 	}
 
@@ -231,8 +232,10 @@ public class PopupWinController : MonoBehaviour
 
 	void OnClickedDo()
 	{
+		string inputText = bodyLabel.text;
 		if (inputArea != null)
 		{
+			inputText = inputArea.value;
 			inputArea.value = string.Empty;
 		}
 		DBG.AddEventHistory("popwin_"+titleLabel.text+"_do_click");
@@ -245,7 +248,7 @@ public class PopupWinController : MonoBehaviour
 			m_doCallback();
 
 		if (m_doWithReturnCallback != null)
-			m_doWithReturnCallback(bodyLabel.text);
+			m_doWithReturnCallback(inputText);
 	}
 
 	public void SetCloseButtonActive(bool active)
