@@ -218,8 +218,9 @@ public class QuestWinController : MonoBehaviour
 
   private void ShareGameToFaceBook(int index)
   {
-    // The index is used unchecked, so a slot beyond the current quest count throws here before the
-    // null check is reached.
+    // A slot beyond the current quest count is ignored.
+    if (QuestMgr.instance.GetCurrentQuests().Count <= index)
+      return;
     Quest quest = QuestMgr.instance.GetCurrentQuests()[index];
     if (quest != null)
     {
@@ -446,6 +447,7 @@ public class QuestWinController : MonoBehaviour
       rewardLabels[index].gameObject.SetActive(false);
       progressLabels[index].gameObject.SetActive(false);
       UpdateClaimButton(index, false);
+      shareButtons[index].gameObject.SetActive(false);
       cheatButtons[index].SetActive(false);
     }
   }
