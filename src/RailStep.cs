@@ -194,7 +194,9 @@ public class RailStep
 		if (!String.IsNullOrEmpty(GetAttribValue(ATTRIB_UI_PATH)))
 		{
 			var path = GetAttribValue(ATTRIB_UI_PATH);
-			gameObject = root.Find(path).gameObject;
+			var pathTransform = root.Find(path);
+			if (pathTransform != null)
+				gameObject = pathTransform.gameObject;
 		}
 		else if (!String.IsNullOrEmpty(GetAttribValue(ATTRIB_ACTION_BUTTON)))
 		{
@@ -212,11 +214,14 @@ public class RailStep
 				root.Find(PATH_HUD_TOP_LEFT_BUTTON + GetAttribValue(ATTRIB_HUD_BUTTON)) ??
 				root.Find(PATH_HUD_TOP_RIGHT_BUTTON + GetAttribValue(ATTRIB_HUD_BUTTON));
 
-			gameObject = gameObjectTransform.gameObject;
+			if (gameObjectTransform != null)
+				gameObject = gameObjectTransform.gameObject;
 		}
 		else if (!String.IsNullOrEmpty(GetAttribValue(ATTRIB_MARKET_CATEGORY)))
 		{
-			gameObject = root.Find(PATH_MARKET_CATEGORY + GetAttribValue(ATTRIB_MARKET_CATEGORY)).gameObject;
+			var categoryTransform = root.Find(PATH_MARKET_CATEGORY + GetAttribValue(ATTRIB_MARKET_CATEGORY));
+			if (categoryTransform != null)
+				gameObject = categoryTransform.gameObject;
 		}
 		else if (!String.IsNullOrEmpty(GetAttribValue(ATTRIB_MARKET_ITEM)))
 		{
@@ -225,7 +230,8 @@ public class RailStep
 				root.Find(PATH_MARKET_ITEM_SPECIAL + GetAttribValue(ATTRIB_MARKET_ITEM)) ??
 				root.Find(PATH_MARKET_ITEM + GetAttribValue(ATTRIB_MARKET_ITEM));
 
-			gameObject = gameObjectTransform.gameObject;
+			if (gameObjectTransform != null)
+				gameObject = gameObjectTransform.gameObject;
 		}
 		else if (!String.IsNullOrEmpty(GetAttribValue(ATTRIB_CLAIM_BUTTON)))
 		{
@@ -287,15 +293,20 @@ public class RailStep
 
 			var gameObjectTransform = root.Find(PATH_BLACKSMITH_ITEM + troopType.ToString());
 
-			gameObject = gameObjectTransform.gameObject;
+			if (gameObjectTransform != null)
+				gameObject = gameObjectTransform.gameObject;
 		}
 		else if (!String.IsNullOrEmpty(GetAttribValue(ATTRIB_CONTINUE_BUTTON)))
 		{
-			gameObject = root.Find(PATH_CONTINUE_BUTTON + GetAttribValue(ATTRIB_CONTINUE_BUTTON)).gameObject;
+			var continueTransform = root.Find(PATH_CONTINUE_BUTTON + GetAttribValue(ATTRIB_CONTINUE_BUTTON));
+			if (continueTransform != null)
+				gameObject = continueTransform.gameObject;
 		}
 		else if (!String.IsNullOrEmpty(GetAttribValue(ATTRIB_CONTINUE_BUTTON_FLIP)))
 		{
-			gameObject = root.Find(PATH_CONTINUE_BUTTON_FLIP + GetAttribValue(ATTRIB_CONTINUE_BUTTON_FLIP)).gameObject;
+			var continueFlipTransform = root.Find(PATH_CONTINUE_BUTTON_FLIP + GetAttribValue(ATTRIB_CONTINUE_BUTTON_FLIP));
+			if (continueFlipTransform != null)
+				gameObject = continueFlipTransform.gameObject;
 		}
 
 		if (gameObject == null)
