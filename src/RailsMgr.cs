@@ -394,7 +394,7 @@ public class RailsMgr : MonoBehaviour
                 if (this.m_currentSteps.IndexOf(this.m_currentStep) + 1 < this.m_currentSteps.Count)
                 {
                     RailStep item = this.m_currentSteps[this.m_currentSteps.IndexOf(this.m_currentStep) + 1];
-                    if (item.config.tags.Contains(TagEnum.talking_head) && !item.config.tags.Contains(TagEnum.genghis_talking) && !step.config.tags.Contains(TagEnum.talking_helmet))
+                    if (item.config.tags.Contains(TagEnum.talking_head) && !item.config.tags.Contains(TagEnum.genghis_talking) && !item.config.tags.Contains(TagEnum.talking_helmet))
                     {
                         flag = false;
                     }
