@@ -39,6 +39,7 @@ public class RecipeConfig
 	{
 		RecipeConfig recipeConfig = new RecipeConfig();
 		recipeConfig.name = Util.XmlString(node, "name", string.Empty);
+		recipeConfig.description = Util.XmlString(node, "description", string.Empty);
 		recipeConfig.displayNameID = Util.XmlInt(node, "displayNameID", 0);
 		recipeConfig.minLevel = Util.XmlInt(node, "minLevel", 0);
 		recipeConfig.maxLevel = Util.XmlInt(node, "maxLevel", 0);
