@@ -213,6 +213,7 @@ public class RecommendationSlotController : UnityEngine.MonoBehaviour
 		m_level = 0;
 		checkMark.SetActive(false);
 		techRecommendationsSlot.SetActive(false);
+		recommendationsIcon.gameObject.SetActive(true);
 		switch (m_suggestType)
 		{
 		case EventConfig.SuggestedType.Upgrade:
@@ -405,9 +406,9 @@ public class RecommendationSlotController : UnityEngine.MonoBehaviour
 			levelLabel.text = string.Empty;
 			onClickDelegate = go =>
 			{
-				// Troop research is gated on spell_factory here, while GetReqBuildingLevel and the
-				// spell branch read the armory.
-				EntityController armory = Main.GetInstance().tagQuery.GetOne(TagEnum.spell_factory);
+				// Troop research is gated on the armory here, as GetReqBuildingLevel and the
+				// spell branch also read the armory.
+				EntityController armory = Main.GetInstance().tagQuery.GetOne(TagEnum.armory);
 				if (armory != null)
 				{
 					if (armory.GetLevel() > 0 && !armory.IsUpgrading())
