@@ -296,7 +296,7 @@ public class RoadHelper : IHelper
 		this.m_moveStartLocation = this.ec.isobody.position;
 		if (showRoadCircuit)
 		{
-			Util.HideRoadCircuit();
+			Util.ShowRoadCircuit();
 		}
 	}
 
