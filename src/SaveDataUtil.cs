@@ -31,6 +31,12 @@ public class SaveDataUtil {
 		var url = "http://storage-host.example/storage.php";
 		var httpRequest = new WWW(url, form);
 		yield return httpRequest;
+		// A failed request goes to OnFailure where one is given; otherwise it completes as below.
+		if (!string.IsNullOrEmpty(httpRequest.error) && OnFailure != null)
+		{
+			OnFailure();
+			yield break;
+		}
 		// An empty body or "[]" passes an empty dictionary, not null.
 		if (httpRequest.text != "[]" && !string.IsNullOrEmpty(httpRequest.text))
 		{
