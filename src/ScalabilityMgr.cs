@@ -287,9 +287,9 @@ public static class ScalabilityMgr
 	{
 		bool flag = WinMgr.GetInstance().IsLoadingWinActive();
 		bool flag2 = WinMgr.GetInstance().IsLoadingGlobeWinActive();
-		// Samples only while the world is populated and both loading windows report active; the
+		// Samples only while the world is populated and neither loading window is active; the
 		// deltaTime comparison is true for any positive deltaTime.
-		if (GlobalVars.isWorldFinishedPopulating && flag && flag2 && Time.deltaTime < Time.deltaTime * 4f)
+		if (GlobalVars.isWorldFinishedPopulating && !flag && !flag2 && Time.deltaTime < Time.deltaTime * 4f)
 		{
 			ScalabilityMgr.m_numFrames++;
 			ScalabilityMgr.m_curTime += Time.deltaTime;
