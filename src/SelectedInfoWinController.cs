@@ -56,6 +56,10 @@ public class SelectedInfoWinController : MonoBehaviour
 		{
 			this.titleBacking.gameObject.SetActive(false);
 			this.levelBacking.gameObject.SetActive(false);
+			if (OnComplete != null)
+			{
+				OnComplete();
+			}
 		});
 	}
 
