@@ -20,7 +20,7 @@ namespace SelriRex {
 
         public void RegisterHandler(MessageHandler handler) {
             if(mHandler == null) {
-                mHandler = new MessageHandler(handler.Invoke);
+                mHandler = handler;
             }
             else {
                 mHandler += handler;
