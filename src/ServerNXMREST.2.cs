@@ -400,14 +400,13 @@ public partial class ServerNXMREST
             if (status == Consts.SUCCESS)
             {
                 bool isUpdated = false;
-                // The flags default to false when the keys are absent. Note that j is used without
-                // a null check.
-                if (j.ContainsKey("isUpdated"))
+                // The flags default to false when j is null or the keys are absent.
+                if (j != null && j.ContainsKey("isUpdated"))
                 {
                     isUpdated = (bool)j["isUpdated"];
                 }
                 bool isCreated = false;
-                if (j.ContainsKey("isCreated"))
+                if (j != null && j.ContainsKey("isCreated"))
                 {
                     isCreated = (bool)j["isCreated"];
                     DBG.Log("GetWorldWar " + isCreated, DBG.LogSeverity.INFO, DBG.Category.WW);
