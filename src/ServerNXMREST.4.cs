@@ -174,8 +174,8 @@ public partial class ServerNXMREST
     
     public void UpdatePlayerCampaignBlob(PlayerID playerID, Action OnComplete)
     {
-        // Only the campaign blob is queued, with an empty callback, so OnComplete is not invoked.
-        UpdatePlayerBlob(playerID, Player.PlayerBlobType.Campaign, Main.GetInstance().campaignMgr.GetSaveObject(), () => { });
+        // Only the campaign blob is queued, and it carries OnComplete.
+        UpdatePlayerBlob(playerID, Player.PlayerBlobType.Campaign, Main.GetInstance().campaignMgr.GetSaveObject(), OnComplete);
     }
     
     public void UpdatePlayerStatusQuery(PlayerStatusModel psm, bool battleStarted = false, bool battleEnded = false)
