@@ -864,6 +864,10 @@ public partial class ServerNXMREST
 					}
 				}
 			}
+			else
+			{
+				this.OnComplete(this.attacks);
+			}
 		}
 	}
 
