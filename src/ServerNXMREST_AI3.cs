@@ -128,10 +128,15 @@ public partial class ServerNXMREST : MonoBehaviour
 
     private void GetRobotsUseListCallback(ServerTransportData data, Action<List<Dictionary<string, object>>> OnComplete)
     {
-        // This parses the raw reply without the status check or GZIP handling used elsewhere, so a
-        // compressed or error reply is not handled here.
+        // This parses the raw reply without the status check or GZIP handling used elsewhere; a
+        // reply that is not an object with a "data" array gives OnComplete null.
         Dictionary<string, object> retData = JsonReader.Deserialize(data.StringData) as Dictionary<string, object>;
-        Dictionary<string, object>[] robotsArray = retData["data"] as Dictionary<string, object>[];
+        object robotsObj = null;
+        if (retData != null)
+        {
+            retData.TryGetValue("data", out robotsObj);
+        }
+        Dictionary<string, object>[] robotsArray = robotsObj as Dictionary<string, object>[];
         if (robotsArray == null)
         {
             OnComplete(null);
