@@ -335,6 +335,7 @@ public class ServerTransportUniweb : IServerTransport
 		m_threadWorkSignal.Set();
 		m_threadWorkSignal.Close();
 		m_threadWorkSignal = new ManualResetEvent(false);
+		primaryHttp = new HTTP.Request();
 		m_processThread = new Thread(ThreadWorkerThreaded);
 		m_currentThreadId = m_processThread.ManagedThreadId;
 		m_processThread.Start();
@@ -643,7 +644,13 @@ public class ServerTransportUniweb : IServerTransport
 			}
 			else
 			{
-				m_threadWorkSignal.Reset();
+				lock (m_threadLock)
+				{
+					if (m_sentRequestQueue_threaded.Count == 0)
+					{
+						m_threadWorkSignal.Reset();
+					}
+				}
 			}
 			if (Thread.CurrentThread.ManagedThreadId != m_currentThreadId)
 			{
