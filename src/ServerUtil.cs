@@ -15,7 +15,15 @@ public class ServerUtil
         data.dataRoot = null;
         data.StatusCode = ServerReturnCode.SERVER_ERROR;
 
-        Dictionary<string, object> root = JsonReader.Deserialize<object>(serverReturnString) as Dictionary<string, object>;
+        Dictionary<string, object> root = null;
+        try
+        {
+            root = JsonReader.Deserialize<object>(serverReturnString) as Dictionary<string, object>;
+        }
+        catch (System.Exception)
+        {
+            root = null;
+        }
 
         if (root != null)
         {
