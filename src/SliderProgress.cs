@@ -59,6 +59,7 @@ public class SliderProgress : MonoBehaviour
 				if (this.progressBar.value >= 1f)
 				{
 					levelAdd++;
+					this.lastProgress = 1f;
 					// The bar drops to zero on each level, and NumberProcess reads that drop as a
 					// level gain.
 					this.progressBar.value = 0f;
