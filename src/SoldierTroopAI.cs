@@ -266,9 +266,9 @@ public class SoldierTroopAI : TroopAI
             {
                 if ((spellStrategyConditionConfig.target != TagEnum.NULL && list[j].entityId != spellStrategyConditionConfig.target) || (spellStrategyConditionConfig.target == TagEnum.NULL && !list[j].HasTag(spellStrategyConditionConfig.targetTag)))
                 {
-                    // Counting stops at the first unit that is not the wanted type, so units after
-                    // it are not counted even if they would qualify.
-                    break;
+                    // A unit that is not the wanted type is skipped; units after it are still
+                    // counted.
+                    continue;
                 }
                 if (list[j].GetMaxHealth() - list[j].GetHealth() > spellStrategyConditionConfig.lostBloodValue && (1f - list[j].GetHealth() / list[j].GetMaxHealth()) * 100f > spellStrategyConditionConfig.lostBloodPecent)
                 {
