@@ -87,6 +87,8 @@ namespace Solnoren
                 Debug.LogError("position inVaild(" + (posx + 1) + "," + (posy + 1) + "):" + arrayO[posx + 1, posy + 1]);
             }
             emptyNumber = 0;
+            this.arraySub.Clear();
+            this.arraySub.Add(new int[MAXLENWIDTH + 2, MAXLENHIGHT + 2]);
             this.CreateSubArray(posx + 1, posy + 1, DirectionD.None);
 
             // num gets the count of tiles reached, including the start tile.
