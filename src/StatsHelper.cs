@@ -530,10 +530,10 @@ public class StatsHelper
 
     public void Update(TagEnum statName, int amount)
     {
-        // Get includes the non-persistent part, and the sum is written to persistent only. For
-        // example, persistent 5, boost 3 and amount 1 store 9 as persistent while the boost stays
+        // Only the persistent part is read, and the sum is written to persistent only. For
+        // example, persistent 5, boost 3 and amount 1 store 6 as persistent while the boost stays
         // 3.
-        int curValue = Get(statName);
+        int curValue = GetPersistent(statName);
         Set(statName, curValue + amount);
     }
 }
