@@ -104,9 +104,9 @@ public class SummonAnimalsHelper : IHelper
 
     private void EndCoolTime()
     {
-        // This checks the cost of a summon, not the gem price of the skip. The skip price is
+        // This checks the gem balance against the gem price of the skip. The skip price is
         // computed separately and charged in the popup.
-        if(ec.pm.GetTotalStat(GetRampingCostType()) >= GetRampingCostAmount(Main.GetInstance().pm.GetAge()))
+        if(ec.pm.GetTotalStat(TagEnum.GEMS) >= BuyoutCalculator.ConvertTimeToGems(GetLeftTime(Main.GetInstance().pm.GetAge())))
         {
             string title = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("global_hint"));
             string message = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("resets_cool_time"),
@@ -131,8 +131,8 @@ public class SummonAnimalsHelper : IHelper
     {
         // Rolls the tags first so that returnTag is filled before the loop below.
         RandomAnimalTag(Main.GetInstance().pm.GetAge());
-        ec.pm.SimSubtract(TagEnum.GEMS, GetRampingCostAmount(Main.GetInstance().pm.GetAge()));
-        BgAnalysis.BackgroundAnalysis.StatisticsResourcesSub(TagEnum.GEMS, GetRampingCostAmount(Main.GetInstance().pm.GetAge()), BgAnalysis.ChangeReason.MAP_CONSUME);
+        ec.pm.SimSubtract(GetRampingCostType(), GetRampingCostAmount(Main.GetInstance().pm.GetAge()));
+        BgAnalysis.BackgroundAnalysis.StatisticsResourcesSub(GetRampingCostType(), GetRampingCostAmount(Main.GetInstance().pm.GetAge()), BgAnalysis.ChangeReason.MAP_CONSUME);
 
         for (int i = 0; i < returnTag.Count; i++)
         {
