@@ -57,7 +57,7 @@ public class SupplyWagonTroopAI : TroopAI
         {
             // The side is taken from this wagon's own defender tag, so each side only scans the
             // troops tagged as healable by its own wagons.
-            TagEnum targetType = this.ec.GetTagComponent().HasTag(TagEnum.defender) ? TagEnum.heals_players : TagEnum.heals_defenders;
+            TagEnum targetType = this.ec.GetTagComponent().HasTag(TagEnum.defender) ? TagEnum.heals_defenders : TagEnum.heals_players;
             List<EntityController> friendlyTroops = new List<EntityController>();
             friendlyTroops.AddRange(Main.GetInstance().tagQuery.Get(targetType));
 
