@@ -16,7 +16,7 @@ public class Tag {
 	
 	public Tag(EntityController ec) {
 		this.ec = ec;
-		tags = ec.c.tagConfig.tags;
+		tags = ec.c.tagConfig.tags ?? new List<ushort>();
 	}
 	[XLua.BlackList]
 	public void AddTag(TagEnum tagValue) {
@@ -125,7 +125,7 @@ public class Tag {
 	public void Reset() {
 		// Drops local changes and goes back to sharing the config's list.
 		m_modifiedTags = null;
-		tags = Config().tags;
+		tags = Config().tags ?? new List<ushort>();
 	}
 	[XLua.BlackList]
 	public static void StaticInit() {
