@@ -640,6 +640,11 @@ public class TagQuery
 
         foreach (EntityController entity in Get(tagValue))
         {
+            if (entity == null)
+            {
+                continue;
+            }
+
             // Distance is measured from the centre of the isobody base bounds, not from the
             // entity's transform.
             Vector3 displacement = entity.isobody.GetBaseBounds().center - position;
@@ -691,7 +696,7 @@ public class TagQuery
         List<EntityController> tagList = Get(tagValue);
         foreach (EntityController entity in tagList)
         {
-            if (entity.IsDead() == false)
+            if (entity != null && entity.IsDead() == false)
             {
                 returnResults.Add(entity);
             }
@@ -715,7 +720,7 @@ public class TagQuery
             List<EntityController> tagList = m_tagListings[tagValue];
             foreach (EntityController entity in tagList)
             {
-                if (entity.entityId == tagValue)
+                if (entity != null && entity.entityId == tagValue)
                 {
                     returnResults.Add(entity);
                 }
