@@ -30,6 +30,7 @@ public class Target : MonoBehaviour
         Sequence s = new Sequence(new SequenceParms().OnComplete((TweenDelegate.TweenCallback)delegate
         {
             GameObjectFactory.AddToSpritePool(circle.name, circle);
+            circle = null;
             // Kill the tweens on th before the marker goes back to the pool, so a reused sprite is
             // not faded by this one.
             HOTween.Kill(th);
@@ -44,6 +45,7 @@ public class Target : MonoBehaviour
 
     private void OnDestroy()
     {
-        GameObjectFactory.AddToSpritePool(circle.name, circle);
+        if (circle != null)
+            GameObjectFactory.AddToSpritePool(circle.name, circle);
     }
 }
