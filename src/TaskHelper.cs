@@ -251,6 +251,11 @@ public class TaskHelper : MonoBehaviour
 
 	public void StartCoroutine(Coroutine coroutine)
 	{
-		StartCoroutine(coroutine);
+		base.StartCoroutine(WaitForCoroutine(coroutine));
+	}
+
+	private IEnumerator WaitForCoroutine(Coroutine coroutine)
+	{
+		yield return coroutine;
 	}
 }
