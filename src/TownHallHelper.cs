@@ -139,7 +139,7 @@ public class TownHallHelper : IHelper
 		}
 		// The new set replaces the old one only after both passes, since the passes compare the
 		// two.
-		m_entitiesConnectedToTownHall = buildingsConnectedByRoad;
+		m_entitiesConnectedToTownHall = buildingsConnectedByRoad ?? new HashSet<EntityController>();
 		if (Main.GetInstance().IsAtPeacefulHome() && connectionsChanged)
 		{
 			// The count minus one leaves out the town hall, which is in its own connected set.
@@ -636,7 +636,10 @@ public class TownHallHelper : IHelper
 		}
 
 		// The bonuses added for connected buildings are not subtracted here.
-		m_entitiesConnectedToTownHall.Clear();
+		if (m_entitiesConnectedToTownHall != null)
+		{
+			m_entitiesConnectedToTownHall.Clear();
+		}
 		m_donatedTroops.Clear();
 	}
 
