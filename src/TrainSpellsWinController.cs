@@ -236,6 +236,10 @@ public class TrainSpellsWinController : MonoBehaviour
                 }
             }));
         }
+        else if (onFinished != null)
+        {
+            onFinished();
+        }
     }
     
     public void SlideRightOff(System.Action onFinished = null)
@@ -265,6 +269,10 @@ public class TrainSpellsWinController : MonoBehaviour
             tween.SetOnFinished(new EventDelegate.Callback(()=>{ 
                 if(onFinished != null){ onFinished(); }
             }));
+        }
+        else if (onFinished != null)
+        {
+            onFinished();
         }
     }
 
