@@ -751,7 +751,7 @@ public class TroopFactoryHelper : IHelper
 			m_lastProcessedTimestamp = double.Parse((string)dictionary["m_lastProcessedTimestamp"]);
 			if (dictionary.ContainsKey("m_trainingTimeBlessingTimeStamp"))
 			{
-				m_trainingTimeBlessingTimeStamp = double.Parse((string)dictionary["m_trainingTimeBlessingTimeStamp"]);
+				m_trainingTimeBlessingTimeStamp = double.Parse((string)dictionary["m_trainingTimeBlessingTimeStamp"], CultureInfo.InvariantCulture);
 			}
 			if (dictionary.ContainsKey("m_scaleTrainingTime"))
 			{
