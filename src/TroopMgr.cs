@@ -650,6 +650,7 @@ public class TroopMgr
 		m_retrainSpells.Clear();
 		m_retrainGenerals.Clear();
 		m_retrainMercenaries.Clear();
+		m_generals.Clear();
 		
 		// setup troops and generals
 		foreach ( TroopConfig config in Main.gameConfig.troops.Values )
@@ -659,9 +660,7 @@ public class TroopMgr
 			m_troops.Add( config.entityId, FuzzedInt.Create(ref troopCountCoefficients, 0) );
 			m_spentTroops.Add( config.entityId, 0 );
 			m_broughtTroops.Add( config.entityId, FuzzedInt.Create(ref troopCountCoefficients, 0) );
-			// m_generals is not cleared above, so each Init or Reset call can add a duplicate
-			// entry.
-			if ( config.entityId == TagEnum.general )
+			if ( config.type == TagEnum.general )
 			{
 				m_generals.Add( config.entityId );
 			}
