@@ -104,11 +104,11 @@ public class TroopSpreader
                 }
                 if (Mathf.Abs(cosAngle) > Mathf.Abs(sinAngle))
                 {
-                    boundsOffset = dist / cosAngle;
+                    boundsOffset = Mathf.Abs(dist / cosAngle);
                 }
                 else
                 {
-                    boundsOffset = dist / sinAngle;
+                    boundsOffset = Mathf.Abs(dist / sinAngle);
                 }
             }
             else // unit at range ? towards the shooter pos
