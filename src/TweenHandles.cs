@@ -83,12 +83,11 @@ public class TweenHandles : MonoBehaviour
 	{
 		get
 		{
-			return base.transform.localPosition.y;
+			return base.transform.position.y;
 		}
 		set
 		{
-			// Writes world position although the getter reads local position, so the two differ
-			// under a moved or scaled parent.
+			// Reads and writes world position; BubbleText tweens it to a world y.
 			Vector3 position = base.transform.position;
 			position.y = value;
 			base.transform.position = position;
