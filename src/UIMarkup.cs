@@ -276,6 +276,7 @@ using UnityEngine;
 			if (resourceKey == TagEnum.GEMS) return "bonuses_Crowns";
 			if (resourceKey == TagEnum.COLLECTIBLE) return "bonuses_Goods";
 			if (resourceKey == TagEnum.collectible_type1) return "collectible_type1";
+			if (resourceKey == TagEnum.collectible_type2) return "collectible_type2";
 			if (resourceKey == TagEnum.collectible_type3) return "collectible_type3";
 			if (resourceKey == TagEnum.collectible_type4) return "collectible_type4";
 			if (resourceKey == TagEnum.collectible_type5) return "collectible_type5";
