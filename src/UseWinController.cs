@@ -36,8 +36,8 @@ public class UseWinController : MonoBehaviour {
     public static System.Action<ItemBase, int> useCallBack;
     public ItemBase currentSelectItem;
     /// <summary>
-    /// Held buttons change num here without checking maxNum or 1, so the count can leave that range
-    /// until OnClickInput clamps it.
+    /// Held buttons change num here without checking maxNum or 1; OnClickInput and the use button
+    /// clamp it back to that range.
     /// </summary>
     void Update() {
         if (isPressAdd) {
@@ -101,6 +101,7 @@ public class UseWinController : MonoBehaviour {
         goodsNum.text = "x1";
         inputNum.value = "1";
         maxNum = 1;
+        num = 1;
     }
 
     public void SetData(ItemBase _useItem, System.Action<ItemBase, int> _callBack) {
@@ -176,6 +177,7 @@ public class UseWinController : MonoBehaviour {
         if (inputNum.value == string.Empty) {
             return;
         }
+        num = Mathf.Clamp(num, 1, maxNum);
         useCallBack(currentSelectItem, num);
         gameObject.SetActive(false);
         InitInterface();
