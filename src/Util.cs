@@ -498,7 +498,7 @@ public static partial class Util
     public static void DoAoeDamage_Defender(float amount, float radius, Vector3 isoLocation)
     {
         Vector3 worldCoords = GetWorldCoordinatesOfPosition(isoLocation);
-        // Damages player troops only. This list is not released here, unlike in the other area
+        // Damages player troops only. This list is released after the loop, as in the other area
         // helpers.
         List<EntityController> inRange = m_world.GetUnitsInAreaOfType((int)worldCoords.x, (int)worldCoords.y, (int)radius, TagEnum.NULL);
 
@@ -510,6 +510,7 @@ public static partial class Util
                 ec.UpdateHealth(-amount);
             }
         }
+        m_world.ReleaseLastList();
     }
 
     /// <summary>
@@ -765,8 +766,9 @@ public static partial class Util
             ec.SetLockdown(true, false, duration);
             locked = true;
         }
+        m_world.ReleaseLastList();
         // Like the defender version, locked is set for every unit found, whether or not it passes
-        // the filter. This second list is the one released at the end.
+        // the filter. Each list is released before the next query.
         List<EntityController> inRange = m_world.GetUnitsInAreaOfType((int)worldCoords.x, (int)worldCoords.y, (int)radius, buildType);
         foreach (EntityController ec in inRange)
         {
