@@ -99,7 +99,7 @@ public class GameConfig
         using (new PrintProfileScope("collectibles"))
         gc.collectibles = CollectibleConfig.GetManyByXml(rootNode.FindChild("collectibles"));
         using (new PrintProfileScope("collectibles/tradeGoodDropTable/config"))
-            gc.tradeGoodDrops = TradeGoodDropConfig.GetManyByXml(rootNode.FindChild("tradeGoodDropTable").FindChildren("config"));
+            gc.tradeGoodDrops = TradeGoodDropConfig.GetManyByXml(rootNode.FindChild("collectibles").FindChild("tradeGoodDropTable").FindChildren("config"));
         using (new PrintProfileScope("collectibles/leagueIconDropTable/config"))
             gc.leagueIconDrops = LeagueIconDropConfig.GetManyByXml(rootNode.FindChild("collectibles").FindChild("leagueIconDropTable").FindChildren("config"));
         using (new PrintProfileScope("peaceTreaties/peaceTreaty"))
