@@ -18,11 +18,10 @@ public partial class WinMgr : MonoBehaviour
 	//use this to add a window to the closable list
 	public void AddOpenedWindow(GameObject pWindow)
     {
-		// The close action removes an entry paired with a null action, but this entry is stored
-		// with the lambda itself as its action. KeyValuePair equality compares both key and value,
-		// so this Remove matches only a null-action entry for the same window.
+		// The close action removes the entry for this window by its key, whatever action is
+		// stored with it, since the entry holds the lambda itself as its action.
 		AddOpenedWindowWithAction (pWindow, () => {
-			m_openedWindows.Remove(new KeyValuePair<GameObject, Action>(pWindow, null));
+			m_openedWindows.RemoveAll(kv => kv.Key == pWindow);
 		});
     }
 
