@@ -606,6 +606,7 @@ public partial class WinMgr {
        // Every call adds another InputHandler, so wiring the same button twice runs onClose twice.
        closeButton.AddComponent<InputHandler>().OnClickEventCallback += delegate
         {
+            GetInstance().SetActiveAnimated(winController, false);
             if (onClose != null)
             {
                 onClose();
