@@ -252,7 +252,7 @@ public class WonderHelper : IHelper
 		}
 		// The gem price comes from the replace time for the wonder's age. This is the same formula
 		// the finish button shows, so the price shown and the price charged agree.
-		int replaceCost = BuyoutCalculator.ConvertTimeToGems (GlobalVars.GetWonderReplaceTime (Util.GetAgeRequirement (ec.entityId)), false);
+		int replaceCost = BuyoutCalculator.ConvertTimeToGems (GlobalVars.GetWonderReplaceTime (Util.GetAgeRequirement (ec.entityId)), true);
 		int gems = ec.pm.GetTotalStat (TagEnum.GEMS);
 		if (replaceCost > gems) {
 			WinMgr.GetInstance ().NotEnoughCrowns ();
@@ -787,9 +787,8 @@ public class WonderHelper : IHelper
 		}
 		if (m_stateMachine.nextState == STATE_REPLACING2) {
 			int replaceTime = Util.GetAgeRequirement (ec.entityId);
-			// The true argument here differs from the false argument BuyThroughReplace passes to
-			// the same conversion, so the price shown and the price charged can differ by what
-			// that flag changes.
+			// The true argument here matches the argument BuyThroughReplace passes to the same
+			// conversion, so the price shown and the price charged agree.
 			int timeCost = BuyoutCalculator.ConvertTimeToGems (GlobalVars.GetWonderReplaceTime (replaceTime), true);
 			ActionIconData actionIcon = new ActionIconData
 			{
@@ -2411,6 +2410,7 @@ public class WonderHelper : IHelper
 				wonder.SetLevel (ec.GetLevel ());
 				wonder.InstantWonderReplace ();
 			} else {
+				wonder.SetLevel (ec.GetLevel ());
 				wonder.StartReplace ();
 			}
 		} else {
