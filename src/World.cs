@@ -284,8 +284,8 @@ public class World
             }
         }
 
-        // Shipments are marked as road here, but RemoveObjectBuildingFromLocation clears road only
-        // for roads and traps.
+        // Shipments are marked as road here, and RemoveObjectBuildingFromLocation clears road for
+        // the same tags.
         if (entityTag != null && (entityTag.HasTag(TagEnum.road) || entityTag.HasTag(TagEnum.trap) || entityTag.HasTag(TagEnum.shipment)))
         {
             if (entityBody != null)
@@ -1283,7 +1283,8 @@ public class World
         }
         else
         {
-            if (entity.GetTagComponent().HasTag(TagEnum.building) || entity.GetTagComponent().HasTag(TagEnum.no_troops_zone))
+            if ((entity.GetTagComponent().HasTag(TagEnum.building) || entity.GetTagComponent().HasTag(TagEnum.no_troops_zone))
+                && !entity.GetTagComponent().HasTag(TagEnum.CTW_Environment) && !entity.GetTagComponent().HasTag(TagEnum.caravan))
             {
                 // The zone is the body grown by one cell on every side. A 3x3 building clears a
                 // 5x5 area, matching what StartObjectBuilding set.
@@ -1332,7 +1333,7 @@ public class World
             }
         }
 
-        if (entityTag != null && (entityTag.HasTag(TagEnum.road) || entityTag.HasTag(TagEnum.trap)))
+        if (entityTag != null && (entityTag.HasTag(TagEnum.road) || entityTag.HasTag(TagEnum.trap) || entityTag.HasTag(TagEnum.shipment)))
         {
             if (entityBody != null)
             {
@@ -1340,7 +1341,8 @@ public class World
             }
         }
 
-        if (entityTag.HasTag(TagEnum.building) || entityTag.HasTag(TagEnum.no_troops_zone))
+        if ((entityTag.HasTag(TagEnum.building) || entityTag.HasTag(TagEnum.no_troops_zone))
+            && !entityTag.HasTag(TagEnum.CTW_Environment) && !entityTag.HasTag(TagEnum.caravan))
         {
             if (Main.GetInstance().IsAtPeacefulHome())
             {
@@ -1523,12 +1525,12 @@ public class World
                 }
 
                 // NoTroopZoneCount counts overlapping zones per cell. The cell is added to
-                // m_activeNoTroopCells and flagged only when the count becomes exactly 1.
+                // m_activeNoTroopCells and flagged only when the count becomes positive.
                 if (onOff)
                 {
                     m_gridData[i, j].NoTroopZoneCount += weight;
 
-                    if (m_gridData[i, j].NoTroopZoneCount == 1)
+                    if (m_gridData[i, j].NoTroopZoneCount > 0 && m_gridData[i, j].NoTroopZoneCount - weight <= 0)
                     {
                         m_activeNoTroopCells.Add(ConvertXYToIndex(i, j));
                         SetCode(i, j, GridCode.NoTroopZone, true);
