@@ -847,13 +847,16 @@ public class WorldWarDotController : MonoBehaviour
 		// 3 stars and a start of 0 there are four ticks (0,1,2,3), each 0.9 s apart, and each tick
 		// shows at most m_currentStarCount stars before the count rises. The count then settles on
 		// the model's stars, so the star of a later attack plays in turn.
-		while (m_currentStarCount <= m_dot.stars)
+		while (m_dot != null && m_currentStarCount <= m_dot.stars)
 		{
 			yield return new WaitForSeconds(.9f);
 			UpdateUI();
 			m_currentStarCount += 1;
 		}
-		m_currentStarCount = m_dot.stars;
+		if (m_dot != null)
+		{
+			m_currentStarCount = m_dot.stars;
+		}
 		m_playingSequence = false;
 	}
 
