@@ -346,7 +346,7 @@ public class WorldWarHudController : MonoBehaviour
 		warLootTitle.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("world_war_war_loot");
 		// Start with no cached state, so the first UpdateUI treats whatever the manager reports as
 		// a change.
-		m_cachedWorldState = WorldWarState.NONE;
+		m_cachedWorldState = (WorldWarState)(-1);
 
 		m_showReportWin = false;
 
