@@ -146,7 +146,7 @@ public class WorldWarPlanMgr
 
     /// <summary>
     /// Returns the first tier whose running sum is still above progress. With tiers of 10 and 20,
-    /// progress 15 gives 1. Progress 30 or more, or no tiers at all, falls through to 0.
+    /// progress 15 gives 1. Progress 30 or more falls through to the highest tier; no tiers at all gives 0.
     /// </summary>
     public int GetCurrentTier(TagEnum id)
     {
@@ -158,7 +158,7 @@ public class WorldWarPlanMgr
             if (progress < sum)
                 return t.id;
         }
-        return 0;
+        return GetMaxTier(id);
     }
 
     public int GetHighestCompletedTier(TagEnum id)
