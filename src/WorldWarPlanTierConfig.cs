@@ -38,9 +38,9 @@ public class WorldWarPlanTierConfig
     public string FormatDescription(string desc)
     {
         // Always reads the first delta, so a tier with no deltas throws here. With exactly two
-        // deltas it returns early; with three it overwrites. Any other count is formatted with the
+        // deltas it returns early; with three it formats all three. Any other count is formatted with the
         // first delta only, and extra placeholders in the text then throw FormatException.
-        string fDesc = string.Format(desc, NumericFormatter.ToDelimitedString(effectDeltas[0].GetAmount()));
+        string fDesc;
         if (effectDeltas.Count == 2)
         {
             return string.Format(desc, NumericFormatter.ToDelimitedString(effectDeltas[0].GetAmount()),
@@ -51,6 +51,10 @@ public class WorldWarPlanTierConfig
             fDesc = string.Format(desc, NumericFormatter.ToDelimitedString(effectDeltas[0].GetAmount()),
                                                 NumericFormatter.ToDelimitedString(effectDeltas[1].GetAmount()),
                                                 NumericFormatter.ToDelimitedString(effectDeltas[2].GetAmount()));
+        }
+        else
+        {
+            fDesc = string.Format(desc, NumericFormatter.ToDelimitedString(effectDeltas[0].GetAmount()));
         }
 
         return fDesc;
