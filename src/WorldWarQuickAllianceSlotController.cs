@@ -155,13 +155,13 @@ public class WorldWarQuickAllianceSlotController : MonoBehaviour {
 		
 		//Update "Best Attack Stars".
 		
-		if(starsWin.activeSelf && m_dot.bestAttackHistory != null)
+		if(starsWin.activeSelf)
 		{
 			for(int i = 0; i < bestAttackStars.Count; i++)
 			{
 				// Turns on the first starsWon stars and turns off the rest; if starsWon exceeds
 				// the star count, all stars show.
-				if(i < m_dot.bestAttackHistory.starsWon)
+				if(m_dot.bestAttackHistory != null && i < m_dot.bestAttackHistory.starsWon)
 					bestAttackStars[i].gameObject.SetActive(true);
 				else
 					bestAttackStars[i].gameObject.SetActive(false);
