@@ -149,7 +149,7 @@ public class tk2DAnimMgr : MonoBehaviour
 	/// <summary>
 	/// Evicts as many entries as the counter holds, then makes every live sprite rebuild so none
 	/// keeps a mesh from the dropped cache. RemoveCacheEntry does not decrement m_numCacheEntries,
-	/// so the counter keeps its value.
+	/// so the counter is reset afterwards.
 	/// </summary>
 	public void InvalidateCache ()
 	{
@@ -157,6 +157,7 @@ public class tk2DAnimMgr : MonoBehaviour
         {
 			RemoveCacheEntry (-1);
 		}
+		m_numCacheEntries = 0;
 		
 		foreach (AnimData ad in m_animData)
 		{
@@ -296,7 +297,7 @@ public class tk2DAnimMgr : MonoBehaviour
 		
 		foreach (KeyValuePair<int, int> kvp2 in m_materialLRUIndex)
 		{
-			if (kvp2.Value >= minimum)
+			if (m_materialLRUTimes [kvp2.Value] >= minimum)
 			{
 				minimum = m_materialLRUTimes [kvp2.Value];
 				matHash = kvp2.Key;
@@ -494,9 +495,9 @@ public class tk2DAnimMgr : MonoBehaviour
 					
 					case tk2dSpriteAnimationClip.WrapMode.PingPong:
 						// Period is 2n-2, so the end frames are not shown twice. Example: n=4 has
-						// period 6, and t=4 maps to 6-4=2. A single-frame clip gives period 0, and
-						// % by zero throws.
-						int pingPongFrame = (int)data.sprite.clipTime % (data.sprite.currentClip.frames.Length + data.sprite.currentClip.frames.Length - 2);
+						// period 6, and t=4 maps to 6-4=2. A single-frame clip always shows
+						// frame 0.
+						int pingPongFrame = data.sprite.currentClip.frames.Length > 1 ? (int)data.sprite.clipTime % (data.sprite.currentClip.frames.Length + data.sprite.currentClip.frames.Length - 2) : 0;
 						
 						if (pingPongFrame >= data.sprite.currentClip.frames.Length)
                         {
