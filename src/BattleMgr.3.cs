@@ -773,7 +773,7 @@ public partial class BattleMgr
 				// a floor of 1000 give a loss of 10.
 				if (m_battleConfig.defenderStatusModel.rating - GetRatingPointsWin() < GlobalVars.PLAYER_STARTING_TROPHIES)
 				{
-					trophiesToSteal = (int)m_battleConfig.defenderStatusModel.rating - GlobalVars.PLAYER_STARTING_TROPHIES;
+					trophiesToSteal = Mathf.Max(0, (int)m_battleConfig.defenderStatusModel.rating - GlobalVars.PLAYER_STARTING_TROPHIES);
 				}
 				
 				data.defenderRatingDelta = -trophiesToSteal;
@@ -787,7 +787,7 @@ public partial class BattleMgr
 				// The same floor applies to the attacker's loss when they are defeated.
 				if (m_startingRating - GetRatingPointsLose() < GlobalVars.PLAYER_STARTING_TROPHIES)
 				{
-					attackerTrophyLoss = m_startingRating - GlobalVars.PLAYER_STARTING_TROPHIES;
+					attackerTrophyLoss = Mathf.Max(0, m_startingRating - GlobalVars.PLAYER_STARTING_TROPHIES);
 				}
 				
 				data.attackerRatingDelta = -attackerTrophyLoss;
