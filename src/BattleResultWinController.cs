@@ -223,7 +223,7 @@ public class BattleResultWinController : MonoBehaviour
 				// shows 10 instead of 25.
 				if (battleMgr.GetStartingRating() - defeatPoints < GlobalVars.PLAYER_STARTING_TROPHIES)
 				{
-					defeatPoints = battleMgr.GetStartingRating() - GlobalVars.PLAYER_STARTING_TROPHIES;
+					defeatPoints = Mathf.Max(0, battleMgr.GetStartingRating() - GlobalVars.PLAYER_STARTING_TROPHIES);
 
 				}
 					ratingmod += NumericFormatter.ToDelimitedString(defeatPoints)+ "[trophylarge]";
