@@ -68,4 +68,23 @@ public class AchievementTests : HomeTest
 
         Assert.Equal(0, mgr.GetNumCompleted());
     }
+
+    // J34: a save from before a tier was added still loads: its claims come back, the new tier is unclaimed.
+    [Fact]
+    public void ASaveFromBeforeATierWasAddedStillLoads()
+    {
+        AchievementMgr mgr = Start("<achievement name=\"train_troops\" lifetimeStat=\"train_troops\">" + Tiers + "</achievement>");
+        main.pm.UpdateLifetimeQuestStat(TagEnum.train_troops, 6);
+        mgr.UpdateAchievementsByCounter(TagEnum.train_troops);
+        mgr.achievements[0].GetCurrentTier().ClaimReward();
+        Dictionary<string, object> save = (Dictionary<string, object>)mgr.GetSaveObject();
+        ((Dictionary<string, object>)save["train_troops"]).Remove("2");
+
+        AchievementMgr loaded = new AchievementMgr();
+        loaded.Init(Main.gameConfig.achievements);
+        loaded.LoadObject(save);
+
+        Assert.True(loaded.achievements[0].tiers[0].RewardClaimed());
+        Assert.False(loaded.achievements[0].tiers[1].RewardClaimed());
+    }
 }
