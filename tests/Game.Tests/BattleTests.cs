@@ -598,6 +598,24 @@ public class BattleTests : TownTest
         Assert.Equal(3f, TroopConfig.GetMeleeAttackRadius(TagEnum.archer, TagEnum.DEFAULT, 1, 1));
     }
 
+    // J21: a general's destroy passive counts the kills of its tags; the num-th kill casts it and
+    // the count starts again.
+    [Fact]
+    public void AGeneralsDestroyPassiveCountsTheKillsOfItsTags()
+    {
+        Main main = Game("<entities>" + Tower + "</entities><troops><troop name=\"general_alexander\" passiveSpell=\"spell_marker\"><config level=\"1\"/></troop></troops>" +
+            "<spells><spell name=\"spell_marker\"><config level=\"1\"/><passiveConfig type=\"general_passive_destroy\" destroyTags=\"building\" num=\"2\" delay=\"1\"/></spell></spells>");
+        List<EntityController> towers = Battle(main, TagEnum.tower, 1f, TagEnum.tower, 5f);
+        GlobalVars.isInBattle = true;
+        main.battleMgr.castPassiveSpell(TagEnum.general_alexander, true, true, Vector3.zero);
+        Dictionary<SpellConfig, int> kills = ((Dictionary<TagEnum, Dictionary<SpellConfig, int>>)GetField(main.battleMgr, "passiveDestroyInfo_attacker"))[TagEnum.general_alexander];
+
+        main.battleMgr.castPassiveSpell(towers[0], true);
+        Assert.Equal(1, kills[SpellConfig.Get(TagEnum.spell_marker)]);
+        main.battleMgr.castPassiveSpell(towers[1], true);
+        Assert.Equal(0, kills[SpellConfig.Get(TagEnum.spell_marker)]);
+    }
+
     // J21: a defender's cast of a convert spell turns player troops and leaves the spell as
     // configured, so the attacker's casts of it still turn defenders.
     [Fact]
