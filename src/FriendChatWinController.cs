@@ -95,6 +95,7 @@ public class FriendChatWinController : MonoBehaviour
     public GameObject ChatPictureViewRoot;
     public GameObject ChatPictureBg;
     public UITexture ChatPictureTexture;
+    private Texture2D hdPicture;
     #endregion
 
     public FriendWinTabs currentTab = FriendWinTabs.none;
@@ -460,12 +461,16 @@ public class FriendChatWinController : MonoBehaviour
         // The passed texture shows at once as a preview and is replaced only if the "hd" download
         // returns bytes.
         ChatPicture.Ins.CheckAndDownloadPic(filename, "hd", (byte[] bytes) => {
-            if (bytes != null)
+            // Applied only while the viewer still shows this picture's preview.
+            if (bytes != null && ChatPictureTexture.mainTexture == t)
             {
                 // The starting size does not matter because LoadImage resizes the texture to the
                 // image.
                 Texture2D tx2d = new Texture2D(128, 128);
                 tx2d.LoadImage(bytes);
+                if (hdPicture != null)
+                    Destroy(hdPicture);
+                hdPicture = tx2d;
                 ChatPictureTexture.mainTexture = tx2d;
                 ChatPictureTexture.MakePixelPerfect();
             }
