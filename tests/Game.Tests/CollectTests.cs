@@ -199,4 +199,34 @@ public class CollectTests : TownTest
         Assert.Equal(3, SpellMgr.instance.GetSpellCount(TagEnum.event_summon_voltigeur_army_level_2));
         Assert.StartsWith("+2 ", (string)GetField(consulate, "m_bubbleTextMessage"));
     }
+
+    // A diamond mine shares its loot out among all of its goods, at least one each, also when the
+    // loot leaves only one over to share: 5 over 4 goods gives 1, 1, 1 and 2.
+    [Fact]
+    public void ADiamondMineGivesEachOfItsGoodsAShare()
+    {
+        string goods = string.Empty;
+        for (int i = 1; i <= 4; i++)
+        {
+            goods += "<collectible id=\"collectible_type" + i + "\" capacity=\"10\"/>";
+        }
+        Town(Entity("tech_diamond_mine", "building path_blocker", "2x2", ""),
+            "<collectibles>" + goods + "<tradeGoodDropTable><config sourceKey=\"tech_diamond_mine\" " +
+            "tradeGoodKey=\"collectible_type1,collectible_type2,collectible_type3,collectible_type4\"><age key=\"1\" maxAmount=\"5\"/></config>" +
+            "</tradeGoodDropTable></collectibles>");
+        pm.attribs.attribs["AGE"] = "1";
+        EntityController mine = Place(TagEnum.tech_diamond_mine, 1, 1);
+        // The HUD's trade good animation is playing, so the goods' animations queue behind it.
+        SetField(WinMgr.GetInstance(), "m_tradeGoodMessagePlaying", true);
+
+        Collectible.CollectibleRoll(mine);
+
+        List<int> counts = new List<int>();
+        foreach (TagEnum good in new[] { TagEnum.collectible_type1, TagEnum.collectible_type2, TagEnum.collectible_type3, TagEnum.collectible_type4 })
+        {
+            counts.Add(TradeGoodsManager.Instance.GetTradeGoodCountByTag(good));
+        }
+        counts.Sort();
+        Assert.Equal(new List<int> { 1, 1, 1, 2 }, counts);
+    }
 }
