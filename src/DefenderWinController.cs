@@ -120,7 +120,8 @@ public class DefenderWinController : MonoBehaviour
     void UpdateGoldInfo(int targetGold)
     {
         float t = Mathf.Lerp(m_currentGold, targetGold, interpolationValue * Time.deltaTime);
-        m_currentGold = (int)Mathf.RoundToInt(t);
+        int nextGold = (int)Mathf.RoundToInt(t);
+        m_currentGold = (nextGold == m_currentGold) ? targetGold : nextGold;
 
         currentGoldLabel.text = NumericFormatter.ToDelimitedString(m_currentGold);
     }
@@ -160,7 +161,8 @@ public class DefenderWinController : MonoBehaviour
 
             // update window statistics
             float t           =  Mathf.Lerp(m_currentOil, targetOil, interpolationValue * Time.deltaTime);
-            m_currentOil      = (int)Mathf.RoundToInt(t);
+            int nextOil       = (int)Mathf.RoundToInt(t);
+            m_currentOil      = (nextOil == m_currentOil) ? targetOil : nextOil;
             currentOilLabel.text = NumericFormatter.ToDelimitedString(m_currentOil);
         }
     }
