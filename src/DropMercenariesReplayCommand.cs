@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -39,8 +40,8 @@ public class DropMercenariesReplayCommand : IReplayCommand
 		 Dictionary<string, object> saveData = new Dictionary<string, object>();
 		 saveData["type"] = TYPE;
 		 // Only x and y are saved, as strings; z is lost and comes back as zero after LoadObject.
-		 saveData["posX"] = m_pos.x.ToString();
-		 saveData["posY"] = m_pos.y.ToString();
+		 saveData["posX"] = m_pos.x.ToString(CultureInfo.InvariantCulture);
+		 saveData["posY"] = m_pos.y.ToString(CultureInfo.InvariantCulture);
 		return saveData;
 		
 	}
@@ -49,8 +50,8 @@ public class DropMercenariesReplayCommand : IReplayCommand
     {
 		Dictionary<string, object> data = _data as Dictionary<string, object>;
 		m_pos = new Vector3();
-		m_pos.x = (float)Convert.ToDouble(data["posX"] as string);
-		m_pos.y = (float)Convert.ToDouble(data["posY"] as string);
+		m_pos.x = (float)Convert.ToDouble(data["posX"] as string, CultureInfo.InvariantCulture);
+		m_pos.y = (float)Convert.ToDouble(data["posY"] as string, CultureInfo.InvariantCulture);
     }
 
     public void SetPlayerModel(PlayerModel pm)
