@@ -30,8 +30,8 @@ public class SpellCastReplayCommand : IReplayCommand
     {
         System.Collections.Generic.Dictionary<string, object> saveData = new System.Collections.Generic.Dictionary<string, object>();
         saveData["type"] = TYPE;
-        saveData["posX"] = m_castSpellConfig.posX.ToString();
-        saveData["posY"] = m_castSpellConfig.posY.ToString();
+        saveData["posX"] = m_castSpellConfig.posX.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        saveData["posY"] = m_castSpellConfig.posY.ToString(System.Globalization.CultureInfo.InvariantCulture);
         // Every field is stored as a string and parsed back in LoadObject, so these keys and
         // formats must stay in step with it.
         saveData["spell"] = m_castSpellConfig.spellToCast.ToString();
@@ -53,8 +53,8 @@ public class SpellCastReplayCommand : IReplayCommand
         SpellMgr.CastSpellConfig castSpellConfig = new SpellMgr.CastSpellConfig
         {
             spellToCast = Tag.GetTagFromString(data["spell"] as string),
-            posX = float.Parse(data["posX"] as string),
-            posY = float.Parse(data["posY"] as string),
+            posX = float.Parse(data["posX"] as string, System.Globalization.CultureInfo.InvariantCulture),
+            posY = float.Parse(data["posY"] as string, System.Globalization.CultureInfo.InvariantCulture),
             attacker = bool.Parse(data["attacker"] as string),
             spellFromGeneral = Tag.GetTagFromString(data["spellFromGeneral"] as string),
             ignoreCooldown = bool.Parse(data["ignoreCooldown"] as string),
