@@ -1237,7 +1237,7 @@ public class QuestMgr
 					// After the reward date the hash is set to "0", so this event block is skipped
 					// on later ticks.
 					GlobalVars.EventSystemHash = "0";
-					if (WinMgr.GetInstance().IsEventWinReady() && !RailsMgr.Instance.IsEnabled() && RailsMgr.Instance.RailId != "event_system")
+					if (WinMgr.GetInstance().IsEventWinReady() && !(RailsMgr.Instance.IsEnabled() && RailsMgr.Instance.RailId == "event_system"))
 					{
 						//Hide the event window so the rail event panel can be shown
 						WinMgr.GetInstance().HideEventWin();
