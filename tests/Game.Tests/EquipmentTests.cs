@@ -204,4 +204,34 @@ public class EquipmentTests : HomeTownTest
         Call(card, "CancelResourceCost");
         Assert.Equal(4, main.pm.GetTotalStat(TagEnum.GEMS));
     }
+
+    // Confirming a cancel after the upgrade has run out gives nothing back: the item already has
+    // its new level.
+    [Fact]
+    public void ConfirmingACancelAfterTheUpgradeRanOutRefundsNothing()
+    {
+        EquipmentManger forge = Forge(Config.Replace("<upgrade level=\"1\" ", "<upgrade level=\"1\" time=\"600\" ").Replace("<upgrade level=\"2\"/>", "<upgrade level=\"2\" resourceKey=\"GEMS\" resourceAmount=\"3\"/>"));
+        forge.AddEquipment(TagEnum.Equipment_weapon_BronzSword);
+        Equipment sword = forge.EquipmentsList[0];
+        PopupWinController popup = new GameObject("OkCancelWin").AddComponent<PopupWinController>();
+        Widgets(popup);
+        SetField(popup, "bodyLabel", new GameObject("body").AddComponent<UILabel>());
+        popup.transform.parent = new GameObject("UIRoot").AddComponent<UIRoot>().transform;
+        SetField(WinMgr.GetInstance(), "m_okCancelWin", popup);
+        GameObject holder = new GameObject("UpgradeCard");
+        holder.SetActive(false);
+        EquipmentUpgradeCard card = holder.AddComponent<EquipmentUpgradeCard>();
+        Widgets(card);
+        SetField(card, "m_equipment", sword);
+        forge.StartUpgrade(sword);
+        SetField(card, "m_isValid", true);
+
+        Call(card, "QuickCancelMission", new object[] { null });
+        main.TimeWarp(601);
+        Call(card, "UpdateData");
+        popup.DoAndHide();
+
+        Assert.Equal(2, sword.level);
+        Assert.Equal(0, main.pm.GetTotalStat(TagEnum.GEMS));
+    }
 }
