@@ -85,6 +85,24 @@ public class CollectTests : TownTest
         Assert.Empty(main.tagQuery.Get(TagEnum.debris));
     }
 
+    // The debris spawner leaves the map as it is once each kind of debris is at its own maximum,
+    // though the map could hold more.
+    [Fact]
+    public void DebrisSpawnerAddsNoneWhenEachKindIsAtItsMaximum()
+    {
+        Town(Entity("debris_2x2", "debris path_blocker selectable", "2x2", "<debrisHelper costType=\"GOLD\" costAmount=\"50\" clearTime=\"30\" xpReward=\"5\">" +
+                "<crownRewardWeights><weight value=\"2\"/></crownRewardWeights></debrisHelper>") +
+            Entity("town_hall", "building path_blocker", "4x4", "<debrisSpawnerHelper><debris tag=\"debris_2x2\" weight=\"1\" max=\"1\"/>" +
+                "<respawnRates><rate age=\"1\" time=\"60\"/></respawnRates><maxDebrisOnMap><debris age=\"1\" max=\"5\"/></maxDebrisOnMap></debrisSpawnerHelper>"));
+        pm.attribs.attribs["AGE"] = "1";
+        EntityController debris = Place(TagEnum.debris_2x2, 4.5f, 4.5f);
+        EntityController hall = Place(TagEnum.town_hall, -6f, -6f);
+
+        hall.SimTick();
+
+        Assert.Same(debris, Assert.Single(main.tagQuery.Get(TagEnum.debris)));
+    }
+
     // The vault keeps a deposit until its withdrawal time has passed, then
     // gives it back with the interest tech's share.
     [Fact]
