@@ -264,12 +264,16 @@ public class HeroLevelUpWin : MonoBehaviour
                 obj.transform.localScale *= 0.75f;
             }
         }
+        for (int i = 0; i < slotCache.Count; i++)
+        {
+            slotCache[i].gameObject.SetActive(i < dataList.Count);
+        }
 
         grid.Reposition();
         grid.transform.parent.GetComponent<UIScrollView>().ResetPosition();
 
-        // Only as many cached slots as there are data entries are refreshed; extra slots keep
-        // their earlier data.
+        // Only as many cached slots as there are data entries are refreshed; extra slots are
+        // hidden above.
         for(int i=0;i<dataList.Count;i++)
         {
              tmp = slotCache[i];
