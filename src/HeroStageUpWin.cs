@@ -332,8 +332,8 @@ public class HeroStageUpWin : MonoBehaviour
         }
         #endregion
         #region length fix
-        // Cells are only ever added and never trimmed here. Surplus cached cells keep their old
-        // data, because only the first datas.Count are refreshed.
+        // Cells are only ever added and never trimmed here. Surplus cached cells are hidden,
+        // because only the first datas.Count are refreshed.
         int dataIndex = slotCache.Count;
         if (dataIndex < datas.Count)
         {
@@ -345,6 +345,10 @@ public class HeroStageUpWin : MonoBehaviour
                 // compounded.
                 newCell.transform.localScale = newCell.transform.localScale * 0.75f;
             }
+        }
+        for (int i = 0; i < slotCache.Count; i++)
+        {
+            slotCache[i].gameObject.SetActive(i < datas.Count);
         }
         //Refresh Cell
         for (int i = 0; i < datas.Count; i++)
