@@ -374,13 +374,15 @@ public class IOUtil
 		int k1;
 		int k2;
 		XmlElement v = m_LocalProfileRoot[key];
-		// A missing or incomplete element is replaced by the default, encoded and appended but not
-		// saved. If only a key is missing, a second element with the same name is appended, and
-		// the indexer keeps returning the first one.
+		// A missing or incomplete element is replaced by the default, encoded but not saved; an
+		// incomplete element is overwritten in place.
 		if (v == null || !v.HasAttribute("k1") || !v.HasAttribute("k2"))
 		{
-			v = m_LocalProfile.CreateElement(key);
-			m_LocalProfileRoot.AppendChild(v);
+			if (v == null)
+			{
+				v = m_LocalProfile.CreateElement(key);
+				m_LocalProfileRoot.AppendChild(v);
+			}
 			int newk1;
 			int newk2;
 			GetSecurityKeysForValue(default_value, out newk1, out newk2);
