@@ -453,6 +453,7 @@ public class InboxSlotController : MonoBehaviour {
 			bool result = Util.FindCanPlaceSpot (ec, out start, Util.GetCameraIsoPosition ());
 			if (!result) {
 				GlobalMessage.Add (Main.GetInstance ().miscMessagesMgr.GetWithLoc ("no_extra_space"));
+				UnityEngine.Object.Destroy (ec.gameObject);
 				return;
 			}
 			int totalCount = Main.GetInstance ().pm.GetTotalMaxStat (entityId);
