@@ -650,7 +650,7 @@ public class HuntableHelper : IHelper
 		Dictionary<string, object> saveData = new Dictionary<string, object>();
 
 		saveData["nextState"] = m_stateMachine.nextState;
-		saveData["m_startTime"] = m_startTime.ToString();
+		saveData["m_startTime"] = m_startTime.ToString("R", System.Globalization.CultureInfo.InvariantCulture);
 
 		return saveData;
 	}
@@ -871,10 +871,11 @@ public class HuntableHelper : IHelper
 	{
 		Dictionary<string, object> saveData = obj as Dictionary<string, object>;
 
-		// The saved start time is a string, so it is parsed back to a double; a missing key or
-		// non-dictionary input throws.
+		// The saved start time is a string in the invariant culture (older saves may carry a
+		// decimal comma), so it is parsed back to a double; a missing key or non-dictionary input
+		// throws.
 		m_stateMachine.nextState = (string)saveData["nextState"];
-		m_startTime = double.Parse((string)saveData["m_startTime"]);
+		m_startTime = double.Parse(((string)saveData["m_startTime"]).Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
 
 		// A saved "empty" state is treated as idle.
 		if (m_stateMachine.nextState == "empty")
