@@ -14,6 +14,31 @@ public class CollectTests : TownTest
             "<resourceContainerHelper><list><stat type=\"FOOD\"/></list></resourceContainerHelper>");
     }
 
+    // A fruit tree saved while the phone ran in German (decimal comma) still has its gather start
+    // when the town loads in English.
+    [Fact]
+    public void AGatherStartSavedInOneLanguageLoadsInAnother()
+    {
+        Town(Entity("fruit_tree", "selectable fruit_tree", "1x1",
+            "<gatherableHelper><gatherable age=\"1\" numCitizens=\"1\" resourceKey=\"FOOD\" gatherTime=\"60\" regenTime=\"600\" amount=\"10\"/></gatherableHelper>"));
+        GatherableHelper tree = (GatherableHelper)GetField(Place(TagEnum.fruit_tree, 0, 0), "m_gatherable");
+        SetField(tree, "m_startTime", 1000.5);
+        System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        try
+        {
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            object saved = tree.GetSaveObject();
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+            tree.LoadObject(saved);
+        }
+        finally
+        {
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+        }
+
+        Assert.Equal(1000.5, (double)GetField(tree, "m_startTime"));
+    }
+
     // A farm making 3600 food an hour (one a second) and holding up to 300.
     const string Farm = "<buildingHelper><maxHealth value=\"100\"/></buildingHelper><harvestHelper resource=\"FOOD\" maxResource=\"MAX_FOOD\" resourceRate=\"FOOD_RATE\"/>" +
         "<upgradeHelper><upgrade level=\"0\"/><upgrade level=\"1\"><nonPersistentItemDeltas><delta name=\"MAX_FOOD\" amount=\"300\"/><delta name=\"MAX_FOOD_RATE\" amount=\"3600\"/></nonPersistentItemDeltas></upgrade></upgradeHelper>";
