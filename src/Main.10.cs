@@ -598,7 +598,7 @@ public partial class Main : MonoBehaviour
 	{
         if (!GlobalVars.inStartPlayerAttack)
 		{
-			GlobalVars.inStartPlayerAttack = false;
+			GlobalVars.inStartPlayerAttack = true;
 
 			FlushPersistenceQueues();
 
@@ -627,7 +627,7 @@ public partial class Main : MonoBehaviour
         if (!GlobalVars.inStartPlayerAttack)
         {
             if (!isWorldWar) { WinMgr.GetInstance().RegisterLoadingBar((int)LoadMgr.LoadMgrType.BATTLE_VILLAGE_OTHER_PARAM); }
-            GlobalVars.inStartPlayerAttack = false;
+            GlobalVars.inStartPlayerAttack = true;
 
             FlushPersistenceQueues();
 
