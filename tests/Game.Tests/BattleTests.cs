@@ -1010,6 +1010,23 @@ public class BattleTests : TownTest
         TheTownStandsAgain();
     }
 
+    // A second attack tap on Bob while his base loads starts no second battle: the attack already
+    // under way keeps its battle config, and the battle loads.
+    [Fact]
+    public void ASecondAttackTapWhileTheBaseLoadsKeepsTheAttackUnderWay()
+    {
+        TownNextToBob();
+        PlayerID bobId = new PlayerID();
+        bobId.id = 9;
+
+        main.StartPlayerAttack(bobId);
+        object attack = GetField(main, "m_currentBattleConfig");
+        main.StartPlayerAttack(bobId);
+
+        Assert.Same(attack, GetField(main, "m_currentBattleConfig"));
+        Assert.True(RunUntil(() => main.IsInMultiplayerPlayerAttack() && GlobalVars.isWorldFinishedPopulating));
+    }
+
     // J23: the watch button of an attack-history row plays the replay saved with the attack: the
     // defender's base as it stood, the recorded seed, each troop dropped on its recorded tick, and
     // the replay ends on its last command with the result window.
