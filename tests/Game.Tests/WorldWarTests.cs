@@ -209,6 +209,32 @@ public class WorldWarTests : SocialTest
         Assert.Equal(9, mgr.GetBadPlanManager().GetAllianceID());
     }
 
+    // A war reply that carries no data loads nothing, and the next load still goes out and loads
+    // the war.
+    [Fact]
+    public void AWarReplyWithoutDataLeavesTheNextLoadFree()
+    {
+        string war = "{\"status_code\":0}";
+        Answer = (path, body) =>
+            path.Contains("worldwar/hitme") ? war :
+            path.Contains("alliance_id=7") ? Members(7, "Rome", MyId, "leader") : Members(9, "Gaul", 20, "member");
+        Main main = NewPlayer(7, Config);
+        NewWinMgr();
+        WorldWarMgr mgr = main.worldWarMgr;
+        mgr.Init();
+        bool loaded = false;
+
+        mgr.ServerLoadData(() => loaded = true);
+        Assert.True(RunUntil(() => !(bool)GetField(mgr, "m_isLoadingData")));
+        war = "{\"status_code\":0,\"data\":{\"isUpdated\":true,\"war_data\":{\"warState\":\"WAR_STATE_PLANNING\",\"warId\":5,\"mapId\":0," +
+            "\"alliance_1_war_data\":[" + Dot(20, 9, "Foe", "0_2", 8, 2, 3, 1) + "],\"alliance_2_war_data\":[" + Dot(MyId, 7, "Me", "1_3", 4, 2, 0, 0) + "]}}}";
+        mgr.ServerLoadData(() => loaded = true);
+        Assert.True(RunUntil(() => loaded));
+
+        Assert.Equal(2, host.Requests.FindAll(r => r.Path.Contains("worldwar/hitme")).Count);
+        Assert.Equal(5, mgr.GetWarID());
+    }
+
     // The war's loot goes to the command post that keeps it, times the outcome's coefficient (a
     // loss here), up to what the post can hold.
     [Fact]
