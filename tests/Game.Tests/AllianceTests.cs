@@ -174,6 +174,35 @@ public class AllianceTests : SocialTest
         Assert.Equal("Rome", main.pm.Alliance.clanName);
     }
 
+    // A private alliance is asked to let the player in with the note the player types into the
+    // request popup.
+    [Fact]
+    public void AJoinRequestCarriesTheNoteTyped()
+    {
+        Answer = (path, body) => path.Contains("alliance/join") ? "{\"status_code\":201}" : null;
+        Main main = NewPlayer(-1, "<entities>" + Entity("alliance_gate", "building", "2x2", "<upgradeHelper><upgrade/></upgradeHelper>") + "</entities>");
+        EntityController gate = GameObjectFactory.CreateEntityByConfig(TagEnum.alliance_gate, main.pm);
+        gate.SetLevel(1);
+        main.tagQuery.AddTag(gate.GetTagComponent());
+        WinMgr winMgr = NewWinMgr();
+        SetField(winMgr, "m_loadingSnakeWin", Hidden<LoadingSnakeController>());
+        PopupWinController popup = Filled(Hidden<PopupWinController>());
+        popup.inputArea = new GameObject("input").AddComponent<UIInput>();
+        SetField(winMgr, "m_inputWin", popup);
+        AllianceViewController view = Filled(Hidden<AllianceViewController>());
+        view.Init();
+        SetField(view, "currentClanId", 7);
+        SetField(view, "currentClanPrivacy", "PRIVATE");
+
+        UICamera.Notify(view.joinButton, "OnClick", null);
+        popup.inputArea.value = "let me in";
+        Call(popup, "OnClickedDo");
+        Assert.True(RunUntil(() => host.Requests.Count > 0));
+
+        Assert.Contains("alliance/join?alliance_id=7", host.Requests[0].Path);
+        Assert.Contains("let me in", host.Requests[0].Body);
+    }
+
     static T Hidden<T>() where T : Component
     {
         GameObject go = new GameObject(typeof(T).Name);
