@@ -251,6 +251,13 @@ public class TrainTroopsWinController : MonoBehaviour, IUIWindow
 
             });
         }
+        else
+        {
+            if (onFinished != null)
+            {
+                onFinished();
+            }
+        }
     }
 
     public void SlideLeftOff(System.Action onFinished = null)
@@ -290,6 +297,13 @@ public class TrainTroopsWinController : MonoBehaviour, IUIWindow
                 }
 
             });
+        }
+        else
+        {
+            if (onFinished != null)
+            {
+                onFinished();
+            }
         }
     }
 
