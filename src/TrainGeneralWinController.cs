@@ -335,7 +335,6 @@ public class TrainGeneralWinController : MonoBehaviour
 
     public void SlideLeftOn(Action onFinished = null)
     {
-        // With no tweens, onFinished is never called here.
         if (tweens != null && tweens.Length > 0)
         {
             tweens[2].ResetToBeginning();
@@ -345,6 +344,11 @@ public class TrainGeneralWinController : MonoBehaviour
                 if (onFinished != null)
                     onFinished();
             });
+        }
+        else
+        {
+            if (onFinished != null)
+                onFinished();
         }
     }
 
@@ -378,6 +382,11 @@ public class TrainGeneralWinController : MonoBehaviour
                 if (onFinished != null)
                     onFinished();
             });
+        }
+        else
+        {
+            if (onFinished != null)
+                onFinished();
         }
     }
 
