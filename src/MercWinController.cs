@@ -195,6 +195,10 @@ public class MercWinController : BaseDragMove<RecipeConfig> {
 				if (onFinished != null) onFinished();
 			});
 		}
+		else
+		{
+			if (onFinished != null) onFinished();
+		}
 	}
 
 	public void SlideRightOff(System.Action onFinished=null)
@@ -224,6 +228,10 @@ public class MercWinController : BaseDragMove<RecipeConfig> {
 			tweens[0].SetOnFinished(delegate {
 				if (onFinished != null) onFinished();
 			});
+		}
+		else
+		{
+			if (onFinished != null) onFinished();
 		}
 	}
 
