@@ -802,6 +802,7 @@ public class RandomLevelBuilder : MonoBehaviour
 					amount = config.GetAmount();
 					break;
 				}
+				case TagEnum.collectible_type2:
 				case TagEnum.collectible_type3:
 				{
 					amount = config.GetAmount();
