@@ -171,4 +171,35 @@ public class ArmyTests : TownTest
 
         Assert.Contains("Needs Academy", GlobalMessages());
     }
+
+    // A training blessing saved and loaded again on a device whose language writes a decimal comma
+    // (German) still runs out when its minute is over: its start time is read back in the format it
+    // was saved in, and the next soldier trains in the full 30 seconds again.
+    [Fact]
+    public void ABlessingLoadedOnACommaDecimalDeviceRunsOut()
+    {
+        string blessing = Entity("boost_unit_training_time", "boost", "1x1",
+            "<boostHelper duration=\"1\"><effect type=\"boost_unit_training_time\" amount=\"50\"/></boostHelper>");
+        Town(Barracks + Soldier + blessing, Troops);
+        pm.AddNonPersistent(TagEnum.TROOPS, 10);
+        EntityController barracks = Place(TagEnum.barracks, 0, 0);
+        barracks.ScaleTrainingTime();
+        object saved = JsonFx.Json.JsonReader.Deserialize(JsonFx.Json.JsonWriter.Serialize(barracks.GetTroopFactoryHelper().GetSaveObject()));
+        EntityController loaded = Place(TagEnum.barracks, 10, 0);
+        System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        try
+        {
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            loaded.GetTroopFactoryHelper().LoadObject(saved);
+        }
+        finally
+        {
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+        }
+
+        Wait(120);
+        loaded.SimTick();
+        loaded.EnqueueTroopProduction(TagEnum.soldier);
+        Assert.Equal(30.0, loaded.GetTroopFactoryHelper().QueueTime);
+    }
 }
