@@ -174,6 +174,37 @@ public class CollectTests : TownTest
         Assert.Equal(3, main.tagQuery.Get(TagEnum.huntable).Count);
     }
 
+    // Summoning animals costs what the summon's configuration names (100 food here) and no crowns.
+    [Fact]
+    public void SummoningAnimalsPaysTheConfiguredResource()
+    {
+        Town(Granary(500) + Entity("deer", "huntable", "1x1", "<huntableHelper><huntable age=\"1\" numCitizens=\"1\" amount=\"10\" health=\"10\"/></huntableHelper>") +
+            Entity("library", "building path_blocker", "3x3", "<summonHelper/>") + Entity("shipment", "shipment", "1x1", ""),
+            "<summonAnimals><age key=\"1\" coolTime=\"60\" minAmount=\"1\" maxAmount=\"1\" costGem=\"100\" numCitizens=\"0\" costType=\"FOOD\" summonShipMent=\"shipment\">" +
+            "<callweight tag=\"deer\" weight=\"1\"/></age></summonAnimals>");
+        Place(TagEnum.granary, -10, -10);
+        pm.SimAdd(TagEnum.FOOD, 300);
+        pm.SimAdd(TagEnum.GEMS, 500);
+        // Loaded, as the login leaves it, so the summon can save the player.
+        SetField(pm, "m_loadComplete", true);
+        EquipmentSystem.EquipmentManger.CreateInstance();
+        // The placement's confirm and cancel buttons, as their prefab holds them.
+        PlacementConfirmationController buttons = WinMgr.GetInstance().uiPrefabs.confirmationPlacement.AddComponent<PlacementConfirmationController>();
+        SetField(buttons, "m_confirmationButton", new GameObject("ok"));
+        SetField(buttons, "m_cancelButton", new GameObject("cancel"));
+        EntityController altar = Place(TagEnum.library, 10, 10);
+        List<ActionIconData> actions = new List<ActionIconData>();
+        altar.FillActionIconDataList(actions);
+
+        actions.Find(a => a.id == "action_summon").action();
+        ItemPurchaser purchaser = (ItemPurchaser)GetField(GetField(altar, "m_summon"), "m_itemPurchaser");
+        ((ConfirmationOverlay)GetField(purchaser, "m_confirmationOverlay")).GetConfirmationAction()();
+        main.ProcessAddToSimulationQueueNow();
+
+        Assert.Equal(200, pm.GetTotalStat(TagEnum.FOOD));
+        Assert.Equal(500, pm.GetTotalStat(TagEnum.GEMS));
+    }
+
     // The "farm nearly full" reminder fires when the farm reaches three quarters of its capacity:
     // 100 of 300 food made at one a second leaves 125 seconds to 225.
     [Fact]
