@@ -43,10 +43,10 @@ public class CollectTests : TownTest
     const string Farm = "<buildingHelper><maxHealth value=\"100\"/></buildingHelper><harvestHelper resource=\"FOOD\" maxResource=\"MAX_FOOD\" resourceRate=\"FOOD_RATE\"/>" +
         "<upgradeHelper><upgrade level=\"0\"/><upgrade level=\"1\"><nonPersistentItemDeltas><delta name=\"MAX_FOOD\" amount=\"300\"/><delta name=\"MAX_FOOD_RATE\" amount=\"3600\"/></nonPersistentItemDeltas></upgrade></upgradeHelper>";
 
-    void Farmland(int granary)
+    void Farmland(int granary, string sections = "")
     {
         Town(Granary(granary) + Entity("food_mine", "building path_blocker selectable", "2x2", Farm),
-            "<globalVars><var attrib=\"harvest_icon_storage_threshold\" value=\"0.25\"/><var attrib=\"harvest_icon_time_threshold\" value=\"10\"/></globalVars>");
+            sections + "<globalVars><var attrib=\"harvest_icon_storage_threshold\" value=\"0.25\"/><var attrib=\"harvest_icon_time_threshold\" value=\"10\"/></globalVars>");
         Place(TagEnum.granary, -10, -10);
     }
 
@@ -83,6 +83,24 @@ public class CollectTests : TownTest
         Assert.Equal(60, pm.GetTotalStat(TagEnum.FOOD));
         Assert.Equal(240, farm.GetFoodAvailableInGenerator());
         Assert.False(farm.CanHarvest());
+    }
+
+    // A farm's trade good drop, read from the drop table inside the collectibles section, comes
+    // with the harvest.
+    [Fact]
+    public void HarvestGivesTheFarmsTradeGoodDrop()
+    {
+        Farmland(500, "<collectibles><collectible id=\"collectible_type2\" capacity=\"5\"/><tradeGoodDropTable>" +
+            "<config sourceKey=\"food_mine\" tradeGoodKey=\"collectible_type2\"><age key=\"1\" luckyMarbles=\"1\" totalMarbles=\"1\" minAmount=\"2\" maxAmount=\"2\"/></config>" +
+            "</tradeGoodDropTable></collectibles>");
+        EntityController farm = Place(TagEnum.food_mine, 0.5f, 0.5f);
+        // Another good's flight into the bag is playing, so this one waits in the queue.
+        SetField(WinMgr.GetInstance(), "m_tradeGoodMessagePlaying", true);
+        Wait(100);
+
+        farm.DoHarvest();
+
+        Assert.Equal(2, TradeGoodsManager.Instance.GetTradeGoodCountByTag(TagEnum.collectible_type2));
     }
 
     // Clearing debris from its action icon: pays the cost, takes the clear time, then gives its XP
