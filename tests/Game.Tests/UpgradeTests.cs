@@ -180,6 +180,25 @@ public class UpgradeTests : TownTest
         Assert.Equal(UIMarkup.GetTimeString(30), bar.FindChild("Label").GetComponent<UILabel>().text);
     }
 
+    // Replacing a built wonder with another starts the timed swap on a wonder that keeps the old
+    // one's level.
+    [Fact]
+    public void AReplacedWonderKeepsItsLevel()
+    {
+        string wonderHelper = "<upgradeHelper>" + Level(0, 0, 0, "") + Level(1, 0, 0, "") + Level(2, 0, 0, "") + Level(3, 0, 0, "") + "</upgradeHelper>" +
+            "<wonderHelper contributionType=\"GOLD\" contributionAmount=\"500\" stages=\"5\" workTime=\"60\" totalXp=\"0\" numCitizens=\"0\"><bonuses/></wonderHelper>";
+        Town(GoldStorage + Entity("wonder_colosseum", "building path_blocker wonder", "3x3", wonderHelper) +
+            Entity("wonder_pyramid", "building path_blocker wonder", "3x3", wonderHelper));
+        EntityController colosseum = Place(TagEnum.wonder_colosseum, 1, 1, 3);
+        // Built: the wonder helper's finished state.
+        ((StateMachine2)GetField(GetField(colosseum, "m_wonder"), "m_stateMachine")).nextState = (int)GetField(typeof(WonderHelper), "STATE_FINISHED2");
+
+        colosseum.ReplaceWonder(TagEnum.wonder_pyramid);
+        main.ProcessAddToSimulationQueueNow();
+
+        Assert.Equal(3, Assert.Single(main.tagQuery.Get(TagEnum.wonder_pyramid)).GetLevel());
+    }
+
     // A tower's ATTACK_SPEED is in tenths of a second between shots: 15 is 1.5 s, so damage 30 is 20
     // per second, and the next level's extra 30 damage adds 20 more.
     [Fact]
