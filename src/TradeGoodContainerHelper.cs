@@ -47,8 +47,8 @@ public class TradeGoodContainerHelper : IHelper
 	{
 		if (!ec.GetTagComponent().HasTag(TagEnum.town_hall))
 		{
-			// One InfoBarData instance is reused and added once per collectible, so every entry in
-			// the list refers to the same object and shows the last collectible's values.
+			// One InfoBarData value is filled in for each collectible; it is a struct, so each Add
+			// stores a copy with that collectible's values.
 			InfoBarData item = new InfoBarData();
 			TagEnum key = TagEnum.COLLECTIBLES;
 			int totalStat = ec.pm.GetTotalStat(key);
