@@ -29,11 +29,11 @@ public class SpriteConversionMgr
 		{
 			return SpriteConversionMgr.m_ConvertedAtlases[spriteCollectionName].GetComponent<UIAtlas>();
 		}
-		GameObject gameObject = new GameObject("UIAtlas_" + spriteCollectionName);
-		UIAtlas uIAtlas = gameObject.AddComponent<UIAtlas>();
+		GameObject atlasObject = new GameObject("UIAtlas_" + spriteCollectionName);
+		UIAtlas atlas = atlasObject.AddComponent<UIAtlas>();
 		if (SpriteConversionMgr.m_materials.ContainsKey(spriteCollectionName))
 		{
-			uIAtlas.spriteMaterial = SpriteConversionMgr.m_materials[spriteCollectionName];
+			atlas.spriteMaterial = SpriteConversionMgr.m_materials[spriteCollectionName];
 		}
 		else
 		{
@@ -43,16 +43,16 @@ public class SpriteConversionMgr
 			TextureUnloadManager.getInstance().OnCloneMaterial(collection.materials[0], material);
 			material.shader = Shader.Find("Unlit/Transparent Colored");
 			SpriteConversionMgr.m_materials.Add(spriteCollectionName, material);
-			uIAtlas.spriteMaterial = material;
+			atlas.spriteMaterial = material;
 			// Marked permanent because the cached material keeps using the collection's textures
 			// for the rest of the session.
 			TextureUnloadManager.getInstance().MarkAsPermanent(collection);
 		}
-		List<UISpriteData> list = new List<UISpriteData>();
+		List<UISpriteData> sprites = new List<UISpriteData>();
 		// The sprite list starts empty; no sprite data is copied from the collection.
-		uIAtlas.spriteList = list;
-		SpriteConversionMgr.m_ConvertedAtlases.Add(spriteCollectionName, gameObject);
-		return uIAtlas;
+		atlas.spriteList = sprites;
+		SpriteConversionMgr.m_ConvertedAtlases.Add(spriteCollectionName, atlasObject);
+		return atlas;
 	}
 
 	public static void GetUISprite(string name, tkUISprite destSprite)
@@ -65,18 +65,18 @@ public class SpriteConversionMgr
 		{
 			// A temporary 2D Toolkit sprite is created only to find its collection, then
 			// deactivated and destroyed.
-			GameObject gameObject = GameObjectFactory.createSpriteByConfig(name);
-			tk2dSprite component = gameObject.GetComponent<tk2dSprite>();
-			gameObject.SetActive(false);
-			GameObject gameObject2 = new GameObject("tkUISprite_" + name);
-			tkUISprite tkUISprite = gameObject2.AddComponent<tkUISprite>();
-			tkUISprite.atlas = SpriteConversionMgr.GetUIAtlas(component.Collection);
-			tkUISprite.spriteName = name;
+			GameObject tempObject = GameObjectFactory.createSpriteByConfig(name);
+			tk2dSprite tempSprite = tempObject.GetComponent<tk2dSprite>();
+			tempObject.SetActive(false);
+			GameObject templateObject = new GameObject("tkUISprite_" + name);
+			tkUISprite templateSprite = templateObject.AddComponent<tkUISprite>();
+			templateSprite.atlas = SpriteConversionMgr.GetUIAtlas(tempSprite.Collection);
+			templateSprite.spriteName = name;
 			// The cached template object stays alive so later requests for the same name copy
 			// atlas and name without rebuilding.
-			SpriteConversionMgr.m_ConvertedSprites.Add(name, gameObject2);
-			UnityEngine.Object.Destroy(gameObject);
-			SpriteConversionMgr.CopySprite(tkUISprite, destSprite);
+			SpriteConversionMgr.m_ConvertedSprites.Add(name, templateObject);
+			UnityEngine.Object.Destroy(tempObject);
+			SpriteConversionMgr.CopySprite(templateSprite, destSprite);
 		}
 	}
 
