@@ -104,8 +104,8 @@ public class LeagueMgr
 	public double GetLeagueBoatSpawnTimeInSeconds()
 	{
 		double leagueBoatSpawnTime = GlobalVars.LeagueBoatSpawnTime;
-		double value = Convert.ToDouble(Main.GetInstance().pm.GetTotalStat(TagEnum.TECH_LEAGUE_BOAT_TIME_BONUS_HOURS) * 3600);
-		return leagueBoatSpawnTime - value;
+		double bonusSeconds = Convert.ToDouble(Main.GetInstance().pm.GetTotalStat(TagEnum.TECH_LEAGUE_BOAT_TIME_BONUS_HOURS) * 3600);
+		return leagueBoatSpawnTime - bonusSeconds;
 	}
 
 	public bool GetLeagueChange()
@@ -196,42 +196,42 @@ public class LeagueMgr
 	/// </summary>
 	public void LoadData(object data)
 	{
-		Dictionary<string, object> obj = data as Dictionary<string, object>;
-		if (obj.ContainsKey("league_battleTimeEnd"))
+		Dictionary<string, object> values = data as Dictionary<string, object>;
+		if (values.ContainsKey("league_battleTimeEnd"))
 		{
-			leagueBattleTimeEnd = (long)obj["league_battleTimeEnd"];
+			leagueBattleTimeEnd = (long)values["league_battleTimeEnd"];
 		}
-		if (obj.ContainsKey("league_durationTime"))
+		if (values.ContainsKey("league_durationTime"))
 		{
-			leagueDurationTime = Convert.ToInt64(obj["league_durationTime"]);
+			leagueDurationTime = Convert.ToInt64(values["league_durationTime"]);
 		}
-		if (obj.ContainsKey("league_fightTime"))
+		if (values.ContainsKey("league_fightTime"))
 		{
-			leagueFightTime = (long)obj["league_fightTime"];
+			leagueFightTime = (long)values["league_fightTime"];
 		}
-		if (obj.ContainsKey("league_isReward"))
+		if (values.ContainsKey("league_isReward"))
 		{
-			leagueIsReward = (bool)obj["league_isReward"];
+			leagueIsReward = (bool)values["league_isReward"];
 		}
-		if (obj.ContainsKey("league_rewardTimeEnd"))
+		if (values.ContainsKey("league_rewardTimeEnd"))
 		{
-			leagueRewardTimeEnd = (long)obj["league_rewardTimeEnd"];
+			leagueRewardTimeEnd = (long)values["league_rewardTimeEnd"];
 		}
-		if (obj.ContainsKey("league_season"))
+		if (values.ContainsKey("league_season"))
 		{
-			leagueSeason = (int)obj["league_season"];
+			leagueSeason = (int)values["league_season"];
 		}
-		if (obj.ContainsKey("league_setupTimeEnd"))
+		if (values.ContainsKey("league_setupTimeEnd"))
 		{
-			leagueSetupTimeEnd = (long)obj["league_setupTimeEnd"];
+			leagueSetupTimeEnd = (long)values["league_setupTimeEnd"];
 		}
-		if (obj.ContainsKey("league_startTime"))
+		if (values.ContainsKey("league_startTime"))
 		{
-			leagueStartTime = (long)obj["league_startTime"];
+			leagueStartTime = (long)values["league_startTime"];
 		}
-		if (obj.ContainsKey("league_switch"))
+		if (values.ContainsKey("league_switch"))
 		{
-			leagueSwitch = (bool)obj["league_switch"];
+			leagueSwitch = (bool)values["league_switch"];
 		}
 	}
 
@@ -241,18 +241,18 @@ public class LeagueMgr
 	/// </summary>
 	public void ParseLeagueIdDivision(string leagueIdDivision, bool notifyChange = false)
 	{
-		string[] array = leagueIdDivision.Split('_');
-		int num = int.Parse(array[0]);
-		int num2 = int.Parse(array[1]);
-		if (Main.GetInstance().pm.GetLeague().id != num || Main.GetInstance().pm.GetLeague().division != num2)
+		string[] parts = leagueIdDivision.Split('_');
+		int leagueId = int.Parse(parts[0]);
+		int division = int.Parse(parts[1]);
+		if (Main.GetInstance().pm.GetLeague().id != leagueId || Main.GetInstance().pm.GetLeague().division != division)
 		{
-			if (num < 0)
+			if (leagueId < 0)
 			{
 				ResetLeagueNew();
 			}
 			else
 			{
-				JoinLeagueNew(num, num2, notifyChange);
+				JoinLeagueNew(leagueId, division, notifyChange);
 			}
 		}
 	}
@@ -299,8 +299,8 @@ public class LeagueMgr
 	public bool CanGetDailyBonuses()
 	{
 		// Uses >= where FixedUpdate uses >, so bonuses count as ready at the exact boundary.
-		bool flag = instance.RemainingBoatSpawnTime() >= instance.GetLeagueBoatSpawnTimeInSeconds();
-		return flag;
+		bool boatReady = instance.RemainingBoatSpawnTime() >= instance.GetLeagueBoatSpawnTimeInSeconds();
+		return boatReady;
 	}
 
 	public bool IsLeagueUnlock()
