@@ -118,29 +118,29 @@ public static class ScalabilityMgr
 		// a low-fill flag set by the earlier memory test.
 		if (SystemInfo.graphicsDeviceVendor.Contains("Qualcomm"))
 		{
-			bool flag = false;
+			bool knownLowFillModel = false;
 			if (SystemInfo.deviceModel.Contains("HTC One") && SystemInfo.graphicsMemorySize < 250)
 			{
-				flag = true;
+				knownLowFillModel = true;
 			}
 			if (SystemInfo.deviceModel.Contains("C6903") || SystemInfo.deviceModel.Contains("C6603"))
 			{
-				flag = true;
+				knownLowFillModel = true;
 			}
-			if (flag)
+			if (knownLowFillModel)
 			{
 				ScalabilityMgr.m_lowFillDevice = true;
 				ScalabilityMgr.m_lowMemDevice = true;
 			}
 			string graphicsDeviceName = SystemInfo.graphicsDeviceName;
-			string text = "Adreno (TM)";
-			if (graphicsDeviceName.Contains(text))
+			string adrenoPrefix = "Adreno (TM)";
+			if (graphicsDeviceName.Contains(adrenoPrefix))
 			{
-				int num = -1;
-				// Parses the text after the "Adreno (TM)" prefix; a failed parse leaves 0 in num,
+				int adrenoModel = -1;
+				// Parses the text after the "Adreno (TM)" prefix; a failed parse leaves 0 in adrenoModel,
 				// not -1, so an unparsable suffix counts as below 300.
-				int.TryParse(graphicsDeviceName.Substring(text.Length), out num);
-				if (num != -1 && num < 300)
+				int.TryParse(graphicsDeviceName.Substring(adrenoPrefix.Length), out adrenoModel);
+				if (adrenoModel != -1 && adrenoModel < 300)
 				{
 					ScalabilityMgr.m_lowFillDevice = true;
 				}
@@ -148,18 +148,18 @@ public static class ScalabilityMgr
 		}
 		if (SystemInfo.graphicsDeviceVendor.Contains("NVIDIA"))
 		{
-			string graphicsDeviceName2 = SystemInfo.graphicsDeviceName;
-			string text2 = "NVIDIA Tegra";
-			if (graphicsDeviceName2.Contains(text2))
+			string graphicsDeviceName = SystemInfo.graphicsDeviceName;
+			string tegraPrefix = "NVIDIA Tegra";
+			if (graphicsDeviceName.Contains(tegraPrefix))
 			{
 				ScalabilityMgr.m_isTegra = true;
-				int num2 = -1;
+				int tegraVersion = -1;
 				// A failed parse yields 0 here too, which is below 3 and marks the device low
 				// fill.
-				int.TryParse(graphicsDeviceName2.Substring(text2.Length), out num2);
-				if (num2 != -1)
+				int.TryParse(graphicsDeviceName.Substring(tegraPrefix.Length), out tegraVersion);
+				if (tegraVersion != -1)
 				{
-					if (num2 < 3)
+					if (tegraVersion < 3)
 					{
 						ScalabilityMgr.m_lowFillDevice = true;
 					}
@@ -174,17 +174,17 @@ public static class ScalabilityMgr
 		}
 		if (SystemInfo.graphicsDeviceVendor.Contains("Imagination"))
 		{
-			string graphicsDeviceName3 = SystemInfo.graphicsDeviceName;
-			string text3 = "PowerVR SGX";
-			if (graphicsDeviceName3.Contains(text3))
+			string graphicsDeviceName = SystemInfo.graphicsDeviceName;
+			string powerVRPrefix = "PowerVR SGX";
+			if (graphicsDeviceName.Contains(powerVRPrefix))
 			{
-				int num3 = -1;
-				int.TryParse(graphicsDeviceName3.Substring(text3.Length), out num3);
-				if (num3 != -1)
+				int sgxModel = -1;
+				int.TryParse(graphicsDeviceName.Substring(powerVRPrefix.Length), out sgxModel);
+				if (sgxModel != -1)
 				{
 					// Model 540 and below is low fill; higher models clear the flag even if
 					// another check set it.
-					if (num3 <= 540)
+					if (sgxModel <= 540)
 					{
 						ScalabilityMgr.m_lowFillDevice = true;
 					}
@@ -285,11 +285,11 @@ public static class ScalabilityMgr
 
 	public static void Update()
 	{
-		bool flag = WinMgr.GetInstance().IsLoadingWinActive();
-		bool flag2 = WinMgr.GetInstance().IsLoadingGlobeWinActive();
+		bool loadingWinActive = WinMgr.GetInstance().IsLoadingWinActive();
+		bool loadingGlobeWinActive = WinMgr.GetInstance().IsLoadingGlobeWinActive();
 		// Samples only while the world is populated and neither loading window is active; the
 		// deltaTime comparison is true for any positive deltaTime.
-		if (GlobalVars.isWorldFinishedPopulating && !flag && !flag2 && Time.deltaTime < Time.deltaTime * 4f)
+		if (GlobalVars.isWorldFinishedPopulating && !loadingWinActive && !loadingGlobeWinActive && Time.deltaTime < Time.deltaTime * 4f)
 		{
 			ScalabilityMgr.m_numFrames++;
 			ScalabilityMgr.m_curTime += Time.deltaTime;
