@@ -48,11 +48,11 @@ public class ActionWinController : MonoBehaviour
     {
     }
 
-    private void AddObjectToPool(ActionIcon obj)
+    private void AddObjectToPool(ActionIcon icon)
     {
-        m_pool.Enqueue(obj);
-		obj.gameObject.SetActive(false);
-		obj.gameObject.name = "pooled";
+        m_pool.Enqueue(icon);
+		icon.gameObject.SetActive(false);
+		icon.gameObject.name = "pooled";
 	}
 
 	/// <summary>
@@ -142,7 +142,7 @@ public class ActionWinController : MonoBehaviour
 		{
 			// Recomputed each fixed step so the row tracks changes in which actions are available.
 			List<ActionIconData> actionIconDataList = m_entity.GetActionIconDataList();
-			List<ActionIconData> list = new List<ActionIconData>();
+			List<ActionIconData> infoActions = new List<ActionIconData>();
 			// When visiting another player, only the info action is offered.
 			if (Main.GetInstance().IsVisiting())
 			{
@@ -150,42 +150,42 @@ public class ActionWinController : MonoBehaviour
 				{
 					if (!string.IsNullOrEmpty(actionIconDataList[i].id) && actionIconDataList[i].id.Equals("action_info"))
 					{
-						list.Add(actionIconDataList[i]);
+						infoActions.Add(actionIconDataList[i]);
 					}
 				}
-				actionIconDataList = list;
+				actionIconDataList = infoActions;
 			}
 			// While moving, only actions flagged showOnMove that can currently be done are kept.
 			if (m_onMove)
 			{
-				List<ActionIconData> list2 = new List<ActionIconData>();
-				foreach (ActionIconData item in actionIconDataList)
+				List<ActionIconData> moveActions = new List<ActionIconData>();
+				foreach (ActionIconData data in actionIconDataList)
 				{
-					if (item.showOnMove && (item.canDo == null || item.canDo()))
+					if (data.showOnMove && (data.canDo == null || data.canDo()))
 					{
-						list2.Add(item);
+						moveActions.Add(data);
 					}
 				}
-				actionIconDataList = list2;
+				actionIconDataList = moveActions;
 			}
 			// With an unchanged count, matching icons are refreshed by title in place; any title
 			// without a live, visible icon forces a full rebuild.
 			if (actionIconDataList.Count == m_lastNumIcons)
 			{
-				int num = 0;
+				int matched = 0;
 				for (int j = 0; j < actionIconDataList.Count; j++)
 				{
 					foreach (ActionIcon currentChild in m_currentChildren)
 					{
 						if (currentChild.Controller.GetTitle() == actionIconDataList[j].title && !currentChild.Controller.IsHiding && currentChild.gameObject.activeSelf)
 						{
-							num++;
+							matched++;
 							currentChild.Controller.SetData(actionIconDataList[j], currentChild.ImageButton);
 							break;
 						}
 					}
 				}
-				if (num < actionIconDataList.Count)
+				if (matched < actionIconDataList.Count)
 				{
 					UpdateUI(actionIconDataList);
 				}
@@ -214,22 +214,22 @@ public class ActionWinController : MonoBehaviour
 			return m_pool.Dequeue();
 		}
 		// New icons are tracked in m_currentChildren; dequeued pooled ones are not added back.
-		GameObject gameObject = UnityEngine.Object.Instantiate(actionIcon) as GameObject;
-		Util.Parent(gameObject, this.grid.gameObject);
-		ActionIcon actionIcon2 = new ActionIcon(gameObject);
-		m_currentChildren.Add(actionIcon2);
-		return actionIcon2;
+		GameObject iconObject = UnityEngine.Object.Instantiate(actionIcon) as GameObject;
+		Util.Parent(iconObject, this.grid.gameObject);
+		ActionIcon icon = new ActionIcon(iconObject);
+		m_currentChildren.Add(icon);
+		return icon;
 	}
 
 	public void HideActionWin()
 	{
         m_entity = null;
         // Icons are marked hiding before fading so their UpdateUI stops changing them.
-        foreach (ActionIcon item in m_currentChildren)
+        foreach (ActionIcon icon in m_currentChildren)
         {
-            item.Controller.IsHiding = true;
-            item.AlphaTween.Play(false);
-            DisableAfterHide(item, item.AlphaTween.duration);
+            icon.Controller.IsHiding = true;
+            icon.AlphaTween.Play(false);
+            DisableAfterHide(icon, icon.AlphaTween.duration);
         }
 		titleTween.enabled = true;
 		titleTween.Play(false);
@@ -283,7 +283,7 @@ public class ActionWinController : MonoBehaviour
 		{
 			titleLabel.gameObject.SetActive(show);
 			titleLabelBacking.SetActive(show);
-			string text = m_entity.GetDisplayName();
+			string title = m_entity.GetDisplayName();
 			if (m_entity.IsUpgradable())
 			{
 				if (m_entity.GetTagComponent().HasTag(TagEnum.town_hall))
@@ -291,15 +291,15 @@ public class ActionWinController : MonoBehaviour
 					// Town halls show their age name from age 2 upward rather than a level.
 					if (m_entity.GetAge() > 1)
 					{
-						text = text + " ( " + Age.GetAgeName(m_entity.GetAge()) + " )";
+						title = title + " ( " + Age.GetAgeName(m_entity.GetAge()) + " )";
 					}
 				}
 				else if (m_entity.GetLevel() > 0 && m_entity.GetMaxLevel() > 1)
 				{
-					text = text + " ( " + Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_level") + " " + m_entity.GetLevel() + " )";
+					title = title + " ( " + Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_level") + " " + m_entity.GetLevel() + " )";
 				}
 			}
-			titleLabel.text = text;
+			titleLabel.text = title;
 		}
 	}
 
@@ -310,9 +310,9 @@ public class ActionWinController : MonoBehaviour
 		// coroutine runner.
 		while (m_currentChildren.Count > 0)
 		{
-			ActionIcon actionIcon = m_currentChildren[0];
-			m_currentChildren.Remove(actionIcon);
-			UnityEngine.Object.DestroyImmediate(actionIcon.gameObject);
+			ActionIcon child = m_currentChildren[0];
+			m_currentChildren.Remove(child);
+			UnityEngine.Object.DestroyImmediate(child.gameObject);
 		}
 		Main.GetInstance().StartCoroutine(DelayUpdateUI(iconData));
 	}
