@@ -15,14 +15,14 @@ public class BlackMarketConfig
 		tagType = (TAG_TYPE)Util.XmlInt(node, "tagId");
 		tagNameID = Util.XmlInt(node, "tagNameID");
 		string itemPath = Util.XmlString(node, "itemPath");
-		BXmlNodeIterator bXmlNodeIterator = node.FindChildren("Market");
-		BXmlNodeIterator enumerator = bXmlNodeIterator.GetEnumerator();
+		BXmlNodeIterator marketNodes = node.FindChildren("Market");
+		BXmlNodeIterator marketIter = marketNodes.GetEnumerator();
 		marketList = new List<Market>();
-		while (enumerator.MoveNext())
+		while (marketIter.MoveNext())
 		{
-			BXmlNode current = enumerator.Current;
-			Market item = new Market(current, tagType);
-			marketList.Add(item);
+			BXmlNode marketNode = marketIter.Current;
+			Market market = new Market(marketNode, tagType);
+			marketList.Add(market);
 		}
 	}
 
@@ -38,86 +38,85 @@ public class BlackMarketConfig
 
 	public static List<BlackMarketConfig> GetManyByXml(BXmlNode xmlNode)
 	{
-		BXmlNodeIterator bXmlNodeIterator = xmlNode.FindChildren("blackMarket");
-		BXmlNodeIterator enumerator = bXmlNodeIterator.GetEnumerator();
-		List<BlackMarketConfig> list = new List<BlackMarketConfig>();
-		while (enumerator.MoveNext())
+		BXmlNodeIterator configNodes = xmlNode.FindChildren("blackMarket");
+		BXmlNodeIterator configIter = configNodes.GetEnumerator();
+		List<BlackMarketConfig> configs = new List<BlackMarketConfig>();
+		while (configIter.MoveNext())
 		{
-			BXmlNode current = enumerator.Current;
-			BlackMarketConfig item = GetByXml(current);
-			list.Add(item);
+			BXmlNode configNode = configIter.Current;
+			BlackMarketConfig config = GetByXml(configNode);
+			configs.Add(config);
 		}
-		return list;
+		return configs;
 	}
 
 	/// <summary>
 	/// Returns the offers from every tab that pass all visibility filters, in tab order then config
 	/// order. Also rewrites isStart, isEnd and endDateTime on each offer as a side effect.
 	/// </summary>
-	public static List<Market> PassCondition(List<BlackMarketConfig> list)
+	public static List<Market> PassCondition(List<BlackMarketConfig> configs)
 	{
-		List<Market> list2 = new List<Market>();
+		List<Market> visibleOffers = new List<Market>();
 		// 28800 seconds is eight hours; it is added to the epoch-based time before comparing with
 		// the configured start and end strings.
-		int expectedValue = 28800;
+		int utcOffsetSeconds = 28800;
 		DateTime epochStart = Main.epochStart;
-		DateTime dateTime = epochStart.AddSeconds(Main.getTime() + (double)expectedValue);
-		foreach (BlackMarketConfig item in list)
+		DateTime now = epochStart.AddSeconds(Main.getTime() + (double)utcOffsetSeconds);
+		foreach (BlackMarketConfig config in configs)
 		{
-			foreach (Market marketList2 in item.marketList)
+			foreach (Market market in config.marketList)
 			{
 				// Starts at 1 (shown), and any failing check below sets it to 0; checks never set
 				// it back to 1.
-				int num = 1;
-				Market market = marketList2;
+				int show = 1;
 				int age = Main.GetInstance().pm.GetAge();
 				if (market.isTimeAct)
 				{
 					// Only offers with haveTime are window-checked; other offers ignore startTime
 					// and endTime here.
-					DateTime dateTime2 = DateTime.Parse(market.startTime);
+					DateTime start = DateTime.Parse(market.startTime);
 					market.endDateTime = DateTime.Parse(market.endTime);
-					TimeSpan timeSpan = market.endDateTime - dateTime;
-					TimeSpan timeSpan2 = dateTime - dateTime2;
+					TimeSpan untilEnd = market.endDateTime - now;
+					TimeSpan sinceStart = now - start;
 					// Started when now is at or after the start time; ended only once now is
 					// strictly past the end time.
-					market.isStart = ((!(timeSpan2.TotalSeconds < 0.0)) ? true : false);
-					market.isEnd = ((!(timeSpan.TotalSeconds < 0.0)) ? false : true);
-					num = ((!(market.isStart && !market.isEnd)) ? 0 : num);
+					market.isStart = ((!(sinceStart.TotalSeconds < 0.0)) ? true : false);
+					market.isEnd = ((!(untilEnd.TotalSeconds < 0.0)) ? false : true);
+					show = ((!(market.isStart && !market.isEnd)) ? 0 : show);
 				}
 				// Treaty purchases stay hidden below age 3.
 				if (market.IsTreaty && age < 3)
 				{
-					num = 0;
+					show = 0;
 				}
 				// A maxAge of 0 means no upper age limit.
 				if (market.maxAge != 0 && market.maxAge < age)
 				{
-					num = 0;
+					show = 0;
 				}
 				// The starter pack disappears once bought or from age 9 on.
 				if (market.itemName == TagEnum.purchased_crowns_starter)
 				{
 					if (Main.GetInstance().pm.GetTotalStat(TagEnum.STAT_STARTER_PACK_PURCHASED) > 0 || age >= 9)
 					{
-						num = 0;
+						show = 0;
 					}
 				}
 				if (!MarketItemConfig.GetMarketItemByName(market.itemName).IsBuildingRequirementMet())
 				{
-					num = 0;
+					show = 0;
 				}
 				if (!MarketItemConfig.GetMarketItemByName(market.itemName).IsBuildingRequirementMet())
 				{
-					num = 0;
+					show = 0;
 				}
-				if (1 == num)
+				if (1 == show)
 				{
-					list2.Add(market);
+					visibleOffers.Add(market);
 				}
 			}
 		}
-		return list2;
+		return visibleOffers;
 	}
 
 	/// <summary>
@@ -184,16 +183,16 @@ public class Market
 	public Market(BXmlNode node, TAG_TYPE type)
 	{	clientId = Util.XmlInt(node, "id");
 		tagType = type;
-		string text = Util.XmlString(node, "costtype");
+		string costTypes = Util.XmlString(node, "costtype");
 		// Cost types and counts are '#'-separated pairs, for example "1#2" with "100#5"; a missing
 		// second part becomes 0.
-		string[] array = text.Split('#');
-		costType_one = (BUY_TYPE)((array.Length <= 0) ? 0 : int.Parse(array[0]));
-		costType_two = (BUY_TYPE)((array.Length <= 1) ? 0 : int.Parse(array[1]));
-		string text2 = Util.XmlString(node, "count");
-		string[] array2 = text2.Split('#');
-		charge_one = ((array2.Length <= 0) ? 0f : Convert.ToSingle(array2[0]));
-		charge_two = ((array2.Length <= 1) ? 0f : Convert.ToSingle(array2[1]));
+		string[] costTypeParts = costTypes.Split('#');
+		costType_one = (BUY_TYPE)((costTypeParts.Length <= 0) ? 0 : int.Parse(costTypeParts[0]));
+		costType_two = (BUY_TYPE)((costTypeParts.Length <= 1) ? 0 : int.Parse(costTypeParts[1]));
+		string counts = Util.XmlString(node, "count");
+		string[] countParts = counts.Split('#');
+		charge_one = ((countParts.Length <= 0) ? 0f : Convert.ToSingle(countParts[0]));
+		charge_two = ((countParts.Length <= 1) ? 0f : Convert.ToSingle(countParts[1]));
 		// The price text is the number followed by an icon markup, so a type with no icon yields
 		// the bare number.
 		chargeOne_str = charge_one + SwitchBuy(costType_one);
@@ -210,15 +209,15 @@ public class Market
 		// in game resources only.
 		isOnlyRes = ((costType_two == BUY_TYPE.NONE && costType_one != BUY_TYPE.RMB) || (costType_one == BUY_TYPE.NONE && costType_two != BUY_TYPE.RMB));
 		DateTime epochStart = Main.epochStart;
-		int expectedValue = 28800;
-		DateTime dateTime = epochStart.AddSeconds(Main.getTime() + (double)expectedValue);
-		DateTime dateTime2 = DateTime.Parse(startTime);
+		int utcOffsetSeconds = 28800;
+		DateTime now = epochStart.AddSeconds(Main.getTime() + (double)utcOffsetSeconds);
+		DateTime start = DateTime.Parse(startTime);
 		endDateTime = DateTime.Parse(endTime);
-		TimeSpan timeSpan = endDateTime - dateTime2;
-		TimeSpan timeSpan2 = endDateTime - dateTime;
-		TimeSpan timeSpan3 = dateTime - dateTime2;
-		isStart = ((!(timeSpan3.TotalSeconds < 0.0)) ? true : false);
-		isEnd = ((!(timeSpan2.TotalSeconds < 0.0)) ? false : true);
+		TimeSpan duration = endDateTime - start;
+		TimeSpan untilEnd = endDateTime - now;
+		TimeSpan sinceStart = now - start;
+		isStart = ((!(sinceStart.TotalSeconds < 0.0)) ? true : false);
+		isEnd = ((!(untilEnd.TotalSeconds < 0.0)) ? false : true);
 		// Find returns null when no market item has this tag, so the next lines require a matching
 		// entry.
 		MarketItemConfig marketItemConfig = Main.gameConfig.marketItems.Find((MarketItemConfig x) => (x.tag ==  itemName));
@@ -241,8 +240,8 @@ public class Market
 			UpgradeConfig upgradeConfig = upgradeConfigs.Find((UpgradeConfig x) => (x.level == i));
 			List<DeltaConfig> nonPersistentMaxPlayerDeltas = upgradeConfig.nonPersistentMaxPlayerDeltas;
 			// Matching is by substring of the tag names, so one item name can match a longer tag.
-			bool flag = nonPersistentMaxPlayerDeltas.Exists((DeltaConfig x) => x.tag.ToString().Contains(itemName.ToString()));
-			if (flag)
+			bool unlocksItem = nonPersistentMaxPlayerDeltas.Exists((DeltaConfig x) => x.tag.ToString().Contains(itemName.ToString()));
+			if (unlocksItem)
 			{
 				minAge = i;
 				break;
