@@ -43,42 +43,42 @@ public class WallHelper : IHelper
         {
             return;
         }
-        EntityController adjacentWall = GetAdjacentWall(1, 0);
-        EntityController adjacentWall2 = GetAdjacentWall(0, 1);
-        EntityController adjacentWall3 = GetAdjacentWall(-1, 0);
-        EntityController adjacentWall4 = GetAdjacentWall(0, -1);
+        EntityController wallPlusX = GetAdjacentWall(1, 0);
+        EntityController wallPlusY = GetAdjacentWall(0, 1);
+        EntityController wallMinusX = GetAdjacentWall(-1, 0);
+        EntityController wallMinusY = GetAdjacentWall(0, -1);
         // Only the +x and +y neighbours pick the sprite; the -x and -y neighbours affect only
         // m_wallType.
-        bool flag = adjacentWall != null && adjacentWall.IsGate();
-        bool flag2 = adjacentWall2 != null && adjacentWall2.IsGate();
+        bool gatePlusX = wallPlusX != null && wallPlusX.IsGate();
+        bool gatePlusY = wallPlusY != null && wallPlusY.IsGate();
         ec.display.Show();
         // Levels below 1 fall back to 1, so a level 0 wall gets "level_1_" states.
-        int num = (ec.GetLevel() < 1) ? 1 : ec.GetLevel();
-        string text = "level_" + num + "_";
-        if (adjacentWall != null && adjacentWall2 != null)
+        int level = (ec.GetLevel() < 1) ? 1 : ec.GetLevel();
+        string statePrefix = "level_" + level + "_";
+        if (wallPlusX != null && wallPlusY != null)
         {
             // A gate on a side drops that side's connector, so gates on both sides leave a plain
             // "none" piece.
-            if (flag && flag2)
+            if (gatePlusX && gatePlusY)
             {
-                ec.display.changeState(text + "none");
+                ec.display.changeState(statePrefix + "none");
             }
-            else if (flag)
+            else if (gatePlusX)
             {
-                ec.display.changeState(text + "nw");
+                ec.display.changeState(statePrefix + "nw");
             }
-            else if (flag2)
+            else if (gatePlusY)
             {
-                ec.display.changeState(text + "ne");
+                ec.display.changeState(statePrefix + "ne");
             }
             else
             {
-                ec.display.changeState(text + "ne_nw");
+                ec.display.changeState(statePrefix + "ne_nw");
             }
             // From here on, the junction type counts every neighbour, gates included.
-            if (adjacentWall3 != null)
+            if (wallMinusX != null)
             {
-                if (adjacentWall4 != null)
+                if (wallMinusY != null)
                 {
                     m_wallType = WallType.X;
                 }
@@ -87,7 +87,7 @@ public class WallHelper : IHelper
                     m_wallType = WallType.NW_T;
                 }
             }
-            else if (adjacentWall4 != null)
+            else if (wallMinusY != null)
             {
                 m_wallType = WallType.NE_T;
             }
@@ -96,19 +96,19 @@ public class WallHelper : IHelper
                 m_wallType = WallType.S;
             }
         }
-        else if (adjacentWall != null)
+        else if (wallPlusX != null)
         {
-            if (flag)
+            if (gatePlusX)
             {
-                ec.display.changeState(text + "none");
+                ec.display.changeState(statePrefix + "none");
             }
             else
             {
-                ec.display.changeState(text + "ne");
+                ec.display.changeState(statePrefix + "ne");
             }
-            if (adjacentWall3 != null)
+            if (wallMinusX != null)
             {
-                if (adjacentWall4 != null)
+                if (wallMinusY != null)
                 {
                     m_wallType = WallType.SE_T;
                 }
@@ -117,7 +117,7 @@ public class WallHelper : IHelper
                     m_wallType = WallType.NE;
                 }
             }
-            else if (adjacentWall4 != null)
+            else if (wallMinusY != null)
             {
                 m_wallType = WallType.W;
             }
@@ -126,19 +126,19 @@ public class WallHelper : IHelper
                 m_wallType = WallType.NONE;
             }
         }
-        else if (adjacentWall2 != null)
+        else if (wallPlusY != null)
         {
-            if (flag2)
+            if (gatePlusY)
             {
-                ec.display.changeState(text + "none");
+                ec.display.changeState(statePrefix + "none");
             }
             else
             {
-                ec.display.changeState(text + "nw");
+                ec.display.changeState(statePrefix + "nw");
             }
-            if (adjacentWall3 != null)
+            if (wallMinusX != null)
             {
-                if (adjacentWall4 != null)
+                if (wallMinusY != null)
                 {
                     m_wallType = WallType.SW_T;
                 }
@@ -147,7 +147,7 @@ public class WallHelper : IHelper
                     m_wallType = WallType.E;
                 }
             }
-            else if (adjacentWall4 != null)
+            else if (wallMinusY != null)
             {
                 m_wallType = WallType.NW;
             }
@@ -158,7 +158,7 @@ public class WallHelper : IHelper
         }
         else
         {
-            if (adjacentWall3 != null && adjacentWall4 != null)
+            if (wallMinusX != null && wallMinusY != null)
             {
                 m_wallType = WallType.N;
             }
@@ -166,7 +166,7 @@ public class WallHelper : IHelper
             {
                 m_wallType = WallType.NONE;
             }
-            ec.display.changeState(text + "none");
+            ec.display.changeState(statePrefix + "none");
         }
     }
 
@@ -205,7 +205,7 @@ public class WallHelper : IHelper
     private EntityController GetAdjacentWall(int posX, int posY)
     {
         // Only the first wall found on the tile counts, and a dead one is treated as empty.
-        EntityController entityController = null;
+        EntityController wall = null;
         Vector3 position = ec.isobody.position;
         position.x += posX * ec.isobody.box.x;
         position.y += posY * ec.isobody.box.y;
@@ -213,15 +213,15 @@ public class WallHelper : IHelper
         List<EntityController> buildsByTagByLocation = Util.GetBuildsByTagByLocation(TagEnum.wall, position, 0f);
         if (buildsByTagByLocation.Count > 0)
         {
-            entityController = buildsByTagByLocation[0];
+            wall = buildsByTagByLocation[0];
         }
         // Must follow the read of the list, which is not used after release.
         m_world.ReleaseLastList();
-        if (entityController != null && Util.IsDead(entityController))
+        if (wall != null && Util.IsDead(wall))
         {
-            entityController = null;
+            wall = null;
         }
-        return entityController;
+        return wall;
     }
 
     public WallType GetWallType()
@@ -294,36 +294,36 @@ public class WallHelper : IHelper
     /// </summary>
     public bool PlacementAllowed()
     {
-        EntityController adjacentWall = GetAdjacentWall(1, 0);
-        EntityController adjacentWall2 = GetAdjacentWall(0, 1);
-        EntityController adjacentWall3 = GetAdjacentWall(-1, 0);
-        EntityController adjacentWall4 = GetAdjacentWall(0, -1);
-        bool flag = adjacentWall != null && adjacentWall.IsGate();
-        bool flag2 = adjacentWall2 != null && adjacentWall2.IsGate();
-        bool flag3 = adjacentWall3 != null && adjacentWall3.IsGate();
-        bool flag4 = adjacentWall4 != null && adjacentWall4.IsGate();
-        if (flag)
+        EntityController wallPlusX = GetAdjacentWall(1, 0);
+        EntityController wallPlusY = GetAdjacentWall(0, 1);
+        EntityController wallMinusX = GetAdjacentWall(-1, 0);
+        EntityController wallMinusY = GetAdjacentWall(0, -1);
+        bool gatePlusX = wallPlusX != null && wallPlusX.IsGate();
+        bool gatePlusY = wallPlusY != null && wallPlusY.IsGate();
+        bool gateMinusX = wallMinusX != null && wallMinusX.IsGate();
+        bool gateMinusY = wallMinusY != null && wallMinusY.IsGate();
+        if (gatePlusX)
         {
             if (IsWallAt(1, 1) || IsWallAt(1, -1))
             {
                 return false;
             }
         }
-        else if (flag2)
+        else if (gatePlusY)
         {
             if (IsWallAt(1, 1) || IsWallAt(-1, 1))
             {
                 return false;
             }
         }
-        else if (flag3)
+        else if (gateMinusX)
         {
             if (IsWallAt(-1, 1) || IsWallAt(-1, -1))
             {
                 return false;
             }
         }
-        else if (flag4 && (IsWallAt(1, -1) || IsWallAt(-1, -1)))
+        else if (gateMinusY && (IsWallAt(1, -1) || IsWallAt(-1, -1)))
         {
             return false;
         }
