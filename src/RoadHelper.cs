@@ -63,71 +63,71 @@ public class RoadHelper : IHelper
 		bool nw = this.GetAdjacentRoad(0, 1) != null;
 		bool se = this.GetAdjacentRoad(0, -1) != null;
 		// Levels below 1 are drawn as level 1 so the state name always exists.
-		int num = (this.ec.GetLevel() < 1) ? 1 : this.ec.GetLevel();
-		string text = "level_" + num + "_";
+		int level = (this.ec.GetLevel() < 1) ? 1 : this.ec.GetLevel();
+		string statePrefix = "level_" + level + "_";
 		if (ne && nw && se && sw)
 		{
-			this.ec.display.changeState(text + "ne_nw_se_sw");
+			this.ec.display.changeState(statePrefix + "ne_nw_se_sw");
 		}
 		else if (ne && nw && se && !sw)
 		{
-			this.ec.display.changeState(text + "ne_nw_se");
+			this.ec.display.changeState(statePrefix + "ne_nw_se");
 		}
 		else if (ne && nw && !se && sw)
 		{
-			this.ec.display.changeState(text + "ne_nw_sw");
+			this.ec.display.changeState(statePrefix + "ne_nw_sw");
 		}
 		else if (ne && nw && !se && !sw)
 		{
-			this.ec.display.changeState(text + "ne_nw");
+			this.ec.display.changeState(statePrefix + "ne_nw");
 		}
 		else if (ne && !nw && se && sw)
 		{
-			this.ec.display.changeState(text + "ne_se_sw");
+			this.ec.display.changeState(statePrefix + "ne_se_sw");
 		}
 		else if (ne && !nw && se && !sw)
 		{
-			this.ec.display.changeState(text + "ne_se");
+			this.ec.display.changeState(statePrefix + "ne_se");
 		}
 		else if (ne && !nw && !se && sw)
 		{
-			this.ec.display.changeState(text + "ne_sw");
+			this.ec.display.changeState(statePrefix + "ne_sw");
 		}
 		else if (ne && !nw && !se && !sw)
 		{
-			this.ec.display.changeState(text + "ne");
+			this.ec.display.changeState(statePrefix + "ne");
 		}
 		else if (!ne && nw && se && sw)
 		{
-			this.ec.display.changeState(text + "nw_se_sw");
+			this.ec.display.changeState(statePrefix + "nw_se_sw");
 		}
 		else if (!ne && nw && se && !sw)
 		{
-			this.ec.display.changeState(text + "nw_se");
+			this.ec.display.changeState(statePrefix + "nw_se");
 		}
 		else if (!ne && nw && !se && sw)
 		{
-			this.ec.display.changeState(text + "nw_sw");
+			this.ec.display.changeState(statePrefix + "nw_sw");
 		}
 		else if (!ne && nw && !se && !sw)
 		{
-			this.ec.display.changeState(text + "nw");
+			this.ec.display.changeState(statePrefix + "nw");
 		}
 		else if (!ne && !nw && se && sw)
 		{
-			this.ec.display.changeState(text + "se_sw");
+			this.ec.display.changeState(statePrefix + "se_sw");
 		}
 		else if (!ne && !nw && se && !sw)
 		{
-			this.ec.display.changeState(text + "se");
+			this.ec.display.changeState(statePrefix + "se");
 		}
 		else if (!ne && !nw && !se && sw)
 		{
-			this.ec.display.changeState(text + "sw");
+			this.ec.display.changeState(statePrefix + "sw");
 		}
 		else if (!ne && !nw && !se && !sw)
 		{
-			this.ec.display.changeState(text + "none");
+			this.ec.display.changeState(statePrefix + "none");
 		}
 	}
 
@@ -166,7 +166,7 @@ public class RoadHelper : IHelper
 
 	private EntityController GetAdjacentRoad(int posX, int posY)
 	{
-		EntityController entityController = null;
+		EntityController road = null;
 		Vector3 position = this.ec.isobody.position;
 		position.x += (float)posX * this.ec.isobody.box.x;
 		position.y += (float)posY * this.ec.isobody.box.y;
@@ -175,15 +175,15 @@ public class RoadHelper : IHelper
 		List<EntityController> buildsByTagByLocation = Util.GetBuildsByTagByLocation(TagEnum.road, position, 0f);
 		if (buildsByTagByLocation.Count > 0)
 		{
-			entityController = buildsByTagByLocation[0];
+			road = buildsByTagByLocation[0];
 		}
 		Main.GetInstance().GetWorld().ReleaseLastList();
 		// A dead road counts as no neighbour, so the tile does not join onto it.
-		if (entityController != null && Util.IsDead(entityController, false))
+		if (road != null && Util.IsDead(road, false))
 		{
-			entityController = null;
+			road = null;
 		}
-		return entityController;
+		return road;
 	}
 
 	public bool IsOccupied()
@@ -224,30 +224,30 @@ public class RoadHelper : IHelper
 		{
 			return;
 		}
-		int num = this.ec.GetLevel();
+		int newLevel = this.ec.GetLevel();
 		if (!RoadHelper.m_firstOnLevelUp)
 		{
 			RoadHelper.m_firstOnLevelUp = true;
-			this.ec.pm.attribs.attribs["road_level"] = num.ToString();
+			this.ec.pm.attribs.attribs["road_level"] = newLevel.ToString();
 			TollMgr.instance.ResetHarvestTime();
 			Main.GetInstance().SavePlayerModel();
 		}
 		this.m_levelingUp = true;
 		List<EntityController> entitiesByTag = Main.GetInstance().tagQuery.Get(TagEnum.road);
-		foreach (EntityController current in entitiesByTag)
+		foreach (EntityController road in entitiesByTag)
 		{
 			// Reread on each pass, so every road is pulled to the stored player level: lower ones
 			// upgrade, higher ones drop down.
-			int num2 = int.Parse(this.ec.pm.attribs.attribs["road_level"]);
-			int level = current.GetLevel();
-			if (level < num2)
+			int roadLevel = int.Parse(this.ec.pm.attribs.attribs["road_level"]);
+			int level = road.GetLevel();
+			if (level < roadLevel)
 			{
-				current.InstantUpgrade();
+				road.InstantUpgrade();
 			}
-			else if (level > num2)
+			else if (level > roadLevel)
 			{
-				DBG.Log("road_level_mismatch road=" + level.ToString() + " player=" + num2.ToString());
-				current.SetLevel(num2);
+				DBG.Log("road_level_mismatch road=" + level.ToString() + " player=" + roadLevel.ToString());
+				road.SetLevel(roadLevel);
 			}
 		}
 		// Cleared so the next level-up pass can again store the level and save.
@@ -328,9 +328,9 @@ public class RoadHelper : IHelper
 		{
 			this.roadBuffSprite = GameObjectFactory.createSpriteByConfig("road_glow");
 			this.roadBuffSprite.SetActive(true);
-			Vector3 vector = IsoTransform.iso2Screen(this.ec.isobody.position);
-			vector.z = 0f;
-			this.roadBuffSprite.transform.localPosition = vector;
+			Vector3 glowPosition = IsoTransform.iso2Screen(this.ec.isobody.position);
+			glowPosition.z = 0f;
+			this.roadBuffSprite.transform.localPosition = glowPosition;
 		}
 	}
 
@@ -372,15 +372,15 @@ public class RoadHelper : IHelper
 		Vector3 position = origin;
 		position.x += (float)posX * this.ec.isobody.box.x;
 		position.y += (float)posY * this.ec.isobody.box.y;
-		foreach (EntityController current in Util.GetBuildsByTagByLocation(TagEnum.road, position, 0f))
+		foreach (EntityController road in Util.GetBuildsByTagByLocation(TagEnum.road, position, 0f))
 		{
 			if (forceUpdate)
 			{
-				current.ForcedUpdateDisplay();
+				road.ForcedUpdateDisplay();
 			}
 			else
 			{
-				current.UpdateDisplay();
+				road.UpdateDisplay();
 			}
 		}
 		world.ReleaseLastList();
