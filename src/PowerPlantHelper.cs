@@ -27,28 +27,28 @@ public class PowerPlantHelper : IHelper
 
 	private void DoBoost()
 	{
-		int totalStat = ec.GetStats().Get(TagEnum.oil_boost_cost);
-		int num = ec.pm.GetTotalStat(Config().resourceCostKey);
-		int totalMaxStat = ec.pm.GetTotalMaxStat(Config().resourceCostKey);
+		int boostCost = ec.GetStats().Get(TagEnum.oil_boost_cost);
+		int available = ec.pm.GetTotalStat(Config().resourceCostKey);
+		int capacity = ec.pm.GetTotalMaxStat(Config().resourceCostKey);
 		// When there isn't enough of the resource, the buy popup is shown for just the shortfall,
 		// with DoBoost as its callback, so the boost is retried once the player has bought it.
-		if (num >= totalStat)
+		if (available >= boostCost)
 		{
 			m_isBoosted = true;
 			// Buying the boost adds one use, so a boost bought with the count at 0 already shows 1
 			// of the maximum.
 			m_defenseUses++;
-			ec.pm.SimSubtract(Config().resourceCostKey, totalStat);
-			BackgroundAnalysis.StatisticsResourcesSub(Config().resourceCostKey, totalStat, TagEnum.none);
+			ec.pm.SimSubtract(Config().resourceCostKey, boostCost);
+			BackgroundAnalysis.StatisticsResourcesSub(Config().resourceCostKey, boostCost, TagEnum.none);
 			ec.UpdateSecondaryDisplay();
-			Analytics.Platform.SpendEvent("buy", "building", string.Empty, Config().resourceCostKey, totalStat, Convert.ToString(ec.entityId), ec.GetLevel(), 1, num, totalMaxStat, null);
+			Analytics.Platform.SpendEvent("buy", "building", string.Empty, Config().resourceCostKey, boostCost, Convert.ToString(ec.entityId), ec.GetLevel(), 1, available, capacity, null);
 			// The save runs only after the spend and the state change, so the stored state
 			// includes the boost.
 			Main.GetInstance().SavePlayerState();
 		}
 		else
 		{
-			WinMgr.GetInstance().ShowResourceBuyPopup(totalStat - num, Config().resourceCostKey, "building", ec.entityId.ToString(), ec.GetLevel(), DoBoost);
+			WinMgr.GetInstance().ShowResourceBuyPopup(boostCost - available, Config().resourceCostKey, "building", ec.entityId.ToString(), ec.GetLevel(), DoBoost);
 		}
 	}
 
@@ -58,7 +58,7 @@ public class PowerPlantHelper : IHelper
 		// boosted. This keeps a second purchase from stacking.
 		if (!ec.IsUpgrading() && ec.GetLevel() != 0 && !m_isBoosted)
 		{
-			ActionIconData item = new ActionIconData
+			ActionIconData boostAction = new ActionIconData
 			{
 				id = "action_boost",
 				title = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_boost"),
@@ -70,7 +70,7 @@ public class PowerPlantHelper : IHelper
 					DoBoost();
 				}
 			};
-			actionIconDataList.Add(item);
+			actionIconDataList.Add(boostAction);
 		}
 	}
 
@@ -87,7 +87,7 @@ public class PowerPlantHelper : IHelper
 			infoBarDataList.Add(infoBarData);
 		}
 		int powerPlantDamageBoost = GetPowerPlantDamageBoost();
-		InfoBarData item = new InfoBarData
+		InfoBarData damageBar = new InfoBarData
 		{
 			subtitle = Tag.GetTagDescription(TagEnum.defensive) + " " + Tag.GetTagDescription(TagEnum.power_plant_damage),
 			title = "+" + NumericFormatter.ToDelimitedString(powerPlantDamageBoost) + "%",
@@ -95,25 +95,25 @@ public class PowerPlantHelper : IHelper
 			current = 0f,
 			spriteId = "icon_action_boost_amount"
 		};
-		infoBarDataList.Add(item);
+		infoBarDataList.Add(damageBar);
 		// Unboosted and boosted plants list different effect tables. Both show their rows under
 		// the power_plant_max_defenders description.
 		if (!IsBoosted())
 		{
 			foreach (KeyValuePair<TagEnum, List<TagEnum>> buildingEffect in Config().buildingEffects)
 			{
-				foreach (TagEnum item2 in buildingEffect.Value)
+				foreach (TagEnum effect in buildingEffect.Value)
 				{
-					if (item2 == TagEnum.power_plant_max_defenders)
+					if (effect == TagEnum.power_plant_max_defenders)
 					{
-						InfoBarData item3 = new InfoBarData
+						InfoBarData defendersBar = new InfoBarData
 						{
-							subtitle = Util.GetDisplayName(buildingEffect.Key) + " " + Tag.GetTagDescription(item2),
-							title = "+" + NumericFormatter.ToDelimitedString(ec.m_stats.Get(item2)),
+							subtitle = Util.GetDisplayName(buildingEffect.Key) + " " + Tag.GetTagDescription(effect),
+							title = "+" + NumericFormatter.ToDelimitedString(ec.m_stats.Get(effect)),
 							max = 1f,
 							spriteId = "icon_action_max_defenders"
 						};
-						infoBarDataList.Add(item3);
+						infoBarDataList.Add(defendersBar);
 					}
 				}
 			}
@@ -122,18 +122,18 @@ public class PowerPlantHelper : IHelper
 		{
 			foreach (KeyValuePair<TagEnum, List<TagEnum>> buildingBoostedEffect in Config().buildingBoostedEffects)
 			{
-				foreach (TagEnum item4 in buildingBoostedEffect.Value)
+				foreach (TagEnum effect in buildingBoostedEffect.Value)
 				{
-					if (item4 == TagEnum.power_plant_max_defenders_boosted)
+					if (effect == TagEnum.power_plant_max_defenders_boosted)
 					{
-						InfoBarData item5 = new InfoBarData
+						InfoBarData defendersBar = new InfoBarData
 						{
 							subtitle = Util.GetDisplayName(buildingBoostedEffect.Key) + " " + Tag.GetTagDescription(TagEnum.power_plant_max_defenders),
-							title = "+" + NumericFormatter.ToDelimitedString(ec.m_stats.Get(item4)),
+							title = "+" + NumericFormatter.ToDelimitedString(ec.m_stats.Get(effect)),
 							max = 1f,
 							spriteId = "icon_action_max_defenders"
 						};
-						infoBarDataList.Add(item5);
+						infoBarDataList.Add(defendersBar);
 					}
 				}
 			}
@@ -176,13 +176,13 @@ public class PowerPlantHelper : IHelper
 	/// </summary>
 	private int GetPowerPlantDamageBoost()
 	{
-		int num = 0;
+		int damage = 0;
 		if (IsBoosted())
 		{
-			return num + ec.m_stats.Get(TagEnum.power_plant_damage_boosted);
+			return damage + ec.m_stats.Get(TagEnum.power_plant_damage_boosted);
 		}
-		num += ec.m_stats.Get(TagEnum.power_plant_damage);
-		return num + ec.pm.GetTotalStat(TagEnum.TECH_POWERPLANT_BASE_ATTACK_BONUS);
+		damage += ec.m_stats.Get(TagEnum.power_plant_damage);
+		return damage + ec.pm.GetTotalStat(TagEnum.TECH_POWERPLANT_BASE_ATTACK_BONUS);
 	}
 
 	public float GetRange()
@@ -192,22 +192,22 @@ public class PowerPlantHelper : IHelper
 
 	public object GetSaveObject()
 	{
-		Dictionary<string, object> dictionary = new Dictionary<string, object>();
-		dictionary["m_isBoosted"] = m_isBoosted;
-		dictionary["m_defenseUses"] = m_defenseUses;
-		return dictionary;
+		Dictionary<string, object> state = new Dictionary<string, object>();
+		state["m_isBoosted"] = m_isBoosted;
+		state["m_defenseUses"] = m_defenseUses;
+		return state;
 	}
 
 	private void HideBuffEffect()
 	{
-		List<EntityController> list = new List<EntityController>();
+		List<EntityController> buildings = new List<EntityController>();
 		foreach (TagEnum key in Config().buildingEffects.Keys)
 		{
-			list.AddRange(Main.GetInstance().tagQuery.Get(key));
+			buildings.AddRange(Main.GetInstance().tagQuery.Get(key));
 		}
-		foreach (EntityController item in list)
+		foreach (EntityController building in buildings)
 		{
-			item.EndRoadBuffMode();
+			building.EndRoadBuffMode();
 		}
 	}
 
@@ -222,18 +222,18 @@ public class PowerPlantHelper : IHelper
 		return m_isBoosted;
 	}
 
-	public void LoadObject(object obj)
+	public void LoadObject(object saveObject)
 	{
 		// The cast gives null for a non-dictionary object, so LoadObject expects the dictionary
 		// written by GetSaveObject. Missing keys keep their current values.
-		Dictionary<string, object> dictionary = obj as Dictionary<string, object>;
-		if (dictionary.ContainsKey("m_isBoosted"))
+		Dictionary<string, object> state = saveObject as Dictionary<string, object>;
+		if (state.ContainsKey("m_isBoosted"))
 		{
-			m_isBoosted = Convert.ToBoolean(dictionary["m_isBoosted"]);
+			m_isBoosted = Convert.ToBoolean(state["m_isBoosted"]);
 		}
-		if (dictionary.ContainsKey("m_defenseUses"))
+		if (state.ContainsKey("m_defenseUses"))
 		{
-			m_defenseUses = Convert.ToInt32(dictionary["m_defenseUses"]);
+			m_defenseUses = Convert.ToInt32(state["m_defenseUses"]);
 		}
 	}
 
@@ -243,19 +243,19 @@ public class PowerPlantHelper : IHelper
 		// When the percentage is zero or negative, no damage is applied. Damage is a fraction of
 		// this plant's own maximum health, not the target's. For example, 20 gives 0.2 × max
 		// health to every building in range.
-		float num = ec.c.powerPlantHelperConfig.aoeDamagePercent / 100f;
-		if (num <= 0f)
+		float damageFraction = ec.c.powerPlantHelperConfig.aoeDamagePercent / 100f;
+		if (damageFraction <= 0f)
 		{
 			return;
 		}
-		foreach (EntityController item in entitiesInIsoAreaOfType)
+		foreach (EntityController building in entitiesInIsoAreaOfType)
 		{
-			float damage = ec.GetMaxHealth() * num;
-			item.ApplyAttackDamage(damage, Main.GetInstance().battleMgr.GetAttackerModel());
+			float damage = ec.GetMaxHealth() * damageFraction;
+			building.ApplyAttackDamage(damage, Main.GetInstance().battleMgr.GetAttackerModel());
 			// Entity updates are skipped during replay, so a replay does not write state again.
 			if (!Main.GetInstance().IsInReplay())
 			{
-				Main.GetInstance().UpdateEntity(item);
+				Main.GetInstance().UpdateEntity(building);
 			}
 		}
 	}
@@ -279,19 +279,19 @@ public class PowerPlantHelper : IHelper
 
 	private void ShowBuffEffect()
 	{
-		List<EntityController> list = new List<EntityController>();
+		List<EntityController> buildings = new List<EntityController>();
 		foreach (TagEnum key in Config().buildingEffects.Keys)
 		{
-			list.AddRange(Main.GetInstance().tagQuery.Get(key));
+			buildings.AddRange(Main.GetInstance().tagQuery.Get(key));
 		}
-		foreach (EntityController item in list)
+		foreach (EntityController building in buildings)
 		{
-			if (Util.AttackerRangeCheck(ec, item, GetRange()))
+			if (Util.AttackerRangeCheck(ec, building, GetRange()))
 			{
 				// The current playback position is passed back in, so a building that is already
 				// animating continues where it is instead of restarting.
-				float roadBuffModePlaybackPosition = item.GetRoadBuffModePlaybackPosition();
-				item.StartRoadBuffMode(roadBuffModePlaybackPosition);
+				float roadBuffModePlaybackPosition = building.GetRoadBuffModePlaybackPosition();
+				building.StartRoadBuffMode(roadBuffModePlaybackPosition);
 			}
 		}
 	}
@@ -326,7 +326,7 @@ public class PowerPlantHelper : IHelper
 		}
 		// The empty state name matters because HasSecondaryState decides whether the secondary
 		// state is replaced or removed.
-		string text = string.Empty;
+		string stateName = string.Empty;
 		if (ec.IsBoosted())
 		{
 			int level = ec.GetLevel();
@@ -334,14 +334,13 @@ public class PowerPlantHelper : IHelper
 			// The art-set prefix is optional. Without it the state name is just "level_N_boosted".
 			if (!string.IsNullOrEmpty(buildingArtSetPrefix))
 			{
-				text = buildingArtSetPrefix + "_";
+				stateName = buildingArtSetPrefix + "_";
 			}
-			string text2 = text;
-			text = text2 + "level_" + level + "_boosted";
+			stateName = stateName + "level_" + level + "_boosted";
 		}
-		if (ec.display.HasSecondaryState(text))
+		if (ec.display.HasSecondaryState(stateName))
 		{
-			ec.display.ChangeSecondaryState(text);
+			ec.display.ChangeSecondaryState(stateName);
 		}
 		else
 		{
