@@ -104,13 +104,13 @@ public class TownHallHelper : IHelper
 		{
 			// First pass: buildings that lost their road link lose one toll and one health bonus
 			// each; the town hall itself is skipped.
-			foreach (EntityController current in m_entitiesConnectedToTownHall)
+			foreach (EntityController building in m_entitiesConnectedToTownHall)
 			{
-				if (buildingsConnectedByRoad == null || !buildingsConnectedByRoad.Contains(current))
+				if (buildingsConnectedByRoad == null || !buildingsConnectedByRoad.Contains(building))
 				{
-					if (current != ec)
+					if (building != ec)
 					{
-						current.OnRoadConnectionBuffRemove(showMessages);
+						building.OnRoadConnectionBuffRemove(showMessages);
 						// Bonuses are added and subtracted once per building, so the totals track
 						// the size of the connected set minus the town hall.
 						ec.pm.SubtractNonPersistent(TagEnum.TOLL_BONUS, GlobalVars.RoadNetworkBonus);
@@ -123,13 +123,13 @@ public class TownHallHelper : IHelper
 		if (buildingsConnectedByRoad != null)
 		{
 			// Second pass: newly linked buildings gain the same per-building bonuses.
-			foreach (EntityController current2 in buildingsConnectedByRoad)
+			foreach (EntityController building in buildingsConnectedByRoad)
 			{
-				if (m_entitiesConnectedToTownHall == null || !m_entitiesConnectedToTownHall.Contains(current2))
+				if (m_entitiesConnectedToTownHall == null || !m_entitiesConnectedToTownHall.Contains(building))
 				{
-					if (current2 != ec)
+					if (building != ec)
 					{
-						current2.OnRoadConnectionBuffAdd(showMessages);
+						building.OnRoadConnectionBuffAdd(showMessages);
 						ec.pm.AddNonPersistent(TagEnum.TOLL_BONUS, GlobalVars.RoadNetworkBonus);
 						ec.pm.AddNonPersistent(TagEnum.ROAD_HEALTH_BONUS, GetRoadHealthBonus());
 						connectionsChanged = true;
@@ -176,7 +176,7 @@ public class TownHallHelper : IHelper
 
 		if (ec.pm.IsInAlliance())
 		{
-			ActionIconData item = new ActionIconData
+			ActionIconData donateAction = new ActionIconData
 			{
 				id = "action_donate",
 				title = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_donate"),
@@ -189,10 +189,10 @@ public class TownHallHelper : IHelper
 						aps(this);
 						return;
 					}
-					IList<EntityController> list = Main.GetInstance().tagQuery.Get(TagEnum.alliance_gate);
+					IList<EntityController> gates = Main.GetInstance().tagQuery.Get(TagEnum.alliance_gate);
 					// A gate that is present but below level 1 must be repaired before donations
 					// can be requested.
-					if (list.Count > 0 && list[0].GetLevel() < 1)
+					if (gates.Count > 0 && gates[0].GetLevel() < 1)
 					{
 						GlobalMessage.Add(Main.GetInstance().miscMessagesMgr.GetWithLoc("alliance_donate_repair_gate_error"));
 					}
@@ -217,11 +217,11 @@ public class TownHallHelper : IHelper
 								{
 									double timeLeft = ec.pm.GetTroopRequestTimeRemaining();
 									int cost = BuyoutCalculator.ConvertTimeToGems(timeLeft, false);
-									string withLoc = Main.GetInstance().miscMessagesMgr.GetWithLoc("popup_finish_now");
-									string text = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("popup_finish_task"), NumericFormatter.ToDelimitedString(cost), UIMarkup.GetResourceTextIcon(TagEnum.GEMS));
+									string popupTitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("popup_finish_now");
+									string popupText = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("popup_finish_task"), NumericFormatter.ToDelimitedString(cost), UIMarkup.GetResourceTextIcon(TagEnum.GEMS));
 									// The popup closes one second before the wait runs out, so the
 									// cost shown cannot outlive the timer.
-									WinMgr.GetInstance().ShowYesNoPopup(withLoc, text, true, (float)(timeLeft - 1.0), delegate
+									WinMgr.GetInstance().ShowYesNoPopup(popupTitle, popupText, true, (float)(timeLeft - 1.0), delegate
 									{
 										// Time and cost are read again on confirm, since the timer
 										// kept running while the popup was open.
@@ -256,15 +256,15 @@ public class TownHallHelper : IHelper
 			// The gem cost shows on the icon only while a wait remains; at zero the icon is free.
 			if (troopRequestTimeRemaining > 0.0)
 			{
-				item.cost = BuyoutCalculator.ConvertTimeToGems(troopRequestTimeRemaining, false);
-				item.costType = TagEnum.GEMS;
+				donateAction.cost = BuyoutCalculator.ConvertTimeToGems(troopRequestTimeRemaining, false);
+				donateAction.costType = TagEnum.GEMS;
 			}
-			actionIconDataList.Add(item);
+			actionIconDataList.Add(donateAction);
 		}
 		else
 		{
-			EntityController one = Main.GetInstance().tagQuery.GetOne(TagEnum.alliance_gate);
-			if (one != null && one.IsConstructed())
+			EntityController gate = Main.GetInstance().tagQuery.GetOne(TagEnum.alliance_gate);
+			if (gate != null && gate.IsConstructed())
 			{
 				actionIconDataList.Add(new ActionIconData
 				{
@@ -297,14 +297,14 @@ public class TownHallHelper : IHelper
 
 		if (ec.GetNation() == TagEnum.CHINA)
 		{
-			int totalStat = ec.pm.GetTotalStat(TagEnum.TOWN_HALL_CITIZEN_BONUS);
-			InfoBarData item = new InfoBarData
+			int nationBonus = ec.pm.GetTotalStat(TagEnum.TOWN_HALL_CITIZEN_BONUS);
+			InfoBarData nationBonusBar = new InfoBarData
 			{
 				subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("nation_bonus_title"),
-				title = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("nation_bonus_china"), totalStat),
+				title = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("nation_bonus_china"), nationBonus),
 				spriteId = "icon_action_chest"
 			};
-			infoBarDataList.Add(item);
+			infoBarDataList.Add(nationBonusBar);
 		}
 		else
 		{
@@ -312,54 +312,54 @@ public class TownHallHelper : IHelper
 			{
 				// Free-under bonus: the base stat plus the per-age stat for each age after the
 				// first; e.g. base 5, per-age 2, age 4 gives 5 + 2 × 3 = 11.
-				int totalStat2 = Main.GetInstance().pm.GetTotalStat(TagEnum.boost_freeunderfifteen) + Main.GetInstance().pm.GetTotalStat(TagEnum.freeunderfiveperage) * (Main.GetInstance().pm.GetAge() - 1);
-				InfoBarData item = new InfoBarData
+				int nationBonus = Main.GetInstance().pm.GetTotalStat(TagEnum.boost_freeunderfifteen) + Main.GetInstance().pm.GetTotalStat(TagEnum.freeunderfiveperage) * (Main.GetInstance().pm.GetAge() - 1);
+				InfoBarData nationBonusBar = new InfoBarData
 				{
 					subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("nation_bonus_title"),
-					title = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("nation_bonus_greece"), totalStat2),
+					title = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("nation_bonus_greece"), nationBonus),
 					spriteId = "icon_action_chest"
 				};
-				infoBarDataList.Add(item);
+				infoBarDataList.Add(nationBonusBar);
 			}
 			else
 			{
 				if (ec.GetNation() == TagEnum.JAPAN)
 				{
-					int totalStat3 = ec.pm.GetTotalStat(TagEnum.TECH_PEACETREATY_BONUS);
-					InfoBarData item = new InfoBarData
+					int nationBonus = ec.pm.GetTotalStat(TagEnum.TECH_PEACETREATY_BONUS);
+					InfoBarData nationBonusBar = new InfoBarData
 					{
 						subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("nation_bonus_title"),
-						title = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("nation_bonus_japan"), totalStat3),
+						title = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("nation_bonus_japan"), nationBonus),
 						spriteId = "icon_action_chest"
 					};
-					infoBarDataList.Add(item);
+					infoBarDataList.Add(nationBonusBar);
 				}
 				else
 				{
 					if (ec.GetNation() == TagEnum.KOREA)
 					{
-						int totalStat4 = ec.pm.GetTotalStat(TagEnum.KOREAN_LOOT_REFUND);
-						InfoBarData item = new InfoBarData
+						int nationBonus = ec.pm.GetTotalStat(TagEnum.KOREAN_LOOT_REFUND);
+						InfoBarData nationBonusBar = new InfoBarData
 						{
 							subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("nation_bonus_title"),
-							title = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("nation_bonus_korea"), totalStat4),
+							title = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("nation_bonus_korea"), nationBonus),
 							spriteId = "icon_action_chest"
 						};
-						infoBarDataList.Add(item);
+						infoBarDataList.Add(nationBonusBar);
 					}
 					else
 					{
 						if (ec.GetNation() == TagEnum.ARABIC)
 						{
 							// This uses the same sum and the same text key as the Greek case.
-							int totalStat5 = Main.GetInstance().pm.GetTotalStat(TagEnum.boost_freeunderfifteen) + Main.GetInstance().pm.GetTotalStat(TagEnum.freeunderfiveperage) * (Main.GetInstance().pm.GetAge() - 1);
-							InfoBarData item = new InfoBarData
+							int nationBonus = Main.GetInstance().pm.GetTotalStat(TagEnum.boost_freeunderfifteen) + Main.GetInstance().pm.GetTotalStat(TagEnum.freeunderfiveperage) * (Main.GetInstance().pm.GetAge() - 1);
+							InfoBarData nationBonusBar = new InfoBarData
 							{
 								subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("nation_bonus_title"),
-								title = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("nation_bonus_greece"), totalStat5),
+								title = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("nation_bonus_greece"), nationBonus),
 								spriteId = "icon_action_chest"
 							};
-							infoBarDataList.Add(item);
+							infoBarDataList.Add(nationBonusBar);
 						}
 					}
 				}
@@ -376,13 +376,13 @@ public class TownHallHelper : IHelper
 		}
 		if (roadHealthBonus > 0)
 		{
-			InfoBarData item = new InfoBarData
+			InfoBarData roadBonusBar = new InfoBarData
 			{
 				subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("info_road_health_bonus_title"),
 				title = UIMarkup.bonusColor + "+" + roadHealthBonus + UIMarkup.endMarkup,
 				spriteId = "statHealth"
 			};
-			infoBarDataList.Add(item);
+			infoBarDataList.Add(roadBonusBar);
 		}
 	}
 
@@ -454,22 +454,22 @@ public class TownHallHelper : IHelper
 		}
 
 		{
-			Dictionary<string, object> dictionary = new Dictionary<string, object>();
-			Dictionary<string, object>[] array = new Dictionary<string, object>[m_donatedTroops.Count];
+			Dictionary<string, object> state = new Dictionary<string, object>();
+			Dictionary<string, object>[] troopStates = new Dictionary<string, object>[m_donatedTroops.Count];
 			int index = 0;
-			using (List<TroopModel>.Enumerator enumerator = m_donatedTroops.GetEnumerator())
+			using (List<TroopModel>.Enumerator troopIter = m_donatedTroops.GetEnumerator())
 			{
-				while (enumerator.MoveNext())
+				while (troopIter.MoveNext())
 				{
-					TroopModel current = enumerator.Current;
+					TroopModel troop = troopIter.Current;
 					// Each troop saves to its own dictionary, in list order, for LoadObject to
 					// rebuild.
-					array[index] = current.GetSaveObject();
+					troopStates[index] = troop.GetSaveObject();
 					index++;
 				}
 			}
-			dictionary["m_donatedTroops"] = array;
-			return dictionary;
+			state["m_donatedTroops"] = troopStates;
+			return state;
 		}
 	}
 
@@ -486,13 +486,13 @@ public class TownHallHelper : IHelper
 			int bonus = 0;
 			if (m_entitiesConnectedToTownHall != null)
 			{
-				foreach (EntityController current in m_entitiesConnectedToTownHall)
+				foreach (EntityController building in m_entitiesConnectedToTownHall)
 				{
-					if (current.HasTag(TagEnum.wonder))
+					if (building.HasTag(TagEnum.wonder))
 					{
 						// Only wonders in the last computed connected set count; an empty or null
 						// set gives 0.
-						bonus += current.GetWonderRoadBonus();
+						bonus += building.GetWonderRoadBonus();
 					}
 				}
 			}
@@ -511,12 +511,12 @@ public class TownHallHelper : IHelper
 
 		{
 			bool result = false;
-			using (List<TroopModel>.Enumerator enumerator = m_donatedTroops.GetEnumerator())
+			using (List<TroopModel>.Enumerator troopIter = m_donatedTroops.GetEnumerator())
 			{
-				while (enumerator.MoveNext())
+				while (troopIter.MoveNext())
 				{
-					TroopModel current = enumerator.Current;
-					if (current.numTroops > 0)
+					TroopModel troop = troopIter.Current;
+					if (troop.numTroops > 0)
 					{
 						result = true;
 						break;
@@ -543,23 +543,23 @@ public class TownHallHelper : IHelper
 
 	[CSharpCallLua]
 	private static XLua.__Gen_Hotfix_Delegate17 __Hitfix0_LoadObject = null;
-	public void LoadObject(object obj)
+	public void LoadObject(object saveObject)
 	{
 		if (__Hitfix0_LoadObject != null)
 		{
-			__Hitfix0_LoadObject(this, obj);
+			__Hitfix0_LoadObject(this, saveObject);
 			return;
 		}
 
-		Dictionary<string, object> dictionary = obj as Dictionary<string, object>;
+		Dictionary<string, object> state = saveObject as Dictionary<string, object>;
 		// A missing key or a wrong type loads nothing; loaded troops are appended to any troops
 		// already held.
-		if (dictionary.ContainsKey("m_donatedTroops") && dictionary["m_donatedTroops"] is Dictionary<string, object>[])
+		if (state.ContainsKey("m_donatedTroops") && state["m_donatedTroops"] is Dictionary<string, object>[])
 		{
-			Dictionary<string, object>[] array = dictionary["m_donatedTroops"] as Dictionary<string, object>[];
-			for (int i = 0; i < array.Length; i++)
+			Dictionary<string, object>[] troopStates = state["m_donatedTroops"] as Dictionary<string, object>[];
+			for (int i = 0; i < troopStates.Length; i++)
 			{
-				Dictionary<string, object> troopData = array[i];
+				Dictionary<string, object> troopData = troopStates[i];
 				TroopModel troopModel = new TroopModel();
 				troopModel.LoadObject(troopData);
 				// Troops whose type loads as TagEnum.n are dropped.
@@ -581,27 +581,27 @@ public class TownHallHelper : IHelper
 			return;
 		}
 
-		List<TroopModel> list = new List<TroopModel>();
-		using (List<TroopModel>.Enumerator enumerator = m_donatedTroops.GetEnumerator())
+		List<TroopModel> toRemove = new List<TroopModel>();
+		using (List<TroopModel>.Enumerator donatedIter = m_donatedTroops.GetEnumerator())
 		{
-			while (enumerator.MoveNext())
+			while (donatedIter.MoveNext())
 			{
-				TroopModel current = enumerator.Current;
+				TroopModel donated = donatedIter.Current;
 				// Only the first troop matching nation, level and type is removed per death, even
 				// when several match.
-				if (current.nation == troop.GetNation() && current.level == troop.GetLevel() && current.troopType == troop.entityId)
+				if (donated.nation == troop.GetNation() && donated.level == troop.GetLevel() && donated.troopType == troop.entityId)
 				{
-					list.Add(current);
+					toRemove.Add(donated);
 					break;
 				}
 			}
 		}
-		using (List<TroopModel>.Enumerator enumerator2 = list.GetEnumerator())
+		using (List<TroopModel>.Enumerator removeIter = toRemove.GetEnumerator())
 		{
-			while (enumerator2.MoveNext())
+			while (removeIter.MoveNext())
 			{
-				TroopModel current2 = enumerator2.Current;
-				m_donatedTroops.Remove(current2);
+				TroopModel removed = removeIter.Current;
+				m_donatedTroops.Remove(removed);
 			}
 		}
 		// In a live attack on a real player the entity is pushed again so the loss is recorded.
