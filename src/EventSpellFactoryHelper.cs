@@ -97,21 +97,21 @@ public class EventSpellFactoryHelper : IHelper
             __Hitfix0_CollectSpell.Invoke(this);
             return;
         }
-        bool flag = false;
+        bool anyAdded = false;
         // Example: amount 5 and 3 already held gives 2 added. At or over the cap this is zero or
         // negative, and the loop does nothing.
-        int num1 = amount - SpellMgr.instance.GetSpellCount(spell);
-        int num2 = 0;
-        while (num2 < num1)
+        int toAdd = amount - SpellMgr.instance.GetSpellCount(spell);
+        int i = 0;
+        while (i < toAdd)
         {
             SpellMgr.instance.AddToSpellInventory(spell);
-            flag = true;
-            ++num2;
+            anyAdded = true;
+            ++i;
         }
-        if (flag)
+        if (anyAdded)
         {
-            string text = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("wonder_received_bonus"), num1, (object) SpellConfig.Get(spell).GetDisplayName());
-            ec.AddBubbleText(text);
+            string message = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("wonder_received_bonus"), toAdd, (object) SpellConfig.Get(spell).GetDisplayName());
+            ec.AddBubbleText(message);
             // The cooldown is measured from this moment. It is persisted as "m_startTime".
             m_startTime = Main.getTime();
             m_stateMachine.nextState = STATE_REGENERATING;
@@ -203,7 +203,7 @@ public class EventSpellFactoryHelper : IHelper
         }
         if (OnCooldown())
         {
-            ActionIconData left = new ActionIconData()
+            ActionIconData finishAction = new ActionIconData()
             {
                 id = "action_finish",
                 title = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_finish"),
@@ -219,7 +219,7 @@ public class EventSpellFactoryHelper : IHelper
                         WinMgr.GetInstance().NotEnoughCrowns();
                 }
             };
-            actionIconDataList.Add(left);
+            actionIconDataList.Add(finishAction);
         }
     }
 
@@ -321,10 +321,10 @@ public class EventSpellFactoryHelper : IHelper
         if (__Hitfix0_GetSaveObject != null)
             return __Hitfix0_GetSaveObject.Invoke(this);
 
-        Dictionary<string, object> dictionary = new Dictionary<string, object>();
-        dictionary["nextState"] = m_stateMachine.nextState;
-        dictionary["m_startTime"] = m_startTime.ToString();
-        return dictionary;
+        Dictionary<string, object> state = new Dictionary<string, object>();
+        state["nextState"] = m_stateMachine.nextState;
+        state["m_startTime"] = m_startTime.ToString();
+        return state;
     }
 
     /// <summary>
@@ -350,20 +350,20 @@ public class EventSpellFactoryHelper : IHelper
         );
     }
 
-    public void LoadObject(object obj)
+    public void LoadObject(object saveObject)
     {
         if (__Hitfix0_LoadObject != null)
         {
-            __Hitfix0_LoadObject.Invoke(this, obj);
+            __Hitfix0_LoadObject.Invoke(this, saveObject);
             return;
         }
         // "m_startTime" is required, but "nextState" is optional. Without it, the state machine
         // keeps whatever nextState it already had.
-        Dictionary<string, object> dictionary = obj as Dictionary<string, object>;
-        if (dictionary.ContainsKey("nextState"))
-            m_stateMachine.nextState = (string)dictionary["nextState"];
+        Dictionary<string, object> state = saveObject as Dictionary<string, object>;
+        if (state.ContainsKey("nextState"))
+            m_stateMachine.nextState = (string)state["nextState"];
 
-        m_startTime = double.Parse((string)dictionary["m_startTime"]);
+        m_startTime = double.Parse((string)state["m_startTime"]);
         // A stored "empty" state is treated as ready.
         if (m_stateMachine.nextState == "empty")
             m_stateMachine.nextState = STATE_READY;
@@ -416,17 +416,17 @@ public class EventSpellFactoryHelper : IHelper
             return;
         }
         // Shows the enabled background only when at least one more spell fits under the cap.
-        int num = amount - SpellMgr.instance.GetSpellCount(spell);
-        bool flag = true;
-        if (num < 1)
-            flag = false;
+        int room = amount - SpellMgr.instance.GetSpellCount(spell);
+        bool hasRoom = true;
+        if (room < 1)
+            hasRoom = false;
 
         if (!m_hideDisabledPick)
         {
             EnsureGuitarPick();
             Util.EnableGameObject(m_guitarPick.gameObject);
 
-            if (flag)
+            if (hasRoom)
                 m_guitarPick.ShowEnabledBackground();
             else
                 m_guitarPick.ShowDisabledBackground();
@@ -435,7 +435,7 @@ public class EventSpellFactoryHelper : IHelper
         {
             // Once there is room again, the hide flag is cleared. The pick stays hidden until the
             // next call shows it.
-            if (flag)
+            if (hasRoom)
                 m_hideDisabledPick = false;
             else if (m_guitarPick != null)
                 Util.DisableGameObject(m_guitarPick.gameObject);
@@ -523,14 +523,14 @@ public class EventSpellFactoryHelper : IHelper
             __Hitfix0_UpdateProgressBar.Invoke(this);
             return;
         }
-        double time = Main.getTime() - m_startTime;
-        double regenTime = GetRegenTime();
-        if (regenTime > 0)
+        double elapsed = Main.getTime() - m_startTime;
+        double duration = GetRegenTime();
+        if (duration > 0)
         {
             // Example: 20 s elapsed of a 60 s regen gives a slider of 0.33 and "40" seconds of
             // text.
-            m_overlay.UpdateProgressBarSlider((float)(Math.Min(time, regenTime) / regenTime));
-            m_overlay.UpdateProgressBarText(UIMarkup.GetTimeString(Math.Round(regenTime - time)));
+            m_overlay.UpdateProgressBarSlider((float)(Math.Min(elapsed, duration) / duration));
+            m_overlay.UpdateProgressBarText(UIMarkup.GetTimeString(Math.Round(duration - elapsed)));
         }
     }
 
