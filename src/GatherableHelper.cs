@@ -120,7 +120,7 @@ public class GatherableHelper : IHelper
 	{
 		if (m_stateMachine.currentState == STATE_READY)
 		{
-			ActionIconData actionIconData = new ActionIconData
+			ActionIconData gatherAction = new ActionIconData
 			{
 				id = (m_resourceKey == TagEnum.FOOD ? "action_gather" : "action_mine"),
 				title = (m_resourceKey == TagEnum.FOOD ? Main.GetInstance().miscMessagesMgr.GetWithLoc("action_gather") : Main.GetInstance().miscMessagesMgr.GetWithLoc("action_mine")),
@@ -141,37 +141,37 @@ public class GatherableHelper : IHelper
 			};
 
 			if (ec.entityId == TagEnum.event_diamond_mine || ec.entityId == TagEnum.tech_diamond_mine) {
-				actionIconData.icon = "diamond_icon";		
+				gatherAction.icon = "diamond_icon";		
 			}
 
-			actionIconDataList.Add(actionIconData);
+			actionIconDataList.Add(gatherAction);
 		}
 
 		if (m_stateMachine.currentState == STATE_GATHERING || m_stateMachine.currentState == STATE_REGENERATING)
 		{
-			ActionIconData actionIconData2 = new ActionIconData();
+			ActionIconData finishAction = new ActionIconData();
 			// The label follows nextState, so a gather that has finished but not yet transitioned
 			// already shows the regrow label.
 			if (m_stateMachine.nextState == STATE_REGENERATING) {
-				actionIconData2.id = (m_resourceKey == TagEnum.FOOD ? "action_ripen" : "action_prospect");
-				actionIconData2.title = (m_resourceKey == TagEnum.FOOD ? Main.GetInstance().miscMessagesMgr.GetWithLoc("action_ripen") : Main.GetInstance().miscMessagesMgr.GetWithLoc("action_prospect"));
-				actionIconData2.icon = (m_resourceKey == TagEnum.FOOD ? "finish_cooldown_food" : "finish_cooldown_gold");
+				finishAction.id = (m_resourceKey == TagEnum.FOOD ? "action_ripen" : "action_prospect");
+				finishAction.title = (m_resourceKey == TagEnum.FOOD ? Main.GetInstance().miscMessagesMgr.GetWithLoc("action_ripen") : Main.GetInstance().miscMessagesMgr.GetWithLoc("action_prospect"));
+				finishAction.icon = (m_resourceKey == TagEnum.FOOD ? "finish_cooldown_food" : "finish_cooldown_gold");
 			} else {
-				actionIconData2.id = "action_finish";
-				actionIconData2.title = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_finish");
-				actionIconData2.icon = "finish";
+				finishAction.id = "action_finish";
+				finishAction.title = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_finish");
+				finishAction.icon = "finish";
 			}
-			actionIconData2.cost = ec.GetJobBuyThroughCost();
-			actionIconData2.costType = TagEnum.GEMS;
+			finishAction.cost = ec.GetJobBuyThroughCost();
+			finishAction.costType = TagEnum.GEMS;
 			// This routes through the entity, which is expected to reach CanBuyThrough and
 			// DoJobBuyThrough on this helper.
-			actionIconData2.action = () => { if (ec.CanBuyThrough()) ec.DoBuyThrough(); else WinMgr.GetInstance().NotEnoughCrowns(); };
-			actionIconDataList.Add(actionIconData2);
+			finishAction.action = () => { if (ec.CanBuyThrough()) ec.DoBuyThrough(); else WinMgr.GetInstance().NotEnoughCrowns(); };
+			actionIconDataList.Add(finishAction);
 		}
 
 		if (m_stateMachine.currentState == STATE_GATHERING)
 		{
-			ActionIconData actionIconData3 = new ActionIconData
+			ActionIconData cancelAction = new ActionIconData
 			{
 				id = "action_cancel",
 				title = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_cancel"),
@@ -186,7 +186,7 @@ public class GatherableHelper : IHelper
 					WinMgr.GetInstance().ShowYesNoPopup(buttonText, message, true, (float)ec.GetJobTimeLeft() - 1f, () => { if (IsGathering()) CancelGather(); });
 				}
 			};
-			actionIconDataList.Add(actionIconData3);
+			actionIconDataList.Add(cancelAction);
 		}
 	}
 
@@ -266,12 +266,12 @@ public class GatherableHelper : IHelper
 			int wonderBonus = 0;
 			// The wonder sum here must mirror the loop in GetBoostAmount, or the preview disagrees
 			// with the payout.
-			IEnumerator<EntityController> enumerator = Main.GetInstance().tagQuery.Get(TagEnum.boost).GetEnumerator();
+			IEnumerator<EntityController> boostIter = Main.GetInstance().tagQuery.Get(TagEnum.boost).GetEnumerator();
 			try
 			{
-				while (enumerator.MoveNext())
+				while (boostIter.MoveNext())
 				{
-					EntityController boostBuilding = enumerator.Current;
+					EntityController boostBuilding = boostIter.Current;
 					if (Util.AttackerRangeCheck(ec, boostBuilding, boostBuilding.GetRange()) && ec.UsesWonderBonus())
 					{
 						wonderBonus += boostBuilding.GetBoostAmount(TagEnum.boost_gather_amount, TagEnum.NULL);
@@ -280,7 +280,7 @@ public class GatherableHelper : IHelper
 			}
 			finally
 			{
-				IDisposable disposable = enumerator as IDisposable;
+				IDisposable disposable = boostIter as IDisposable;
 				if (disposable != null)
 				{
 					disposable.Dispose();
@@ -362,7 +362,7 @@ public class GatherableHelper : IHelper
 	{
 		if (m_stateMachine.currentState == STATE_GATHERING)
 		{
-			TagEnum tagEnum = m_resourceKey;
+			TagEnum resourceKey = m_resourceKey;
 
 			int baseAmount = GetBaseAmount();
 			int techAmount = GetTechAmount(baseAmount);
@@ -380,7 +380,7 @@ public class GatherableHelper : IHelper
 
 			Main main = Main.GetInstance();
 
-			if (tagEnum == TagEnum.GOLD)
+			if (resourceKey == TagEnum.GOLD)
 			{
 				Util.fireGoldParticles(ec, reward);
 				QuestMgr.AddLifetimeStat(TagEnum.explore_gold, reward);
@@ -390,9 +390,9 @@ public class GatherableHelper : IHelper
 			{
 				Util.fireFruitParticles(ec, reward);
 			}
-			int resourceBefore = ec.pm.GetTotalStat(tagEnum);
+			int resourceBefore = ec.pm.GetTotalStat(resourceKey);
 
-			int resourceAfter = ec.pm.GetTotalStat(tagEnum);
+			int resourceAfter = ec.pm.GetTotalStat(resourceKey);
 
             if (Singleton<BufferHelpManger>.Instance.isNeed(ec.entityId, BufferType.production)) {
 
@@ -406,22 +406,22 @@ public class GatherableHelper : IHelper
 			}
 
 			Analytics.Platform.EarnEvent(
-				"gather", "gatherable", string.Empty, tagEnum, reward, baseAmount, techAmount, boostAmount,
+				"gather", "gatherable", string.Empty, resourceKey, reward, baseAmount, techAmount, boostAmount,
 				Tag.GetStringFromTag(ec.entityId), ec.pm.GetAge(), 0, 1, resourceBefore, resourceAfter);
 
 			// Save before the state change to regenerating. The state transition below is only
 			// queued, and m_startTime is rewritten afterward.
-			main.pm.SimAdd(tagEnum, reward);	
-			BgAnalysis.BackgroundAnalysis.StatisticsResourcesAdd(tagEnum, reward, BgAnalysis.ChangeReason.MAP_OUTPUT);
-			string text = string.Empty;
+			main.pm.SimAdd(resourceKey, reward);	
+			BgAnalysis.BackgroundAnalysis.StatisticsResourcesAdd(resourceKey, reward, BgAnalysis.ChangeReason.MAP_OUTPUT);
+			string bubbleText = string.Empty;
 			if (HasBonus())
 			{
-				text += UIMarkup.bonusColor;
+				bubbleText += UIMarkup.bonusColor;
 			}
-			text = text + NumericFormatter.ToDelimitedString(reward) + UIMarkup.endMarkup + UIMarkup.GetResourceTextIcon(tagEnum);
+			bubbleText = bubbleText + NumericFormatter.ToDelimitedString(reward) + UIMarkup.endMarkup + UIMarkup.GetResourceTextIcon(resourceKey);
 
 			KeyValuePair<TagEnum, int> collectible = Collectible.CollectibleRoll(ec, false, false);
-			ec.AddBubbleText(text);
+			ec.AddBubbleText(bubbleText);
 
 			if (collectible.Value > 0)
 			{
@@ -440,14 +440,14 @@ public class GatherableHelper : IHelper
 			// Carry any overshoot past the gather deadline into the regen timer, so a late tick
 			// does not lengthen the regrow. Example: gather time 60, ticked at 65 seconds after
 			// start, overshoot 5, so regen starts as if 5 seconds ago.
-			double num = Main.getTime() - m_startTime - GetGatherTime();
+			double overshoot = Main.getTime() - m_startTime - GetGatherTime();
 			// When FinishGather is reached early through a buy-through or ForceToBeReady, the
 			// overshoot is negative and is clamped to zero so regen starts now.
-			if (num < 0)
+			if (overshoot < 0)
 			{
-				num = 0;
+				overshoot = 0;
 			}
-			m_startTime = Main.getTime() - num;
+			m_startTime = Main.getTime() - overshoot;
 			if (ec.IsSelected())
 			{
 				m_overlay.ChangeProgressBars(TagEnum.progress_bar_cooldown);
@@ -497,35 +497,35 @@ public class GatherableHelper : IHelper
 
 	private int GetBoostAmount(int baseAmount)
 	{
-		int num = 0;
+		int bonusPercent = 0;
 		if (ec.UsesBlessingBonus())
 		{
-			num = ec.pm.GetTotalStat(TagEnum.boost_hunting_gathering);
+			bonusPercent = ec.pm.GetTotalStat(TagEnum.boost_hunting_gathering);
 		}
-		if (num > 0)
+		if (bonusPercent > 0)
 		{
 			// The quest stat records only the blessing share, because the wonder share is added to
 			// the sum after this call.
-			QuestMgr.AddLifetimeStat(TagEnum.hunter_gather_boost_collected, baseAmount * num / 100);
+			QuestMgr.AddLifetimeStat(TagEnum.hunter_gather_boost_collected, baseAmount * bonusPercent / 100);
 		}
-		IEnumerator<EntityController> enumerator = Main.GetInstance().tagQuery.Get(TagEnum.boost).GetEnumerator();
+		IEnumerator<EntityController> boostIter = Main.GetInstance().tagQuery.Get(TagEnum.boost).GetEnumerator();
 		try
 		{
-			while (enumerator.MoveNext())
+			while (boostIter.MoveNext())
 			{
-				EntityController boostBuilding = enumerator.Current;
+				EntityController boostBuilding = boostIter.Current;
 				if (Util.AttackerRangeCheck(ec, boostBuilding, boostBuilding.GetRange()) && ec.UsesWonderBonus()) {
-					num += boostBuilding.GetBoostAmount(TagEnum.boost_gather_amount, TagEnum.NULL);
+					bonusPercent += boostBuilding.GetBoostAmount(TagEnum.boost_gather_amount, TagEnum.NULL);
 				}
 			}
 		}
 		finally
 		{
-			enumerator.Dispose();
+			boostIter.Dispose();
 		}
 		// Blessing and wonder percents are summed before being applied, so the result is a single
 		// truncation of base * total / 100.
-		return (baseAmount * num) / 100;
+		return (baseAmount * bonusPercent) / 100;
 	}
 
 	public int GetCostAmount()
@@ -535,37 +535,37 @@ public class GatherableHelper : IHelper
 
 	private float GetGatherTime()
 	{
-		float num = m_gatherTime;
-		int num2 = 0;
+		float gatherTime = m_gatherTime;
+		int reductionPercent = 0;
 
 		if (ec.UsesBlessingBonus())
 		{
-			num2 = ec.pm.GetTotalStat(TagEnum.boost_hunting_gathering);
+			reductionPercent = ec.pm.GetTotalStat(TagEnum.boost_hunting_gathering);
 		}
 
-		IEnumerator<EntityController> enumerator = Main.GetInstance().tagQuery.Get(TagEnum.boost).GetEnumerator();
+		IEnumerator<EntityController> boostIter = Main.GetInstance().tagQuery.Get(TagEnum.boost).GetEnumerator();
 		try
 		{
-			while (enumerator.MoveNext())
+			while (boostIter.MoveNext())
 			{
-				EntityController boostBuilding = enumerator.Current;
+				EntityController boostBuilding = boostIter.Current;
 				if (Util.AttackerRangeCheck(ec, boostBuilding, boostBuilding.GetRange()) && ec.UsesWonderBonus())
 				{
-					num2 += boostBuilding.GetBoostAmount(TagEnum.boost_gather_collect_time, TagEnum.NULL);
+					reductionPercent += boostBuilding.GetBoostAmount(TagEnum.boost_gather_collect_time, TagEnum.NULL);
 				}
 			}
 		}
 		finally
 		{
-			enumerator.Dispose();
+			boostIter.Dispose();
 		}
 		// Gather-time bonuses are percent reductions summed from the blessing stat and in-range
 		// wonders. Example: base 100, blessing 20 and wonder 10 give 100 * 70 / 100 = 70. A sum of
 		// 100 or more gives zero or less, which the floor below lifts back up.
-		num = (float)(num * (100 - num2) / 100f);
+		gatherTime = (float)(gatherTime * (100 - reductionPercent) / 100f);
 		// The gather time never drops below GlobalVars.FtueFruitGatherTime, however large the
 		// reduction.
-		return Mathf.Max(GlobalVars.FtueFruitGatherTime, num);
+		return Mathf.Max(GlobalVars.FtueFruitGatherTime, gatherTime);
 	}
 
 	public Bounds GetJobSite()
@@ -594,31 +594,31 @@ public class GatherableHelper : IHelper
 
 	private double GetRegenTime()
 	{
-		double num = m_regenTime;
-		int num2 = 0;
-		IEnumerator<EntityController> enumerator = Main.GetInstance().tagQuery.Get(TagEnum.boost).GetEnumerator();
+		double regenTime = m_regenTime;
+		int reductionPercent = 0;
+		IEnumerator<EntityController> boostIter = Main.GetInstance().tagQuery.Get(TagEnum.boost).GetEnumerator();
 		try
 		{
-			while (enumerator.MoveNext())
+			while (boostIter.MoveNext())
 			{
-				EntityController boostBuilding = enumerator.Current;
+				EntityController boostBuilding = boostIter.Current;
 				if (Util.AttackerRangeCheck(ec, boostBuilding, boostBuilding.GetRange()) && ec.UsesWonderBonus())
 				{
-					num2 += boostBuilding.GetBoostAmount(TagEnum.boost_gather_regen_time, TagEnum.NULL);
+					reductionPercent += boostBuilding.GetBoostAmount(TagEnum.boost_gather_regen_time, TagEnum.NULL);
 				}
 			}
 		}
 		finally
 		{
-			enumerator.Dispose();
+			boostIter.Dispose();
 		}
 		// Only wonder boosts cut regen time. Blessing is not applied here, unlike in
 		// GetGatherTime.
-		float num3 = (float)(100 - num2);
-		num = num * (double)(num3 / 100f);
+		float remainingPercent = (float)(100 - reductionPercent);
+		regenTime = regenTime * (double)(remainingPercent / 100f);
 		// The regen time is floored at GlobalVars.FtueGoldMineGatherTime. It is passed through
 		// float for Mathf.Max, so precision is lost for very long regen times.
-		return Mathf.Max(GlobalVars.FtueGoldMineGatherTime, (float)num);
+		return Mathf.Max(GlobalVars.FtueGoldMineGatherTime, (float)regenTime);
 	}
 
 	private double GetRegenTimeLeft()
@@ -636,12 +636,12 @@ public class GatherableHelper : IHelper
 		
 		int techFruitTree = (ec.GetTagComponent().HasTag(TagEnum.fruit_tree) ? ec.pm.GetTotalStat(TagEnum.TECH_FRUIT_TREE_BONUS) : 0);
 		int techGoldMine = (ec.GetTagComponent().HasTag(TagEnum.mine) ? ec.pm.GetTotalStat(TagEnum.TECH_GOLD_MINE_BONUS) : 0);
-		IEnumerator<EntityController> enumerator = Main.GetInstance().tagQuery.Get(TagEnum.boost).GetEnumerator();
+		IEnumerator<EntityController> boostIter = Main.GetInstance().tagQuery.Get(TagEnum.boost).GetEnumerator();
 		try
 		{
-			while (enumerator.MoveNext())
+			while (boostIter.MoveNext())
 			{
-				EntityController boostBuilding = enumerator.Current;
+				EntityController boostBuilding = boostIter.Current;
 				if (Util.AttackerRangeCheck(ec, boostBuilding, boostBuilding.GetRange()) && ec.UsesWonderBonus())
 				{
 					blessed += boostBuilding.GetBoostAmount(TagEnum.boost_gather_amount, TagEnum.NULL);
@@ -650,16 +650,16 @@ public class GatherableHelper : IHelper
 		}
 		finally
 		{
-			enumerator.Dispose();
+			boostIter.Dispose();
 		}
 		// This preview folds the wonder amount into the same percent sum as the blessing, matching
 		// what GetTechAmount and GetBoostAmount add in FinishGather. It rolls its own variance, so
 		// it can differ from the actual payout.
-		int num = 100 + tech + blessed + techFruitTree + techGoldMine;
+		int totalPercent = 100 + tech + blessed + techFruitTree + techGoldMine;
 
 		// Example: amount 100, variance kept at 100, bonuses summing to 25 give 100 * 125 / 100 =
 		// 125. Integer division truncates.
-		int result = (Util.AddRewardVariance(m_amount) * num) / 100;
+		int result = (Util.AddRewardVariance(m_amount) * totalPercent) / 100;
 		return result;
 	}
 
@@ -676,36 +676,36 @@ public class GatherableHelper : IHelper
 
 	public object GetSaveObject()
 	{
-		Dictionary<string, object> dictionary = new Dictionary<string, object>();
-		dictionary["nextState"] = m_stateMachine.nextState;
+		Dictionary<string, object> state = new Dictionary<string, object>();
+		state["nextState"] = m_stateMachine.nextState;
 		// The start time is stored as text and read back with double.Parse. Both use the invariant
 		// culture; LoadObject also reads the comma that older saves wrote under comma cultures.
-		dictionary["m_startTime"] = m_startTime.ToString("R", CultureInfo.InvariantCulture);
-		return dictionary;
+		state["m_startTime"] = m_startTime.ToString("R", CultureInfo.InvariantCulture);
+		return state;
 	}
 
 	private int GetTechAmount(int baseAmount)
 	{
-		int num = ec.pm.GetTotalStat(TagEnum.HUNTING_AND_GATHERING_BONUS);
-		int num2 = (ec.GetTagComponent().HasTag(TagEnum.fruit_tree) ? ec.pm.GetTotalStat(TagEnum.TECH_FRUIT_TREE_BONUS) : 0);
-		int num3 = (ec.GetTagComponent().HasTag(TagEnum.mine) ? ec.pm.GetTotalStat(TagEnum.TECH_GOLD_MINE_BONUS) : 0);
-		int num4 = num + num2 + num3;
+		int gatherBonus = ec.pm.GetTotalStat(TagEnum.HUNTING_AND_GATHERING_BONUS);
+		int fruitTreeBonus = (ec.GetTagComponent().HasTag(TagEnum.fruit_tree) ? ec.pm.GetTotalStat(TagEnum.TECH_FRUIT_TREE_BONUS) : 0);
+		int goldMineBonus = (ec.GetTagComponent().HasTag(TagEnum.mine) ? ec.pm.GetTotalStat(TagEnum.TECH_GOLD_MINE_BONUS) : 0);
+		int totalPercent = gatherBonus + fruitTreeBonus + goldMineBonus;
 		// Example: base 50 with bonuses totaling 15 gives 50 * 15 / 100 = 7, since the fraction is
 		// dropped.
-		return (baseAmount * num4) / 100;
+		return (baseAmount * totalPercent) / 100;
 	}
 
 	private bool HasBonus()
 	{
-		int num = ec.pm.GetTotalStat(TagEnum.HUNTING_AND_GATHERING_BONUS);
-		int num2 = 0;
+		int gatherBonus = ec.pm.GetTotalStat(TagEnum.HUNTING_AND_GATHERING_BONUS);
+		int blessingBonus = 0;
 		if (ec.UsesBlessingBonus())
-			num2 = ec.pm.GetTotalStat(TagEnum.boost_hunting_gathering);
-		int num3 = (ec.GetTagComponent().HasTag(TagEnum.fruit_tree) ? ec.pm.GetTotalStat(TagEnum.TECH_FRUIT_TREE_BONUS) : 0);
-		int num4 = (ec.GetTagComponent().HasTag(TagEnum.mine) ? ec.pm.GetTotalStat(TagEnum.TECH_GOLD_MINE_BONUS) : 0);
+			blessingBonus = ec.pm.GetTotalStat(TagEnum.boost_hunting_gathering);
+		int fruitTreeBonus = (ec.GetTagComponent().HasTag(TagEnum.fruit_tree) ? ec.pm.GetTotalStat(TagEnum.TECH_FRUIT_TREE_BONUS) : 0);
+		int goldMineBonus = (ec.GetTagComponent().HasTag(TagEnum.mine) ? ec.pm.GetTotalStat(TagEnum.TECH_GOLD_MINE_BONUS) : 0);
 		// Wonder boosts are not counted here, so a reward raised only by wonders is shown without
 		// the bonus color.
-		return (num + num2 + num3 + num4) > 0;
+		return (gatherBonus + blessingBonus + fruitTreeBonus + goldMineBonus) > 0;
 	}
 
 	public bool HasMarketData()
@@ -762,13 +762,13 @@ public class GatherableHelper : IHelper
 		return m_stateMachine.currentState != STATE_GATHERING;
 	}
 
-	public void LoadObject(object obj)
+	public void LoadObject(object saveObject)
 	{
-		Dictionary<string, object> dictionary = obj as Dictionary<string, object>;
+		Dictionary<string, object> state = saveObject as Dictionary<string, object>;
 		// The save is expected to hold nextState as a string and m_startTime as text, written by
 		// GetSaveObject. A missing key or a non-dictionary object throws here.
-		m_stateMachine.nextState = (string)dictionary["nextState"];
-		m_startTime = double.Parse(((string)dictionary["m_startTime"]).Replace(',', '.'), CultureInfo.InvariantCulture);
+		m_stateMachine.nextState = (string)state["nextState"];
+		m_startTime = double.Parse(((string)state["m_startTime"]).Replace(',', '.'), CultureInfo.InvariantCulture);
 		// An "empty" saved state is treated as ready.
 		if (m_stateMachine.nextState == "empty")
 		{
@@ -842,9 +842,9 @@ public class GatherableHelper : IHelper
 		List<EntityController> citizensOnJob = Main.GetInstance().citizenManager.GetCitizensOnJob(ec);
 		if (citizensOnJob.Count > 0)
 		{
-			foreach (EntityController current in citizensOnJob)
+			foreach (EntityController citizen in citizensOnJob)
 			{
-				current.RushToMovedJobTarget();
+				citizen.RushToMovedJobTarget();
 			}
 		}
 	}
@@ -856,9 +856,9 @@ public class GatherableHelper : IHelper
 		List<EntityController> citizensOnJob = Main.GetInstance().citizenManager.GetCitizensOnJob(ec);
 		if (citizensOnJob.Count > 0)
 		{
-			foreach (EntityController current in citizensOnJob)
+			foreach (EntityController citizen in citizensOnJob)
 			{
-				current.WaitWhileJobTargetMoving();
+				citizen.WaitWhileJobTargetMoving();
 			}
 		}
 	}
@@ -960,14 +960,14 @@ public class GatherableHelper : IHelper
 
 	private void UpdateProgressBar()
 	{
-		double num = Main.getTime() - m_startTime;
-		double num2 = GetGatherTime();
+		double elapsed = Main.getTime() - m_startTime;
+		double gatherTime = GetGatherTime();
 		// Guard against a zero gather time, which would divide by zero. Elapsed time is clamped so
 		// the bar never passes full.
-		if (num2 > 0.0)
+		if (gatherTime > 0.0)
 		{
-			m_overlay.UpdateProgressBarSlider((float)(Math.Min(num, num2) / num2));
-			m_overlay.UpdateProgressBarText(UIMarkup.GetTimeString(Math.Round(num2 - num)));
+			m_overlay.UpdateProgressBarSlider((float)(Math.Min(elapsed, gatherTime) / gatherTime));
+			m_overlay.UpdateProgressBarText(UIMarkup.GetTimeString(Math.Round(gatherTime - elapsed)));
 		}
 	}
 }
