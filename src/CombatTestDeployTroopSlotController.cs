@@ -7,8 +7,7 @@ public class CombatTestDeployTroopSlotController : MonoBehaviour
 	{
 		// levelInfo is keyed from 1, so Count is the highest level this step allows. With
 		// levels 1..5, Count is 5 and stepping up stops at level 5.
-		bool flag = this.m_level < this.levelInfo.Count;
-		if (flag)
+		if (this.m_level < this.levelInfo.Count)
 		{
 			this.m_level++;
 			this.m_age = this.levelInfo[this.m_level].Key;
@@ -20,8 +19,7 @@ public class CombatTestDeployTroopSlotController : MonoBehaviour
 	{
 		// Level 1 is the floor because levelInfo keys start at 1. Key 0 is never filled for
 		// buildings.
-		bool flag = this.m_level > 1;
-		if (flag)
+		if (this.m_level > 1)
 		{
 			this.m_level--;
 			this.m_age = this.levelInfo[this.m_level].Key;
@@ -43,22 +41,19 @@ public class CombatTestDeployTroopSlotController : MonoBehaviour
 
 	private void OnTroopInfo(GameObject go)
 	{
-		bool flag = this.m_type == TagEnum.building;
-		if (flag)
+		if (this.m_type == TagEnum.building)
 		{
 			WinMgr.GetInstance().ShowInfoWinSimple(this.m_key);
 		}
 		else
 		{
-			bool flag2 = this.m_type == TagEnum.general;
-			if (flag2)
+			if (this.m_type == TagEnum.general)
 			{
 				WinMgr.GetInstance().combatTestDeployTroopWin.ShowHeroInfo(this.m_key);
 			}
 			else
 			{
-				bool flag3 = this.m_type == TagEnum.mercenary;
-				if (flag3)
+				if (this.m_type == TagEnum.mercenary)
 				{
 					// Mercenaries look up the troop stored for the current level. The info window
 					// always gets level 1, whatever the slot shows.
@@ -72,20 +67,18 @@ public class CombatTestDeployTroopSlotController : MonoBehaviour
 		}
 	}
 
-	public void Init(TagEnum tagEnum, TagEnum tagFromString, BXmlNodeIterator xmlNodeList)
+	public void Init(TagEnum slotType, TagEnum slotKey, BXmlNodeIterator xmlNodeList)
 	{
-		bool flag = tagEnum == TagEnum.building;
-		if (flag)
+		if (slotType == TagEnum.building)
 		{
-			EntityConfig entityConfig = Main.gameConfig.entities[tagFromString];
-			bool flag2 = entityConfig.upgradeHelperConfig != null;
-			if (flag2)
+			EntityConfig entityConfig = Main.gameConfig.entities[slotKey];
+			if (entityConfig.upgradeHelperConfig != null)
 			{
-				int num = entityConfig.upgradeHelperConfig.upgradeConfigs.Count;
+				int levelCount = entityConfig.upgradeHelperConfig.upgradeConfigs.Count;
 				// Forcing at least one entry keeps the levelInfo[1] lookup below from throwing on
 				// an empty upgrade list.
-				num = Mathf.Max(1, num);
-				for (int i = 0; i < num; i++)
+				levelCount = Mathf.Max(1, levelCount);
+				for (int i = 0; i < levelCount; i++)
 				{
 					// Keys are shifted by one so that levels start at 1, matching m_level. The age
 					// part holds the level number itself, and the type is NULL. A building with no
@@ -100,21 +93,21 @@ public class CombatTestDeployTroopSlotController : MonoBehaviour
 		}
 		else
 		{
-			BXmlNodeIterator enumerator = xmlNodeList.GetEnumerator();
-			while (enumerator.MoveNext())
+			BXmlNodeIterator nodeIter = xmlNodeList.GetEnumerator();
+			while (nodeIter.MoveNext())
 			{
-				BXmlNode current = enumerator.Current;
-				int key = Util.XmlInt(current, "level", 0);
-				int key2 = Util.XmlInt(current, "age", 0);
-				TagEnum value = Util.XmlStatEnum(current, "type", TagEnum.NULL);
+				BXmlNode node = nodeIter.Current;
+				int level = Util.XmlInt(node, "level", 0);
+				int age = Util.XmlInt(node, "age", 0);
+				TagEnum troopType = Util.XmlStatEnum(node, "type", TagEnum.NULL);
 				// The key comes from the "level" attribute. A node without it lands on 0, and a
 				// repeated level overwrites the earlier one. The lookup of level 1 below throws
 				// KeyNotFoundException unless some node gives level 1.
-				this.levelInfo[key] = new KeyValuePair<int, TagEnum>(key2, value);
+				this.levelInfo[level] = new KeyValuePair<int, TagEnum>(age, troopType);
 			}
 		}
-		this.m_type = tagEnum;
-		this.m_key = tagFromString;
+		this.m_type = slotType;
+		this.m_key = slotKey;
 		this.m_level = 1;
 		// This must run after levelInfo is filled.
 		this.m_age = this.levelInfo[this.m_level].Key;
@@ -142,14 +135,12 @@ public class CombatTestDeployTroopSlotController : MonoBehaviour
 			EntityConfig entityConfig = EntityConfig.Get(this.m_key);
 			this.troopName.text = entityConfig.GetDisplayName(null);
 			this.troopAge.text = this.m_level.ToString();
-			UIImageConfig uIImageConfig = UIImageConfig.Get(Tag.GetStringFromTag(this.m_key));
-			bool flag = uIImageConfig != null;
-			if (flag)
+			UIImageConfig imageConfig = UIImageConfig.Get(Tag.GetStringFromTag(this.m_key));
+			if (imageConfig != null)
 			{
-				bool flag2 = !string.IsNullOrEmpty(uIImageConfig.tkSpriteName);
-				if (flag2)
+				if (!string.IsNullOrEmpty(imageConfig.tkSpriteName))
 				{
-					string tkSpriteName = uIImageConfig.tkSpriteName;
+					string tkSpriteName = imageConfig.tkSpriteName;
 					this.troopIcon.UsesTK = true;
 					SpriteConversionMgr.GetUISprite(tkSpriteName, this.troopIcon);
 					this.troopIcon.ScaleVertsToTransform(0.7f);
@@ -165,18 +156,17 @@ public class CombatTestDeployTroopSlotController : MonoBehaviour
 			}
 			else
 			{
-				List<DisplayAssetConfig> list = null;
+				List<DisplayAssetConfig> defaultAssets = null;
 				// With no UI image config, the icon falls back to the first "default" display
 				// asset. If none is found, the icon is left as it was.
-				bool flag3 = entityConfig.displayConfig.states.TryGetValue("default", out list) && list.Count > 0;
-				if (flag3)
+				if (entityConfig.displayConfig.states.TryGetValue("default", out defaultAssets) && defaultAssets.Count > 0)
 				{
-					DisplayAssetConfig displayAssetConfig = list[0];
+					DisplayAssetConfig displayAssetConfig = defaultAssets[0];
 					string assetName = displayAssetConfig.assetName;
 					this.troopIcon.UsesTK = true;
 					SpriteConversionMgr.GetUISprite(assetName, this.troopIcon);
-					float num = 0.65f;
-					this.troopIcon.ScaleVertsToTransform(num);
+					float iconScale = 0.65f;
+					this.troopIcon.ScaleVertsToTransform(iconScale);
 					this.troopIcon.SetUIZPosition(-100f);
 				}
 			}
@@ -197,8 +187,8 @@ public class CombatTestDeployTroopSlotController : MonoBehaviour
 			this.troopName.text = TroopConfig.GetDisplayName(this.levelInfo[this.m_level].Value, TagEnum.DEFAULT, 1);
 			this.troopAge.text = Age.GetAgeName(this.m_age);
 			this.troopIcon.UsesTK = false;
-			string unitSpriteName2 = Util.GetUnitSpriteName(this.levelInfo[this.m_level].Value, 1, string.Empty);
-			this.troopIcon.SetUISpriteNameUsingXmlId(unitSpriteName2, false);
+			string unitSpriteName = Util.GetUnitSpriteName(this.levelInfo[this.m_level].Value, 1, string.Empty);
+			this.troopIcon.SetUISpriteNameUsingXmlId(unitSpriteName, false);
 			WinMgr.MakePixelPerfectTimesPercent(this.troopIcon, 0.9f);
 			break;
 		}
@@ -209,9 +199,9 @@ public class CombatTestDeployTroopSlotController : MonoBehaviour
 			// Generals have a fixed level, so both step buttons are hidden.
 			this.ageMinus.SetActive(false);
 			this.AgeAdd.SetActive(false);
-			string unitSpriteName3 = Util.GetUnitSpriteName(this.m_key, this.m_level, string.Empty);
+			string unitSpriteName = Util.GetUnitSpriteName(this.m_key, this.m_level, string.Empty);
 			this.troopIcon.UsesTK = false;
-			this.troopIcon.SetUISpriteNameUsingXmlId(unitSpriteName3, false);
+			this.troopIcon.SetUISpriteNameUsingXmlId(unitSpriteName, false);
 			WinMgr.MakePixelPerfectTimesPercent(this.troopIcon, 0.9f);
 			break;
 		}
@@ -239,10 +229,10 @@ public class CombatTestDeployTroopSlotController : MonoBehaviour
 		this.selectedSprite.SetActive(this.m_selected);
 	}
 
-	public void Show(TagEnum tagEnum)
+	public void Show(TagEnum tabType)
 	{
 		// Slots of any other type are hidden, which filters the list by tab.
-		base.gameObject.SetActive(tagEnum == this.m_type);
+		base.gameObject.SetActive(tabType == this.m_type);
 	}
 
 	public GameObject selectedSprite;
