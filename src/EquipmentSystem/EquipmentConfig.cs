@@ -40,46 +40,46 @@ namespace EquipmentSystem
             m_heroDataList = new List<HeroData>();
             // Missing equipmentDataBase, updateData or evolutions child nodes are not checked
             // here, and loading goes straight on to read their children.
-            BXmlNode node2 = node.FindChild("equipmentDataBase");
-            global::BXmlNodeIterator baseIterator = node2.FindChildren("equipmentData");
-            foreach (BXmlNode current in baseIterator)
+            BXmlNode baseNode = node.FindChild("equipmentDataBase");
+            global::BXmlNodeIterator baseIterator = baseNode.FindChildren("equipmentData");
+            foreach (BXmlNode dataNode in baseIterator)
             {
-                EquipmentDataBase Temp = new EquipmentDataBase
+                EquipmentDataBase baseData = new EquipmentDataBase
                 {
-                    type = Util.XmlTagEnum(current, "type", TagEnum.NULL),
-                    name = Util.XmlString(current, "name", String.Empty),
-                    findTag = Util.XmlString(current, "findTag", String.Empty),
-                    icon = Util.XmlString(current, "icon", String.Empty),
-                    nameID = Util.XmlInt(current, "nameID", 0),
-                    baseValue = Util.XmlInt(current, "baseValue", 0)
+                    type = Util.XmlTagEnum(dataNode, "type", TagEnum.NULL),
+                    name = Util.XmlString(dataNode, "name", String.Empty),
+                    findTag = Util.XmlString(dataNode, "findTag", String.Empty),
+                    icon = Util.XmlString(dataNode, "icon", String.Empty),
+                    nameID = Util.XmlInt(dataNode, "nameID", 0),
+                    baseValue = Util.XmlInt(dataNode, "baseValue", 0)
                 };
-                m_equipmentDataBaseList.Add(Temp);
+                m_equipmentDataBaseList.Add(baseData);
             }
-            BXmlNode node3 = node.FindChild("updateData");
-            foreach (BXmlNode current in node3.FindChildren("upgrade"))
+            BXmlNode updateNode = node.FindChild("updateData");
+            foreach (BXmlNode upgradeNode in updateNode.FindChildren("upgrade"))
             {
-                EquipmentDataDeltas temp3 = new EquipmentDataDeltas(current);
+                EquipmentDataDeltas deltas = new EquipmentDataDeltas(upgradeNode);
                 // Every upgrade row gets a dictionary entry for every base stat, 0 when the
                 // attribute is absent, so DataDeltasDic lookups by a known stat type never miss.
                 // dataType lists only the stats the row actually names.
-                foreach (EquipmentDataBase entity in m_equipmentDataBaseList)
+                foreach (EquipmentDataBase baseEntry in m_equipmentDataBaseList)
                 {
-                    int sum = Util.XmlInt(current, entity.findTag, 0);
+                    int amount = Util.XmlInt(upgradeNode, baseEntry.findTag, 0);
                     // Add throws if two base entries share a type.
-                    temp3.DataDeltasDic.Add(entity.type, sum);
-                    global::BXmlAttribute bxatrr = current.FindAttribute(entity.findTag);
-                    if (!bxatrr.IsNull)
+                    deltas.DataDeltasDic.Add(baseEntry.type, amount);
+                    global::BXmlAttribute attribute = upgradeNode.FindAttribute(baseEntry.findTag);
+                    if (!attribute.IsNull)
                     {
-                        temp3.dataType.Add(entity.type);
+                        deltas.dataType.Add(baseEntry.type);
                     }
                 }
-                m_equipmentDataDeltasList.Add(temp3);
+                m_equipmentDataDeltasList.Add(deltas);
             }
-            BXmlNode node4 = node.FindChild("evolutions");
-            foreach (BXmlNode current3 in node4.FindChildren("evolution"))
+            BXmlNode evolutionsNode = node.FindChild("evolutions");
+            foreach (BXmlNode evolutionNode in evolutionsNode.FindChildren("evolution"))
             {
-                EvolutionData temp = new EvolutionData(current3);
-                m_evolutionDataList.Add(temp);
+                EvolutionData evolution = new EvolutionData(evolutionNode);
+                m_evolutionDataList.Add(evolution);
             }
             forgeDesData = new ForgeDesData(node.FindChild("forgeDesData"));
             // Built last because it receives this object and may read the lists filled above.
@@ -96,18 +96,18 @@ namespace EquipmentSystem
         }
         public static List<EquipmentConfig> GetManyByXml(BXmlNode xmlNode)
         {
-            global::BXmlNodeIterator iter = xmlNode.FindChildren("equipment");
-            var enumeror = iter.GetEnumerator();
+            global::BXmlNodeIterator equipmentNodes = xmlNode.FindChildren("equipment");
+            var nodeIter = equipmentNodes.GetEnumerator();
             // Replaces the shared list on each call; earlier configs are dropped.
             m_list = new List<EquipmentConfig>();
-            while (enumeror.MoveNext())
+            while (nodeIter.MoveNext())
             {
-                BXmlNode current = enumeror.Current;
-                EquipmentConfig temp = EquipmentConfig.GetByXml(current);
+                BXmlNode node = nodeIter.Current;
+                EquipmentConfig config = EquipmentConfig.GetByXml(node);
                 // Priority is read from the parent node, so every config in one batch gets the
                 // same category.
-                temp.priorityCategory = Util.XmlInt(xmlNode, "priority", 0);
-                m_list.Add(temp);
+                config.priorityCategory = Util.XmlInt(xmlNode, "priority", 0);
+                m_list.Add(config);
             }
             return m_list;
         }
@@ -119,9 +119,9 @@ namespace EquipmentSystem
         {
             if (displayConfig!=null)
             {
-                EquipmentConfig temp = displayConfig;
+                EquipmentConfig pending = displayConfig;
                 displayConfig = null;
-                return temp;
+                return pending;
             }
             if (EquipmentIsStudying())
             {
@@ -135,22 +135,22 @@ namespace EquipmentSystem
             }
             else
             {
-                Predicate<EquipmentConfig> PreMax;
-				PreMax = delegate(EquipmentConfig x)
+                Predicate<EquipmentConfig> hasTag;
+				hasTag = delegate(EquipmentConfig x)
 				{
 					return x.tag == tag;
 				};
-				var temp2 = m_list.FindAll(PreMax);
-                return temp2[0];
+				var matches = m_list.FindAll(hasTag);
+                return matches[0];
             }
         }
         public static bool EquipmentIsStudying()
         {
-            EquipmentConfig temp = m_list.Find(delegate(EquipmentConfig m)
+            EquipmentConfig studying = m_list.Find(delegate(EquipmentConfig m)
             {
                 return m.nowState == ResearchState.Studying;
             });
-            return temp!=null;
+            return studying!=null;
         }
         public static EquipmentConfig GetStudyingEquipmen()
         {
@@ -173,17 +173,17 @@ namespace EquipmentSystem
         /// </summary>
         public static List<EquipmentConfig> FindAllEquiomentsByTag(TagEnum id)
         {
-            List<EquipmentConfig> Max = new List<EquipmentConfig>();
+            List<EquipmentConfig> configs = new List<EquipmentConfig>();
             if (id==TagEnum.all)
             {
-                Max = m_list.FindAll(delegate(EquipmentConfig x)
+                configs = m_list.FindAll(delegate(EquipmentConfig x)
                 {
 					return x.isOpen();
                 });
             }
             else
             {
-                Max = m_list.FindAll(delegate(EquipmentConfig x)
+                configs = m_list.FindAll(delegate(EquipmentConfig x)
                 {
                     return x.tag == id;
                 }).FindAll(delegate(EquipmentConfig y)
@@ -191,8 +191,8 @@ namespace EquipmentSystem
                     return y.isOpen();
                 });
             }
-			Max.Sort(new ForgeDesDataCompare());
-            return Max;
+			configs.Sort(new ForgeDesDataCompare());
+            return configs;
         }
         //other
 		public bool isOpen()
@@ -211,11 +211,11 @@ namespace EquipmentSystem
                 return 0;
             }
             // Throws if the type is not among the base entries, since Find returns null.
-            int sum = (m_equipmentDataBaseList.Find(delegate(EquipmentDataBase x)
+            int baseValue = (m_equipmentDataBaseList.Find(delegate(EquipmentDataBase x)
             {
                 return x.type == type;
             })).baseValue;
-            return sum;
+            return baseValue;
         }
         /// <summary>
         /// Growth from the previous level: rows are indexed level-1 and level, clamped. With totals
@@ -259,8 +259,8 @@ namespace EquipmentSystem
         {
             // Level n reads row n-1, clamped to the table; level 0 and 1 both use row 0. An empty
             // table gives index 0 and throws. The other per-level getters follow the same rule.
-            int Temp = Mathf.Clamp(level - 1, 0, m_equipmentDataDeltasList.Count - 1);
-            return m_equipmentDataDeltasList[Temp].dataType;
+            int row = Mathf.Clamp(level - 1, 0, m_equipmentDataDeltasList.Count - 1);
+            return m_equipmentDataDeltasList[row].dataType;
         }
         public int TotalValues(TagEnum type, int level = 0)
         {
@@ -282,32 +282,32 @@ namespace EquipmentSystem
             int resourceLevel = Mathf.Clamp(level - 1, 0, m_equipmentDataDeltasList.Count - 1);
             int resourceAmout = m_equipmentDataDeltasList[resourceLevel].resourceAmount;
             TagEnum resourceKey = m_equipmentDataDeltasList[resourceLevel ].rescorceKey;
-            string angel = string.Empty;
+            string costText = string.Empty;
             // Resource cost is marked with the error colour when the player has less than the
             // cost.
             if (resourceAmout > Main.GetInstance().pm.GetTotalStat(resourceKey))
             {
-                angel += UIMarkup.errorColor;
+                costText += UIMarkup.errorColor;
 
             }
-            angel += NumericFormatter.ToDelimitedString(resourceAmout) + UIMarkup.GetResourceTextIcon(resourceKey);
+            costText += NumericFormatter.ToDelimitedString(resourceAmout) + UIMarkup.GetResourceTextIcon(resourceKey);
             resourceKey = m_equipmentDataDeltasList[resourceLevel].buildCostKey;
             int buildCost = m_equipmentDataDeltasList[resourceLevel].buildCostAmount;
             // With no builder cost, only the resource part is shown.
             if (buildCost == 0)
             {
-                return angel;
+                return costText;
             }
             if (buildCost > Main.GetInstance().citizenManager.GetNumCitizensAvailable())
             {
-                angel += UIMarkup.errorColor;
+                costText += UIMarkup.errorColor;
             }
             else
             {
-                angel += UIMarkup.baseColor;
+                costText += UIMarkup.baseColor;
             }
-            angel += " " + buildCost + UIMarkup.GetResourceTextIcon(resourceKey);
-            return angel;
+            costText += " " + buildCost + UIMarkup.GetResourceTextIcon(resourceKey);
+            return costText;
         }
         public TagEnum ResourceKey(int level)
         {
@@ -323,20 +323,20 @@ namespace EquipmentSystem
         }
         public List<ForgeItem> GetCostItems(int level)//升级需物品
         {
-            int Temp = Mathf.Clamp(level - 1, 0, m_equipmentDataDeltasList.Count - 1);
-            return m_equipmentDataDeltasList[Temp].m_forgeItemList;
+            int row = Mathf.Clamp(level - 1, 0, m_equipmentDataDeltasList.Count - 1);
+            return m_equipmentDataDeltasList[row].m_forgeItemList;
         }
         public List<TagEnum> GetCostMaterials(int level) //升级需求物品TAG
         {
-            int Temp = Mathf.Clamp(level - 1, 0, m_equipmentDataDeltasList.Count - 1);
+            int row = Mathf.Clamp(level - 1, 0, m_equipmentDataDeltasList.Count - 1);
 
-            return m_equipmentDataDeltasList[Temp].costMaterials;
+            return m_equipmentDataDeltasList[row].costMaterials;
         }
         public List<int> CostMaterialsCount(int level) //升级需求物品数量
         {
-            int Temp = Mathf.Clamp(level - 1, 0, m_equipmentDataDeltasList.Count - 1);
+            int row = Mathf.Clamp(level - 1, 0, m_equipmentDataDeltasList.Count - 1);
 
-            return m_equipmentDataDeltasList[Temp].costMaterialAmounts;
+            return m_equipmentDataDeltasList[row].costMaterialAmounts;
         }
         /// <summary>
         /// Picks the last stage whose minLevel is at most the level, so stages are expected in
@@ -344,39 +344,39 @@ namespace EquipmentSystem
         /// </summary>
         public int GetStep(int level)
         {
-            Predicate<EvolutionData> PreMax;
-            PreMax = delegate(EvolutionData x)
+            Predicate<EvolutionData> reached;
+            reached = delegate(EvolutionData x)
             {
                 return x.minLevel <= level;
             };
-            EvolutionData Max = m_evolutionDataList.FindLast(PreMax);
-            if (Max==null)
+            EvolutionData stage = m_evolutionDataList.FindLast(reached);
+            if (stage==null)
             {
                 Debug.LogError("advanced is error !!!!" + level);
                 return 0;
             }
-            return Max.advanced;
+            return stage.advanced;
         }
 
         public TagEnum CostTechnology(int level)//升级需要科技
         {
-            int Temp = Mathf.Clamp(level - 1, 0, m_equipmentDataDeltasList.Count - 1);
-            return m_equipmentDataDeltasList[Temp].limitTechnology;
+            int row = Mathf.Clamp(level - 1, 0, m_equipmentDataDeltasList.Count - 1);
+            return m_equipmentDataDeltasList[row].limitTechnology;
         }
         public TagEnum BuildCostKey(int level)
         {
-            int Temp = Mathf.Clamp(level - 1, 0, m_equipmentDataDeltasList.Count - 1);
-            return m_equipmentDataDeltasList[Temp].buildCostKey;
+            int row = Mathf.Clamp(level - 1, 0, m_equipmentDataDeltasList.Count - 1);
+            return m_equipmentDataDeltasList[row].buildCostKey;
         }
         public int BuildCostAmount(int level)
         {
-            int Temp = Mathf.Clamp(level - 1, 0, m_equipmentDataDeltasList.Count - 1);
-            return m_equipmentDataDeltasList[Temp].buildCostAmount;
+            int row = Mathf.Clamp(level - 1, 0, m_equipmentDataDeltasList.Count - 1);
+            return m_equipmentDataDeltasList[row].buildCostAmount;
         }
         public double GetTime(int level)
         {
-            int Temp = Mathf.Clamp(level - 1, 0, m_equipmentDataDeltasList.Count-1);
-            return m_equipmentDataDeltasList[Temp].time;
+            int row = Mathf.Clamp(level - 1, 0, m_equipmentDataDeltasList.Count-1);
+            return m_equipmentDataDeltasList[row].time;
         }
 
         /// <summary>
@@ -401,8 +401,8 @@ namespace EquipmentSystem
         public List<InfoBarData> GetInoBarAllData()
         {
             // Info bar data comes from a level-1 equipment instance of this id.
-            Equipment temp = EquipmentManger.GetInstance.GetEquipment(this.id, 1);
-            return temp.GetInoBarBaseAllData();
+            Equipment equipment = EquipmentManger.GetInstance.GetEquipment(this.id, 1);
+            return equipment.GetInoBarBaseAllData();
         }
     }
 }
