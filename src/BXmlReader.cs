@@ -64,20 +64,20 @@ public class BXmlNodeTable
     /// </summary>
     public int AppendNodeAttribute(int nodeID, string attributeName, string attributeValue)
     {
-        int num = this.CreateAttribute(attributeName, attributeValue);
-        int num2 = this.nodeLastAttributeID[nodeID];
+        int attributeID = this.CreateAttribute(attributeName, attributeValue);
+        int lastAttributeID = this.nodeLastAttributeID[nodeID];
         // A last-attribute ID of 0 means the chain is empty, so the new attribute becomes the head
         // as well.
-        if (num2 == 0)
+        if (lastAttributeID == 0)
         {
-            this.nodeFirstAttributeID[nodeID] = num;
+            this.nodeFirstAttributeID[nodeID] = attributeID;
         }
         else
         {
-            this.attributeNextAttributeID[num2] = num;
+            this.attributeNextAttributeID[lastAttributeID] = attributeID;
         }
-        this.nodeLastAttributeID[nodeID] = num;
-        return num;
+        this.nodeLastAttributeID[nodeID] = attributeID;
+        return attributeID;
     }
 
     /// <summary>
@@ -85,19 +85,19 @@ public class BXmlNodeTable
     /// </summary>
     public BXmlNode AppendNodeChild(int nodeID, string nodeName, bool isTextNode)
     {
-        int num = this.CreateNode(nodeName, isTextNode);
-        int num2 = this.nodeLastChildID[nodeID];
-        if (num2 == 0)
+        int childID = this.CreateNode(nodeName, isTextNode);
+        int lastChildID = this.nodeLastChildID[nodeID];
+        if (lastChildID == 0)
         {
-            this.nodeFirstChildID[nodeID] = num;
-            this.nodeLastChildID[nodeID] = num;
+            this.nodeFirstChildID[nodeID] = childID;
+            this.nodeLastChildID[nodeID] = childID;
         }
         else
         {
-            this.nodeNextSiblingID[num2] = num;
-            this.nodeLastChildID[nodeID] = num;
+            this.nodeNextSiblingID[lastChildID] = childID;
+            this.nodeLastChildID[nodeID] = childID;
         }
-        return this.GetNode(num);
+        return this.GetNode(childID);
     }
 
     /// <summary>
@@ -162,14 +162,14 @@ public class BXmlNodeTable
         int stringID = this.stringTable.GetStringID(attributeName);
         if (stringID != 0)
         {
-            int num = this.nodeFirstAttributeID[nodeID];
-            while (num != 0)
+            int attributeID = this.nodeFirstAttributeID[nodeID];
+            while (attributeID != 0)
             {
-                if (this.attributeNameID[num] == stringID)
+                if (this.attributeNameID[attributeID] == stringID)
                 {
-                    return this.GetAttribute(num);
+                    return this.GetAttribute(attributeID);
                 }
-                num = this.attributeNextAttributeID[num];
+                attributeID = this.attributeNextAttributeID[attributeID];
             }
         }
         return BXmlAttribute.NullAttribute;
@@ -178,8 +178,8 @@ public class BXmlNodeTable
     public BXmlNode FindNodeChild(int nodeID, string nodeName)
     {
         int stringID = this.stringTable.GetStringID(nodeName);
-        int nodeID2 = this.FindNodeChildID(nodeID, stringID);
-        return this.GetNode(nodeID2);
+        int childID = this.FindNodeChildID(nodeID, stringID);
+        return this.GetNode(childID);
     }
 
     /// <summary>
@@ -189,14 +189,14 @@ public class BXmlNodeTable
     {
         if (nameID != 0)
         {
-            int num = this.nodeFirstChildID[nodeID];
-            while (num != 0)
+            int childID = this.nodeFirstChildID[nodeID];
+            while (childID != 0)
             {
-                if (this.nodeNameID[num] == nameID)
+                if (this.nodeNameID[childID] == nameID)
                 {
-                    return num;
+                    return childID;
                 }
-                num = this.nodeNextSiblingID[num];
+                childID = this.nodeNextSiblingID[childID];
             }
         }
         return 0;
@@ -205,8 +205,8 @@ public class BXmlNodeTable
     public BXmlNode FindNodeSibling(int nodeID, string nodeName)
     {
         int stringID = this.stringTable.GetStringID(nodeName);
-        int nodeID2 = this.FindNodeSiblingID(nodeID, stringID);
-        return this.GetNode(nodeID2);
+        int siblingID = this.FindNodeSiblingID(nodeID, stringID);
+        return this.GetNode(siblingID);
     }
 
     /// <summary>
@@ -216,14 +216,14 @@ public class BXmlNodeTable
     {
         if (nameID != 0)
         {
-            int num = this.nodeNextSiblingID[nodeID];
-            while (num != 0)
+            int siblingID = this.nodeNextSiblingID[nodeID];
+            while (siblingID != 0)
             {
-                if (this.nodeNameID[num] == nameID)
+                if (this.nodeNameID[siblingID] == nameID)
                 {
-                    return num;
+                    return siblingID;
                 }
-                num = this.nodeNextSiblingID[num];
+                siblingID = this.nodeNextSiblingID[siblingID];
             }
         }
         return 0;
@@ -377,22 +377,22 @@ public class BXmlNodeTable
         this.nodeLastAttributeID = new List<int>(this.NodeCount);
         for (int i = 0; i < this.NodeCount; i++)
         {
-            int item = 0;
-            int num2 = this.nodeFirstChildID[i];
-            while (num2 != 0)
+            int lastChildID = 0;
+            int childID = this.nodeFirstChildID[i];
+            while (childID != 0)
             {
-                item = num2;
-                num2 = this.nodeNextSiblingID[num2];
+                lastChildID = childID;
+                childID = this.nodeNextSiblingID[childID];
             }
-            this.nodeLastChildID.Add(item);
-            int item2 = 0;
-            int num4 = this.nodeFirstAttributeID[i];
-            while (num4 != 0)
+            this.nodeLastChildID.Add(lastChildID);
+            int lastAttributeID = 0;
+            int attributeID = this.nodeFirstAttributeID[i];
+            while (attributeID != 0)
             {
-                item2 = num4;
-                num4 = this.attributeNextAttributeID[num4];
+                lastAttributeID = attributeID;
+                attributeID = this.attributeNextAttributeID[attributeID];
             }
-            this.nodeLastAttributeID.Add(item2);
+            this.nodeLastAttributeID.Add(lastAttributeID);
         }
         this.VerifySizes();
     }
@@ -458,7 +458,7 @@ public struct BXmlScopedStat : IDisposable
 
     public void Dispose()
     {
-        long num = (this.stream == null) ? GC.GetTotalMemory(false) : this.stream.Position;
+        long end = (this.stream == null) ? GC.GetTotalMemory(false) : this.stream.Position;
     }
 }
 
@@ -520,14 +520,14 @@ public class BXmlStringTable
     /// </summary>
     public int AddString(string value)
     {
-        int num = 0;
-        if (!this.stringIndexTable.TryGetValue(value, out num))
+        int stringID = 0;
+        if (!this.stringIndexTable.TryGetValue(value, out stringID))
         {
-            num = this.stringTable.Count;
+            stringID = this.stringTable.Count;
             this.stringTable.Add(value);
-            this.stringIndexTable.Add(value, num);
+            this.stringIndexTable.Add(value, stringID);
         }
-        return num;
+        return stringID;
     }
 
     public string GetString(int index)
@@ -567,31 +567,31 @@ public class BXmlStringTable
     /// </summary>
     public int[] Write(BXmlBinaryWriter writer, BXmlNodeTable nodeTable)
     {
-        int[] array = new int[this.stringTable.Count];
-        int[] array2 = new int[this.stringTable.Count];
-        int[] array3 = new int[this.stringTable.Count];
-        for (int i = 0; i < array2.Length; i++)
+        int[] remap = new int[this.stringTable.Count];
+        int[] oldIDs = new int[this.stringTable.Count];
+        int[] usage = new int[this.stringTable.Count];
+        for (int i = 0; i < oldIDs.Length; i++)
         {
-            array2[i] = i;
+            oldIDs[i] = i;
         }
         // Slot 0 gets a count above any real total (every node and attribute reference plus one),
         // so it stays first after the descending sort and ID 0 keeps meaning "none".
-        array3[0] = nodeTable.NodeCount + nodeTable.AttributeCount * 2 + 1;
-        nodeTable.CountStringIDs(array3);
+        usage[0] = nodeTable.NodeCount + nodeTable.AttributeCount * 2 + 1;
+        nodeTable.CountStringIDs(usage);
         // Sorts the counts ascending and moves the old IDs along with them; the two reverses then
         // turn this into descending order.
-        Array.Sort<int, int>(array3, array2);
-        Array.Reverse(array3);
-        Array.Reverse(array2);
-        for (int j = 0; j < array.Length; j++)
+        Array.Sort<int, int>(usage, oldIDs);
+        Array.Reverse(usage);
+        Array.Reverse(oldIDs);
+        for (int j = 0; j < remap.Length; j++)
         {
-            array[array2[j]] = j;
+            remap[oldIDs[j]] = j;
         }
         writer.Write7BitEncoded(this.stringTable.Count);
         for (int k = 0; k < this.stringTable.Count; k++)
         {
-            writer.Write(this.stringTable[array2[k]]);
+            writer.Write(this.stringTable[oldIDs[k]]);
         }
-        return array;
+        return remap;
     }
 }
