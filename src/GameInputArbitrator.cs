@@ -141,13 +141,13 @@ public class GameInputArbitrator
 	private void DoBattleAction(Vector3 isoPos)
 	{
 		Vector3 pos = isoPos;
-		TroopMgr instance = Main.GetInstance().troopMgr;
+		TroopMgr troopMgr = Main.GetInstance().troopMgr;
 		// The early return triggers when no troop is active, no spells are held, and the active
 		// spell is not a combat tactic. SpellConfig.Get is null-checked only in this guard. The
 		// spell branch below assumes the active spell has a config.
-		if (!instance.HasActiveTroop() && !SpellMgr.instance.HasSpells && (SpellConfig.Get(SpellMgr.instance.ActiveSpell) == null || !SpellConfig.Get(SpellMgr.instance.ActiveSpell).combatTactic) && !Main.GetInstance().battleMgr.HasActiveGeneral())
+		if (!troopMgr.HasActiveTroop() && !SpellMgr.instance.HasSpells && (SpellConfig.Get(SpellMgr.instance.ActiveSpell) == null || !SpellConfig.Get(SpellMgr.instance.ActiveSpell).combatTactic) && !Main.GetInstance().battleMgr.HasActiveGeneral())
         {
-            if (!instance.HasTroops())
+            if (!troopMgr.HasTroops())
             {
                 GlobalMessage.Add(string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("input_deployed_all_troops"), UIMarkup.errorColor));
             }
@@ -158,15 +158,15 @@ public class GameInputArbitrator
             return;
         }
         Util.TroopDropResult troopDropResult = Util.CanPlaceTroops(pos, false);
-        bool flag = false;
+        bool isFlyingTroop = false;
         // Troops with a positive maxHeight skip the drop-zone check below.
-        if (instance.HasActiveTroop())
+        if (troopMgr.HasActiveTroop())
         {
-            flag = (TroopConfig.GetLevelConfig(instance.GetActiveTroopType(), TroopConfig.GetUpgradeLevel(instance.GetActiveTroopType())).maxHeight > 0f);
+            isFlyingTroop = (TroopConfig.GetLevelConfig(troopMgr.GetActiveTroopType(), TroopConfig.GetUpgradeLevel(troopMgr.GetActiveTroopType())).maxHeight > 0f);
         }
         // For a ground troop on an invalid spot, CanPlaceTroopsNearby may move pos to a valid
         // nearby point. The drop is rejected only if no nearby point is found.
-        if (troopDropResult != Util.TroopDropResult.Success && SpellMgr.instance.ActiveSpell == TagEnum.NULL && !flag && !Util.CanPlaceTroopsNearby(isoPos, ref pos))
+        if (troopDropResult != Util.TroopDropResult.Success && SpellMgr.instance.ActiveSpell == TagEnum.NULL && !isFlyingTroop && !Util.CanPlaceTroopsNearby(isoPos, ref pos))
         {
             if (troopDropResult == Util.TroopDropResult.NoTroopZone)
             {
@@ -181,13 +181,13 @@ public class GameInputArbitrator
         }
         if (SpellMgr.instance.ActiveSpell == TagEnum.NULL)
         {
-            bool flag2 = true;
-            bool flag3 = RailsMgr.Instance.CurrentStep() != null && RailsMgr.Instance.CurrentStep() != null && RailsMgr.Instance.CurrentStep().HasTags(TagEnum.no_summon_troops);
-            if (instance.HasActiveTroop() && flag2 && !flag3)
+            bool summonAllowed = true;
+            bool summonBlocked = RailsMgr.Instance.CurrentStep() != null && RailsMgr.Instance.CurrentStep() != null && RailsMgr.Instance.CurrentStep().HasTags(TagEnum.no_summon_troops);
+            if (troopMgr.HasActiveTroop() && summonAllowed && !summonBlocked)
             {
                 TroopRequest troopRequest = new TroopRequest
                 {
-                    model = instance.RequestActiveTroop(),
+                    model = troopMgr.RequestActiveTroop(),
                     position = pos
                 };
                 Main.GetInstance().QueueTroopRequest(troopRequest);
@@ -196,12 +196,12 @@ public class GameInputArbitrator
                 Main.GetInstance().battleMgr.SetPlayerStartAttack();
                 return;
             }
-            if (!instance.HasActiveTroop())
+            if (!troopMgr.HasActiveTroop())
             {
-                GlobalMessage.Add(string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("deploy_troops_deployed"), TroopConfig.GetDisplayName(instance.GetActiveTroopType(), Main.GetInstance().pm.GetTroopLevel(instance.GetActiveTroopType()))));
+                GlobalMessage.Add(string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("deploy_troops_deployed"), TroopConfig.GetDisplayName(troopMgr.GetActiveTroopType(), Main.GetInstance().pm.GetTroopLevel(troopMgr.GetActiveTroopType()))));
                 return;
             }
-            if (flag3)
+            if (summonBlocked)
             {
                 GlobalMessage.Add(Main.GetInstance().miscMessagesMgr.GetWithLoc("deploy_mercs_deployed"));
                 return;
@@ -223,16 +223,16 @@ public class GameInputArbitrator
                 Main.GetInstance().QueueSpellCast(SpellMgr.instance.ActiveSpell, pos, null, false, true, SpellMgr.instance.ActiveSpellGeneral, false);
                 return;
             }
-            bool flag4 = false;
-            foreach (EntityController current in Main.GetInstance().tagQuery.Get(TagEnum.player_troop))
+            bool anyTroopAlive = false;
+            foreach (EntityController troop in Main.GetInstance().tagQuery.Get(TagEnum.player_troop))
             {
-                if (!current.IsDead())
+                if (!troop.IsDead())
                 {
-                    flag4 = true;
+                    anyTroopAlive = true;
                     break;
                 }
             }
-            if (flag4)
+            if (anyTroopAlive)
             {
                 Main.GetInstance().QueueSpellCast(SpellMgr.instance.ActiveSpell, pos, null, false, true, SpellMgr.instance.ActiveSpellGeneral, false);
                 return;
@@ -272,7 +272,7 @@ public class GameInputArbitrator
 		}
 		m_nudge = nudge;
         // The target is clamped to the entity's allowed area before it is used anywhere.
-        Vector3 vector = Util.EntityClamp(SelectedObject, newPosition);
+        Vector3 clampedPosition = Util.EntityClamp(SelectedObject, newPosition);
         m_useOriginalPosition = useOriginalPosition;
 		// The first move call records the start position and enters move mode. Later calls only
 		// report the new position. m_moveHappened stays set until DoUnselect commits or reverts
@@ -293,17 +293,17 @@ public class GameInputArbitrator
         }
 		else
 		{
-			SelectedObject.OnMoving(vector);
+			SelectedObject.OnMoving(clampedPosition);
 		}
 		if (SelectedObject.IsSelectionExpanded())
 		{
 			// Expanded group moves are offset relative to the object the drag started on, so
 			// m_touchDownObject must not be null here.
-			SelectedObject.MoveSelection(m_touchDownObject.isobody.position, vector);
+			SelectedObject.MoveSelection(m_touchDownObject.isobody.position, clampedPosition);
 		}
 		else
 		{
-			SelectedObject.isobody.TweenToPosition(vector);
+			SelectedObject.isobody.TweenToPosition(clampedPosition);
 			if (SelectedObject.display.HasShadow())
 			{
 				SelectedObject.display.UpdateShadowPosition();
@@ -330,17 +330,17 @@ public class GameInputArbitrator
 		}
 	}
 
-	private void DoMove2(Vector2 vector)
+	private void DoMove2(Vector2 screenPoint)
 	{
-		DoMove(getFirstIsoTouchPoint(vector));
+		DoMove(getFirstIsoTouchPoint(screenPoint));
 	}
 
 	public void DoSelect(EntityController selected, bool reselect = false)
 	{
-		RailsMgr instance = RailsMgr.Instance;
-		if (instance.IsEnabled())
+		RailsMgr rails = RailsMgr.Instance;
+		if (rails.IsEnabled())
 		{
-			RailStep railStep = instance.CurrentStep();
+			RailStep railStep = rails.CurrentStep();
 			// During a tutorial world step without allow_freedom, only the object named by the
 			// step can be selected.
 			if (railStep != null && railStep.HasTags(TagEnum.world) && !railStep.HasTags(TagEnum.allow_freedom) && !selected.GetTagComponent().HasTag(Tag.GetTagFromString(railStep.GetGameObjectName())))
@@ -601,9 +601,9 @@ public class GameInputArbitrator
 		return getFirstIsoTouchPoint(finger.Position);
 	}
 
-	private Vector3 getFirstIsoTouchPoint(Vector2 vector2)
+	private Vector3 getFirstIsoTouchPoint(Vector2 screenPoint)
 	{
-		Vector3 from = new Vector3(vector2.x, vector2.y, 0f);
+		Vector3 from = new Vector3(screenPoint.x, screenPoint.y, 0f);
 		Vector3 position = MainCamera.ScreenToWorldPoint(from);
 		return IsoTransform.getInstance().screenToIso(position);
 	}
@@ -643,17 +643,17 @@ public class GameInputArbitrator
         // Hit test in iso space against the selected object's bounds. Objects with an x-extent of
         // 0.5 or less get 0.5 extra slack. For example, an extent of 0.3 becomes a 0.8 half-width
         // square. This must only be called while SelectedObject is not null.
-        float num = SelectedObject.isobody.GetBounds().extents.x;
-        Vector3 position2 = SelectedObject.isobody.position;
-        Vector3 vector = IsoTransform.screen2Iso(this.MainCamera.ScreenToWorldPoint(position));
-        float num2 = Mathf.Abs(position2.x - vector.x);
-        float num3 = Mathf.Abs(position2.y - vector.y);
-        float num4 = num;
-        if (num <= 0.5f)
+        float extentX = SelectedObject.isobody.GetBounds().extents.x;
+        Vector3 objectPosition = SelectedObject.isobody.position;
+        Vector3 touchIsoPosition = IsoTransform.screen2Iso(this.MainCamera.ScreenToWorldPoint(position));
+        float distanceX = Mathf.Abs(objectPosition.x - touchIsoPosition.x);
+        float distanceY = Mathf.Abs(objectPosition.y - touchIsoPosition.y);
+        float halfWidth = extentX;
+        if (extentX <= 0.5f)
         {
-            num4 += 0.5f;
+            halfWidth += 0.5f;
         }
-        return num2 <= num4 && num3 <= num4;
+        return distanceX <= halfWidth && distanceY <= halfWidth;
     }
 
 	public bool isSelected(EntityController go)
@@ -716,7 +716,7 @@ public class GameInputArbitrator
 		{
 			return;
 		}
-		EntityController entityController = m_helper.pickObject(m_onTapFinger);
+		EntityController picked = m_helper.pickObject(m_onTapFinger);
 		if (m_spellSelectedMode)
 		{
 			OnAwayTerrainTap();
@@ -724,15 +724,15 @@ public class GameInputArbitrator
 		else if (SpellMgr.instance.ActiveSpell != TagEnum.NULL)
 		{
 			bool spellSwitchOn = false;
-			if (RailsMgr.Instance.CurrentStep() != null && RailsMgr.Instance.CurrentStep().config.attribs.ContainsKey("OBJECT_NAME") && (bool)entityController)
+			if (RailsMgr.Instance.CurrentStep() != null && RailsMgr.Instance.CurrentStep().config.attribs.ContainsKey("OBJECT_NAME") && (bool)picked)
 			{
-				spellSwitchOn = (entityController.name == RailsMgr.Instance.CurrentStep().config.attribs["OBJECT_NAME"]);
+				spellSwitchOn = (picked.name == RailsMgr.Instance.CurrentStep().config.attribs["OBJECT_NAME"]);
 			}
 			OnAwayTerrainTap(spellSwitchOn);
 		}
-		else if ((bool)entityController)
+		else if ((bool)picked)
 		{
-			OnAwayObjectTap(entityController);
+			OnAwayObjectTap(picked);
 		}
 		else
 		{
@@ -963,7 +963,7 @@ public class GameInputArbitrator
 				AudioMgr.Play(picked.entityId, AudioClipAction.Tap);
 			}
 		}
-		bool flag = false;
+		bool harvested = false;
 		if (RailsMgr.Instance.IsEnabled())
 		{
 			if (RailsMgr.Instance.NoGather() && picked.GetTagComponent().HasTag(TagEnum.gatherable))
@@ -999,7 +999,7 @@ public class GameInputArbitrator
         if (picked.ShouldHarvestOnTap() && picked.CanHarvest())
         {
             picked.DoHarvest();
-            flag = true;
+            harvested = true;
         }
         else if (picked.ShouldHarvestOnTap() && !picked.CanHarvest())
         {
@@ -1033,14 +1033,14 @@ public class GameInputArbitrator
             }
         }
         
-        foreach (EntityController current in Main.GetInstance().tagQuery.Get(TagEnum.object_tap_listener))
+        foreach (EntityController listener in Main.GetInstance().tagQuery.Get(TagEnum.object_tap_listener))
         {
-            current.OnObjectTap(picked);
+            listener.OnObjectTap(picked);
         }
 
         // A harvest tap does not change the selection. Tapping the selected object again replays
         // its tap effect and checks for a double tap against m_lastSelectedTime.
-        if (!m_isSelectionLocked && !flag)
+        if (!m_isSelectionLocked && !harvested)
         {
             if (m_lastSelectedObject == null || m_lastSelectedObject != picked)
             {
@@ -1148,14 +1148,14 @@ public class GameInputArbitrator
 	{
 		// The current selection is passed so the picker can take it into account when choosing
 		// what was tapped.
-		EntityController entityController = m_helper.pickObject(m_onTapFinger, SelectedObject);
-		foreach (EntityController current in m_helper.GetCitizens(m_onTapFinger.Position))
+		EntityController picked = m_helper.pickObject(m_onTapFinger, SelectedObject);
+		foreach (EntityController citizen in m_helper.GetCitizens(m_onTapFinger.Position))
 		{
-			current.DoWave();
+			citizen.DoWave();
 		}
-		if (entityController != null)
+		if (picked != null)
 		{
-			OnHomeObjectTap(entityController);
+			OnHomeObjectTap(picked);
 		}
 		else
 		{
@@ -1166,14 +1166,14 @@ public class GameInputArbitrator
 
 	private void OnVisitTap()
 	{
-		EntityController entityController = m_helper.pickObject(m_onTapFinger, SelectedObject);
-		foreach (EntityController current in m_helper.GetCitizens(m_onTapFinger.Position))
+		EntityController picked = m_helper.pickObject(m_onTapFinger, SelectedObject);
+		foreach (EntityController citizen in m_helper.GetCitizens(m_onTapFinger.Position))
 		{
-			current.DoWave();
+			citizen.DoWave();
 		}
-		if (entityController != null)
+		if (picked != null)
 		{
-			OnVisitObjectTap(entityController);
+			OnVisitObjectTap(picked);
 		}
 		else
 		{
@@ -1208,9 +1208,9 @@ public class GameInputArbitrator
 		}
 		if (Main.GetInstance().tagQuery != null)
 		{
-			foreach (EntityController current in Main.GetInstance().GetObjectsInSimulation())
+			foreach (EntityController entity in Main.GetInstance().GetObjectsInSimulation())
 			{
-				current.OnTerrainTap(m_onTapIsoPos);
+				entity.OnTerrainTap(m_onTapIsoPos);
 			}
 		}
 	}
@@ -1300,13 +1300,13 @@ public class GameInputArbitrator
 		{
 			QuestMgr.instance.CancelEventRewardClaim();
 		}
-		foreach (EntityController current in Main.GetInstance().tagQuery.Get(TagEnum.shipment_provider))
+		foreach (EntityController provider in Main.GetInstance().tagQuery.Get(TagEnum.shipment_provider))
 		{
-			current.CancelShipment();
+			provider.CancelShipment();
 		}
-		foreach (EntityController current2 in Main.GetInstance().tagQuery.Get(TagEnum.temple))
+		foreach (EntityController temple in Main.GetInstance().tagQuery.Get(TagEnum.temple))
 		{
-			current2.CancelShipment();
+			temple.CancelShipment();
 		}
 	}
 
@@ -1341,20 +1341,20 @@ public class GameInputArbitrator
 		// camera.
 		if (SelectedObject != null && GestureObserver.Instance.Count == 1 && gesture.DeltaSwipe.magnitude > 0.1f && m_touchDownObject != null && (SelectedObject == m_touchDownObject || (SelectedObject.IsSelectionExpanded() && SelectedObject.IsInExpandedSelection(m_touchDownObject))))
 		{
-			bool flag = true;
-			IEnumerator<IInput> enumerator = gesture.GetEnumerator();
-			if (enumerator.MoveNext())
+			bool fingerMoved = true;
+			IEnumerator<IInput> inputIter = gesture.GetEnumerator();
+			if (inputIter.MoveNext())
 			{
-				IInput current = enumerator.Current;
-				Finger finger = current as Finger;
+				IInput input = inputIter.Current;
+				Finger finger = input as Finger;
 				if (finger != null)
 				{
 					// Only a finger still in the Moved state drives the move. Other input types
 					// default to moving.
-					flag = (finger.State == FingerState.Moved);
+					fingerMoved = (finger.State == FingerState.Moved);
 				}
 			}
-			if (flag)
+			if (fingerMoved)
 			{
 				DoMove2(gesture.Position);
 				// For a non-moveable object outside god mode, DoMove returns early, so the swipe
@@ -1456,8 +1456,8 @@ public class GameInputArbitrator
 			}
 			// Taps are ignored while the world is still populating, or during matchmaking, reset,
 			// player load or world war mode.
-			bool flag = GlobalVars.inFindingNextMatch || GlobalVars.isResetting || GlobalVars.isLoadingPlayer || GlobalVars.worldWarMode;
-			if (GlobalVars.isWorldFinishedPopulating && !flag)
+			bool busy = GlobalVars.inFindingNextMatch || GlobalVars.isResetting || GlobalVars.isLoadingPlayer || GlobalVars.worldWarMode;
+			if (GlobalVars.isWorldFinishedPopulating && !busy)
 			{
 				if (Main.GetInstance().IsAtPeacefulHome())
 				{
@@ -1543,9 +1543,9 @@ public class GameInputArbitrator
 
 	public void ShowKeyboard()
 	{
-		bool flag = false;
-		// The flag is passed as the keyboard's autocorrection argument, so autocorrection is off.
-		m_keyboard = TouchScreenKeyboard.Open(string.Empty, TouchScreenKeyboardType.Default, flag);
+		bool autocorrect = false;
+		// autocorrect is passed as the keyboard's autocorrection argument, so autocorrection is off.
+		m_keyboard = TouchScreenKeyboard.Open(string.Empty, TouchScreenKeyboardType.Default, autocorrect);
 	}
 
 	public void SpellSelected()
@@ -1555,12 +1555,12 @@ public class GameInputArbitrator
 
 	private void SummonTroop(TroopModel tm, Vector3 position)
 	{
-		TroopRequest item = new TroopRequest
+		TroopRequest request = new TroopRequest
 		{
 			model = tm,
 			position = position
 		};
-		Main.GetInstance().QueueTroopRequest(item);
+		Main.GetInstance().QueueTroopRequest(request);
 	}
 
 	public void Tick()
