@@ -120,12 +120,12 @@ public class MarketCell : MonoBehaviour
     {
         // Click handlers are added at runtime, so the prefab must not already hold InputHandler
         // components on these buttons, or clicks would fire twice.
-        InputHandler inputHandler = (this.infoButton.gameObject.AddComponent("InputHandler") as InputHandler);
-        inputHandler.OnClickEventCallback += new InputHandler.OnClickEvent(this.OnInfoButtonClick);
-        InputHandler inputHandler2 = (this.buttonOne.gameObject.AddComponent("InputHandler") as InputHandler);
-        inputHandler2.OnClickEventCallback += new InputHandler.OnClickEvent(this.OnButtonOneClick);
-        InputHandler inputHandler3 = (this.buttonTwo.gameObject.AddComponent("InputHandler") as InputHandler);
-        inputHandler3.OnClickEventCallback += new InputHandler.OnClickEvent(this.OnButtonTwoClick);
+        InputHandler infoHandler = (this.infoButton.gameObject.AddComponent("InputHandler") as InputHandler);
+        infoHandler.OnClickEventCallback += new InputHandler.OnClickEvent(this.OnInfoButtonClick);
+        InputHandler buttonOneHandler = (this.buttonOne.gameObject.AddComponent("InputHandler") as InputHandler);
+        buttonOneHandler.OnClickEventCallback += new InputHandler.OnClickEvent(this.OnButtonOneClick);
+        InputHandler buttonTwoHandler = (this.buttonTwo.gameObject.AddComponent("InputHandler") as InputHandler);
+        buttonTwoHandler.OnClickEventCallback += new InputHandler.OnClickEvent(this.OnButtonTwoClick);
     }
 
     public void Init(ItemPurchaser itemPurchaser, Market _market)
@@ -136,9 +136,9 @@ public class MarketCell : MonoBehaviour
         this.m_itemPurchaser = itemPurchaser;
         this.maxShowAge = _market.maxAge;
         this.m_name = _market.showName;
-        int key = 0;
-        bool flag = int.TryParse(this.m_Market.saleTag, out key);
-        this.m_promotion.text = (flag ? LocMgr.instance.Get(key) : string.Empty);
+        int saleTextId = 0;
+        bool hasSaleText = int.TryParse(this.m_Market.saleTag, out saleTextId);
+        this.m_promotion.text = (hasSaleText ? LocMgr.instance.Get(saleTextId) : string.Empty);
         // The tip shows for any non-empty saleTag, but the text is filled only when the tag parses
         // as an integer localisation key. A non-numeric tag shows the tip with empty text.
         this.m_promotionTip.SetActive(this.m_Market.saleTag != string.Empty);
@@ -182,8 +182,8 @@ public class MarketCell : MonoBehaviour
     private void InitActivityTime()
     {
         // At zero or below the label keeps its last text and is not cleared.
-        bool flag = this.m_ts <= 0.0;
-        if (!flag)
+        bool timeUp = this.m_ts <= 0.0;
+        if (!timeUp)
         {
             this.timeLabel.text = Util.FormatTime(this.m_ts, false);
             this.m_ts -= 1.0;
@@ -192,7 +192,7 @@ public class MarketCell : MonoBehaviour
 
     private void InitBuyButton()
     {
-        List<GameObject> list = new List<GameObject>();
+        List<GameObject> shownButtons = new List<GameObject>();
         this.buttonOne.SetActive(this.m_Market.costType_one != BUY_TYPE.NONE);
         this.buttonTwo.SetActive(this.m_Market.costType_two != BUY_TYPE.NONE);
         // While a purchase is in the Purchasing state, buttons and labels are greyed out for every
@@ -212,36 +212,36 @@ public class MarketCell : MonoBehaviour
             this.costLabelOne.SetUILableStatus(true);
             this.costLabelTwo.SetUILableStatus(true);
         }
-        bool activeSelf = this.buttonOne.activeSelf;
-        if (activeSelf)
+        bool buttonOneShown = this.buttonOne.activeSelf;
+        if (buttonOneShown)
         {
-            list.Add(this.buttonOne);
+            shownButtons.Add(this.buttonOne);
         }
-        bool activeSelf2 = this.buttonTwo.activeSelf;
-        if (activeSelf2)
+        bool buttonTwoShown = this.buttonTwo.activeSelf;
+        if (buttonTwoShown)
         {
-            list.Add(this.buttonTwo);
+            shownButtons.Add(this.buttonTwo);
         }
-        string text = (this.m_Market.costType_one == BUY_TYPE.RMB) ? Util.GetChargeFormat(this.m_Market.chargeOne_str) : this.m_Market.chargeOne_str;
-        string text2 = (this.m_Market.costType_two == BUY_TYPE.RMB) ? Util.GetChargeFormat(this.m_Market.chargeTwo_str) : this.m_Market.chargeTwo_str;
-        this.costLabelOne.text = text;
-        this.costLabelTwo.text = text2;
-        // list[0] and list[Count - 1] need at least one cost type other than NONE. With both
-        // buttons hidden the list is empty and indexing throws.
-        UIAnchor component = list[0].transform.GetComponent<UIAnchor>();
-        UIAnchor component2 = list[list.Count - 1].transform.GetComponent<UIAnchor>();
+        string costTextOne = (this.m_Market.costType_one == BUY_TYPE.RMB) ? Util.GetChargeFormat(this.m_Market.chargeOne_str) : this.m_Market.chargeOne_str;
+        string costTextTwo = (this.m_Market.costType_two == BUY_TYPE.RMB) ? Util.GetChargeFormat(this.m_Market.chargeTwo_str) : this.m_Market.chargeTwo_str;
+        this.costLabelOne.text = costTextOne;
+        this.costLabelTwo.text = costTextTwo;
+        // shownButtons[0] and shownButtons[Count - 1] need at least one cost type other than
+        // NONE. With both buttons hidden the list is empty and indexing throws.
+        UIAnchor firstAnchor = shownButtons[0].transform.GetComponent<UIAnchor>();
+        UIAnchor lastAnchor = shownButtons[shownButtons.Count - 1].transform.GetComponent<UIAnchor>();
         // runOnlyOnce is cleared before enabling so the anchor reapplies the new offset, then set
         // again so it stays fixed afterwards.
-        component.runOnlyOnce = false;
-        component.enabled = true;
-        component2.runOnlyOnce = false;
-        component2.enabled = true;
+        firstAnchor.runOnlyOnce = false;
+        firstAnchor.enabled = true;
+        lastAnchor.runOnlyOnce = false;
+        lastAnchor.enabled = true;
         // With two buttons they are placed top and bottom. With one, both references are the same
         // anchor and it gets the center offset.
-        component.pixelOffset = ((list.Count == 2) ? this.m_button_posTop : this.m_button_posCenter);
-        component2.pixelOffset = (( list.Count == 2 ) ? this.m_button_posBottom : component.pixelOffset);
-        component.runOnlyOnce = true;
-        component2.runOnlyOnce = true;
+        firstAnchor.pixelOffset = ((shownButtons.Count == 2) ? this.m_button_posTop : this.m_button_posCenter);
+        lastAnchor.pixelOffset = (( shownButtons.Count == 2 ) ? this.m_button_posBottom : firstAnchor.pixelOffset);
+        firstAnchor.runOnlyOnce = true;
+        lastAnchor.runOnlyOnce = true;
     }
 
     private void InitResourcePackageSlot(string name)
@@ -255,24 +255,24 @@ public class MarketCell : MonoBehaviour
         this.m_startTime.Set(ref MarketCell.costAmountCoefficients, entityConfig.purchasedResourceHelperConfig.StartTime);
         this.m_endTime.Set(ref MarketCell.costAmountCoefficients, entityConfig.purchasedResourceHelperConfig.EndTime);
         this.m_discount = (float)entityConfig.purchasedResourceHelperConfig.DisCount * 0.01f;
-        bool flag = false;
+        bool usesTkSprite = false;
         this.centerLabel.text = this.m_marketItem.descriptionHelperConfig.GetPriceText();
         int resourceAmount = this.m_marketItem.GetResourceAmount();
         this.SetAndShowExtraResourcesAmount(this.m_marketItem.GetExtraResourceAmount(resourceAmount));
-        UIImageConfig uIImageConfig = UIImageConfig.Get(name);
-        bool flag2 = uIImageConfig != null && !string.IsNullOrEmpty(uIImageConfig.tkSpriteName);
-        if (flag2)
+        UIImageConfig imageConfig = UIImageConfig.Get(name);
+        bool hasTkSprite = imageConfig != null && !string.IsNullOrEmpty(imageConfig.tkSpriteName);
+        if (hasTkSprite)
         {
-            flag = true;
-            string frameName = uIImageConfig.tkSpriteName;
+            usesTkSprite = true;
+            string frameName = imageConfig.tkSpriteName;
             this.frontSprite.UsesTK = true;
             SpriteConversionMgr.GetUISprite(frameName, this.frontSprite);
-            float num = 1f;
-            this.frontSprite.ScaleVertsToTransform(num);
+            float scale = 1f;
+            this.frontSprite.ScaleVertsToTransform(scale);
             this.frontSprite.SetUIZPosition(0f);
         }
-        bool flag3 = !flag;
-        if (flag3)
+        bool usesXmlSprite = !usesTkSprite;
+        if (usesXmlSprite)
         {
             this.frontSprite.UsesTK = false;
             this.frontSprite.SetUISpriteNameUsingXmlId(name, false);
@@ -287,47 +287,47 @@ public class MarketCell : MonoBehaviour
     {
         // A configured price text takes precedence, and the extra-resource amounts are then not
         // shown.
-        bool flag = !string.IsNullOrEmpty(this.m_marketItem.descriptionHelperConfig.GetPriceText());
-        if (flag)
+        bool hasPriceText = !string.IsNullOrEmpty(this.m_marketItem.descriptionHelperConfig.GetPriceText());
+        if (hasPriceText)
         {
             this.centerLabel.text = this.m_marketItem.descriptionHelperConfig.GetPriceText();
             this.centerLabel.gameObject.SetActive(true);
         }
         else
         {
-            string text = string.Empty;
-            int num = 0;
-            foreach (KeyValuePair<TagEnum, int> current in tag_amount)
+            string centerText = string.Empty;
+            int shownCount = 0;
+            foreach (KeyValuePair<TagEnum, int> extra in tag_amount)
             {
-                bool flag2 = current.Value <= 0;
-                if (!flag2)
+                bool isEmpty = extra.Value <= 0;
+                if (!isEmpty)
                 {
                     // Any positive extra amount activates timeLabel, even on cards without a timed
                     // offer.
                     this.timeLabel.gameObject.SetActive(true);
-                    string text2 = string.Empty;
+                    string separator = string.Empty;
                     // A line break goes before the third shown entry, so rows hold two entries,
                     // then the rest.
-                    bool flag3 = num == 2;
-                    if (flag3)
+                    bool startsNewRow = shownCount == 2;
+                    if (startsNewRow)
                     {
-                        text2 = "\n";
+                        separator = "\n";
                     }
                     // Values of 10000 or more are shown in ten-thousands with up to two decimals
                     // plus a localised suffix. For example, 25000 gives "2.5" plus the suffix, and
                     // 9999 stays "9999".
-                    string arg = (current.Value / 10000 == 0) ? current.Value.ToString() : ((float)current.Value * 0.0001f).ToString("#.##") + Main.GetInstance().miscMessagesMgr.GetWithLoc("ten_thousand");
-                    text = string.Concat(new string[]
+                    string amountText = (extra.Value / 10000 == 0) ? extra.Value.ToString() : ((float)extra.Value * 0.0001f).ToString("#.##") + Main.GetInstance().miscMessagesMgr.GetWithLoc("ten_thousand");
+                    centerText = string.Concat(new string[]
                 {
-                    text,
-                    text2,
+                    centerText,
+                    separator,
                     "+",
-                    arg,
-                    UIMarkup.GetResourceTextIcon(current.Key),
+                    amountText,
+                    UIMarkup.GetResourceTextIcon(extra.Key),
                     " "
                 });
-                    this.centerLabel.text = text;
-                    num++;
+                    this.centerLabel.text = centerText;
+                    shownCount++;
                 }
             }
         }
@@ -466,18 +466,18 @@ public class MarketCell : MonoBehaviour
 
     private void RefreshBGs()
     {
-        foreach (UISprite current in this.m_listSpecialSprite)
+        foreach (UISprite sprite in this.m_listSpecialSprite)
         {
-            current.SetUISpriteStatus(false);
+            sprite.SetUISpriteStatus(false);
         }
-        foreach (UISprite current2 in this.m_listSprite)
+        foreach (UISprite sprite in this.m_listSprite)
         {
-            current2.SetUISpriteStatus(false);
-            current2.SetUIActive(false);
+            sprite.SetUISpriteStatus(false);
+            sprite.SetUIActive(false);
         }
-        foreach (UILabel current3 in this.m_listLab)
+        foreach (UILabel label in this.m_listLab)
         {
-            current3.SetUILableStatus(false);
+            label.SetUILableStatus(false);
         }
         this.buttonOne.SetActive(false);
         this.buttonTwo.SetActive(false);
@@ -486,17 +486,17 @@ public class MarketCell : MonoBehaviour
 
     private void ReCoverBGs()
     {
-        foreach (UISprite current in this.m_listSpecialSprite)
+        foreach (UISprite sprite in this.m_listSpecialSprite)
         {
-            current.SetUISpriteStatus(true);
+            sprite.SetUISpriteStatus(true);
         }
-        foreach (UISprite current2 in this.m_listSprite)
+        foreach (UISprite sprite in this.m_listSprite)
         {
-            current2.SetUISpriteStatus(true);
+            sprite.SetUISpriteStatus(true);
         }
-        foreach (UILabel current3 in this.m_listLab)
+        foreach (UILabel label in this.m_listLab)
         {
-            current3.SetUILableStatus(true);
+            label.SetUILableStatus(true);
         }
         this.frontSprite.SetUIActive(true);
     }
