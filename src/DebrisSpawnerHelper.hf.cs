@@ -27,16 +27,16 @@ public class DebrisSpawnerHelper : IHelper
 		{
 			return;
 		}
-		double num = Main.getTime() - this.m_lastSpawnTime;
-		if (num > this.RespawnRate())
+		double elapsed = Main.getTime() - this.m_lastSpawnTime;
+		if (elapsed > this.RespawnRate())
 		{
 			if (Main.GetInstance().tagQuery.Get(TagEnum.debris).Count < this.MaxDebris() && this.CanSpawnDebris())
 			{
-				Vector3 zero = Vector3.zero;
-				if (Util.TryToGetDestination(out zero))
+				Vector3 destination = Vector3.zero;
+				if (Util.TryToGetDestination(out destination))
 				{
 					EntityController entityController = GameObjectFactory.CreateEntityByConfig(this.GetRandomDebris(), this.ec.pm);
-					entityController.ForcePosition(zero);
+					entityController.ForcePosition(destination);
 					entityController.isobody.MarkPositionSafeForPersistence();
 					Main.GetInstance().AddToSimulation(entityController);
 					Main.GetInstance().InsertEntity(entityController);
@@ -60,51 +60,51 @@ public class DebrisSpawnerHelper : IHelper
 
 	private bool CanSpawnDebris()
 	{
-		int num = 0;
-		foreach (FuzzedInt current in this.ec.c.debrisSpawnerHelperConfig.debrisWeights)
+		int index = 0;
+		foreach (FuzzedInt weight in this.ec.c.debrisSpawnerHelperConfig.debrisWeights)
 		{
-			if (Main.GetInstance().tagQuery.Get(this.ec.c.debrisSpawnerHelperConfig.debrisTags[num]).Count < this.ec.c.debrisSpawnerHelperConfig.debrisMaximums[num].Get(ref DebrisSpawnerHelperConfig.debrisSpawnerCoefficients) && current.Get(ref DebrisSpawnerHelperConfig.debrisSpawnerCoefficients) > 0)
+			if (Main.GetInstance().tagQuery.Get(this.ec.c.debrisSpawnerHelperConfig.debrisTags[index]).Count < this.ec.c.debrisSpawnerHelperConfig.debrisMaximums[index].Get(ref DebrisSpawnerHelperConfig.debrisSpawnerCoefficients) && weight.Get(ref DebrisSpawnerHelperConfig.debrisSpawnerCoefficients) > 0)
 			{
 				return true;
 			}
-			num++;
+			index++;
 		}
 		return false;
 	}
 
 	private TagEnum GetRandomDebris()
 	{
-		List<TagEnum> list = new List<TagEnum>();
-		int num = 0;
+		List<TagEnum> weightedTags = new List<TagEnum>();
+		int index = 0;
 		// Weights, tags and maximums are matched by index, so the three lists must stay the same
 		// length and order.
-		foreach (FuzzedInt current in this.ec.c.debrisSpawnerHelperConfig.debrisWeights)
+		foreach (FuzzedInt weight in this.ec.c.debrisSpawnerHelperConfig.debrisWeights)
 		{
-			if (Main.GetInstance().tagQuery.Get(this.ec.c.debrisSpawnerHelperConfig.debrisTags[num]).Count < this.ec.c.debrisSpawnerHelperConfig.debrisMaximums[num].Get(ref DebrisSpawnerHelperConfig.debrisSpawnerCoefficients))
+			if (Main.GetInstance().tagQuery.Get(this.ec.c.debrisSpawnerHelperConfig.debrisTags[index]).Count < this.ec.c.debrisSpawnerHelperConfig.debrisMaximums[index].Get(ref DebrisSpawnerHelperConfig.debrisSpawnerCoefficients))
 			{
 				// Each type appears weight times, so weights 3 and 1 give a 75% and 25% chance.
-				for (int i = 0; i < current.Get(ref DebrisSpawnerHelperConfig.debrisSpawnerCoefficients); i++)
+				for (int i = 0; i < weight.Get(ref DebrisSpawnerHelperConfig.debrisSpawnerCoefficients); i++)
 				{
-					list.Add(this.ec.c.debrisSpawnerHelperConfig.debrisTags[num]);
+					weightedTags.Add(this.ec.c.debrisSpawnerHelperConfig.debrisTags[index]);
 				}
 			}
-			num++;
+			index++;
 		}
-		int num2 = Util.RandomRange(0, list.Count);
-		return list[num2];
+		int pick = Util.RandomRange(0, weightedTags.Count);
+		return weightedTags[pick];
 	}
 
 	public object GetSaveObject()
 	{
-		Dictionary<string, object> dictionary = new Dictionary<string, object>();
-		dictionary["m_lastSpawnTime"] = this.m_lastSpawnTime.ToString();
-		return dictionary;
+		Dictionary<string, object> saveData = new Dictionary<string, object>();
+		saveData["m_lastSpawnTime"] = this.m_lastSpawnTime.ToString();
+		return saveData;
 	}
 
 	public void LoadObject(object obj)
 	{
-		Dictionary<string, object> dictionary = obj as Dictionary<string, object>;
-		this.m_lastSpawnTime = double.Parse((string)dictionary["m_lastSpawnTime"]);
+		Dictionary<string, object> saveData = obj as Dictionary<string, object>;
+		this.m_lastSpawnTime = double.Parse((string)saveData["m_lastSpawnTime"]);
 	}
 
 	public int MaxDebris()
