@@ -23,23 +23,23 @@ public class ExpansionClearConfig
 		expansionClearConfig.objectsSpawned = new List<TagEnum>();
 		// Assumes a "group" child exists; both the object list and the reward list are read from
 		// it.
-		using (BXmlNodeIterator enumerator = node.FindChild("group").FindChildren("object").GetEnumerator())
+		using (BXmlNodeIterator objectNodes = node.FindChild("group").FindChildren("object").GetEnumerator())
 		{
-			while (enumerator.MoveNext())
+			while (objectNodes.MoveNext())
 			{
-				BXmlNode current = enumerator.Current;
-				expansionClearConfig.objectsSpawned.Add(Util.XmlTagEnumNoEdit(current, "name"));
+				BXmlNode objectNode = objectNodes.Current;
+				expansionClearConfig.objectsSpawned.Add(Util.XmlTagEnumNoEdit(objectNode, "name"));
 			}
 		}
 		expansionClearConfig.rewards = new List<DeltaConfig>();
-		using (BXmlNodeIterator enumerator2 = node.FindChild("group").FindChildren("resource").GetEnumerator())
+		using (BXmlNodeIterator resourceNodes = node.FindChild("group").FindChildren("resource").GetEnumerator())
 		{
-			while (enumerator2.MoveNext())
+			while (resourceNodes.MoveNext())
 			{
-				BXmlNode current2 = enumerator2.Current;
+				BXmlNode resourceNode = resourceNodes.Current;
 				// Missing amounts default to 0, so a reward entry without an amount still appears
 				// in the list.
-				expansionClearConfig.rewards.Add(DeltaConfig.Get(Util.XmlTagEnumNoEdit(current2, "name"), Util.XmlInt(current2, "amount", 0)));
+				expansionClearConfig.rewards.Add(DeltaConfig.Get(Util.XmlTagEnumNoEdit(resourceNode, "name"), Util.XmlInt(resourceNode, "amount", 0)));
 			}
 		}
 		return expansionClearConfig;
@@ -47,16 +47,16 @@ public class ExpansionClearConfig
 
 	public static List<ExpansionClearConfig> GetManyByXml(BXmlNodeIterator xmlNodeList)
 	{
-		List<ExpansionClearConfig> list = new List<ExpansionClearConfig>();
-		using (BXmlNodeIterator enumerator = xmlNodeList.GetEnumerator())
+		List<ExpansionClearConfig> configs = new List<ExpansionClearConfig>();
+		using (BXmlNodeIterator nodes = xmlNodeList.GetEnumerator())
 		{
-			while (enumerator.MoveNext())
+			while (nodes.MoveNext())
 			{
-				BXmlNode current = enumerator.Current;
-				ExpansionClearConfig item = ExpansionClearConfig.GetByXml(current);
-				list.Add(item);
+				BXmlNode node = nodes.Current;
+				ExpansionClearConfig config = ExpansionClearConfig.GetByXml(node);
+				configs.Add(config);
 			}
 		}
-		return list;
+		return configs;
 	}
 }
