@@ -36,12 +36,12 @@ public class SliderProgress : MonoBehaviour
 		float time0 = Time.realtimeSinceStartup;
 		// Bar fills are capped at levelChangeLimit, so large gains do not loop the bar many times.
 		int levelAddTime = this.GetLerpTime(levelDelta);
-		float num = 1f / this.speed;
-		float num2 = (float)levelAddTime;
-		float num3 = currentValue / this.speed;
+		float secondsPerFill = 1f / this.speed;
+		float fullFills = (float)levelAddTime;
+		float finalFillTime = currentValue / this.speed;
 		// Total time is one full fill per capped level plus the final partial fill: speed 2, 3
 		// levels, end 0.5 gives 1.75 seconds.
-		float timeUse = num * num2 + num3;
+		float timeUse = secondsPerFill * fullFills + finalFillTime;
 		// Level and XP counters are paced to end at the same time as the bar; a zero delta gives
 		// an infinite speed.
 		float numSpeed = 1f / (timeUse / (float)levelDelta);
