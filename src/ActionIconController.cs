@@ -70,7 +70,7 @@ public class ActionIconController : MonoBehaviour
 		{
 			return;
 		}
-		string text = string.Empty;
+		string costText = string.Empty;
 		costbackSprite.alpha = 0f;
 		// A costType of 0 means the action shows no resource cost.
 		if (m_data.costType != 0)
@@ -79,19 +79,19 @@ public class ActionIconController : MonoBehaviour
 			{
 				// The error colour is opened before the number and closed by the "[-]" after it,
 				// so only the unaffordable amount is tinted.
-				text += UIMarkup.errorColor;
+				costText += UIMarkup.errorColor;
 				costbackSprite.alpha = 0.8f;
 			}
 			// A gem action costing exactly zero shows the localized "free" text instead of a
 			// number and icon.
 			if (m_data.costType == TagEnum.GEMS && m_data.cost == 0f)
 			{
-				text += Main.GetInstance().miscMessagesMgr.GetWithLoc("action_free");
+				costText += Main.GetInstance().miscMessagesMgr.GetWithLoc("action_free");
 				costbackSprite.alpha = 0.8f;
 			}
 			else
 			{
-				text = text + NumericFormatter.ToDelimitedString(m_data.cost) + "[-]" + UIMarkup.GetResourceTextIcon(m_data.costType);
+				costText = costText + NumericFormatter.ToDelimitedString(m_data.cost) + "[-]" + UIMarkup.GetResourceTextIcon(m_data.costType);
 				costbackSprite.alpha = 0.8f;
 			}
 		}
@@ -100,19 +100,19 @@ public class ActionIconController : MonoBehaviour
 			// While rails are enabled, a builder shortfall is not tinted as an error.
 			if (Main.GetInstance().citizenManager.GetNumCitizensAvailable() < m_data.citizensConsumed && !RailsMgr.Instance.IsEnabled())
 			{
-				text += UIMarkup.errorColor;
+				costText += UIMarkup.errorColor;
 				costbackSprite.alpha = 0.8f;
 			}
-			text = text + " " + NumericFormatter.ToDelimitedString(m_data.citizensConsumed) + "[-]" + UIMarkup.buildersIcon;
+			costText = costText + " " + NumericFormatter.ToDelimitedString(m_data.citizensConsumed) + "[-]" + UIMarkup.buildersIcon;
 			costbackSprite.alpha = 0.8f;
 		}
 		if (m_data.time > 0.0)
 		{
-			text = text + UIMarkup.timeIcon + UIMarkup.GetTimeString(m_data.time);
+			costText = costText + UIMarkup.timeIcon + UIMarkup.GetTimeString(m_data.time);
 			costbackSprite.alpha = 0.8f;
 		}
-		amountLabel.text = text;
-		string text2 = string.Empty;
+		amountLabel.text = costText;
+		string titleText = string.Empty;
 		float alpha = 1f;
 		// A null canDo counts as always doable; when it fails, the icon dims to half alpha and the
 		// cost backing fades or hides if there is no text.
@@ -139,8 +139,8 @@ public class ActionIconController : MonoBehaviour
 		icon.alpha = alpha;
 		actionLabel.alpha = alpha;
 		amountLabel.alpha = alpha;
-		text2 += m_data.title;
-		actionLabel.text = text2;
+		titleText += m_data.title;
+		actionLabel.text = titleText;
 		if (m_data.icon != null && m_data.icon != string.Empty)
 		{
 			icon.SetUISpriteNameUsingXmlId(m_data.icon, false);
