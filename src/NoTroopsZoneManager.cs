@@ -37,8 +37,8 @@ public class NoTroopsZoneManager : MonoBehaviour
 	private void Awake()
 	{
 		// Only the z of this vector is used, as the depth given to every quad.
-		Vector3 vector = Vector3.forward * 600f;
-		m_zValue = vector.z;
+		Vector3 forwardOffset = Vector3.forward * 600f;
+		m_zValue = forwardOffset.z;
 		m_filter = displayObject.GetComponent<MeshFilter>();
 		m_renderer = displayObject.GetComponent<MeshRenderer>();
 		m_rebuildVerts = new List<Vector3>();
@@ -92,25 +92,25 @@ public class NoTroopsZoneManager : MonoBehaviour
 		m_rebuildIndices.Clear();
 		World m_world = Main.GetInstance().m_world;
 		List<ushort> noTroopCells = m_world.GetNoTroopCells();
-		int num = 0;
-		foreach (ushort item in noTroopCells)
+		int cellIndex = 0;
+		foreach (ushort cell in noTroopCells)
 		{
 			int x;
 			int y;
-			int num2;
-			m_world.ConvertIndexToXY(item, out x, out y);
+			int firstVertex;
+			m_world.ConvertIndexToXY(cell, out x, out y);
 			// Cell 2 uses vertices 8..11 and triangles 8,9,10 and 8,10,11, assuming each quad
 			// returns four corners in order.
-			num2 = num * 4;
-			m_rebuildIndices.Add(num2);
-			m_rebuildIndices.Add(num2 + 1);
-			m_rebuildIndices.Add(num2 + 2);
-			m_rebuildIndices.Add(num2);
-			m_rebuildIndices.Add(num2 + 2);
-			m_rebuildIndices.Add(num2 + 3);
-			Vector3[] collection = m_world.ConvertWorldXYToRenderQuad(x, y, m_zValue);
-			m_rebuildVerts.AddRange(collection);
-			num++;
+			firstVertex = cellIndex * 4;
+			m_rebuildIndices.Add(firstVertex);
+			m_rebuildIndices.Add(firstVertex + 1);
+			m_rebuildIndices.Add(firstVertex + 2);
+			m_rebuildIndices.Add(firstVertex);
+			m_rebuildIndices.Add(firstVertex + 2);
+			m_rebuildIndices.Add(firstVertex + 3);
+			Vector3[] quadCorners = m_world.ConvertWorldXYToRenderQuad(x, y, m_zValue);
+			m_rebuildVerts.AddRange(quadCorners);
+			cellIndex++;
 		}
 		mesh.vertices = m_rebuildVerts.ToArray();
 		mesh.triangles = m_rebuildIndices.ToArray();
