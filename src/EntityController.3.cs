@@ -390,8 +390,8 @@ public partial class EntityController : MonoBehaviour{
 	private void DoRebateMessage(TagEnum rebate_key, int rebate_value, bool isUpdate = true) {
 		// A level-0 entity, or any call with isUpdate false, gets the construction message;
 		// otherwise it is the upgrade message.
-		string str = (this.GetLevel() <= 0 || !isUpdate) ? "construction_complete_rebate" : "upgrade_complete_rebate";
-		GlobalMessage.Add(string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc(str), NumericFormatter.ToDelimitedString(rebate_value), UIMarkup.GetResourceTextIcon(rebate_key), this.GetDisplayName()));
+		string messageKey = (this.GetLevel() <= 0 || !isUpdate) ? "construction_complete_rebate" : "upgrade_complete_rebate";
+		GlobalMessage.Add(string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc(messageKey), NumericFormatter.ToDelimitedString(rebate_value), UIMarkup.GetResourceTextIcon(rebate_key), this.GetDisplayName()));
 	}
 	
 	// fullname: EntityController.DoResearchBuyThrough
@@ -421,25 +421,25 @@ public partial class EntityController : MonoBehaviour{
 		// the jingle plays over silence.
 		AudioMgr.FadeOutMusic();
 		AudioMgr.Play(TagEnum.age_up, new System.Action(this.FadeInMusicAfterAgeUp));
-		string text = this.m_upgrade.level.ToString();
-		(Main.GetInstance().pm.attribs.attribs)["AGE"] = text;
+		string ageText = this.m_upgrade.level.ToString();
+		(Main.GetInstance().pm.attribs.attribs)["AGE"] = ageText;
 		GlobalMessage.AgeUp(this.m_upgrade.level);
 		Main.GetInstance().RefreshNationSpecificDisplays();
 		// Caches on every simulated object are invalidated before the effects below, so age-based
 		// values get recomputed.
-		foreach (EntityController current in Main.GetInstance().GetObjectsInSimulation()) {
-			current.InvalidateCaches();
-		} foreach (EntityController current2 in Main.GetInstance().tagQuery.Get(TagEnum.citizen)) {
+		foreach (EntityController simulated in Main.GetInstance().GetObjectsInSimulation()) {
+			simulated.InvalidateCaches();
+		} foreach (EntityController citizen in Main.GetInstance().tagQuery.Get(TagEnum.citizen)) {
 			// Each citizen celebrates for 5 seconds. The celebrate sound plays once per citizen.
-			current2.DoInteruptingAnimation(TagEnum.celebrate, 5f);
+			citizen.DoInteruptingAnimation(TagEnum.celebrate, 5f);
 			AudioMgr.Play(TagEnum.citizen, AudioClipAction.Celebrate);
 		}
 		ParticleEffectsMgr.instance.Play(TagEnum.ageUp, this);
 		ParticleEffectsMgr.instance.Play(TagEnum.fireworks, this);
 		AudioMgr.Play(TagEnum.fireworks);
-		foreach (EntityController current3 in Main.GetInstance().tagQuery.Get(TagEnum.citizen_home)) {
-			ParticleEffectsMgr.instance.Play(TagEnum.ageUp, current3);
-			ParticleEffectsMgr.instance.Play(TagEnum.fireworks, current3);
+		foreach (EntityController home in Main.GetInstance().tagQuery.Get(TagEnum.citizen_home)) {
+			ParticleEffectsMgr.instance.Play(TagEnum.ageUp, home);
+			ParticleEffectsMgr.instance.Play(TagEnum.fireworks, home);
 		}
 		// Reaching level 3 starts the new-player peace treaty. The shield ends at unwarped now
 		// plus the treaty length; for example, now 1000 and length 86400 give 87400. Unwarped time
