@@ -274,12 +274,12 @@ public class CTWEventMgr
 		}
 		if (resources != null)
 		{
-			int resourceForCurrentMap = GetResourceForCurrentMap(TagEnum.STARS);
+			int earnedStars = GetResourceForCurrentMap(TagEnum.STARS);
 			// Keeps the best star count for this map. A replay with fewer stars never lowers what
 			// was earned.
-			if (resourceForCurrentMap > resources[TagEnum.STARS])
+			if (earnedStars > resources[TagEnum.STARS])
 			{
-				resources[TagEnum.STARS] = resourceForCurrentMap;
+				resources[TagEnum.STARS] = earnedStars;
 			}
 			// The passed dictionary itself becomes the current map's earnings, so later changes to
 			// it by the caller also change these.
@@ -298,8 +298,8 @@ public class CTWEventMgr
 		{
 			// On the last dot CanAdvanceEvent is false. For mongol_invasion, a win with any star
 			// there triggers the ending flow and a Reset back to dot 1.
-			int count = GetCurrentCTWEvent().campaignDots.Count;
-			if (GetResourceForCurrentMap(TagEnum.STARS) > 0 && GetActiveDot().id == count && GetCurrentCTWEventID() == TagEnum.mongol_invasion)
+			int dotCount = GetCurrentCTWEvent().campaignDots.Count;
+			if (GetResourceForCurrentMap(TagEnum.STARS) > 0 && GetActiveDot().id == dotCount && GetCurrentCTWEventID() == TagEnum.mongol_invasion)
 			{
 				RailsMgr.Instance.Go("genghis_go_home", true);
 				Reset();
@@ -396,13 +396,13 @@ public class CTWEventMgr
 		{
 			return __Hitfix0_GetAllResourcesForCurrentEventNode(this);
 		}
-		string text = string.Empty;
+		string resourcesText = string.Empty;
 		foreach (DeltaConfig reward in GetActiveDot().rewards)
 		{
-			string previous = text;
-			text = previous + " " + NumericFormatter.ToDelimitedString(reward.GetAmount()) + " " + UIMarkup.GetResourceTextIcon(reward.tag);
+			string previous = resourcesText;
+			resourcesText = previous + " " + NumericFormatter.ToDelimitedString(reward.GetAmount()) + " " + UIMarkup.GetResourceTextIcon(reward.tag);
 		}
-		return text;
+		return resourcesText;
 	}
 
 	public int GetCTWEventCrownRewards()
@@ -443,8 +443,8 @@ public class CTWEventMgr
 		string bodyKey = "notification_" + Convert.ToString(currentCTWEventID) + "_body";
 		// The delay is the seconds from now until m_startTime. It can be negative if the start
 		// time has already passed.
-		DateTime dateTime = Main.epochStart.AddSeconds(Main.getTime());
-		return LocalNotificationFactory.Instance.CreateNotification(Main.GetInstance().miscMessagesMgr.GetWithLoc(titleKey), Main.GetInstance().miscMessagesMgr.GetWithLoc(bodyKey), (m_startTime - dateTime).TotalSeconds);
+		DateTime now = Main.epochStart.AddSeconds(Main.getTime());
+		return LocalNotificationFactory.Instance.CreateNotification(Main.GetInstance().miscMessagesMgr.GetWithLoc(titleKey), Main.GetInstance().miscMessagesMgr.GetWithLoc(bodyKey), (m_startTime - now).TotalSeconds);
 	}
 
 	public CTWEventConfig GetCurrentCTWEvent()
@@ -526,16 +526,16 @@ public class CTWEventMgr
 		{
 			return __Hitfix0_GetRemainingResourcesForCurrentEventNode(this);
 		}
-		string text = string.Empty;
+		string resourcesText = string.Empty;
 		foreach (DeltaConfig reward in GetActiveDot().rewards)
 		{
 			// Shows the earned amount for a tag once one is recorded for this map, otherwise the
 			// dot's configured amount.
 			int amount = ((!HasResourceForCurrentMap(reward.tag)) ? reward.GetAmount() : GetResourceForCurrentMap(reward.tag));
-			string previous = text;
-			text = previous + " " + NumericFormatter.ToDelimitedString(amount) + " " + UIMarkup.GetResourceTextIcon(reward.tag);
+			string previous = resourcesText;
+			resourcesText = previous + " " + NumericFormatter.ToDelimitedString(amount) + " " + UIMarkup.GetResourceTextIcon(reward.tag);
 		}
-		return text;
+		return resourcesText;
 	}
 
 	public int GetResourceForCurrentMap(TagEnum resource)
@@ -652,30 +652,30 @@ public class CTWEventMgr
 		{
 			return __Hitfix0_IsCurrentTimeAfterDateTime(this, timeToCheck);
 		}
-		DateTime dateTime = Main.epochStart.AddSeconds(Main.getTime());
-		bool result = false;
+		DateTime now = Main.epochStart.AddSeconds(Main.getTime());
+		bool isAfter = false;
 		// Compares only weekday and time of day, never the date, so the answer repeats every week.
 		// Days run Sunday=0 to Saturday=6, so a later weekday means "after".
-		if (dateTime.DayOfWeek.CompareTo(timeToCheck.DayOfWeek) > 0)
+		if (now.DayOfWeek.CompareTo(timeToCheck.DayOfWeek) > 0)
 		{
 			return true;
 		}
-		if (dateTime.DayOfWeek.CompareTo(timeToCheck.DayOfWeek) == 0)
+		if (now.DayOfWeek.CompareTo(timeToCheck.DayOfWeek) == 0)
 		{
-			if (dateTime.TimeOfDay > timeToCheck.TimeOfDay)
+			if (now.TimeOfDay > timeToCheck.TimeOfDay)
 			{
-				result = true;
+				isAfter = true;
 			}
-			return result;
+			return isAfter;
 		}
 		// Sunday sorts before every other day, so without this case a Sunday instant would never
 		// count as after a Saturday target. Example: target Saturday 22:00, now Sunday 01:00 gives
 		// true here.
-		if (dateTime.DayOfWeek == DayOfWeek.Sunday && timeToCheck.DayOfWeek == DayOfWeek.Saturday)
+		if (now.DayOfWeek == DayOfWeek.Sunday && timeToCheck.DayOfWeek == DayOfWeek.Saturday)
 		{
-			result = true;
+			isAfter = true;
 		}
-		return result;
+		return isAfter;
 	}
 
 	public bool IsCurrentTimeBeforeDateTime(DateTime timeToCheck)
@@ -684,29 +684,29 @@ public class CTWEventMgr
 		{
 			return __Hitfix0_IsCurrentTimeBeforeDateTime(this, timeToCheck);
 		}
-		DateTime dateTime = Main.epochStart.AddSeconds(Main.getTime());
-		bool result = false;
+		DateTime now = Main.epochStart.AddSeconds(Main.getTime());
+		bool isBefore = false;
 		// Mirror of IsCurrentTimeAfterDateTime: weekday first, then time of day, with a
 		// Saturday/Sunday wrap case.
-		if (dateTime.DayOfWeek.CompareTo(timeToCheck.DayOfWeek) < 0)
+		if (now.DayOfWeek.CompareTo(timeToCheck.DayOfWeek) < 0)
 		{
 			return true;
 		}
-		if (dateTime.DayOfWeek.CompareTo(timeToCheck.DayOfWeek) == 0)
+		if (now.DayOfWeek.CompareTo(timeToCheck.DayOfWeek) == 0)
 		{
-			if (dateTime.TimeOfDay < timeToCheck.TimeOfDay)
+			if (now.TimeOfDay < timeToCheck.TimeOfDay)
 			{
-				result = true;
+				isBefore = true;
 			}
-			return result;
+			return isBefore;
 		}
 		// Saturday sorts after Sunday, so a Saturday instant is treated as before a Sunday target,
 		// as if the week wraps.
-		if (dateTime.DayOfWeek == DayOfWeek.Saturday && timeToCheck.DayOfWeek == DayOfWeek.Sunday)
+		if (now.DayOfWeek == DayOfWeek.Saturday && timeToCheck.DayOfWeek == DayOfWeek.Sunday)
 		{
-			result = true;
+			isBefore = true;
 		}
-		return result;
+		return isBefore;
 	}
 
 	public bool IsGreaterSpriteForCurrentEventNode()
@@ -763,21 +763,21 @@ public class CTWEventMgr
 			Dictionary<string, object> resourcesData = data["m_currentMapResourcesEarned"] as Dictionary<string, object>;
 			foreach (string key in resourcesData.Keys)
 			{
-				TagEnum tagEnum = Tag.GetTagFromString(key);
+				TagEnum resourceTag = Tag.GetTagFromString(key);
 				// A direct cast, so the stored value must already be a boxed int. Convert is used
 				// for the other fields.
-				m_currentMapResourcesEarned[tagEnum] = (int)resourcesData[key];
+				m_currentMapResourcesEarned[resourceTag] = (int)resourcesData[key];
 			}
 		}
 		m_hasClaimedRewards = new Dictionary<TagEnum, bool>();
 		if (data.ContainsKey("m_hasClaimedRewards"))
 		{
 			Dictionary<string, object> claimedData = data["m_hasClaimedRewards"] as Dictionary<string, object>;
-			foreach (string key2 in claimedData.Keys)
+			foreach (string eventKey in claimedData.Keys)
 			{
-				TagEnum tagFromString = Tag.GetTagFromString(key2);
-				bool value = Convert.ToBoolean(claimedData[key2]);
-				m_hasClaimedRewards[tagFromString] = value;
+				TagEnum eventId = Tag.GetTagFromString(eventKey);
+				bool claimed = Convert.ToBoolean(claimedData[eventKey]);
+				m_hasClaimedRewards[eventId] = claimed;
 			}
 		}
 		if (data.ContainsKey("m_eventReset"))
@@ -906,8 +906,8 @@ public class CTWEventMgr
 		if (useDebugTime)
 		{
 			Reset();
-			DateTime dateTime = Main.epochStart.AddSeconds(Main.getTime());
-			m_startTime = dateTime;
+			DateTime now = Main.epochStart.AddSeconds(Main.getTime());
+			m_startTime = now;
 			m_endTime = m_startTime.AddMinutes(GetEventDurationInMinutes());
 		}
 		Main.GetInstance().pm.IncrementUnseenBattleNotifs();
