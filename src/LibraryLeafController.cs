@@ -57,8 +57,8 @@ public class LibraryLeafController : MonoBehaviour
         // Only the shortfall is paid in gems. The time part is added on top, because finishing
         // instantly skips the whole research time.
         int conversion = BuyoutCalculator.ConvertResourcesToGems(resourceToSubtract, displayResourceType);
-        int conversion2 = BuyoutCalculator.ConvertTimeToGems(displayTime, true);
-        int totalCost = conversion + conversion2;
+        int timeConversion = BuyoutCalculator.ConvertTimeToGems(displayTime, true);
+        int totalCost = conversion + timeConversion;
         int totalGems = m_library.pm.GetTotalStat(TagEnum.GEMS);
 
         // If the player cannot afford it, nothing is deducted and only the "not enough" window is
@@ -91,7 +91,7 @@ public class LibraryLeafController : MonoBehaviour
             Analytics.Platform.SpendEvent("instant", "tech_track", string.Empty, TagEnum.GEMS, totalCost, m_tech.id, 0, 1, temp, 0, null);
             m_library.pm.SimSubtract(TagEnum.GEMS, totalCost);
             BgAnalysis.BackgroundAnalysis.StatisticsResourcesSub(TagEnum.GEMS, conversion, displayResourceType);
-            BgAnalysis.BackgroundAnalysis.StatisticsResourcesSub(TagEnum.GEMS, conversion2, TagEnum.time);
+            BgAnalysis.BackgroundAnalysis.StatisticsResourcesSub(TagEnum.GEMS, timeConversion, TagEnum.time);
 
             // Gems and resources are already deducted at this point, so the research is granted
             // only after both charges.
@@ -148,15 +148,15 @@ public class LibraryLeafController : MonoBehaviour
         int timeConv = BuyoutCalculator.ConvertTimeToGems(insttime, true);
         int conversion = resourceConv + timeConv;
         string instString = "[time]" + Main.GetInstance().miscMessagesMgr.GetWithLoc("upgrade_instant_label");
-        string string3 = NumericFormatter.ToDelimitedString(conversion) + UIMarkup.GetResourceTextIcon(TagEnum.GEMS);
+        string instantCostString = NumericFormatter.ToDelimitedString(conversion) + UIMarkup.GetResourceTextIcon(TagEnum.GEMS);
         string instantTimeString = "[time]" + UIMarkup.GetTimeString(insttime);
-        string string5 = NumericFormatter.ToDelimitedString(m_tech.GetCost().Value) + UIMarkup.GetResourceTextIcon(m_tech.GetCost().Key);
+        string resourceCostString = NumericFormatter.ToDelimitedString(m_tech.GetCost().Value) + UIMarkup.GetResourceTextIcon(m_tech.GetCost().Key);
         if (buttonState == 1)
         {
             string title = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("popup_research"), m_tech.GetDisplayName());
             string body = m_tech.GetFormattedDescriptionText();
             DBG.AddEventHistory("library_leaf_click: " + m_tech.GetDisplayName());
-            WinMgr.GetInstance().ShowPurchasePopup(title, body, new Action(this.AttemptResearchTech), string5, new Action(this.ConfirmInstant), string3, instantTimeString, instString);
+            WinMgr.GetInstance().ShowPurchasePopup(title, body, new Action(this.AttemptResearchTech), resourceCostString, new Action(this.ConfirmInstant), instantCostString, instantTimeString, instString);
         }
     }
 
@@ -266,15 +266,15 @@ public class LibraryLeafController : MonoBehaviour
 
 				this.BeginResearch();
             }));
-            UIEventListener listener2 = UIEventListener.Get(this.infoButton);
-            listener2.onClick = (UIEventListener.VoidDelegate) Delegate.Combine(listener2.onClick, new UIEventListener.VoidDelegate(delegate(GameObject go) {
+            UIEventListener infoListener = UIEventListener.Get(this.infoButton);
+            infoListener.onClick = (UIEventListener.VoidDelegate) Delegate.Combine(infoListener.onClick, new UIEventListener.VoidDelegate(delegate(GameObject go) {
 
 				DBG.AddEventHistory("market_win_close_click");
 
                 this.ToggleInfoWindow();
             }));
-            UIEventListener listener3 = UIEventListener.Get(this.finishButton);
-            listener3.onClick = (UIEventListener.VoidDelegate) Delegate.Combine(listener3.onClick, new UIEventListener.VoidDelegate(delegate(GameObject go) {
+            UIEventListener finishListener = UIEventListener.Get(this.finishButton);
+            finishListener.onClick = (UIEventListener.VoidDelegate) Delegate.Combine(finishListener.onClick, new UIEventListener.VoidDelegate(delegate(GameObject go) {
 
 				DBG.AddEventHistory("library_tree_finish_click");
 
@@ -598,12 +598,12 @@ public class LibraryLeafController : MonoBehaviour
     {
         // Only the time left is priced here, because resources were paid when research started.
         int conversion = BuyoutCalculator.ConvertTimeToGems(m_library.GetResearchTimeLeft(), true);
-        string str = NumericFormatter.ToDelimitedString(conversion) + UIMarkup.GetResourceTextIcon(TagEnum.GEMS);
+        string costText = NumericFormatter.ToDelimitedString(conversion) + UIMarkup.GetResourceTextIcon(TagEnum.GEMS);
         if (conversion < 1)
         {
-            str = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_free");
+            costText = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_free");
         }
-        this.crownCost.text = str;
+        this.crownCost.text = costText;
     }
 
     /// <summary>
@@ -734,11 +734,11 @@ public class LibraryLeafController : MonoBehaviour
     public void UpdateBranchSprites()
     {
         int knownChildren = 0;
-        foreach (KeyValuePair<string, string> item in this.m_levelZeroTech.requirements)
+        foreach (KeyValuePair<string, string> requirement in this.m_levelZeroTech.requirements)
         {
-            if (item.Key == "TECH")
+            if (requirement.Key == "TECH")
             {
-                TechConfig config = Main.gameConfig.techs[item.Value];
+                TechConfig config = Main.gameConfig.techs[requirement.Value];
                 if (knownChildren < this.branchSprites.Length)
                 {
                     if (m_library.HasResearchedTech(config))
@@ -754,7 +754,7 @@ public class LibraryLeafController : MonoBehaviour
                 }
                 else
                 {
-                    DBG.Log("LIBRARY ERROR: " + this.m_levelZeroTech.id + " tried to set out of index branch sprite with req " + item.Key, DBG.LogSeverity.ERROR);
+                    DBG.Log("LIBRARY ERROR: " + this.m_levelZeroTech.id + " tried to set out of index branch sprite with req " + requirement.Key, DBG.LogSeverity.ERROR);
                 }
             }
         }
@@ -884,17 +884,17 @@ public class LibraryLeafController : MonoBehaviour
             }
             this.SetLevel();
         }
-        string str2 = string.Empty;
+        string costText = string.Empty;
         // The cost turns red when the player's current stock is below the price.
         if (Main.GetInstance().pm.GetTotalStat(m_tech.GetCost().Key) < m_tech.GetCost().Value)
         {
-            str2 = str2 + UIMarkup.errorColor;
+            costText = costText + UIMarkup.errorColor;
         }
         else
         {
-            str2 = str2 + UIMarkup.baseColor;
+            costText = costText + UIMarkup.baseColor;
         }
-        str2 = str2 + NumericFormatter.ToDelimitedString(m_tech.GetCost().Value) + UIMarkup.GetResourceTextIcon(m_tech.GetCost().Key);
-        this.costLabel.text = str2;
+        costText = costText + NumericFormatter.ToDelimitedString(m_tech.GetCost().Value) + UIMarkup.GetResourceTextIcon(m_tech.GetCost().Key);
+        this.costLabel.text = costText;
     }
 }
