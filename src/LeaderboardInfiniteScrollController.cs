@@ -143,45 +143,45 @@ public class LeaderboardInfiniteScrollController : MonoBehaviour
   /// </summary>
   public void LoadItemsIntoList(bool scrollToTop)
   {
-    int num;
-    int count = 1;
+    int recycledCount;
+    int direction = 1;
     if (scrollToTop)
     {
       // Moves back at most as far as the top index, so the window never goes below rank 1.
-      num = this.m_BufferSize > this.m_TopIndex ? this.m_TopIndex : this.m_BufferSize;
+      recycledCount = this.m_BufferSize > this.m_TopIndex ? this.m_TopIndex : this.m_BufferSize;
       // The slots must go into m_slotPool before the Pop calls below. Each in-range index pops one
-      // of the num slots pushed here.
-      this.RemoveChildren(scrollToTop, num);
-      for (int index = this.m_TopIndex - num; index < this.m_TopIndex; ++index)
+      // of the recycledCount slots pushed here.
+      this.RemoveChildren(scrollToTop, recycledCount);
+      for (int index = this.m_TopIndex - recycledCount; index < this.m_TopIndex; ++index)
       {
         if (index <= this.m_DataCount - 1 && index >= 0)
         {
-          LeaderboardSlotController component = this.m_slotPool.Pop().GetComponent<LeaderboardSlotController>();
-          this.m_ActivateChild(index, component);
+          LeaderboardSlotController slotController = this.m_slotPool.Pop().GetComponent<LeaderboardSlotController>();
+          this.m_ActivateChild(index, slotController);
         }
       }
-      this.m_TopIndex -= num;
-      this.m_BottomIndex -= num;
+      this.m_TopIndex -= recycledCount;
+      this.m_BottomIndex -= recycledCount;
       // A negative factor makes the shift below move the other way when scrolling toward the top.
-      count = -1;
+      direction = -1;
     }
     else
     {
       // This is the number of entries below the window. When it is zero, nothing is recycled and
       // the view does not move.
       int listSize = this.m_DataCount - (this.m_BottomIndex + 1);
-      num = this.m_BufferSize > listSize ? listSize : this.m_BufferSize;
-      this.RemoveChildren(scrollToTop, num);
-      for (int index = this.m_BottomIndex + 1; index <= this.m_BottomIndex + num; ++index)
+      recycledCount = this.m_BufferSize > listSize ? listSize : this.m_BufferSize;
+      this.RemoveChildren(scrollToTop, recycledCount);
+      for (int index = this.m_BottomIndex + 1; index <= this.m_BottomIndex + recycledCount; ++index)
       {
         if (index <= this.m_DataCount - 1 && index >= 0)
         {
-          LeaderboardSlotController component = this.m_slotPool.Pop().GetComponent<LeaderboardSlotController>();
-          this.m_ActivateChild(index, component);
+          LeaderboardSlotController slotController = this.m_slotPool.Pop().GetComponent<LeaderboardSlotController>();
+          this.m_ActivateChild(index, slotController);
         }
       }
-      this.m_TopIndex += num;
-      this.m_BottomIndex += num;
+      this.m_TopIndex += recycledCount;
+      this.m_BottomIndex += recycledCount;
     }
     // Reposition reorders the slots by rank through SortRank, because the pool hands them back in
     // stack order.
@@ -189,10 +189,10 @@ public class LeaderboardInfiniteScrollController : MonoBehaviour
     // The content moves by the height of the recycled rows and the clip offset moves with it, so
     // the visible rows stay where they were. For example, a cellHeight of 100 and 5 rows gives a
     // shift of 500.
-    Vector3 vector3 = new Vector3(0.0f, this.slotContainer.cellHeight * (float) num * (float) count, 0.0f);
-    this.transform.localPosition -= vector3;
+    Vector3 shift = new Vector3(0.0f, this.slotContainer.cellHeight * (float) recycledCount * (float) direction, 0.0f);
+    this.transform.localPosition -= shift;
     Vector2 clipOffset = this.panel.clipOffset;
-    clipOffset.y += vector3.y;
+    clipOffset.y += shift.y;
     this.panel.clipOffset = clipOffset;
   }
 
@@ -208,8 +208,8 @@ public class LeaderboardInfiniteScrollController : MonoBehaviour
       foreach (Transform child in this.slotContainer.GetChildList())
       {
         // Each slot must have a ComboContent/RankLabel child. Visibility is tested on that label.
-        UILabel component = child.Find("ComboContent/RankLabel").GetComponent<UILabel>();
-        if (this.panel.IsVisible(component))
+        UILabel rankLabel = child.Find("ComboContent/RankLabel").GetComponent<UILabel>();
+        if (this.panel.IsVisible(rankLabel))
           transformList.Add(child);
       }
     }
@@ -226,19 +226,19 @@ public class LeaderboardInfiniteScrollController : MonoBehaviour
   /// </summary>
   private void RemoveChildren(bool removeFromBottom, int bufferIncrement)
   {
-    int num1;
-    int num2;
+    int firstIndex;
+    int lastIndex;
     if (removeFromBottom)
     {
-      num1 = this.grid.transform.childCount - bufferIncrement;
-      num2 = this.grid.transform.childCount - 1;
+      firstIndex = this.grid.transform.childCount - bufferIncrement;
+      lastIndex = this.grid.transform.childCount - 1;
     }
     else
     {
-      num1 = 0;
-      num2 = bufferIncrement - 1;
+      firstIndex = 0;
+      lastIndex = bufferIncrement - 1;
     }
-    for (int index = num1; index <= num2; ++index)
+    for (int index = firstIndex; index <= lastIndex; ++index)
     {
       this.grid.transform.GetChild(index).GetComponent<LeaderboardSlotController>().Reset();
       this.m_slotPool.Push(this.grid.transform.GetChild(index));
@@ -263,18 +263,18 @@ public class LeaderboardInfiniteScrollController : MonoBehaviour
 
   private GameObject GetOrCreateFromCachePool(out bool isCreate)
   {
-    GameObject gameObject = (GameObject) null;
+    GameObject slot = (GameObject) null;
     isCreate = false;
     if (this.m_cachedPool.Count > 0)
-      gameObject = this.m_cachedPool.Pop();
+      slot = this.m_cachedPool.Pop();
     // Unity's null check also covers a pooled object that has been destroyed, which is then
     // replaced by a new instance.
-    if ((UnityEngine.Object) gameObject == (UnityEngine.Object) null)
+    if ((UnityEngine.Object) slot == (UnityEngine.Object) null)
     {
       isCreate = true;
-      gameObject = UnityEngine.Object.Instantiate((UnityEngine.Object) this.slotPrefab) as GameObject;
+      slot = UnityEngine.Object.Instantiate((UnityEngine.Object) this.slotPrefab) as GameObject;
     }
-    return gameObject;
+    return slot;
   }
 
   /// <summary>
@@ -393,10 +393,10 @@ public class LeaderboardInfiniteScrollController : MonoBehaviour
   {
     if ((UnityEngine.Object) this.slotCache == (UnityEngine.Object) null)
     {
-      GameObject gameObject = UnityEngine.Object.Instantiate((UnityEngine.Object) this.slotPrefab) as GameObject;
-      LeaderboardSlotController component = gameObject.GetComponent<LeaderboardSlotController>();
-      this.slotCache = component;
-      return component;
+      GameObject slotObject = UnityEngine.Object.Instantiate((UnityEngine.Object) this.slotPrefab) as GameObject;
+      LeaderboardSlotController slotController = slotObject.GetComponent<LeaderboardSlotController>();
+      this.slotCache = slotController;
+      return slotController;
     }
     return this.slotCache;
   }
