@@ -232,11 +232,11 @@ public class AllianceWinController : MonoBehaviour
 		};
 		WinMgr.GetInstance().AddOpenedWindowWithAction(base.gameObject, closingAction);
 		UpdateUI();
-		int num = Main.GetInstance().pm.GetClanId2();
+		int ownClanId = Main.GetInstance().pm.GetClanId2();
 		// Another alliance is shown only when a clan was requested and it differs from the
 		// player's own; clanToView is then reset to -1 so the next opening falls back to the
 		// player's alliance.
-		if (clanToView != -1 && clanToView != num)
+		if (clanToView != -1 && clanToView != ownClanId)
 		{
 			backButton.SetActive(true);
 			RefreshAllianceView(clanToView);
@@ -245,7 +245,7 @@ public class AllianceWinController : MonoBehaviour
 		else
 		{
 			backButton.SetActive(false);
-			RefreshAllianceView(num);
+			RefreshAllianceView(ownClanId);
 		}
 	}
 
@@ -335,79 +335,72 @@ public class AllianceWinController : MonoBehaviour
 		// element throws inside the loop.
 		if (playerHeader[0] != null)
 		{
-			UILabel[] array = playerHeader;
-			foreach (UILabel uILabel in array)
+			foreach (UILabel label in playerHeader)
 			{
-				uILabel.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("alliance_title_player");
+				label.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("alliance_title_player");
 			}
 		}
 		if (allianceHeader[0] != null)
 		{
-			UILabel[] array2 = allianceHeader;
-			foreach (UILabel uILabel2 in array2)
+			foreach (UILabel label in allianceHeader)
 			{
-				uILabel2.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("alliance_title_alliance");
+				label.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("alliance_title_alliance");
 			}
 		}
 		if (rankHeader[0] != null)
 		{
-			UILabel[] array3 = rankHeader;
-			foreach (UILabel uILabel3 in array3)
+			foreach (UILabel label in rankHeader)
 			{
-				uILabel3.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("alliance_title_rank");
+				label.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("alliance_title_rank");
 			}
 		}
 		if (membersHeader[0] != null)
 		{
-			UILabel[] array4 = membersHeader;
-			foreach (UILabel uILabel4 in array4)
+			foreach (UILabel label in membersHeader)
 			{
-				uILabel4.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("alliance_title_members");
+				label.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("alliance_title_members");
 			}
 		}
 		if (medalsHeader[0] != null)
 		{
-			UILabel[] array5 = medalsHeader;
-			foreach (UILabel uILabel5 in array5)
+			foreach (UILabel label in medalsHeader)
 			{
-				uILabel5.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("alliance_title_trophies");
+				label.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("alliance_title_trophies");
 			}
 		}
 		if (donatedHeader[0] != null)
 		{
-			UILabel[] array6 = donatedHeader;
-			foreach (UILabel uILabel6 in array6)
+			foreach (UILabel label in donatedHeader)
 			{
-				uILabel6.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("alliance_title_donated");
+				label.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("alliance_title_donated");
 			}
 		}
 		if (recievedHeader[0] != null)
 		{
-			UILabel[] array7 = recievedHeader;
-			foreach (UILabel uILabel7 in array7)
+			foreach (UILabel label in recievedHeader)
 			{
-				uILabel7.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("alliance_title_received");
+				label.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("alliance_title_received");
 			}
 		}
 		levelHeader.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("leaderboard_level_label");
 		int clanId = Main.GetInstance().pm.GetClanId2();
 		// Leaders see the tab as "update"; players with no clan (-1) see it as "create".
-		bool flag = Main.GetInstance().pm.GetAllianceRank() == AllianceRank.LEADER;
+		bool isLeader = Main.GetInstance().pm.GetAllianceRank() == AllianceRank.LEADER;
 		Debug.Log("player rank:" + Main.GetInstance().pm.GetAllianceRank());
-		bool flag2 = false;
+		bool showCreateTab = false;
 		// The create tab shows only for players with no clan or alliance leaders, and then only if
 		// the alliance gate is repaired.
-		if (clanId == -1 || flag)
+		if (clanId == -1 || isLeader)
 		{
-			flag2 = Util.HasRepairedAllianceGate();
+			showCreateTab = Util.HasRepairedAllianceGate();
 		}
-		createAllianceTabSprite.SetActive(flag2);
-		createAllianceLabel.SetActive(flag2);
+		createAllianceTabSprite.SetActive(showCreateTab);
+		createAllianceLabel.SetActive(showCreateTab);
 		createAllianceTrophyReqLabel.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("alliance_create_trophy_req");
 		allianceTabLabel.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("alliance_tab_true");
 		searchTabLabel.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("alliance_search_tab");
 		friendsTabLabel.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("alliance_friends_tab");
-		if (flag)
+		if (isLeader)
 		{
 			createTabLabel.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("alliance_update_tab");
 		}
