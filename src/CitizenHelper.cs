@@ -419,120 +419,120 @@ public class CitizenHelper : IHelper {
 	{
 		if (__Hitfix0_GetGender != null) { return __Hitfix0_GetGender(this); }
 		// Only the plain citizen entity counts as male; every other entity id is female.
-		bool flag = ec.entityId == TagEnum.citizen;
-		TagEnum result;
-		if (flag)
+		bool isPlainCitizen = ec.entityId == TagEnum.citizen;
+		TagEnum gender;
+		if (isPlainCitizen)
 		{
-			result = TagEnum.Male;
+			gender = TagEnum.Male;
 		}
 		else
 		{
-			result = TagEnum.Female;
+			gender = TagEnum.Female;
 		}
-		return result;
+		return gender;
 	}
 
 	public TagEnum GetJobState()
 	{
 		if (__Hitfix0_GetJobState != null) { return __Hitfix0_GetJobState(this); }
 		string jobType = this.Target.GetJobType();
-		TagEnum result;
+		TagEnum jobState;
 		switch (jobType)
 		{
 		case "HUNTING":
-			result = TagEnum.hunt;
+			jobState = TagEnum.hunt;
 			break;
 		case "UPGRADING":
 		case "BUILDING":
-			result = TagEnum.work;
+			jobState = TagEnum.work;
 			break;
 		case "CLEARING":
-			result = TagEnum.chop;
+			jobState = TagEnum.chop;
 			break;
 		case "TALKING":
-			result = TagEnum.idle;
+			jobState = TagEnum.idle;
 			break;
 		case "GATHERING":
 		case "HARVESTING":
-			result = TagEnum.gather;
+			jobState = TagEnum.gather;
 			break;
 		default:
-			result = TagEnum.work;
+			jobState = TagEnum.work;
 			break;
 		}
-		return result;
+		return jobState;
 	}
 
 	public LocalNotification GetLocalNotification(){
 		if (__Hitfix0_GetLocalNotification != null) { return __Hitfix0_GetLocalNotification(this); }
 		// No notification until the first-time tutorial stat reaches 1.
-		bool flag = !this.HasLocalNotification();
-		LocalNotification result;
-		if (flag)
+		bool noNotification = !this.HasLocalNotification();
+		LocalNotification notification;
+		if (noNotification)
 		{
-			result = null;
+			notification = null;
 		}
 		else
 		{
-			double num = 0.0;
-			bool flag2 = this.Target != null;
-			if (flag2)
+			double delaySeconds = 0.0;
+			bool hasTarget = this.Target != null;
+			if (hasTarget)
 			{
 				// The reminder fires an hour (3600 s) after the current job ends; with no target
 				// the delay stays 0.
-				num = this.Target.GetJobTimeLeft() + 3600.0;
+				delaySeconds = this.Target.GetJobTimeLeft() + 3600.0;
 			}
-			result = LocalNotificationFactory.Instance.CreateNotification(Main.GetInstance().miscMessagesMgr.GetWithLoc("notification_free_citizens_title"), Main.GetInstance().miscMessagesMgr.GetWithLoc("notification_free_citizens_body"), num);
+			notification = LocalNotificationFactory.Instance.CreateNotification(Main.GetInstance().miscMessagesMgr.GetWithLoc("notification_free_citizens_title"), Main.GetInstance().miscMessagesMgr.GetWithLoc("notification_free_citizens_body"), delaySeconds);
 		}
-		return result;
+		return notification;
 	}
 
 	private string GetPrefix()
 	{
 		if (__Hitfix0_GetPrefix != null) { return __Hitfix0_GetPrefix(this); }
-		string text = string.Empty;
+		string levelPrefix = string.Empty;
 		int age = this.ec.GetAge();
 		// Age 0 gets no prefix at all.
-		bool flag = age == 0;
-		string result;
-		if (flag)
+		bool isAgeZero = age == 0;
+		string prefix;
+		if (isAgeZero)
 		{
-			result = string.Empty;
+			prefix = string.Empty;
 		}
 		else
 		{
 			// For age 3 the prefix is "level_3_"; nation art is used only from
 			// Config().nationLevel upward and when a nation prefix exists.
-			text = "level_" + age + "_";
-			bool flag2 = !this.Config().nationSpecific || age < this.Config().nationLevel;
-			if (flag2)
+			levelPrefix = "level_" + age + "_";
+			bool useLevelArt = !this.Config().nationSpecific || age < this.Config().nationLevel;
+			if (useLevelArt)
 			{
-				result = text;
+				prefix = levelPrefix;
 			}
 			else
 			{
-				bool flag3 = NationConfig.GetArtSetPrefix(this.ec) != string.Empty;
-				if (flag3)
+				bool hasNationArtSet = NationConfig.GetArtSetPrefix(this.ec) != string.Empty;
+				if (hasNationArtSet)
 				{
-					result = NationConfig.GetArtSetPrefix(this.ec) + "_" + text;
+					prefix = NationConfig.GetArtSetPrefix(this.ec) + "_" + levelPrefix;
 				}
 				else
 				{
 					// Without a nation art set, the prefix falls back one level, so age 3 gives
 					// "level_2_".
-					int num = age - 1;
-					result = "level_" + num + "_";
+					int previousAge = age - 1;
+					prefix = "level_" + previousAge + "_";
 				}
 			}
 		}
-		return result;
+		return prefix;
 	}
 
 	public bool HasLocalNotification()
 	{
 		if (__Hitfix0_HasLocalNotification != null) { return __Hitfix0_HasLocalNotification(this); }
-		bool flag = Main.GetInstance().pm.GetTotalStat(TagEnum.STAT_FTUE_INITIAL_FINISHED) < 1;
-		return !flag;
+		bool ftueNotFinished = Main.GetInstance().pm.GetTotalStat(TagEnum.STAT_FTUE_INITIAL_FINISHED) < 1;
+		return !ftueNotFinished;
 	}
 
 	public void InitOnceOnCreateNew()
@@ -640,11 +640,11 @@ public class CitizenHelper : IHelper {
 		                        {
 			if(Target.GetJobType() == "HUNTING")
 			{
-				Bounds b = Target.GetJobSite();
+				Bounds jobSite = Target.GetJobSite();
 				// The hunter's target area is widened to a fixed 3.75 cube around the site centre,
 				// so it lands outside buildings and the path stays valid.
-				b = new Bounds(b.center, Vector3.one * HUNTING_RANGE_JOB_SIZE);		// to make sure paths are valid 
-				Vector3 randomTarget = Util.GetRandomOnBoundsEdge(b, true);
+				jobSite = new Bounds(jobSite.center, Vector3.one * HUNTING_RANGE_JOB_SIZE);		// to make sure paths are valid 
+				Vector3 randomTarget = Util.GetRandomOnBoundsEdge(jobSite, true);
 				FindPath(randomTarget);
 				m_stateMachine.nextState = STATE_MOVING_TO_JOB;
 			}
@@ -817,12 +817,12 @@ public class CitizenHelper : IHelper {
 	{
 		if (__Hitfix0_OnHomeTick != null) { __Hitfix0_OnHomeTick(this); return; }
 		// During home defense the home timer is frozen, so citizens stay hidden indoors.
-		bool flag = Main.GetInstance().GetCurrentPlayState() != Main.GamePlayState.Home_Defense;
-		if (flag)
+		bool notDefending = Main.GetInstance().GetCurrentPlayState() != Main.GamePlayState.Home_Defense;
+		if (notDefending)
 		{
 			m_inHomeTime -= Time.deltaTime;
-			bool flag2 = m_inHomeTime <= 0f;
-			if (flag2)
+			bool timeUp = m_inHomeTime <= 0f;
+			if (timeUp)
 			{
 				m_speedBoost = false;
 				m_stateMachine.nextState = STATE_MOVING_TO_RANDOM_ACTION;
@@ -834,8 +834,8 @@ public class CitizenHelper : IHelper {
 	{
 		if (__Hitfix0_OnRandomActionTick != null) { __Hitfix0_OnRandomActionTick(this); return; }
 		// An attack cuts the random stop short and sends the citizen home with the speed boost.
-		bool flag = Main.GetInstance().GetCurrentPlayState() == Main.GamePlayState.Home_Defense;
-		if (flag)
+		bool isDefending = Main.GetInstance().GetCurrentPlayState() == Main.GamePlayState.Home_Defense;
+		if (isDefending)
 		{
 			m_randomActionTime = 0f;
 			m_stateMachine.nextState = STATE_MOVING_HOME;
@@ -845,13 +845,13 @@ public class CitizenHelper : IHelper {
 		{
 			m_randomActionTime -= Time.deltaTime;
 			// The stop ends when 1 s is left, not at 0, so the real wait is about 4.5–9 s.
-			bool flag2 = m_randomActionTime <= 1f;
-			if (flag2)
+			bool stopOver = m_randomActionTime <= 1f;
+			if (stopOver)
 			{
-				int num = Util.RandomRangeInclusive(0, 100);
+				int roll = Util.RandomRangeInclusive(0, 100);
 				// A 0–100 inclusive roll below 30 goes home: 30 out of 101 outcomes.
-				bool flag3 = num < PERCENT_CHANCE_TO_GO_HOME;
-				if (flag3)
+				bool goHome = roll < PERCENT_CHANCE_TO_GO_HOME;
+				if (goHome)
 				{
 					m_stateMachine.nextState = STATE_MOVING_HOME;
 				}
@@ -870,8 +870,8 @@ public class CitizenHelper : IHelper {
 		// time update
 		m_talkTime -= Time.deltaTime;
 		// if exceed the time then go back home
-		bool flag = m_talkTime <= 0f;
-		if (flag)
+		bool talkOver = m_talkTime <= 0f;
+		if (talkOver)
 		{
 			// Only this side's flag is cleared; the partner runs its own timer of the same length.
 			isInConversation = false;
