@@ -65,7 +65,7 @@ public class MarketWinController : BaseDragMove<MarketItemConfig>
     /// </summary>
     private bool SortItem(MarketItemConfig inputItem)
     {
-        int num = 0;
+        int countModifier = 0;
         MarketItemConfig config = inputItem;
         EntityConfig config2 = EntityConfig.Get(config.tag);
         int totalMaxStat = Main.GetInstance().pm.GetTotalMaxStat(config.tag);
@@ -75,9 +75,9 @@ public class MarketWinController : BaseDragMove<MarketItemConfig>
         }
         if (config.tag == TagEnum.mercenary_camp)
         {
-            num = Main.GetInstance().tagQuery.Get(TagEnum.event_elephant_stable).Count;
+            countModifier = Main.GetInstance().tagQuery.Get(TagEnum.event_elephant_stable).Count;
         }
-        FuzzedInt numberOnWorld_new = this.GetNumberOnWorld(config.tag, 0, num);
+        FuzzedInt numberOnWorld_new = this.GetNumberOnWorld(config.tag, 0, countModifier);
         // The town hall is capped at one whatever the max stat says.
         if (config.tag == TagEnum.town_hall)
         {
@@ -175,16 +175,16 @@ public class MarketWinController : BaseDragMove<MarketItemConfig>
         {
             gateModifier = Main.GetInstance().tagQuery.Get(TagEnum.gate_base).Count;
         }
-        int num = this.GetNumberOnWorld(m_type, 0, gateModifier).Get(ref countCoefficients);
+        int builtCount = this.GetNumberOnWorld(m_type, 0, gateModifier).Get(ref countCoefficients);
         int totalMaxStat = Main.GetInstance().pm.GetTotalMaxStat(m_type);
         int ageRequirement = Util.GetAgeRequirement(m_type, 0, true);
         // A wonder tab item reports zero once any of it exists or the wonder for its age has been
         // built.
-        if ((category == WONDERS) && ((num > 0) || (Main.GetInstance().pm.GetTotalStat(Tag.GetTagFromString("AGE_" + ageRequirement + "_WONDER_BUILT")) > 0)))
+        if ((category == WONDERS) && ((builtCount > 0) || (Main.GetInstance().pm.GetTotalStat(Tag.GetTagFromString("AGE_" + ageRequirement + "_WONDER_BUILT")) > 0)))
         {
             return 0;
         }
-        return (totalMaxStat - num);
+        return (totalMaxStat - builtCount);
     }
 
     /// <summary>
@@ -226,11 +226,11 @@ public class MarketWinController : BaseDragMove<MarketItemConfig>
         if (config.category == WONDERS)
         {
             int ageRequirement = Util.GetAgeRequirement(config.tag, 0, false);
-            FuzzedInt num2 = this.GetNumberOnWorld(config.tag, 0, 0);
+            FuzzedInt builtCount = this.GetNumberOnWorld(config.tag, 0, 0);
             int totalMaxStat = Main.GetInstance().pm.GetTotalMaxStat(config.tag);
             // A single-copy wonder with a negative age requirement is dropped once it has been
             // built.
-            if (num2.Get(ref countCoefficients) == totalMaxStat && totalMaxStat == 1 && ageRequirement < 0)
+            if (builtCount.Get(ref countCoefficients) == totalMaxStat && totalMaxStat == 1 && ageRequirement < 0)
             {
                 return false;
             }
@@ -284,8 +284,8 @@ public class MarketWinController : BaseDragMove<MarketItemConfig>
                 // shown disabled.
                 if (this.m_marketItemConfigs[i].purchaseType != TREATY)
                 {
-                    EntityConfig config2 = EntityConfig.Get(this.m_marketItemConfigs[i].tag);
-                    UIStyleHelperConfig uiStyleHelperConfig = config2.uiStyleHelperConfig;
+                    EntityConfig entityConfig = EntityConfig.Get(this.m_marketItemConfigs[i].tag);
+                    UIStyleHelperConfig uiStyleHelperConfig = entityConfig.uiStyleHelperConfig;
                     if ((uiStyleHelperConfig != null) && uiStyleHelperConfig.hideSelf)
                     {
                         continue;
@@ -308,15 +308,15 @@ public class MarketWinController : BaseDragMove<MarketItemConfig>
     {
         for (int i = 0; i < Main.gameConfig.marketTabs.Count; i++)
         {
-            GameObject obj2 = NGUITools.AddChild(this.tabsGrid.gameObject, this.tabsSlot);
-            obj2.GetComponent<MarketTabSlot>().Init(Main.gameConfig.marketTabs[i]);
-            MarketTabSlot slotControler = obj2.GetComponent<MarketTabSlot>();
+            GameObject tabObject = NGUITools.AddChild(this.tabsGrid.gameObject, this.tabsSlot);
+            tabObject.GetComponent<MarketTabSlot>().Init(Main.gameConfig.marketTabs[i]);
+            MarketTabSlot slotControler = tabObject.GetComponent<MarketTabSlot>();
             // Indexer assignment, so a duplicate key in the config overwrites the earlier badge.
             // The extra button is still created.
             this.m_notifPanels[Main.gameConfig.marketTabs[i].key] = slotControler.notifyPanel;
             this.m_notifLabels[Main.gameConfig.marketTabs[i].key] = slotControler.notifyLabel;
-            UIEventListener.Get(obj2).onClick = RegistTabsClickEvent;
-            NGUITools.SetActive(obj2, true);
+            UIEventListener.Get(tabObject).onClick = RegistTabsClickEvent;
+            NGUITools.SetActive(tabObject, true);
             marketTabSlots.Add(slotControler);
         }
         this.tabsScrollView.ResetPosition();
@@ -482,20 +482,20 @@ public class MarketWinController : BaseDragMove<MarketItemConfig>
     /// <returns>The notif panel total.</returns>
     public int GetNotifPanelTotal()
     {
-        int num = 0;
+        int total = 0;
         PlayerModel pm = Main.GetInstance().pm;
         for (int i = 0; i < Main.gameConfig.marketItems.Count; i++)
         {
             TagEnum stat = this.ConvertUIStringToStatString(Main.gameConfig.marketItems[i].category);
-            MarketItemConfig config1 = Main.gameConfig.marketItems[i];
-            string category1 = config1.category;
-            if (((pm.ShouldShowStoreNotification(stat) && category1 != TREASURE) && category1 != CITIZENS) && category1 != CROWNS
-                && category1 != TREATY && category1 != EXPERIENCEBOOK)
+            MarketItemConfig itemConfig = Main.gameConfig.marketItems[i];
+            string category = itemConfig.category;
+            if (((pm.ShouldShowStoreNotification(stat) && category != TREASURE) && category != CITIZENS) && category != CROWNS
+                && category != TREATY && category != EXPERIENCEBOOK)
             {
-                num += (GetNumAvailableToBuild(config1.tag, category1) <= 0) ? 0 : 1;
+                total += (GetNumAvailableToBuild(itemConfig.tag, category) <= 0) ? 0 : 1;
             }
         }
-        return num;
+        return total;
     }
 
     public void Init()
@@ -691,8 +691,8 @@ public class MarketWinController : BaseDragMove<MarketItemConfig>
         //treasury include resource 
         for (int i = 0; i < Main.gameConfig.marketItems.Count; ++i)
         {
-            MarketItemConfig config1 = Main.gameConfig.marketItems[i];
-            string category = config1.category;
+            MarketItemConfig itemConfig = Main.gameConfig.marketItems[i];
+            string category = itemConfig.category;
             if (category != TREASURE 
                 && category != DUMMY 
                 && category != CITIZENS 
@@ -702,7 +702,7 @@ public class MarketWinController : BaseDragMove<MarketItemConfig>
                 && category != EXPERIENCEBOOK
                 && numItemsByCategory.ContainsKey(category))
             {
-                numItemsByCategory[category] += (GetNumAvailableToBuild(config1.tag, category) <= 0) ? 0 : 1;
+                numItemsByCategory[category] += (GetNumAvailableToBuild(itemConfig.tag, category) <= 0) ? 0 : 1;
             }
         }
         numItemsByCategory[TREASURE] = numItemsByCategory[TREASURE] + numItemsByCategory[RESOURCE_PACKAGE];
