@@ -119,22 +119,21 @@ public class ServerTransportUniweb : IServerTransport
 		}
 		openRequest.isSecondaryMsg = data.IsSecondaryCommunication;
 		openRequest.data = data;
-		OpenRequest openRequest2 = openRequest;
 		if (!multiform)
 		{
-			openRequest2.requestType = RequestType.POST;
+			openRequest.requestType = RequestType.POST;
 		}
 		else
 		{
-			openRequest2.requestType = RequestType.MULTIFORMPOST;
+			openRequest.requestType = RequestType.MULTIFORMPOST;
 		}
-		if (!openRequest2.isSecondaryMsg)
+		if (!openRequest.isSecondaryMsg)
 		{
-			m_requestsToSend.Enqueue(openRequest2);
+			m_requestsToSend.Enqueue(openRequest);
 		}
 		else
 		{
-			m_secondaryCommunicationsQueue.Enqueue(openRequest2);
+			m_secondaryCommunicationsQueue.Enqueue(openRequest);
 		}
 	}
 
@@ -190,16 +189,16 @@ public class ServerTransportUniweb : IServerTransport
 	public float GetWallTimeBehind()
 	{
 		double unwarpedTime = Main.getUnwarpedTime();
-		double num = 0.0;
-		foreach (OpenRequest item in m_requestsToSend)
+		double oldestAge = 0.0;
+		foreach (OpenRequest request in m_requestsToSend)
 		{
-			double num2 = unwarpedTime - item.timeCreated;
-			if (num2 > num)
+			double age = unwarpedTime - request.timeCreated;
+			if (age > oldestAge)
 			{
-				num = num2;
+				oldestAge = age;
 			}
 		}
-		return (float)num;
+		return (float)oldestAge;
 	}
 
 	public bool InitTransport(ServerInitValues initValues, Action<TimeoutRequestModel> OnTimeout)
@@ -359,14 +358,13 @@ public class ServerTransportUniweb : IServerTransport
 			openRequest.serverAuthDir = (string)data.ExtraData;
 		}
 		openRequest.isSecondaryMsg = data.IsSecondaryCommunication;
-		OpenRequest openRequest2 = openRequest;
-		if (!openRequest2.isSecondaryMsg)
+		if (!openRequest.isSecondaryMsg)
 		{
-			m_requestsToSend.Enqueue(openRequest2);
+			m_requestsToSend.Enqueue(openRequest);
 		}
 		else
 		{
-			m_secondaryCommunicationsQueue.Enqueue(openRequest2);
+			m_secondaryCommunicationsQueue.Enqueue(openRequest);
 		}
 	}
 
@@ -377,8 +375,7 @@ public class ServerTransportUniweb : IServerTransport
 		openRequest.data = data;
 		openRequest.callback = callback.dataReturnedCallback;
 		openRequest.isSecondaryMsg = true;
-		OpenRequest openRequest2 = openRequest;
-		m_secondaryCommunicationsQueue.Enqueue(openRequest2);
+		m_secondaryCommunicationsQueue.Enqueue(openRequest);
 	}
 
 	public void SendRequest(ServerTransportData data, ServerCallbacks callback, bool s3 = false, bool absolute = false)
@@ -391,14 +388,13 @@ public class ServerTransportUniweb : IServerTransport
 		openRequest.data = data;
 		openRequest.s3 = s3;
 		openRequest.isSecondaryMsg = data.IsSecondaryCommunication;
-		OpenRequest openRequest2 = openRequest;
-		if (!openRequest2.isSecondaryMsg)
+		if (!openRequest.isSecondaryMsg)
 		{
-			m_requestsToSend.Enqueue(openRequest2);
+			m_requestsToSend.Enqueue(openRequest);
 		}
 		else
 		{
-			m_secondaryCommunicationsQueue.Enqueue(openRequest2);
+			m_secondaryCommunicationsQueue.Enqueue(openRequest);
 		}
 	}
 
@@ -412,14 +408,14 @@ public class ServerTransportUniweb : IServerTransport
 				m_waitingOnServerMessageThreaded = true;
 			}
 		}
-		bool flag = false;
+		bool retry = false;
 		m_numRetries = 0;
 		string retryLog = string.Empty;
 		do
 		{
 			try
 			{
-				string text = ((!request.isAbsolute) ? ((!request.s3) ? (m_helper.baseURL + request.data.URL) : (m_helper.s3URL + request.data.URL)) : request.data.URL);
+				string builtUrl = ((!request.isAbsolute) ? ((!request.s3) ? (m_helper.baseURL + request.data.URL) : (m_helper.s3URL + request.data.URL)) : request.data.URL);
 				if (request.requestType == RequestType.MULTIFORMPOST)
 				{
 					// Multiform posts are not sent from this thread; they go back to Update, which
@@ -430,47 +426,47 @@ public class ServerTransportUniweb : IServerTransport
 						m_requestsForMainThread_threaded.Enqueue(request);
 						m_primaryRequestsInFlight_threaded--;
 					}
-					flag = false;
+					retry = false;
 					continue;
 				}
-				string text2 = text;
+				string url = builtUrl;
 				// URLs containing this marker are used exactly as given, without the base URL.
 				if (request.data.URL.Contains("omniata"))
 				{
-					text2 = request.data.URL;
+					url = request.data.URL;
 				}
-				bool flag2 = !string.IsNullOrEmpty(request.data.HTTPVerb);
-				string text3 = "GET";
-				if (flag2)
+				bool hasVerb = !string.IsNullOrEmpty(request.data.HTTPVerb);
+				string verb = "GET";
+				if (hasVerb)
 				{
-					text3 = request.data.HTTPVerb;
+					verb = request.data.HTTPVerb;
 				}
 				if (request.requestType == RequestType.POST)
 				{
-					if (!flag2)
+					if (!hasVerb)
 					{
-						text3 = "POST";
+						verb = "POST";
 					}
 					if (request.data.StringData != null)
 					{
-						m_helper.PrepareDataToSend(request.data, text2, out var bdata, out text2);
+						m_helper.PrepareDataToSend(request.data, url, out var bdata, out url);
 						http.method = "POST";
-						http.uri = new Uri(text2);
+						http.uri = new Uri(url);
 						http.Bytes = bdata;
 						http.headers.Set("Content-Type", "application/x-www-form-urlencoded");
 					}
 					else
 					{
-						http.method = text3;
-						http.uri = new Uri(text2);
+						http.method = verb;
+						http.uri = new Uri(url);
 						http.Bytes = null;
 						http.headers.Pop("Content-Type");
 					}
 				}
 				else
 				{
-					http.method = text3;
-					http.uri = new Uri(text2);
+					http.method = verb;
+					http.uri = new Uri(url);
 					http.Bytes = null;
 					http.headers.Pop("Content-Type");
 				}
@@ -482,7 +478,7 @@ public class ServerTransportUniweb : IServerTransport
 				http.headers.Pop("Authorization");
 				if (request.usesCredentials)
 				{
-					m_helper.authHelper.TryFillAuthHeader(request.username, request.password, request.serverAuthDir, text3, http);
+					m_helper.authHelper.TryFillAuthHeader(request.username, request.password, request.serverAuthDir, verb, http);
 				}
 				http.SendThreadSafe();
 				while (!http.isDone)
@@ -505,7 +501,7 @@ public class ServerTransportUniweb : IServerTransport
 					{
 						DBG.Log("Uniweb Exception: " + http.exception.Message, DBG.LogSeverity.ERROR, DBG.Category.Server);
 					});
-					flag = true;
+					retry = true;
 					m_numRetries++;
 					retryLog = retryLog + "uniweb_exception: " + http.exception.Message + ", ";
 					continue;
@@ -517,26 +513,26 @@ public class ServerTransportUniweb : IServerTransport
 					UnityEngine.Debug.Log("attempting to authenticate for user " + request.username);
 					m_helper.authHelper.GenerateAuthHeader(request.username, http.response);
 					retryLog += "http_unauth_code, ";
-					flag = true;
+					retry = true;
 					m_numRetries++;
 				}
 				else
 				{
 					RequestCallbackThreaded(http, request);
-					flag = false;
+					retry = false;
 				}
 			}
 			catch (Exception ex)
 			{
 				UnityEngine.Debug.LogError(ex.Message);
 				retryLog = retryLog + "loop_exception: " + ex.Message + ", ";
-				flag = true;
+				retry = true;
 				m_numRetries++;
 			}
 		}
-		while (flag && m_numRetries < 6);
+		while (retry && m_numRetries < 6);
 		// The popup appears only when every attempt failed and more than one retry was made.
-		if (flag && m_numRetries > 1)
+		if (retry && m_numRetries > 1)
 		{
 			MainThreadQueue.Enqueue(delegate
 			{
@@ -547,34 +543,34 @@ public class ServerTransportUniweb : IServerTransport
 
 	private void SendToServerUnThreaded(OpenRequest request)
 	{
-		bool flag = false;
-		int num = 0;
+		bool retry = false;
+		int attempts = 0;
 		do
 		{
 			try
 			{
 				if (request.requestType == RequestType.MULTIFORMPOST)
 				{
-					WWWForm wWWForm = new WWWForm();
-					wWWForm.AddField("data", request.data.StringData);
-					wWWForm.AddBinaryData("bdata", request.data.ByteData);
-					WWW wWW = new WWW(((!request.s3) ? m_helper.baseURL : m_helper.s3URL) + request.data.URL, wWWForm);
-					while (!wWW.isDone)
+					WWWForm form = new WWWForm();
+					form.AddField("data", request.data.StringData);
+					form.AddBinaryData("bdata", request.data.ByteData);
+					WWW www = new WWW(((!request.s3) ? m_helper.baseURL : m_helper.s3URL) + request.data.URL, form);
+					while (!www.isDone)
 					{
 						Thread.Sleep(5);
 					}
-					DBG.Log("multiform resp: " + wWW.text);
+					DBG.Log("multiform resp: " + www.text);
 				}
-				flag = false;
+				retry = false;
 			}
 			catch (Exception ex)
 			{
 				UnityEngine.Debug.LogError(ex.Message);
-				flag = true;
-				num++;
+				retry = true;
+				attempts++;
 			}
 		}
-		while (flag && num < 10);
+		while (retry && attempts < 10);
 	}
 
 	public void SetDataReceivedCallback(ServerCallbacks callback)
@@ -593,8 +589,7 @@ public class ServerTransportUniweb : IServerTransport
 		openRequest.serverAuthDir = (string)data.ExtraData;
 		openRequest.callback = callback.dataReturnedCallback;
 		openRequest.isSecondaryMsg = true;
-		OpenRequest openRequest2 = openRequest;
-		m_secondaryCommunicationsQueue.Enqueue(openRequest2);
+		m_secondaryCommunicationsQueue.Enqueue(openRequest);
 	}
 
 	public void SyncRequest(ServerTransportData data, ServerCallbacks callback)
@@ -669,8 +664,8 @@ public class ServerTransportUniweb : IServerTransport
 			return;
 		}
 		curFrame++;
-		bool flag = false;
-		int num = 0;
+		bool timedOut = false;
+		int secondsWaiting = 0;
 		lock (m_timeoutLock)
 		{
 			DateTime now = DateTime.Now;
@@ -683,41 +678,41 @@ public class ServerTransportUniweb : IServerTransport
 				int seconds = now.Subtract(m_lastUpdate).Seconds;
 				// Example: request started 40 s ago, last Update 5 s ago, giving 35; a timeout
 				// fires only if this exceeds GlobalVars.ServerTimeoutTimeSeconds.
-				num = now.Subtract(m_openRequestInFlightStartTimeThreaded).Seconds - seconds;
-				if (num > GlobalVars.ServerTimeoutTimeSeconds)
+				secondsWaiting = now.Subtract(m_openRequestInFlightStartTimeThreaded).Seconds - seconds;
+				if (secondsWaiting > GlobalVars.ServerTimeoutTimeSeconds)
 				{
-					flag = true;
+					timedOut = true;
 				}
 			}
 			m_lastUpdate = now;
 		}
-		if (flag)
+		if (timedOut)
 		{
 			isTimedOut = true;
 			// m_lastReq is the last primary request handed to the worker, used for the path in the
 			// timeout report.
-			m_helper.OnTimeout(TimeoutRequestModel.Get(m_lastReq.uri.AbsolutePath, num, m_requestsToSend.Count));
+			m_helper.OnTimeout(TimeoutRequestModel.Get(m_lastReq.uri.AbsolutePath, secondsWaiting, m_requestsToSend.Count));
 		}
 		lock (m_threadLock)
 		{
-			foreach (OpenRequest item in m_openRequests_threaded)
+			foreach (OpenRequest returnedRequest in m_openRequests_threaded)
 			{
 				// Log at most the first 1024 characters of the response, so a long body does not
 				// flood the log.
-				int length = Math.Min(item.data.StringData.Length, 1024);
-				DBG.Log(string.Format("[frame {0}] Request return ({1}): {2}", curFrame, item.data.URL, item.data.StringData.Substring(0, length)), DBG.LogSeverity.INFO, DBG.Category.Server);
+				int length = Math.Min(returnedRequest.data.StringData.Length, 1024);
+				DBG.Log(string.Format("[frame {0}] Request return ({1}): {2}", curFrame, returnedRequest.data.URL, returnedRequest.data.StringData.Substring(0, length)), DBG.LogSeverity.INFO, DBG.Category.Server);
 				// The callbacks run only when the helper returns false for this response.
-				if (!m_helper.CheckForServerMaintenanceAndDecompressData(item.data))
+				if (!m_helper.CheckForServerMaintenanceAndDecompressData(returnedRequest.data))
 				{
-					item.callback(item.data);
-					if (item.serverConfirmationCallback != null)
+					returnedRequest.callback(returnedRequest.data);
+					if (returnedRequest.serverConfirmationCallback != null)
 					{
-						item.serverConfirmationCallback();
+						returnedRequest.serverConfirmationCallback();
 					}
 				}
 				// The in-flight count drops here for requests with a callback; requests without
 				// one are decremented on the worker in RequestCallbackThreaded.
-				if (!item.isSecondaryMsg)
+				if (!returnedRequest.isSecondaryMsg)
 				{
 					m_primaryRequestsInFlight_threaded--;
 				}
