@@ -53,17 +53,17 @@ public class ServerTransportBestHTTP : IServerTransport
 		}
 		// The completion callback handles both success and HTTP error codes. The second delegate
 		// only runs on a transport-level failure, and that also leads to a retry.
-		HTTPRequest hTTPRequest = new HTTPRequest(new Uri(url), httpMethod, delegate(HTTPRequest _request, HTTPResponse _response)
+		HTTPRequest request = new HTTPRequest(new Uri(url), httpMethod, delegate(HTTPRequest _request, HTTPResponse _response)
 		{
 			OnRequestComplete(data, _request, _response);
 		}, delegate(HTTPRequest _request)
 		{
 			RetryRequest(_request, data);
 		});
-		hTTPRequest.ConnectTimeout = TimeSpan.FromSeconds(data.ServerConnectTimeoutTime);
-		hTTPRequest.Timeout = TimeSpan.FromSeconds(data.RequestTimeoutTime);
-		hTTPRequest.DisableCache = true;
-		return hTTPRequest;
+		request.ConnectTimeout = TimeSpan.FromSeconds(data.ServerConnectTimeoutTime);
+		request.Timeout = TimeSpan.FromSeconds(data.RequestTimeoutTime);
+		request.DisableCache = true;
+		return request;
 	}
 
 	private void DebugBridgeLogServerCom(string url, string data)
@@ -85,11 +85,11 @@ public class ServerTransportBestHTTP : IServerTransport
 			DBG.Log("Request type not defined: " + data.URL, DBG.LogSeverity.WARN);
 		}
 		// A request whose queue type matches no queue is silently not enqueued.
-		foreach (ServerTransportRequestQueue m_queue in m_queues)
+		foreach (ServerTransportRequestQueue queue in m_queues)
 		{
-			if (m_queue.queueType == data.QueueType)
+			if (queue.queueType == data.QueueType)
 			{
-				m_queue.requests.Enqueue(data);
+				queue.requests.Enqueue(data);
 			}
 		}
 	}
@@ -124,37 +124,37 @@ public class ServerTransportBestHTTP : IServerTransport
 	/// </summary>
 	public float GetCPUTimeBehind()
 	{
-		double num = 0.0;
-		foreach (ServerTransportRequestQueue m_queue in m_queues)
+		double longestTimeAlive = 0.0;
+		foreach (ServerTransportRequestQueue queue in m_queues)
 		{
-			if (m_queue.queueType != ServerTransportQueueType.GAME_ACTIONS)
+			if (queue.queueType != ServerTransportQueueType.GAME_ACTIONS)
 			{
 				continue;
 			}
-			foreach (ServerTransportData request in m_queue.requests)
+			foreach (ServerTransportData request in queue.requests)
 			{
 				double timeAlive = request.TimeAlive;
-				if (timeAlive > num)
+				if (timeAlive > longestTimeAlive)
 				{
-					num = timeAlive;
+					longestTimeAlive = timeAlive;
 					dataNotSend = request;
 				}
 			}
 		}
-		List<double> list = new List<double>(m_latencyArray);
-		list.Sort();
+		List<double> sortedLatencies = new List<double>(m_latencyArray);
+		sortedLatencies.Sort();
 		// The median is taken from a sorted copy, so the ring order is left as it is. With 9 polls
 		// the index is 4, the fifth smallest sample. Each slot starts at 100 ms, so until real
 		// samples arrive the median stays 100.
-		m_medianTimeBehind = list[NUM_MEDIAN_INDEX];
-		return (float)num;
+		m_medianTimeBehind = sortedLatencies[NUM_MEDIAN_INDEX];
+		return (float)longestTimeAlive;
 	}
 
 	public string GetErrorLog()
 	{
-		string result = m_retryLog;
+		string log = m_retryLog;
 		m_retryLog = string.Empty;
-		return result;
+		return log;
 	}
 
 	public string GetErrorType()
@@ -174,11 +174,11 @@ public class ServerTransportBestHTTP : IServerTransport
 
 	public int GetQueueSize()
 	{
-		foreach (ServerTransportRequestQueue m_queue in m_queues)
+		foreach (ServerTransportRequestQueue queue in m_queues)
 		{
-			if (m_queue.queueType == ServerTransportQueueType.GAME_ACTIONS)
+			if (queue.queueType == ServerTransportQueueType.GAME_ACTIONS)
 			{
-				return m_queue.requests.Count;
+				return queue.requests.Count;
 			}
 		}
 		return 0;
@@ -195,23 +195,23 @@ public class ServerTransportBestHTTP : IServerTransport
 	/// </summary>
 	public float GetWallTimeBehind()
 	{
-		double num = 0.0;
-		foreach (ServerTransportRequestQueue m_queue in m_queues)
+		double oldestAge = 0.0;
+		foreach (ServerTransportRequestQueue queue in m_queues)
 		{
-			if (m_queue.queueType != ServerTransportQueueType.GAME_ACTIONS)
+			if (queue.queueType != ServerTransportQueueType.GAME_ACTIONS)
 			{
 				continue;
 			}
-			foreach (ServerTransportData request in m_queue.requests)
+			foreach (ServerTransportData request in queue.requests)
 			{
-				double num2 = Main.getUnwarpedTime() - request.TimeCreated;
-				if (num2 > num)
+				double age = Main.getUnwarpedTime() - request.TimeCreated;
+				if (age > oldestAge)
 				{
-					num = num2;
+					oldestAge = age;
 				}
 			}
 		}
-		return (float)num;
+		return (float)oldestAge;
 	}
 
 	public bool InitTransport(ServerInitValues initValues, Action<TimeoutRequestModel> OnTimeout)
@@ -226,8 +226,8 @@ public class ServerTransportBestHTTP : IServerTransport
 	{
 		if (GlobalVars.SPLUNK_RETRY_LOGS)
 		{
-			string text = "retry:  req state: " + request.State.ToString() + " attempt: " + data.NumRetries + " url: " + data.URL;
-			m_retryLog = m_retryLog + text + "\n";
+			string entry = "retry:  req state: " + request.State.ToString() + " attempt: " + data.NumRetries + " url: " + data.URL;
+			m_retryLog = m_retryLog + entry + "\n";
 		}
 	}
 
@@ -259,14 +259,14 @@ public class ServerTransportBestHTTP : IServerTransport
 			{
 				m_lastSuccessfulSyncLocalTime = Main.GetLocalTime();
 			}
-			foreach (ServerTransportRequestQueue m_queue in m_queues)
+			foreach (ServerTransportRequestQueue queue in m_queues)
 			{
 				// Clearing the in-flight slot is what lets Update dequeue the next request in this
 				// queue. Splunk and analytics requests return before this point, and they are
 				// never queued anyway.
-				if (m_queue.currentRequestInFlight == data)
+				if (queue.currentRequestInFlight == data)
 				{
-					m_queue.currentRequestInFlight = null;
+					queue.currentRequestInFlight = null;
 				}
 			}
 			data.StringData = response.DataAsText;
@@ -439,35 +439,35 @@ public class ServerTransportBestHTTP : IServerTransport
 		{
 			url = m_helper.noticeURL + data.URL;
 		}
-		HTTPRequest hTTPRequest;
+		HTTPRequest request;
 		if (data.RequestType == RequestType.POST)
 		{
 			if (!string.IsNullOrEmpty(data.StringData))
 			{
-				byte[] data2;
+				byte[] body;
 				// PrepareDataToSend may rewrite the URL, so the request must be built from the
 				// returned url.
-				m_helper.PrepareDataToSend(data, url, out data2, out url);
-				hTTPRequest = CreateRequest(url, HTTPMethods.Post, data);
-				hTTPRequest.AddHeader("Content-Type", "application/x-www-form-urlencoded");
-				hTTPRequest.RawData = data2;
+				m_helper.PrepareDataToSend(data, url, out body, out url);
+				request = CreateRequest(url, HTTPMethods.Post, data);
+				request.AddHeader("Content-Type", "application/x-www-form-urlencoded");
+				request.RawData = body;
 			}
 			else
 			{
-				hTTPRequest = CreateRequest(url, HTTPMethods.Post, data);
+				request = CreateRequest(url, HTTPMethods.Post, data);
 			}
 		}
 		else
 		{
-			hTTPRequest = CreateRequest(url, HTTPMethods.Get, data);
+			request = CreateRequest(url, HTTPMethods.Get, data);
 		}
 		if (data.UsesBasicCredentials)
 		{
-			hTTPRequest.Credentials = new Credentials(AuthenticationTypes.Basic, data.Username, data.Password);
+			request.Credentials = new Credentials(AuthenticationTypes.Basic, data.Username, data.Password);
 		}
 		if (data.UsesDigestCredentials)
 		{
-			m_helper.authHelper.TryFillAuthHeaderBestHTTP(data, hTTPRequest);
+			m_helper.authHelper.TryFillAuthHeaderBestHTTP(data, request);
 		}
 		// Start time is set only once, so it survives retries, and latency covers the whole retry
 		// span.
@@ -477,13 +477,13 @@ public class ServerTransportBestHTTP : IServerTransport
 		}
 		// While resends are pending, the last response time grows to the elapsed time since the
 		// first send.
-		double num = (Main.getUnwarpedTime() - data.RequestStartTime) * 1000.0;
-		if (num > m_lastResponseTimeMilliseconds)
+		double elapsedMilliseconds = (Main.getUnwarpedTime() - data.RequestStartTime) * 1000.0;
+		if (elapsedMilliseconds > m_lastResponseTimeMilliseconds)
 		{
-			m_lastResponseTimeMilliseconds = num;
+			m_lastResponseTimeMilliseconds = elapsedMilliseconds;
 		}
 		DebugBridgeLogServerCom(url, data.StringData);
-		hTTPRequest.Send();
+		request.Send();
 		if (Main.GetInstance().isOpenLocalData)
 		{
 			SaveDataToLocal(data.StringData);
@@ -526,9 +526,9 @@ public class ServerTransportBestHTTP : IServerTransport
 
 	public void Update()
 	{
-		foreach (ServerTransportRequestQueue m_queue in m_queues)
+		foreach (ServerTransportRequestQueue queue in m_queues)
 		{
-			foreach (ServerTransportData request in m_queue.requests)
+			foreach (ServerTransportData request in queue.requests)
 			{
 				// TimeAlive counts frame time spent in the queue. It stops once the request is
 				// dequeued, because only queued requests are advanced.
@@ -536,9 +536,9 @@ public class ServerTransportBestHTTP : IServerTransport
 			}
 			// Each queue has at most one request in flight. The next one is dequeued only after a
 			// 200 clears currentRequestInFlight.
-			if (m_queue.requests.Count > 0 && m_queue.currentRequestInFlight == null)
+			if (queue.requests.Count > 0 && queue.currentRequestInFlight == null)
 			{
-				ProcessNextQueuedRequest(m_queue);
+				ProcessNextQueuedRequest(queue);
 			}
 		}
 	}
@@ -554,88 +554,88 @@ public class ServerTransportBestHTTP : IServerTransport
 		{
 			return;
 		}
-		bool flag = false;
-		string text = StringData.Replace("data=", string.Empty);
-		object obj = JsonReader.Deserialize(text);
-		object[] array = obj as object[];
-		if (array != null)
+		bool changed = false;
+		string json = StringData.Replace("data=", string.Empty);
+		object parsed = JsonReader.Deserialize(json);
+		object[] actions = parsed as object[];
+		if (actions != null)
 		{
 			// This expects the local file to exist and to contain a top-level "data" dictionary.
-			string text2 = File.ReadAllText(IOUtil.GetLocalFilePath("userData.txt", "UserData"));
-			Dictionary<string, object> dictionary = DeserializeStringData(text2);
-			Dictionary<string, object> dictionary2;
-			Dictionary<string, object> dictionary3 = dictionary["data"] as Dictionary<string, object>;
-			if (!dictionary3.ContainsKey("blobs"))
+			string fileText = File.ReadAllText(IOUtil.GetLocalFilePath("userData.txt", "UserData"));
+			Dictionary<string, object> userData = DeserializeStringData(fileText);
+			Dictionary<string, object> blobs;
+			Dictionary<string, object> dataSection = userData["data"] as Dictionary<string, object>;
+			if (!dataSection.ContainsKey("blobs"))
 			{
-				dictionary3.Add("blobs", new Dictionary<string, object>());
+				dataSection.Add("blobs", new Dictionary<string, object>());
 			}
-			dictionary2 = dictionary3["blobs"] as Dictionary<string, object>;
-			List<string> list = new List<string>();
-			foreach (object obj2 in array)
+			blobs = dataSection["blobs"] as Dictionary<string, object>;
+			List<string> blobTypes = new List<string>();
+			foreach (object entry in actions)
 			{
-				Dictionary<string, object> dictionary4 = obj2 as Dictionary<string, object>;
-				if (!list.Contains((string)dictionary4["blobType"]))
+				Dictionary<string, object> blobAction = entry as Dictionary<string, object>;
+				if (!blobTypes.Contains((string)blobAction["blobType"]))
 				{
-					list.Add((string)dictionary4["blobType"]);
+					blobTypes.Add((string)blobAction["blobType"]);
 				}
 			}
-			string text3 = string.Empty;
-			Dictionary<string, object> dictionary5 = new Dictionary<string, object>();
-			if (!dictionary2.ContainsKey("objects"))
+			string objectsJson = string.Empty;
+			Dictionary<string, object> objects = new Dictionary<string, object>();
+			if (!blobs.ContainsKey("objects"))
 			{
-				dictionary2.Add("objects", null);
+				blobs.Add("objects", null);
 			}
-			if (list.Contains("object") && dictionary2["objects"] != null)
+			if (blobTypes.Contains("object") && blobs["objects"] != null)
 			{
-				text3 = (dictionary2["objects"] as string);
-				object obj3 = JsonReader.Deserialize(text3);
-				dictionary5 = (obj3 as Dictionary<string, object>);
+				objectsJson = (blobs["objects"] as string);
+				object parsedObjects = JsonReader.Deserialize(objectsJson);
+				objects = (parsedObjects as Dictionary<string, object>);
 			}
-			foreach (object obj4 in array)
+			foreach (object entry in actions)
 			{
-				Dictionary<string, object> dictionary6 = obj4 as Dictionary<string, object>;
-				string text4 = dictionary6["action"] as string;
-				string text5 = dictionary6["blobType"] as string;
-				string key = dictionary6["blobKey"].ToString();
-				if (text4 == "update" || text4 == "insert")
+				Dictionary<string, object> blobAction = entry as Dictionary<string, object>;
+				string actionName = blobAction["action"] as string;
+				string blobType = blobAction["blobType"] as string;
+				string key = blobAction["blobKey"].ToString();
+				if (actionName == "update" || actionName == "insert")
 				{
-					if (text5 == "object")
+					if (blobType == "object")
 					{
-						if (dictionary5.ContainsKey(key))
+						if (objects.ContainsKey(key))
 						{
-							dictionary5[key] = dictionary6["blobData"];
+							objects[key] = blobAction["blobData"];
 						}
 						else
 						{
-							dictionary5.Add(key, dictionary6["blobData"]);
+							objects.Add(key, blobAction["blobData"]);
 						}
 					}
 					else
 					{
-						if (!dictionary2.ContainsKey(text5))
+						if (!blobs.ContainsKey(blobType))
 						{
-							dictionary2.Add(text5, null);
+							blobs.Add(blobType, null);
 						}
-						dictionary2[text5] = dictionary6["blobData"];
+						blobs[blobType] = blobAction["blobData"];
 					}
 				}
-				else if (text4 == "delete" && dictionary5.ContainsKey(key))
+				else if (actionName == "delete" && objects.ContainsKey(key))
 				{
-					dictionary5.Remove(key);
+					objects.Remove(key);
 				}
-				flag = true;
+				changed = true;
 			}
-			if (list.Contains("object"))
+			if (blobTypes.Contains("object"))
 			{
-				dictionary2["objects"] = JsonWriter.Serialize(dictionary5);
+				blobs["objects"] = JsonWriter.Serialize(objects);
 			}
-			// The flag is set for every array element, so the file is rewritten whenever the array
+			// changed is set for every array element, so the file is rewritten whenever the array
 			// is non-empty.
-			if (!flag)
+			if (!changed)
 			{
 				return;
 			}
-			string contents = JsonWriter.Serialize(dictionary);
+			string contents = JsonWriter.Serialize(userData);
 			// FileMode.Create truncates the existing file before the full document is rewritten.
 			FileStream fileStream = new FileStream(IOUtil.GetLocalFilePath("userData.txt", "UserData"), FileMode.Create);
 			StreamWriter streamWriter = new StreamWriter(fileStream);
