@@ -94,44 +94,44 @@ public static class AssetBundleDownloader
 		get
 		{
 			string result;
-			string text = string.Empty;
+			string version = string.Empty;
 			// A missing or unreadable index returns an empty string. That never equals a real
 			// REMOTE_VERSION, so the index is fetched again.
 			if (!File.Exists(AssetBundleDownloader.LOCAL_XML_PATH))
 			{
-				return text;
+				return version;
 			}
 			try
 			{
 				using (StreamReader streamReader = new StreamReader(AssetBundleDownloader.LOCAL_XML_PATH))
 				{
-					string text2;
-					while ((text2 = streamReader.ReadLine()) != null)
+					string line;
+					while ((line = streamReader.ReadLine()) != null)
 					{
 						// Only a match past column 0 counts. The value is the text between the
 						// first quote after the key and the next quote, so
 						// asset_bundle_version="abc" gives abc. Only the first line holding the
 						// key is read.
-						int num = text2.IndexOf("asset_bundle_version", StringComparison.Ordinal);
-						if (num > 0)
+						int keyIndex = line.IndexOf("asset_bundle_version", StringComparison.Ordinal);
+						if (keyIndex > 0)
 						{
-							for (int i = num; i < text2.Length; i++)
+							for (int i = keyIndex; i < line.Length; i++)
 							{
-								if (text2[i] == '"')
+								if (line[i] == '"')
 								{
-									int i2 = i + 1;
-									if (i2 < text2.Length)
+									int valueIndex = i + 1;
+									if (valueIndex < line.Length)
 									{
-										char c = text2[i2];
+										char c = line[valueIndex];
 										while (c != '"')
 										{
-											text += c;
-											i2++;
-											if (i2 >= text2.Length)
+											version += c;
+											valueIndex++;
+											if (valueIndex >= line.Length)
 											{
 												break;
 											}
-											c = text2[i2];
+											c = line[valueIndex];
 										}
 									}
 									break;
@@ -141,11 +141,11 @@ public static class AssetBundleDownloader
 						}
 					}
 				}
-				result = text;
+				result = version;
 			}
 			catch
 			{
-				result = text;
+				result = version;
 			}
 			return result;
 		}
@@ -209,67 +209,66 @@ public static class AssetBundleDownloader
 
 	private static void DeleteNonIndexedFiles(List<AssetBundleModel> remoteBundles)
 	{
-		Dictionary<string, AssetBundleModel> dictionary = new Dictionary<string, AssetBundleModel>();
-		foreach (AssetBundleModel current in remoteBundles)
+		Dictionary<string, AssetBundleModel> remoteByName = new Dictionary<string, AssetBundleModel>();
+		foreach (AssetBundleModel bundle in remoteBundles)
 		{
-			dictionary[current.Name] = current;
+			remoteByName[bundle.Name] = bundle;
 		}
 		string[] files = Directory.GetFiles(AssetBundleDownloader.LOCAL_ASSET_BUNDLE_WITH_BUILD_POOL_PATH, "*.*", SearchOption.AllDirectories);
-		string[] array = files;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < files.Length; i++)
 		{
-			string text = array[i];
-			if (!(text == AssetBundleDownloader.LOCAL_XML_PATH))
+			string filePath = files[i];
+			if (!(filePath == AssetBundleDownloader.LOCAL_XML_PATH))
 			{
-				if (!(text == AssetBundleCache.PATH))
+				if (!(filePath == AssetBundleCache.PATH))
 				{
-					string text2 = null;
+					string bundleName = null;
 					// A cached file name is mapped to a bundle name by keeping the directory and
 					// the text after the last '-', then removing the extension. For example,
 					// ui\foo-1-bar.ext becomes ui/bar. Files with fewer than two '-' or no
 					// directory part are never deleted here.
-					string text3 = text.Replace(AssetBundleDownloader.LOCAL_ASSET_BUNDLE_WITH_QUALITY_PATH, string.Empty);
-					int num = text3.IndexOf('-');
-					if (num != -1)
+					string relativePath = filePath.Replace(AssetBundleDownloader.LOCAL_ASSET_BUNDLE_WITH_QUALITY_PATH, string.Empty);
+					int position = relativePath.IndexOf('-');
+					if (position != -1)
 					{
-						int num2 = text3.LastIndexOf('-');
-						if (num2 != -1)
+						int lastDash = relativePath.LastIndexOf('-');
+						if (lastDash != -1)
 						{
-							if (num != num2)
+							if (position != lastDash)
 							{
-								string text4 = text3.Substring(0, num);
-								num = text4.LastIndexOf(Path.DirectorySeparatorChar);
-								if (num != -1)
+								string directory = relativePath.Substring(0, position);
+								position = directory.LastIndexOf(Path.DirectorySeparatorChar);
+								if (position != -1)
 								{
-									if (num + 1 < text4.Length)
+									if (position + 1 < directory.Length)
 									{
-										text4 = text4.Substring(0, num + 1);
-										if (num2 + 1 < text3.Length)
+										directory = directory.Substring(0, position + 1);
+										if (lastDash + 1 < relativePath.Length)
 										{
-											string text5 = text3.Substring(num2 + 1, text3.Length - 1 - num2);
-											text2 = text4 + text5;
-											text2 = text2.Replace(new FileInfo(text2).Extension, string.Empty);
+											string fileName = relativePath.Substring(lastDash + 1, relativePath.Length - 1 - lastDash);
+											bundleName = directory + fileName;
+											bundleName = bundleName.Replace(new FileInfo(bundleName).Extension, string.Empty);
 										}
 									}
 								}
 							}
 						}
 					}
-					if (!string.IsNullOrEmpty(text2))
+					if (!string.IsNullOrEmpty(bundleName))
 					{
-						text2 = text2.Replace(Path.DirectorySeparatorChar, '/');
+						bundleName = bundleName.Replace(Path.DirectorySeparatorChar, '/');
 						// The bundle is removed through the cache instead of File.Delete, so the
 						// cache record and the file are dropped together.
-						if (!dictionary.ContainsKey(text2))
+						if (!remoteByName.ContainsKey(bundleName))
 						{
-							DBG.Log(string.Format("Deleting non-indexed file: {0}", text));
+							DBG.Log(string.Format("Deleting non-indexed file: {0}", filePath));
 							try
 							{
-								AssetBundleCache.Invalidate(text2);
+								AssetBundleCache.Invalidate(bundleName);
 							}
-							catch (Exception ex2)
+							catch (Exception ex)
 							{
-								DBG.Log("Unable to delete " + text + " \n\n" + ex2, DBG.LogSeverity.WARN);
+								DBG.Log("Unable to delete " + filePath + " \n\n" + ex, DBG.LogSeverity.WARN);
 							}
 						}
 					}
@@ -279,46 +278,46 @@ public static class AssetBundleDownloader
 		// Second pass over the cache records. A record whose file is gone is invalidated. A record
 		// whose indexed path changed is invalidated under StrictDeletion and otherwise only
 		// logged.
-		foreach (AssetBundleCache.CacheRecord current2 in AssetBundleCache.GetCachedAssetBundleRecords())
+		foreach (AssetBundleCache.CacheRecord record in AssetBundleCache.GetCachedAssetBundleRecords())
 		{
-			string text6 = AssetBundleDownloader.LOCAL_ASSET_BUNDLE_WITH_QUALITY_PATH + current2.Path;
-			if (!File.Exists(text6))
+			string recordPath = AssetBundleDownloader.LOCAL_ASSET_BUNDLE_WITH_QUALITY_PATH + record.Path;
+			if (!File.Exists(recordPath))
 			{
-				DBG.Log("Invalidating " + current2 + " because it DNE on disk.");
-				AssetBundleCache.Invalidate(current2.Name);
+				DBG.Log("Invalidating " + record + " because it DNE on disk.");
+				AssetBundleCache.Invalidate(record.Name);
 			}
 			else
 			{
 				AssetBundleModel assetBundleModel;
-				if (dictionary.TryGetValue(current2.Name, out assetBundleModel))
+				if (remoteByName.TryGetValue(record.Name, out assetBundleModel))
 				{
-					if (assetBundleModel.Path != current2.Path)
+					if (assetBundleModel.Path != record.Path)
 					{
 						if (AssetBundleDownloader.StrictDeletion)
 						{
-							AssetBundleCache.Invalidate(current2.Name);
+							AssetBundleCache.Invalidate(record.Name);
 						}
 						else
 						{
 							try
 							{
-								string text7 = AssetBundleDownloader.LOCAL_ASSET_BUNDLE_WITH_QUALITY_PATH + current2.Path;
+								string cachedPath = AssetBundleDownloader.LOCAL_ASSET_BUNDLE_WITH_QUALITY_PATH + record.Path;
 								string localPath = assetBundleModel.LocalPath;
 								if (File.Exists(localPath))
 								{
-									UnityEngine.Debug.Log("Move : " + localPath + "\t" + text7);
+									UnityEngine.Debug.Log("Move : " + localPath + "\t" + cachedPath);
 								}
-								DBG.Log(string.Format("Renaming {0} to {1}", text7, localPath));
+								DBG.Log(string.Format("Renaming {0} to {1}", cachedPath, localPath));
 							}
-							catch (Exception ex4)
+							catch (Exception ex)
 							{
-								DBG.Log(string.Format("Exception while renaming a bundle: {0} \nInvalidating {1} because it DNE on disk.", ex4, current2.Name));
-								AssetBundleCache.Invalidate(current2.Name);
+								DBG.Log(string.Format("Exception while renaming a bundle: {0} \nInvalidating {1} because it DNE on disk.", ex, record.Name));
+								AssetBundleCache.Invalidate(record.Name);
 								// On failure the file is deleted as well, so no file stays on disk
 								// without a cache record.
-								if (File.Exists(text6))
+								if (File.Exists(recordPath))
 								{
-									File.Delete(text6);
+									File.Delete(recordPath);
 								}
 							}
 						}
@@ -353,7 +352,7 @@ public static class AssetBundleDownloader
 		}
 		// In readFromLocal mode the index is copied, already uncompressed, from the project output
 		// folder, so ".gz" is stripped from the built path.
-		string url2 = string.Format(AssetBundleDownloader.REMOTE_GZ_PATH_FORMAT, AssetBundleDownloader.REMOTE_VERSION);
+		string remotePath = string.Format(AssetBundleDownloader.REMOTE_GZ_PATH_FORMAT, AssetBundleDownloader.REMOTE_VERSION);
 		string path = string.Concat(new object[]
 		{
 			IOUtil.ProjectOutPath,
@@ -363,18 +362,18 @@ public static class AssetBundleDownloader
 			Path.DirectorySeparatorChar,
 			GlobalVars.version,
 			Path.DirectorySeparatorChar,
-			url2
+			remotePath
 		});
 		path = path.Replace(".gz", string.Empty);
 		Exception result = null;
 		try
 		{
-			byte[] bytes2 = File.ReadAllBytes(path);
-			File.WriteAllBytes(AssetBundleDownloader.LOCAL_XML_PATH, bytes2);
+			byte[] indexBytes = File.ReadAllBytes(path);
+			File.WriteAllBytes(AssetBundleDownloader.LOCAL_XML_PATH, indexBytes);
 		}
-		catch (Exception ex2)
+		catch (Exception ex)
 		{
-			result = ex2;
+			result = ex;
 			UnityEngine.Debug.LogError(result);
 		}
 		return result;
@@ -389,29 +388,29 @@ public static class AssetBundleDownloader
 
 	private static List<AssetBundleModel> GetBundlesToDownload(IEnumerable<AssetBundleModel> remoteBundles)
 	{
-		List<AssetBundleModel> list = new List<AssetBundleModel>();
-		foreach (AssetBundleModel current in remoteBundles)
+		List<AssetBundleModel> toDownload = new List<AssetBundleModel>();
+		foreach (AssetBundleModel bundle in remoteBundles)
 		{
-			if (!FTUEAssetBundleCache.IsFTUEAssetBundle(current) && !current.IsDownloaded)
+			if (!FTUEAssetBundleCache.IsFTUEAssetBundle(bundle) && !bundle.IsDownloaded)
 			{
 				if (!PackageConfig.instance.onlyMoveAssetNoCheck)
 				{
 					UnityEngine.Debug.Log(string.Concat(new object[]
 					{
 						"Add Download reason : ",
-						!FTUEAssetBundleCache.IsFTUEAssetBundle(current),
+						!FTUEAssetBundleCache.IsFTUEAssetBundle(bundle),
 						"\t",
-						!current.IsDownloaded,
+						!bundle.IsDownloaded,
 						" ",
-						current.RemotePath
+						bundle.RemotePath
 					}));
 				}
-				list.Add(current);
+				toDownload.Add(bundle);
 			}
 		}
 		// The order depends on AssetBundleModel's own comparison.
-		list.Sort();
-		return list;
+		toDownload.Sort();
+		return toDownload;
 	}
 
 	public static void Initialize()
@@ -530,7 +529,7 @@ public static class AssetBundleDownloader
 		{
 			Thread thread = new Thread(delegate()
 			{
-				List<AssetBundleModel> list;
+				List<AssetBundleModel> remoteBundles;
 				// The lock covers fetching, parsing and mapping the index, so readers of the index
 				// never see it half-built. Downloading runs outside the lock.
 				lock (AssetBundleDownloader.AssetIndexLock)
@@ -546,39 +545,39 @@ public static class AssetBundleDownloader
 							return;
 						}
 					}
-					BXmlDocument bXmlDocument;
+					BXmlDocument indexDocument;
 					Error parseError;
-					Exception ex2 = AssetBundleXMLParser.ParseIndexMetaData(out bXmlDocument, out parseError);
-					if (ex2 != null)
+					Exception parseEx = AssetBundleXMLParser.ParseIndexMetaData(out indexDocument, out parseError);
+					if (parseEx != null)
 					{
-						onFailure(parseError, ex2);
+						onFailure(parseError, parseEx);
 						return;
 					}
-					Exception ex3 = AssetBundleXMLParser.GetAssetBundleModelsFromXml(bXmlDocument.Root, out list);
-					if (ex3 != null)
+					Exception modelsEx = AssetBundleXMLParser.GetAssetBundleModelsFromXml(indexDocument.Root, out remoteBundles);
+					if (modelsEx != null)
 					{
-						UnityEngine.Debug.Log("Filed" + ex3.Message);
-						onFailure(Error.FAILED_TO_PARSE_REMOTE_XML, ex3);
+						UnityEngine.Debug.Log("Filed" + modelsEx.Message);
+						onFailure(Error.FAILED_TO_PARSE_REMOTE_XML, modelsEx);
 						return;
 					}
-					AssetBundleLoader.MapAssetBundleModels(list);
+					AssetBundleLoader.MapAssetBundleModels(remoteBundles);
 					AssetBundleDownloader.IsMappingReady = true;
 				}
-				List<AssetBundleModel> bundlesToDownload = AssetBundleDownloader.GetBundlesToDownload(list);
+				List<AssetBundleModel> bundlesToDownload = AssetBundleDownloader.GetBundlesToDownload(remoteBundles);
 				// With onlyMoveAssetNoCheck set, success is reported without downloading anything.
-				bool flag = bundlesToDownload.Count == 0 || PackageConfig.instance.onlyMoveAssetNoCheck;
-				if (flag)
+				bool nothingToDownload = bundlesToDownload.Count == 0 || PackageConfig.instance.onlyMoveAssetNoCheck;
+				if (nothingToDownload)
 				{
 					onSuccess();
 				}
 				else
 				{
 					AssetBundleDownloader.downloadSize = 0f;
-					foreach (AssetBundleModel current in bundlesToDownload)
+					foreach (AssetBundleModel bundle in bundlesToDownload)
 					{
 						// FileLength is parsed as an int, so a value that is not numeric throws on
 						// this background thread.
-						AssetBundleDownloader.downloadSize += (float)int.Parse(current.FileLength);
+						AssetBundleDownloader.downloadSize += (float)int.Parse(bundle.FileLength);
 					}
 					AssetBundleDownloader.Overall = bundlesToDownload.Count;
 					// Converts bytes to MiB. For example, two bundles of 1048576 bytes each give
@@ -595,16 +594,16 @@ public static class AssetBundleDownloader
 							DBG.Log("assetbundle download Name : " + bundlesToDownload[i].Path, DBG.LogSeverity.WARN);
 						}
 						AssetBundleDownloader.Status = State.Downloading;
-						bool flag2 = false;
+						bool downloaded = false;
 						AssetBundleDownloader.progress = 0;
 						// On failure, onFailure has already been called from inside the pool, so
 						// only success is reported here.
-						flag2 = AssetBundleDownloader.WaitForThreadedDownload(bundlesToDownload, onFailure);
-						if (flag2)
+						downloaded = AssetBundleDownloader.WaitForThreadedDownload(bundlesToDownload, onFailure);
+						if (downloaded)
 						{
 							AssetBundleDownloader.StarterAssetsComplete = true;
 						}
-						if (flag2)
+						if (downloaded)
 						{
 							onSuccess();
 						}
@@ -615,11 +614,11 @@ public static class AssetBundleDownloader
 			thread.IsBackground = true;
 			thread.Start();
 		}
-		catch (Exception arg)
+		catch (Exception ex)
 		{
 			// This catches only failures to create or start the thread. Errors inside the thread
 			// go through onFailure.
-			onFailure(Error.UNKNOWN, arg);
+			onFailure(Error.UNKNOWN, ex);
 		}
 	}
 
@@ -635,58 +634,58 @@ public static class AssetBundleDownloader
 	{
 		starterBundles = new List<AssetBundleModel>();
 		remainingBundles = new List<AssetBundleModel>();
-		foreach (AssetBundleModel current in bundlesToDownload)
+		foreach (AssetBundleModel bundle in bundlesToDownload)
 		{
-			if (GlobalVars.StarterAssetBundles.Contains(current.Name))
+			if (GlobalVars.StarterAssetBundles.Contains(bundle.Name))
 			{
-				starterBundles.Add(current);
+				starterBundles.Add(bundle);
 			}
 			else
 			{
-				remainingBundles.Add(current);
+				remainingBundles.Add(bundle);
 			}
 		}
 	}
 
 	private static void UpdateCacheFormat(List<AssetBundleModel> remoteBundles)
 	{
-		foreach (AssetBundleModel current in remoteBundles)
+		foreach (AssetBundleModel bundle in remoteBundles)
 		{
-			if (AssetBundleCache.IsDownloaded(current) && !AssetBundleCache.IsFormatUpToDate(current))
+			if (AssetBundleCache.IsDownloaded(bundle) && !AssetBundleCache.IsFormatUpToDate(bundle))
 			{
 				// An out-of-date cache record is rebuilt by invalidating it and then validating it
 				// again.
-				AssetBundleCache.Invalidate(current);
-				AssetBundleCache.Validate(current);
+				AssetBundleCache.Invalidate(bundle);
+				AssetBundleCache.Validate(bundle);
 			}
 		}
 	}
 
 	private static bool WaitForThreadedDownload(List<AssetBundleModel> bundlesToDownload, Action<Error, Exception> onFailure)
 	{
-		int num;
+		int threadCount;
 		if (ScalabilityMgr.IsLowMem() || ScalabilityMgr.IsLowCPU())
 		{
 			// The thread count is the core count times 2 on low-memory or low-CPU devices,
 			// otherwise times 4, and is never below 1. For example, 4 cores on a low-memory device
 			// gives 8, capped at MaxBundleDownloadThreadsSD.
-			num = Mathf.Clamp(Environment.ProcessorCount * 2, 1, GlobalVars.MaxBundleDownloadThreadsSD);
+			threadCount = Mathf.Clamp(Environment.ProcessorCount * 2, 1, GlobalVars.MaxBundleDownloadThreadsSD);
 		}
 		else
 		{
-			num = Mathf.Clamp(Environment.ProcessorCount * 4, 1, GlobalVars.MaxBundleDownloadThreadsHD);
+			threadCount = Mathf.Clamp(Environment.ProcessorCount * 4, 1, GlobalVars.MaxBundleDownloadThreadsHD);
 		}
 		bool failed = false;
 		// The pool is also stored in the static field so that OnApplicationQuit and a failing work
 		// item can Terminate it. The field is cleared after disposal, so it is null whenever no
 		// download is running.
-		using (CALLALIOThreadPool threadPool = AssetBundleDownloader.pool = new CALLALIOThreadPool(num))
+		using (CALLALIOThreadPool threadPool = AssetBundleDownloader.pool = new CALLALIOThreadPool(threadCount))
 		{
-			foreach (AssetBundleModel current in bundlesToDownload)
+			foreach (AssetBundleModel bundle in bundlesToDownload)
 			{
 				// Each work item gets its own copy of the loop variable. Without it, older C#
 				// compilers let every closure share one variable and see only the last bundle.
-				AssetBundleModel closureBundle = current;
+				AssetBundleModel closureBundle = bundle;
 				Action work = delegate
 				{
 					Exception ex = closureBundle.Download();
@@ -708,8 +707,8 @@ public static class AssetBundleDownloader
 						// Only the low 16 bits of the HRESULT are compared. The codes 39 and 112
 						// are reported as OUT_OF_DISK_SPACE, and every other failure as
 						// FAILED_TO_DOWNLOAD_ASSET_BUNDLE.
-						int num2 = Marshal.GetHRForException(ex) & 65535;
-						switch (num2)
+						int errorCode = Marshal.GetHRForException(ex) & 65535;
+						switch (errorCode)
 						{
 						case 39:
 						case 112:
