@@ -126,26 +126,26 @@ public class DefenderFactoryHelper : IHelper
 
 	private void _LookForEnemy()
 	{
-		bool flag = false;
+		bool enemyFound = false;
 		// Re-entry guard around the range scan. The flag is cleared again both here at the end and
 		// when a continuous wave completes.
 		this.m_lookingForEnemy = true;
 		// This replaces the working list with the list the aoe manager returns; the list made in
 		// the constructor is not reused.
 		this.m_tempList = Main.GetInstance().aoeManager.GetReceiversInRange(this.ec);
-		foreach (EntityController current in this.m_tempList)
+		foreach (EntityController receiver in this.m_tempList)
 		{
 			// Triggers only if a living non-defender receiver is in range and at least one ground
 			// player troop exists anywhere. The ground check does not look at the receiver itself.
 			// Receivers are entity controllers, so comparing one with the building's game object
 			// never matches, and the building's own entry is not excluded by that test.
-			if (current != this.ec.gameObject && !current.GetTagComponent().HasTag(TagEnum.defender) && this.IsGroundUnitDeployed() && !Util.IsDead(current))
+			if (receiver != this.ec.gameObject && !receiver.GetTagComponent().HasTag(TagEnum.defender) && this.IsGroundUnitDeployed() && !Util.IsDead(receiver))
 			{
-				flag = true;
+				enemyFound = true;
 				break;
 			}
 		}
-		if (flag)
+		if (enemyFound)
 		{
 			this.m_stateMachine.nextState = DefenderFactoryHelper.STATE_SPAWN_DEFENDER;
 		}
@@ -155,14 +155,14 @@ public class DefenderFactoryHelper : IHelper
 	private void CalculateBoostAmount()
 	{
 		this.m_boostAmount = 0;
-		using (IEnumerator<EntityController> enumerator = Main.GetInstance().tagQuery.Get(TagEnum.boost).GetEnumerator())
+		using (IEnumerator<EntityController> boosters = Main.GetInstance().tagQuery.Get(TagEnum.boost).GetEnumerator())
 		{
-			while (enumerator.MoveNext())
+			while (boosters.MoveNext())
 			{
-				EntityController current = enumerator.Current;
-				if (Util.AttackerRangeCheck(this.ec, current, (int)current.GetRange()))
+				EntityController booster = boosters.Current;
+				if (Util.AttackerRangeCheck(this.ec, booster, (int)booster.GetRange()))
 				{
-					this.m_boostAmount += current.GetBoostAmount(TagEnum.boost_defender_spawn_time, TagEnum.NULL);
+					this.m_boostAmount += booster.GetBoostAmount(TagEnum.boost_defender_spawn_time, TagEnum.NULL);
 				}
 			}
 		}
@@ -183,15 +183,15 @@ public class DefenderFactoryHelper : IHelper
 
 	private int DefenderWaveSize()
 	{
-		int num = this.ec.GetStats().Get(this.GetNumDefendersTag());
+		int waveSize = this.ec.GetStats().Get(this.GetNumDefendersTag());
 		// A town hall adds player-wide bonus defenders plus a per-age bonus. With 2 bonus, 1 per
 		// age and age 3, it gets 2 + 3 = 5 extra.
 		if (this.ec.GetTagComponent().HasTag(TagEnum.town_hall))
 		{
-			num += this.ec.pm.GetTotalStat(TagEnum.BONUS_DEFENDERS);
-			num += this.ec.pm.GetTotalStat(TagEnum.BONUS_DEFENDERS_PER_AGE) * this.ec.pm.GetAge();
+			waveSize += this.ec.pm.GetTotalStat(TagEnum.BONUS_DEFENDERS);
+			waveSize += this.ec.pm.GetTotalStat(TagEnum.BONUS_DEFENDERS_PER_AGE) * this.ec.pm.GetAge();
 		}
-		return num;
+		return waveSize;
 	}
 
 	public void FillInfoBarDataList(List<InfoBarData> infoBarDataList)
@@ -202,7 +202,7 @@ public class DefenderFactoryHelper : IHelper
 		{
 			if (this.ec.IsConstructed())
 			{
-				InfoBarData item = new InfoBarData
+				InfoBarData typeRow = new InfoBarData
 				{
 					current = 1f,
 					max = 1f,
@@ -210,69 +210,69 @@ public class DefenderFactoryHelper : IHelper
 					title = TroopConfig.GetDisplayName(this.GetDefenderType(), this.ec.GetNation(), this.GetDefenderLevel()),
 					spriteId = "icon_action_defender_type"
 				};
-				infoBarDataList.Add(item);
-				InfoBarData infoBarData = new InfoBarData();
-				infoBarData.current = 1f;
-				infoBarData.max = 1f;
+				infoBarDataList.Add(typeRow);
+				InfoBarData waveSizeRow = new InfoBarData();
+				waveSizeRow.current = 1f;
+				waveSizeRow.max = 1f;
 				if (!this.Config().continous)
 				{
-					infoBarData.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_single_wave");
+					waveSizeRow.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_single_wave");
 				}
 				else if (this.ec.HasTag(TagEnum.defender_tower_cavalry) && this.ec.GetLevel() >= 7)
 				{
-					infoBarData.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_tank_wave_size");
+					waveSizeRow.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_tank_wave_size");
 				}
 				else
 				{
-					infoBarData.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_wave_size");
+					waveSizeRow.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_wave_size");
 				}
-				infoBarData.title = NumericFormatter.ToDelimitedString(this.DefenderWaveSize());
-				infoBarData.spriteId = "icon_action_wave_size";
-				infoBarDataList.Add(infoBarData);
+				waveSizeRow.title = NumericFormatter.ToDelimitedString(this.DefenderWaveSize());
+				waveSizeRow.spriteId = "icon_action_wave_size";
+				infoBarDataList.Add(waveSizeRow);
 				if (this.Config().continous)
 				{
-					InfoBarData infoBarData2 = new InfoBarData();
-					infoBarData2.current = 1f;
-					infoBarData2.max = 1f;
+					InfoBarData maxDefendersRow = new InfoBarData();
+					maxDefendersRow.current = 1f;
+					maxDefendersRow.max = 1f;
 					if (this.ec.HasTag(TagEnum.defender_tower_cavalry) && this.ec.GetLevel() >= 7)
 					{
-						infoBarData2.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_max_tank_defenders");
+						maxDefendersRow.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_max_tank_defenders");
 					}
 					else
 					{
-						infoBarData2.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_max_defenders");
+						maxDefendersRow.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_max_defenders");
 					}
-					infoBarData2.title = NumericFormatter.ToDelimitedString(this.MaxDefenders());
-					infoBarData2.spriteId = "icon_action_max_defenders";
-					infoBarDataList.Add(infoBarData2);
+					maxDefendersRow.title = NumericFormatter.ToDelimitedString(this.MaxDefenders());
+					maxDefendersRow.spriteId = "icon_action_max_defenders";
+					infoBarDataList.Add(maxDefendersRow);
 				}
 				this.CalculateBoostAmount();
 				if (this.GetInitialDelay() > 0.0)
 				{
-					InfoBarData infoBarData3 = new InfoBarData();
-					infoBarData3.current = 1f;
-					infoBarData3.max = 1f;
+					InfoBarData initialDelayRow = new InfoBarData();
+					initialDelayRow.current = 1f;
+					initialDelayRow.max = 1f;
 					if (this.Config().continous)
 					{
-						infoBarData3.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_initial_delay");
+						initialDelayRow.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_initial_delay");
 					}
 					else
 					{
-						infoBarData3.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_delay");
+						initialDelayRow.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_delay");
 					}
-					infoBarData3.title = UIMarkup.GetTimeString(this.GetInitialDelay());
-					infoBarData3.spriteId = "icon_action_initial_delay";
-					infoBarDataList.Add(infoBarData3);
+					initialDelayRow.title = UIMarkup.GetTimeString(this.GetInitialDelay());
+					initialDelayRow.spriteId = "icon_action_initial_delay";
+					infoBarDataList.Add(initialDelayRow);
 				}
 				if (this.Config().continous)
 				{
-					InfoBarData infoBarData4 = new InfoBarData();
-					infoBarData4.current = 1f;
-					infoBarData4.max = 1f;
-					infoBarData4.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_creation_interval");
-					infoBarData4.title = UIMarkup.GetTimeString(this.GetSpawnInterval());
-					infoBarData4.spriteId = "icon_action_creation_interval";
-					infoBarDataList.Add(infoBarData4);
+					InfoBarData intervalRow = new InfoBarData();
+					intervalRow.current = 1f;
+					intervalRow.max = 1f;
+					intervalRow.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_creation_interval");
+					intervalRow.title = UIMarkup.GetTimeString(this.GetSpawnInterval());
+					intervalRow.spriteId = "icon_action_creation_interval";
+					infoBarDataList.Add(intervalRow);
 				}
 			}
 		}
@@ -288,115 +288,115 @@ public class DefenderFactoryHelper : IHelper
 			TagEnum defenderLevelName = this.GetDefenderLevelName();
 			int nextLevelAmount = this.ec.GetNextLevelAmount(defenderLevelName);
 			int maxLevelAmount = this.ec.GetMaxLevelAmount(defenderLevelName);
-			InfoBarData infoBarData = new InfoBarData();
-			infoBarData.current = (float)defenderLevel;
-			infoBarData.max = (float)maxLevelAmount;
-			infoBarData.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_defender_type");
-			infoBarData.title = TroopConfig.GetDisplayName(this.GetDefenderType(), this.ec.GetNation(), defenderLevel);
+			InfoBarData typeRow = new InfoBarData();
+			typeRow.current = (float)defenderLevel;
+			typeRow.max = (float)maxLevelAmount;
+			typeRow.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_defender_type");
+			typeRow.title = TroopConfig.GetDisplayName(this.GetDefenderType(), this.ec.GetNation(), defenderLevel);
 			if (nextLevelAmount > 0)
 			{
-				infoBarData.title = UIMarkup.upgradeColor + TroopConfig.GetDisplayName(this.GetDefenderType(), this.ec.GetNation(), defenderLevel + nextLevelAmount) + UIMarkup.endMarkup;
+				typeRow.title = UIMarkup.upgradeColor + TroopConfig.GetDisplayName(this.GetDefenderType(), this.ec.GetNation(), defenderLevel + nextLevelAmount) + UIMarkup.endMarkup;
 			}
-			infoBarData.spriteId = "icon_action_defender_type";
-			infoBarDataList.Add(infoBarData);
-			int num = this.DefenderWaveSize();
-			int nextLevelAmount2 = this.ec.GetNextLevelAmount(this.GetNumDefendersTag());
-			int maxLevelAmount2 = this.ec.GetMaxLevelAmount(this.GetNumDefendersTag());
-			InfoBarData infoBarData2 = new InfoBarData();
-			infoBarData2.current = (float)num;
-			infoBarData2.max = (float)maxLevelAmount2;
+			typeRow.spriteId = "icon_action_defender_type";
+			infoBarDataList.Add(typeRow);
+			int waveSize = this.DefenderWaveSize();
+			int waveSizeNextLevelAmount = this.ec.GetNextLevelAmount(this.GetNumDefendersTag());
+			int waveSizeMaxLevelAmount = this.ec.GetMaxLevelAmount(this.GetNumDefendersTag());
+			InfoBarData waveSizeRow = new InfoBarData();
+			waveSizeRow.current = (float)waveSize;
+			waveSizeRow.max = (float)waveSizeMaxLevelAmount;
 			// The next level is used here, so the tank wording appears one level earlier than in
 			// the current-stats panel, which tests the current level against 7.
-			int num2 = this.ec.GetLevel() + 1;
-			if (this.ec.HasTag(TagEnum.defender_tower_cavalry) && num2 >= 7)
+			int nextLevel = this.ec.GetLevel() + 1;
+			if (this.ec.HasTag(TagEnum.defender_tower_cavalry) && nextLevel >= 7)
 			{
-				infoBarData2.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_tank_wave_size");
+				waveSizeRow.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_tank_wave_size");
 			}
 			else if (!this.Config().continous)
 			{
-				infoBarData2.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_single_wave");
+				waveSizeRow.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_single_wave");
 			}
 			else
 			{
-				infoBarData2.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_wave_size");
+				waveSizeRow.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_wave_size");
 			}
-			infoBarData2.title = this.DefenderWaveSize().ToString();
+			waveSizeRow.title = this.DefenderWaveSize().ToString();
 			// A positive level change is shown as a separate amount. A negative one replaces the
 			// title with the new total, highlighted.
-			if (nextLevelAmount2 > 0)
+			if (waveSizeNextLevelAmount > 0)
 			{
-				infoBarData2.changedAmount = nextLevelAmount2.ToString();
+				waveSizeRow.changedAmount = waveSizeNextLevelAmount.ToString();
 			}
-			else if (nextLevelAmount2 < 0)
+			else if (waveSizeNextLevelAmount < 0)
 			{
-				infoBarData2.title = UIMarkup.upgradeColor + (this.DefenderWaveSize() + nextLevelAmount2).ToString() + UIMarkup.endMarkup;
+				waveSizeRow.title = UIMarkup.upgradeColor + (this.DefenderWaveSize() + waveSizeNextLevelAmount).ToString() + UIMarkup.endMarkup;
 			}
-			infoBarData2.spriteId = "icon_action_wave_size";
-			infoBarDataList.Add(infoBarData2);
-			int num3 = this.MaxDefenders();
-			int nextLevelAmount3 = this.ec.GetNextLevelAmount(this.GetMaxDefendersTag());
-			int maxLevelAmount3 = this.ec.GetMaxLevelAmount(this.GetMaxDefendersTag());
+			waveSizeRow.spriteId = "icon_action_wave_size";
+			infoBarDataList.Add(waveSizeRow);
+			int maxDefenders = this.MaxDefenders();
+			int maxDefendersNextLevelAmount = this.ec.GetNextLevelAmount(this.GetMaxDefendersTag());
+			int maxDefendersMaxLevelAmount = this.ec.GetMaxLevelAmount(this.GetMaxDefendersTag());
 			if (this.Config().continous)
 			{
-				InfoBarData infoBarData3 = new InfoBarData();
-				infoBarData3.current = (float)num3;
-				infoBarData3.max = (float)maxLevelAmount3;
-				if (this.ec.HasTag(TagEnum.defender_tower_cavalry) && num2 >= 7)
+				InfoBarData maxDefendersRow = new InfoBarData();
+				maxDefendersRow.current = (float)maxDefenders;
+				maxDefendersRow.max = (float)maxDefendersMaxLevelAmount;
+				if (this.ec.HasTag(TagEnum.defender_tower_cavalry) && nextLevel >= 7)
 				{
-					infoBarData3.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_max_tank_defenders");
+					maxDefendersRow.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_max_tank_defenders");
 				}
 				else
 				{
-					infoBarData3.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_max_defenders");
+					maxDefendersRow.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_max_defenders");
 				}
-				infoBarData3.title = this.MaxDefenders().ToString();
-				if (nextLevelAmount3 > 0)
+				maxDefendersRow.title = this.MaxDefenders().ToString();
+				if (maxDefendersNextLevelAmount > 0)
 				{
-					infoBarData3.changedAmount = nextLevelAmount3.ToString();
+					maxDefendersRow.changedAmount = maxDefendersNextLevelAmount.ToString();
 				}
-				else if (nextLevelAmount3 < 0)
+				else if (maxDefendersNextLevelAmount < 0)
 				{
-					int num4 = this.MaxDefenders() + nextLevelAmount3;
-					infoBarData3.title = UIMarkup.upgradeColor + num4 + UIMarkup.endMarkup;
+					int newMaxDefenders = this.MaxDefenders() + maxDefendersNextLevelAmount;
+					maxDefendersRow.title = UIMarkup.upgradeColor + newMaxDefenders + UIMarkup.endMarkup;
 				}
-				infoBarData3.spriteId = "icon_action_max_defenders";
-				infoBarDataList.Add(infoBarData3);
+				maxDefendersRow.spriteId = "icon_action_max_defenders";
+				infoBarDataList.Add(maxDefendersRow);
 			}
-			InfoBarData infoBarData4 = new InfoBarData();
-			infoBarData4.current = 1f;
-			infoBarData4.max = 1f;
+			InfoBarData initialDelayRow = new InfoBarData();
+			initialDelayRow.current = 1f;
+			initialDelayRow.max = 1f;
 			if (this.Config().continous)
 			{
-				infoBarData4.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_initial_delay");
+				initialDelayRow.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_initial_delay");
 			}
 			else
 			{
-				infoBarData4.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_delay");
+				initialDelayRow.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_delay");
 			}
-			infoBarData4.title = UIMarkup.GetTimeString(this.GetInitialDelay());
-			infoBarData4.spriteId = "icon_action_initial_delay";
-			infoBarDataList.Add(infoBarData4);
+			initialDelayRow.title = UIMarkup.GetTimeString(this.GetInitialDelay());
+			initialDelayRow.spriteId = "icon_action_initial_delay";
+			infoBarDataList.Add(initialDelayRow);
 			if (!this.ec.HasTag(TagEnum.town_hall) && this.Config().continous)
 			{
 				this.CalculateBoostAmount();
 				double spawnInterval = this.GetSpawnInterval();
-				int nextLevelAmount4 = this.ec.GetNextLevelAmount(this.GetSpawnIntervalTag());
+				int intervalNextLevelAmount = this.ec.GetNextLevelAmount(this.GetSpawnIntervalTag());
 				// The bar maximum is the config interval plus the maximum level amount of the
 				// reduction tag.
-				double num5 = this.Config().spawnInterval + (double)this.ec.GetMaxLevelAmount(this.GetSpawnIntervalTag());
-				InfoBarData infoBarData5 = new InfoBarData();
-				infoBarData5.current = (float)spawnInterval;
-				infoBarData5.max = (float)num5;
-				infoBarData5.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_creation_interval");
-				infoBarData5.title = UIMarkup.GetTimeString(this.GetSpawnInterval());
-				if (nextLevelAmount4 > 0)
+				double maxInterval = this.Config().spawnInterval + (double)this.ec.GetMaxLevelAmount(this.GetSpawnIntervalTag());
+				InfoBarData intervalRow = new InfoBarData();
+				intervalRow.current = (float)spawnInterval;
+				intervalRow.max = (float)maxInterval;
+				intervalRow.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_creation_interval");
+				intervalRow.title = UIMarkup.GetTimeString(this.GetSpawnInterval());
+				if (intervalNextLevelAmount > 0)
 				{
 					// A larger interval reduction is flagged as a negative change for the display.
-					infoBarData5.negativeChange = 1;
-					infoBarData5.changedAmount = UIMarkup.GetTimeString((double)nextLevelAmount4);
+					intervalRow.negativeChange = 1;
+					intervalRow.changedAmount = UIMarkup.GetTimeString((double)intervalNextLevelAmount);
 				}
-				infoBarData5.spriteId = "icon_action_creation_interval";
-				infoBarDataList.Add(infoBarData5);
+				intervalRow.spriteId = "icon_action_creation_interval";
+				infoBarDataList.Add(intervalRow);
 			}
 		}
 	}
@@ -529,12 +529,12 @@ public class DefenderFactoryHelper : IHelper
 
 	private double GetInitialDelay()
 	{
-		double num = this.Config().initialDelay;
+		double delay = this.Config().initialDelay;
 		// The boost is a percentage cut. With 30 boost and a 20 s delay: 20 * 0.70 = 14 s. The
 		// result is never below 4 s, so the info panel row for the initial delay always shows.
-		float num2 = 100f - (float)this.m_boostAmount;
-		num *= (double)(num2 / 100f);
-		return (double)Mathf.Max(4f, (float)num);
+		float remainingPercent = 100f - (float)this.m_boostAmount;
+		delay *= (double)(remainingPercent / 100f);
+		return (double)Mathf.Max(4f, (float)delay);
 	}
 
 	private TagEnum GetMaxDefendersTag()
@@ -586,19 +586,19 @@ public class DefenderFactoryHelper : IHelper
 		// boost and floored at 10 s. Only after that are the tech bonuses subtracted, so they can
 		// take it below 10 s. For example, 40 - 10 = 30, then 30 * 0.8 = 24, then 24 - 0.5 = 23.5
 		// s. Each tech stat point removes 0.01 s.
-		double num = (double)this.Config().spawnInterval - (double)this.ec.GetStats().Get(this.GetSpawnIntervalTag());
-		float num2 = 100f - (float)this.m_boostAmount;
-		num *= (double)(num2 / 100f);
-		float num3 = 0f;
+		double interval = (double)this.Config().spawnInterval - (double)this.ec.GetStats().Get(this.GetSpawnIntervalTag());
+		float remainingPercent = 100f - (float)this.m_boostAmount;
+		interval *= (double)(remainingPercent / 100f);
+		float techReduction = 0f;
 		if (this.ec.entityId == TagEnum.defender_tower_soldier)
 		{
-			num3 += (float)this.ec.pm.GetTotalStat(TagEnum.TECH_GARRISON_SPAWN_TIME_BONUS_VALUE) * 0.01f;
+			techReduction += (float)this.ec.pm.GetTotalStat(TagEnum.TECH_GARRISON_SPAWN_TIME_BONUS_VALUE) * 0.01f;
 		}
 		if (this.ec.entityId == TagEnum.defender_tower_cavalry)
 		{
-			num3 += (float)this.ec.pm.GetTotalStat(TagEnum.TECH_STABLE_SPAWN_TIME_BONUS_VALUE) * 0.01f;
+			techReduction += (float)this.ec.pm.GetTotalStat(TagEnum.TECH_STABLE_SPAWN_TIME_BONUS_VALUE) * 0.01f;
 		}
-		return (double)Mathf.Max(10f, (float)num) - (double)num3;
+		return (double)Mathf.Max(10f, (float)interval) - (double)techReduction;
 	}
 
 	private TagEnum GetSpawnIntervalTag()
@@ -617,12 +617,12 @@ public class DefenderFactoryHelper : IHelper
 
 	public float GetTotalDamageDealt()
 	{
-		float num = 0f;
-		foreach (EntityController current in this.m_myDefenders)
+		float totalDamage = 0f;
+		foreach (EntityController defender in this.m_myDefenders)
 		{
-			num += current.GetTroopHelper().GetTotalDamageDealt();
+			totalDamage += defender.GetTroopHelper().GetTotalDamageDealt();
 		}
-		return num;
+		return totalDamage;
 	}
 
 	public void InitOnceOnCreateNew()
@@ -635,10 +635,10 @@ public class DefenderFactoryHelper : IHelper
 			callbacks.overlay.SetProgressBarActive(false, TagEnum.progress_bar_defender);
 			if (callbacks.overlay.progressBar != null)
 			{
-				UISlider component = callbacks.overlay.progressBar.GetComponent<UISlider>();
-				if (component != null)
+				UISlider slider = callbacks.overlay.progressBar.GetComponent<UISlider>();
+				if (slider != null)
 				{
-					component.value = 0f;
+					slider.value = 0f;
 				}
 			}
 		}
@@ -657,9 +657,9 @@ public class DefenderFactoryHelper : IHelper
 
 	private bool IsGroundUnitDeployed()
 	{
-		foreach (EntityController current in Main.GetInstance().tagQuery.Get(TagEnum.player_troop))
+		foreach (EntityController troop in Main.GetInstance().tagQuery.Get(TagEnum.player_troop))
 		{
-			if (current.HasTag(TagEnum.ground_unit))
+			if (troop.HasTag(TagEnum.ground_unit))
 			{
 				return true;
 			}
@@ -698,51 +698,51 @@ public class DefenderFactoryHelper : IHelper
 		{
 			return this.DefenderWaveSize();
 		}
-		int num = this.ec.GetMaxStats().Get(this.GetMaxDefendersTag());
+		int maxDefenders = this.ec.GetMaxStats().Get(this.GetMaxDefendersTag());
 		if (this.ec.GetTagComponent().HasTag(TagEnum.defender_tower_soldier))
 		{
-			num += this.ec.pm.GetTotalStat(TagEnum.TECH_GARRISON_DEFENDER_BONUS);
+			maxDefenders += this.ec.pm.GetTotalStat(TagEnum.TECH_GARRISON_DEFENDER_BONUS);
 		}
 		if (this.ec.GetTagComponent().HasTag(TagEnum.defender_tower_cavalry))
 		{
-			num += this.ec.pm.GetTotalStat(TagEnum.TECH_STABLE_DEFENDER_BONUS);
+			maxDefenders += this.ec.pm.GetTotalStat(TagEnum.TECH_STABLE_DEFENDER_BONUS);
 		}
 		if (this.ec.GetTagComponent().HasTag(TagEnum.defender_tower_elite))
 		{
-			num += this.ec.pm.GetTotalStat(TagEnum.TECH_BUNKER_DEFENDER_BONUS);
+			maxDefenders += this.ec.pm.GetTotalStat(TagEnum.TECH_BUNKER_DEFENDER_BONUS);
 		}
-		using (IEnumerator<EntityController> enumerator = Main.GetInstance().tagQuery.Get(TagEnum.power_plant).GetEnumerator())
+		using (IEnumerator<EntityController> powerPlants = Main.GetInstance().tagQuery.Get(TagEnum.power_plant).GetEnumerator())
 		{
-			while (enumerator.MoveNext())
+			while (powerPlants.MoveNext())
 			{
-				EntityController current = enumerator.Current;
-				if (Util.AttackerRangeCheck(this.ec, current, (int)current.GetRange()))
+				EntityController powerPlant = powerPlants.Current;
+				if (Util.AttackerRangeCheck(this.ec, powerPlant, (int)powerPlant.GetRange()))
 				{
-					if (current.IsBoosted())
+					if (powerPlant.IsBoosted())
 					{
-						num += current.GetPowerPlantBoostedEffect(this.ec.entityId, TagEnum.power_plant_max_defenders_boosted);
+						maxDefenders += powerPlant.GetPowerPlantBoostedEffect(this.ec.entityId, TagEnum.power_plant_max_defenders_boosted);
 					}
 					else
 					{
-						num += current.GetPowerPlantBaseEffect(this.ec.entityId, TagEnum.power_plant_max_defenders);
+						maxDefenders += powerPlant.GetPowerPlantBaseEffect(this.ec.entityId, TagEnum.power_plant_max_defenders);
 					}
 				}
 			}
 		}
-		return num;
+		return maxDefenders;
 	}
 
 	private int NumLivingDefenders()
 	{
-		int num = 0;
-		foreach (EntityController current in this.m_myDefenders)
+		int living = 0;
+		foreach (EntityController defender in this.m_myDefenders)
 		{
-			if (!current.IsDead() && current.GetTagComponent().HasTag(TagEnum.defender))
+			if (!defender.IsDead() && defender.GetTagComponent().HasTag(TagEnum.defender))
 			{
-				num++;
+				living++;
 			}
 		}
-		return num;
+		return living;
 	}
 
 	public void OnAddedToSimulation()
@@ -846,10 +846,10 @@ public class DefenderFactoryHelper : IHelper
 		bounds.Expand(-1.25f);
 		entityController.ForcePosition(Util.GetRandomOnBoundsEdgeForBattle(bounds, false));
 		List<Equipment> equip = null;
-		int num = 0;
+		int stage = 0;
 		// The stage and equipment come from the player's hero for this defender type.
-		this.ec.pm.GetHero().GetStageAndEquipment(this.GetDefenderType(), ref num, ref equip);
-		entityController.SetStage(num);
+		this.ec.pm.GetHero().GetStageAndEquipment(this.GetDefenderType(), ref stage, ref equip);
+		entityController.SetStage(stage);
 		entityController.SetEquipMent(equip);
 		entityController.SetLevel(this.GetDefenderLevel());
 		entityController.SetAttackMode(true);
@@ -893,12 +893,12 @@ public class DefenderFactoryHelper : IHelper
 		{
 			if (string.IsNullOrEmpty(this.m_spriteName))
 			{
-				int num = this.GetDefenderLevel();
+				int spriteLevel = this.GetDefenderLevel();
 				// Soldier defenders, including the soldier unique-unit fallback, use the sprite
 				// one level up. The name is cached until the next reset.
 				if (this.GetDefenderType() == TagEnum.defender_soldier)
 				{
-					num++;
+					spriteLevel++;
 				}
 				if (this.Config().defenderType == TagEnum.defender_unique_unit)
 				{
@@ -909,33 +909,33 @@ public class DefenderFactoryHelper : IHelper
 						uniqueUnit = TagEnum.soldier;
 						break;
 					case TagEnum.soldier:
-						num++;
+						spriteLevel++;
 						break;
 					}
-					this.m_spriteName = Util.GetUnitSpriteName(uniqueUnit, num, Tag.GetStringFromTag(this.ec.GetNation()));
+					this.m_spriteName = Util.GetUnitSpriteName(uniqueUnit, spriteLevel, Tag.GetStringFromTag(this.ec.GetNation()));
 				}
 				else
 				{
-					this.m_spriteName = Util.GetUnitSpriteName(this.GetDefenderType(), num, Tag.GetStringFromTag(this.ec.GetNation()));
+					this.m_spriteName = Util.GetUnitSpriteName(this.GetDefenderType(), spriteLevel, Tag.GetStringFromTag(this.ec.GetNation()));
 				}
 			}
-			double num2 = 0.0;
+			double wait = 0.0;
 			// Only the first wave uses the initial delay. Later waves use the spawn interval,
 			// because the wave counter is raised only when a continuous wave finishes.
 			if (this.m_wavesCreated < 1 && this.GetInitialDelay() > 0.0)
 			{
-				num2 = this.GetInitialDelay();
+				wait = this.GetInitialDelay();
 			}
 			else
 			{
-				num2 = this.GetSpawnInterval();
+				wait = this.GetSpawnInterval();
 			}
-			if (this.m_spawnCooldownTimeElapsed < num2)
+			if (this.m_spawnCooldownTimeElapsed < wait)
 			{
 				// Remaining wait in seconds. The bar fill is 1 - remaining/wait; for a 20 s wait
 				// with 5 s elapsed it is 1 - 15/20 = 0.75. It is clamped at 0 so a wait that grows
 				// under a boost change cannot yield a negative fill.
-				double value = num2 - this.m_spawnCooldownTimeElapsed;
+				double remaining = wait - this.m_spawnCooldownTimeElapsed;
 				if (this.m_overlayInitialized)
 				{
 					Overlay overlayComponent = this.ec.GetOverlayComponent();
@@ -944,10 +944,10 @@ public class DefenderFactoryHelper : IHelper
 						overlayComponent.SetProgressBarIcon(this.m_spriteName, "isSpriteMedium");
 						if (overlayComponent.progressBar != null)
 						{
-							UISlider component = overlayComponent.progressBar.GetComponent<UISlider>();
-							if (component != null)
+							UISlider slider = overlayComponent.progressBar.GetComponent<UISlider>();
+							if (slider != null)
 							{
-								component.value = Mathf.Max(0f, (float)(1.0 - value / num2));
+								slider.value = Mathf.Max(0f, (float)(1.0 - remaining / wait));
 							}
 						}
 					}
@@ -960,7 +960,7 @@ public class DefenderFactoryHelper : IHelper
 			// A wave ends only when the timer has run past the wait and the whole wave size has
 			// been spawned. If the living cap blocks a spawn, the state stays here and retries
 			// each tick until a defender dies or the timer is reset.
-			if (this.m_spawnCooldownTimeElapsed > num2 && this.m_defendersCreated >= this.DefenderWaveSize())
+			if (this.m_spawnCooldownTimeElapsed > wait && this.m_defendersCreated >= this.DefenderWaveSize())
 			{
 				// A continuous factory goes back to searching and counts the wave, so the next
 				// wave waits the spawn interval instead of the initial delay. A single-wave
@@ -968,10 +968,10 @@ public class DefenderFactoryHelper : IHelper
 				if (this.Config().continous)
 				{
 					this.m_lookingForEnemy = false;
-					Overlay overlayComponent2 = this.ec.GetOverlayComponent();
-					if (overlayComponent2 != null)
+					Overlay overlayComponent = this.ec.GetOverlayComponent();
+					if (overlayComponent != null)
 					{
-						overlayComponent2.SetProgressBarActive(false, TagEnum.progress_bar_defender);
+						overlayComponent.SetProgressBarActive(false, TagEnum.progress_bar_defender);
 					}
 					this.m_stateMachine.nextState = DefenderFactoryHelper.STATE_SEARCH_FOR_ENEMY;
 					this.m_wavesCreated++;
