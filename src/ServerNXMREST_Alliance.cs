@@ -246,22 +246,22 @@ public partial class ServerNXMREST
 		{
 			// Reads status_code straight from the raw string data instead of going through
 			// GetStatus.
-			Dictionary<string, object> dictionary = DeserializeStringData(data.StringData);
-			object value;
-			// If status_code is absent, value stays null and Convert.ToInt32 yields 0.
-			dictionary.TryGetValue("status_code", out value);
-			int num = -1;
-			num = Convert.ToInt32(value);
-			if (num == OK)
+			Dictionary<string, object> reply = DeserializeStringData(data.StringData);
+			object statusValue;
+			// If status_code is absent, statusValue stays null and Convert.ToInt32 yields 0.
+			reply.TryGetValue("status_code", out statusValue);
+			int statusCode = -1;
+			statusCode = Convert.ToInt32(statusValue);
+			if (statusCode == OK)
 			{
-				Dictionary<string, object>[] data2 = null;
+				Dictionary<string, object>[] friends = null;
 				// A reply without "data", or whose "data" is not an array of dictionaries, leaves
-				// data2 null. That null is then passed on to GetSimpleFriendList.
-				if (dictionary != null && dictionary.ContainsKey("data"))
+				// friends null. That null is then passed on to GetSimpleFriendList.
+				if (reply != null && reply.ContainsKey("data"))
 				{
-					data2 = dictionary["data"] as Dictionary<string, object>[];
+					friends = reply["data"] as Dictionary<string, object>[];
 				}
-				WinMgr.GetInstance().friendChatWin.ResetFriendList(GetSimpleFriendList(data2));
+				WinMgr.GetInstance().friendChatWin.ResetFriendList(GetSimpleFriendList(friends));
 			}
 			else
 			{
@@ -560,9 +560,9 @@ public partial class ServerNXMREST
 
 		internal void m__232(ServerTransportData data)
 		{
-			Dictionary<string, object> result = new Dictionary<string, object>();
-			int statusCode = parent.GetStatusAndGetData(data, out result);
-			bool flag = false;
+			Dictionary<string, object> reply = new Dictionary<string, object>();
+			int statusCode = parent.GetStatusAndGetData(data, out reply);
+			bool unknownStatus = false;
 			switch (statusCode)
 			{
 			case 1002:
@@ -583,7 +583,7 @@ public partial class ServerNXMREST
 			case 200:
 				// Assumes a 200 reply always carries "name". If it is missing, the indexer throws
 				// before OnComplete runs.
-				GlobalMessage.Add(string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("join_success"), result["name"]));
+				GlobalMessage.Add(string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("join_success"), reply["name"]));
 				OnComplete.Invoke(true);
 				// Returns early so the trailing OnComplete(false) is not also called.
 				return;
@@ -592,10 +592,10 @@ public partial class ServerNXMREST
 				break;
 			// Unknown codes get no player message and are only logged as server errors.
 			default:
-				flag = true;
+				unknownStatus = true;
 				break;
 			}
-			if (flag)
+			if (unknownStatus)
 			{
 				DBG.Log(statusCode + " Error status_code returned from server\" data=\" in checkstatus call " + data.URL, DBG.LogSeverity.ERROR, DBG.Category.Server);
 			}
@@ -616,7 +616,7 @@ public partial class ServerNXMREST
 		internal void m__22F(ServerTransportData data)
 		{
 			int statusCode = parent.GetStatus(data);
-			bool flag = false;
+			bool unknownStatus = false;
 			switch (statusCode)
 			{
 			case 1002:
@@ -651,11 +651,11 @@ public partial class ServerNXMREST
 				}
 				else
 				{
-					flag = true;
+					unknownStatus = true;
 				}
 				break;
 			}
-			if (flag)
+			if (unknownStatus)
 			{
 				DBG.Log(statusCode + " Error status_code returned from server\" data=\" in checkstatus call " + data.URL, DBG.LogSeverity.ERROR, DBG.Category.Server);
 			}
@@ -747,7 +747,7 @@ public partial class ServerNXMREST
 		internal void m__236(ServerTransportData data)
 		{
 			int statusCode = parent.GetStatus(data);
-			bool flag = false;
+			bool unknownStatus = false;
 			// Success is handled before the switch, so the switch only maps failure codes to
 			// messages.
 			if (statusCode == 200)
@@ -764,10 +764,10 @@ public partial class ServerNXMREST
 				GlobalMessage.Add(Main.GetInstance().miscMessagesMgr.GetWithLoc("alliance_insufficient_permissions"));
 				break;
 			default:
-				flag = true;
+				unknownStatus = true;
 				break;
 			}
-			if (flag)
+			if (unknownStatus)
 			{
 				DBG.Log(statusCode + " Error status_code returned from server\" data=\" in checkstatus call " + data.URL, DBG.LogSeverity.ERROR, DBG.Category.Server);
 			}
@@ -875,14 +875,14 @@ public partial class ServerNXMREST
 			}
 			else if (!GlobalVars.inPersistenceError && parent.GetStatus(data) != -2)
 			{
-				string text = Main.GetInstance().miscMessagesMgr.GetWithLoc("error_oos") + "\n" + Main.GetInstance().miscMessagesMgr.GetWithLoc("settings_win_player_id") + Main.GetInstance().pid;
+				string message = Main.GetInstance().miscMessagesMgr.GetWithLoc("error_oos") + "\n" + Main.GetInstance().miscMessagesMgr.GetWithLoc("settings_win_player_id") + Main.GetInstance().pid;
 				// Confirming the popup soft-resets the game, which is the only recovery offered.
-				WinMgr.GetInstance().ShowConfirmPopup(Main.GetInstance().miscMessagesMgr.GetWithLoc("error_oos_title"), text, new Action(Main.GetInstance().SoftReset), Main.GetInstance().miscMessagesMgr.GetWithLoc("action_try_again"), null);
+				WinMgr.GetInstance().ShowConfirmPopup(Main.GetInstance().miscMessagesMgr.GetWithLoc("error_oos_title"), message, new Action(Main.GetInstance().SoftReset), Main.GetInstance().miscMessagesMgr.GetWithLoc("action_try_again"), null);
 				Analytics.GetEvent<ErrorEvent>(null).Error("oos", parent.GetStatus(data).ToString(), string.Empty);
 				GlobalVars.inPersistenceError = true;
 				try
 				{
-					Util.ForceSplunkLog("OOS error\" message=" + text + "\"", false);
+					Util.ForceSplunkLog("OOS error\" message=" + message + "\"", false);
 				}
 				catch (Exception ex)
 				{
@@ -910,8 +910,8 @@ public partial class ServerNXMREST
 		/// </summary>
 		internal void m__253(ServerTransportData data)
 		{
-			Dictionary<string, object> result;
-			if (parent.CheckStatusAndGetData(data, out result, false))
+			Dictionary<string, object> reply;
+			if (parent.CheckStatusAndGetData(data, out reply, false))
 			{
 				DBG.Log("Batch with id: " + f__ref_297.batchTime + " returned successfully", DBG.LogSeverity.INFO, DBG.Category.Server);
 				for (int i = 0; i < holdCallbacks.Count; i++)
@@ -919,22 +919,22 @@ public partial class ServerNXMREST
 					object entry;
 					// The entry must exist and pass CheckReturnHash. Otherwise that callback is
 					// skipped, while the other callbacks still run.
-					if (result.TryGetValue(i.ToString(), out entry) && parent.CheckReturnHash(entry))
+					if (reply.TryGetValue(i.ToString(), out entry) && parent.CheckReturnHash(entry))
 					{
-						Dictionary<string, object> arg = entry as Dictionary<string, object>;
-						holdCallbacks[i].Invoke(arg);
+						Dictionary<string, object> entryData = entry as Dictionary<string, object>;
+						holdCallbacks[i].Invoke(entryData);
 					}
 					else if (!GlobalVars.inPersistenceError)
 					{
-						string text = Main.GetInstance().miscMessagesMgr.GetWithLoc("error_oos_index") + "\n" + Main.GetInstance().miscMessagesMgr.GetWithLoc("settings_win_player_id") + Main.GetInstance().pid;
-						WinMgr.GetInstance().ShowConfirmPopup(Main.GetInstance().miscMessagesMgr.GetWithLoc("error_oos_title"), text, new Action(Main.GetInstance().SoftReset), Main.GetInstance().miscMessagesMgr.GetWithLoc("action_try_again"), null);
+						string message = Main.GetInstance().miscMessagesMgr.GetWithLoc("error_oos_index") + "\n" + Main.GetInstance().miscMessagesMgr.GetWithLoc("settings_win_player_id") + Main.GetInstance().pid;
+						WinMgr.GetInstance().ShowConfirmPopup(Main.GetInstance().miscMessagesMgr.GetWithLoc("error_oos_title"), message, new Action(Main.GetInstance().SoftReset), Main.GetInstance().miscMessagesMgr.GetWithLoc("action_try_again"), null);
 						// The failing index is sent as the analytics detail, so the report shows
 						// which batched call went out of sync.
 						Analytics.GetEvent<ErrorEvent>(null).Error("oos", i.ToString(), string.Empty);
 						GlobalVars.inPersistenceError = true;
 						try
 						{
-							Util.ForceSplunkLog("OOS error\" message=" + text + "\"", false);
+							Util.ForceSplunkLog("OOS error\" message=" + message + "\"", false);
 						}
 						catch (Exception ex)
 						{
@@ -945,17 +945,17 @@ public partial class ServerNXMREST
 			}
 			else if (!GlobalVars.inPersistenceError && parent.GetStatus(data) != -2)
 			{
-				string text2 = Main.GetInstance().miscMessagesMgr.GetWithLoc("error_oos") + "\n" + Main.GetInstance().miscMessagesMgr.GetWithLoc("settings_win_player_id") + Main.GetInstance().pid;
-				WinMgr.GetInstance().ShowConfirmPopup(Main.GetInstance().miscMessagesMgr.GetWithLoc("error_oos_title"), text2, new Action(Main.GetInstance().SoftReset), Main.GetInstance().miscMessagesMgr.GetWithLoc("action_try_again"), null);
+				string message = Main.GetInstance().miscMessagesMgr.GetWithLoc("error_oos") + "\n" + Main.GetInstance().miscMessagesMgr.GetWithLoc("settings_win_player_id") + Main.GetInstance().pid;
+				WinMgr.GetInstance().ShowConfirmPopup(Main.GetInstance().miscMessagesMgr.GetWithLoc("error_oos_title"), message, new Action(Main.GetInstance().SoftReset), Main.GetInstance().miscMessagesMgr.GetWithLoc("action_try_again"), null);
 				Analytics.GetEvent<ErrorEvent>(null).Error("oos", string.Empty, string.Empty);
 				GlobalVars.inPersistenceError = true;
 				try
 				{
-					Util.ForceSplunkLog("OOS error\" message=" + text2 + "\"", false);
+					Util.ForceSplunkLog("OOS error\" message=" + message + "\"", false);
 				}
-				catch (Exception ex2)
+				catch (Exception ex)
 				{
-					UnityEngine.Debug.LogException(ex2);
+					UnityEngine.Debug.LogException(ex);
 				}
 			}
 			holdCallbacks.Clear();
@@ -989,14 +989,14 @@ public partial class ServerNXMREST
 
 		internal void m__22C(ServerTransportData data)
 		{
-			Dictionary<string, object> result = new Dictionary<string, object>();
-			if (parent.CheckStatusAndGetData(data, out result, false))
+			Dictionary<string, object> reply = new Dictionary<string, object>();
+			if (parent.CheckStatusAndGetData(data, out reply, false))
 			{
 				// Expects "alliance" in every successful reply. The ContainsKey guard used in the
 				// sibling handler is not applied here.
-				Dictionary<string, object> dictionary = result["alliance"] as Dictionary<string, object>;
+				Dictionary<string, object> allianceData = reply["alliance"] as Dictionary<string, object>;
 				Clan2 clan = new Clan2();
-				clan.LoadData(dictionary);
+				clan.LoadData(allianceData);
 				OnComplete.Invoke(clan);
 			}
 			else
@@ -1014,24 +1014,24 @@ public partial class ServerNXMREST
 
 		internal void m__22D(ServerTransportData data)
 		{
-			Dictionary<string, object> result = new Dictionary<string, object>();
+			Dictionary<string, object> reply = new Dictionary<string, object>();
 			// Requires "alliance" to be present. Otherwise the caller receives null, the same as
 			// for a failed status.
-			if (parent.CheckStatusAndGetData(data, out result, false) && result.ContainsKey("alliance"))
+			if (parent.CheckStatusAndGetData(data, out reply, false) && reply.ContainsKey("alliance"))
 			{
-				Dictionary<string, object> dictionary = result["alliance"] as Dictionary<string, object>;
+				Dictionary<string, object> allianceData = reply["alliance"] as Dictionary<string, object>;
 				Clan2 clan = new Clan2();
 				// These are direct casts, so a field that is missing or has another JSON type
 				// throws instead of falling back to a default.
-				clan.clanId = (int)dictionary["id"];
-				clan.ownerId = (int)dictionary["ownerId"];
-				clan.clanName = (string)dictionary["name"];
-				clan.crest = (int)dictionary["crest"];
-				clan.motto = (string)dictionary["motto"];
-				clan.privacy = (string)dictionary["privacy"];
-				clan.ratingRequirement = (int)dictionary["ratingRequirement"];
-				clan.language = (string)dictionary["language"];
-				clan.clean = (bool)dictionary["clean"];
+				clan.clanId = (int)allianceData["id"];
+				clan.ownerId = (int)allianceData["ownerId"];
+				clan.clanName = (string)allianceData["name"];
+				clan.crest = (int)allianceData["crest"];
+				clan.motto = (string)allianceData["motto"];
+				clan.privacy = (string)allianceData["privacy"];
+				clan.ratingRequirement = (int)allianceData["ratingRequirement"];
+				clan.language = (string)allianceData["language"];
+				clan.clean = (bool)allianceData["clean"];
 				OnComplete.Invoke(clan);
 			}
 			else
@@ -1051,82 +1051,82 @@ public partial class ServerNXMREST
 
 		internal void m__22E(ServerTransportData data)
 		{
-			Dictionary<string, object> result = new Dictionary<string, object>();
-			if (parent.CheckStatusAndGetData(data, out result, false))
+			Dictionary<string, object> reply = new Dictionary<string, object>();
+			if (parent.CheckStatusAndGetData(data, out reply, false))
 			{
-				Dictionary<string, object> dictionary = result["alliance"] as Dictionary<string, object>;
-				List<ClanMember> list = new List<ClanMember>();
+				Dictionary<string, object> allianceData = reply["alliance"] as Dictionary<string, object>;
+				List<ClanMember> members = new List<ClanMember>();
 				Clan2 clan = new Clan2();
-				clan.LoadData(dictionary);
+				clan.LoadData(allianceData);
 				// Overrides any id that LoadData set, so members and the alliance always carry the
 				// id that was requested.
 				clan.clanId = allianceId;
-				IEnumerator enumerator = (dictionary["memberData"] as IEnumerable).GetEnumerator();
-				while (enumerator.MoveNext())
+				IEnumerator memberEntries = (allianceData["memberData"] as IEnumerable).GetEnumerator();
+				while (memberEntries.MoveNext())
 				{
-					Dictionary<string, object> dictionary2 = enumerator.Current as Dictionary<string, object>;
+					Dictionary<string, object> memberData = memberEntries.Current as Dictionary<string, object>;
 					ClanMember clanMember = new ClanMember();
 					clanMember.id = new PlayerID();
-					clanMember.id.name = (string)dictionary2["name"];
-					clanMember.id.id = (int)dictionary2["userId"];
+					clanMember.id.name = (string)memberData["name"];
+					clanMember.id.id = (int)memberData["userId"];
 					// Age goes through Convert, which tolerates other numeric types. The
 					// neighbouring fields use direct int casts and will throw on a type mismatch.
-					clanMember.age = Convert.ToInt32(dictionary2["age"]);
-					int num = (int)dictionary2["xp"];
-					clanMember.level = (int)dictionary2["level"];
+					clanMember.age = Convert.ToInt32(memberData["age"]);
+					int xpInLevel = (int)memberData["xp"];
+					clanMember.level = (int)memberData["level"];
 					// The server sends xp within the current level, and the total is rebuilt from
 					// the level's threshold. For example, a threshold of 1000 at this level plus
 					// 250 gives 1250. A level beyond the table's range throws.
-					clanMember.xp = GlobalVars.GetLevelXpReqs()[clanMember.level] + num;
-					clanMember.rating = (int)dictionary2["rating"];
-					clanMember.assistGiven = (int)dictionary2["assistGiven"];
-					clanMember.assistReceived = (int)dictionary2["assistReceived"];
+					clanMember.xp = GlobalVars.GetLevelXpReqs()[clanMember.level] + xpInLevel;
+					clanMember.rating = (int)memberData["rating"];
+					clanMember.assistGiven = (int)memberData["assistGiven"];
+					clanMember.assistReceived = (int)memberData["assistReceived"];
 					// Upper-cased so rank comparisons do not depend on the server's casing.
-					clanMember.rank = ((string)dictionary2["rank"]).ToUpper();
+					clanMember.rank = ((string)memberData["rank"]).ToUpper();
 					clanMember.clan = new Clan2();
 					clanMember.clan.clanId = allianceId;
-					clanMember.clan.ownerId = (int)dictionary["ownerId"];
-					if (dictionary2.ContainsKey("warPreference"))
+					clanMember.clan.ownerId = (int)allianceData["ownerId"];
+					if (memberData.ContainsKey("warPreference"))
 					{
-						clanMember.worldWarPreference = Convert.ToBoolean(dictionary2["warPreference"]);
+						clanMember.worldWarPreference = Convert.ToBoolean(memberData["warPreference"]);
 					}
-					if (dictionary2.ContainsKey("warStatus"))
+					if (memberData.ContainsKey("warStatus"))
 					{
-						clanMember.worldWarStatus = Convert.ToBoolean(dictionary2["warStatus"]);
+						clanMember.worldWarStatus = Convert.ToBoolean(memberData["warStatus"]);
 					}
-					if (dictionary2.ContainsKey("warEndTime"))
+					if (memberData.ContainsKey("warEndTime"))
 					{
 						// The server sends milliseconds. Dividing by 1000 gives seconds for
 						// comparison with Main.getTime().
-						long num2 = Convert.ToInt64(dictionary2["warEndTime"]) / 1000;
+						long warEndTime = Convert.ToInt64(memberData["warEndTime"]) / 1000;
 						// While the war end time is still in the future, the preference is forced
 						// off. This overrides any warPreference value read above.
-						if (Main.getTime() < num2)
+						if (Main.getTime() < warEndTime)
 						{
 							clanMember.worldWarPreference = false;
 						}
 					}
 					// Optional fields keep the ClanMember defaults when the server leaves them
 					// out.
-					if (dictionary2.ContainsKey("league"))
+					if (memberData.ContainsKey("league"))
 					{
-						clanMember.league = Convert.ToInt32(dictionary2["league"]);
+						clanMember.league = Convert.ToInt32(memberData["league"]);
 					}
-					if (dictionary2.ContainsKey("division"))
+					if (memberData.ContainsKey("division"))
 					{
-						clanMember.division = Convert.ToInt32(dictionary2["division"]);
+						clanMember.division = Convert.ToInt32(memberData["division"]);
 					}
-					if (dictionary2.ContainsKey("season"))
+					if (memberData.ContainsKey("season"))
 					{
-						clanMember.season = Convert.ToInt32(dictionary2["season"]);
+						clanMember.season = Convert.ToInt32(memberData["season"]);
 					}
-					if (dictionary2.ContainsKey("nation"))
+					if (memberData.ContainsKey("nation"))
 					{
-						clanMember.nation = Tag.GetTagFromString((string)dictionary2["nation"]);
+						clanMember.nation = Tag.GetTagFromString((string)memberData["nation"]);
 					}
-					list.Add(clanMember);
+					members.Add(clanMember);
 				}
-				OnComplete.Invoke(new Alliance(clan, list));
+				OnComplete.Invoke(new Alliance(clan, members));
 			}
 			else
 			{
@@ -1143,24 +1143,23 @@ public partial class ServerNXMREST
 
 		internal void m__229(ServerTransportData data)
 		{
-			Dictionary<string, object> result = new Dictionary<string, object>();
-			if (parent.CheckStatusAndGetData(data, out result, false))
+			Dictionary<string, object> reply = new Dictionary<string, object>();
+			if (parent.CheckStatusAndGetData(data, out reply, false))
 			{
-				List<Clan2> list = new List<Clan2>();
-				Dictionary<string, object>[] array = result["alliances"] as Dictionary<string, object>[];
+				List<Clan2> clans = new List<Clan2>();
+				Dictionary<string, object>[] alliances = reply["alliances"] as Dictionary<string, object>[];
 				// A successful reply without an "alliances" array yields an empty list, not null.
 				// Null is reserved for a failed status.
-				if (array != null)
+				if (alliances != null)
 				{
-					Dictionary<string, object>[] array2 = array;
-					foreach (Dictionary<string, object> dictionary in array2)
+					foreach (Dictionary<string, object> allianceData in alliances)
 					{
 						Clan2 clan = new Clan2();
-						clan.LoadData(dictionary);
-						list.Add(clan);
+						clan.LoadData(allianceData);
+						clans.Add(clan);
 					}
 				}
-				OnComplete.Invoke(list);
+				OnComplete.Invoke(clans);
 			}
 			else
 			{
