@@ -42,10 +42,10 @@ public class HarvestHelper : IHelper
 			return false;
 		}
 		double time = Main.getTime();
-		double num = time - m_lastTimeHarvested;
+		double elapsedSeconds = time - m_lastTimeHarvested;
 		// Elapsed seconds are converted to minutes to compare with the time threshold.
-		double num2 = num / 60.0;
-		return (float)harvestResourceAvailable >= GlobalVars.harvest_icon_storage_threshold * maxResourceAmount || (num2 >= (double)GlobalVars.harvest_icon_time_threshold && (float)harvestResourceAvailable > GlobalVars.harvest_icon_min_cap_threshold);
+		double elapsedMinutes = elapsedSeconds / 60.0;
+		return (float)harvestResourceAvailable >= GlobalVars.harvest_icon_storage_threshold * maxResourceAmount || (elapsedMinutes >= (double)GlobalVars.harvest_icon_time_threshold && (float)harvestResourceAvailable > GlobalVars.harvest_icon_min_cap_threshold);
 	}
 
 	/// <summary>
@@ -99,70 +99,70 @@ public class HarvestHelper : IHelper
 			string bufferPercentStr = Singleton<BufferHelpManger>.Instance.GetBufferPercentStr(ec.entityId, BufferType.production);
 			GlobalMessage.Add(Main.GetInstance().miscMessagesMgr.GetWithLoc("buff_production_success") + bufferPercentStr);
 		}
-		// SimAdd's result is taken as the part that did not fit into player storage, so num is the
-		// amount actually credited.
-		int num = harvestResourceAvailable - ec.pm.SimAdd(Config().resourceKey, harvestResourceAvailable);
+		// SimAdd's result is taken as the part that did not fit into player storage, so credited is
+		// the amount actually credited.
+		int credited = harvestResourceAvailable - ec.pm.SimAdd(Config().resourceKey, harvestResourceAvailable);
 		BgAnalysis.BackgroundAnalysis.StatisticsResourcesAdd(Config().resourceKey, harvestResourceAvailable, (BgAnalysis.ChangeReason)((!ec.HasTag(TagEnum.caravan)) ? ((!ec.HasTag(TagEnum.food_mine)) ? 49 : 43) : 25));
 		// The credited amount is split into base, tech and boost shares for analytics, with base
-		// filled first. With base 100, tech 20 and num 130, the base share is 100 and the tech
-		// share is 20; with num 105 they are 100 and 5.
-		int num2 = (!((int)GetBaseHarvestResourceAvailable() <= num)) ? num : ((int)GetBaseHarvestResourceAvailable());
-		int num3 = (!((int)GetBaseHarvestResourceAvailable() + (int)GetTechHarvestResourceAvailable() <= num)) ? Mathf.Max(0, num - (int)GetBaseHarvestResourceAvailable()) : ((int)GetTechHarvestResourceAvailable());
-		int num4 = (!((int)GetBaseHarvestResourceAvailable() + (int)GetTechHarvestResourceAvailable() + (int)GetBoostHarvestResourceAvailable() <= num)) ? Mathf.Max(0, num - (int)GetBaseHarvestResourceAvailable() - (int)GetTechHarvestResourceAvailable()) : ((int)GetBoostHarvestResourceAvailable());
-		Analytics.Platform.EarnEvent("harvest", "building", "economy", Config().resourceKey, num2 + num3, num2, num3, 0, Tag.GetStringFromTag(ec.entityId), ec.GetLevel(), 0, 1, totalStat, totalMaxStat);
-		if (Config().resourceKey == TagEnum.FOOD && num4 > 0)
+		// filled first. With base 100, tech 20 and credited 130, the base share is 100 and the tech
+		// share is 20; with credited 105 they are 100 and 5.
+		int baseShare = (!((int)GetBaseHarvestResourceAvailable() <= credited)) ? credited : ((int)GetBaseHarvestResourceAvailable());
+		int techShare = (!((int)GetBaseHarvestResourceAvailable() + (int)GetTechHarvestResourceAvailable() <= credited)) ? Mathf.Max(0, credited - (int)GetBaseHarvestResourceAvailable()) : ((int)GetTechHarvestResourceAvailable());
+		int boostShare = (!((int)GetBaseHarvestResourceAvailable() + (int)GetTechHarvestResourceAvailable() + (int)GetBoostHarvestResourceAvailable() <= credited)) ? Mathf.Max(0, credited - (int)GetBaseHarvestResourceAvailable() - (int)GetTechHarvestResourceAvailable()) : ((int)GetBoostHarvestResourceAvailable());
+		Analytics.Platform.EarnEvent("harvest", "building", "economy", Config().resourceKey, baseShare + techShare, baseShare, techShare, 0, Tag.GetStringFromTag(ec.entityId), ec.GetLevel(), 0, 1, totalStat, totalMaxStat);
+		if (Config().resourceKey == TagEnum.FOOD && boostShare > 0)
 		{
-			Analytics.Platform.EarnEvent("bonus", "wonder", string.Empty, Config().resourceKey, num4, num4, 0, 0, Tag.GetStringFromTag(TagEnum.wonder_pyramid), 1, 0, 1, totalStat, totalMaxStat);
+			Analytics.Platform.EarnEvent("bonus", "wonder", string.Empty, Config().resourceKey, boostShare, boostShare, 0, 0, Tag.GetStringFromTag(TagEnum.wonder_pyramid), 1, 0, 1, totalStat, totalMaxStat);
 		}
 		// Whatever storage refused stays on the building as m_storedResources. Accrual restarts
 		// from it once m_lastTimeHarvested is reset below. Zeroing it first means a harvest that
 		// fits completely leaves nothing behind.
-		if (num != harvestResourceAvailable)
+		if (credited != harvestResourceAvailable)
 		{
-			int resourceAmount = harvestResourceAvailable - num;
+			int resourceAmount = harvestResourceAvailable - credited;
 			m_storedResources = resourceAmount;
 		}
 		if (Config().resourceKey == TagEnum.GOLD)
 		{
-			Util.fireGoldParticles(ec, num);
+			Util.fireGoldParticles(ec, credited);
 		}
 		else if (Config().resourceKey == TagEnum.OIL)
 		{
-			Util.fireOilParticles(ec, num);
+			Util.fireOilParticles(ec, credited);
 		}
 		else
 		{
-			Util.fireFruitParticles(ec, num);
+			Util.fireFruitParticles(ec, credited);
 		}
-		string text = string.Empty;
+		string bubbleText = string.Empty;
 		if (HasBonus())
 		{
-			text += UIMarkup.bonusColor;
+			bubbleText += UIMarkup.bonusColor;
 		}
-		text = text + NumericFormatter.ToDelimitedString(num) + UIMarkup.endMarkup + UIMarkup.GetResourceTextIcon(Config().resourceKey);
-		ec.AddBubbleText(text);
+		bubbleText = bubbleText + NumericFormatter.ToDelimitedString(credited) + UIMarkup.endMarkup + UIMarkup.GetResourceTextIcon(Config().resourceKey);
+		ec.AddBubbleText(bubbleText);
 		if (AtHarvestIconThreshold())
 		{
 			// The collectible roll chance scales with the fraction actually credited. If all 400
 			// of 400 fit, the roll is certain; if 100 of 400 fit, the chance is 0.25.
-			float num5 = (float)num / (float)harvestResourceAvailable;
-			if (Util.RandomFloatBetween(0f, 1f) <= num5)
+			float creditedFraction = (float)credited / (float)harvestResourceAvailable;
+			if (Util.RandomFloatBetween(0f, 1f) <= creditedFraction)
 			{
 				KeyValuePair<TagEnum, int> collectible = Collectible.CollectibleRoll(ec, false, false);
 				if (collectible.Value > 0)
 				{
-					int totalStat2 = ec.pm.GetTotalStat(collectible.Key);
-					int totalStat3 = ec.pm.GetTotalMaxStat(TagEnum.COLLECTIBLE);
-					Analytics.Platform.EarnEvent("harvest", "building", "economy", collectible.Key, collectible.Value, collectible.Value, 0, 0, Tag.GetStringFromTag(ec.entityId), ec.GetLevel(), 0, 1, totalStat2, totalStat3);
+					int collectibleTotal = ec.pm.GetTotalStat(collectible.Key);
+					int collectibleCap = ec.pm.GetTotalMaxStat(TagEnum.COLLECTIBLE);
+					Analytics.Platform.EarnEvent("harvest", "building", "economy", collectible.Key, collectible.Value, collectible.Value, 0, 0, Tag.GetStringFromTag(ec.entityId), ec.GetLevel(), 0, 1, collectibleTotal, collectibleCap);
 				}
 			}
 		}
-		using (IEnumerator<EntityController> enumerator = Main.GetInstance().tagQuery.Get(TagEnum.wonder).GetEnumerator())
+		using (IEnumerator<EntityController> wonders = Main.GetInstance().tagQuery.Get(TagEnum.wonder).GetEnumerator())
 		{
-			while (enumerator.MoveNext())
+			while (wonders.MoveNext())
 			{
-				EntityController current = enumerator.Current;
-				current.ProcessWonderPower(new WonderHelper.IncomingData(TagEnum.wonder_harvest, Config().resourceKey, num));
+				EntityController wonder = wonders.Current;
+				wonder.ProcessWonderPower(new WonderHelper.IncomingData(TagEnum.wonder_harvest, Config().resourceKey, credited));
 			}
 		}
 		// The clock resets only after every use of the pre-harvest amount above, because each of
@@ -241,34 +241,34 @@ public class HarvestHelper : IHelper
 
 	public void FillInfoBarDataList(List<InfoBarData> infoBarDataList)
 	{
-		InfoBarData infoBarData = new InfoBarData
+		InfoBarData storageRow = new InfoBarData
 		{
 			max = GetMaxResourceAmount(),
 			current = GetHarvestResourceAvailable(),
 			subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_storage_capacity")
 		};
-		string text = NumericFormatter.ToDelimitedString(infoBarData.current);
+		string currentText = NumericFormatter.ToDelimitedString(storageRow.current);
 		// The comparison uses the formatted strings, so a full building is highlighted once its
 		// shown numbers match.
-		if (text == NumericFormatter.ToDelimitedString(infoBarData.max))
+		if (currentText == NumericFormatter.ToDelimitedString(storageRow.max))
 		{
-			infoBarData.title = UIMarkup.yellowColor + NumericFormatter.ToDelimitedString(infoBarData.current) + " / " + NumericFormatter.ToDelimitedString(infoBarData.max);
+			storageRow.title = UIMarkup.yellowColor + NumericFormatter.ToDelimitedString(storageRow.current) + " / " + NumericFormatter.ToDelimitedString(storageRow.max);
 		}
 		else
 		{
-			infoBarData.title = NumericFormatter.ToDelimitedString(infoBarData.current) + " / " + NumericFormatter.ToDelimitedString(infoBarData.max);
+			storageRow.title = NumericFormatter.ToDelimitedString(storageRow.current) + " / " + NumericFormatter.ToDelimitedString(storageRow.max);
 		}
-		infoBarData.spriteId = "icon_action_storage_capacity";
-		infoBarDataList.Add(infoBarData);
-		InfoBarData infoBarData2 = new InfoBarData
+		storageRow.spriteId = "icon_action_storage_capacity";
+		infoBarDataList.Add(storageRow);
+		InfoBarData row = new InfoBarData
 		{
 			max = 1f,
 			subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_production_rate")
 		};
 		string title = NumericFormatter.ToDelimitedString(ec.GetMaxStats().Get(Config().resourceRate)) + " " + Main.GetInstance().miscMessagesMgr.GetWithLoc("action_per_hour");
-		infoBarData2.title = title;
-		infoBarData2.spriteId = "icon_action_" + Config().resourceKey;
-		infoBarDataList.Add(infoBarData2);
+		row.title = title;
+		row.spriteId = "icon_action_" + Config().resourceKey;
+		infoBarDataList.Add(row);
 		TagEnum key = TagEnum.HARVEST_OIL_BONUS;
 		if (Config().resourceKey == TagEnum.FOOD)
 		{
@@ -278,73 +278,73 @@ public class HarvestHelper : IHelper
 		{
 			key = TagEnum.HARVEST_GOLD_BONUS;
 		}
-		int totalStat = ec.pm.GetTotalStat(key);
-		if (totalStat > 0)
+		int techBonus = ec.pm.GetTotalStat(key);
+		if (techBonus > 0)
 		{
-			string[] array = new string[5]
+			string[] titleParts = new string[5]
 			{
 				UIMarkup.bonusColor,
 				"+",
-				NumericFormatter.ToDelimitedString(totalStat),
+				NumericFormatter.ToDelimitedString(techBonus),
 				"%",
 				UIMarkup.endMarkup
 			};
-			title = string.Concat(array);
-			infoBarData2 = new InfoBarData
+			title = string.Concat(titleParts);
+			row = new InfoBarData
 			{
 				max = 1f,
 				subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("tech_bonus"),
 				title = title,
 				spriteId = "icon_action_" + Config().resourceKey
 			};
-			infoBarDataList.Add(infoBarData2);
+			infoBarDataList.Add(row);
 		}
-		// num collects boosts from non-wonder sources and num2 collects boosts from wonders, so
-		// each gets its own info bar.
-		int num = 0;
-		int num2 = 0;
+		// blessingBonus collects boosts from non-wonder sources and wonderBonus collects boosts from
+		// wonders, so each gets its own info bar.
+		int blessingBonus = 0;
+		int wonderBonus = 0;
 		if (Config().resourceKey == TagEnum.FOOD)
 		{
-			using (IEnumerator<EntityController> enumerator = Main.GetInstance().tagQuery.Get(TagEnum.boost).GetEnumerator())
+			using (IEnumerator<EntityController> boosters = Main.GetInstance().tagQuery.Get(TagEnum.boost).GetEnumerator())
 			{
-				while (enumerator.MoveNext())
+				while (boosters.MoveNext())
 				{
-					EntityController current = enumerator.Current;
-					if (Util.AttackerRangeCheck(ec, current, current.GetRange()))
+					EntityController booster = boosters.Current;
+					if (Util.AttackerRangeCheck(ec, booster, booster.GetRange()))
 					{
-						if (current.GetTagComponent().HasTag(TagEnum.wonder))
+						if (booster.GetTagComponent().HasTag(TagEnum.wonder))
 						{
-							num2 += current.GetBoostAmount(TagEnum.boost_harvest_time, TagEnum.NULL);
+							wonderBonus += booster.GetBoostAmount(TagEnum.boost_harvest_time, TagEnum.NULL);
 						}
 						else
 						{
-							num += current.GetBoostAmount(TagEnum.boost_harvest_time, TagEnum.NULL);
+							blessingBonus += booster.GetBoostAmount(TagEnum.boost_harvest_time, TagEnum.NULL);
 						}
 					}
 				}
 			}
-			EntityController one = Main.GetInstance().tagQuery.GetOne(TagEnum.boost_industrial);
-			if (one != null)
+			EntityController industrialBoost = Main.GetInstance().tagQuery.GetOne(TagEnum.boost_industrial);
+			if (industrialBoost != null)
 			{
-				num += one.GetBoostAmount(TagEnum.boost_harvest_food, TagEnum.NULL);
+				blessingBonus += industrialBoost.GetBoostAmount(TagEnum.boost_harvest_food, TagEnum.NULL);
 			}
 		}
 		if (Config().resourceKey == TagEnum.OIL)
 		{
-			using (IEnumerator<EntityController> enumerator2 = Main.GetInstance().tagQuery.Get(TagEnum.boost).GetEnumerator())
+			using (IEnumerator<EntityController> boosters = Main.GetInstance().tagQuery.Get(TagEnum.boost).GetEnumerator())
 			{
-				while (enumerator2.MoveNext())
+				while (boosters.MoveNext())
 				{
-					EntityController current2 = enumerator2.Current;
-					if (Util.AttackerRangeCheck(ec, current2, current2.GetRange()))
+					EntityController booster = boosters.Current;
+					if (Util.AttackerRangeCheck(ec, booster, booster.GetRange()))
 					{
-						if (current2.GetTagComponent().HasTag(TagEnum.wonder))
+						if (booster.GetTagComponent().HasTag(TagEnum.wonder))
 						{
-							num2 += current2.GetBoostAmount(TagEnum.boost_oil_harvest_time, TagEnum.NULL);
+							wonderBonus += booster.GetBoostAmount(TagEnum.boost_oil_harvest_time, TagEnum.NULL);
 						}
 						else
 						{
-							num += current2.GetBoostAmount(TagEnum.boost_oil_harvest_time, TagEnum.NULL);
+							blessingBonus += booster.GetBoostAmount(TagEnum.boost_oil_harvest_time, TagEnum.NULL);
 						}
 					}
 				}
@@ -353,92 +353,92 @@ public class HarvestHelper : IHelper
 		// Gold takes its wonder bonus from wonder_harvest entities, with no range check.
 		if (Config().resourceKey == TagEnum.GOLD)
 		{
-			using (IEnumerator<EntityController> enumerator3 = Main.GetInstance().tagQuery.Get(TagEnum.wonder_harvest).GetEnumerator())
+			using (IEnumerator<EntityController> wonderHarvesters = Main.GetInstance().tagQuery.Get(TagEnum.wonder_harvest).GetEnumerator())
 			{
-				while (enumerator3.MoveNext())
+				while (wonderHarvesters.MoveNext())
 				{
-					EntityController current3 = enumerator3.Current;
-					num2 += current3.GetWonderHarvestBonus();
+					EntityController wonderHarvester = wonderHarvesters.Current;
+					wonderBonus += wonderHarvester.GetWonderHarvestBonus();
 				}
 			}
-			EntityController one2 = Main.GetInstance().tagQuery.GetOne(TagEnum.boost_industrial);
-			if (one2 != null)
+			EntityController industrialBoost = Main.GetInstance().tagQuery.GetOne(TagEnum.boost_industrial);
+			if (industrialBoost != null)
 			{
-				num += one2.GetBoostAmount(TagEnum.boost_harvest_gold, TagEnum.NULL);
+				blessingBonus += industrialBoost.GetBoostAmount(TagEnum.boost_harvest_gold, TagEnum.NULL);
 			}
 		}
-		if (num > 0)
+		if (blessingBonus > 0)
 		{
-			string[] array2 = new string[5]
+			string[] titleParts = new string[5]
 			{
 				UIMarkup.bonusColor,
 				"+",
-				NumericFormatter.ToDelimitedString(num),
+				NumericFormatter.ToDelimitedString(blessingBonus),
 				"%",
 				UIMarkup.endMarkup
 			};
-			title = string.Concat(array2);
-			infoBarData2 = new InfoBarData
+			title = string.Concat(titleParts);
+			row = new InfoBarData
 			{
 				max = 1f,
 				subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("blessing_bonus"),
 				title = title,
 				spriteId = "icon_action_" + Config().resourceKey
 			};
-			infoBarDataList.Add(infoBarData2);
+			infoBarDataList.Add(row);
 		}
-		if (num2 > 0)
+		if (wonderBonus > 0)
 		{
-			string[] array3 = new string[5]
+			string[] titleParts = new string[5]
 			{
 				UIMarkup.bonusColor,
 				"+",
-				NumericFormatter.ToDelimitedString(num2),
+				NumericFormatter.ToDelimitedString(wonderBonus),
 				"%",
 				UIMarkup.endMarkup
 			};
-			title = string.Concat(array3);
-			infoBarData2 = new InfoBarData
+			title = string.Concat(titleParts);
+			row = new InfoBarData
 			{
 				max = 1f,
 				subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("wonder_bonus"),
 				title = title,
 				spriteId = "icon_action_" + Config().resourceKey
 			};
-			infoBarDataList.Add(infoBarData2);
+			infoBarDataList.Add(row);
 		}
 	}
 
 	public void FillNextLevelDataList(List<InfoBarData> infoBarDataList)
 	{
-		InfoBarData infoBarData = new InfoBarData
+		InfoBarData capacityRow = new InfoBarData
 		{
 			max = ec.GetMaxLevelAmount(Config().maxResourceKey),
 			current = GetMaxResourceAmount(),
 			subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_storage_capacity")
 		};
-		infoBarData.title = NumericFormatter.ToDelimitedString(infoBarData.current);
+		capacityRow.title = NumericFormatter.ToDelimitedString(capacityRow.current);
 		int nextLevelAmount = ec.GetNextLevelAmount(Config().maxResourceKey);
 		if (nextLevelAmount > 0)
 		{
-			infoBarData.changedAmount = NumericFormatter.ToDelimitedString(nextLevelAmount);
+			capacityRow.changedAmount = NumericFormatter.ToDelimitedString(nextLevelAmount);
 		}
-		infoBarData.spriteId = "icon_action_" + Config().resourceKey;
-		infoBarDataList.Add(infoBarData);
-		InfoBarData infoBarData2 = new InfoBarData
+		capacityRow.spriteId = "icon_action_" + Config().resourceKey;
+		infoBarDataList.Add(capacityRow);
+		InfoBarData rateRow = new InfoBarData
 		{
 			max = ec.GetMaxLevelAmount(Config().resourceRate),
 			current = GetMaxResourceRate(),
 			subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_production_rate")
 		};
-		infoBarData2.title = NumericFormatter.ToDelimitedString(infoBarData2.current);
+		rateRow.title = NumericFormatter.ToDelimitedString(rateRow.current);
 		nextLevelAmount = ec.GetNextLevelAmount(Config().resourceRate);
 		if (nextLevelAmount > 0)
 		{
-			infoBarData2.changedAmount = NumericFormatter.ToDelimitedString(nextLevelAmount) + " " + Main.GetInstance().miscMessagesMgr.GetWithLoc("action_per_hour");
+			rateRow.changedAmount = NumericFormatter.ToDelimitedString(nextLevelAmount) + " " + Main.GetInstance().miscMessagesMgr.GetWithLoc("action_per_hour");
 		}
-		infoBarData2.spriteId = "icon_action_" + Config().resourceKey;
-		infoBarDataList.Add(infoBarData2);
+		rateRow.spriteId = "icon_action_" + Config().resourceKey;
+		infoBarDataList.Add(rateRow);
 	}
 
 	/// <summary>
@@ -498,10 +498,10 @@ public class HarvestHelper : IHelper
 			return 0f;
 		}
 		double time = Main.getTime();
-		double num = time - m_lastTimeHarvested;
-		float num2 = (float)num / 3600f;
-		float num3 = num2 * GetBaseMaxResourceRate();
-		return Mathf.Min(Mathf.Floor(Mathf.Max(0f, (float)((double)m_storedResources + num3))), GetMaxResourceAmount());
+		double elapsedSeconds = time - m_lastTimeHarvested;
+		float elapsedHours = (float)elapsedSeconds / 3600f;
+		float accrued = elapsedHours * GetBaseMaxResourceRate();
+		return Mathf.Min(Mathf.Floor(Mathf.Max(0f, (float)((double)m_storedResources + accrued))), GetMaxResourceAmount());
 	}
 
 	private float GetBaseMaxResourceRate()
@@ -520,64 +520,64 @@ public class HarvestHelper : IHelper
 			return 0f;
 		}
 		double time = Main.getTime();
-		double num = time - m_lastTimeHarvested;
-		float num2 = (float)num / 3600f;
-		float num3 = num2 * GetBoostMaxResourceRate();
-		if (GetBaseHarvestResourceAvailable() + GetTechHarvestResourceAvailable() + num3 > GetMaxResourceAmount())
+		double elapsedSeconds = time - m_lastTimeHarvested;
+		float elapsedHours = (float)elapsedSeconds / 3600f;
+		float accrued = elapsedHours * GetBoostMaxResourceRate();
+		if (GetBaseHarvestResourceAvailable() + GetTechHarvestResourceAvailable() + accrued > GetMaxResourceAmount())
 		{
 			return GetMaxResourceAmount() - (GetBaseHarvestResourceAvailable() + GetTechHarvestResourceAvailable());
 		}
-		return num3;
+		return accrued;
 	}
 
 	private float GetBoostMaxResourceRate()
 	{
-		int num = ec.GetMaxStats().Get(Config().resourceRate);
-		int num2 = 0;
+		int baseRate = ec.GetMaxStats().Get(Config().resourceRate);
+		int boostPercent = 0;
 		if (Config().resourceKey == TagEnum.FOOD)
 		{
-			using (IEnumerator<EntityController> enumerator = Main.GetInstance().tagQuery.Get(TagEnum.boost).GetEnumerator())
+			using (IEnumerator<EntityController> boosters = Main.GetInstance().tagQuery.Get(TagEnum.boost).GetEnumerator())
 			{
-				while (enumerator.MoveNext())
+				while (boosters.MoveNext())
 				{
-					EntityController current = enumerator.Current;
-					if (Util.AttackerRangeCheck(ec, current, current.GetRange()))
+					EntityController booster = boosters.Current;
+					if (Util.AttackerRangeCheck(ec, booster, booster.GetRange()))
 					{
-						num2 += current.GetBoostAmount(TagEnum.boost_harvest_time, TagEnum.NULL);
+						boostPercent += booster.GetBoostAmount(TagEnum.boost_harvest_time, TagEnum.NULL);
 					}
 				}
 			}
-			EntityController one = Main.GetInstance().tagQuery.GetOne(TagEnum.boost_industrial);
-			if (one != null)
+			EntityController industrialBoost = Main.GetInstance().tagQuery.GetOne(TagEnum.boost_industrial);
+			if (industrialBoost != null)
 			{
-				num2 += one.GetBoostAmount(TagEnum.boost_harvest_food, TagEnum.NULL);
+				boostPercent += industrialBoost.GetBoostAmount(TagEnum.boost_harvest_food, TagEnum.NULL);
 			}
 		}
 		if (Config().resourceKey == TagEnum.GOLD)
 		{
-			EntityController one2 = Main.GetInstance().tagQuery.GetOne(TagEnum.boost_industrial);
-			if (one2 != null)
+			EntityController industrialBoost = Main.GetInstance().tagQuery.GetOne(TagEnum.boost_industrial);
+			if (industrialBoost != null)
 			{
-				num2 += one2.GetBoostAmount(TagEnum.boost_harvest_gold, TagEnum.NULL);
+				boostPercent += industrialBoost.GetBoostAmount(TagEnum.boost_harvest_gold, TagEnum.NULL);
 			}
 		}
 		if (Config().resourceKey == TagEnum.OIL)
 		{
-			using (IEnumerator<EntityController> enumerator2 = Main.GetInstance().tagQuery.Get(TagEnum.boost).GetEnumerator())
+			using (IEnumerator<EntityController> boosters = Main.GetInstance().tagQuery.Get(TagEnum.boost).GetEnumerator())
 			{
-				while (enumerator2.MoveNext())
+				while (boosters.MoveNext())
 				{
-					EntityController current2 = enumerator2.Current;
-					if (Util.AttackerRangeCheck(ec, current2, current2.GetRange()))
+					EntityController booster = boosters.Current;
+					if (Util.AttackerRangeCheck(ec, booster, booster.GetRange()))
 					{
-						num2 += current2.GetBoostAmount(TagEnum.boost_oil_harvest_time, TagEnum.NULL);
+						boostPercent += booster.GetBoostAmount(TagEnum.boost_oil_harvest_time, TagEnum.NULL);
 					}
 				}
 			}
 		}
 		// This is the boost-only share of the rate, in whole units after integer division. 150 at
 		// +25 gives 37.
-		return num * num2 / 100;
+		return baseRate * boostPercent / 100;
 	}
 
 	public LocalNotification GetFarmCapNotification()
@@ -590,11 +590,11 @@ public class HarvestHelper : IHelper
 	/// </summary>
 	public int GetFillPercent()
 	{
-		float num = GetHarvestResourceAvailable();
-		float num2 = GetMaxResourceAmount();
+		float available = GetHarvestResourceAvailable();
+		float capacity = GetMaxResourceAmount();
 		// A zero cap divides by zero in float, so callers should expect a non-finite value cast to
 		// int.
-		return (int)(100f * num / num2);
+		return (int)(100f * available / capacity);
 	}
 
 	public LocalNotification GetGoldCapNotification()
@@ -615,10 +615,10 @@ public class HarvestHelper : IHelper
 			return 0;
 		}
 		double time = Main.getTime();
-		double num = time - m_lastTimeHarvested;
-		float num2 = (float)num / 3600f;
-		float num3 = num2 * GetMaxResourceRate();
-		int resourceAmount = (int)Mathf.Min(Mathf.Floor(Mathf.Max(0f, (float)((double)m_storedResources + num3))), GetMaxResourceAmount());
+		double elapsedSeconds = time - m_lastTimeHarvested;
+		float elapsedHours = (float)elapsedSeconds / 3600f;
+		float accrued = elapsedHours * GetMaxResourceRate();
+		int resourceAmount = (int)Mathf.Min(Mathf.Floor(Mathf.Max(0f, (float)((double)m_storedResources + accrued))), GetMaxResourceAmount());
 		return Singleton<BufferHelpManger>.Instance.GetBufferValue(resourceAmount, ec.entityId, BufferType.production);
 	}
 
@@ -643,7 +643,7 @@ public class HarvestHelper : IHelper
 	/// </summary>
 	private float GetMaxResourceRate()
 	{
-		int num = ec.GetMaxStats().Get(Config().resourceRate);
+		int baseRate = ec.GetMaxStats().Get(Config().resourceRate);
 		TagEnum key = TagEnum.HARVEST_OIL_BONUS;
 		if (Config().resourceKey == TagEnum.FOOD)
 		{
@@ -653,51 +653,51 @@ public class HarvestHelper : IHelper
 		{
 			key = TagEnum.HARVEST_GOLD_BONUS;
 		}
-		int totalStat = ec.pm.GetTotalStat(key);
-		int num2 = 0;
+		int techBonus = ec.pm.GetTotalStat(key);
+		int boostPercent = 0;
 		if (Config().resourceKey == TagEnum.FOOD)
 		{
-			using (IEnumerator<EntityController> enumerator = Main.GetInstance().tagQuery.Get(TagEnum.boost).GetEnumerator())
+			using (IEnumerator<EntityController> boosters = Main.GetInstance().tagQuery.Get(TagEnum.boost).GetEnumerator())
 			{
-				while (enumerator.MoveNext())
+				while (boosters.MoveNext())
 				{
-					EntityController current = enumerator.Current;
-					if (Util.AttackerRangeCheck(ec, current, current.GetRange()))
+					EntityController booster = boosters.Current;
+					if (Util.AttackerRangeCheck(ec, booster, booster.GetRange()))
 					{
-						num2 += current.GetBoostAmount(TagEnum.boost_harvest_time, TagEnum.NULL);
+						boostPercent += booster.GetBoostAmount(TagEnum.boost_harvest_time, TagEnum.NULL);
 					}
 				}
 			}
-			EntityController one = Main.GetInstance().tagQuery.GetOne(TagEnum.boost_industrial);
-			if (one != null)
+			EntityController industrialBoost = Main.GetInstance().tagQuery.GetOne(TagEnum.boost_industrial);
+			if (industrialBoost != null)
 			{
-				num2 += one.GetBoostAmount(TagEnum.boost_harvest_food, TagEnum.NULL);
+				boostPercent += industrialBoost.GetBoostAmount(TagEnum.boost_harvest_food, TagEnum.NULL);
 			}
 		}
 		if (Config().resourceKey == TagEnum.GOLD)
 		{
-			EntityController one2 = Main.GetInstance().tagQuery.GetOne(TagEnum.boost_industrial);
-			if (one2 != null)
+			EntityController industrialBoost = Main.GetInstance().tagQuery.GetOne(TagEnum.boost_industrial);
+			if (industrialBoost != null)
 			{
-				num2 += one2.GetBoostAmount(TagEnum.boost_harvest_gold, TagEnum.NULL);
+				boostPercent += industrialBoost.GetBoostAmount(TagEnum.boost_harvest_gold, TagEnum.NULL);
 			}
 		}
 		if (Config().resourceKey == TagEnum.OIL)
 		{
-			using (IEnumerator<EntityController> enumerator2 = Main.GetInstance().tagQuery.Get(TagEnum.boost).GetEnumerator())
+			using (IEnumerator<EntityController> boosters = Main.GetInstance().tagQuery.Get(TagEnum.boost).GetEnumerator())
 			{
-				while (enumerator2.MoveNext())
+				while (boosters.MoveNext())
 				{
-					EntityController current2 = enumerator2.Current;
-					if (Util.AttackerRangeCheck(ec, current2, current2.GetRange()))
+					EntityController booster = boosters.Current;
+					if (Util.AttackerRangeCheck(ec, booster, booster.GetRange()))
 					{
-						num2 += current2.GetBoostAmount(TagEnum.boost_oil_harvest_time, TagEnum.NULL);
+						boostPercent += booster.GetBoostAmount(TagEnum.boost_oil_harvest_time, TagEnum.NULL);
 					}
 				}
 			}
 		}
-		int num3 = 100 + totalStat + num2;
-		return num * num3 / 100;
+		int totalPercent = 100 + techBonus + boostPercent;
+		return baseRate * totalPercent / 100;
 	}
 
 	public LocalNotification GetOilWellCapNotification()
@@ -711,10 +711,10 @@ public class HarvestHelper : IHelper
 	/// </summary>
 	public object GetSaveObject()
 	{
-		Dictionary<string, object> dictionary = new Dictionary<string, object>();
-		dictionary["m_lastTimeHarvested"] = m_lastTimeHarvested.ToString();
-		dictionary["m_storedResources"] = m_storedResources;
-		return dictionary;
+		Dictionary<string, object> saveData = new Dictionary<string, object>();
+		saveData["m_lastTimeHarvested"] = m_lastTimeHarvested.ToString();
+		saveData["m_storedResources"] = m_storedResources;
+		return saveData;
 	}
 
 	/// <summary>
@@ -728,19 +728,19 @@ public class HarvestHelper : IHelper
 			return 0f;
 		}
 		double time = Main.getTime();
-		double num = time - m_lastTimeHarvested;
-		float num2 = (float)num / 3600f;
-		float num3 = num2 * GetTechMaxResourceRate();
-		if (GetBaseHarvestResourceAvailable() + num3 > GetMaxResourceAmount())
+		double elapsedSeconds = time - m_lastTimeHarvested;
+		float elapsedHours = (float)elapsedSeconds / 3600f;
+		float accrued = elapsedHours * GetTechMaxResourceRate();
+		if (GetBaseHarvestResourceAvailable() + accrued > GetMaxResourceAmount())
 		{
 			return GetMaxResourceAmount() - GetBaseHarvestResourceAvailable();
 		}
-		return num3;
+		return accrued;
 	}
 
 	private float GetTechMaxResourceRate()
 	{
-		int num = ec.GetMaxStats().Get(Config().resourceRate);
+		int baseRate = ec.GetMaxStats().Get(Config().resourceRate);
 		TagEnum key = TagEnum.HARVEST_OIL_BONUS;
 		if (Config().resourceKey == TagEnum.FOOD)
 		{
@@ -750,18 +750,18 @@ public class HarvestHelper : IHelper
 		{
 			key = TagEnum.HARVEST_GOLD_BONUS;
 		}
-		int totalStat = ec.pm.GetTotalStat(key);
-		return num * totalStat / 100;
+		int techBonus = ec.pm.GetTotalStat(key);
+		return baseRate * techBonus / 100;
 	}
 
 	public double GetTimeUntilCap()
 	{
 		double time = Main.getTime();
-		double num = time - m_lastTimeHarvested;
-		float num2 = GetMaxResourceAmount();
+		double elapsedSeconds = time - m_lastTimeHarvested;
+		float capacity = GetMaxResourceAmount();
 		float maxResourceRate = GetMaxResourceRate();
-		double num3 = num2 / maxResourceRate * 3600f;
-		return num3 - num;
+		double secondsToFill = capacity / maxResourceRate * 3600f;
+		return secondsToFill - elapsedSeconds;
 	}
 
 	/// <summary>
@@ -771,11 +771,11 @@ public class HarvestHelper : IHelper
 	{
 		// The target is scaled from the cap. 0.75 of 400 is 300. What is ready now already holds
 		// the time since the last harvest, so only the rest is left to make.
-		float num2 = GetMaxResourceAmount() * ((!(percent >= 0f) || !(percent <= 1f)) ? 1f : percent);
-		float num3 = num2 - (float)GetHarvestResourceAvailable();
+		float target = GetMaxResourceAmount() * ((!(percent >= 0f) || !(percent <= 1f)) ? 1f : percent);
+		float remaining = target - (float)GetHarvestResourceAvailable();
 		float maxResourceRate = GetMaxResourceRate();
-		double num4 = num3 / maxResourceRate * 3600f;
-		return num4;
+		double secondsLeft = remaining / maxResourceRate * 3600f;
+		return secondsLeft;
 	}
 
 	/// <summary>
@@ -792,36 +792,36 @@ public class HarvestHelper : IHelper
 		{
 			key = TagEnum.HARVEST_GOLD_BONUS;
 		}
-		int totalStat = ec.pm.GetTotalStat(key);
-		int num = 0;
+		int techBonus = ec.pm.GetTotalStat(key);
+		int boostPercent = 0;
 		if (Config().resourceKey == TagEnum.FOOD)
 		{
-			using (IEnumerator<EntityController> enumerator = Main.GetInstance().tagQuery.Get(TagEnum.boost).GetEnumerator())
+			using (IEnumerator<EntityController> boosters = Main.GetInstance().tagQuery.Get(TagEnum.boost).GetEnumerator())
 			{
-				while (enumerator.MoveNext())
+				while (boosters.MoveNext())
 				{
-					EntityController current = enumerator.Current;
-					if (Util.AttackerRangeCheck(ec, current, current.GetRange()))
+					EntityController booster = boosters.Current;
+					if (Util.AttackerRangeCheck(ec, booster, booster.GetRange()))
 					{
-						num += current.GetBoostAmount(TagEnum.boost_harvest_time, TagEnum.NULL);
+						boostPercent += booster.GetBoostAmount(TagEnum.boost_harvest_time, TagEnum.NULL);
 					}
 				}
 			}
-			EntityController one = Main.GetInstance().tagQuery.GetOne(TagEnum.boost_industrial);
-			if (one != null)
+			EntityController industrialBoost = Main.GetInstance().tagQuery.GetOne(TagEnum.boost_industrial);
+			if (industrialBoost != null)
 			{
-				num += one.GetBoostAmount(TagEnum.boost_harvest_food, TagEnum.NULL);
+				boostPercent += industrialBoost.GetBoostAmount(TagEnum.boost_harvest_food, TagEnum.NULL);
 			}
 		}
 		if (Config().resourceKey == TagEnum.GOLD)
 		{
-			EntityController one2 = Main.GetInstance().tagQuery.GetOne(TagEnum.boost_industrial);
-			if (one2 != null)
+			EntityController industrialBoost = Main.GetInstance().tagQuery.GetOne(TagEnum.boost_industrial);
+			if (industrialBoost != null)
 			{
-				num += one2.GetBoostAmount(TagEnum.boost_harvest_gold, TagEnum.NULL);
+				boostPercent += industrialBoost.GetBoostAmount(TagEnum.boost_harvest_gold, TagEnum.NULL);
 			}
 		}
-		return totalStat + num > 0;
+		return techBonus + boostPercent > 0;
 	}
 
 	/// <summary>
@@ -878,11 +878,11 @@ public class HarvestHelper : IHelper
 	/// </summary>
 	public void LoadObject(object obj)
 	{
-		Dictionary<string, object> dictionary = obj as Dictionary<string, object>;
-		m_lastTimeHarvested = double.Parse(dictionary["m_lastTimeHarvested"] as string);
-		if (dictionary.ContainsKey("m_storedResources"))
+		Dictionary<string, object> saveData = obj as Dictionary<string, object>;
+		m_lastTimeHarvested = double.Parse(saveData["m_lastTimeHarvested"] as string);
+		if (saveData.ContainsKey("m_storedResources"))
 		{
-			m_storedResources = (int)dictionary["m_storedResources"];
+			m_storedResources = (int)saveData["m_storedResources"];
 		}
 	}
 
