@@ -43,10 +43,10 @@ namespace Solnoren
             }
             // First and last names are picked independently. An empty list makes Next return 0,
             // and indexing an empty list throws.
-            string text = nameList.firstame[this.randomClass.Next(nameList.firstame.Count)];
-            string text2 = nameList.lastName[this.randomClass.Next(nameList.lastName.Count)];
+            string firstName = nameList.firstame[this.randomClass.Next(nameList.firstame.Count)];
+            string lastName = nameList.lastName[this.randomClass.Next(nameList.lastName.Count)];
             // The last name comes first, e.g. Last "A" and First "B" give "AB".
-            return text2 + text;
+            return lastName + firstName;
         }
     }
 }
