@@ -52,24 +52,24 @@ namespace EquipmentSystem
             string[] costMaterialsStr = Util.XmlString(current, "costMaterials", string.Empty).Split(',');
             string[] costMaterialAmountsStr = Util.XmlString(current, "costMaterialAmounts", string.Empty).Split(',');
              
-            foreach (string item2 in costMaterialsStr)
+            foreach (string materialName in costMaterialsStr)
             {
-                if (item2 == string.Empty)
+                if (materialName == string.Empty)
                 {
                     // Parsing stops at the first empty item, so "a,,b" keeps only "a".
                     break;
                 }
                 // Enum.Parse throws on a name TagEnum does not define; int.Parse below likewise
                 // throws on non-numbers.
-                this.costMaterials.Add((TagEnum)System.Enum.Parse(typeof(TagEnum),item2));
+                this.costMaterials.Add((TagEnum)System.Enum.Parse(typeof(TagEnum),materialName));
             }
-            foreach (string item2 in costMaterialAmountsStr)
+            foreach (string amountText in costMaterialAmountsStr)
             {
-                if (item2 == string.Empty)
+                if (amountText == string.Empty)
                 {
                     break;
                 }
-                this.costMaterialAmounts.Add(int.Parse(item2));
+                this.costMaterialAmounts.Add(int.Parse(amountText));
             }
 
             // A required technology is listed first, as an amount-1 item, before the materials.
