@@ -68,11 +68,11 @@ public class LeagueNewRewardConfig
 	/// </summary>
 	static LeagueNewRewardConfig()
 	{
-		FuzzingCoefficients item = new FuzzingCoefficients();
-		item.random = 123456789;
-		item.xor1 = 2951029668u;
-		item.xor2 = 564782100u;
-		rewardCoefficients = item;
+		FuzzingCoefficients coefficients = new FuzzingCoefficients();
+		coefficients.random = 123456789;
+		coefficients.xor1 = 2951029668u;
+		coefficients.xor2 = 564782100u;
+		rewardCoefficients = coefficients;
 	}
 
 	/// <summary>
@@ -83,39 +83,39 @@ public class LeagueNewRewardConfig
 	public static List<LeagueNewRewardConfig> GetManyByXml(BXmlNode node)
 	{
 		List<LeagueNewRewardConfig> list = new List<LeagueNewRewardConfig>();
-		string text = Util.XmlString(node, "entity_id");
-		string text2 = Util.XmlString(node, "entity_type");
-		string text3 = Util.XmlString(node, "entity_num");
-		string[] array = text.Split('-');
-		string[] array2 = text2.Split('-');
-		string[] array3 = text3.Split('-');
-		int num = Mathf.Min(array.Length, array2.Length, array3.Length);
-		for (int i = 0; i < num; i++)
+		string entityIds = Util.XmlString(node, "entity_id");
+		string entityTypes = Util.XmlString(node, "entity_type");
+		string entityNums = Util.XmlString(node, "entity_num");
+		string[] idEntries = entityIds.Split('-');
+		string[] typeEntries = entityTypes.Split('-');
+		string[] numEntries = entityNums.Split('-');
+		int entryCount = Mathf.Min(idEntries.Length, typeEntries.Length, numEntries.Length);
+		for (int i = 0; i < entryCount; i++)
 		{
 			TagEnum type = TagEnum.NULL;
 			int level = 1;
 			// A "|" suffix gives the level; without it, the level defaults to 1.
-			if (array[i].Contains("|"))
+			if (idEntries[i].Contains("|"))
 			{
-				type = Tag.GetTagFromString(array[i].Split('|')[0]);
-				level = Convert.ToInt32(array[i].Split('|')[1]);
+				type = Tag.GetTagFromString(idEntries[i].Split('|')[0]);
+				level = Convert.ToInt32(idEntries[i].Split('|')[1]);
 			}
 			else
 			{
-				type = Tag.GetTagFromString(array[i]);
+				type = Tag.GetTagFromString(idEntries[i]);
 				level = 1;
 			}
 			TagEnum key = TagEnum.NULL;
 			// "collectible" maps straight to COLLECTIBLE instead of going through tag lookup.
-			if (array2[i] == "collectible")
+			if (typeEntries[i] == "collectible")
 			{
 				key = TagEnum.COLLECTIBLE;
 			}
 			else
 			{
-				key = Tag.GetTagFromString(array2[i]);
+				key = Tag.GetTagFromString(typeEntries[i]);
 			}
-			int number = Convert.ToInt32(array3[i]);
+			int number = Convert.ToInt32(numEntries[i]);
 			list.Add(new LeagueNewRewardConfig(key, type, number, level));
 		}
 		return list;
