@@ -85,10 +85,10 @@ public class AchievementTier
 
 	public object GetSaveData()
 	{
-		Dictionary<string, object> obj = new Dictionary<string, object>();
+		Dictionary<string, object> saveData = new Dictionary<string, object>();
         // Only the claim flag is saved; progress is rebuilt from the lifetime stat on Update.
-        obj["rewardClaimed"] = m_rewardClaimed.Get(ref rewardCoefficients) > 0;
-        return obj;
+        saveData["rewardClaimed"] = m_rewardClaimed.Get(ref rewardCoefficients) > 0;
+        return saveData;
 	}
 
 	public int GetTotalAmount()
@@ -110,14 +110,14 @@ public class AchievementTier
 		return Main.godMode || (GetRemainingAmount() <= 0 || RewardClaimed());
 	}
 
-	public void LoadData(object obj)
+	public void LoadData(object saveData)
 	{
-		if(obj != null)
+		if(saveData != null)
 		{
-    		Dictionary<string, object> obj2 = obj as Dictionary<string, object>;
+    		Dictionary<string, object> saveDict = saveData as Dictionary<string, object>;
             // The stored value must be a bool under "rewardClaimed"; a missing key or other type
             // throws.
-            m_rewardClaimed.Set(ref rewardCoefficients, (bool)obj2["rewardClaimed"] ? 1 : 0);
+            m_rewardClaimed.Set(ref rewardCoefficients, (bool)saveDict["rewardClaimed"] ? 1 : 0);
     	}
 	}
 
