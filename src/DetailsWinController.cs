@@ -76,17 +76,17 @@ public class DetailsWinController : MonoBehaviour
 	/// </summary>
 	private void SetCitizens()
 	{
-		string text = Main.GetInstance().miscMessagesMgr.GetWithLoc("hud_citizens_help");
+		string details = Main.GetInstance().miscMessagesMgr.GetWithLoc("hud_citizens_help");
 		if (Main.GetInstance().citizenManager.GetCitizenConsumerJobs().Count > 0)
 		{
-			text = string.Empty;
-			int num = 0;
+			details = string.Empty;
+			int writtenCount = 0;
 			foreach (EntityController entityController in Main.GetInstance().citizenManager.GetCitizenConsumerJobs().Keys)
 			{
 				int count = Main.GetInstance().citizenManager.GetCitizenConsumerJobs()[entityController].Count;
-				text = string.Concat(new object[]
+				details = string.Concat(new object[]
 				{
-					text,
+					details,
 					entityController.GetDisplayName(),
 					" (",
 					count,
@@ -98,22 +98,22 @@ public class DetailsWinController : MonoBehaviour
 				{
 					if (entityController.GetJobType() == "HARVESTING")
 					{
-						text = text + " - " + UIMarkup.GetTimeString(entityController.GetHarvestTimeLeft());
+						details = details + " - " + UIMarkup.GetTimeString(entityController.GetHarvestTimeLeft());
 					}
 				}
 				else
 				{
-					text = text + " - " + UIMarkup.GetTimeString(entityController.GetJobTimeLeft());
+					details = details + " - " + UIMarkup.GetTimeString(entityController.GetJobTimeLeft());
 				}
-				num++;
+				writtenCount++;
 				// A newline goes between entries only, never after the last one.
-				if (num < Main.GetInstance().citizenManager.GetCitizenConsumerJobs().Keys.Count)
+				if (writtenCount < Main.GetInstance().citizenManager.GetCitizenConsumerJobs().Keys.Count)
 				{
-					text += "\n";
+					details += "\n";
 				}
 			}
 		}
-		this.detailsLabel.text = text;
+		this.detailsLabel.text = details;
 		this.shouldUpdate = true;
 	}
 
@@ -128,8 +128,8 @@ public class DetailsWinController : MonoBehaviour
 	/// </summary>
 	private void SetPlayer()
 	{
-		string text = string.Empty;
-		string text2 = Main.GetInstance().pm.id.name;
+		string details = string.Empty;
+		string playerName = Main.GetInstance().pm.id.name;
 		string allianceName = Main.GetInstance().pm.GetAllianceName();
 		TagEnum nation = Main.GetInstance().pm.GetNation();
 		int age = Main.GetInstance().pm.GetAge();
@@ -137,25 +137,25 @@ public class DetailsWinController : MonoBehaviour
 		int xPTowardsNextLevel = Main.GetInstance().pm.GetXPTowardsNextLevel();
 		int xPForNextLevel = Main.GetInstance().pm.GetXPForNextLevel();
 		// Names are unescaped before display; the raw values come in escaped.
-		text = Util.TotallyUnEscape(text2);
+		details = Util.TotallyUnEscape(playerName);
 		if (!string.IsNullOrEmpty(allianceName))
 		{
-			text = text + " - " + Util.TotallyUnEscape(allianceName) + "\n";
+			details = details + " - " + Util.TotallyUnEscape(allianceName) + "\n";
 		}
 		else
 		{
-			text += "\n";
+			details += "\n";
 		}
 		string ageName = Age.GetAgeName(age);
 		string displayName = NationConfig.Get(nation).GetDisplayName();
 		// The DEFAULT nation's display name is skipped, so that line shows only the age.
 		if (nation != TagEnum.DEFAULT)
 		{
-			text = text + displayName + " - ";
+			details = details + displayName + " - ";
 		}
-		string text3 = text + ageName + "\n";
-		text3 = text3 + Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_level") + ": " + level.ToString() + "\n";
-		text = text3 + Main.GetInstance().miscMessagesMgr.GetWithLoc("xp_to_next_level") + ": " + NumericFormatter.ToDelimitedString(xPTowardsNextLevel) + " / " + NumericFormatter.ToDelimitedString(xPForNextLevel);
-		this.detailsLabel.text = text;
+		string partialDetails = details + ageName + "\n";
+		partialDetails = partialDetails + Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_level") + ": " + level.ToString() + "\n";
+		details = partialDetails + Main.GetInstance().miscMessagesMgr.GetWithLoc("xp_to_next_level") + ": " + NumericFormatter.ToDelimitedString(xPTowardsNextLevel) + " / " + NumericFormatter.ToDelimitedString(xPForNextLevel);
+		this.detailsLabel.text = details;
 	}
 }
