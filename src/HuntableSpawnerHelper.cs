@@ -41,12 +41,12 @@ public class HuntableSpawnerHelper : IHelper
 		// builds up while animals are present.
 		if (Main.GetInstance().tagQuery.Get(TagEnum.huntable).Count < MaxAnimals())
 		{
-			double num = Main.getTime() - m_lastSpawnTime;
-			if (num > RespawnRate())
+			double sinceLastSpawn = Main.getTime() - m_lastSpawnTime;
+			if (sinceLastSpawn > RespawnRate())
 			{
 				// Catch-up spawning: each elapsed respawn interval adds one animal, capped by
 				// MaxAnimals. For example, 2.5 intervals spawn 2 animals.
-				for (int i = 0; (double)i < Mathf.Min(Mathf.Floor((float)(num / RespawnRate())), MaxAnimals()); i++)
+				for (int i = 0; (double)i < Mathf.Min(Mathf.Floor((float)(sinceLastSpawn / RespawnRate())), MaxAnimals()); i++)
 				{
 					Vector3 randomPointInExpansionArea = Util.GetRandomPointInExpansionArea();
 					EntityController entityController = GameObjectFactory.CreateEntityByConfig(GetRandomHuntable(), ec.pm);
@@ -68,14 +68,14 @@ public class HuntableSpawnerHelper : IHelper
 		// Stags spawn at most one per tick; the next wait is re-rolled in SetStagTime.
 		if (Main.GetInstance().tagQuery.Get(TagEnum.stag).Count < MaxStags())
 		{
-			double num2 = Main.getTime() - m_lastStagSpawnTime;
-			if (num2 > StagRespawnTime())
+			double sinceLastStag = Main.getTime() - m_lastStagSpawnTime;
+			if (sinceLastStag > StagRespawnTime())
 			{
-				Vector3 randomPointInExpansionArea2 = Util.GetRandomPointInExpansionArea();
-				EntityController entityController2 = GameObjectFactory.CreateEntityByConfig(TagEnum.stag, ec.pm);
-				entityController2.ForcePosition(randomPointInExpansionArea2);
-				Main.GetInstance().AddToSimulation(entityController2);
-				Main.GetInstance().InsertEntity(entityController2);
+				Vector3 stagPosition = Util.GetRandomPointInExpansionArea();
+				EntityController stag = GameObjectFactory.CreateEntityByConfig(TagEnum.stag, ec.pm);
+				stag.ForcePosition(stagPosition);
+				Main.GetInstance().AddToSimulation(stag);
+				Main.GetInstance().InsertEntity(stag);
 				SetStagTime();
 			}
 		}
@@ -95,8 +95,8 @@ public class HuntableSpawnerHelper : IHelper
 		}
 		if (Main.GetInstance().tagQuery.Get(TagEnum.event_turkey).Count < MaxEventTurkeys())
 		{
-			double num = Main.getTime() - m_lastEventTurkeySpawnTime;
-			if (num > EventTurkeyRespawnTime())
+			double sinceLastTurkey = Main.getTime() - m_lastEventTurkeySpawnTime;
+			if (sinceLastTurkey > EventTurkeyRespawnTime())
 			{
 				Vector3 randomPointInExpansionArea = Util.GetRandomPointInExpansionArea();
 				EntityController entityController = GameObjectFactory.CreateEntityByConfig(TagEnum.event_turkey, ec.pm);
@@ -114,44 +114,44 @@ public class HuntableSpawnerHelper : IHelper
 
 	private TagEnum GetRandomHuntable()
 	{
-		List<TagEnum> list = new List<TagEnum>();
-		int num = 0;
+		List<TagEnum> draw = new List<TagEnum>();
+		int tagIndex = 0;
 		// Bears are only offered from age 3 upward.
-		bool flag = ec.GetAge() >= 3;
-		List<FuzzedInt> list2 = Config().huntableWeights;
+		bool bearsAllowed = ec.GetAge() >= 3;
+		List<FuzzedInt> weights = Config().huntableWeights;
 		if (ec.pm.GetTotalStat(TagEnum.boost_more_animals) > 0)
 		{
-			list2 = Config().bonusHuntableWeights;
+			weights = Config().bonusHuntableWeights;
 		}
-		foreach (FuzzedInt item in list2)
+		foreach (FuzzedInt weight in weights)
 		{
 			// A species already at its own maximum is left out of the draw entirely.
-			if (Main.GetInstance().tagQuery.Get(Config().huntableTags[num]).Count < Config().huntableMaximums[num].Get(ref HuntableSpawnerHelperConfig.huntableSpawnerCoefficients))
+			if (Main.GetInstance().tagQuery.Get(Config().huntableTags[tagIndex]).Count < Config().huntableMaximums[tagIndex].Get(ref HuntableSpawnerHelperConfig.huntableSpawnerCoefficients))
 			{
-				if (Config().huntableTags[num] != TagEnum.bear || flag)
+				if (Config().huntableTags[tagIndex] != TagEnum.bear || bearsAllowed)
 				{
-					for (int i = 0; i < item.Get(ref HuntableSpawnerHelperConfig.huntableSpawnerCoefficients); i++)
+					for (int i = 0; i < weight.Get(ref HuntableSpawnerHelperConfig.huntableSpawnerCoefficients); i++)
 					{
-						list.Add(Config().huntableTags[num]);
+						draw.Add(Config().huntableTags[tagIndex]);
 					}
 				}
 				// With the bear/boar tech, bear and boar entries are added a second time, doubling
 				// their share. Bears get this even below age 3.
-				if (ec.pm.GetTotalStat(TagEnum.TECH_BEAR_BOAR_CHANCE) > 0 && (Config().huntableTags[num] == TagEnum.bear || Config().huntableTags[num] == TagEnum.boar))
+				if (ec.pm.GetTotalStat(TagEnum.TECH_BEAR_BOAR_CHANCE) > 0 && (Config().huntableTags[tagIndex] == TagEnum.bear || Config().huntableTags[tagIndex] == TagEnum.boar))
 				{
-					int num2 = list2[num].Get(ref HuntableSpawnerHelperConfig.huntableSpawnerCoefficients);
-					for (int j = 0; j < num2; j++)
+					int bonusWeight = weights[tagIndex].Get(ref HuntableSpawnerHelperConfig.huntableSpawnerCoefficients);
+					for (int j = 0; j < bonusWeight; j++)
 					{
-						list.Add(Config().huntableTags[num]);
+						draw.Add(Config().huntableTags[tagIndex]);
 					}
 				}
 			}
-			num++;
+			tagIndex++;
 		}
 		// The draw is uniform over the expanded list, so each tag's odds equal its weight over the
 		// total weight.
-		int index = Util.RandomRange(0, list.Count);
-		return list[index];
+		int index = Util.RandomRange(0, draw.Count);
+		return draw[index];
 	}
 
 	/// <summary>
@@ -159,54 +159,54 @@ public class HuntableSpawnerHelper : IHelper
 	/// </summary>
 	public object GetSaveObject()
 	{
-		Dictionary<string, object> dictionary = new Dictionary<string, object>();
-		dictionary["m_lastSpawnTime"] = m_lastSpawnTime.ToString();
-		dictionary["m_lastStagSpawnTime"] = m_lastStagSpawnTime.ToString();
-		dictionary["m_stagRespawnTime"] = m_stagRespawnTime.ToString();
-		dictionary["m_lastEventTurkeySpawnTime"] = m_lastEventTurkeySpawnTime.ToString();
-		dictionary["m_eventTurkeyRespawnTime"] = m_eventTurkeyRespawnTime.ToString();
-		return dictionary;
+		Dictionary<string, object> saveData = new Dictionary<string, object>();
+		saveData["m_lastSpawnTime"] = m_lastSpawnTime.ToString();
+		saveData["m_lastStagSpawnTime"] = m_lastStagSpawnTime.ToString();
+		saveData["m_stagRespawnTime"] = m_stagRespawnTime.ToString();
+		saveData["m_lastEventTurkeySpawnTime"] = m_lastEventTurkeySpawnTime.ToString();
+		saveData["m_eventTurkeyRespawnTime"] = m_eventTurkeyRespawnTime.ToString();
+		return saveData;
 	}
 
 	public void LoadObject(object obj)
 	{
-		Dictionary<string, object> dictionary = obj as Dictionary<string, object>;
+		Dictionary<string, object> saveData = obj as Dictionary<string, object>;
 		// Only m_lastSpawnTime is required; the other keys are optional, and any missing one keeps
 		// its current value.
-		m_lastSpawnTime = double.Parse((string)dictionary["m_lastSpawnTime"]);
-		if (dictionary.ContainsKey("m_lastStagSpawnTime"))
+		m_lastSpawnTime = double.Parse((string)saveData["m_lastSpawnTime"]);
+		if (saveData.ContainsKey("m_lastStagSpawnTime"))
 		{
-			m_lastStagSpawnTime = double.Parse((string)dictionary["m_lastStagSpawnTime"]);
+			m_lastStagSpawnTime = double.Parse((string)saveData["m_lastStagSpawnTime"]);
 		}
-		if (dictionary.ContainsKey("m_stagRespawnTime"))
+		if (saveData.ContainsKey("m_stagRespawnTime"))
 		{
-			m_stagRespawnTime = double.Parse((string)dictionary["m_stagRespawnTime"]);
+			m_stagRespawnTime = double.Parse((string)saveData["m_stagRespawnTime"]);
 		}
-		if (dictionary.ContainsKey("m_lastEventTurkeySpawnTime"))
+		if (saveData.ContainsKey("m_lastEventTurkeySpawnTime"))
 		{
-			m_lastEventTurkeySpawnTime = double.Parse((string)dictionary["m_lastEventTurkeySpawnTime"]);
+			m_lastEventTurkeySpawnTime = double.Parse((string)saveData["m_lastEventTurkeySpawnTime"]);
 		}
-		if (dictionary.ContainsKey("m_eventTurkeyRespawnTime"))
+		if (saveData.ContainsKey("m_eventTurkeyRespawnTime"))
 		{
-			m_eventTurkeyRespawnTime = double.Parse((string)dictionary["m_eventTurkeyRespawnTime"]);
+			m_eventTurkeyRespawnTime = double.Parse((string)saveData["m_eventTurkeyRespawnTime"]);
 		}
 	}
 
 	public int MaxAnimals()
 	{
 		// GetAge is used as a 1-based index into the per-age tables.
-		int num = ec.GetAge();
+		int age = ec.GetAge();
 		double totalStat = ec.pm.GetTotalStat(TagEnum.boost_more_animals);
-		double num2 = 0.0;
+		double boostedMax = 0.0;
 		// Any boost_more_animals stat forces the age-3 row and scales it up. For example, a max of
 		// 20 with a stat of 50 gives 30.
 		if (totalStat > 0.0)
 		{
-			num = 3;
-			num2 = Config().maxAnimalsOnMap[num - 1].Get(ref HuntableSpawnerHelperConfig.huntableSpawnerCoefficients) * (float)((100.0 + totalStat) / 100.0);
+			age = 3;
+			boostedMax = Config().maxAnimalsOnMap[age - 1].Get(ref HuntableSpawnerHelperConfig.huntableSpawnerCoefficients) * (float)((100.0 + totalStat) / 100.0);
 		}
 		// A scaled result of zero or less falls back to the unscaled value.
-		return (num2 <= 0.0) ? Config().maxAnimalsOnMap[num - 1].Get(ref HuntableSpawnerHelperConfig.huntableSpawnerCoefficients) : ((int)num2);
+		return (boostedMax <= 0.0) ? Config().maxAnimalsOnMap[age - 1].Get(ref HuntableSpawnerHelperConfig.huntableSpawnerCoefficients) : ((int)boostedMax);
 	}
 
 	private int MaxEventTurkeys()
@@ -242,18 +242,18 @@ public class HuntableSpawnerHelper : IHelper
 
 	public double RespawnRate()
 	{
-		int num = ec.GetAge();
+		int age = ec.GetAge();
 		// Here the stat is an int, so 100 - totalStat shortens the interval. For example, a rate
 		// of 600 with a stat of 25 gives 450; a stat of 100 or more gives zero or less, and the
 		// plain rate is used instead.
 		int totalStat = ec.pm.GetTotalStat(TagEnum.boost_more_animals);
-		double num2 = 0.0;
+		double boostedRate = 0.0;
 		if (totalStat > 0)
 		{
-			num = 3;
-			num2 = Config().respawnRates[num - 1].Get(ref HuntableSpawnerHelperConfig.huntableSpawnerCoefficients) * ((100 - totalStat) / 100f);
+			age = 3;
+			boostedRate = Config().respawnRates[age - 1].Get(ref HuntableSpawnerHelperConfig.huntableSpawnerCoefficients) * ((100 - totalStat) / 100f);
 		}
-		return (num2 <= 0.0) ? Config().respawnRates[num - 1].Get(ref HuntableSpawnerHelperConfig.huntableSpawnerCoefficients) : num2;
+		return (boostedRate <= 0.0) ? Config().respawnRates[age - 1].Get(ref HuntableSpawnerHelperConfig.huntableSpawnerCoefficients) : boostedRate;
 	}
 
 	public void SetEventTurkeyTime()
