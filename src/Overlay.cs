@@ -129,9 +129,9 @@ public class Overlay : MonoBehaviour
 			Vector3 box = ec.isobody.box;
 			box.x = 0f;
 			box.y = 0f;
-			Vector3 vector = IsoTransform.getInstance().isoToScreen(box);
+			Vector3 boxOnScreen = IsoTransform.getInstance().isoToScreen(box);
 			overlayTopAnchor.transform.localPosition = Vector3.zero;
-			overlayTopAnchor.transform.Translate(-Vector3.up * vector.y);
+			overlayTopAnchor.transform.Translate(-Vector3.up * boxOnScreen.y);
 			overlayContainer.transform.localPosition = Vector3.zero;
 			// Pushes the overlay 50 units toward the camera so it draws in front of the object's
 			// display.
@@ -541,22 +541,22 @@ public class Overlay : MonoBehaviour
 		// refreshed.
 		if (totalTime > 0.0)
 		{
-			double num = GlobalVars.FREE_TIME;
+			double freeMinutes = GlobalVars.FREE_TIME;
 			// The per-age stat is multiplied by (age - 1), so it adds nothing at age 1. If the sum
 			// is zero or less, GlobalVars.FREE_TIME stays the threshold.
-			int num2 = Main.GetInstance().pm.GetTotalStat(TagEnum.boost_freeunderfifteen) + Main.GetInstance().pm.GetTotalStat(TagEnum.freeunderfiveperage) * (Main.GetInstance().pm.GetAge() - 1);
-			if (num2 > 0)
+			int freeMinutesBoost = Main.GetInstance().pm.GetTotalStat(TagEnum.boost_freeunderfifteen) + Main.GetInstance().pm.GetTotalStat(TagEnum.freeunderfiveperage) * (Main.GetInstance().pm.GetAge() - 1);
+			if (freeMinutesBoost > 0)
 			{
-				num = (double)num2;
+				freeMinutes = (double)freeMinutesBoost;
 			}
-			string text = string.Empty;
+			string timerText = string.Empty;
 			// Remaining time is rounded to whole seconds before being compared with the threshold
 			// in minutes. For example, a boost of 5, a per-age value of 2 and age 3 give 5 +
 			// 2*(3-1) = 9 minutes, so under 540 seconds counts as free.
-			bool flag = Math.Round(totalTime - timeRunning) < num * 60.0;
-			if (ec.FreeUnderFive() && flag)
+			bool isUnderFreeTime = Math.Round(totalTime - timeRunning) < freeMinutes * 60.0;
+			if (ec.FreeUnderFive() && isUnderFreeTime)
 			{
-				text = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_free");
+				timerText = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_free");
 				UpdateProgressBarIcon(true);
 				List<ActionIconData> actionIconDataList = ec.GetActionIconDataList();
 				Action clickEvent = null;
@@ -573,14 +573,14 @@ public class Overlay : MonoBehaviour
 			}
 			else
 			{
-				text = UIMarkup.GetTimeString(Math.Round(totalTime - timeRunning));
+				timerText = UIMarkup.GetTimeString(Math.Round(totalTime - timeRunning));
 				UpdateProgressBarIcon(false);
 				UpdateProgressBarEvent(null);
 			}
 			// Clamps an overrun to a full bar. For example, 90 seconds running out of 60 gives
 			// 1.0, not 1.5.
 			UpdateProgressBarSlider((float)(Math.Min(timeRunning, totalTime) / totalTime));
-			UpdateProgressBarText(text);
+			UpdateProgressBarText(timerText);
 		}
 	}
 
