@@ -15,16 +15,15 @@ public partial class BattleMgr {
             }
             else
             {
-                Dictionary<string, object> obj = snapshotData;
                 if (GlobalVars.isResetting)
                 {
                     DBG.Log("RESETTING DURING BLOB LOAD", DBG.LogSeverity.SEVERE);
                 }
-                else if (!obj.ContainsKey("model_blob_snapshot"))
+                else if (!snapshotData.ContainsKey("model_blob_snapshot"))
                 {
                     DBG.Log("Empty snapshot player blob data", DBG.LogSeverity.SEVERE);
                 }
-                else if (!obj.ContainsKey("objects_blob_snapshot"))
+                else if (!snapshotData.ContainsKey("objects_blob_snapshot"))
                 {
                     DBG.Log("Empty snapshot world blob data", DBG.LogSeverity.SEVERE);
                 }
@@ -33,13 +32,13 @@ public partial class BattleMgr {
                     // Only the model and objects keys are checked above; knapsack_blob_snapshot is
                     // read with the indexer, so a snapshot without it throws KeyNotFoundException
                     // instead of logging.
-                    Dictionary<string, object> dictionary = obj["model_blob_snapshot"] as Dictionary<string, object>;
-                    Dictionary<string, object> dictionary2 = new Dictionary<string, object>();
+                    Dictionary<string, object> modelBlob = snapshotData["model_blob_snapshot"] as Dictionary<string, object>;
+                    Dictionary<string, object> worldData = new Dictionary<string, object>();
                     // The objects snapshot is wrapped under a "data" key before it is stored as
                     // worldObjectData at the end, rather than stored as it is.
-                    dictionary2.Add("data", obj["objects_blob_snapshot"] as Dictionary<string, object>);
-                    this.ctm.m_battleConfig.defenderModel.LoadData(dictionary);
-                    Dictionary<string, object> blob = obj["knapsack_blob_snapshot"] as Dictionary<string, object>;
+                    worldData.Add("data", snapshotData["objects_blob_snapshot"] as Dictionary<string, object>);
+                    this.ctm.m_battleConfig.defenderModel.LoadData(modelBlob);
+                    Dictionary<string, object> blob = snapshotData["knapsack_blob_snapshot"] as Dictionary<string, object>;
                     // The second argument is true only when the target differs from the local
                     // player's id, so the inventory snapshot is read as someone else's.
                     KnapsackGoodsDataManager.Instance.ReadObject(blob, this.ctl.targetID.id != Main.GetInstance().pm.id.id);
@@ -56,7 +55,7 @@ public partial class BattleMgr {
                     // The ready flag is raised before the remaining battle fields are filled, and
                     // the coroutine that consumes them starts only at the end of this method.
                     this.ctm.m_defenderPlayerModelReady = true;
-                    this.ctm.m_battleConfig.worldObjectData = dictionary2;
+                    this.ctm.m_battleConfig.worldObjectData = worldData;
                     this.ctm.playerAttack = true;
                     this.ctm.m_playerBeingAttackedStatusModel = this.ctm.m_battleConfig.defenderStatusModel;
                     this.ctm.m_playerBeingAttackedModel = this.ctm.m_battleConfig.defenderModel;
