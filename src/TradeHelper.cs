@@ -46,16 +46,16 @@ public class TradeHelper : IHelper
 	{
 		foreach (RecipeConfig r in Config().recipes)
 		{
-			bool flag = true;
+			bool canAfford = true;
 			// Unlike CanCreateRecipe, this only looks at components and minLevel; it ignores cap,
 			// boost count and prereq.
-			flag = RecipeComponentCheck(r.name);
+			canAfford = RecipeComponentCheck(r.name);
 			if (ec.GetLevel() < r.minLevel)
 			{
-				flag = false;
+				canAfford = false;
 			}
 
-			if(flag)
+			if(canAfford)
 			{
 				return true;
 			}
@@ -549,10 +549,10 @@ public class TradeHelper : IHelper
 		{
 			if (CanAffordAnyRecipe())
 			{
-				int result = Util.RandomRange(0, 100);
+				int roll = Util.RandomRange(0, 100);
 				// A 60% chance to remind; after a skipped roll m_force makes the next eligible
 				// check fire for sure.
-				if (m_force || result < 60)
+				if (m_force || roll < 60)
 				{
 					if (ec.GetTagComponent().HasTag(TagEnum.temple))
 					{
@@ -732,32 +732,32 @@ public class TradeHelper : IHelper
 
 	public void LoadObject(object obj)
 	{
-		var obj2 = obj as Dictionary<string, object>;
+		var saveData = obj as Dictionary<string, object>;
 
-		if (obj2.ContainsKey("m_mercenaries"))
+		if (saveData.ContainsKey("m_mercenaries"))
 		{
 			// Both an array and a single string are accepted. The loaded entries are appended to
 			// the existing queue, not used to replace it.
-			if (obj2["m_mercenaries"] is string[])
+			if (saveData["m_mercenaries"] is string[])
 			{
 				if (m_mercenaries == null)
 				{
 					m_mercenaries = new List<TagEnum>();
 				}
 
-				foreach (string s in obj2["m_mercenaries"] as string[])
+				foreach (string s in saveData["m_mercenaries"] as string[])
 				{
 					m_mercenaries.Add(Tag.GetTagFromString(s));
 				}
 			}
-			else if (obj2["m_mercenaries"] is string)
+			else if (saveData["m_mercenaries"] is string)
 			{
 				if (m_mercenaries == null)
 				{
 					m_mercenaries = new List<TagEnum>();
 				}
 
-				m_mercenaries.Add(Tag.GetTagFromString((string)obj2["m_mercenaries"]));
+				m_mercenaries.Add(Tag.GetTagFromString((string)saveData["m_mercenaries"]));
 			}
 		}
 	}
