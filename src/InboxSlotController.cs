@@ -154,8 +154,8 @@ public class InboxSlotController : MonoBehaviour {
 				List<EntityMailBag> entitys = new List<EntityMailBag>();
 				if (entity != null) {
 					object[] collections=JsonFx.Json.JsonReader.Deserialize<object[]>(entity as string);
-					foreach (object obj in collections) {
-						Dictionary<string, object> dic = obj as Dictionary<string, object>;
+					foreach (object entry in collections) {
+						Dictionary<string, object> dic = entry as Dictionary<string, object>;
 						EntityMailBag entitybag = new EntityMailBag();
 						string entityId = dic["id"] as string;
 						// An empty or missing id leaves entityId as 0 rather than failing to
@@ -332,8 +332,8 @@ public class InboxSlotController : MonoBehaviour {
 					linkBG.spriteName = "ButtonDEAD";
 					Dictionary<string, object> dic = new Dictionary<string, object> ();
 					dic.Add("id", mailID);
-					string str = JsonFx.Json.JsonWriter.Serialize(dic);
-					string[] body = {str};
+					string json = JsonFx.Json.JsonWriter.Serialize(dic);
+					string[] body = {json};
 					Main.GetInstance().player.AddPlayerMail(null, body);
 					ShowTips(foodCount,goldCount,oilCount,exchangeGemCount);
 				}           
@@ -497,19 +497,19 @@ public class InboxSlotController : MonoBehaviour {
 		return true;
 	}
 
-	private GameObject CreateSlot(SimpleInfoSlotController obj, UIGrid rewardGrid, TagEnum entity, int num, int level = 0) {
+	private GameObject CreateSlot(SimpleInfoSlotController slotPrefab, UIGrid rewardGrid, TagEnum entity, int count, int level = 0) {
 		GameObject tempObj;
 		// The slot pool is reused in order: cacheObjIndex counts slots handed out since the last
 		// reset, and a new child is only instantiated once every cached slot is in use.
 		if(objCache.Count > 0 && cacheObjIndex < objCache.Count) {
 			tempObj = objCache[cacheObjIndex];
 		} else {
-			tempObj = NGUITools.AddChild(rewardGrid.gameObject, obj.gameObject);
+			tempObj = NGUITools.AddChild(rewardGrid.gameObject, slotPrefab.gameObject);
 			objCache.Add(tempObj);
 		}
 		cacheObjIndex++;
 		tempObj.SetActive(true);
-		tempObj.GetComponent<SimpleInfoSlotController>().Init(entity, num, level);
+		tempObj.GetComponent<SimpleInfoSlotController>().Init(entity, count, level);
 		return tempObj;
 	}
 
