@@ -90,36 +90,36 @@ public class CrownPurchaseWinController : MonoBehaviour
         this.scrollBar.barSize = (this.dragWin.gameObject.GetComponent<UIPanel>().width / this.marketSlotContainer.GetComponent<UIGrid>().cellWidth) * this.m_config.Count;
         this.coordinate = this.dragWin.gameObject.transform.localPosition.x;
         this.m_itemPurchaser = new ItemPurchaser();
-        foreach (MarketItemConfig item in Main.gameConfig.marketItems)
+        foreach (MarketItemConfig marketItem in Main.gameConfig.marketItems)
         {
-            if (item.category == MarketItemCategory.crowns.ToString())
+            if (marketItem.category == MarketItemCategory.crowns.ToString())
             {
                 // Skips the starter pack when isActiveCell reports it should not be offered.
-                if (this.isActiveCell(item))
+                if (this.isActiveCell(marketItem))
                 {
                     continue;
                 }
                 if (this._m_config.ContainsKey(MarketItemCategory.crowns))
                 {
-                    this._m_config[MarketItemCategory.crowns].Add(item);
+                    this._m_config[MarketItemCategory.crowns].Add(marketItem);
                     continue;
                 }
-                List<MarketItemConfig> list = new List<MarketItemConfig>();
-                this._m_config.Add(MarketItemCategory.crowns, list);
-                this._m_config[MarketItemCategory.crowns].Add(item);
+                List<MarketItemConfig> crownItems = new List<MarketItemConfig>();
+                this._m_config.Add(MarketItemCategory.crowns, crownItems);
+                this._m_config[MarketItemCategory.crowns].Add(marketItem);
                 continue;
             }
-            if (item.category == MarketItemCategory.experience_book.ToString())
+            if (marketItem.category == MarketItemCategory.experience_book.ToString())
             {
                 if (this._m_config.ContainsKey(MarketItemCategory.experience_book))
                 {
-                    this._m_config[MarketItemCategory.experience_book].Add(item);
+                    this._m_config[MarketItemCategory.experience_book].Add(marketItem);
                 }
                 else
                 {
-                    List<MarketItemConfig> list2 = new List<MarketItemConfig>();
-                    this._m_config.Add(MarketItemCategory.experience_book, list2);
-                    this._m_config[MarketItemCategory.experience_book].Add(item);
+                    List<MarketItemConfig> bookItems = new List<MarketItemConfig>();
+                    this._m_config.Add(MarketItemCategory.experience_book, bookItems);
+                    this._m_config[MarketItemCategory.experience_book].Add(marketItem);
                 }
             }
         }
@@ -252,15 +252,15 @@ public class CrownPurchaseWinController : MonoBehaviour
     /// Binds one item to a slot and stores its index in order. Update reads order to find the
     /// neighbouring item.
     /// </summary>
-    private GameObject initMarketSlot(MarketItemConfig config, GameObject go, int num)
+    private GameObject initMarketSlot(MarketItemConfig config, GameObject go, int order)
     {
         if (__Hitfix0_initMarketSlot != null)
         {
-            return __Hitfix0_initMarketSlot(this, config, go, num);
+            return __Hitfix0_initMarketSlot(this, config, go, order);
         }
         go.GetComponent<MarketSlotController>().SetIsEnabled(true);
         go.GetComponent<MarketSlotController>().init(this.itemPurchaser, config.tag.ToString(), config.category, 0, null, false, this.BuySuccessCallBack);
-        go.GetComponent<MarketSlotController>().order = num;
+        go.GetComponent<MarketSlotController>().order = order;
         go.GetComponent<MarketSlotController>().marketItemConfig = config;
         return go;
     }
@@ -377,9 +377,9 @@ public class CrownPurchaseWinController : MonoBehaviour
                 // recycling.
                 this.marketSlotCells[i].name = this.m_config[i].tag.ToString();
                 this.marketSlotCells[i].SetActive(true);
-                MarketSlotController component = this.marketSlotCells[i].GetComponent<MarketSlotController>();
-                component.ResetFlipCard();
-                component.UpdateUI();
+                MarketSlotController slotController = this.marketSlotCells[i].GetComponent<MarketSlotController>();
+                slotController.ResetFlipCard();
+                slotController.UpdateUI();
             }
             for (int j = this.m_config.Count; j < this.marketSlotCells.Count; j++)
             {
@@ -408,20 +408,20 @@ public class CrownPurchaseWinController : MonoBehaviour
         }
         float width = this.dragWin.gameObject.GetComponent<UIPanel>().width;
         // Distance scrolled to the left since the reset. It is positive as content moves left.
-        float num2 = this.initCoordinate - this.dragWin.gameObject.transform.localPosition.x;
-        float num3 = this.marketSlotContainer.GetComponent<UIGrid>().cellWidth * this.m_config.Count;
+        float scrolled = this.initCoordinate - this.dragWin.gameObject.transform.localPosition.x;
+        float contentWidth = this.marketSlotContainer.GetComponent<UIGrid>().cellWidth * this.m_config.Count;
         // value is the scrolled distance over the scrollable range. With content 2000, panel 800
         // and 600 scrolled, value is 600 / 1200 = 0.5.
-        this.scrollBar.value = num2 / (num3 - width);
+        this.scrollBar.value = scrolled / (contentWidth - width);
         // When pulled past either end, the bar shrinks by the overshoot share of the panel.
         // Overshooting by 200 on an 800 panel gives 0.75 × 0.4 = 0.3.
         if (this.scrollBar.value >= 1f)
         {
-            this.scrollBar.barSize = (1f - ((num2 - (num3 - width)) / width)) * (width / num3);
+            this.scrollBar.barSize = (1f - ((scrolled - (contentWidth - width)) / width)) * (width / contentWidth);
         }
         else if (this.scrollBar.value <= 0f)
         {
-            this.scrollBar.barSize = (1f - (-num2 / width)) * (width / num3);
+            this.scrollBar.barSize = (1f - (-scrolled / width)) * (width / contentWidth);
         }
     }
 
@@ -436,9 +436,9 @@ public class CrownPurchaseWinController : MonoBehaviour
             return __Hitfix0_ItemsAvailableToLoad(this, scrollToTop);
         }
         float width = this.dragWin.gameObject.GetComponent<UIPanel>().width;
-        float num2 = this.initCoordinate - this.dragWin.gameObject.transform.localPosition.x;
-        float num3 = this.marketSlotContainer.GetComponent<UIGrid>().cellWidth * this.m_config.Count;
-        if ((num2 <= 0f) || (num2 > (num3 - width)))
+        float scrolled = this.initCoordinate - this.dragWin.gameObject.transform.localPosition.x;
+        float contentWidth = this.marketSlotContainer.GetComponent<UIGrid>().cellWidth * this.m_config.Count;
+        if ((scrolled <= 0f) || (scrolled > (contentWidth - width)))
         {
             return -1;
         }
