@@ -81,18 +81,18 @@ public class LocalNotificationCenter
     private void ScheduleCaravanCapLocalNotifications()
     {
         if (__Hitfix0_ScheduleCaravanCapLocalNotifications != null) { __Hitfix0_ScheduleCaravanCapLocalNotifications(this); return; }
-        double num = 0.0;
+        double longestTimeUntilCap = 0.0;
         LocalNotification localNotification = null;
-        List<EntityController> list = Main.GetInstance().tagQuery.Get(TagEnum.caravan);
-        foreach (EntityController item in list)
+        List<EntityController> caravans = Main.GetInstance().tagQuery.Get(TagEnum.caravan);
+        foreach (EntityController caravan in caravans)
         {
-            if (item.GetGoldAvailableInGenerator() <= item.GetGeneratorGoldCap())
+            if (caravan.GetGoldAvailableInGenerator() <= caravan.GetGeneratorGoldCap())
             {
-                double timeUntilCap = item.GetTimeUntilCap();
-                if (timeUntilCap >= num)
+                double timeUntilCap = caravan.GetTimeUntilCap();
+                if (timeUntilCap >= longestTimeUntilCap)
                 {
-                    num = timeUntilCap;
-                    localNotification = item.GetGoldCapNotification();
+                    longestTimeUntilCap = timeUntilCap;
+                    localNotification = caravan.GetGoldCapNotification();
                 }
             }
         }
@@ -109,20 +109,20 @@ public class LocalNotificationCenter
     private void ScheduleCitizenLocalNotifications()
     {
         if (__Hitfix0_ScheduleCitizenLocalNotifications != null) { __Hitfix0_ScheduleCitizenLocalNotifications(this); return; }
-        List<EntityController> list = new List<EntityController>(Main.GetInstance().tagQuery.Get(TagEnum.citizen));
-        list.AddRange(Main.GetInstance().tagQuery.Get(TagEnum.citizen_f));
-        EntityController entityController = null;
-        foreach (EntityController item in list)
+        List<EntityController> citizens = new List<EntityController>(Main.GetInstance().tagQuery.Get(TagEnum.citizen));
+        citizens.AddRange(Main.GetInstance().tagQuery.Get(TagEnum.citizen_f));
+        EntityController lastCitizen = null;
+        foreach (EntityController citizen in citizens)
         {
             // The citizen whose job ends last is chosen, so the one reminder covers every worker.
-            if (entityController == null || item.GetJobTimeLeft() > entityController.GetJobTimeLeft())
+            if (lastCitizen == null || citizen.GetJobTimeLeft() > lastCitizen.GetJobTimeLeft())
             {
-                entityController = item;
+                lastCitizen = citizen;
             }
         }
-        if (entityController != null)
+        if (lastCitizen != null)
         {
-            LocalNotification citizenLocalNotification = entityController.GetCitizenLocalNotification();
+            LocalNotification citizenLocalNotification = lastCitizen.GetCitizenLocalNotification();
             if (citizenLocalNotification != null)
             {
                 // The reminder fires 60 minutes after that job ends.
@@ -135,14 +135,14 @@ public class LocalNotificationCenter
     private void ScheduleClearingLocalNotifications()
     {
         if (__Hitfix0_ScheduleClearingLocalNotifications != null) { __Hitfix0_ScheduleClearingLocalNotifications(this); return; }
-        List<EntityController> list = Main.GetInstance().tagQuery.Get(TagEnum.expansion);
-        foreach (EntityController item in list)
+        List<EntityController> expansions = Main.GetInstance().tagQuery.Get(TagEnum.expansion);
+        foreach (EntityController expansion in expansions)
         {
-            if (item.IsBeingCleared())
+            if (expansion.IsBeingCleared())
             {
-                LocalNotification clearingLocalNotification = item.GetClearingLocalNotification();
+                LocalNotification clearingLocalNotification = expansion.GetClearingLocalNotification();
                 // Clearings with less than 3600 seconds (1 hour) left get no reminder.
-                if (clearingLocalNotification != null && item.GetJobTimeLeft() >= 3600.0)
+                if (clearingLocalNotification != null && expansion.GetJobTimeLeft() >= 3600.0)
                 {
                     LocalNotificationService.Instance.ScheduleNotification(clearingLocalNotification);
                 }
@@ -214,18 +214,18 @@ public class LocalNotificationCenter
     private void ScheduleFarmCapLocalNotifications()
     {
         if (__Hitfix0_ScheduleFarmCapLocalNotifications != null) { __Hitfix0_ScheduleFarmCapLocalNotifications(this); return; }
-        double num = 0.0;
+        double longestTimeUntilCap = 0.0;
         LocalNotification localNotification = null;
-        List<EntityController> list = Main.GetInstance().tagQuery.Get(TagEnum.food_mine);
-        foreach (EntityController item in list)
+        List<EntityController> farms = Main.GetInstance().tagQuery.Get(TagEnum.food_mine);
+        foreach (EntityController farm in farms)
         {
-            if (item.GetFoodAvailableInGenerator() <= item.GetGeneratorFoodCap())
+            if (farm.GetFoodAvailableInGenerator() <= farm.GetGeneratorFoodCap())
             {
-                double timeUntilCap = item.GetTimeUntilCap();
-                if (timeUntilCap > num)
+                double timeUntilCap = farm.GetTimeUntilCap();
+                if (timeUntilCap > longestTimeUntilCap)
                 {
-                    num = timeUntilCap;
-                    localNotification = item.GetFarmCapNotification();
+                    longestTimeUntilCap = timeUntilCap;
+                    localNotification = farm.GetFarmCapNotification();
                 }
             }
         }
@@ -256,18 +256,18 @@ public class LocalNotificationCenter
     private void ScheduleOilWellCapLocalNotifications()
     {
         if (__Hitfix0_ScheduleOilWellCapLocalNotifications != null) { __Hitfix0_ScheduleOilWellCapLocalNotifications(this); return; }
-        double num = 0.0;
+        double longestTimeUntilCap = 0.0;
         LocalNotification localNotification = null;
-        List<EntityController> list = Main.GetInstance().tagQuery.Get(TagEnum.oil_mine);
-        foreach (EntityController item in list)
+        List<EntityController> oilWells = Main.GetInstance().tagQuery.Get(TagEnum.oil_mine);
+        foreach (EntityController oilWell in oilWells)
         {
-            if (item.GetOilAvailableInGenerator() <= item.GetGeneratorOilCap())
+            if (oilWell.GetOilAvailableInGenerator() <= oilWell.GetGeneratorOilCap())
             {
-                double timeUntilCap = item.GetTimeUntilCap();
-                if (timeUntilCap > num)
+                double timeUntilCap = oilWell.GetTimeUntilCap();
+                if (timeUntilCap > longestTimeUntilCap)
                 {
-                    num = timeUntilCap;
-                    localNotification = item.GetOilWellCapNotification();
+                    longestTimeUntilCap = timeUntilCap;
+                    localNotification = oilWell.GetOilWellCapNotification();
                 }
             }
         }
@@ -301,12 +301,12 @@ public class LocalNotificationCenter
     {
         if (__Hitfix0_ScheduleTroopFactoryLocalNotifications != null) { __Hitfix0_ScheduleTroopFactoryLocalNotifications(this); return; }
         LocalNotification localNotification = null;
-        List<EntityController> list = Main.GetInstance().tagQuery.Get(TagEnum.troop_factory);
-        if (list != null)
+        List<EntityController> troopFactories = Main.GetInstance().tagQuery.Get(TagEnum.troop_factory);
+        if (troopFactories != null)
         {
-            foreach (EntityController item in list)
+            foreach (EntityController troopFactory in troopFactories)
             {
-                LocalNotification troopFactoryLocalNotification = item.GetTroopFactoryLocalNotification();
+                LocalNotification troopFactoryLocalNotification = troopFactory.GetTroopFactoryLocalNotification();
                 if (troopFactoryLocalNotification != null)
                 {
                     if (localNotification == null)
@@ -330,73 +330,73 @@ public class LocalNotificationCenter
     {
         if (__Hitfix0_ScheduleUpgradeLocalNotifications != null) { __Hitfix0_ScheduleUpgradeLocalNotifications(this); return; }
         // Jobs with less than 3600 seconds (1 hour) left get no device reminder.
-        int num = 3600;
-        List<EntityController> list = Main.GetInstance().tagQuery.Get(TagEnum.building);
-        foreach (EntityController item in list)
+        int minSecondsLeft = 3600;
+        List<EntityController> buildings = Main.GetInstance().tagQuery.Get(TagEnum.building);
+        foreach (EntityController building in buildings)
         {
-            LocalNotification upgradeLocalNotification = item.GetUpgradeLocalNotification();
-            if (upgradeLocalNotification != null && item.IsUpgrading())
+            LocalNotification upgradeLocalNotification = building.GetUpgradeLocalNotification();
+            if (upgradeLocalNotification != null && building.IsUpgrading())
             {
                 // A building gets a widget timer for any upgrade, however short. Level 0 marks a
                 // first build.
-                AddWidgetTimer(item.entityId, upgradeLocalNotification.fireDate, item.GetDisplayName(), item.GetLevel() == 0);
-                if (item.GetJobTimeLeft() >= num)
+                AddWidgetTimer(building.entityId, upgradeLocalNotification.fireDate, building.GetDisplayName(), building.GetLevel() == 0);
+                if (building.GetJobTimeLeft() >= minSecondsLeft)
                 {
                     LocalNotificationService.Instance.ScheduleNotification(upgradeLocalNotification);
                 }
             }
         }
-        List<EntityController> list2 = Main.GetInstance().tagQuery.Get(TagEnum.trap);
-        foreach (EntityController item2 in list2)
+        List<EntityController> traps = Main.GetInstance().tagQuery.Get(TagEnum.trap);
+        foreach (EntityController trap in traps)
         {
             // Traps, gates and roads apply the hour limit before the widget timer, so their short
             // upgrades get no timer at all.
-            if (item2.IsUpgrading() && item2.GetJobTimeLeft() >= num)
+            if (trap.IsUpgrading() && trap.GetJobTimeLeft() >= minSecondsLeft)
             {
-                LocalNotification upgradeLocalNotification2 = item2.GetUpgradeLocalNotification();
-                if (upgradeLocalNotification2 != null)
+                LocalNotification trapNotification = trap.GetUpgradeLocalNotification();
+                if (trapNotification != null)
                 {
-                    AddWidgetTimer(item2.entityId, upgradeLocalNotification2.fireDate, item2.GetDisplayName(), item2.GetLevel() == 0);
-                    LocalNotificationService.Instance.ScheduleNotification(upgradeLocalNotification2);
+                    AddWidgetTimer(trap.entityId, trapNotification.fireDate, trap.GetDisplayName(), trap.GetLevel() == 0);
+                    LocalNotificationService.Instance.ScheduleNotification(trapNotification);
                 }
             }
         }
-        List<EntityController> list3 = Main.GetInstance().tagQuery.Get(TagEnum.alliance_gate);
-        foreach (EntityController item3 in list3)
+        List<EntityController> gates = Main.GetInstance().tagQuery.Get(TagEnum.alliance_gate);
+        foreach (EntityController gate in gates)
         {
-            if (item3.IsUpgrading() && item3.GetJobTimeLeft() >= num)
+            if (gate.IsUpgrading() && gate.GetJobTimeLeft() >= minSecondsLeft)
             {
-                LocalNotification upgradeLocalNotification3 = item3.GetUpgradeLocalNotification();
-                if (upgradeLocalNotification3 != null)
+                LocalNotification gateNotification = gate.GetUpgradeLocalNotification();
+                if (gateNotification != null)
                 {
-                    AddWidgetTimer(item3.entityId, upgradeLocalNotification3.fireDate, item3.GetDisplayName(), item3.GetLevel() == 0);
-                    LocalNotificationService.Instance.ScheduleNotification(upgradeLocalNotification3);
+                    AddWidgetTimer(gate.entityId, gateNotification.fireDate, gate.GetDisplayName(), gate.GetLevel() == 0);
+                    LocalNotificationService.Instance.ScheduleNotification(gateNotification);
                 }
             }
         }
-        IList<EntityController> list4 = Main.GetInstance().tagQuery.Get(TagEnum.road);
+        IList<EntityController> roads = Main.GetInstance().tagQuery.Get(TagEnum.road);
         // The first road tells whether the road network is upgrading. If it is not, or there are
         // no roads, this method ends here.
-        if (list4.Count <= 0 || !list4[0].IsRoadNetworkUpgrading())
+        if (roads.Count <= 0 || !roads[0].IsRoadNetworkUpgrading())
         {
             return;
         }
-        foreach (EntityController item4 in list4)
+        foreach (EntityController road in roads)
         {
-            if (item4.GetJobTimeLeft() < num)
+            if (road.GetJobTimeLeft() < minSecondsLeft)
             {
                 continue;
             }
             // Each road returns its network's upgrading road. The same road can be reached through
             // several items and get a timer and reminder for each one.
-            EntityController upgradingRoad = item4.GetUpgradingRoad();
+            EntityController upgradingRoad = road.GetUpgradingRoad();
             if (upgradingRoad != null)
             {
-                LocalNotification upgradeLocalNotification4 = upgradingRoad.GetUpgradeLocalNotification();
-                if (upgradeLocalNotification4 != null)
+                LocalNotification roadNotification = upgradingRoad.GetUpgradeLocalNotification();
+                if (roadNotification != null)
                 {
-                    AddWidgetTimer(upgradingRoad.entityId, upgradeLocalNotification4.fireDate, upgradingRoad.GetDisplayName(), upgradingRoad.GetLevel() == 0);
-                    LocalNotificationService.Instance.ScheduleNotification(upgradeLocalNotification4);
+                    AddWidgetTimer(upgradingRoad.entityId, roadNotification.fireDate, upgradingRoad.GetDisplayName(), upgradingRoad.GetLevel() == 0);
+                    LocalNotificationService.Instance.ScheduleNotification(roadNotification);
                 }
             }
         }
