@@ -88,12 +88,12 @@ namespace BgAnalysis
 				BackgroundAnalysis.__Hitfix0_UpdatePlayerResources(_type, count, des);
 				return;
 			}
-			Dictionary<string, object> dictionary = new Dictionary<string, object>();
-			dictionary["user_id"] = (long)Main.GetInstance().pm.id.id;
-			dictionary["type"] = (int)_type;
-			dictionary["count"] = count;
-			dictionary["source"] = des;
-			Main.GetInstance().GetServer().SendplayerResources(dictionary, new Action<Dictionary<string, object>>(BackgroundAnalysis.HandleResourcesState));
+			Dictionary<string, object> payload = new Dictionary<string, object>();
+			payload["user_id"] = (long)Main.GetInstance().pm.id.id;
+			payload["type"] = (int)_type;
+			payload["count"] = count;
+			payload["source"] = des;
+			Main.GetInstance().GetServer().SendplayerResources(payload, new Action<Dictionary<string, object>>(BackgroundAnalysis.HandleResourcesState));
 		}
 
 		/// <summary>
@@ -107,12 +107,12 @@ namespace BgAnalysis
 				BackgroundAnalysis.__Hitfix0_UpdatePlayerResourcesWithId(playerId, _type, count, des);
 				return;
 			}
-			Dictionary<string, object> dictionary = new Dictionary<string, object>();
-			dictionary["user_id"] = (long)playerId;
-			dictionary["type"] = (int)_type;
-			dictionary["count"] = count;
-			dictionary["source"] = des;
-			Main.GetInstance().GetServer().SendplayerResources(dictionary, new Action<Dictionary<string, object>>(BackgroundAnalysis.HandleResourcesState));
+			Dictionary<string, object> payload = new Dictionary<string, object>();
+			payload["user_id"] = (long)playerId;
+			payload["type"] = (int)_type;
+			payload["count"] = count;
+			payload["source"] = des;
+			Main.GetInstance().GetServer().SendplayerResources(payload, new Action<Dictionary<string, object>>(BackgroundAnalysis.HandleResourcesState));
 		}
 
 		public static void UpdatePlayerItems(int type, string name, int count, int des = 0, int playerId = -1)
@@ -122,14 +122,14 @@ namespace BgAnalysis
 				BackgroundAnalysis.__Hitfix0_UpdatePlayerItems(type, name, count, des, playerId);
 				return;
 			}
-			Dictionary<string, object> dictionary = new Dictionary<string, object>();
+			Dictionary<string, object> payload = new Dictionary<string, object>();
 			// -1 stands for the local player. Any other value is used as the player id.
-			dictionary["user_id"] = ((playerId == -1) ? ((long)Main.GetInstance().pm.id.id) : ((long)playerId));
-			dictionary["item_type"] = type;
-			dictionary["item_name"] = name;
-			dictionary["count"] = count;
-			dictionary["source"] = des;
-			Main.GetInstance().GetServer().SendplayerItems(dictionary, new Action<Dictionary<string, object>>(BackgroundAnalysis.HandleResourcesState));
+			payload["user_id"] = ((playerId == -1) ? ((long)Main.GetInstance().pm.id.id) : ((long)playerId));
+			payload["item_type"] = type;
+			payload["item_name"] = name;
+			payload["count"] = count;
+			payload["source"] = des;
+			Main.GetInstance().GetServer().SendplayerItems(payload, new Action<Dictionary<string, object>>(BackgroundAnalysis.HandleResourcesState));
 		}
 
 		/// <summary>
@@ -142,11 +142,11 @@ namespace BgAnalysis
 				BackgroundAnalysis.__Hitfix0_updatePlayerAttribute(_type, value);
 				return;
 			}
-			Dictionary<string, object> dictionary = new Dictionary<string, object>();
-			dictionary["user_id"] = (long)Main.GetInstance().pm.id.id;
-			dictionary["type"] = (int)_type;
-			dictionary["value"] = value;
-			Main.GetInstance().GetServer().SendplayerAttribute(dictionary, new Action<Dictionary<string, object>>(BackgroundAnalysis.HandleAttributeState));
+			Dictionary<string, object> payload = new Dictionary<string, object>();
+			payload["user_id"] = (long)Main.GetInstance().pm.id.id;
+			payload["type"] = (int)_type;
+			payload["value"] = value;
+			Main.GetInstance().GetServer().SendplayerAttribute(payload, new Action<Dictionary<string, object>>(BackgroundAnalysis.HandleAttributeState));
 		}
 
 		/// <summary>
@@ -181,41 +181,41 @@ namespace BgAnalysis
 				BackgroundAnalysis.__Hitfix0_StatisticsResourcesSub(tag, amount, reason);
 				return;
 			}
-			ChangeReason reason2 = ChangeReason.NONE;
+			ChangeReason changeReason = ChangeReason.NONE;
 			switch (reason)
 			{
 			case TagEnum.GOLD:
-				reason2 = ChangeReason.EX_GOOD;
+				changeReason = ChangeReason.EX_GOOD;
 				break;
 			case TagEnum.FOOD:
-				reason2 = ChangeReason.EX_FOOD;
+				changeReason = ChangeReason.EX_FOOD;
 				break;
 			case TagEnum.OIL:
-				reason2 = ChangeReason.EX_OIL;
+				changeReason = ChangeReason.EX_OIL;
 				break;
 			case TagEnum.WONDER_REPLACE_COST_TYPE:
-				reason2 = ChangeReason.RE_WONDER;
+				changeReason = ChangeReason.RE_WONDER;
 				break;
 			case TagEnum.time:
-				reason2 = ChangeReason.BUY_TIME;
+				changeReason = ChangeReason.BUY_TIME;
 				break;
 			case TagEnum.has_retrain_army_button:
-				reason2 = ChangeReason.RETRAIN;
+				changeReason = ChangeReason.RETRAIN;
 				break;
 			case TagEnum.generalCooldown:
-				reason2 = ChangeReason.HERO_CD;
+				changeReason = ChangeReason.HERO_CD;
 				break;
 			}
 			// A reason tag with no fixed mapping that names a collectible means the cost went into
 			// a collectible exchange. It is reported as an item change under EX_COLLECTIBLE
 			// instead of a resource change.
-			if (reason2 == ChangeReason.NONE && CollectibleConfig.Get(reason) != null)
+			if (changeReason == ChangeReason.NONE && CollectibleConfig.Get(reason) != null)
 			{
 				BackgroundAnalysis.StatisticsItemsSub(tag, amount, ChangeReason.EX_COLLECTIBLE, false);
 				return;
 			}
 			// Tags with no mapping and no collectible fall through with ChangeReason.NONE.
-			BackgroundAnalysis.StatisticsResourcesSub(tag, amount, reason2);
+			BackgroundAnalysis.StatisticsResourcesSub(tag, amount, changeReason);
 		}
 
 		public static void StatisticsResourcesSub(TagEnum tag, int amount, ChangeReason reason)
@@ -226,7 +226,6 @@ namespace BgAnalysis
 				return;
 			}
 			PlayerResourcesAnalysis type = PlayerResourcesAnalysis.NONE;
-			ChangeReason reason2 = reason;
 			switch (tag)
 			{
 			case TagEnum.GEMS:
@@ -248,10 +247,10 @@ namespace BgAnalysis
 			{
 				// Callers pass spends as positive amounts, and the sign is flipped here. Example:
 				// spending 300 gold is sent as -300.
-				BackgroundAnalysis.UpdatePlayerResources(type, amount * -1, (int)reason2);
+				BackgroundAnalysis.UpdatePlayerResources(type, amount * -1, (int)reason);
 				return;
 			}
-			BackgroundAnalysis.StatisticsItemsSub(tag, amount, reason2, false);
+			BackgroundAnalysis.StatisticsItemsSub(tag, amount, reason, false);
 		}
 
 		public static void StatisticsResourcesAdd(TagEnum tag, int amount, [Optional] [DefaultParameterValue(GETRESON.NONE)] GETRESON _reason)
@@ -342,31 +341,31 @@ namespace BgAnalysis
 			// Item kind codes: 6 for a collectible, 7 for equipment, 5 for a market item of
 			// purchase type "resource_package". The checks run in that order, so the first match
 			// wins. A tag that matches none keeps 0 and is not reported.
-			int num = 0;
-			string text = string.Empty;
+			int itemKind = 0;
+			string itemName = string.Empty;
 			if (CollectibleConfig.Get(id) != null)
 			{
-				num = 6;
-				text = CollectibleConfig.Get(id).GetDisplayName();
+				itemKind = 6;
+				itemName = CollectibleConfig.Get(id).GetDisplayName();
 			}
 			else if (EquipmentSystem.EquipmentConfig.GetSingleEquipment(id) != null)
 			{
-				num = 7;
-				text = EquipmentSystem.EquipmentConfig.GetSingleEquipment(id).forgeDesData.GetName();
+				itemKind = 7;
+				itemName = EquipmentSystem.EquipmentConfig.GetSingleEquipment(id).forgeDesData.GetName();
 			}
 			else
 			{
 				MarketItemConfig byName = MarketItemConfig.GetByName(id);
 				if (byName != null && byName.purchaseType == "resource_package")
 				{
-					num = 5;
-					text = byName.GetDisplayName();
+					itemKind = 5;
+					itemName = byName.GetDisplayName();
 				}
 			}
 			// Amounts are sent as given. Positive means a gain.
-			if (num > 0 && amount != 0)
+			if (itemKind > 0 && amount != 0)
 			{
-				BackgroundAnalysis.UpdatePlayerItems(num, text, amount, (int)reason, -1);
+				BackgroundAnalysis.UpdatePlayerItems(itemKind, itemName, amount, (int)reason, -1);
 			}
 		}
 
@@ -377,28 +376,28 @@ namespace BgAnalysis
 				BackgroundAnalysis.__Hitfix0_StatisticsItemsSub(id, amount, reason, isDefender);
 				return;
 			}
-			int num = 0;
-			string text = string.Empty;
+			int itemKind = 0;
+			string itemName = string.Empty;
 			if (CollectibleConfig.Get(id) != null)
 			{
-				num = 6;
-				text = CollectibleConfig.Get(id).GetDisplayName();
+				itemKind = 6;
+				itemName = CollectibleConfig.Get(id).GetDisplayName();
 			}
 			else if (EquipmentSystem.EquipmentConfig.GetSingleEquipment(id) != null)
 			{
-				num = 7;
-				text = EquipmentSystem.EquipmentConfig.GetSingleEquipment(id).forgeDesData.GetName();
+				itemKind = 7;
+				itemName = EquipmentSystem.EquipmentConfig.GetSingleEquipment(id).forgeDesData.GetName();
 			}
 			else
 			{
 				MarketItemConfig byName = MarketItemConfig.GetByName(id);
 				if (byName != null && byName.purchaseType == "resource_package")
 				{
-					num = 5;
-					text = byName.GetDisplayName();
+					itemKind = 5;
+					itemName = byName.GetDisplayName();
 				}
 			}
-			if (num > 0 && amount != 0)
+			if (itemKind > 0 && amount != 0)
 			{
 				// With isDefender set, the loss is reported for the defender only during
 				// multiplayer attack, using the defender's id. In any other state nothing is sent.
@@ -406,7 +405,7 @@ namespace BgAnalysis
 				{
 					if (Main.GetInstance().GetCurrentPlayState() == Main.GamePlayState.Attack_Multi_Player)
 					{
-						BackgroundAnalysis.UpdatePlayerItems(num, text, amount * -1, (int)reason, Main.GetInstance().battleMgr.GetDefenderModel().id.id);
+						BackgroundAnalysis.UpdatePlayerItems(itemKind, itemName, amount * -1, (int)reason, Main.GetInstance().battleMgr.GetDefenderModel().id.id);
 						return;
 					}
 				}
@@ -414,7 +413,7 @@ namespace BgAnalysis
 				{
 					// Without isDefender, the item loss is reported for the local player, with the
 					// amount negated.
-					BackgroundAnalysis.UpdatePlayerItems(num, text, amount * -1, (int)reason, -1);
+					BackgroundAnalysis.UpdatePlayerItems(itemKind, itemName, amount * -1, (int)reason, -1);
 				}
 			}
 		}
@@ -427,7 +426,7 @@ namespace BgAnalysis
 				return;
 			}
 			PlayerResourcesAnalysis operateType = PlayerResourcesAnalysis.NONE;
-			ChangeReason reason2 = ChangeReason.TRAIN_SOLDIER;
+			ChangeReason trainReason = ChangeReason.TRAIN_SOLDIER;
 			switch (tag)
 			{
 			case TagEnum.GEMS:
@@ -448,14 +447,14 @@ namespace BgAnalysis
 			if (operateType != PlayerResourcesAnalysis.NONE && amount != 0)
 			{
 				int id = Main.GetInstance().pm.id.id;
-				ResourcesAnalysisData item = new ResourcesAnalysisData
+				ResourcesAnalysisData entry = new ResourcesAnalysisData
 				{
 					playerId = id,
 					operateType = operateType,
 					amount = amount * -1,
-					reason = (int)reason2
+					reason = (int)trainReason
 				};
-				BackgroundAnalysis.resourceAnalysisBatch.Add(item);
+				BackgroundAnalysis.resourceAnalysisBatch.Add(entry);
 			}
 		}
 
@@ -487,14 +486,14 @@ namespace BgAnalysis
 			if (operateType != PlayerResourcesAnalysis.NONE && amount != 0)
 			{
 				int id = Main.GetInstance().pm.id.id;
-				ResourcesAnalysisData item = new ResourcesAnalysisData
+				ResourcesAnalysisData entry = new ResourcesAnalysisData
 				{
 					playerId = id,
 					operateType = operateType,
 					amount = amount,
 					reason = (int)reason
 				};
-				BackgroundAnalysis.resourceAnalysisBatch.Add(item);
+				BackgroundAnalysis.resourceAnalysisBatch.Add(entry);
 			}
 		}
 
@@ -514,7 +513,7 @@ namespace BgAnalysis
 			PlayerResourcesAnalysis operateType = PlayerResourcesAnalysis.NONE;
 			// Every plunder entry uses PVP_PLUNDERED, so merging sums all of a defender's losses
 			// of one resource from a single attack.
-			ChangeReason reason2 = ChangeReason.PVP_PLUNDERED;
+			ChangeReason plunderReason = ChangeReason.PVP_PLUNDERED;
 			switch (tag)
 			{
 			case TagEnum.GEMS:
@@ -535,14 +534,14 @@ namespace BgAnalysis
 				// The loss belongs to the defender, so the batch entry carries the defender's id,
 				// not the local player's.
 				int id = Main.GetInstance().battleMgr.GetDefenderModel().id.id;
-				ResourcesAnalysisData item = new ResourcesAnalysisData
+				ResourcesAnalysisData entry = new ResourcesAnalysisData
 				{
 					playerId = id,
 					operateType = operateType,
 					amount = amount * -1,
-					reason = (int)reason2
+					reason = (int)plunderReason
 				};
-				BackgroundAnalysis.resourceAnalysisBatch.Add(item);
+				BackgroundAnalysis.resourceAnalysisBatch.Add(entry);
 			}
 		}
 
@@ -571,15 +570,15 @@ namespace BgAnalysis
 				// The reason is compared as the stored int, so entries that differ only in reason
 				// are sent separately.
 				List<ResourcesAnalysisData> sameList = BackgroundAnalysis.resourceAnalysisBatch.FindAll((ResourcesAnalysisData item) => item.playerId == playerId && item.operateType == operateType && item.reason == reason);
-				int num = 0;
+				int total = 0;
 				for (int i = 0; i < sameList.Count; i++)
 				{
-					num += sameList[i].amount;
+					total += sameList[i].amount;
 				}
 				// Entries that cancel out, such as +30 and -30, are dropped without a send.
-				if (operateType != PlayerResourcesAnalysis.NONE && num != 0)
+				if (operateType != PlayerResourcesAnalysis.NONE && total != 0)
 				{
-					BackgroundAnalysis.UpdatePlayerResourcesWithId(playerId, operateType, num, reason);
+					BackgroundAnalysis.UpdatePlayerResourcesWithId(playerId, operateType, total, reason);
 				}
 				// The matched entries are removed even when nothing was sent, so zero sums do not
 				// stay in the batch.
@@ -610,10 +609,10 @@ namespace BgAnalysis
 			// Each field is reported only when it differs from the value cached in myModel. On the
 			// first call a field is stored as 0 or an empty string, not as the passed value. The
 			// next call with a nonzero number or non-empty text is then reported.
-			object obj = 0;
-			if (BackgroundAnalysis.myModel.TryGetValue(PlayerAttributeAnalysis.DO_RESOURCES_DATA_LEVEL, out obj))
+			object cachedLevel = 0;
+			if (BackgroundAnalysis.myModel.TryGetValue(PlayerAttributeAnalysis.DO_RESOURCES_DATA_LEVEL, out cachedLevel))
 			{
-				if (level != (int)obj)
+				if (level != (int)cachedLevel)
 				{
 					BackgroundAnalysis.myModel[PlayerAttributeAnalysis.DO_RESOURCES_DATA_LEVEL] = level;
 					BackgroundAnalysis.updatePlayerAttribute(PlayerAttributeAnalysis.DO_RESOURCES_DATA_LEVEL, level.ToString());
@@ -623,10 +622,10 @@ namespace BgAnalysis
 			{
 				BackgroundAnalysis.myModel.Add(PlayerAttributeAnalysis.DO_RESOURCES_DATA_LEVEL, 0);
 			}
-			object obj2 = 0;
-			if (BackgroundAnalysis.myModel.TryGetValue(PlayerAttributeAnalysis.DO_RESOURCES_DATA_AGE, out obj2))
+			object cachedAge = 0;
+			if (BackgroundAnalysis.myModel.TryGetValue(PlayerAttributeAnalysis.DO_RESOURCES_DATA_AGE, out cachedAge))
 			{
-				if (age != (int)obj2)
+				if (age != (int)cachedAge)
 				{
 					BackgroundAnalysis.myModel[PlayerAttributeAnalysis.DO_RESOURCES_DATA_AGE] = age;
 					BackgroundAnalysis.updatePlayerAttribute(PlayerAttributeAnalysis.DO_RESOURCES_DATA_AGE, age.ToString());
@@ -638,10 +637,10 @@ namespace BgAnalysis
 			}
 			// The "default" start value is overwritten by TryGetValue. It only counts if the key
 			// is present.
-			object obj3 = "default";
-			if (BackgroundAnalysis.myModel.TryGetValue(PlayerAttributeAnalysis.DO_RESOURCES_DATA_NAME, out obj3))
+			object cachedName = "default";
+			if (BackgroundAnalysis.myModel.TryGetValue(PlayerAttributeAnalysis.DO_RESOURCES_DATA_NAME, out cachedName))
 			{
-				if (name != (string)obj3)
+				if (name != (string)cachedName)
 				{
 					BackgroundAnalysis.myModel[PlayerAttributeAnalysis.DO_RESOURCES_DATA_NAME] = name;
 					BackgroundAnalysis.updatePlayerAttribute(PlayerAttributeAnalysis.DO_RESOURCES_DATA_NAME, name);
@@ -651,10 +650,10 @@ namespace BgAnalysis
 			{
 				BackgroundAnalysis.myModel.Add(PlayerAttributeAnalysis.DO_RESOURCES_DATA_NAME, string.Empty);
 			}
-			object obj4 = "DEFAULT";
-			if (BackgroundAnalysis.myModel.TryGetValue(PlayerAttributeAnalysis.DO_RESOURCES_DATA_NATION, out obj4))
+			object cachedNation = "DEFAULT";
+			if (BackgroundAnalysis.myModel.TryGetValue(PlayerAttributeAnalysis.DO_RESOURCES_DATA_NATION, out cachedNation))
 			{
-				if (nation != (string)obj4)
+				if (nation != (string)cachedNation)
 				{
 					BackgroundAnalysis.myModel[PlayerAttributeAnalysis.DO_RESOURCES_DATA_NATION] = nation;
 					BackgroundAnalysis.updatePlayerAttribute(PlayerAttributeAnalysis.DO_RESOURCES_DATA_NATION, nation);
@@ -664,10 +663,10 @@ namespace BgAnalysis
 			{
 				BackgroundAnalysis.myModel.Add(PlayerAttributeAnalysis.DO_RESOURCES_DATA_NATION, string.Empty);
 			}
-			object obj5 = 0;
-			if (BackgroundAnalysis.myModel.TryGetValue(PlayerAttributeAnalysis.DO_RESOURCES_DATA_EXP, out obj5))
+			object cachedExp = 0;
+			if (BackgroundAnalysis.myModel.TryGetValue(PlayerAttributeAnalysis.DO_RESOURCES_DATA_EXP, out cachedExp))
 			{
-				if (exp != (int)obj5)
+				if (exp != (int)cachedExp)
 				{
 					BackgroundAnalysis.myModel[PlayerAttributeAnalysis.DO_RESOURCES_DATA_EXP] = exp;
 					BackgroundAnalysis.updatePlayerAttribute(PlayerAttributeAnalysis.DO_RESOURCES_DATA_EXP, exp.ToString());
