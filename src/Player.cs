@@ -159,9 +159,9 @@ public class Player
         {
             var lastMailSeenTime = Main.GetInstance().pm.GetLastMailSeenTime();
        
-            foreach (var item in mail)
+            foreach (var mailJson in mail)
             {
-                Dictionary<string, object> mailDic = (Dictionary<string, object>)JsonReader.Deserialize(item);
+                Dictionary<string, object> mailDic = (Dictionary<string, object>)JsonReader.Deserialize(mailJson);
                 // Mail is appended without checking ids, so a mail sent twice shows up twice until
                 // a matching delete removes both copies.
                 m_mail.Add(mailDic);
@@ -435,47 +435,47 @@ public class Player
 					bool existingNetworkPlayerLocked = false;
 					bool existingNetworkIsLinked = false;
 					bool currentNetworkIsLinked = false;
-		            object obj1;
-		            if (networkBundle.TryGetValue("current_locked", out obj1)) {
-			            if (obj1 != null) {
-				            currentNetworkIsLinked = (bool) obj1;
+		            object currentLocked;
+		            if (networkBundle.TryGetValue("current_locked", out currentLocked)) {
+			            if (currentLocked != null) {
+				            currentNetworkIsLinked = (bool) currentLocked;
 			            }
 		            }
-		            object obj2;
-		            if (networkBundle.TryGetValue("existing_locked", out obj2)) {
-			            if (obj2 != null) {
-				            existingNetworkPlayerLocked = (bool) obj2;
+		            object existingLocked;
+		            if (networkBundle.TryGetValue("existing_locked", out existingLocked)) {
+			            if (existingLocked != null) {
+				            existingNetworkPlayerLocked = (bool) existingLocked;
 			            }
 		            }
-		            object obj3;
-		            if (networkBundle.TryGetValue("current_associated", out obj3)) {
-			            if (obj3 != null) {
-				            existingNetworkIsLinked = (bool) obj3;
+		            object currentAssociated;
+		            if (networkBundle.TryGetValue("current_associated", out currentAssociated)) {
+			            if (currentAssociated != null) {
+				            existingNetworkIsLinked = (bool) currentAssociated;
 			            }
 		            }
-		            object obj4;
-		            if (networkBundle.TryGetValue("existing_network_player_name", out obj4)) {
-			            if (obj4 != null) {
-				            existingNetworkPlayerName = (string) obj4;
+		            object existingName;
+		            if (networkBundle.TryGetValue("existing_network_player_name", out existingName)) {
+			            if (existingName != null) {
+				            existingNetworkPlayerName = (string) existingName;
 				            existingNetworkPlayerName = Util.TotallyUnEscape(existingNetworkPlayerName);
 			            }
 		            }
-		            object obj5;
-		            if (networkBundle.TryGetValue("existing_network_player_level", out obj5)) {
-			            if (obj5 != null) {
-				            existingNetworkPlayerLevel = (int) obj5;
+		            object existingLevel;
+		            if (networkBundle.TryGetValue("existing_network_player_level", out existingLevel)) {
+			            if (existingLevel != null) {
+				            existingNetworkPlayerLevel = (int) existingLevel;
 			            }
 		            }
-		            object obj6;
-		            if (networkBundle.TryGetValue("existing_network_player_rating", out obj6)) {
-			            if (obj6 != null) {
-				            existingNetworkPlayerRating = (int) obj6;
+		            object existingRating;
+		            if (networkBundle.TryGetValue("existing_network_player_rating", out existingRating)) {
+			            if (existingRating != null) {
+				            existingNetworkPlayerRating = (int) existingRating;
 			            }
 		            }
-		            object obj7;
-		            if (networkBundle.TryGetValue("existing_network_player_alliance_name", out obj7)) {
-			            if (obj7 != null) {
-				            existingNetworkPlayerAllianceName = (string) obj7;
+		            object existingAllianceName;
+		            if (networkBundle.TryGetValue("existing_network_player_alliance_name", out existingAllianceName)) {
+			            if (existingAllianceName != null) {
+				            existingNetworkPlayerAllianceName = (string) existingAllianceName;
 			            }
 		            }
 		            
