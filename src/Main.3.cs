@@ -95,12 +95,11 @@ public partial class Main : MonoBehaviour
 
     private IEnumerable<BlobDesc> CreateBulkSaveItemsFromTags(IEnumerable<EntityController> tags)
     {
-        List<BlobDesc> list = new List<BlobDesc>();
+        List<BlobDesc> blobs = new List<BlobDesc>();
         foreach (EntityController entityController in tags)
         {
-            EntityController tag = entityController;
-            string data = JsonFx.Json.JsonWriter.Serialize(Util.GameObjectToDictionary(tag));
-            BlobDesc item = new BlobDesc
+            string data = JsonFx.Json.JsonWriter.Serialize(Util.GameObjectToDictionary(entityController));
+            BlobDesc blob = new BlobDesc
             {
                 PlayerId = player.id.id,
                 PlayerName = player.id.name,
@@ -108,9 +107,9 @@ public partial class Main : MonoBehaviour
                 BlobKey = entityController.uniqueId,
                 Data = data
             };
-            list.Add(item);
+            blobs.Add(blob);
         }
-        return list;
+        return blobs;
     }
 
     private void CreateOtherGameSystems()
@@ -186,8 +185,8 @@ public partial class Main : MonoBehaviour
         // other than the local player.
         foreach (ItemBase itemBase in KnapsackAPI.Instance.GetBagGoods(TagEnum.bagEquip, !(GetInstance().pm.id.id == pm.id.id)))
         {
-            Equipment item = (Equipment)itemBase;
-            listEquipments.Add(item);
+            Equipment equipment = (Equipment)itemBase;
+            listEquipments.Add(equipment);
         }
 
         // Hero troops get the tags for each spell at its level. Spells with passive strategy 4
@@ -195,10 +194,10 @@ public partial class Main : MonoBehaviour
         if (pm.GetHero().GetHerosDic().ContainsKey(troopModel.troopType))
         {
             HeroData heroData = pm.GetHero().GetHerosDic()[troopModel.troopType];
-            foreach (KeyValuePair<TagEnum, HeroSpellData> keyValuePair in heroData.Spells)
+            foreach (KeyValuePair<TagEnum, HeroSpellData> spell in heroData.Spells)
             {
-                SpellConfig spellConfig = SpellConfig.Get(keyValuePair.Key);
-                List<TagEnum> tagAdd = spellConfig.GetTagAdd(keyValuePair.Value.Level);
+                SpellConfig spellConfig = SpellConfig.Get(spell.Key);
+                List<TagEnum> tagAdd = spellConfig.GetTagAdd(spell.Value.Level);
                 for (int i = 0; i < tagAdd.Count; i++)
                 {
                     entityController.GetTagComponent().AddTag(tagAdd[i]);
@@ -206,7 +205,7 @@ public partial class Main : MonoBehaviour
 
                 if (spellConfig.passiveConfig != null && spellConfig.passiveConfig.type == TagEnum.passiveSpell_enable_strategy_4)
                 {
-                    pm.AddAllLevelTeach(keyValuePair.Key, keyValuePair.Value.Level);
+                    pm.AddAllLevelTeach(spell.Key, spell.Value.Level);
                 }
             }
 
@@ -359,12 +358,12 @@ public partial class Main : MonoBehaviour
     {
         if (GlobalVars.inMapEditorMode)
         {
-            MapEditorWinController component = WinMgr.GetInstance().mapEditorWin.GetComponent<MapEditorWinController>();
+            MapEditorWinController mapEditor = WinMgr.GetInstance().mapEditorWin.GetComponent<MapEditorWinController>();
             // Unsaved map edits are written to local storage, and a profile flag marks them for
             // resuming. Nothing is saved while a layout is being selected.
-            if (component.HasModifiedMap() && !component.IsInLayoutSelection())
+            if (mapEditor.HasModifiedMap() && !mapEditor.IsInLayoutSelection())
             {
-                MapEditorData saveObject = component.GetSaveObject();
+                MapEditorData saveObject = mapEditor.GetSaveObject();
                 IOUtil.WriteIntValueToLocalProfile(GlobalVars.MAP_EDIT_KEY, 1);
                 IOUtil.WriteTextFile(IOUtil.GetLocalFilePath(GlobalVars.MAP_EDIT_KEY, GlobalVars.MAP_EDIT_KEY), JsonFx.Json.JsonWriter.Serialize(saveObject));
             }
@@ -379,10 +378,10 @@ public partial class Main : MonoBehaviour
     {
         if (GlobalVars.inMapEditorMode)
         {
-            MapEditorWinController component = WinMgr.GetInstance().mapEditorWin.GetComponent<MapEditorWinController>();
-            if (component.HasModifiedMap() && !component.IsInLayoutSelection())
+            MapEditorWinController mapEditor = WinMgr.GetInstance().mapEditorWin.GetComponent<MapEditorWinController>();
+            if (mapEditor.HasModifiedMap() && !mapEditor.IsInLayoutSelection())
             {
-                MapEditorData saveObject = component.GetSaveObject();
+                MapEditorData saveObject = mapEditor.GetSaveObject();
                 IOUtil.WriteIntValueToLocalProfile(GlobalVars.MAP_EDIT_KEY, 1);
                 IOUtil.WriteTextFile(IOUtil.GetLocalFilePath(GlobalVars.MAP_EDIT_KEY, GlobalVars.MAP_EDIT_KEY), JsonFx.Json.JsonWriter.Serialize(saveObject));
             }
@@ -421,14 +420,14 @@ public partial class Main : MonoBehaviour
 
     public void EndReplayRecording(bool includesPostBattleDuration)
     {
-        int num = m_fixedUpdateCount;
+        int endFrame = m_fixedUpdateCount;
         if (includesPostBattleDuration)
         {
             // The post-battle time is converted into fixed-update ticks and subtracted. For
             // example, a 3 s duration at a 0.02 s fixed step removes 150 ticks from the end frame.
-            num = m_fixedUpdateCount - (int)(GlobalVars.POST_BATTLE_DURATION / Time.fixedDeltaTime);
+            endFrame = m_fixedUpdateCount - (int)(GlobalVars.POST_BATTLE_DURATION / Time.fixedDeltaTime);
         }
-        m_replay.data.AddCommand(new EndBattleCommand(), num);
+        m_replay.data.AddCommand(new EndBattleCommand(), endFrame);
         battleMgr.FillInReplaySummary(m_replay.summary);
     }
 
@@ -438,8 +437,8 @@ public partial class Main : MonoBehaviour
         {
             // The blessing is granted once per player: only when the stat is 0, the event is
             // active and the player's age is at least 3.
-            bool flag = GetInstance().pm.GetTotalStat(TagEnum.STAT_INDUSTRIAL_BLESSING) == 0;
-            if (GetInstance().pm.GetAge() >= 3 && flag)
+            bool notGrantedYet = GetInstance().pm.GetTotalStat(TagEnum.STAT_INDUSTRIAL_BLESSING) == 0;
+            if (GetInstance().pm.GetAge() >= 3 && notGrantedYet)
             {
                 GetInstance().pm.SimAdd(TagEnum.STAT_INDUSTRIAL_BLESSING, 1);
                 BackgroundAnalysis.StatisticsResourcesAdd(TagEnum.STAT_INDUSTRIAL_BLESSING, 1, GETRESON.NONE);
@@ -684,18 +683,18 @@ public partial class Main : MonoBehaviour
         WinMgr.GetInstance().EnterSparseMemoryMode();
         AudioMgr.EnterSparseMemoryMode();
         Texture texture = UIAssetMgr.LoadImage("terrain_grass_small");
-        GameObject gameObject = GameObject.Find("tilesets");
-        GameObject gameObject2 = gameObject.transform.FindChild("default").gameObject;
-        ReplaceTextures(gameObject, texture);
+        GameObject tilesets = GameObject.Find("tilesets");
+        GameObject defaultTileset = tilesets.transform.FindChild("default").gameObject;
+        ReplaceTextures(tilesets, texture);
         int i = 0;
-        int childCount = gameObject2.transform.childCount;
+        int childCount = defaultTileset.transform.childCount;
         while (i < childCount)
         {
             // Only the first child of the default tileset stays visible. All the others are hidden
             // to save memory.
             if (i != 0)
             {
-                gameObject2.transform.GetChild(i).renderer.enabled = false;
+                defaultTileset.transform.GetChild(i).renderer.enabled = false;
             }
             i++;
         }
@@ -710,13 +709,13 @@ public partial class Main : MonoBehaviour
     {
         if (currentLoadTimeStat != null)
         {
-            int num = (int)(GetUnwarpedTimeMilliseconds() - currentLoadTimeStart);
+            int loadMilliseconds = (int)(GetUnwarpedTimeMilliseconds() - currentLoadTimeStart);
             if (trackingPvpLoadTime)
             {
                 // -1 is reported as the defender id when there is no battle manager or no
                 // defender.
-                int num2 = battleMgr == null || battleMgr.GetDefenderModel() == null ? -1 : battleMgr.GetDefenderModel().GetPlayerID().id;
-                Analytics.Platform.BattleLoadEvent(currentLoadTimeStat, num.ToString(), num2.ToString(), currentLoadSequence);
+                int defenderId = battleMgr == null || battleMgr.GetDefenderModel() == null ? -1 : battleMgr.GetDefenderModel().GetPlayerID().id;
+                Analytics.Platform.BattleLoadEvent(currentLoadTimeStat, loadMilliseconds.ToString(), defenderId.ToString(), currentLoadSequence);
             }
             // Clearing the stat ends tracking, so a second call does nothing until tracking starts
             // again.
