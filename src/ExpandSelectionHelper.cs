@@ -53,20 +53,20 @@ public class ExpandSelectionHelper : IHelper
 		{
 			// The loop runs to the end instead of breaking so each building is checked against the
 			// whole set; all footprints then share one colour.
-			bool flag = true;
+			bool canPlace = true;
 			using (HashSet<EntityController>.Enumerator enumerator = this.m_selected.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
-					EntityController current = enumerator.Current;
-					if (!Util.BuildingPlacementAllowed(current, this.m_selected))
+					EntityController member = enumerator.Current;
+					if (!Util.BuildingPlacementAllowed(member, this.m_selected))
 					{
-						flag = false;
+						canPlace = false;
 					}
 				}
 			}
 			Color color;
-			if (!flag)
+			if (!canPlace)
 			{
 				color = Color.red;
 			}
@@ -78,11 +78,11 @@ public class ExpandSelectionHelper : IHelper
 			{
 				while (enumerator.MoveNext())
 				{
-					EntityController current2 = enumerator.Current;
-					current2.display.SetFootprintColor(color);
+					EntityController member = enumerator.Current;
+					member.display.SetFootprintColor(color);
 				}
 			}
-			result = flag;
+			result = canPlace;
 		}
 		return result;
 	}
@@ -104,10 +104,10 @@ public class ExpandSelectionHelper : IHelper
 			{
 				while (enumerator.MoveNext())
 				{
-					EntityController current = enumerator.Current;
+					EntityController member = enumerator.Current;
 					// Every building must share ec's level, so a mixed-level group cannot be
 					// upgraded together.
-					if (current.GetLevel() != this.ec.GetLevel())
+					if (member.GetLevel() != this.ec.GetLevel())
 					{
 						result = false;
 						return result;
@@ -151,20 +151,20 @@ public class ExpandSelectionHelper : IHelper
 		{
 			// New members are gathered into a separate set because adding to m_selected while
 			// enumerating it would throw.
-			HashSet<EntityController> hashSet = new HashSet<EntityController>();
-			foreach (EntityController current in this.m_selected)
+			HashSet<EntityController> newNeighbors = new HashSet<EntityController>();
+			foreach (EntityController member in this.m_selected)
 			{
-				foreach (EntityController current2 in this.GetNeighbors(current))
+				foreach (EntityController neighbor in this.GetNeighbors(member))
 				{
-					if (!this.m_selected.Contains(current2) && !hashSet.Contains(current2))
+					if (!this.m_selected.Contains(neighbor) && !newNeighbors.Contains(neighbor))
 					{
-						current2.SetIsExpandSelectionChild(true);
-						current2.display.SetSelectMode(true);
-						hashSet.Add(current2);
+						neighbor.SetIsExpandSelectionChild(true);
+						neighbor.display.SetSelectMode(true);
+						newNeighbors.Add(neighbor);
 					}
 				}
 			}
-			this.m_selected.UnionWith(hashSet);
+			this.m_selected.UnionWith(newNeighbors);
 		}
 	}
 
@@ -206,7 +206,7 @@ public class ExpandSelectionHelper : IHelper
 	{
 		if (this.ec.GetLevel() > 0 && this.ec.HasNextUpgradeLevel() && this.m_selectionExpanded)
 		{
-			ActionIconData item = new ActionIconData
+			ActionIconData upgradeIcon = new ActionIconData
 			{
 				id = "action_upgrade",
 				title = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_upgrade"),
@@ -219,7 +219,7 @@ public class ExpandSelectionHelper : IHelper
 					WinMgr.GetInstance().ShowUpgradeWin(this.m_selected, this.ec);
 				}
 			};
-			actionIconDataList.Add(item);
+			actionIconDataList.Add(upgradeIcon);
 		}
 	}
 
@@ -231,73 +231,73 @@ public class ExpandSelectionHelper : IHelper
 
 	public List<EntityController> GetEntitiesInSelection()
 	{
-		List<EntityController> list = new List<EntityController>();
-		foreach (EntityController current in this.m_selected)
+		List<EntityController> entities = new List<EntityController>();
+		foreach (EntityController member in this.m_selected)
 		{
-			list.Add(current);
+			entities.Add(member);
 		}
-		return list;
+		return entities;
 	}
 
 	public List<EntityController> GetLowestEntitiesInSelection()
 	{
 		int lowestLevelInSelection = this.GetLowestLevelInSelection();
-		List<EntityController> list = new List<EntityController>();
-		foreach (EntityController current in this.m_selected)
+		List<EntityController> lowestEntities = new List<EntityController>();
+		foreach (EntityController member in this.m_selected)
 		{
-			if (current.GetLevel() == lowestLevelInSelection)
+			if (member.GetLevel() == lowestLevelInSelection)
 			{
-				list.Add(current);
+				lowestEntities.Add(member);
 			}
 		}
-		return list;
+		return lowestEntities;
 	}
 
 	public int GetLowestLevelInSelection()
 	{
 		// Starts at 100, so an empty selection reports 100, and a level of 100 or above is never
 		// reported.
-		int num = 100;
-		foreach (EntityController current in this.m_selected)
+		int lowestLevel = 100;
+		foreach (EntityController member in this.m_selected)
 		{
-			if (current.GetLevel() < num)
+			if (member.GetLevel() < lowestLevel)
 			{
-				num = current.GetLevel();
+				lowestLevel = member.GetLevel();
 			}
 		}
-		return num;
+		return lowestLevel;
 	}
 
 	private List<EntityController> GetNeighbors(EntityController selected)
 	{
-		List<EntityController> list = new List<EntityController>();
-		foreach (Vector3 current in this.m_directions)
+		List<EntityController> neighbors = new List<EntityController>();
+		foreach (Vector3 direction in this.m_directions)
 		{
-			IList<EntityController> list2;
+			IList<EntityController> buildsAtSpot;
 			// A gate base grows into neighbouring walls rather than other gate bases.
 			if (selected.entityId == TagEnum.gate_base)
 			{
-				list2 = Util.GetBuildsByTagByLocation(TagEnum.wall, selected.isobody.position + current, 0f);
+				buildsAtSpot = Util.GetBuildsByTagByLocation(TagEnum.wall, selected.isobody.position + direction, 0f);
 			}
 			else
 			{
-				list2 = Util.GetBuildsByTagByLocation(selected.entityId, selected.isobody.position + current, 0f);
+				buildsAtSpot = Util.GetBuildsByTagByLocation(selected.entityId, selected.isobody.position + direction, 0f);
 			}
 			// The list from GetBuildsByTagByLocation is released right away; only element 0 is
 			// read afterwards.
 			Main.GetInstance().GetWorld().ReleaseLastList();
-			if (list2.Count > 0)
+			if (buildsAtSpot.Count > 0)
 			{
-				list.Add(list2[0]);
+				neighbors.Add(buildsAtSpot[0]);
 			}
 		}
-		return list;
+		return neighbors;
 	}
 
 	public int GetUpgradeSelectionAmount()
 	{
 		int lowestLevelInSelection = this.GetLowestLevelInSelection();
-		int num = 0;
+		int total = 0;
 		int result;
 		// An empty selection falls back to ec's own cost. Example: three level-2 members costing
 		// 50 each and one level-3 member sum to 150; each cost already has the activity buffer.
@@ -307,14 +307,14 @@ public class ExpandSelectionHelper : IHelper
 		}
 		else
 		{
-			foreach (EntityController current in this.m_selected)
+			foreach (EntityController member in this.m_selected)
 			{
-				if (current.GetLevel() == lowestLevelInSelection)
+				if (member.GetLevel() == lowestLevelInSelection)
 				{
-					num += current.GetUpgradeAmount();
+					total += member.GetUpgradeAmount();
 				}
 			}
-			result = num;
+			result = total;
 		}
 		return result;
 	}
@@ -333,10 +333,10 @@ public class ExpandSelectionHelper : IHelper
 	{
 		if (this.m_selectionExpanded)
 		{
-			Vector3 vector = end - start;
-			foreach (EntityController current in this.m_selected)
+			Vector3 offset = end - start;
+			foreach (EntityController member in this.m_selected)
 			{
-				current.SetPosition(current.isobody.position + vector);
+				member.SetPosition(member.isobody.position + offset);
 			}
 		}
 	}
@@ -347,9 +347,9 @@ public class ExpandSelectionHelper : IHelper
 		// after that snapshot.
 		if (this.m_selectionExpanded && this.m_previousPositions != null)
 		{
-			foreach (EntityController current in this.m_selected)
+			foreach (EntityController member in this.m_selected)
 			{
-				current.SetPosition(this.m_previousPositions[current.uniqueId]);
+				member.SetPosition(this.m_previousPositions[member.uniqueId]);
 			}
 		}
 	}
@@ -358,18 +358,18 @@ public class ExpandSelectionHelper : IHelper
 	{
 		if (this.m_selectionExpanded)
 		{
-			List<EntityController> list = new List<EntityController>();
-			foreach (EntityController current in this.m_selected)
+			List<EntityController> movedMembers = new List<EntityController>();
+			foreach (EntityController member in this.m_selected)
 			{
 				// ec is skipped here because its own move handling runs elsewhere; only the extra
 				// members are finished here.
-				if (current != this.ec)
+				if (member != this.ec)
 				{
-					current.display.EndFullFrontal();
-					current.OnMoveComplete(false, saveEntity, true, true, TroopCampHelper.MethodToFormation.MOVE);
-					current.display.OnMoveComplete();
-					current.display.SetMoveMode(false);
-					list.Add(current);
+					member.display.EndFullFrontal();
+					member.OnMoveComplete(false, saveEntity, true, true, TroopCampHelper.MethodToFormation.MOVE);
+					member.display.OnMoveComplete();
+					member.display.SetMoveMode(false);
+					movedMembers.Add(member);
 				}
 			}
 		}
@@ -389,17 +389,17 @@ public class ExpandSelectionHelper : IHelper
 			{
 				this.m_previousPositions.Clear();
 			}
-			foreach (EntityController current in this.m_selected)
+			foreach (EntityController member in this.m_selected)
 			{
-				if (current != this.ec)
+				if (member != this.ec)
 				{
-					current.display.SetMoveMode(true);
-					current.display.OnMoveStart();
-					current.OnMoveStart(false);
+					member.display.SetMoveMode(true);
+					member.display.OnMoveStart();
+					member.OnMoveStart(false);
 				}
 				// ec's position is recorded too, so ec can also be restored and its old location
 				// cleared.
-				this.m_previousPositions.Add(current.uniqueId, current.isobody.position);
+				this.m_previousPositions.Add(member.uniqueId, member.isobody.position);
 			}
 		}
 	}
@@ -412,10 +412,10 @@ public class ExpandSelectionHelper : IHelper
 			{
 				while (enumerator.MoveNext())
 				{
-					EntityController current = enumerator.Current;
-					if (current != this.ec)
+					EntityController member = enumerator.Current;
+					if (member != this.ec)
 					{
-						current.OnMoving(endPosition);
+						member.OnMoving(endPosition);
 					}
 				}
 			}
@@ -433,14 +433,14 @@ public class ExpandSelectionHelper : IHelper
 				this.ec.display.OnMoveStart();
 			}
 			Vector2 centerOfMass = Util.GetCenterOfMass(this.m_selected);
-			foreach (EntityController current in this.m_selected)
+			foreach (EntityController member in this.m_selected)
 			{
-				Vector3 position = current.isobody.position;
+				Vector3 position = member.isobody.position;
 				// Rotates each position 90 degrees about the centre of mass (cx, cy): (x, y)
 				// becomes (y + cx - cy, -x + cx + cy). Example: centre (0,0), (1,0) becomes
 				// (0,-1).
-				Util.DoDirectMove(current, new Vector3(position.y + centerOfMass.x - centerOfMass.y, -position.x + centerOfMass.x + centerOfMass.y, position.z), this.m_selected);
-				current.Rotate();
+				Util.DoDirectMove(member, new Vector3(position.y + centerOfMass.x - centerOfMass.y, -position.x + centerOfMass.x + centerOfMass.y, position.z), this.m_selected);
+				member.Rotate();
 			}
 			Main.GetInstance().GameInput.SetMoveHappened(true);
 			// Rotation counts as a move, so placement validity is recomputed for the new layout.
@@ -495,13 +495,13 @@ public class ExpandSelectionHelper : IHelper
 	{
 		if (this.m_selectionExpanded)
 		{
-			foreach (EntityController current in this.m_selected)
+			foreach (EntityController member in this.m_selected)
 			{
-				if (current != this.ec)
+				if (member != this.ec)
 				{
-					current.display.SetMoveMode(false);
-					current.display.SetSelectMode(false);
-					current.Stash(false, false);
+					member.display.SetMoveMode(false);
+					member.display.SetSelectMode(false);
+					member.Stash(false, false);
 				}
 			}
 			// Saves once after all members are stashed, then resets so the helper is ready for a
@@ -516,12 +516,12 @@ public class ExpandSelectionHelper : IHelper
 	public void Unselect()
 	{
 		this.m_selectionExpanded = false;
-		foreach (EntityController current in this.m_selected)
+		foreach (EntityController member in this.m_selected)
 		{
 			// Clears the child flag and highlight on every member, ec included, before the set is
 			// emptied.
-			current.SetIsExpandSelectionChild(false);
-			current.display.SetSelectMode(false);
+			member.SetIsExpandSelectionChild(false);
+			member.display.SetSelectMode(false);
 		}
 		this.m_selected.Clear();
 		this.m_directions.Clear();
@@ -531,23 +531,23 @@ public class ExpandSelectionHelper : IHelper
 	{
 		if (this.m_selectionExpanded)
 		{
-			foreach (EntityController current in this.m_selected)
+			foreach (EntityController member in this.m_selected)
 			{
 				// All old cells are cleared before any new cell is occupied, so members that swap
 				// cells inside the group do not collide.
-				Main.GetInstance().m_world.RemoveObjectBuildingFromLocation(current, this.m_previousPositions[current.uniqueId]);
+				Main.GetInstance().m_world.RemoveObjectBuildingFromLocation(member, this.m_previousPositions[member.uniqueId]);
 			}
-			foreach (EntityController current2 in this.m_selected)
+			foreach (EntityController member in this.m_selected)
 			{
-				Main.GetInstance().m_world.StartObjectBuilding(current2);
-				Main.GetInstance().m_world.CompleteObjectBuilding(current2);
+				Main.GetInstance().m_world.StartObjectBuilding(member);
+				Main.GetInstance().m_world.CompleteObjectBuilding(member);
 			}
-			foreach (EntityController current3 in this.m_selected)
+			foreach (EntityController member in this.m_selected)
 			{
 				// Both the old and new bounds are refreshed so the nav grid frees the vacated area
 				// and blocks the new one.
-				Main.GetInstance().RequestDelayedNavGridUpdate(new Bounds(this.m_previousPositions[current3.uniqueId], size));
-				Main.GetInstance().RequestDelayedNavGridUpdate(new Bounds(current3.isobody.position, size));
+				Main.GetInstance().RequestDelayedNavGridUpdate(new Bounds(this.m_previousPositions[member.uniqueId], size));
+				Main.GetInstance().RequestDelayedNavGridUpdate(new Bounds(member.isobody.position, size));
 			}
 		}
 	}
