@@ -165,79 +165,79 @@ public class SoldierTroopAI : TroopAI
     {
         SpellConfig spellConfig = SpellConfig.Get(TroopConfig.Get(this.ec.entityId).activeSpell);
         int spellLevel = SpellMgr.instance.GetSpellLevel(TroopConfig.Get(this.ec.entityId).activeSpell);
-        SpellLevelConfig spellLevel2 = spellConfig.GetSpellLevel(spellLevel);
-        List<EntityController> list = new List<EntityController>();
+        SpellLevelConfig spellLevelConfig = spellConfig.GetSpellLevel(spellLevel);
+        List<EntityController> nearbyUnits = new List<EntityController>();
         // The search reaches maxRadius plus the spell radius, so units splashed by a cast at the
         // ring's edge are in the list too.
-        IList<EntityController> unitsByTagByLocation = Util.GetUnitsByTagByLocation(TagEnum.NULL, this.ec.isobody.position, (float)(spellLevel2.maxRadius + spellConfig.radius));
+        IList<EntityController> unitsByTagByLocation = Util.GetUnitsByTagByLocation(TagEnum.NULL, this.ec.isobody.position, (float)(spellLevelConfig.maxRadius + spellConfig.radius));
         using (IEnumerator<EntityController> enumerator = unitsByTagByLocation.GetEnumerator())
         {
             while (enumerator.MoveNext())
             {
-                EntityController item = enumerator.Current;
-                list.Add(item);
+                EntityController unit = enumerator.Current;
+                nearbyUnits.Add(unit);
             }
         }
         // The results are copied into a list of our own first, because the shared query list is
         // given back here.
         Main.GetInstance().GetWorld().ReleaseLastList();
-        List<EntityController> list2 = new List<EntityController>();
-        foreach (EntityController current2 in list)
+        List<EntityController> inRing = new List<EntityController>();
+        foreach (EntityController unit in nearbyUnits)
         {
             // This stops at the first unit outside maxRadius, not just skips it, so the result
             // relies on the query returning units nearest first.
-            if (!Util.RangeCheck((float)spellLevel2.maxRadius, this.ec.isobody.position, current2))
+            if (!Util.RangeCheck((float)spellLevelConfig.maxRadius, this.ec.isobody.position, unit))
             {
                 break;
             }
             // A negative minRadius means no inner limit; otherwise units inside minRadius are left
             // out.
-            if (spellLevel2.minRadius < 0 || !Util.RangeCheck((float)spellLevel2.minRadius, this.ec.isobody.position, current2))
+            if (spellLevelConfig.minRadius < 0 || !Util.RangeCheck((float)spellLevelConfig.minRadius, this.ec.isobody.position, unit))
             {
-                list2.Add(current2);
+                inRing.Add(unit);
             }
         }
-        List<EntityController> list3 = new List<EntityController>();
-        for (int i = 0; i < list2.Count; i++)
+        List<EntityController> candidates = new List<EntityController>();
+        for (int i = 0; i < inRing.Count; i++)
         {
             for (int j = 0; j < config.targetTags.Count; j++)
             {
                 // The Contains check and break keep a unit from being added twice when it matches
                 // more than one tag.
-                if (list2[i].HasTags(config.targetTags[j]) && !list3.Contains(list2[i]))
+                if (inRing[i].HasTags(config.targetTags[j]) && !candidates.Contains(inRing[i]))
                 {
-                    list3.Add(list2[i]);
+                    candidates.Add(inRing[i]);
                     break;
                 }
             }
         }
         // canTargetSelf decides the caster either way: it is dropped when not allowed, and added
         // even when out of range or untagged when allowed.
-        if (list3.Contains(this.ec) && !config.canTargetSelf)
+        if (candidates.Contains(this.ec) && !config.canTargetSelf)
         {
-            list3.Remove(this.ec);
+            candidates.Remove(this.ec);
         }
-        else if (!list3.Contains(this.ec) && config.canTargetSelf)
+        else if (!candidates.Contains(this.ec) && config.canTargetSelf)
         {
-            list3.Add(this.ec);
+            candidates.Add(this.ec);
         }
         // Strategies are tried in config order and candidates in list order, so earlier entries
         // win when several would match.
         for (int k = 0; k < config.strategies.Count; k++)
         {
-            for (int l = 0; l < list3.Count; l++)
+            for (int l = 0; l < candidates.Count; l++)
             {
-                List<EntityController> list4 = new List<EntityController>();
-                foreach (EntityController current3 in list)
+                List<EntityController> unitsInRadius = new List<EntityController>();
+                foreach (EntityController unit in nearbyUnits)
                 {
-                    if (Util.RangeCheck((float)spellConfig.radius, list3[l].isobody.position, current3))
+                    if (Util.RangeCheck((float)spellConfig.radius, candidates[l].isobody.position, unit))
                     {
-                        list4.Add(current3);
+                        unitsInRadius.Add(unit);
                     }
                 }
-                if (this.checkSpellConditionMatch(config.strategies[k].conditions, list4))
+                if (this.checkSpellConditionMatch(config.strategies[k].conditions, unitsInRadius))
                 {
-                    Main.GetInstance().QueueSpellCast(TroopConfig.Get(this.ec.entityId).activeSpell, list3[l].isobody.position, this.ec, false, false, this.ec.entityId, false, false);
+                    Main.GetInstance().QueueSpellCast(TroopConfig.Get(this.ec.entityId).activeSpell, candidates[l].isobody.position, this.ec, false, false, this.ec.entityId, false, false);
                     return true;
                 }
             }
@@ -250,34 +250,34 @@ public class SoldierTroopAI : TroopAI
     /// health and more than lostBloodPecent percent of its maximum. Example: 300 of 1000 lost is 30
     /// percent. The count must be at least minNum and, when maxNum is above 0, at most maxNum.
     /// </summary>
-    private bool checkSpellConditionMatch(List<SpellStrategyConditionConfig> conditions, List<EntityController> list)
+    private bool checkSpellConditionMatch(List<SpellStrategyConditionConfig> conditions, List<EntityController> units)
     {
         for (int i = 0; i < conditions.Count; i++)
         {
             SpellStrategyConditionConfig spellStrategyConditionConfig = conditions[i];
-            if (list.Count < spellStrategyConditionConfig.minNum)
+            if (units.Count < spellStrategyConditionConfig.minNum)
             {
                 // Once a list is shorter than a condition's minNum, any later conditions are not
                 // tried either.
                 break;
             }
-            int num = 0;
-            for (int j = 0; j < list.Count; j++)
+            int matchCount = 0;
+            for (int j = 0; j < units.Count; j++)
             {
-                if ((spellStrategyConditionConfig.target != TagEnum.NULL && list[j].entityId != spellStrategyConditionConfig.target) || (spellStrategyConditionConfig.target == TagEnum.NULL && !list[j].HasTag(spellStrategyConditionConfig.targetTag)))
+                if ((spellStrategyConditionConfig.target != TagEnum.NULL && units[j].entityId != spellStrategyConditionConfig.target) || (spellStrategyConditionConfig.target == TagEnum.NULL && !units[j].HasTag(spellStrategyConditionConfig.targetTag)))
                 {
                     // A unit that is not the wanted type is skipped; units after it are still
                     // counted.
                     continue;
                 }
-                if (list[j].GetMaxHealth() - list[j].GetHealth() > spellStrategyConditionConfig.lostBloodValue && (1f - list[j].GetHealth() / list[j].GetMaxHealth()) * 100f > spellStrategyConditionConfig.lostBloodPecent)
+                if (units[j].GetMaxHealth() - units[j].GetHealth() > spellStrategyConditionConfig.lostBloodValue && (1f - units[j].GetHealth() / units[j].GetMaxHealth()) * 100f > spellStrategyConditionConfig.lostBloodPecent)
                 {
-                    num++;
+                    matchCount++;
                 }
             }
-            if (num >= spellStrategyConditionConfig.minNum)
+            if (matchCount >= spellStrategyConditionConfig.minNum)
             {
-                if (spellStrategyConditionConfig.maxNum <= 0 || num <= spellStrategyConditionConfig.maxNum)
+                if (spellStrategyConditionConfig.maxNum <= 0 || matchCount <= spellStrategyConditionConfig.maxNum)
                 {
                     return true;
                 }
@@ -341,8 +341,8 @@ public class SoldierTroopAI : TroopAI
             {
                 // Losing the real target behind a wall counts as losing the wall, so the troop
                 // searches again instead of chewing through it.
-                bool flag = this.m_originalNonWallTarget != null && this.m_originalNonWallTarget.IsDead();
-                if (this.m_currentTarget.IsDead() || flag)
+                bool realTargetDied = this.m_originalNonWallTarget != null && this.m_originalNonWallTarget.IsDead();
+                if (this.m_currentTarget.IsDead() || realTargetDied)
                 {
                     if (this.m_isRallying)
                     {
@@ -385,26 +385,26 @@ public class SoldierTroopAI : TroopAI
                 }
                 if (this.m_currentTarget.Moves())
                 {
-                    Vector3 lhs = this.m_currentTarget.isobody.position - this.ec.isobody.position;
-                    lhs.Normalize();
+                    Vector3 toTarget = this.m_currentTarget.isobody.position - this.ec.isobody.position;
+                    toTarget.Normalize();
                     // Retarget once a moving target has gone at least 2 units from where it was
                     // picked up and its bearing has turned. A dot product under 0.95 is about 18
                     // degrees. This is gated by the search cooldown so it does not thrash.
-                    float num = Vector3.Dot(lhs, this.m_targetStartingDirection);
-                    if (Vector3.Distance(this.m_currentTarget.isobody.position, this.m_targetStartingLocation) >= 2f && num < 0.95f && this.m_searchCooldown <= 0f)
+                    float bearingDot = Vector3.Dot(toTarget, this.m_targetStartingDirection);
+                    if (Vector3.Distance(this.m_currentTarget.isobody.position, this.m_targetStartingLocation) >= 2f && bearingDot < 0.95f && this.m_searchCooldown <= 0f)
                     {
                         this.Reset();
                         return;
                     }
                 }
             }
-            bool flag2 = this.m_waypointer.IsFinalDestinationReached();
-            bool flag3 = false;
+            bool atPathEnd = this.m_waypointer.IsFinalDestinationReached();
+            bool shouldAttack = false;
             if (this.attackCooldown <= 0f && this.m_currentTarget != null && !this.m_currentTarget.IsDead())
             {
                 // At the end of the path: a static target is hit as is, but a moving one must
                 // still be within attackRadius or the troop searches again.
-                if (flag2 && !this.m_isMoving)
+                if (atPathEnd && !this.m_isMoving)
                 {
                     if (this.m_currentTarget.Moves())
                     {
@@ -413,26 +413,26 @@ public class SoldierTroopAI : TroopAI
                             this.Reset();
                             return;
                         }
-                        flag3 = true;
+                        shouldAttack = true;
                     }
                     else
                     {
-                        flag3 = true;
+                        shouldAttack = true;
                     }
                 }
                 else if (this.m_currentTarget.Moves() && Vector3.Distance(this.m_currentTarget.isobody.position, this.ec.isobody.position) <= this.troop.attackRadius)
                 {
                     if (this.troop.IsRangedUnit())
                     {
-                        flag3 = true;
+                        shouldAttack = true;
                     }
                     else if (Util.HasLineOfSight(this.ec.isobody.position, this.m_currentTarget.isobody.position))
                     {
-                        flag3 = true;
+                        shouldAttack = true;
                     }
                 }
             }
-            if (flag3)
+            if (shouldAttack)
             {
                 // Before hitting a static target, scanners look every 3 seconds for a defender the
                 // AttackLimiter lets them take; if one is found, they drop the current target to
@@ -440,9 +440,9 @@ public class SoldierTroopAI : TroopAI
                 if (this.m_shouldScanForDefenders && this.m_scanForDefendersCooldown < 0f && !this.m_currentTarget.Moves() && !this.m_isRallying)
                 {
                     this.m_scanForDefendersCooldown = 3f;
-                    foreach (EntityController current in Util.GetUnitsByTagByLocation(TagEnum.defender, this.ec.isobody.position, this.troop.attackRadius * GlobalVars.RANGE_SCAN_COEFFICIENT))
+                    foreach (EntityController defender in Util.GetUnitsByTagByLocation(TagEnum.defender, this.ec.isobody.position, this.troop.attackRadius * GlobalVars.RANGE_SCAN_COEFFICIENT))
                     {
-                        if (AttackLimiter.ShouldAttack(this.ec, current))
+                        if (AttackLimiter.ShouldAttack(this.ec, defender))
                         {
                             this.Reset();
                             return;
@@ -473,32 +473,32 @@ public class SoldierTroopAI : TroopAI
                     this.attackCooldown *= 1f + this.ec.ConvertReduction();
                 }
             }
-            bool flag4 = false;
+            bool shouldMove = false;
             // Movement happens only while rallying or between attacks, never in the tick an attack
             // started, and stops once the path's end is reached.
             if (this.m_isRallying || this.attackCooldown < 0f)
             {
-                if (!flag3)
+                if (!shouldAttack)
                 {
-                    if (flag2)
+                    if (atPathEnd)
                     {
-                        flag4 = false;
+                        shouldMove = false;
                     }
                     else if (this.m_currentTarget != null || this.m_isRallying)
                     {
-                        flag4 = true;
+                        shouldMove = true;
                     }
-                    else if (this.m_isRallying && !flag2)
+                    else if (this.m_isRallying && !atPathEnd)
                     {
-                        flag4 = true;
+                        shouldMove = true;
                     }
                     else
                     {
-                        flag4 = false;
+                        shouldMove = false;
                     }
                 }
             }
-            if (flag4)
+            if (shouldMove)
             {
                 if (!this.m_isMoving)
                 {
@@ -542,18 +542,18 @@ public class SoldierTroopAI : TroopAI
         {
             return this.m_cachedSpeed;
         }
-        float num = this.ec.isobody.speed;
+        float speed = this.ec.isobody.speed;
         if (this.ec.GetTagComponent().HasTag(TagEnum.soldier))
         {
-            num *= (100f + this.ec.pm.GetTotalStat(TagEnum.TECH_SOLDIER_SPEED_BONUS)) / 100f;
+            speed *= (100f + this.ec.pm.GetTotalStat(TagEnum.TECH_SOLDIER_SPEED_BONUS)) / 100f;
         }
         if (this.ec.IsQuickMarch())
         {
-            num *= this.ec.GetQuickMarchBonus();
+            speed *= this.ec.GetQuickMarchBonus();
         }
         if (this.ec.IsSuppressed())
         {
-            num *= this.ec.GetSuppressionSpeed();
+            speed *= this.ec.GetSuppressionSpeed();
         }
         if (this.ec.GetTagComponent().HasTag(TagEnum.player_troop))
         {
@@ -561,22 +561,22 @@ public class SoldierTroopAI : TroopAI
             {
                 while (enumerator.MoveNext())
                 {
-                    EntityController current = enumerator.Current;
-                    if (Util.AttackerRangeCheck(this.ec, current, current.GetRange()) && current.ShouldSlow())
+                    EntityController slowTrap = enumerator.Current;
+                    if (Util.AttackerRangeCheck(this.ec, slowTrap, slowTrap.GetRange()) && slowTrap.ShouldSlow())
                     {
                         // Only one slow trap applies thanks to the break. Example: 30 percent slow
                         // leaves 0.7 of the speed.
-                        num *= (100f - current.GetSlow()) / 100f;
+                        speed *= (100f - slowTrap.GetSlow()) / 100f;
                         break;
                     }
                 }
             }
         }
-        if (num < 0.1f)
+        if (speed < 0.1f)
         {
-            num = 0.1f;
+            speed = 0.1f;
         }
-        this.m_cachedSpeed = num;
+        this.m_cachedSpeed = speed;
         this.m_cachedSpeedValid = true;
         this.m_cachedSpeedInvalidationCooldown = 2f;
         return this.m_cachedSpeed;
@@ -643,7 +643,7 @@ public class SoldierTroopAI : TroopAI
     private void OnTargetFound(TargetSelectorSearchResult result)
     {
         EntityController target = result.target;
-        List<Vector3> list = result.path;
+        List<Vector3> path = result.path;
         // While rallying, a null target is accepted; its path is smoothed and walked as a plain
         // move.
         if (!this.m_isRallying && (target == null || target.IsDead()))
@@ -667,23 +667,23 @@ public class SoldierTroopAI : TroopAI
                 this.m_attackLimiterSet = true;
                 AttackLimiter.ReportStartAttack(this.ec, this.m_currentTarget);
             }
-            Util.PostProcessWaypoints(this.troop.ec, target, ref list);
+            Util.PostProcessWaypoints(this.troop.ec, target, ref path);
             if (this.m_currentTarget.IsWall())
             {
                 // Each new wall target raises its attacker count; the Rally overloads lower it
                 // when a rally takes the troop off a wall.
                 this.m_currentTarget.wallAttackerCount++;
             }
-            Vector3 lhs = target.isobody.position - this.ec.isobody.position;
-            this.m_targetStartingDirection = lhs.normalized;
+            Vector3 toTarget = target.isobody.position - this.ec.isobody.position;
+            this.m_targetStartingDirection = toTarget.normalized;
             this.m_targetStartingLocation = target.isobody.position;
         }
         else
         {
-            list = Util.SmoothWaypoints(list, false);
+            path = Util.SmoothWaypoints(path, false);
         }
         this.m_waypointer.ClearWaypoints();
-        this.m_waypointer.AddAllWaypointsForPath(list);
+        this.m_waypointer.AddAllWaypointsForPath(path);
     }
 
     override public void PathTo(Vector3 location, System.Action OnComplete = null)
