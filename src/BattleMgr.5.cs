@@ -30,77 +30,77 @@ public partial class BattleMgr
 		m_endingOil = GetResource(TagEnum.OIL);
 		m_isBattleRaging = false;
 		Main.GetInstance().EndReplayRecording(m_includesPostBattleDuration);
-		Dictionary<TagEnum, int> dictionary = new Dictionary<TagEnum, int>(TagEnumComparer.Instance);
-		dictionary.Add(TagEnum.GOLD, m_endingGold);
-		dictionary.Add(TagEnum.FOOD, m_endingFood);
-		dictionary.Add(TagEnum.OIL, m_endingOil);
-		dictionary.Add(TagEnum.STARS, m_victoryCount);
+		Dictionary<TagEnum, int> endingResources = new Dictionary<TagEnum, int>(TagEnumComparer.Instance);
+		endingResources.Add(TagEnum.GOLD, m_endingGold);
+		endingResources.Add(TagEnum.FOOD, m_endingFood);
+		endingResources.Add(TagEnum.OIL, m_endingOil);
+		endingResources.Add(TagEnum.STARS, m_victoryCount);
 		foreach (CollectibleConfig collectible in Main.gameConfig.collectibles)
 		{
-			dictionary.Add(collectible.tag, GetResource(collectible.tag));
+			endingResources.Add(collectible.tag, GetResource(collectible.tag));
 		}
 		if (m_davidVsGoliath && m_victoryCount > 0)
 		{
 			QuestMgr.AddLifetimeStat(TagEnum.david_vs_goliath_wins, 1);
 		}
-		Dictionary<TagEnum, int> dictionary2 = new Dictionary<TagEnum, int>();
+		Dictionary<TagEnum, int> deadAirUnits = new Dictionary<TagEnum, int>();
 		foreach (KeyValuePair<TagEnum, FuzzedInt> deadTroop in m_deadTroops)
 		{
 			if (deadTroop.Key == TagEnum.fighter || deadTroop.Key == TagEnum.bomber)
 			{
-				dictionary2[deadTroop.Key] = deadTroop.Value.Get(ref battleCoefficients);
+				deadAirUnits[deadTroop.Key] = deadTroop.Value.Get(ref battleCoefficients);
 			}
 		}
-		Dictionary<TagEnum, int> dictionary3 = new Dictionary<TagEnum, int>();
+		Dictionary<TagEnum, int> activeAirUnits = new Dictionary<TagEnum, int>();
 		// The lowest tray count starts at int.MaxValue in Init. If it was never lowered, the
 		// subtraction here goes hugely negative, so no active fighters are recorded.
-		int maxNumTroopsInTray = GetMaxNumTroopsInTray(TagEnum.fighter);
-		int num = 0;
-		if (dictionary2.ContainsKey(TagEnum.fighter))
+		int maxFightersInTray = GetMaxNumTroopsInTray(TagEnum.fighter);
+		int deadFighters = 0;
+		if (deadAirUnits.ContainsKey(TagEnum.fighter))
 		{
-			num = dictionary2[TagEnum.fighter];
+			deadFighters = deadAirUnits[TagEnum.fighter];
 		}
 		// Fighters still in the air are the tray maximum, minus the lowest tray count seen, minus
 		// the fighters that died. With a max of 10, a min tray count of 4 and 2 dead, 4 remain.
 		// Only positive results are stored.
-		int num2 = maxNumTroopsInTray - m_min_tray_count_fighters - num;
-		if (num2 > 0)
+		int activeFighters = maxFightersInTray - m_min_tray_count_fighters - deadFighters;
+		if (activeFighters > 0)
 		{
-			dictionary3[TagEnum.fighter] = num2;
+			activeAirUnits[TagEnum.fighter] = activeFighters;
 		}
-		List<Equipment> assignedEquipmentList = null;
-		int level = 0;
-		Main.GetInstance().pm.GetHero().GetStageAndEquipment(TagEnum.fighter, ref level, ref assignedEquipmentList);
+		List<Equipment> fighterEquipment = null;
+		int fighterStage = 0;
+		Main.GetInstance().pm.GetHero().GetStageAndEquipment(TagEnum.fighter, ref fighterStage, ref fighterEquipment);
 		// The consumed count is the max minus the lowest tray count, so fighters that died and
 		// fighters that survived are both counted as spent.
-		TroopModel model = new TroopModel(TagEnum.fighter, Main.GetInstance().pm.GetTroopLevel(TagEnum.fighter), Main.GetInstance().pm.GetNation(), maxNumTroopsInTray - m_min_tray_count_fighters, level, assignedEquipmentList, 0);
-		Main.GetInstance().pm.battleConsumptionHistory.SetTroopsConsumed(model);
-		Main.GetInstance().troopMgr.SetSpentTroop(TagEnum.fighter, maxNumTroopsInTray - m_min_tray_count_fighters);
-		int maxNumTroopsInTray2 = GetMaxNumTroopsInTray(TagEnum.bomber);
-		int num3 = 0;
-		if (dictionary2.ContainsKey(TagEnum.bomber))
+		TroopModel fighterModel = new TroopModel(TagEnum.fighter, Main.GetInstance().pm.GetTroopLevel(TagEnum.fighter), Main.GetInstance().pm.GetNation(), maxFightersInTray - m_min_tray_count_fighters, fighterStage, fighterEquipment, 0);
+		Main.GetInstance().pm.battleConsumptionHistory.SetTroopsConsumed(fighterModel);
+		Main.GetInstance().troopMgr.SetSpentTroop(TagEnum.fighter, maxFightersInTray - m_min_tray_count_fighters);
+		int maxBombersInTray = GetMaxNumTroopsInTray(TagEnum.bomber);
+		int deadBombers = 0;
+		if (deadAirUnits.ContainsKey(TagEnum.bomber))
 		{
-			num3 = dictionary2[TagEnum.bomber];
+			deadBombers = deadAirUnits[TagEnum.bomber];
 		}
-		int num4 = maxNumTroopsInTray2 - m_min_tray_count_bombers - num3;
-		if (num4 > 0)
+		int activeBombers = maxBombersInTray - m_min_tray_count_bombers - deadBombers;
+		if (activeBombers > 0)
 		{
-			dictionary3[TagEnum.bomber] = num4;
+			activeAirUnits[TagEnum.bomber] = activeBombers;
 		}
-		List<Equipment> assignedEquipmentList2 = null;
-		int level2 = 0;
-		Main.GetInstance().pm.GetHero().GetStageAndEquipment(TagEnum.bomber, ref level2, ref assignedEquipmentList2);
-		TroopModel model2 = new TroopModel(TagEnum.bomber, Main.GetInstance().pm.GetTroopLevel(TagEnum.bomber), Main.GetInstance().pm.GetNation(), maxNumTroopsInTray2 - m_min_tray_count_bombers, level2, assignedEquipmentList2, 0);
-		Main.GetInstance().pm.battleConsumptionHistory.SetTroopsConsumed(model2);
-		Main.GetInstance().troopMgr.SetSpentTroop(TagEnum.bomber, maxNumTroopsInTray2 - m_min_tray_count_bombers);
+		List<Equipment> bomberEquipment = null;
+		int bomberStage = 0;
+		Main.GetInstance().pm.GetHero().GetStageAndEquipment(TagEnum.bomber, ref bomberStage, ref bomberEquipment);
+		TroopModel bomberModel = new TroopModel(TagEnum.bomber, Main.GetInstance().pm.GetTroopLevel(TagEnum.bomber), Main.GetInstance().pm.GetNation(), maxBombersInTray - m_min_tray_count_bombers, bomberStage, bomberEquipment, 0);
+		Main.GetInstance().pm.battleConsumptionHistory.SetTroopsConsumed(bomberModel);
+		Main.GetInstance().troopMgr.SetSpentTroop(TagEnum.bomber, maxBombersInTray - m_min_tray_count_bombers);
 		m_survivors.Clear();
-		foreach (EntityController item in m_activeTroopList)
+		foreach (EntityController troop in m_activeTroopList)
 		{
 			// Only ground troops that can survive are counted, and only when the defensive bonus
 			// applies. Air units are added separately from the tray counts below.
-			if (GetDefensiveBonus() && item.CanSurvive() && !item.IsAirUnit())
+			if (GetDefensiveBonus() && troop.CanSurvive() && !troop.IsAirUnit())
 			{
-				TagEnum entityId = item.entityId;
+				TagEnum entityId = troop.entityId;
 				if (m_survivors.ContainsKey(entityId))
 				{
 					m_survivors[entityId].Add(ref battleCoefficients, 1);
@@ -110,29 +110,29 @@ public partial class BattleMgr
 					m_survivors[entityId] = FuzzedInt.Create(ref battleCoefficients, 1);
 				}
 			}
-			float totalDamageDealt = item.GetTroopHelper().GetTotalDamageDealt();
-			if (m_troopsTotalDamage.ContainsKey(item.entityId))
+			float totalDamageDealt = troop.GetTroopHelper().GetTotalDamageDealt();
+			if (m_troopsTotalDamage.ContainsKey(troop.entityId))
 			{
-				m_troopsTotalDamage[item.entityId] += totalDamageDealt;
+				m_troopsTotalDamage[troop.entityId] += totalDamageDealt;
 			}
 			else
 			{
-				m_troopsTotalDamage.Add(item.entityId, totalDamageDealt);
+				m_troopsTotalDamage.Add(troop.entityId, totalDamageDealt);
 			}
 		}
 		if (GetDefensiveBonus())
 		{
 			// Replaces, rather than adds to, any survivor count for fighters and bombers with the
 			// air units still active.
-			foreach (TagEnum key in dictionary3.Keys)
+			foreach (TagEnum key in activeAirUnits.Keys)
 			{
 				if (m_survivors.ContainsKey(key))
 				{
-					m_survivors[key].Set(ref battleCoefficients, dictionary3[key]);
+					m_survivors[key].Set(ref battleCoefficients, activeAirUnits[key]);
 				}
 				else
 				{
-					m_survivors.Add(key, FuzzedInt.Create(ref battleCoefficients, dictionary3[key]));
+					m_survivors.Add(key, FuzzedInt.Create(ref battleCoefficients, activeAirUnits[key]));
 				}
 			}
 		}
@@ -140,19 +140,19 @@ public partial class BattleMgr
 		{
 			if (m_generalActivation.Count > 0)
 			{
-				IList<EntityController> list = Main.GetInstance().tagQuery.Get(TagEnum.castle);
+				IList<EntityController> castles = Main.GetInstance().tagQuery.Get(TagEnum.castle);
 				// Generals are only re-cooled down when a castle exists. The first castle returned
 				// is the one used.
-				if (list.Count > 0)
+				if (castles.Count > 0)
 				{
-					foreach (EntityController item2 in m_generalActivation)
+					foreach (EntityController general in m_generalActivation)
 					{
-						float a = Mathf.Max(0f, item2.GetHealth());
+						float health = Mathf.Max(0f, general.GetHealth());
 						// The max health is cast to int before the division. Health below zero is
 						// clamped to 0, so the percent stays at 0 or above.
-						float b = (int)item2.GetMaxHealth();
-						int remainingHealthPercent = (int)(a / b * 100f);
-						list[0].DeactivateAndRecooldownGeneral(item2.entityId, remainingHealthPercent);
+						float maxHealth = (int)general.GetMaxHealth();
+						int remainingHealthPercent = (int)(health / maxHealth * 100f);
+						castles[0].DeactivateAndRecooldownGeneral(general.entityId, remainingHealthPercent);
 					}
 				}
 			}
@@ -160,32 +160,32 @@ public partial class BattleMgr
 			// threshold.
 			if (GetDamagePercent() > GlobalVars.blessingDamageThreshold && !IsWorldWar())
 			{
-				foreach (EntityController item3 in Main.GetInstance().tagQuery.Get(TagEnum.defense_blessing))
+				foreach (EntityController blessing in Main.GetInstance().tagQuery.Get(TagEnum.defense_blessing))
 				{
-					if (item3.GetBoostType() == TagEnum.boost_storage_refund)
+					if (blessing.GetBoostType() == TagEnum.boost_storage_refund)
 					{
-						m_boostStorageRefund += item3.GetBoostAmount(TagEnum.boost_storage_refund, TagEnum.NULL);
+						m_boostStorageRefund += blessing.GetBoostAmount(TagEnum.boost_storage_refund, TagEnum.NULL);
 					}
-					item3.UpdateDefenseUses();
+					blessing.UpdateDefenseUses();
 				}
-				foreach (EntityController item4 in Main.GetInstance().tagQuery.Get(TagEnum.power_plant))
+				foreach (EntityController powerPlant in Main.GetInstance().tagQuery.Get(TagEnum.power_plant))
 				{
-					item4.UpdateDefenseUses();
+					powerPlant.UpdateDefenseUses();
 				}
 			}
-			int totalStat = Main.GetInstance().battleMgr.GetDefenderModel().GetTotalStat(TagEnum.LOOT_REFUND);
-			if (totalStat > 0)
+			int lootRefund = Main.GetInstance().battleMgr.GetDefenderModel().GetTotalStat(TagEnum.LOOT_REFUND);
+			if (lootRefund > 0)
 			{
-				m_boostStorageRefund += totalStat;
+				m_boostStorageRefund += lootRefund;
 			}
-			int totalStat2 = Main.GetInstance().battleMgr.GetDefenderModel().GetTotalStat(TagEnum.KOREAN_LOOT_REFUND);
-			if (totalStat2 > 0)
+			int koreanLootRefund = Main.GetInstance().battleMgr.GetDefenderModel().GetTotalStat(TagEnum.KOREAN_LOOT_REFUND);
+			if (koreanLootRefund > 0)
 			{
-				m_boostStorageRefund += totalStat2;
+				m_boostStorageRefund += koreanLootRefund;
 			}
-			foreach (EntityController item5 in Main.GetInstance().tagQuery.Get(TagEnum.road_loot_container))
+			foreach (EntityController lootContainer in Main.GetInstance().tagQuery.Get(TagEnum.road_loot_container))
 			{
-				item5.ProcessLootTaken();
+				lootContainer.ProcessLootTaken();
 			}
 			// A defender id of -1 marks a base that is never saved back.
 			if (!IsWorldWar() && GetDefenderModel() != null && GetDefenderModel().id.id != -1)
@@ -197,50 +197,50 @@ public partial class BattleMgr
 		{
 			QuestMgr.AddLifetimeStat(TagEnum.world_war_stars_earned, m_victoryCount);
 		}
-		int totalStat3 = Main.GetInstance().pm.GetTotalStat(TagEnum.STEALING_BONUS);
-		int resourceLooted = Main.GetInstance().pm.GetResourceLooted(TagEnum.GOLD);
-		int resourceLooted2 = Main.GetInstance().pm.GetResourceLooted(TagEnum.FOOD);
+		int stealingBonus = Main.GetInstance().pm.GetTotalStat(TagEnum.STEALING_BONUS);
+		int goldLooted = Main.GetInstance().pm.GetResourceLooted(TagEnum.GOLD);
+		int foodLooted = Main.GetInstance().pm.GetResourceLooted(TagEnum.FOOD);
 		// Strips the STEALING_BONUS share back out of the gold and food looted. For example, a
 		// bonus of 25 with 1000 looted gives 1000 - (int)(1000 * 100 / 125) = 200.
-		int num5 = resourceLooted + resourceLooted2 - (int)((float)(resourceLooted + resourceLooted2) * (100f / (float)(totalStat3 + 100)));
-		QuestMgr.AddLifetimeStat(TagEnum.event_foodGold_stolen, num5);
+		int stolenByBonus = goldLooted + foodLooted - (int)((float)(goldLooted + foodLooted) * (100f / (float)(stealingBonus + 100)));
+		QuestMgr.AddLifetimeStat(TagEnum.event_foodGold_stolen, stolenByBonus);
 		if (Main.GetInstance().pm.GetNation() == TagEnum.ENGLAND)
 		{
 			int nationPowerBonusAmount = NationConfig.GetNationPowerBonusAmount(TagEnum.ENGLAND, TagEnum.STEALING_BONUS);
 			// For ENGLAND the nation's own stealing bonus is subtracted, so the raiding boost stat
 			// below counts only the bonus from other sources.
-			totalStat3 -= nationPowerBonusAmount;
+			stealingBonus -= nationPowerBonusAmount;
 		}
-		if (totalStat3 > 0)
+		if (stealingBonus > 0)
 		{
-			int num6 = 0;
-			int num7 = 100 + totalStat3;
-			int resourceLooted3 = Main.GetInstance().pm.GetResourceLooted(TagEnum.OIL);
+			int raidingBoost = 0;
+			int bonusBase = 100 + stealingBonus;
+			int oilLooted = Main.GetInstance().pm.GetResourceLooted(TagEnum.OIL);
 			// Same split as above but over gold, food and oil, with the base taken as 100 + the
 			// remaining bonus. With a bonus of 50 and 1500 looted, the boost is 1500 - 1000 = 500.
-			num6 = resourceLooted + resourceLooted2 + resourceLooted3 - (int)((float)((resourceLooted + resourceLooted2 + resourceLooted3) * 100) / (float)num7);
-			QuestMgr.AddLifetimeStat(TagEnum.raiding_resources_boost_collected, num6);
+			raidingBoost = goldLooted + foodLooted + oilLooted - (int)((float)((goldLooted + foodLooted + oilLooted) * 100) / (float)bonusBase);
+			QuestMgr.AddLifetimeStat(TagEnum.raiding_resources_boost_collected, raidingBoost);
 		}
 		m_bonusCollectibleList = new List<KeyValuePair<TagEnum, FuzzedInt>>();
 		// Bonus collectibles are rolled only for multiplayer attacks that earn more than 2 stars.
 		if (GetBattleState() == Main.GamePlayState.Attack_Multi_Player && m_victoryCount > 2)
 		{
-			List<KeyValuePair<TagEnum, int>> list2 = Collectible.CombatRollList(m_victoryCount, true);
-			for (int k = 0; k < list2.Count; k++)
+			List<KeyValuePair<TagEnum, int>> bonusRolls = Collectible.CombatRollList(m_victoryCount, true);
+			for (int k = 0; k < bonusRolls.Count; k++)
 			{
-				m_bonusCollectibleList.Add(new KeyValuePair<TagEnum, FuzzedInt>(list2[k].Key, FuzzedInt.Create(ref battleCoefficients, list2[k].Value)));
+				m_bonusCollectibleList.Add(new KeyValuePair<TagEnum, FuzzedInt>(bonusRolls[k].Key, FuzzedInt.Create(ref battleCoefficients, bonusRolls[k].Value)));
 			}
 		}
 		// The player model is saved only after the consumption history is filled, so the saved
 		// model includes this battle's troop use.
 		Main.GetInstance().pm.battleConsumptionHistory.defenderAge = GetDefenderModel().GetAge();
-		Main.GetInstance().pm.battleConsumptionHistory.UpdateActiveAirUnits(dictionary3);
-		Main.GetInstance().pm.battleConsumptionHistory.UpdateDeadAirUnits(dictionary2);
+		Main.GetInstance().pm.battleConsumptionHistory.UpdateActiveAirUnits(activeAirUnits);
+		Main.GetInstance().pm.battleConsumptionHistory.UpdateDeadAirUnits(deadAirUnits);
 		Main.GetInstance().pm.battleConsumptionHistory.UpdateSurvivors(GetSurvivors());
 		Main.GetInstance().SavePlayerModel();
 		if (m_battleConfig.isSinglePlayerAttack)
 		{
-			Main.GetInstance().campaignMgr.EndAttack(m_victoryCount > 0, dictionary);
+			Main.GetInstance().campaignMgr.EndAttack(m_victoryCount > 0, endingResources);
 		}
 		if (IsWorldWar())
 		{
@@ -248,8 +248,8 @@ public partial class BattleMgr
 		}
 		if (m_battleConfig.isCTWEvent)
 		{
-			Debug.LogError("  resources: " + dictionary.Count);
-			Main.GetInstance().campaignMgr.GetCTWEventMgr().EndAttack(dictionary);
+			Debug.LogError("  resources: " + endingResources.Count);
+			Main.GetInstance().campaignMgr.GetCTWEventMgr().EndAttack(endingResources);
 			RailsMgr.Instance.OnPlayerWentHome();
 		}
 		WinMgr.GetInstance().HideBattleWin();
@@ -336,9 +336,9 @@ public partial class BattleMgr
 
 	public void KillAllDeployedTroops()
 	{
-		foreach (EntityController item in Main.GetInstance().tagQuery.Get(TagEnum.player_troop))
+		foreach (EntityController troop in Main.GetInstance().tagQuery.Get(TagEnum.player_troop))
 		{
-			item.KillTroop();
+			troop.KillTroop();
 		}
 	}
 
@@ -444,11 +444,11 @@ public partial class BattleMgr
 
 	private void ActiveEntitiesInSinglePlayerAttack()
 	{
-		foreach (EntityController item in Main.GetInstance().GetObjectsInSimulation())
+		foreach (EntityController entity in Main.GetInstance().GetObjectsInSimulation())
 		{
-			if (item.HasTag(TagEnum.defender))
+			if (entity.HasTag(TagEnum.defender))
 			{
-				item.SetAttackMode(true);
+				entity.SetAttackMode(true);
 			}
 		}
 	}
@@ -552,29 +552,28 @@ public partial class BattleMgr
 				}
 				else
 				{
-					Dictionary<string, object> dictionary = snapshotData;
 					if (GlobalVars.isResetting)
 					{
 						DBG.Log("RESETTING DURING BLOB LOAD", DBG.LogSeverity.SEVERE);
 					}
-					else if (!dictionary.ContainsKey("model_blob_snapshot"))
+					else if (!snapshotData.ContainsKey("model_blob_snapshot"))
 					{
 						DBG.Log("Empty snapshot player blob data", DBG.LogSeverity.SEVERE);
 					}
-					else if (!dictionary.ContainsKey("objects_blob_snapshot"))
+					else if (!snapshotData.ContainsKey("objects_blob_snapshot"))
 					{
 						DBG.Log("Empty snapshot world blob data", DBG.LogSeverity.SEVERE);
 					}
 					else
 					{
-						Dictionary<string, object> model_data = dictionary["model_blob_snapshot"] as Dictionary<string, object>;
-						Dictionary<string, object> dictionary2 = new Dictionary<string, object>();
-						dictionary2.Add("data", dictionary["objects_blob_snapshot"] as Dictionary<string, object>);
+						Dictionary<string, object> model_data = snapshotData["model_blob_snapshot"] as Dictionary<string, object>;
+						Dictionary<string, object> worldData = new Dictionary<string, object>();
+						worldData.Add("data", snapshotData["objects_blob_snapshot"] as Dictionary<string, object>);
 						m_battleConfig.defenderModel.LoadData(model_data);
 						// Unlike the model and objects blobs, the knapsack blob is not checked for
 						// before it is read.
-						Dictionary<string, object> obj = dictionary["knapsack_blob_snapshot"] as Dictionary<string, object>;
-						KnapsackGoodsDataManager.Instance.ReadObject(obj, targetID.id != Main.GetInstance().pm.id.id);
+						Dictionary<string, object> blob = snapshotData["knapsack_blob_snapshot"] as Dictionary<string, object>;
+						KnapsackGoodsDataManager.Instance.ReadObject(blob, targetID.id != Main.GetInstance().pm.id.id);
 						m_battleConfig.defenderModel.id.id = playerBeingAttackedId.id;
 						if (!m_battleConfig.isVisiting)
 						{
@@ -584,7 +583,7 @@ public partial class BattleMgr
 							m_battleConfig.defenderModel.WorldWarSetDonatedDefenders(badGuyDot.currentDonatedTroops);
 						}
 						m_defenderPlayerModelReady = true;
-						m_battleConfig.worldObjectData = dictionary2;
+						m_battleConfig.worldObjectData = worldData;
 						playerAttack = true;
 						m_playerBeingAttackedStatusModel = m_battleConfig.defenderStatusModel;
 						m_playerBeingAttackedModel = m_battleConfig.defenderModel;
