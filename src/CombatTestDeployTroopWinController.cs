@@ -121,10 +121,10 @@ public class CombatTestDeployTroopWinController : MonoBehaviour
             return ((troopType == entity.entityId) && (troopLevel == entity.GetLevel()));
         }
 
-        public void Initialize(GameObject obj, EntityController entity)
+        public void Initialize(GameObject slotObject, EntityController entity)
         {
-            troopIcon = obj.transform.Find("Sprite").GetComponent<UISprite>();
-            troopNum = obj.transform.Find("Label").GetComponent<UILabel>();
+            troopIcon = slotObject.transform.Find("Sprite").GetComponent<UISprite>();
+            troopNum = slotObject.transform.Find("Label").GetComponent<UILabel>();
 
             troopType = entity.entityId;
             troopLevel = entity.GetLevel();
@@ -365,9 +365,9 @@ public class CombatTestDeployTroopWinController : MonoBehaviour
             // to nations[i], and SetAttackerNation and SetDefenderNation rely on that index match.
             for (int i = 0; i < Main.gameConfig.nations.Count - 1; ++i)
             {
-                var str = Main.gameConfig.nations[i].GetDisplayName();
-                attackerPopup.items.Add(str);
-                defenderPopup.items.Add(str);
+                var nationName = Main.gameConfig.nations[i].GetDisplayName();
+                attackerPopup.items.Add(nationName);
+                defenderPopup.items.Add(nationName);
             }
         }
     }
@@ -447,19 +447,19 @@ public class CombatTestDeployTroopWinController : MonoBehaviour
             }
             if (tag == TagEnum.building)
             {
-                int num = 0;
+                int buildingCount = 0;
                 foreach (var slot in m_slotControllers)
                 {
                     if (slot.m_type == TagEnum.building)
                     {
                         slot.transform.localScale = new Vector3(0.5f,0.5f,1f);
-                        num++;
+                        buildingCount++;
                     }
                 }
                 deployTroopContainer.cellWidth = 250f;
                 // The 0.5 scale and 250 width fit the building slots into two rows. For example, 7
                 // buildings give (7+1)/2 = 4 per line.
-                deployTroopContainer.maxPerLine = (num + 1) / 2;
+                deployTroopContainer.maxPerLine = (buildingCount + 1) / 2;
                 Vector3 pos = deployTroopContainer.transform.localPosition;
                 deployTroopContainer.transform.localPosition = new Vector3( pos.x, 75f, pos.z );
             }
@@ -913,10 +913,10 @@ public class CombatTestDeployTroopWinController : MonoBehaviour
         }
         else
         {
-            var obj = NGUITools.AddChild(attackerGrid, attackerSlot);
+            var slotObject = NGUITools.AddChild(attackerGrid, attackerSlot);
             TroopView view = new TroopView();
-            view.Initialize(obj, entity);
-            NGUITools.SetActive(obj, true);
+            view.Initialize(slotObject, entity);
+            NGUITools.SetActive(slotObject, true);
             attackerCount.Add(view);
             attackerGrid.GetComponent<UIGrid>().repositionNow = true;
         }
@@ -936,10 +936,10 @@ public class CombatTestDeployTroopWinController : MonoBehaviour
         }
         else
         {
-            var obj = NGUITools.AddChild(defenderGrid, defenderSlot);
+            var slotObject = NGUITools.AddChild(defenderGrid, defenderSlot);
             TroopView view = new TroopView();
-            view.Initialize(obj, entity);
-            NGUITools.SetActive(obj, true);
+            view.Initialize(slotObject, entity);
+            NGUITools.SetActive(slotObject, true);
             defenderCount.Add(view);
             defenderGrid.GetComponent<UIGrid>().repositionNow = true;
         }
@@ -953,7 +953,7 @@ public class CombatTestDeployTroopWinController : MonoBehaviour
         defenderCount.Clear();
     }
 
-    public void CreateTroopUnit(Vector3 vector3)
+    public void CreateTroopUnit(Vector3 tapPosition)
     {
         // Clicks on the map are ignored while the window is hidden.
         if (!this.gameObject.activeInHierarchy)
@@ -965,7 +965,7 @@ public class CombatTestDeployTroopWinController : MonoBehaviour
         // up by it.
         if (this.isSpellRelease)
         {
-            Main.GetInstance().QueueSpellCast(activeSpell, vector3, null, true, isSpellAttacker, activeSpellGeneral, true);
+            Main.GetInstance().QueueSpellCast(activeSpell, tapPosition, null, true, isSpellAttacker, activeSpellGeneral, true);
             this.ClearAllGeneralSpells();
             this.isSpellRelease = false;
             return;
@@ -1011,7 +1011,7 @@ public class CombatTestDeployTroopWinController : MonoBehaviour
             Main.GetInstance().AddToSimulation(factory);
             // The position is set after the factory is added to the simulation, and OnMoveComplete
             // then places it on the map.
-            factory.isobody.position = vector3;
+            factory.isobody.position = tapPosition;
             factory.OnMoveComplete(true, true);
             buildingEntities.Add(factory);
         }
@@ -1062,7 +1062,7 @@ public class CombatTestDeployTroopWinController : MonoBehaviour
                 model.level = 1;
             }
 
-            EntityController troop = Main.GetInstance().DeployTroopByModel(model, vector3, 
+            EntityController troop = Main.GetInstance().DeployTroopByModel(model, tapPosition, 
             (m_group == GroupKind.Attacker) ? Main.GetInstance().pm : Main.GetInstance().battleMgr.GetDefenderModel());
 
             // 添加血条
@@ -1246,7 +1246,7 @@ public class CombatTestDeployTroopWinController : MonoBehaviour
             for (int i = 0; i < groupsList.Count; i++)
             {
                 List<GroupEquipment> groupList = groupsList[i].m_groupEquipments;
-                int num = 0;
+                int matchingPieces = 0;
                 for (int j = 0; j < groupList.Count; j++)
                 {
                     GroupEquipment group = groupList[j];
@@ -1255,13 +1255,13 @@ public class CombatTestDeployTroopWinController : MonoBehaviour
                     bool isExist = _equipList.Exists(x => x.tag == group.tag && x.Step() == group.step);
                     if (isExist)
                     {
-                        num += 1;
+                        matchingPieces += 1;
                     }
                 }
                 // A group unlocks its spell when the number of matching pieces reaches the group's
                 // category value. The spell is taught only if its trigger equals the one passed
                 // in; CreateTroopUnit passes strategy_7.
-                if (num >= groupsList[i].category)
+                if (matchingPieces >= groupsList[i].category)
                 {
                     activeSpell = groupsList[i].spellID;
                     SpellConfig scon = SpellConfig.Get(activeSpell);
