@@ -114,15 +114,15 @@ public class SpellMgr
 	/// <summary>
 	/// Overwrites the count without the purchase stat or dirty flags that AddToSpellInventory sets.
 	/// </summary>
-	public void SetSpell(TagEnum name, int num)
+	public void SetSpell(TagEnum name, int count)
 	{
 		if (!m_spellInventory.ContainsKey(name))
 		{
-			m_spellInventory[name] = FuzzedInt.Create(ref spellCountCoefficients, num);
+			m_spellInventory[name] = FuzzedInt.Create(ref spellCountCoefficients, count);
 		}
 		else
 		{
-			m_spellInventory[name].Set(ref spellCountCoefficients, num);
+			m_spellInventory[name].Set(ref spellCountCoefficients, count);
 		}
 	}
 
@@ -145,8 +145,8 @@ public class SpellMgr
 
 	public bool CastSpell(TagEnum spellGeneral, bool attack, TagEnum spellName, Vector3 targetLocation, bool ignoreCooldown, bool ignoreSpellPoint, bool passive)
 	{
-		bool flag = CastSpell(spellGeneral, attack, spellName, targetLocation, (EntityController)null, false, ignoreCooldown, ignoreSpellPoint, passive);
-		return flag;
+		bool succeeded = CastSpell(spellGeneral, attack, spellName, targetLocation, (EntityController)null, false, ignoreCooldown, ignoreSpellPoint, passive);
+		return succeeded;
 	}
 
 	/// <summary>
@@ -165,8 +165,8 @@ public class SpellMgr
 	{
 		SpellConfig spell = SpellConfig.Get(spellName);
 		int spellLevel = GetSpellLevel(spellName);
-		SpellLevelConfig spellLevel2 = spell.GetSpellLevel(spellLevel);
-		return spellLevel2.spellPoint;
+		SpellLevelConfig levelConfig = spell.GetSpellLevel(spellLevel);
+		return levelConfig.spellPoint;
 	}
 
 	private bool checkSpellPointEnough(TagEnum spell, bool ignoreSpellPoint)
@@ -186,15 +186,15 @@ public class SpellMgr
 		}
 		SpellConfig spell = SpellConfig.Get(spellName);
 		int spellLevel = instance.GetSpellLevel(spellName);
-		SpellLevelConfig spellLevel2 = spell.GetSpellLevel(spellLevel);
-		int maxRadius = spellLevel2.maxRadius;
-		int minRadius = spellLevel2.minRadius;
+		SpellLevelConfig levelConfig = spell.GetSpellLevel(spellLevel);
+		int maxRadius = levelConfig.maxRadius;
+		int minRadius = levelConfig.minRadius;
 		EntityController activeTroopType = Main.GetInstance().battleMgr.GetActiveTroopType(general, true);
         if (activeTroopType != (EntityController)null)
 		{
-			float num = Vector3.Distance(activeTroopType.isobody.position, targetLocation);
+			float distance = Vector3.Distance(activeTroopType.isobody.position, targetLocation);
 
-			if (num >= (float)minRadius && num <= (float)maxRadius)
+			if (distance >= (float)minRadius && distance <= (float)maxRadius)
 			{
 				return true;
 			}
@@ -253,10 +253,10 @@ public class SpellMgr
 		}
 		if (!castInstantly)
 		{
-			SpellLevelConfig spellLevel2 = spell.GetSpellLevel(spellLevel);
-			if (spellLevel2 != null && spellLevel2.particleNameOverride != TagEnum.NULL)
+			SpellLevelConfig levelConfig = spell.GetSpellLevel(spellLevel);
+			if (levelConfig != null && levelConfig.particleNameOverride != TagEnum.NULL)
 			{
-				ParticleEffectsMgr.instance.Play(spellLevel2.particleNameOverride, IsoTransform.iso2Screen(targetLocation), spell.radius, -1, null);
+				ParticleEffectsMgr.instance.Play(levelConfig.particleNameOverride, IsoTransform.iso2Screen(targetLocation), spell.radius, -1, null);
 			}
 			else if (spell.particleName != TagEnum.NULL)
 			{
@@ -282,20 +282,20 @@ public class SpellMgr
 			// result of the deferred call is discarded.
 			return true;
 		}
-		bool flag = false;
+		bool anyApplied = false;
 		foreach (SpellEffectConfig effect in spell.GetSpellLevel(spellLevel).effects)
 		{
-			bool flag2 = false;
-			float num;
+			bool applied = false;
+			float scaledAmount;
 			if (attacker)
 			{
 				// Effect amount scaled by the caster's TECH_TACTIC_DAMAGE percentage, e.g. amount
 				// 50 with stat 20 gives 50 * 120 / 100 = 60.
-				num = effect.amount * ((100f + (float)Main.GetInstance().battleMgr.GetAttackerModel().GetTotalStat(TagEnum.TECH_TACTIC_DAMAGE)) / 100f);
+				scaledAmount = effect.amount * ((100f + (float)Main.GetInstance().battleMgr.GetAttackerModel().GetTotalStat(TagEnum.TECH_TACTIC_DAMAGE)) / 100f);
 			}
 			else
 			{
-				num = effect.amount * ((100f + (float)Main.GetInstance().battleMgr.GetDefenderModel().GetTotalStat(TagEnum.TECH_TACTIC_DAMAGE)) / 100f);
+				scaledAmount = effect.amount * ((100f + (float)Main.GetInstance().battleMgr.GetDefenderModel().GetTotalStat(TagEnum.TECH_TACTIC_DAMAGE)) / 100f);
 			}
 			// This guard always reads the attacker's stat, even when the defender is casting. Past
 			// the threshold it shows a reset popup and flags a persistence error, but the cast
@@ -306,30 +306,30 @@ public class SpellMgr
 				GlobalVars.inPersistenceError = true;
 				Analytics.GetEvent<ErrorEvent>().Error("tech_tactic_damage_error", "CastSpell", "tech tactic damage was too high");
 			}
-			int num2;
+			int durationBonus;
 			if (attacker)
 			{
-				num2 = Main.GetInstance().battleMgr.GetAttackerModel().GetTotalStat(TagEnum.TECH_TACTIC_DURATION);
+				durationBonus = Main.GetInstance().battleMgr.GetAttackerModel().GetTotalStat(TagEnum.TECH_TACTIC_DURATION);
 			}
 			else
 			{
-				num2 = Main.GetInstance().battleMgr.GetDefenderModel().GetTotalStat(TagEnum.TECH_TACTIC_DURATION);
+				durationBonus = Main.GetInstance().battleMgr.GetDefenderModel().GetTotalStat(TagEnum.TECH_TACTIC_DURATION);
 			}
 			if (spellName == TagEnum.perpetual_rally)
 			{
 				if (attacker)
 				{
-					num2 += Main.GetInstance().battleMgr.GetAttackerModel().GetTotalStat(TagEnum.TECH_RALLY_DURATION);
+					durationBonus += Main.GetInstance().battleMgr.GetAttackerModel().GetTotalStat(TagEnum.TECH_RALLY_DURATION);
 				}
 				else
 				{
-					num2 += Main.GetInstance().battleMgr.GetDefenderModel().GetTotalStat(TagEnum.TECH_RALLY_DURATION);
+					durationBonus += Main.GetInstance().battleMgr.GetDefenderModel().GetTotalStat(TagEnum.TECH_RALLY_DURATION);
 				}
 			}
 			// Duration reuses effect.amount, not effect.duration, scaled by TECH_TACTIC_DURATION
 			// plus TECH_RALLY_DURATION for perpetual_rally; e.g. amount 10 with a total of 50
 			// gives 15.
-			float duration = effect.amount * ((100f + (float)num2) / 100f);
+			float duration = effect.amount * ((100f + (float)durationBonus) / 100f);
 			// num3 is set per effect type but nothing in this method reads it afterwards.
 			float num3 = spell.radius;
 			string type = effect.type;
@@ -340,37 +340,37 @@ public class SpellMgr
 				{
 					if (target.HasTag(TagEnum.town_hall))
 					{
-						num *= effect.townhallDamageMultiplier;
+						scaledAmount *= effect.townhallDamageMultiplier;
 					}
 					if (attacker)
 					{
-						target.ApplyAttackDamage(num, Main.GetInstance().battleMgr.GetAttackerModel());
+						target.ApplyAttackDamage(scaledAmount, Main.GetInstance().battleMgr.GetAttackerModel());
 					}
 					else
 					{
-						target.ApplyAttack_Defender(num);
+						target.ApplyAttack_Defender(scaledAmount);
 					}
 				}
 				else if (attacker)
 				{
-					Util.DoAoeDamage(spell.name, num, spell.radius, targetLocation, Main.GetInstance().battleMgr.GetAttackerModel());
+					Util.DoAoeDamage(spell.name, scaledAmount, spell.radius, targetLocation, Main.GetInstance().battleMgr.GetAttackerModel());
 				}
 				else
 				{
-					Util.DoAoeDamage_Defender(num, spell.radius, targetLocation);
+					Util.DoAoeDamage_Defender(scaledAmount, spell.radius, targetLocation);
 				}
-				flag2 = true;
+				applied = true;
 				break;
 			case "heal":
 				if (attacker)
 				{
-					Util.DoAoeHeal(spell.name, num, spell.radius, targetLocation);
+					Util.DoAoeHeal(spell.name, scaledAmount, spell.radius, targetLocation);
 				}
 				else
 				{
-					Util.DoAoeHeal_Defender(num, spell.radius, targetLocation);
+					Util.DoAoeHeal_Defender(scaledAmount, spell.radius, targetLocation);
 				}
-				flag2 = true;
+				applied = true;
 				break;
 			case "summon":
 				// effect.amount is a float here, so a fractional amount rounds up the number of
@@ -411,28 +411,28 @@ public class SpellMgr
 						Main.GetInstance().AddToSimulation(entityController);
 						continue;
 					}
-					List<Equipment> list = null;
+					List<Equipment> equipmentList = null;
 					int upgradeLevel = 0;
 					// The troop model always takes its stage and equipment from the local player's
 					// hero, even when the caster is the defender.
-					Main.GetInstance().pm.GetHero().GetStageAndEquipment(effect.troopType, ref upgradeLevel, ref list);
-					TroopModel model = new TroopModel(effect.troopType, TroopConfig.GetUpgradeLevel(effect.troopType), Main.GetInstance().pm.GetNation(), 1, upgradeLevel, list);
-					Vector3 vector = targetLocation;
+					Main.GetInstance().pm.GetHero().GetStageAndEquipment(effect.troopType, ref upgradeLevel, ref equipmentList);
+					TroopModel model = new TroopModel(effect.troopType, TroopConfig.GetUpgradeLevel(effect.troopType), Main.GetInstance().pm.GetNation(), 1, upgradeLevel, equipmentList);
+					Vector3 anchor = targetLocation;
 					if (target != (EntityController)null || (target == (EntityController)null && spell.canTargetLocation))
 					{
 						if (spellGeneral != TagEnum.NULL)
 						{
-							vector = Main.GetInstance().battleMgr.GetActiveTroopType(spellGeneral, attacker).isobody.position;
+							anchor = Main.GetInstance().battleMgr.GetActiveTroopType(spellGeneral, attacker).isobody.position;
 						}
 					}
 					// Each summon is scattered by up to one unit in x and y around its anchor,
 					// using Util's random helper.
-					float x = Util.RandomFloatBetween(vector.x - 1f, vector.x + 1f);
-					float y = Util.RandomFloatBetween(vector.y - 1f, vector.y + 1f);
-					Vector3 v = new Vector3(x, y, vector.z);
+					float x = Util.RandomFloatBetween(anchor.x - 1f, anchor.x + 1f);
+					float y = Util.RandomFloatBetween(anchor.y - 1f, anchor.y + 1f);
+					Vector3 spawnPosition = new Vector3(x, y, anchor.z);
 					if (attacker)
 					{
-						TroopRequest troopRequest = new TroopRequest(model, v, false, spellName);
+						TroopRequest troopRequest = new TroopRequest(model, spawnPosition, false, spellName);
 						if (target != (EntityController)null && spellGeneral != TagEnum.NULL)
 						{
 							troopRequest.target = target;
@@ -446,111 +446,111 @@ public class SpellMgr
 					}
 					else
 					{
-						EntityController entityController2 = GameObjectFactory.CreateEntityByConfig(effect.troopType, Main.GetInstance().battleMgr.GetDefenderModel());
-						entityController2.SetLevel(Main.GetInstance().battleMgr.GetDefenderModel().GetTroopLevel(effect.troopType));
-						entityController2.OverrideNation(Main.GetInstance().battleMgr.GetDefenderModel().GetNation());
-						entityController2.SetAttackMode(true);
-						entityController2.SwitchToDefense();
+						EntityController defenderTroop = GameObjectFactory.CreateEntityByConfig(effect.troopType, Main.GetInstance().battleMgr.GetDefenderModel());
+						defenderTroop.SetLevel(Main.GetInstance().battleMgr.GetDefenderModel().GetTroopLevel(effect.troopType));
+						defenderTroop.OverrideNation(Main.GetInstance().battleMgr.GetDefenderModel().GetNation());
+						defenderTroop.SetAttackMode(true);
+						defenderTroop.SwitchToDefense();
 						if (target != (EntityController)null && spellGeneral != TagEnum.NULL)
 						{
-							entityController2.ForcePosition(v);
-							entityController2.SetAttackTarget(target);
+							defenderTroop.ForcePosition(spawnPosition);
+							defenderTroop.SetAttackTarget(target);
 						}
 						else if (target == (EntityController)null && spell.radius <= 1 && spell.canTargetLocation)
 						{
-							entityController2.ForcePosition(v);
-							entityController2.SetTargetLocation(targetLocation);
+							defenderTroop.ForcePosition(spawnPosition);
+							defenderTroop.SetTargetLocation(targetLocation);
 						}
 						else
 						{
-							entityController2.ForcePosition(targetLocation);
+							defenderTroop.ForcePosition(targetLocation);
 						}
-						Main.GetInstance().AddToSimulation(entityController2);
+						Main.GetInstance().AddToSimulation(defenderTroop);
 						// Defender summons are counted separately so the battle can record
 						// defender creations.
 						Main.GetInstance().battleMgr.RecordDefenderCreation();
 					}
 				}
-				flag2 = true;
+				applied = true;
 				break;
 			case "spell_marker":
 			{
-				EntityController entityController3 = GameObjectFactory.CreateEntityByConfig(TagEnum.spell_marker, Main.GetInstance().pm);
-				float num5;
+				EntityController marker = GameObjectFactory.CreateEntityByConfig(TagEnum.spell_marker, Main.GetInstance().pm);
+				float markerDuration;
 				if (attacker)
 				{
-					num5 = effect.duration * ((100f + (float)Main.GetInstance().pm.GetTotalStat(TagEnum.TECH_TACTIC_DURATION)) / 100f);
+					markerDuration = effect.duration * ((100f + (float)Main.GetInstance().pm.GetTotalStat(TagEnum.TECH_TACTIC_DURATION)) / 100f);
 				}
 				else
 				{
-					num5 = effect.duration * ((100f + (float)Main.GetInstance().battleMgr.GetDefenderModel().GetTotalStat(TagEnum.TECH_TACTIC_DURATION)) / 100f);
+					markerDuration = effect.duration * ((100f + (float)Main.GetInstance().battleMgr.GetDefenderModel().GetTotalStat(TagEnum.TECH_TACTIC_DURATION)) / 100f);
 				}
 				if (effect.follow && Main.GetInstance().battleMgr.GetActiveTroopType(spellGeneral, attacker) != null)
 				{
 					// The marker stores the scaled damage truncated to int, e.g. 60.9 becomes 60.
-					entityController3.InitMarker(effect.markerType, (int)num, num5, effect.pulse, spell.radius, attacker, Main.GetInstance().battleMgr.GetActiveTroopType(spellGeneral, attacker));
+					marker.InitMarker(effect.markerType, (int)scaledAmount, markerDuration, effect.pulse, spell.radius, attacker, Main.GetInstance().battleMgr.GetActiveTroopType(spellGeneral, attacker));
 				}
 				else
 				{
-					entityController3.InitMarker(effect.markerType, (int)num, num5, effect.pulse, spell.radius, attacker, null);
+					marker.InitMarker(effect.markerType, (int)scaledAmount, markerDuration, effect.pulse, spell.radius, attacker, null);
 				}
 				// The first SetPosition is overwritten by the next line. It still dereferences the
 				// active troop, so it throws if the general is not present.
-				entityController3.SetPosition(Main.GetInstance().battleMgr.GetActiveTroopType(spellGeneral, attacker).isobody.position);
-				entityController3.SetPosition(targetLocation);
-				Main.GetInstance().AddToSimulation(entityController3);
-				flag2 = true;
-				num3 = num5;
+				marker.SetPosition(Main.GetInstance().battleMgr.GetActiveTroopType(spellGeneral, attacker).isobody.position);
+				marker.SetPosition(targetLocation);
+				Main.GetInstance().AddToSimulation(marker);
+				applied = true;
+				num3 = markerDuration;
 				break;
 			}
 			case "invulnerable":
 				if (attacker)
 				{
-					flag2 = Util.DoAoeInvulnerable(spell.radius, targetLocation, effect.targetType, duration);
+					applied = Util.DoAoeInvulnerable(spell.radius, targetLocation, effect.targetType, duration);
 				}
 				else
 				{
-					flag2 = Util.DoAoeInvulnerable_Defender(spell.radius, targetLocation, effect.targetType, duration);
+					applied = Util.DoAoeInvulnerable_Defender(spell.radius, targetLocation, effect.targetType, duration);
 				}
 				break;
 			case "protection":
 				if (attacker)
 				{
-					flag2 = Util.DoAoeProtection(spell.radius, targetLocation, effect.targetType, duration, effect.damageBonus);
+					applied = Util.DoAoeProtection(spell.radius, targetLocation, effect.targetType, duration, effect.damageBonus);
 				}
 				else
 				{
-					flag2 = Util.DoAoeProtection_Defender(spell.radius, targetLocation, effect.targetType, duration, effect.damageBonus);
+					applied = Util.DoAoeProtection_Defender(spell.radius, targetLocation, effect.targetType, duration, effect.damageBonus);
 				}
 				break;
 			case "empower":
 				if (attacker)
 				{
-					flag2 = Util.DoAoeEmpower(spell.radius, targetLocation, effect.targetType, duration, effect.attackSpeedBonus, effect.damageBonus);
+					applied = Util.DoAoeEmpower(spell.radius, targetLocation, effect.targetType, duration, effect.attackSpeedBonus, effect.damageBonus);
 				}
 				else
 				{
-					flag2 = Util.DoAoeEmpower_Defender(spell.radius, targetLocation, effect.targetType, duration, effect.attackSpeedBonus, effect.damageBonus);
+					applied = Util.DoAoeEmpower_Defender(spell.radius, targetLocation, effect.targetType, duration, effect.attackSpeedBonus, effect.damageBonus);
 				}
 				break;
 			case "convert":
 			{
-				int num6 = 0;
+				int convertBonus = 0;
 				if (attacker)
 				{
-					num6 += m_pm.GetTotalStat(TagEnum.CONVERT_BONUS);
+					convertBonus += m_pm.GetTotalStat(TagEnum.CONVERT_BONUS);
 				}
 				else
 				{
-					num6 += Main.GetInstance().battleMgr.GetDefenderModel().GetTotalStat(TagEnum.CONVERT_BONUS);
+					convertBonus += Main.GetInstance().battleMgr.GetDefenderModel().GetTotalStat(TagEnum.CONVERT_BONUS);
 				}
 				if (attacker)
 				{
-					flag2 = Util.DoAoeConvert(spell.radius, targetLocation, effect.targetType, effect.amount + num6, effect.attackSpeedBonus, effect.damageBonus);
+					applied = Util.DoAoeConvert(spell.radius, targetLocation, effect.targetType, effect.amount + convertBonus, effect.attackSpeedBonus, effect.damageBonus);
 				}
 				else
 				{
-					flag2 = Util.DoAoeConvert_Defender(spell.radius, targetLocation, TagEnum.player_troop, effect.amount + num6, effect.attackSpeedBonus, effect.damageBonus);
+					applied = Util.DoAoeConvert_Defender(spell.radius, targetLocation, TagEnum.player_troop, effect.amount + convertBonus, effect.attackSpeedBonus, effect.damageBonus);
 				}
 				break;
 			}
@@ -559,72 +559,72 @@ public class SpellMgr
 				{
 					// speed_boost, target, volley and combat_tactic use the effect's own radius,
 					// not spell.radius.
-					flag2 = Util.DoAoeQuickMarch(effect.radius, targetLocation, effect.targetType, duration, effect.speedBonus);
+					applied = Util.DoAoeQuickMarch(effect.radius, targetLocation, effect.targetType, duration, effect.speedBonus);
 				}
 				else
 				{
-					flag2 = Util.DoAoeQuickMarch_Defender(effect.radius, targetLocation, effect.targetType, duration, effect.speedBonus);
+					applied = Util.DoAoeQuickMarch_Defender(effect.radius, targetLocation, effect.targetType, duration, effect.speedBonus);
 				}
 				num3 = (float)effect.radius;
 				break;
 			case "lockdown":
 				if (attacker)
 				{
-					flag2 = Util.DoAoeLockdown(spell.radius, targetLocation, spell.targetType, duration);
+					applied = Util.DoAoeLockdown(spell.radius, targetLocation, spell.targetType, duration);
 				}
 				else
 				{
-					flag2 = Util.DoAoeLockdown_Defender(spell.radius, targetLocation, spell.targetType, duration);
+					applied = Util.DoAoeLockdown_Defender(spell.radius, targetLocation, spell.targetType, duration);
 				}
 				break;
 			case "halt_defender_production":
-				flag2 = Util.DoAoeHaltDefenderProduction(spell.radius, targetLocation, spell.targetType, duration);
+				applied = Util.DoAoeHaltDefenderProduction(spell.radius, targetLocation, spell.targetType, duration);
 				break;
 			case "target":
 				if (target != (EntityController)null)
 				{
 					if (attacker)
 					{
-						flag2 = Util.DoSetTroopsTarget(target, (float)effect.radius, effect.targetType);
+						applied = Util.DoSetTroopsTarget(target, (float)effect.radius, effect.targetType);
 					}
 					else
 					{
-						flag2 = Util.DoSetTroopsTarget_Defender(target, (float)effect.radius, effect.targetType);
+						applied = Util.DoSetTroopsTarget_Defender(target, (float)effect.radius, effect.targetType);
 					}
 				}
 				else if (attacker)
 				{
-					flag2 = Util.DoSetTroopsTarget(targetLocation, (float)effect.radius, effect.targetType);
+					applied = Util.DoSetTroopsTarget(targetLocation, (float)effect.radius, effect.targetType);
 				}
 				else
 				{
-					flag2 = Util.DoSetTroopsTarget_Defender(targetLocation, (float)effect.radius, effect.targetType);
+					applied = Util.DoSetTroopsTarget_Defender(targetLocation, (float)effect.radius, effect.targetType);
 				}
 				num3 = (float)effect.radius;
 				break;
 			case "volley":
-				flag2 = Util.DoVolleyTarget(target, effect.radius, effect.targetType);
+				applied = Util.DoVolleyTarget(target, effect.radius, effect.targetType);
 				num3 = (float)effect.radius;
 				break;
 			case "combat_tactic":
 				if (attacker)
 				{
-					flag2 = Util.DoSetTroopsPeference(targetLocation, effect.targetType, effect.radius);
+					applied = Util.DoSetTroopsPeference(targetLocation, effect.targetType, effect.radius);
 				}
 				else
 				{
-					flag2 = Util.DoSetTroopsPeference_Defender(targetLocation, effect.targetType, effect.radius);
+					applied = Util.DoSetTroopsPeference_Defender(targetLocation, effect.targetType, effect.radius);
 				}
 				num3 = (float)effect.radius;
 				break;
 			}
-			// flag latches true once any effect succeeds; later effects failing do not clear it.
-			if (!flag)
+			// anyApplied latches true once any effect succeeds; later effects failing do not clear it.
+			if (!anyApplied)
 			{
-				flag = flag2;
+				anyApplied = applied;
 			}
 		}
-		if (flag)
+		if (anyApplied)
 		{
 			if (spell.screenShake)
 			{
@@ -645,7 +645,7 @@ public class SpellMgr
 			int spellPoint = Main.GetInstance().battleMgr.battleSpellMgr.SpellPoint;
 			WinMgr.GetInstance().battleWin.battleSpellPointWin.UpdateSpellPoint(spellPoint);
 		}
-		return flag;
+		return anyApplied;
 	}
 
 	public void ClearSpellInventory()
@@ -663,25 +663,25 @@ public class SpellMgr
 	/// </summary>
 	public double CooldownMaxTime(TagEnum spellName)
 	{
-		double num = 0.0;
+		double rallyReduction = 0.0;
 		if (spellName == TagEnum.perpetual_rally)
 		{
-			num = Main.GetInstance().battleMgr.GetAttackerModel().GetTotalStat(TagEnum.TECH_RALLY_COOLDOWN);
+			rallyReduction = Main.GetInstance().battleMgr.GetAttackerModel().GetTotalStat(TagEnum.TECH_RALLY_COOLDOWN);
 		}
 		// For perpetual_rally the tech stat shortens the stored wait, e.g. a wait of 30 with stat
 		// 5 gives 25. Throws KeyNotFoundException if no cooldown was ever started for the spell.
-		return m_cooldownWaitTimers[spellName] - num;
+		return m_cooldownWaitTimers[spellName] - rallyReduction;
 	}
 
 	public double CooldownRemaining(TagEnum spellName)
 	{
-		double num = 0.0;
+		double rallyReduction = 0.0;
 		if (spellName == TagEnum.perpetual_rally)
 		{
-			num = Main.GetInstance().battleMgr.GetAttackerModel().GetTotalStat(TagEnum.TECH_RALLY_COOLDOWN);
+			rallyReduction = Main.GetInstance().battleMgr.GetAttackerModel().GetTotalStat(TagEnum.TECH_RALLY_COOLDOWN);
 		}
-		double num2 = m_cooldownWaitTimers[spellName] - num;
-		return GetCooldownStart(spellName) + num2 - Main.GetInstance().battleMgr.GetBattleTimer();
+		double cooldownWait = m_cooldownWaitTimers[spellName] - rallyReduction;
+		return GetCooldownStart(spellName) + cooldownWait - Main.GetInstance().battleMgr.GetBattleTimer();
 	}
 
 	public void ForceSave()
@@ -708,10 +708,10 @@ public class SpellMgr
 		EntityController entityController = Main.GetInstance().tagQuery.GetOne(TagEnum.event_boost_tactics);
 		if (entityController != (EntityController)null)
 		{
-			int num = Mathf.Clamp(entityController.GetBoostAmount(TagEnum.event_boost_tactics, TagEnum.NULL), 0, 100);
+			int boostPercent = Mathf.Clamp(entityController.GetBoostAmount(TagEnum.event_boost_tactics, TagEnum.NULL), 0, 100);
 			// The boost is clamped to 0–100 percent, e.g. buildTime 60 with a 25 boost gives 45;
 			// 100 makes it 0.
-			return buildTime * ((100.0 - num) / 100.0);
+			return buildTime * ((100.0 - boostPercent) / 100.0);
 		}
 		return buildTime;
 	}
@@ -742,9 +742,9 @@ public class SpellMgr
 
 	public object GetSaveData()
 	{
-		Dictionary<string, object> dictionary = new Dictionary<string, object>();
+		Dictionary<string, object> saveData = new Dictionary<string, object>();
 		DBG.Log("Shouldn't be calling this anymore", DBG.LogSeverity.ERROR);
-		return dictionary;
+		return saveData;
 	}
 
 	public int GetSpellCount(TagEnum key)
@@ -760,10 +760,10 @@ public class SpellMgr
 	{
 		if (m_spellLevels.ContainsKey(spell))
 		{
-			int num = m_spellLevels[spell].Get(ref spellLevelCoefficients);
+			int storedLevel = m_spellLevels[spell].Get(ref spellLevelCoefficients);
 			// A stored level of 0 is treated as 1, the same as a spell with no entry, so levels
 			// start at 1.
-			return (num == 0) ? 1 : num;
+			return (storedLevel == 0) ? 1 : storedLevel;
 		}
 		return 1;
 	}
@@ -783,15 +783,15 @@ public class SpellMgr
 	/// </summary>
 	public int GetTotalSpellCount()
 	{
-		int num = 0;
+		int total = 0;
 		foreach (TagEnum key in m_spellInventory.Keys)
 		{
 			if (!SpellConfig.Get(key).capExempt)
 			{
-				num += m_spellInventory[key].Get(ref spellCountCoefficients);
+				total += m_spellInventory[key].Get(ref spellCountCoefficients);
 			}
 		}
-		return num;
+		return total;
 	}
 
 	public int GetUpgradeCostAmount(TagEnum spellName)
@@ -831,28 +831,28 @@ public class SpellMgr
 		EntityController result = null;
 		// Start at float.MaxValue so the first eligible entity always wins. Walls are eligible
 		// even when not attackable; player troops and no_target entities are excluded.
-		float num = 3.40282347E+38f;
-		foreach (EntityController item in allInAreaOfType)
+		float nearestDistance = 3.40282347E+38f;
+		foreach (EntityController candidate in allInAreaOfType)
 		{
-			bool flag = item.CanBeAttacked(null) && item.GetTagComponent().HasTag(TagEnum.attackable);
-			bool flag2 = item.GetTagComponent().HasTag(TagEnum.no_target) || item.GetTagComponent().HasTag(TagEnum.player_troop);
-			bool flag3 = item.GetTagComponent().HasTag(TagEnum.wall);
-			if ((flag && !flag2) || flag3)
+			bool attackable = candidate.CanBeAttacked(null) && candidate.GetTagComponent().HasTag(TagEnum.attackable);
+			bool excluded = candidate.GetTagComponent().HasTag(TagEnum.no_target) || candidate.GetTagComponent().HasTag(TagEnum.player_troop);
+			bool isWall = candidate.GetTagComponent().HasTag(TagEnum.wall);
+			if ((attackable && !excluded) || isWall)
 			{
-				float num2 = 0f;
-				num2 = Vector3.Distance(item.isobody.position, targetLocation);
+				float distance = 0f;
+				distance = Vector3.Distance(candidate.isobody.position, targetLocation);
 				if (spell.targetType != TagEnum.NULL)
 				{
-					if (item.GetTagComponent().HasTag(spell.targetType) && num2 < num)
+					if (candidate.GetTagComponent().HasTag(spell.targetType) && distance < nearestDistance)
 					{
-						result = item;
-						num = num2;
+						result = candidate;
+						nearestDistance = distance;
 					}
 				}
-				else if (num2 < num)
+				else if (distance < nearestDistance)
 				{
-					result = item;
-					num = num2;
+					result = candidate;
+					nearestDistance = distance;
 				}
 			}
 		}
@@ -886,13 +886,13 @@ public class SpellMgr
 			case "damage":
 			{
 				IList<EntityController> allInAreaOfType = world.GetAllInAreaOfType((int)worldCoordinatesOfPosition.x, (int)worldCoordinatesOfPosition.y, spell.radius, TagEnum.NULL);
-				foreach (EntityController item2 in allInAreaOfType)
+				foreach (EntityController unit in allInAreaOfType)
 				{
 					// Attacker damage needs a living non-player-troop that can be attacked.
 					// Defender damage needs a living player troop.
-					if ((attacker && !item2.GetTagComponent().HasTag(TagEnum.player_troop) && item2.CanBeAttacked(null)) || (!attacker && item2.GetTagComponent().HasTag(TagEnum.player_troop)))
+					if ((attacker && !unit.GetTagComponent().HasTag(TagEnum.player_troop) && unit.CanBeAttacked(null)) || (!attacker && unit.GetTagComponent().HasTag(TagEnum.player_troop)))
 					{
-						if (!item2.IsDead())
+						if (!unit.IsDead())
 						{
 							world.ReleaseLastList();
 							return true;
@@ -911,11 +911,11 @@ public class SpellMgr
 				IList<EntityController> allInAreaOfType = world.GetAllInAreaOfType((int)worldCoordinatesOfPosition.x, (int)worldCoordinatesOfPosition.y, spell.radius, (!attacker) ? TagEnum.defender : TagEnum.player_troop);
 				if (allInAreaOfType.Count > 0)
 				{
-					foreach (EntityController item3 in allInAreaOfType)
+					foreach (EntityController unit in allInAreaOfType)
 					{
 						// Support effects count only ground units; a radius holding only air units
 						// does not allow the cast.
-						if (!item3.IsAirUnit())
+						if (!unit.IsAirUnit())
 						{
 							world.ReleaseLastList();
 							return true;
@@ -942,16 +942,16 @@ public class SpellMgr
 			case "lockdown":
 			{
 				IList<EntityController> allInAreaOfType = world.GetAllInAreaOfType((int)worldCoordinatesOfPosition.x, (int)worldCoordinatesOfPosition.y, spell.radius, TagEnum.NULL);
-				foreach (EntityController item4 in allInAreaOfType)
+				foreach (EntityController unit in allInAreaOfType)
 				{
-					if (!item4.IsDead() && item4.CanBeLockDowned())
+					if (!unit.IsDead() && unit.CanBeLockDowned())
 					{
-						if (attacker && (item4.HasTag(TagEnum.building) || item4.HasTag(TagEnum.defender)))
+						if (attacker && (unit.HasTag(TagEnum.building) || unit.HasTag(TagEnum.defender)))
 						{
 							world.ReleaseLastList();
 							return true;
 						}
-						if (!attacker && item4.HasTag(TagEnum.player_troop))
+						if (!attacker && unit.HasTag(TagEnum.player_troop))
 						{
 							world.ReleaseLastList();
 							return true;
@@ -960,8 +960,8 @@ public class SpellMgr
 				}
 				// A second query for any defender in range returns true regardless of lockdown
 				// eligibility, and this return skips ReleaseLastList.
-				IList<EntityController> allInAreaOfType2 = world.GetAllInAreaOfType((int)worldCoordinatesOfPosition.x, (int)worldCoordinatesOfPosition.y, spell.radius, TagEnum.defender);
-				if (allInAreaOfType2.Count > 0)
+				IList<EntityController> defendersInArea = world.GetAllInAreaOfType((int)worldCoordinatesOfPosition.x, (int)worldCoordinatesOfPosition.y, spell.radius, TagEnum.defender);
+				if (defendersInArea.Count > 0)
 				{
 					return true;
 				}
@@ -971,10 +971,10 @@ public class SpellMgr
 			case "halt_defender_production":
 			{
 				IList<EntityController> allInAreaOfType = world.GetAllInAreaOfType((int)worldCoordinatesOfPosition.x, (int)worldCoordinatesOfPosition.y, spell.radius, TagEnum.building);
-				foreach (EntityController item5 in allInAreaOfType)
+				foreach (EntityController unit in allInAreaOfType)
 				{
 					// Returns without ReleaseLastList, unlike the other cases.
-					if (!item5.IsDead() && item5.CanBeLockDowned() && item5.HasTag(TagEnum.disabled_by_blitzkrieg))
+					if (!unit.IsDead() && unit.CanBeLockDowned() && unit.HasTag(TagEnum.disabled_by_blitzkrieg))
 					{
 						return true;
 					}
@@ -984,9 +984,9 @@ public class SpellMgr
 			case "volley":
 			{
 				IList<EntityController> allInAreaOfType = world.GetAllInAreaOfType((int)worldCoordinatesOfPosition.x, (int)worldCoordinatesOfPosition.y, spell.radius, TagEnum.building);
-				foreach (EntityController item6 in allInAreaOfType)
+				foreach (EntityController unit in allInAreaOfType)
 				{
-					if (!item6.IsDead() && item6.HasTag(TagEnum.attackable))
+					if (!unit.IsDead() && unit.HasTag(TagEnum.attackable))
 					{
 						world.ReleaseLastList();
 						return true;
@@ -1043,15 +1043,15 @@ public class SpellMgr
 	{
 		if (m_cooldownTimers.ContainsKey(spellName))
 		{
-			double num = 0.0;
+			double rallyReduction = 0.0;
 			if (spellName == TagEnum.perpetual_rally)
 			{
-				num = Main.GetInstance().battleMgr.GetAttackerModel().GetTotalStat(TagEnum.TECH_RALLY_COOLDOWN);
+				rallyReduction = Main.GetInstance().battleMgr.GetAttackerModel().GetTotalStat(TagEnum.TECH_RALLY_COOLDOWN);
 			}
-			double num2 = m_cooldownWaitTimers[spellName] - num;
+			double cooldownWait = m_cooldownWaitTimers[spellName] - rallyReduction;
 			// Active while start + wait is still ahead of the battle clock; a spell with no
 			// recorded start is never on cooldown.
-			return GetCooldownStart(spellName) + num2 > Main.GetInstance().battleMgr.GetBattleTimer();
+			return GetCooldownStart(spellName) + cooldownWait > Main.GetInstance().battleMgr.GetBattleTimer();
 		}
 		return false;
 	}
@@ -1122,14 +1122,14 @@ public class SpellMgr
 
 	public double getSpellCoolDownTime(TagEnum spellName, bool startTime = false)
 	{
-		float num = 0f;
-		num += Main.GetInstance().pm.GetTotalStat(TagEnum.TECH_GENERAL_COLDDOWN_REDUCE);
+		float cooldownReduction = 0f;
+		cooldownReduction += Main.GetInstance().pm.GetTotalStat(TagEnum.TECH_GENERAL_COLDDOWN_REDUCE);
 		SpellConfig spell = SpellConfig.Get(spellName);
 		int spellLevel = GetSpellLevel(spellName);
-		SpellLevelConfig spellLevel2 = spell.GetSpellLevel(spellLevel);
+		SpellLevelConfig levelConfig = spell.GetSpellLevel(spellLevel);
 		// TECH_GENERAL_COLDDOWN_REDUCE is read from the local player for every caster and
 		// subtracted flatly, e.g. 20 - 5 = 15. Nothing here stops the result going negative.
-		return ((!startTime) ? spellLevel2.coolDownTime : spellLevel2.coolDownStartTime) - (double)num;
+		return ((!startTime) ? levelConfig.coolDownTime : levelConfig.coolDownStartTime) - (double)cooldownReduction;
 	}
 
 	public void UpgradeSpell(TagEnum spell)
