@@ -1154,11 +1154,11 @@ public class PlayerModel
     /// </summary>
     public int GetClanId2()
     {
-		string text = attribs.attribs[PlayerModel.ATTRIB_ALLIANCE_ID];
-		if (!string.IsNullOrEmpty(text))
+		string allianceIdText = attribs.attribs[PlayerModel.ATTRIB_ALLIANCE_ID];
+		if (!string.IsNullOrEmpty(allianceIdText))
 		{
 			int alliance = -1;
-			int.TryParse(text, out alliance);
+			int.TryParse(allianceIdText, out alliance);
 			return alliance;
 		}
 		else
@@ -2680,13 +2680,13 @@ public class PlayerModel
     {
         var inventory = obj as Dictionary<string, object>[];
 
-        foreach (var item in inventory)
+        foreach (var inventoryEntry in inventory)
         {
-            var tag = Tag.GetTagFromString(item["type"] as string);
+            var tag = Tag.GetTagFromString(inventoryEntry["type"] as string);
             if (tag == TagEnum.GEMS)
             {
-                this.SimAdd(tag, int.Parse((string)item["quantity"]));
-                BgAnalysis.BackgroundAnalysis.StatisticsResourcesAdd(tag, int.Parse((string)item["quantity"]), BgAnalysis.GETRESON.NONE);
+                this.SimAdd(tag, int.Parse((string)inventoryEntry["quantity"]));
+                BgAnalysis.BackgroundAnalysis.StatisticsResourcesAdd(tag, int.Parse((string)inventoryEntry["quantity"]), BgAnalysis.GETRESON.NONE);
             }
         }
     }
@@ -2997,9 +2997,9 @@ public class PlayerModel
 		chat.UpdateFulfillmentMessages(fulfillmentMap);
 
 		List<string> fulfillmentDeletions = new List<string>();
-		foreach (object obj in allmessages.fulfillmentDeletions)
+		foreach (object deletion in allmessages.fulfillmentDeletions)
 		{
-			fulfillmentDeletions.Add((string)obj);
+			fulfillmentDeletions.Add((string)deletion);
 		}
 		chat.DeleteFufillmentMessages(fulfillmentDeletions);
 	}
@@ -3078,9 +3078,9 @@ public class PlayerModel
 			speedFulfillments = new List<EntitySpeedUpFulfillmentModel>()
 		};
 
-		foreach (string s in allmessages.myFulfillments)
+		foreach (string fulfillmentJson in allmessages.myFulfillments)
 		{
-			Dictionary<string, object> data = (Dictionary<string, object>)(object)JsonFx.Json.JsonReader.Deserialize(s);
+			Dictionary<string, object> data = (Dictionary<string, object>)JsonFx.Json.JsonReader.Deserialize(fulfillmentJson);
 
 			if (data.ContainsKey("entity"))
 			{
@@ -3300,7 +3300,7 @@ public class PlayerModel
 
         foreach (KeyValuePair<TagEnum, int> kv in battleConsumptionHistory.GetTradeGoodsLooted())
         {
-            var current = TradeGoodsManager.Instance.GetTradeGoodCountByTag(kv.Key);
+            var ownedCount = TradeGoodsManager.Instance.GetTradeGoodCountByTag(kv.Key);
 
             int modifier = 0;
             if (CollectibleConfig.GetMarterials(kv.Key) != null)
@@ -3315,16 +3315,16 @@ public class PlayerModel
             // A trade good is clamped to capacity, where -1 means unlimited. Example: cap 50,
             // holding 45, looted 10 gives 5. A count of zero or less grants nothing.
             int count = kv.Value;
-            if (count + current > modifier && modifier != -1)
+            if (count + ownedCount > modifier && modifier != -1)
             {
-                count = modifier - current;
+                count = modifier - ownedCount;
             }
             if (count > 0)
             {
                 TradeGoodsManager.Instance.InitTradeGoods(kv.Key, count);
 
                 BgAnalysis.BackgroundAnalysis.StatisticsItemsAdd(kv.Key, count, (battleConsumptionHistory.isPVP ? BgAnalysis.ChangeReason.PVP_PLUNDER : BgAnalysis.ChangeReason.PVE_VICTORY));
-                Analytics.Platform.EarnEvent(battleResult, "battle", opponentUid, kv.Key, count, count, 0, 0, battleType, 0, 0, 1, current, modifier);
+                Analytics.Platform.EarnEvent(battleResult, "battle", opponentUid, kv.Key, count, count, 0, 0, battleType, 0, 0, 1, ownedCount, modifier);
             }
         }
 
