@@ -472,7 +472,7 @@ public class TradeHelper : IHelper
 
 			if (GlobalVars.EnableRetrainWin && CanRetrain())
 			{
-				ActionIconData actionIconData2 = new ActionIconData
+				ActionIconData retrainIcon = new ActionIconData
 				{
 					id = "action_retrain",
 					title = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_icon_retrain"),
@@ -482,7 +482,7 @@ public class TradeHelper : IHelper
 						WinMgr.GetInstance().ShowRetrainArmyWin();
 					}
 				};
-				actionIconDataList.Add(actionIconData2);
+				actionIconDataList.Add(retrainIcon);
 
 				// The retrain tutorial starts only once, marked by the stat, and only when no
 				// other rails sequence is running.
