@@ -1191,22 +1191,22 @@ public class CombatTestDeployTroopWinController : MonoBehaviour
             // The defender model loads spells from a dictionary of spell ids to values: each
             // configured spell is added to the inventory with the value 1, and its level comes
             // from the config.
-            Dictionary<string, object> dict = new Dictionary<string, object>();
-            Dictionary<string, object> dict1 = new Dictionary<string, object>();
+            Dictionary<string, object> spellData = new Dictionary<string, object>();
+            Dictionary<string, object> inventoryData = new Dictionary<string, object>();
             foreach (var id in dconfig.spells.Keys)
             {
-                dict1.Add(id.ToString(), 1);
+                inventoryData.Add(id.ToString(), 1);
             }
-            dict["m_spellInventory"] = dict1;
+            spellData["m_spellInventory"] = inventoryData;
 
-            Dictionary<string, object> dict2 = new Dictionary<string, object>();
+            Dictionary<string, object> levelData = new Dictionary<string, object>();
             foreach (var id in dconfig.spells.Keys)
             {
-                dict2.Add(id.ToString(), dconfig.GetSpellLevel(id));
+                levelData.Add(id.ToString(), dconfig.GetSpellLevel(id));
             }
-            dict["m_spellLevels"] = dict2;
+            spellData["m_spellLevels"] = levelData;
 
-            Main.GetInstance().battleMgr.GetDefenderModel().LoadSpellData(dict);
+            Main.GetInstance().battleMgr.GetDefenderModel().LoadSpellData(spellData);
         }
     }
 
