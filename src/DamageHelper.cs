@@ -35,31 +35,31 @@ public class DamageHelper : IHelper
 			{
 				Vector3 worldCoordinatesOfEntity = Util.GetWorldCoordinatesOfEntity(ec);
 				World world = Main.GetInstance().GetWorld();
-				List<EntityController> allInAreaOfType = world.GetAllInAreaOfType((int)worldCoordinatesOfEntity.x, (int)worldCoordinatesOfEntity.y, (int)GetRange(), TagEnum.defender);
-				List<EntityController> allInAreaOfType2 = world.GetAllInAreaOfType((int)worldCoordinatesOfEntity.x, (int)worldCoordinatesOfEntity.y, (int)GetRange(), TagEnum.troop);
-				if (allInAreaOfType.Count > 0)
+				List<EntityController> defendersInRange = world.GetAllInAreaOfType((int)worldCoordinatesOfEntity.x, (int)worldCoordinatesOfEntity.y, (int)GetRange(), TagEnum.defender);
+				List<EntityController> troopsInRange = world.GetAllInAreaOfType((int)worldCoordinatesOfEntity.x, (int)worldCoordinatesOfEntity.y, (int)GetRange(), TagEnum.troop);
+				if (defendersInRange.Count > 0)
 				{
-					foreach (EntityController item in allInAreaOfType)
+					foreach (EntityController defender in defendersInRange)
 					{
-						if (item.GetHealth() > 0f)
+						if (defender.GetHealth() > 0f)
 						{
 							// Damage is a percent of max health: max 250 at 20 gives 50. Max
 							// health is cut to int first.
-							int delta = (int)item.GetMaxHealth() * GetDamageAmount() / 100;
-							item.UpdateHealth(-delta);
-							ParticleEffectsMgr.instance.Play(TagEnum.death_small, item);
+							int delta = (int)defender.GetMaxHealth() * GetDamageAmount() / 100;
+							defender.UpdateHealth(-delta);
+							ParticleEffectsMgr.instance.Play(TagEnum.death_small, defender);
 						}
 					}
 				}
-				if (allInAreaOfType2.Count > 0)
+				if (troopsInRange.Count > 0)
 				{
-					foreach (EntityController item2 in allInAreaOfType2)
+					foreach (EntityController troop in troopsInRange)
 					{
-						if (item2.GetHealth() > 0f)
+						if (troop.GetHealth() > 0f)
 						{
-							int delta2 = (int)item2.GetMaxHealth() * GetDamageAmount() / 100;
-							item2.UpdateHealth(-delta2);
-							ParticleEffectsMgr.instance.Play(TagEnum.death_small, item2);
+							int delta2 = (int)troop.GetMaxHealth() * GetDamageAmount() / 100;
+							troop.UpdateHealth(-delta2);
+							ParticleEffectsMgr.instance.Play(TagEnum.death_small, troop);
 						}
 					}
 				}
