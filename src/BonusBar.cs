@@ -83,8 +83,8 @@ public class BonusBar
 
 	public double GetTimeLeftUntilExpire()
 	{
-        double num = Main.getTime() - m_data.startTime;
-		return m_resetTime - num;
+        double elapsed = Main.getTime() - m_data.startTime;
+		return m_resetTime - elapsed;
 	}
 
 	public bool HasTimeExpired()
@@ -109,53 +109,53 @@ public class BonusBar
 		m_data.totalAmount += amount;
 		// Subtracts each goal in order from the running total; one goal of 5 then 10 with a total
 		// of 12 gives 1 complete and 7 progress.
-		int num = 0;
-		int num2 = m_data.totalAmount;
+		int completes = 0;
+		int remaining = m_data.totalAmount;
 		int numComboCompletes = m_data.numComboCompletes;
 		float percentComplete = GetPercentComplete();
 		for (int i = 0; i < m_comboAmounts.Count; i++)
 		{
-			if (num2 >= m_comboAmounts[i])
+			if (remaining >= m_comboAmounts[i])
 			{
-				num++;
-				num2 -= m_comboAmounts[i];
+				completes++;
+				remaining -= m_comboAmounts[i];
 			}
 		}
 		// Meeting every goal pins the bar full at the last goal instead of indexing past the list.
-		if (num > m_comboAmounts.Count - 1)
+		if (completes > m_comboAmounts.Count - 1)
 		{
 			m_data.numComboCompletes = m_comboAmounts.Count - 1;
 			m_data.currentComboProgress = m_comboAmounts[m_data.numComboCompletes];
 		}
 		else
 		{
-			m_data.numComboCompletes = num;
-			m_data.currentComboProgress = num2;
+			m_data.numComboCompletes = completes;
+			m_data.currentComboProgress = remaining;
 		}
-		int num3 = m_data.numComboCompletes - numComboCompletes;
-		float num4 = 0f;
+		int newCompletes = m_data.numComboCompletes - numComboCompletes;
+		float progressGain = 0f;
 		// The gain is measured in bars: the rest of the starting bar, one per further completed
 		// bar, plus the new bar's fill. From 0.5 with 1 completion ending at 0.2, it is 0.7.
-		for (int j = 0; j < num3; j++)
+		for (int j = 0; j < newCompletes; j++)
 		{
 			if (j == 0)
 			{
-				num4 = 1f - percentComplete;
+				progressGain = 1f - percentComplete;
 			}
 			else
 			{
-				num4 += 1f;
+				progressGain += 1f;
 			}
 		}
-		if (num3 > 0)
+		if (newCompletes > 0)
 		{
-			num4 += GetPercentComplete();
+			progressGain += GetPercentComplete();
 		}
 		else
 		{
-			num4 += GetPercentComplete() - percentComplete;
+			progressGain += GetPercentComplete() - percentComplete;
 		}
 		// OnComboProgress must be set before Update is called.
-		OnComboProgress(num4);
+		OnComboProgress(progressGain);
 	}
 }
