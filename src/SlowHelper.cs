@@ -64,7 +64,7 @@ public class SlowHelper : IHelper
 		// range included.
 		if (this.GetSlow() > 0)
 		{
-			InfoBarData item = new InfoBarData
+			InfoBarData slowRow = new InfoBarData
 			{
 				current = 1f,
 				max = 1f,
@@ -72,8 +72,8 @@ public class SlowHelper : IHelper
 				title = NumericFormatter.ToDelimitedString(this.GetSlow()) + "%",
 				spriteId = "icon_action_slows"
 			};
-			infoBarDataList.Add(item);
-			InfoBarData item2 = new InfoBarData
+			infoBarDataList.Add(slowRow);
+			InfoBarData rangeRow = new InfoBarData
 			{
 				current = 1f,
 				max = 1f,
@@ -81,7 +81,7 @@ public class SlowHelper : IHelper
 				title = this.GetRange().ToString(),
 				spriteId = "icon_action_range"
 			};
-			infoBarDataList.Add(item2);
+			infoBarDataList.Add(rangeRow);
 		}
 	}
 
@@ -202,12 +202,12 @@ public class SlowHelper : IHelper
 			return;
 		}
 		int level = this.ec.GetLevel();
-		string text = "level_" + level;
+		string stateName = "level_" + level;
 		// Only switches the display state when a "level_N" state exists for the current level, so
 		// levels without their own art keep the current state.
-		if (this.m_display.HasState(text))
+		if (this.m_display.HasState(stateName))
 		{
-			this.m_display.changeState(text, false, true);
+			this.m_display.changeState(stateName, false, true);
 		}
 	}
 
