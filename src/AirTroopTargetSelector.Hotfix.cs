@@ -33,11 +33,11 @@ public class AirTroopTargetSelector {
 		if (__Hitfix0_Cost_Default != null) {
 			return __Hitfix0_Cost_Default(this,node,isDiagonal);
 		}
-		int num = 200;
+		int cost = 200;
 		if (isDiagonal) {
-			num = (int)((float)num * 1.1423f);
+			cost = (int)((float)cost * 1.1423f);
 		}
-		return num;
+		return cost;
 	}
 	/// <summary>
 	/// With no patch every step costs 0.
@@ -57,21 +57,21 @@ public class AirTroopTargetSelector {
 		if (__Hitfix0_PickTarget != null) {
 			return __Hitfix0_PickTarget(this);
 		}
-		float num = 3.40282347E+38f;
-		EntityController entityController = null;
-		List<EntityController> list = Main.GetInstance().tagQuery.Get(TagEnum.attackable);
-		for (int i = 0; i < list.Count; i++) {
-			if (!list[i].IsDead()) {
-				if (list[i] != this.ec.GetCurrentTarget()) {
-					float num2 = Vector3.SqrMagnitude(list[i].isobody.position - this.m_fromPosition);
-					if (num2 < num) {
-						num = num2;
-						entityController = list[i];
+		float nearestSqrDistance = 3.40282347E+38f;
+		EntityController nearest = null;
+		List<EntityController> attackables = Main.GetInstance().tagQuery.Get(TagEnum.attackable);
+		for (int i = 0; i < attackables.Count; i++) {
+			if (!attackables[i].IsDead()) {
+				if (attackables[i] != this.ec.GetCurrentTarget()) {
+					float sqrDistance = Vector3.SqrMagnitude(attackables[i].isobody.position - this.m_fromPosition);
+					if (sqrDistance < nearestSqrDistance) {
+						nearestSqrDistance = sqrDistance;
+						nearest = attackables[i];
 					}
 				}
 			}
 		}
-		return entityController;
+		return nearest;
 	}
 	public void Reset() {
 		if (__Hitfix0_Reset != null) {
@@ -94,16 +94,16 @@ public class AirTroopTargetSelector {
 		this.m_isWorking = true;
 		this.m_onComplete = OnComplete;
 		this.m_fromPosition = fromPosition;
-		EntityController entityController = this.PickTarget();
-		if (entityController == null) {
+		EntityController target = this.PickTarget();
+		if (target == null) {
 			OnComplete(null,new List<Vector3>());
 			return;
 		}
 		List<Vector3> path = new List<Vector3>
 		{
-			entityController.isobody.position
+			target.isobody.position
 		};
-		this.SearchDone(entityController,path);
+		this.SearchDone(target,path);
 	}
 	private void SearchDone(EntityController target,List<Vector3> path) {
 		if (__Hitfix0_SearchDone != null) {
