@@ -229,55 +229,55 @@ public class ResourceContainerHelper : IHelper
 	{
 		if (!this.ec.IsUpgrading())
 		{
-			string empty = string.Empty;
+			string stateName = string.Empty;
 			int level = this.ec.GetLevel();
 			string buildingArtSetPrefix = NationConfig.GetBuildingArtSetPrefix(this.ec);
 			if (!string.IsNullOrEmpty(buildingArtSetPrefix))
 			{
-				empty = buildingArtSetPrefix + "_";
+				stateName = buildingArtSetPrefix + "_";
 			}
 			// The state name is built as optional art-set prefix, then "level_N", then a fill
 			// suffix.
-			empty = empty + "level_" + level;
-			float num = 0f;
-			float num2 = 0f;
+			stateName = stateName + "level_" + level;
+			float totalAvailable = 0f;
+			float totalCapacity = 0f;
 			foreach (TagEnum type in this.Config().resources)
 			{
-				num += this.ec.GetResourceAvailable(type);
-				num2 += this.ec.GetMaxResource(type);
+				totalAvailable += this.ec.GetResourceAvailable(type);
+				totalCapacity += this.ec.GetMaxResource(type);
 			}
 			// When total capacity is 0, the ratio is NaN or infinity; NaN fails every comparison
 			// and clears the state.
-			float num3 = num / num2;
+			float fillRatio = totalAvailable / totalCapacity;
 			// These two storage types show "_full" whenever they hold anything, ignoring the
 			// ratio.
 			if (this.ec.entityId == TagEnum.mongol_food_storage || this.ec.entityId == TagEnum.mongol_gold_storage)
 			{
-				if (num > 0f)
+				if (totalAvailable > 0f)
 				{
-					empty += "_full";
+					stateName += "_full";
 				}
 			}
-			else if (num3 > 0.1f && num3 < 0.4f)
+			else if (fillRatio > 0.1f && fillRatio < 0.4f)
 			{
-				empty += "_low";
+				stateName += "_low";
 			}
-			else if (num3 >= 0.4f && num3 < 0.8f)
+			else if (fillRatio >= 0.4f && fillRatio < 0.8f)
 			{
-				empty += "_half";
+				stateName += "_half";
 			}
-			else if (num3 >= 0.8f)
+			else if (fillRatio >= 0.8f)
 			{
-				empty += "_full";
+				stateName += "_full";
 			}
 			else
 			{
-				empty = string.Empty;
+				stateName = string.Empty;
 			}
 			// If the art does not have the computed state, any current secondary state is removed.
-			if (this.m_display.HasSecondaryState(empty))
+			if (this.m_display.HasSecondaryState(stateName))
 			{
-				this.m_display.ChangeSecondaryState(empty);
+				this.m_display.ChangeSecondaryState(stateName);
 			}
 			else
 			{
