@@ -93,18 +93,18 @@ public class TrainSpellsSlotController : MonoBehaviour
 
 	public void Init()
 	{
-		UIEventListener uIEventListener = UIEventListener.Get(infoButton);
+		UIEventListener infoListener = UIEventListener.Get(infoButton);
 		// Delegate.Combine appends to any existing handler, so calling Init again would add a
 		// second handler and double each click.
-		uIEventListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener.onClick, new UIEventListener.VoidDelegate((obj) => 
+		infoListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(infoListener.onClick, new UIEventListener.VoidDelegate((go) => 
 		{
 			DBG.AddEventHistory("train_spells_info");
 			int lvl = SpellMgr.instance.GetSpellLevel(this.m_type);
 			WinMgr.GetInstance().ShowSpellInfoWin(this.m_type, lvl);
 		}));
 		m_buyRepeater = buyButton.GetComponent<ButtonRepeater>();
-		UIEventListener uIEventListener2 = UIEventListener.Get(buyButton);
-		uIEventListener2.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener2.onClick, new UIEventListener.VoidDelegate((obj2) =>
+		UIEventListener buyListener = UIEventListener.Get(buyButton);
+		buyListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(buyListener.onClick, new UIEventListener.VoidDelegate((go) =>
 		{
 			DBG.AddEventHistory("train_spells_buy");
 			TryToBuySpell();
@@ -153,8 +153,8 @@ public class TrainSpellsSlotController : MonoBehaviour
 		m_costType = SpellMgr.instance.GetBuildCostKey(m_type);
 		m_costAmount = SpellMgr.instance.GetBuildCostAmount(m_type);
 		int spellLevel = SpellMgr.instance.GetSpellLevel(m_type);
-		string name2 = Util.GetSpellSpriteName(m_type, spellLevel);
-		itemSprite.SetUISpriteNameUsingXmlId(name2, false);
+		string spellSpriteName = Util.GetSpellSpriteName(m_type, spellLevel);
+		itemSprite.SetUISpriteNameUsingXmlId(spellSpriteName, false);
 		WinMgr.MakePixelPerfectTimesPercent(itemSprite, 1.55f);
 		UpdateUI();
 	}
@@ -275,16 +275,16 @@ public class TrainSpellsSlotController : MonoBehaviour
 				buyButton.SetActive(false);
 				lockSprite.SetActive(true);
 			}
-			string text = string.Empty;
-			text = NumericFormatter.ToDelimitedString(GetSpellCostAmount()) + string.Empty + UIMarkup.GetResourceTextIcon(m_costType);
+			string costText = string.Empty;
+			costText = NumericFormatter.ToDelimitedString(GetSpellCostAmount()) + string.Empty + UIMarkup.GetResourceTextIcon(m_costType);
 			// The cost turns to the error colour whenever funds fall short, even on a locked slot.
 			if (Main.GetInstance().pm.GetTotalStat(m_costType) < GetSpellCostAmount())
 			{
-				costLabel.text = UIMarkup.errorColor + text;
+				costLabel.text = UIMarkup.errorColor + costText;
 			}
 			else
 			{
-				costLabel.text = text;
+				costLabel.text = costText;
 			}
 		}
 	}
