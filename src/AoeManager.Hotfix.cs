@@ -51,11 +51,11 @@ public class AoeManager {
 		}
 		World world = Main.GetInstance().m_world;
 		Vector3 position = source.obj.isobody.position;
-		int num = world.GamePosToWorldPosX(position);
-		int num2 = world.GamePosToWorldPosY(position);
-		int num3 = (int)source.max_range + 1;
-		for (int i = num2 - num3; i <= num2 + num3; i++) {
-			for (int j = num - num3; j <= num + num3; j++) {
+		int cellX = world.GamePosToWorldPosX(position);
+		int cellY = world.GamePosToWorldPosY(position);
+		int halfWidth = (int)source.max_range + 1;
+		for (int i = cellY - halfWidth; i <= cellY + halfWidth; i++) {
+			for (int j = cellX - halfWidth; j <= cellX + halfWidth; j++) {
 				if (world.IsValid(j, i)) {
 					world.AddAoe(j, i, source.obj);
 				}
@@ -63,20 +63,20 @@ public class AoeManager {
 		}
 	}
 	/// <summary>
-	/// Throws KeyNotFoundException if obj was never registered as a source. Receivers are walked in
+	/// Throws KeyNotFoundException if sourceObj was never registered as a source. Receivers are walked in
 	/// key order, which is nearest first, so the first living hit is the closest. When
 	/// ignoreStealth is true, stealthed receivers are skipped. Returns null when none qualify.
 	/// </summary>
-	public EntityController GetClosestReceiver(EntityController obj,bool ignoreStealth = false) {
+	public EntityController GetClosestReceiver(EntityController sourceObj,bool ignoreStealth = false) {
 		if (__Hitfix0_GetClosestReceiver != null) {
-			return __Hitfix0_GetClosestReceiver(this,obj,ignoreStealth);
+			return __Hitfix0_GetClosestReceiver(this,sourceObj,ignoreStealth);
 		}
-		AoeManager.AoeSource aoeSource = this.m_Sources[obj];
+		AoeManager.AoeSource aoeSource = this.m_Sources[sourceObj];
 		for (int i = 0; i < aoeSource.receivers.Count; i++) {
-			EntityController entityController = aoeSource.receivers.Values[i];
-			if (!entityController.IsDead()) {
-				if (!ignoreStealth || !entityController.IsStealth()) {
-					return entityController;
+			EntityController receiver = aoeSource.receivers.Values[i];
+			if (!receiver.IsDead()) {
+				if (!ignoreStealth || !receiver.IsStealth()) {
+					return receiver;
 				}
 			}
 		}
@@ -129,8 +129,8 @@ public class AoeManager {
 		}
 		AoeManager.AoeSource aoeSource = this.m_Sources[source];
 		this.m_sharedReturnEntityList.Clear();
-		foreach (AoeManager.ReceiverData current in aoeSource.receiverList.Values) {
-			this.m_sharedReturnEntityList.Add(current.obj);
+		foreach (AoeManager.ReceiverData receiverData in aoeSource.receiverList.Values) {
+			this.m_sharedReturnEntityList.Add(receiverData.obj);
 		}
 		return this.m_sharedReturnEntityList;
 	}
@@ -172,23 +172,23 @@ public class AoeManager {
 			// here. The exception is caught and logged rather than propagated.
 			AoeManager.AoeSource aoeSource = this.m_Sources[sourceObj];
 			if (this.IsValidTarget(aoeSource.targets,aoeReceiver)) {
-				float num = Vector3.Distance(aoeReceiver.isobody.position,sourceObj.isobody.position);
+				float distance = Vector3.Distance(aoeReceiver.isobody.position,sourceObj.isobody.position);
 				// The range test uses the entity's current GetRange(), not the max_range stored at
 				// registration.
-				if (num <= aoeSource.obj.GetRange()) {
+				if (distance <= aoeSource.obj.GetRange()) {
 					// The sort key packs the distance in thousandths into the high 16 bits and the
 					// uniqueId into the low bits, so the list orders by distance and breaks ties
 					// by id. For example, a distance of 2.5 and id 7 give (2500 << 16) + 7 =
 					// 163840007. Distances of 65.536 or more, or ids of 65536 or more, overflow
 					// their field and break the ordering.
-					uint num2 = ((uint)(num * 1000f) << 16) + (uint)aoeReceiver.uniqueId;
+					uint sortKey = ((uint)(distance * 1000f) << 16) + (uint)aoeReceiver.uniqueId;
 					AoeManager.ReceiverData receiverData = new AoeManager.ReceiverData();
 					receiverData.obj = aoeReceiver;
 					// The key is stored so unregistering can remove the exact entry from receivers
 					// without recomputing a distance that may since have changed.
-					receiverData.last_used_dist = num2;
+					receiverData.last_used_dist = sortKey;
 					this.m_Sources[sourceObj].receiverList.Add(aoeReceiver.uniqueId,receiverData);
-					this.m_Sources[sourceObj].receivers.Add(num2,aoeReceiver);
+					this.m_Sources[sourceObj].receivers.Add(sortKey,aoeReceiver);
 				}
 			}
 		}
@@ -241,11 +241,11 @@ public class AoeManager {
 		}
 		World world = Main.GetInstance().m_world;
 		Vector3 position = source.obj.isobody.position;
-		int num = world.GamePosToWorldPosX(position);
-		int num2 = world.GamePosToWorldPosY(position);
-		int num3 = (int)source.max_range + 1;
-		for (int i = num2 - num3; i <= num2 + num3; i++) {
-			for (int j = num - num3; j <= num + num3; j++) {
+		int cellX = world.GamePosToWorldPosX(position);
+		int cellY = world.GamePosToWorldPosY(position);
+		int halfWidth = (int)source.max_range + 1;
+		for (int i = cellY - halfWidth; i <= cellY + halfWidth; i++) {
+			for (int j = cellX - halfWidth; j <= cellX + halfWidth; j++) {
 				if (world.IsValid(j, i)) {
 					world.RemoveAoe(j, i, source.obj);
 				}
@@ -259,8 +259,8 @@ public class AoeManager {
 		}
 		// Sources go back to the pool without RemoveFromWorld, so any grid marks are left to the
 		// world's own reset.
-		foreach (KeyValuePair<EntityController, AoeManager.AoeSource> current in this.m_Sources) {
-			this.m_availableSources.Enqueue(current.Value);
+		foreach (KeyValuePair<EntityController, AoeManager.AoeSource> entry in this.m_Sources) {
+			this.m_availableSources.Enqueue(entry.Value);
 		}
 		this.m_Sources.Clear();
 	}
@@ -283,21 +283,21 @@ public class AoeManager {
 			aoeSource.receiverList.Remove(aoeReceiver.uniqueId);
 		}
 	}
-	public void UnregisterAoeSource(EntityController obj) {
+	public void UnregisterAoeSource(EntityController sourceObj) {
 		if (__Hitfix0_UnregisterAoeSource != null) {
-			__Hitfix0_UnregisterAoeSource(this,obj);
+			__Hitfix0_UnregisterAoeSource(this,sourceObj);
 			return;
 		}
-		if (!this.m_Sources.ContainsKey(obj)) {
-			DBG.Log("Attempting to remove an AOE source that is not tracked: " + obj.name,DBG.LogSeverity.ERROR,DBG.Category.System);
+		if (!this.m_Sources.ContainsKey(sourceObj)) {
+			DBG.Log("Attempting to remove an AOE source that is not tracked: " + sourceObj.name,DBG.LogSeverity.ERROR,DBG.Category.System);
 			return;
 		}
-		AoeManager.AoeSource aoeSource = this.m_Sources[obj];
+		AoeManager.AoeSource aoeSource = this.m_Sources[sourceObj];
 		// The cells must be cleared before the source is released, because release returns it to
 		// the pool, where it may be reused and overwritten.
 		this.RemoveFromWorld(aoeSource);
 		this.ReleaseSource(aoeSource);
-		this.m_Sources.Remove(obj);
+		this.m_Sources.Remove(sourceObj);
 	}
 	private class AoeSource {
 		public float max_range;
