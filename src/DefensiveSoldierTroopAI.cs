@@ -229,16 +229,16 @@ public class DefensiveSoldierTroopAI : TroopAI
             potentialTarget.Add(tempEntity);
         }
 
-        List<EntityController> list = new List<EntityController>();
+        List<EntityController> castCentres = new List<EntityController>();
 
         for (int i = 0; i < potentialTarget.Count; i++)
         {
             for (int j = 0; j < config.targetTags.Count; j++)
             {
                 // A unit is added once, even if it matches several target tags.
-                if (potentialTarget[i].HasTags(config.targetTags[j]) && !list.Contains(potentialTarget[i]))
+                if (potentialTarget[i].HasTags(config.targetTags[j]) && !castCentres.Contains(potentialTarget[i]))
                 {
-                    list.Add(potentialTarget[i]);
+                    castCentres.Add(potentialTarget[i]);
                     break;
                 }
             }
@@ -246,28 +246,28 @@ public class DefensiveSoldierTroopAI : TroopAI
 
         // Whether the caster itself may be a cast centre follows canTargetSelf. It is added even
         // when it matched none of the target tags.
-        if (list.Contains(this.ec) && !config.canTargetSelf)
-            list.Remove(this.ec);
-        else if (!list.Contains(this.ec) && config.canTargetSelf)
-            list.Add(this.ec);
+        if (castCentres.Contains(this.ec) && !config.canTargetSelf)
+            castCentres.Remove(this.ec);
+        else if (!castCentres.Contains(this.ec) && config.canTargetSelf)
+            castCentres.Add(this.ec);
 
         // Strategies are tried in order, and for each one every candidate centre. The first centre
         // that meets a strategy's conditions gets the spell, so earlier strategies take priority.
         for (int k = 0; k < config.strategies.Count; k++)
         {
-            for (int l = 0; l < list.Count; l++)
+            for (int l = 0; l < castCentres.Count; l++)
             {
                 List<EntityController> targetList = new List<EntityController>();
 
                 foreach (EntityController e in entities)
                 {
-                    if (Util.RangeCheck(spell.radius, list[l].isobody.position, e))
+                    if (Util.RangeCheck(spell.radius, castCentres[l].isobody.position, e))
                         targetList.Add(e);
                 }
 
                 if (checkSpellConditionMatch(config.strategies[k].conditions, targetList))
                 {
-                    Main.GetInstance().QueueSpellCast(TroopConfig.Get(ec.entityId).activeSpell, list[l].isobody.position, this.ec, false, false, this.ec.entityId, false, false);
+                    Main.GetInstance().QueueSpellCast(TroopConfig.Get(ec.entityId).activeSpell, castCentres[l].isobody.position, this.ec, false, false, this.ec.entityId, false, false);
                     return true;
                 }
             }
@@ -276,31 +276,31 @@ public class DefensiveSoldierTroopAI : TroopAI
         return false;
     }
 
-    private bool checkSpellConditionMatch(List<SpellStrategyConditionConfig> conditions, List<EntityController> list)
+    private bool checkSpellConditionMatch(List<SpellStrategyConditionConfig> conditions, List<EntityController> targetList)
     {
         for (int i = 0; i < conditions.Count; i++)
         {
             SpellStrategyConditionConfig condition = conditions[i];
 
-            if (list.Count < condition.minNum)
+            if (targetList.Count < condition.minNum)
                 continue;
 
             int validNum = 0;
-            for (int k = 0; k < list.Count; k++)
+            for (int k = 0; k < targetList.Count; k++)
             {
-                if (condition.target != TagEnum.NULL && list[k].entityId != condition.target)
+                if (condition.target != TagEnum.NULL && targetList[k].entityId != condition.target)
                     continue;
 
-                if (condition.target == TagEnum.NULL && !list[k].HasTag(condition.targetTag))
+                if (condition.target == TagEnum.NULL && !targetList[k].HasTag(condition.targetTag))
                     continue;
 
                 // A unit counts only when its missing health is above lostBloodValue and its
                 // missing percentage is above lostBloodPecent. For example, with a max of 200 and
                 // a current of 150, 50 HP or 25% is missing.
-                if (list[k].GetMaxHealth() - list[k].GetHealth() <= (float)condition.lostBloodValue)
+                if (targetList[k].GetMaxHealth() - targetList[k].GetHealth() <= (float)condition.lostBloodValue)
                     continue;
 
-                if ((1f - list[k].GetHealth() / list[k].GetMaxHealth()) * 100f <= condition.lostBloodPecent)
+                if ((1f - targetList[k].GetHealth() / targetList[k].GetMaxHealth()) * 100f <= condition.lostBloodPecent)
                     continue;
 
                 validNum++;
@@ -362,13 +362,13 @@ public class DefensiveSoldierTroopAI : TroopAI
 
                 Vector3 currentTargetDirection = m_currentTarget.isobody.position - ec.isobody.position;
                 currentTargetDirection.Normalize();
-                float a = Vector3.Dot(currentTargetDirection, m_targetStartingDirection);
+                float directionDot = Vector3.Dot(currentTargetDirection, m_targetStartingDirection);
 
                 // A new path is found only if the target has moved at least 2 units from where it
                 // was first seen and the bearing has turned by more than about 18 degrees (cos
                 // 0.95).
                 if (Vector3.Distance(m_currentTarget.isobody.position, m_targetStartingLocation) >= 2f &&
-                    a < 0.95f)
+                    directionDot < 0.95f)
                 {
                     m_targetSelector.Reset();
                     m_waypointer.ClearWaypoints();
@@ -647,29 +647,29 @@ public class DefensiveSoldierTroopAI : TroopAI
 
     private EntityController PickTarget()
     {
-        float num = float.MaxValue;
+        float nearestSqrDistance = float.MaxValue;
         EntityController result = null;
-        List<EntityController> list = new List<EntityController>();
+        List<EntityController> groundTroops = new List<EntityController>();
         var tagNode = Main.GetInstance().tagQuery.Get(TagEnum.player_troop);
         // Candidates are player troops that are also ground units. The entity's current target is
         // left out.
-        foreach (EntityController current in tagNode)
+        foreach (EntityController playerTroop in tagNode)
         {
-            if (current.HasTag(TagEnum.ground_unit))
+            if (playerTroop.HasTag(TagEnum.ground_unit))
             {
-                list.Add(current);
+                groundTroops.Add(playerTroop);
             }
         }
-        foreach (EntityController current2 in list)
+        foreach (EntityController candidate in groundTroops)
         {
-            if (!current2.IsDead() && current2 != this.ec.GetCurrentTarget())
+            if (!candidate.IsDead() && candidate != this.ec.GetCurrentTarget())
             {
                 // Squared distance is used because only the order of distances matters.
-                float num2 = Vector3.SqrMagnitude(current2.isobody.position - this.ec.isobody.position);
-                if (num2 < num)
+                float sqrDistance = Vector3.SqrMagnitude(candidate.isobody.position - this.ec.isobody.position);
+                if (sqrDistance < nearestSqrDistance)
                 {
-                    num = num2;
-                    result = current2;
+                    nearestSqrDistance = sqrDistance;
+                    result = candidate;
                 }
             }
         }
