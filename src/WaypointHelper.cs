@@ -71,10 +71,10 @@ public class WaypointHelper
         while (index < m_waypoints.Count)
         {
             Vector3 pt = m_waypoints[index - 1];
-            Vector3 vector2 = m_waypoints[index];
+            Vector3 nextPt = m_waypoints[index];
             pt = IsoTransform.iso2Screen(pt);
-            vector2 = IsoTransform.iso2Screen(vector2);
-            Debug.DrawLine(pt, vector2, Color.magenta);
+            nextPt = IsoTransform.iso2Screen(nextPt);
+            Debug.DrawLine(pt, nextPt, Color.magenta);
             index++;
         }
     }
@@ -86,15 +86,15 @@ public class WaypointHelper
     /// </summary>
     private void DetermineIfFlyTowardsOrAway()
     {
-        Vector3 vector2 = Util.V2D(ec.isobody.direction);
-        Vector3 vector3 = Util.V2D(ec.isobody.position);
-        Vector3 vector4 = m_nextMoveLocation - vector3;
-        float num = Vector3.Distance(vector3, m_nextMoveLocation) / ec.isobody.speed;
+        Vector3 heading = Util.V2D(ec.isobody.direction);
+        Vector3 position2D = Util.V2D(ec.isobody.position);
+        Vector3 toTarget = m_nextMoveLocation - position2D;
+        float flightTime = Vector3.Distance(position2D, m_nextMoveLocation) / ec.isobody.speed;
         // The angle divided by turning speed is scaled by 4, so the turn must be well shorter than
         // the straight flight before turning towards is chosen.
-        float num2 = Vector3.Angle(vector2, vector4) / m_turningSpeed * 4f;
+        float turnTime = Vector3.Angle(heading, toTarget) / m_turningSpeed * 4f;
 
-        if (num2 < num)
+        if (turnTime < flightTime)
         {
             m_nextPlaneState = PlaneState.PLANE_STATE_TURNING_TOWARDS;
         }
@@ -123,10 +123,10 @@ public class WaypointHelper
     {
         float delta_time = Time.fixedDeltaTime;
         var pos = gameObject.isobody.position;
-        Vector3 vector2 = pos + m_nextDirection * delta_time * speed;
+        Vector3 nextPos = pos + m_nextDirection * delta_time * speed;
 
-        int x = Main.GetInstance().GetWorld().GamePosToWorldPosX(vector2);
-        int z = Main.GetInstance().GetWorld().GamePosToWorldPosY(vector2);
+        int x = Main.GetInstance().GetWorld().GamePosToWorldPosX(nextPos);
+        int z = Main.GetInstance().GetWorld().GamePosToWorldPosY(nextPos);
 
         // A step that would leave the world grid ends the current waypoint, so the unit stops at
         // the edge instead of moving off the map.
@@ -139,21 +139,21 @@ public class WaypointHelper
         {
             // The small epsilon keeps the step above zero, so m_distanceToTravel always reaches
             // zero even with tiny steps.
-            float num4 = ((m_nextDirection.magnitude * delta_time) * speed) + 1E-05f;
+            float step = ((m_nextDirection.magnitude * delta_time) * speed) + 1E-05f;
 
             // Final partial step: scales the move so the unit lands on the waypoint instead of
             // passing it. Example: 0.3 left with a step of 1.0 moves 30% of the step.
-            if (m_distanceToTravel < num4)
+            if (m_distanceToTravel < step)
             {
-                float num5 = m_distanceToTravel / num4;
-                vector2 = pos + (m_nextDirection * delta_time) * speed * num5;
+                float stepFraction = m_distanceToTravel / step;
+                nextPos = pos + (m_nextDirection * delta_time) * speed * stepFraction;
             }
 
             // The full step is counted even when shortened, so m_distanceToTravel ends at or below
             // zero, which IsWaypointReached relies on.
-            m_distanceTravelled += num4;
-            m_distanceToTravel -= num4;
-            gameObject.SetPosition(vector2);
+            m_distanceTravelled += step;
+            m_distanceToTravel -= step;
+            gameObject.SetPosition(nextPos);
         }
     }
 
@@ -215,15 +215,15 @@ public class WaypointHelper
         m_lastPosition2D = m_currentPosition2D;
         m_currentPosition2D = Util.V2D(ec.isobody.position);
 
-        Vector3 vector2 = (m_nextMoveLocation - m_currentPosition2D).normalized;
-        Vector3 vector3 = Util.V2D(ec.isobody.direction).normalized;
-        float angleToNextPoint = Vector3.Angle(vector3, vector2);
+        Vector3 toTarget = (m_nextMoveLocation - m_currentPosition2D).normalized;
+        Vector3 heading = Util.V2D(ec.isobody.direction).normalized;
+        float angleToNextPoint = Vector3.Angle(heading, toTarget);
 
         float distMoved = Vector3.Distance(m_currentPosition2D, m_lastPosition2D);
         float turningRadPerSecond = m_turningSpeed * 1f / rad2Deg;
         float distance = Vector3.Distance(m_currentPosition2D, m_nextMoveLocation);
 
-        Vector3 result = Util.V2D(ec.isobody.direction);
+        Vector3 newDirection = Util.V2D(ec.isobody.direction);
 
         Vector3 pos = Vector3.zero;
         // Bombers use coefficient 1.0 and fighters 1.6, so fighters fly a shorter distance away
@@ -242,7 +242,7 @@ public class WaypointHelper
 
             if (m_currentPlaneState == PlaneState.PLANE_STATE_FLYING_AWAY)
             {
-                ec.isobody.direction = -vector2;
+                ec.isobody.direction = -toTarget;
                 angleToNextPoint = 180.0f;
                 // Flies away far enough to cover a 180 degree turn at flight speed, minus the
                 // current distance. Example: 90 deg/s, speed 10, coefficient 1 and distance 5 give
@@ -255,13 +255,13 @@ public class WaypointHelper
                 // Turn direction is picked from the battle random source, so replays that seed it
                 // take the same turn.
                 m_rotateToOrAway = Util.RandomFloatBetweenForBattle(0f, 1f) >= 0.5f ? 1f : -1f;
-                vector3 = Quaternion.Euler(0.0f, 0.0f, (turningRadPerSecond * rad2Deg * Time.fixedDeltaTime) * m_rotateToOrAway) * vector3;
+                heading = Quaternion.Euler(0.0f, 0.0f, (turningRadPerSecond * rad2Deg * Time.fixedDeltaTime) * m_rotateToOrAway) * heading;
             }
 
             else if (m_currentPlaneState == PlaneState.PLANE_STATE_FLYING_TOWARDS)
             {
                 m_distanceLeft = distance;
-                ec.isobody.direction = vector2;
+                ec.isobody.direction = toTarget;
 
                 if (StartTargetApproach != null)
                 {
@@ -272,16 +272,16 @@ public class WaypointHelper
 
         if (m_currentPlaneState == PlaneState.PLANE_STATE_TURNING_AWAY)
         {
-            result = Vector3.RotateTowards(vector3, -vector2, moveThisFrame, 0f);
+            newDirection = Vector3.RotateTowards(heading, -toTarget, moveThisFrame, 0f);
 
-            Vector3 val3 = result + vector2;
+            Vector3 headingError = newDirection + toTarget;
 
             // The turn ends when the heading is within tolerance of directly away from the target.
             // It then snaps to exactly away.
-            if (val3.sqrMagnitude < moveThisFrame)
+            if (headingError.sqrMagnitude < moveThisFrame)
             {
                 m_nextPlaneState = PlaneState.PLANE_STATE_FLYING_AWAY;
-                result = -vector2;
+                newDirection = -toTarget;
             }
         }
 
@@ -299,7 +299,7 @@ public class WaypointHelper
             }
             else
             {
-                result = vector3;
+                newDirection = heading;
             }
 
             // Uses the distance actually moved last frame, measured from successive positions.
@@ -309,13 +309,13 @@ public class WaypointHelper
 
         else if (m_currentPlaneState == PlaneState.PLANE_STATE_TURNING_TOWARDS)
         {
-            result = Vector3.RotateTowards(vector3, vector2, moveThisFrame, 0f);
-            Vector3 val3 = result - vector2;
+            newDirection = Vector3.RotateTowards(heading, toTarget, moveThisFrame, 0f);
+            Vector3 headingError = newDirection - toTarget;
 
-            if (val3.sqrMagnitude < moveThisFrame)
+            if (headingError.sqrMagnitude < moveThisFrame)
             {
                 m_nextPlaneState = PlaneState.PLANE_STATE_FLYING_TOWARDS;
-                result = vector2;
+                newDirection = toTarget;
             }
 
         }
@@ -336,13 +336,13 @@ public class WaypointHelper
             }
             else
             {
-                result = Util.V2D(ec.isobody.direction);
+                newDirection = Util.V2D(ec.isobody.direction);
             }
 
             m_distanceLeft -= distMoved;
         }
 
-        pos = gameObject.isobody.position + result * Time.fixedDeltaTime * m_flightSpeed;
+        pos = gameObject.isobody.position + newDirection * Time.fixedDeltaTime * m_flightSpeed;
         gameObject.SetPosition(pos);
     }
 
@@ -410,7 +410,7 @@ public class WaypointHelper
     public bool Update(EntityController gameObject, float speed)
     {
         bool result = false;
-        bool flag2 = false;
+        bool needsMove = false;
 
         if (!this.IsFinalDestinationReached())
         {
@@ -419,15 +419,15 @@ public class WaypointHelper
                 result = TryToSetupNextWaypoint();
             }
 
-            flag2 = true;
+            needsMove = true;
         }
 
         if (usesPlaneAI)
         {
-            flag2 = true;
+            needsMove = true;
         }
 
-        if (flag2)
+        if (needsMove)
         {
             this.Move(gameObject, speed);
         }
