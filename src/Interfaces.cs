@@ -27,24 +27,24 @@ public class SkipListPriorityQueue : APriorityQueue
 		else {
 			m_count++;
 			SkipListNode newNode = SkipListNode.GetOne(searchObj);
-			int num = 0;
+			int topLevel = 0;
 			// Coin-flip promotion: each extra level has a one-in-two chance, capped at MAX_LEVELS
-			// - 1, so num ranges 0..4. It draws from the battle random source, so adding items
+			// - 1, so topLevel ranges 0..4. It draws from the battle random source, so adding items
 			// consumes battle randomness.
 			for (int i = 0; i < MAX_LEVELS - 1; i++)
 			{
-				int num2 = Util.RandomRangeInclusiveForBattle(0, 1);
-				if (num2 != 1)
+				int coin = Util.RandomRangeInclusiveForBattle(0, 1);
+				if (coin != 1)
 				{
 					break;
 				}
-				num++;
+				topLevel++;
 			}
 			SkipListNode skipListNode = head;
 			SkipListLinkedListNode skipListLinkedListNode = null;
 			int weight = searchObj.GetWeight();
 			// Walks down from the top level, keeping the last node whose weight is below the new
-			// weight. The node is spliced in only on levels 0..num.
+			// weight. The node is spliced in only on levels 0..topLevel.
 			for (int j = MAX_LEVELS - 1; j >= 0; j--)
 			{
 				while (true)
@@ -63,7 +63,7 @@ public class SkipListPriorityQueue : APriorityQueue
 					}
 					break;
 				}
-				if (j <= num)
+				if (j <= topLevel)
 				{
 					skipListNode.linkedListLevels[j].next = newNode.linkedListLevels[j];
 					newNode.linkedListLevels[j].next = skipListLinkedListNode;
@@ -108,8 +108,8 @@ public class SkipListPriorityQueue : APriorityQueue
 					break;
 				}
 				int weight = searchObj.GetWeight();
-				int weight2 = skipListLinkedListNode.owner.GetWeight();
-				if (weight > weight2)
+				int nextWeight = skipListLinkedListNode.owner.GetWeight();
+				if (weight > nextWeight)
 				{
 					skipListNode = skipListLinkedListNode.owner;
 				}
@@ -143,22 +143,22 @@ public class SkipListPriorityQueue : APriorityQueue
 		if (__Hitfix0_DebugInfo != null) {
 			return __Hitfix0_DebugInfo(this);
 		}
-		int num = 0;
-		string text = string.Empty;
+		int count = 0;
+		string info = string.Empty;
 		for (int i = 0; i < MAX_LEVELS; i++)
 		{
-			num = 0;
+			count = 0;
 			SkipListLinkedListNode skipListLinkedListNode = head.linkedListLevels[i].next;
-			text = text + i + ": ";
+			info = info + i + ": ";
 			while (skipListLinkedListNode != null)
 			{
-				text = text + skipListLinkedListNode.owner.GetWeight() + ",";
-				num++;
+				info = info + skipListLinkedListNode.owner.GetWeight() + ",";
+				count++;
 				skipListLinkedListNode = skipListLinkedListNode.next;
 			}
-			text = text + "\n";
+			info = info + "\n";
 		}
-		return text;
+		return info;
 	}
 	public static SkipListPriorityQueue GetOne()
 	{
@@ -227,7 +227,7 @@ public class SkipListPriorityQueue : APriorityQueue
 		}
 		SkipListNode skipListNode = head;
 		int weight = searchObj.GetWeight();
-		int weight2 = 0;
+		int nextWeight = 0;
 		SkipListLinkedListNode skipListLinkedListNode = null;
 		for (int i = MAX_LEVELS - 1; i >= 0; i--)
 		{
@@ -238,8 +238,8 @@ public class SkipListPriorityQueue : APriorityQueue
 				{
 					break;
 				}
-				weight2 = skipListLinkedListNode.owner.GetWeight();
-				if (weight > weight2)
+				nextWeight = skipListLinkedListNode.owner.GetWeight();
+				if (weight > nextWeight)
 				{
 					skipListNode = skipListLinkedListNode.owner;
 				}
@@ -247,12 +247,12 @@ public class SkipListPriorityQueue : APriorityQueue
 				{
 					// Tracks the link before the candidate so the candidate can be bypassed; it
 					// starts at the predecessor node's own link on this level.
-					SkipListLinkedListNode skipListLinkedListNode2 = skipListNode.linkedListLevels[i];
+					SkipListLinkedListNode prevLink = skipListNode.linkedListLevels[i];
 					for (; skipListLinkedListNode != null && skipListLinkedListNode.owner.GetWeight() == weight; skipListLinkedListNode = skipListLinkedListNode.next)
 					{
 						if (skipListLinkedListNode.owner.weightedObj == searchObj)
 						{
-							skipListLinkedListNode2.next = skipListLinkedListNode.next;
+							prevLink.next = skipListLinkedListNode.next;
 							if (i == 0)
 							{
 								SkipListNode.PutOneBack(skipListLinkedListNode.owner);
@@ -263,7 +263,7 @@ public class SkipListPriorityQueue : APriorityQueue
 							// predecessor node.
 							break;
 						}
-						skipListLinkedListNode2 = skipListLinkedListNode;
+						prevLink = skipListLinkedListNode;
 					}
 					break;
 				}
@@ -283,7 +283,7 @@ public class SkipListPriorityQueue : APriorityQueue
 		else {
 			SkipListNode skipListNode = head;
 			int weight = searchObj.GetWeight();
-			int weight2 = 0;
+			int nextWeight = 0;
 			SkipListLinkedListNode skipListLinkedListNode = null;
 			for (int i = MAX_LEVELS - 1; i >= 0; i--)
 			{
@@ -294,19 +294,19 @@ public class SkipListPriorityQueue : APriorityQueue
 					{
 						break;
 					}
-					weight2 = skipListLinkedListNode.owner.GetWeight();
-					if (weight > weight2)
+					nextWeight = skipListLinkedListNode.owner.GetWeight();
+					if (weight > nextWeight)
 					{
 						skipListNode = skipListLinkedListNode.owner;
 					}
 					else
 					{
-						SkipListLinkedListNode skipListLinkedListNode2 = skipListNode.linkedListLevels[i];
+						SkipListLinkedListNode prevLink = skipListNode.linkedListLevels[i];
 						for (; skipListLinkedListNode != null && skipListLinkedListNode.owner.GetWeight() == weight; skipListLinkedListNode = skipListLinkedListNode.next)
 						{
 							if (skipListLinkedListNode.owner.weightedObj == searchObj)
 							{
-								skipListLinkedListNode2.next = skipListLinkedListNode.next;
+								prevLink.next = skipListLinkedListNode.next;
 								// The unlinked node is not returned to the node pool here, unlike
 								// TryRemove. If the object was absent, Add still inserts it and
 								// the count only grows.
@@ -316,7 +316,7 @@ public class SkipListPriorityQueue : APriorityQueue
 								}
 								break;
 							}
-							skipListLinkedListNode2 = skipListLinkedListNode;
+							prevLink = skipListLinkedListNode;
 						}
 						break;
 					}
