@@ -121,28 +121,28 @@ public class BlackMarketWinController : MonoBehaviour
 		citizenLabel.text = Main.GetInstance().citizenManager.GetNumCitizensAvailable() + "/" + Main.GetInstance().citizenManager.GetTotalCitizens();
 	}
 
-	public void Init(List<BlackMarketConfig> list, Calll_Back_Void callBack)
+	public void Init(List<BlackMarketConfig> configs, Calll_Back_Void callBack)
 	{
 		NGUITools.SetActive(m_tab_cell, false);
 		NGUITools.SetActive(m_market_cell, false);
 		m_callBack = callBack;
 		// Reset so the ShowTabView call that follows is not skipped by its same-tab check.
 		m_oldName = TAG_TYPE.NONE;
-		List<Market> list2 = BlackMarketConfig.PassCondition(list);
+		List<Market> offers = BlackMarketConfig.PassCondition(configs);
 		// The first window to run Init becomes the instance returned by GetInstance.
 		if (m_instance == null)
 		{
 			m_instance = this;
 		}
-		if (list2.Count == 0)
+		if (offers.Count == 0)
 		{
 			return;
 		}
 		// When the filtered offers match the cached ones, the existing cells are reused and only
 		// the first tab is reselected.
-		if (SameOffers(list2))
+		if (SameOffers(offers))
 		{		
-			m_item_list = list2;
+			m_item_list = offers;
 			m_callBack();
 			ShowTabView(m_list[0].tagType);
 			m_tab_grid.Reposition();
@@ -151,9 +151,9 @@ public class BlackMarketWinController : MonoBehaviour
 		else
 		{
 			DestoryItems();
-			m_list = new List<BlackMarketConfig>(list);
-			m_item_list = BlackMarketConfig.PassCondition(list);
-			m_tabCell = new TabCell[list.Count];
+			m_list = new List<BlackMarketConfig>(configs);
+			m_item_list = BlackMarketConfig.PassCondition(configs);
+			m_tabCell = new TabCell[configs.Count];
 			m_tab_index = 0;
 			// Tabs are built one per invocation instead of all at once; LoadTab cancels the repeat
 			// itself after the last tab.
@@ -161,15 +161,15 @@ public class BlackMarketWinController : MonoBehaviour
 		}
 	}
 
-	private bool SameOffers(List<Market> list)
+	private bool SameOffers(List<Market> offers)
 	{
-		if (m_item_list.Count != list.Count)
+		if (m_item_list.Count != offers.Count)
 		{
 			return false;
 		}
-		for (int i = 0; i < list.Count; i++)
+		for (int i = 0; i < offers.Count; i++)
 		{
-			if (m_item_list[i].tagType != list[i].tagType || m_item_list[i].itemName != list[i].itemName)
+			if (m_item_list[i].tagType != offers[i].tagType || m_item_list[i].itemName != offers[i].itemName)
 			{
 				return false;
 			}
@@ -182,22 +182,22 @@ public class BlackMarketWinController : MonoBehaviour
 		UIPoolMgr.DestroyChildren(m_market_grid.gameObject, m_market_cell);
 		// Offers below the town hall level needed by minAge are skipped, so m_marketCell can end
 		// up with null trailing slots.
-		List<Market> list = m_item_list.FindAll((Market x) => (x.tagType == type));
+		List<Market> offers = m_item_list.FindAll((Market x) => (x.tagType == type));
 		
-		m_marketCell = new MarketCell[list.Count];
+		m_marketCell = new MarketCell[offers.Count];
 		m_item_index = 0;
-		foreach (Market item in list)
+		foreach (Market offer in offers)
 		{
-			item.MinAge();
-			if (item.minAge <= Main.GetInstance().pm.GetAge())
+			offer.MinAge();
+			if (offer.minAge <= Main.GetInstance().pm.GetAge())
 			{
-				GameObject gameObject = UIPoolMgr.InstantiateObject(m_market_grid.transform, m_market_cell);
-				gameObject.name = string.Concat(item.tagType, "_", item.itemName);
-				MarketCell component = gameObject.GetComponent<MarketCell>();
-				component.Init( new ItemPurchaser(),item);
+				GameObject cellObj = UIPoolMgr.InstantiateObject(m_market_grid.transform, m_market_cell);
+				cellObj.name = string.Concat(offer.tagType, "_", offer.itemName);
+				MarketCell cell = cellObj.GetComponent<MarketCell>();
+				cell.Init( new ItemPurchaser(),offer);
 				// m_item_index counts only created cells, so created cells fill the array from the
 				// front.
-				m_marketCell[m_item_index] = component;
+				m_marketCell[m_item_index] = cell;
 				m_item_index++;
 			}
 		}
@@ -212,18 +212,18 @@ public class BlackMarketWinController : MonoBehaviour
 		m_market_scrollview.GetComponent<UIScrollView>().ResetPosition();
 	}
 
-	private void RestMarketAll(List<Market> list)
+	private void RestMarketAll(List<Market> offers)
 	{
-		IEnumerator<Market> enumerator = list.GetEnumerator();
-		int num = 0;
+		IEnumerator<Market> enumerator = offers.GetEnumerator();
+		int index = 0;
 		while (enumerator.MoveNext())
 		{
-			Market current = enumerator.Current;
-			GameObject gameObject = m_marketCell[num].gameObject;
-			gameObject.name = string.Concat(current.tagType, "_", current.itemName);
-			MarketCell component = gameObject.GetComponent<MarketCell>();
-			component.Init( new ItemPurchaser(),current);
-			num++;
+			Market offer = enumerator.Current;
+			GameObject cellObj = m_marketCell[index].gameObject;
+			cellObj.name = string.Concat(offer.tagType, "_", offer.itemName);
+			MarketCell cell = cellObj.GetComponent<MarketCell>();
+			cell.Init( new ItemPurchaser(),offer);
+			index++;
 		}
 	}
 
@@ -263,14 +263,14 @@ public class BlackMarketWinController : MonoBehaviour
 			m_tabCell = new TabCell[m_list.Count];
 			return;
 		}
-		GameObject gameObject = Object.Instantiate(m_tab_cell) as GameObject;
-		gameObject.SetActive(true);
-		gameObject.transform.SetParent(m_tab_grid.transform);
-		gameObject.transform.localEulerAngles = Vector3.zero;
-		gameObject.transform.localScale = Vector3.one;
-		gameObject.name = tab.tagType.ToString();
-		TabCell component = gameObject.GetComponent<TabCell>();
-		component.SetMessage(tab);
+		GameObject tabObj = Object.Instantiate(m_tab_cell) as GameObject;
+		tabObj.SetActive(true);
+		tabObj.transform.SetParent(m_tab_grid.transform);
+		tabObj.transform.localEulerAngles = Vector3.zero;
+		tabObj.transform.localScale = Vector3.one;
+		tabObj.name = tab.tagType.ToString();
+		TabCell cell = tabObj.GetComponent<TabCell>();
+		cell.SetMessage(tab);
 		m_tab_index++;
 		m_tab_grid.Reposition();
 		m_tab_grid.repositionNow = true;
@@ -291,16 +291,16 @@ public class BlackMarketWinController : MonoBehaviour
 			return;
 		}
 		Market market = m_item_list[m_item_index];
-		GameObject gameObject = NGUITools.AddChild(m_market_grid.gameObject, m_market_cell);
-		gameObject.transform.SetParent(m_market_grid.transform);
-		gameObject.transform.localEulerAngles = Vector3.zero;
-		gameObject.transform.localScale = Vector3.one;
-		gameObject.name = string.Concat(market.tagType, "_", market.itemName);
-		MarketCell component = gameObject.GetComponent<MarketCell>();
-		component.Init(new ItemPurchaser(), market);
-		m_marketCell[m_item_index] = component;
+		GameObject cellObj = NGUITools.AddChild(m_market_grid.gameObject, m_market_cell);
+		cellObj.transform.SetParent(m_market_grid.transform);
+		cellObj.transform.localEulerAngles = Vector3.zero;
+		cellObj.transform.localScale = Vector3.one;
+		cellObj.name = string.Concat(market.tagType, "_", market.itemName);
+		MarketCell cell = cellObj.GetComponent<MarketCell>();
+		cell.Init(new ItemPurchaser(), market);
+		m_marketCell[m_item_index] = cell;
 		m_item_index++;
-		NGUITools.SetActive(gameObject, false);
+		NGUITools.SetActive(cellObj, false);
 		m_market_grid.Reposition();
 		m_market_grid.repositionNow = true;
 	}
@@ -316,13 +316,13 @@ public class BlackMarketWinController : MonoBehaviour
 			WinMgr.GetInstance().ShowSavingAnimation();
 
 			m_oldName = type;
-		TabCell[] tabCell = m_tabCell;
-		foreach (TabCell tabCell2 in tabCell)
+		TabCell[] tabCells = m_tabCell;
+		foreach (TabCell cell in tabCells)
 		{
 			// Tab cells are matched to the tab type by their GameObject name, which LoadTab sets
 			// to the tag type name.
-			tabCell2.m_tabHight.SetActive(tabCell2.name == type.ToString());
-			tabCell2.m_tabNormal.SetActive(tabCell2.name != type.ToString());
+			cell.m_tabHight.SetActive(cell.name == type.ToString());
+			cell.m_tabNormal.SetActive(cell.name != type.ToString());
 		}
 		ShowMarket(type);
 	}
