@@ -75,20 +75,20 @@ public class WorldWarSwapWinController : MonoBehaviour
         requestTitleLabel.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("worldwar_swap_donation_view_troops");
         editBaseLabel.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("world_war_swap_edit_base");
         myDonatedTroops.Init();
-        UIEventListener uIEventListener = UIEventListener.Get(scoutButton);
-        uIEventListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener.onClick, new UIEventListener.VoidDelegate(OnScoutPressed));
-        UIEventListener uIEventListener2 = UIEventListener.Get(donateButton);
-        uIEventListener2.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener2.onClick, new UIEventListener.VoidDelegate(OnDonatePressed));
-        UIEventListener uIEventListener3 = UIEventListener.Get(requestButton);
-        uIEventListener3.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener3.onClick, new UIEventListener.VoidDelegate(OnMyDonatedTroopsPressed));
-        UIEventListener uIEventListener4 = UIEventListener.Get(editButton);
-        uIEventListener4.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener4.onClick, new UIEventListener.VoidDelegate(delegate(GameObject go)
+        UIEventListener scoutListener = UIEventListener.Get(scoutButton);
+        scoutListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(scoutListener.onClick, new UIEventListener.VoidDelegate(OnScoutPressed));
+        UIEventListener donateListener = UIEventListener.Get(donateButton);
+        donateListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(donateListener.onClick, new UIEventListener.VoidDelegate(OnDonatePressed));
+        UIEventListener requestListener = UIEventListener.Get(requestButton);
+        requestListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(requestListener.onClick, new UIEventListener.VoidDelegate(OnMyDonatedTroopsPressed));
+        UIEventListener editListener = UIEventListener.Get(editButton);
+        editListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(editListener.onClick, new UIEventListener.VoidDelegate(delegate(GameObject go)
         {
             WinMgr.GetInstance().HideWorldWar();
             WinMgr.GetInstance().mapEditorWin.StartMapEditorMode(true, true);
         }));
-        UIEventListener uIEventListener5 = UIEventListener.Get(playerCarouselNext);
-        uIEventListener5.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener5.onClick, new UIEventListener.VoidDelegate(delegate(GameObject go)
+        UIEventListener nextListener = UIEventListener.Get(playerCarouselNext);
+        nextListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(nextListener.onClick, new UIEventListener.VoidDelegate(delegate(GameObject go)
         {
             // The switch is deferred one frame. The rival or ally list is chosen by comparing the
             // current dot's clan with the local player's clan.
@@ -105,8 +105,8 @@ public class WorldWarSwapWinController : MonoBehaviour
                 myDonatedTroops.gameObject.SetActive(false);
             });
         }));
-        UIEventListener uIEventListener6 = UIEventListener.Get(playerCarouselBack);
-        uIEventListener6.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener6.onClick, new UIEventListener.VoidDelegate(delegate(GameObject go)
+        UIEventListener backListener = UIEventListener.Get(playerCarouselBack);
+        backListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(backListener.onClick, new UIEventListener.VoidDelegate(delegate(GameObject go)
         {
             Util.WaitForNextFrame(delegate
             {
@@ -151,12 +151,12 @@ public class WorldWarSwapWinController : MonoBehaviour
         {
             WorldWarDotData dot = selectedDotController.GetDot();
             base.gameObject.SetActive(true);
-            int num = -1;
+            int rank = -1;
             // Rank is the dot's position in its side's list plus one, so index 0 shows "1". A dot
             // missing from the list gives IndexOf -1, which shows as "0".
-            num = ((!dot.IsGoodGuy()) ? m_worldWarMgr.GetBadGuys().IndexOf(dot) : m_worldWarMgr.GetGoodGuys().IndexOf(dot));
-            num++;
-            rankLabel.text = num.ToString();
+            rank = ((!dot.IsGoodGuy()) ? m_worldWarMgr.GetBadGuys().IndexOf(dot) : m_worldWarMgr.GetGoodGuys().IndexOf(dot));
+            rank++;
+            rankLabel.text = rank.ToString();
             if (dot.IsPlayer())
             {
                 playerNameLabel.text = UIMarkup.playerColor + Util.UnicodeUnEscape(dot.clanMember.id.name) + UIMarkup.endMarkup;
@@ -178,9 +178,9 @@ public class WorldWarSwapWinController : MonoBehaviour
                 // True when the selected dot is the local player. The owner gets request and edit
                 // instead of donate and scout; ally views get donate unless the user is an
                 // observer.
-                bool flag = selectedDotController.GetDot().clanMember.id.id == Main.GetInstance().pm.GetPlayerID().id;
-                donateButton.SetActive(!flag && !m_worldWarMgr.IsObserver());
-                scoutButton.SetActive(!flag);
+                bool isOwnDot = selectedDotController.GetDot().clanMember.id.id == Main.GetInstance().pm.GetPlayerID().id;
+                donateButton.SetActive(!isOwnDot && !m_worldWarMgr.IsObserver());
+                scoutButton.SetActive(!isOwnDot);
                 // Allies' names are light blue and the local player's name white. An empty request
                 // message overrides this with green further down.
                 playerNameLabel.color = ((!dot.IsPlayer()) ? new Color(0.37f, 0.65f, 1f) : new Color(1f, 1f, 1f));
@@ -188,9 +188,9 @@ public class WorldWarSwapWinController : MonoBehaviour
                 backButtonSprite.spriteName = "ww_nav_blue";
                 colorPaneSprite.color = new Color(0f, 0.25f, 0.37f, 0.82f);
                 rankSprite.color = new Color(0.5f, 0.73f, 1f);
-                requestButton.SetActive(flag);
-                editButton.SetActive(flag);
-                if (flag)
+                requestButton.SetActive(isOwnDot);
+                editButton.SetActive(isOwnDot);
+                if (isOwnDot)
                 {
                     requestMessageLabel.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("worldwar_swap_donation_request");
                     // With no stored message, the input shows the default request prompt, and the
@@ -213,45 +213,45 @@ public class WorldWarSwapWinController : MonoBehaviour
                 // Used capacity is the population of troops already donated plus any donations
                 // still pending for this territory. For example, 12 donated plus 3 pending gives
                 // 15, which is checked against totalDonatedTroops.
-                int num2 = 0;
+                int usedCapacity = 0;
                 foreach (TroopModel currentDonatedTroop in dot.currentDonatedTroops)
                 {
-                    num2 += TroopConfig.GetLevelConfig(currentDonatedTroop.troopType, currentDonatedTroop.level).popValue;
+                    usedCapacity += TroopConfig.GetLevelConfig(currentDonatedTroop.troopType, currentDonatedTroop.level).popValue;
                 }
-                int value = 0;
-                // TryGetValue leaves value at 0 when the territory has no pending entry, so a
+                int pendingPop = 0;
+                // TryGetValue leaves pendingPop at 0 when the territory has no pending entry, so a
                 // missing key adds nothing.
-                Main.GetInstance().psm.pendingTroopDonationsByTerritoryAsPop.TryGetValue(dot.position, out value);
-                num2 += value;
+                Main.GetInstance().psm.pendingTroopDonationsByTerritoryAsPop.TryGetValue(dot.position, out pendingPop);
+                usedCapacity += pendingPop;
                 // Strictly less than, so a dot whose used capacity equals its cap counts as full.
                 // OnDonatePressed applies the same test and must stay in step with this one.
-                if (num2 < dot.totalDonatedTroops)
+                if (usedCapacity < dot.totalDonatedTroops)
                 {
-                    if (flag)
+                    if (isOwnDot)
                     {
-                        requestLimitLabel.text = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("worldwar_swap_donation_cap"), num2.ToString(), dot.totalDonatedTroops.ToString());
+                        requestLimitLabel.text = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("worldwar_swap_donation_cap"), usedCapacity.ToString(), dot.totalDonatedTroops.ToString());
                     }
                     else
                     {
                         // The donate button's sprites are reset on every update, because the panel
                         // is reused between players and the full/open state must not carry over.
-                        UIButton component = donateButton.GetComponent<UIButton>();
-                        component.normalSprite = "ButtonGreen";
-                        component.hoverSprite = "ButtonGreen";
-                        component.pressedSprite = "ButtonGreen";
-                        donateLimitLabel.text = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("worldwar_swap_donation_title"), num2.ToString(), dot.totalDonatedTroops.ToString());
+                        UIButton donateUIButton = donateButton.GetComponent<UIButton>();
+                        donateUIButton.normalSprite = "ButtonGreen";
+                        donateUIButton.hoverSprite = "ButtonGreen";
+                        donateUIButton.pressedSprite = "ButtonGreen";
+                        donateLimitLabel.text = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("worldwar_swap_donation_title"), usedCapacity.ToString(), dot.totalDonatedTroops.ToString());
                     }
                 }
-                else if (flag)
+                else if (isOwnDot)
                 {
                     requestLimitLabel.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("donated_full");
                 }
                 else
                 {
-                    UIButton component2 = donateButton.GetComponent<UIButton>();
-                    component2.normalSprite = "ButtonDEAD";
-                    component2.hoverSprite = "ButtonDEAD";
-                    component2.pressedSprite = "ButtonDEAD";
+                    UIButton donateUIButton = donateButton.GetComponent<UIButton>();
+                    donateUIButton.normalSprite = "ButtonDEAD";
+                    donateUIButton.hoverSprite = "ButtonDEAD";
+                    donateUIButton.pressedSprite = "ButtonDEAD";
                     donateLimitLabel.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("donated_full");
                 }
             }
@@ -307,17 +307,17 @@ public class WorldWarSwapWinController : MonoBehaviour
             return;
         }
         WorldWarDotData dot = selectedDotController.GetDot();
-        int num = 0;
+        int usedCapacity = 0;
         foreach (TroopModel currentDonatedTroop in dot.currentDonatedTroops)
         {
-            num += TroopConfig.GetLevelConfig(currentDonatedTroop.troopType, currentDonatedTroop.level).popValue;
+            usedCapacity += TroopConfig.GetLevelConfig(currentDonatedTroop.troopType, currentDonatedTroop.level).popValue;
         }
-        int value = 0;
-        Main.GetInstance().psm.pendingTroopDonationsByTerritoryAsPop.TryGetValue(dot.position, out value);
-        num += value;
+        int pendingPop = 0;
+        Main.GetInstance().psm.pendingTroopDonationsByTerritoryAsPop.TryGetValue(dot.position, out pendingPop);
+        usedCapacity += pendingPop;
         // The capacity is recomputed at press time, because pending donations may have changed
         // since the panel was last refreshed.
-        if (num < dot.totalDonatedTroops)
+        if (usedCapacity < dot.totalDonatedTroops)
         {
             WinMgr.GetInstance().HideChatWin();
             WinMgr.GetInstance().ShowWorldWarDonateTroopsWin(selectedDotController.name);
