@@ -66,27 +66,27 @@ public class QuestWinController : MonoBehaviour
       // can shrink it between refreshes.
       if (QuestMgr.instance.GetCurrentQuests().Count > 0)
       {
-        Quest objectiveById = QuestMgr.instance.GetCurrentQuests()[0];
+        Quest quest = QuestMgr.instance.GetCurrentQuests()[0];
         // Dismissal only applies to a timed quest whose time ran out without completion; otherwise
         // the click still refreshes and plays the effect.
-        if (objectiveById.GetTimeRemaining() <= 0.0 && !objectiveById.WasCompletedInTime())
+        if (quest.GetTimeRemaining() <= 0.0 && !quest.WasCompletedInTime())
         {
-          QuestMgr.instance.DismissQuest(objectiveById.config.name);
+          QuestMgr.instance.DismissQuest(quest.config.name);
           AudioMgr.Play(TagEnum.ui_claim_quest);
         }
         this.LockDuringAnimation();
       }
       this.UpdateUI();
       HudWinController hudWinController = Object.FindObjectOfType<HudWinController>();
-      Vector3[] vector3Array = new Vector3[3];
+      Vector3[] effectPath = new Vector3[3];
       Vector3 position = this.dismissButtons[0].transform.position;
       Vector3 onScreenPosition = hudWinController.addCrownsButton.transform.parent.FindChild("Icon - Gems").position;
       // The middle point takes x from the button and y, z from the gem icon, each scaled by the
       // screen position rates, giving a bend in the effect path from button to icon.
-      vector3Array[1] = new Vector3(position.x * Main.GetInstance().positionRateX, onScreenPosition.y * Main.GetInstance().positionRateY, onScreenPosition.z);
-      vector3Array[2] = onScreenPosition;
-      vector3Array[0] = position;
-      WinMgr.GetInstance().GetEffectObj(vector3Array);
+      effectPath[1] = new Vector3(position.x * Main.GetInstance().positionRateX, onScreenPosition.y * Main.GetInstance().positionRateY, onScreenPosition.z);
+      effectPath[2] = onScreenPosition;
+      effectPath[0] = position;
+      WinMgr.GetInstance().GetEffectObj(effectPath);
     };
     UIEventListener.Get(claimButtons[1]).onClick += delegate(GameObject go)
     {
@@ -100,23 +100,23 @@ public class QuestWinController : MonoBehaviour
     {
       if (QuestMgr.instance.GetCurrentQuests().Count > 1)
       {
-        Quest objectiveById = QuestMgr.instance.GetCurrentQuests()[1];
-        if (objectiveById.GetTimeRemaining() <= 0.0 && !objectiveById.WasCompletedInTime())
+        Quest quest = QuestMgr.instance.GetCurrentQuests()[1];
+        if (quest.GetTimeRemaining() <= 0.0 && !quest.WasCompletedInTime())
         {
-          QuestMgr.instance.DismissQuest(objectiveById.config.name);
+          QuestMgr.instance.DismissQuest(quest.config.name);
           AudioMgr.Play(TagEnum.ui_claim_quest);
         }
         this.LockDuringAnimation();
       }
       this.UpdateUI();
       HudWinController hudWinController = Object.FindObjectOfType<HudWinController>();
-      Vector3[] vector3Array = new Vector3[3];
+      Vector3[] effectPath = new Vector3[3];
       Vector3 position = this.dismissButtons[1].transform.position;
-      Vector3 vector3 = hudWinController.addCrownsButton.transform.parent.FindChild("Icon - Gems").position;
-      vector3Array[1] = new Vector3(position.x * Main.GetInstance().positionRateX, vector3.y * Main.GetInstance().positionRateY, vector3.z);
-      vector3Array[2] = vector3;
-      vector3Array[0] = position;
-      WinMgr.GetInstance().GetEffectObj(vector3Array);
+      Vector3 onScreenPosition = hudWinController.addCrownsButton.transform.parent.FindChild("Icon - Gems").position;
+      effectPath[1] = new Vector3(position.x * Main.GetInstance().positionRateX, onScreenPosition.y * Main.GetInstance().positionRateY, onScreenPosition.z);
+      effectPath[2] = onScreenPosition;
+      effectPath[0] = position;
+      WinMgr.GetInstance().GetEffectObj(effectPath);
     };
     UIEventListener.Get(claimButtons[2]).onClick += delegate(GameObject go)
     {
@@ -130,31 +130,31 @@ public class QuestWinController : MonoBehaviour
     {
       if (QuestMgr.instance.GetCurrentQuests().Count > 2)
       {
-        Quest objectiveById = QuestMgr.instance.GetCurrentQuests()[2];
-        if (objectiveById.GetTimeRemaining() <= 0.0 && !objectiveById.WasCompletedInTime())
+        Quest quest = QuestMgr.instance.GetCurrentQuests()[2];
+        if (quest.GetTimeRemaining() <= 0.0 && !quest.WasCompletedInTime())
         {
-          QuestMgr.instance.DismissQuest(objectiveById.config.name);
+          QuestMgr.instance.DismissQuest(quest.config.name);
           AudioMgr.Play(TagEnum.ui_claim_quest);
         }
         this.LockDuringAnimation();
       }
       this.UpdateUI();
       HudWinController hudWinController = Object.FindObjectOfType<HudWinController>();
-      Vector3[] vector3Array = new Vector3[3];
+      Vector3[] effectPath = new Vector3[3];
       Vector3 position = this.dismissButtons[2].transform.position;
       Vector3 onScreenPosition = hudWinController.addCrownsButton.transform.parent.FindChild("Icon - Gems").position;
-      vector3Array[1] = new Vector3(position.x * Main.GetInstance().positionRateX, onScreenPosition.y * Main.GetInstance().positionRateY, onScreenPosition.z);
-      vector3Array[2] = onScreenPosition;
-      vector3Array[0] = position;
-      WinMgr.GetInstance().GetEffectObj(vector3Array);
+      effectPath[1] = new Vector3(position.x * Main.GetInstance().positionRateX, onScreenPosition.y * Main.GetInstance().positionRateY, onScreenPosition.z);
+      effectPath[2] = onScreenPosition;
+      effectPath[0] = position;
+      WinMgr.GetInstance().GetEffectObj(effectPath);
     };
     // These buttons claim the reward directly with no sound, lock or effect.
     UIEventListener.Get(cheatButtons[0]).onClick += delegate(GameObject go)
     {
       if (QuestMgr.instance.GetCurrentQuests().Count > 0)
       {
-        Quest objectiveById = QuestMgr.instance.GetCurrentQuests()[0];
-        QuestMgr.instance.ClaimReward(objectiveById.config.name);
+        Quest quest = QuestMgr.instance.GetCurrentQuests()[0];
+        QuestMgr.instance.ClaimReward(quest.config.name);
       }
       this.UpdateUI();
     };
@@ -162,8 +162,8 @@ public class QuestWinController : MonoBehaviour
     {
       if (QuestMgr.instance.GetCurrentQuests().Count > 1)
       {
-        Quest objectiveById = QuestMgr.instance.GetCurrentQuests()[1];
-        QuestMgr.instance.ClaimReward(objectiveById.config.name);
+        Quest quest = QuestMgr.instance.GetCurrentQuests()[1];
+        QuestMgr.instance.ClaimReward(quest.config.name);
       }
       this.UpdateUI();
     };
@@ -171,8 +171,8 @@ public class QuestWinController : MonoBehaviour
     {
       if (QuestMgr.instance.GetCurrentQuests().Count > 2)
       {
-        Quest objectiveById = QuestMgr.instance.GetCurrentQuests()[2];
-        QuestMgr.instance.ClaimReward(objectiveById.config.name);
+        Quest quest = QuestMgr.instance.GetCurrentQuests()[2];
+        QuestMgr.instance.ClaimReward(quest.config.name);
       }
       this.UpdateUI();
     };
@@ -320,14 +320,14 @@ public class QuestWinController : MonoBehaviour
     if (!gameObject.activeSelf)
       return;
     List<Quest> quests = QuestMgr.instance.GetCurrentQuests();
-    int num1 = 0;
+    int questCount = 0;
     if (QuestMgr.instance.AreQuestsActive())
     {
       for (int index = 0; index < quests.Count; ++index)
       {
-        // Counts every quest, even those beyond the label slots, so num1 marks where empty slots
+        // Counts every quest, even those beyond the label slots, so questCount marks where empty slots
         // begin.
-        ++num1;
+        ++questCount;
         if (index < titleLabels.Length)
         {
           Quest quest = quests[index];
@@ -337,7 +337,7 @@ public class QuestWinController : MonoBehaviour
           rewardLabels[index].text = string.Empty;
           summaryLabels[index].text = quest.GetSummary();
           summaryOilLabels[index].text = quest.GetSummary();
-          bool flag = false;
+          bool expiredUnfinished = false;
           foreach (DeltaConfig reward in quest.config.rewards)
           {
             // XP rewards are never shown as icons.
@@ -352,7 +352,7 @@ public class QuestWinController : MonoBehaviour
               // icon plus the amount in gold, e.g. icon then 25.
               if (reward.GetAmount() <= 3)
               {
-                for (int outerIndex = 0; outerIndex < reward.GetAmount(); ++outerIndex)
+                for (int iconIndex = 0; iconIndex < reward.GetAmount(); ++iconIndex)
                   bodyLabels[index].text += UIMarkup.GetResourceTextIcon(reward.tag);
               }
               else
@@ -372,7 +372,7 @@ public class QuestWinController : MonoBehaviour
               if (!quest.WasCompletedInTime())
               {
                 failureLabels[index].text = quest.GetFailed();
-                flag = true;
+                expiredUnfinished = true;
               }
             }
             else
@@ -383,7 +383,7 @@ public class QuestWinController : MonoBehaviour
           }
           progressLabels[index].gameObject.SetActive(true);
           // Branch priority: expired failure, then claimable, then shareable, then plain progress.
-          if (flag)
+          if (expiredUnfinished)
           {
             shareButtons[index].gameObject.SetActive(false);
             titleLabels[index].gameObject.SetActive(true);
@@ -430,11 +430,11 @@ public class QuestWinController : MonoBehaviour
       }
     }
     // Slots past the last quest are hidden; the first of them shows the coming-soon text, the rest
-    // are blank. With quests inactive, num1 stays 0 and all slots take this path.
-    for (int index = num1; index < titleLabels.GetLength(0); ++index)
+    // are blank. With quests inactive, questCount stays 0 and all slots take this path.
+    for (int index = questCount; index < titleLabels.GetLength(0); ++index)
     {
       titleLabels[index].gameObject.SetActive(false);
-      if ((index == num1))
+      if ((index == questCount))
       {
         bodyLabels[index].gameObject.SetActive(true);
         bodyLabels[index].text = Main.GetInstance().miscMessagesMgr.GetWithLoc("quest_coming_soon_body");
