@@ -187,13 +187,13 @@ public class HerosWinController : MonoBehaviour {
     /// </summary>
     private void InitHeroCoolDownShow()
     {
-        List<HeroData> list = Main.GetInstance().pm.GetHero().GetHerosLst();
+        List<HeroData> heroes = Main.GetInstance().pm.GetHero().GetHerosLst();
 
-        for (int i = 0; i < list.Count; i++)
+        for (int i = 0; i < heroes.Count; i++)
         {
-            if(!heroCoolDownShow.ContainsKey(list[i].HeroName))
+            if(!heroCoolDownShow.ContainsKey(heroes[i].HeroName))
             {
-                heroCoolDownShow.Add(list[i].HeroName, null);
+                heroCoolDownShow.Add(heroes[i].HeroName, null);
             }
         }
     }
@@ -464,8 +464,8 @@ public class HerosWinController : MonoBehaviour {
             bool hasCost = !resourceKey.ToString().Contains("warBook") && !resourceKey.ToString().Contains("experience_book");
             if(hasCost)
             {
-                int result = Main.GetInstance().pm.GetTotalStat(resourceKey);
-                int needMoreResourceAmount = needAmount - result;
+                int heldAmount = Main.GetInstance().pm.GetTotalStat(resourceKey);
+                int needMoreResourceAmount = needAmount - heldAmount;
                 int numGems = BuyoutCalculator.ConvertResourcesToGems(needMoreResourceAmount, resourceKey);
                 WinMgr.GetInstance().ShowResourceBuyPopup(needMoreResourceAmount, resourceKey, "building", string.Empty, 0, () => { DoAction(); });
             }
@@ -537,7 +537,7 @@ public class HerosWinController : MonoBehaviour {
             if (resourceKey == TagEnum.GEMS) {
                 return true;
             }
-            string text = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("resource_cant_hold"),
+            string message = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("resource_cant_hold"),
                 UIMarkup.GetResourceTextIcon(resourceKey)) + "\n";
 
             if (resourceKey == TagEnum.GOLD) {
@@ -546,24 +546,24 @@ public class HerosWinController : MonoBehaviour {
                 // upgrading gets a speed-up hint rather than an upgrade hint.
                 if (market.Count < 1)
                 {
-                    text += Main.GetInstance().miscMessagesMgr.GetWithLoc("resource_buy_market");
+                    message += Main.GetInstance().miscMessagesMgr.GetWithLoc("resource_buy_market");
                 }
                 else if (market[0].IsUpgrading())
                 {
-                    text += Main.GetInstance().miscMessagesMgr.GetWithLoc("resource_speedup_market");
+                    message += Main.GetInstance().miscMessagesMgr.GetWithLoc("resource_speedup_market");
                 }
                 else
                 {
-                    text += Main.GetInstance().miscMessagesMgr.GetWithLoc("resource_upgrade_market");
+                    message += Main.GetInstance().miscMessagesMgr.GetWithLoc("resource_upgrade_market");
                 }
             }
             else if (resourceKey == TagEnum.FOOD) {
-                text += Main.GetInstance().miscMessagesMgr.GetWithLoc("resource_upgrade_mill");
+                message += Main.GetInstance().miscMessagesMgr.GetWithLoc("resource_upgrade_mill");
             }
             else {
-                text += Main.GetInstance().miscMessagesMgr.GetWithLoc("resource_upgrade_refinery");
+                message += Main.GetInstance().miscMessagesMgr.GetWithLoc("resource_upgrade_refinery");
             }
-            GlobalMessage.Add(text);
+            GlobalMessage.Add(message);
             return false;
         }
     }
@@ -590,10 +590,10 @@ public class HerosWinController : MonoBehaviour {
 
         for (var i = 0; i < heroLst.Count; i++) {
 
-            GameObject obj = NGUITools.AddChild(heroListGrid.gameObject, heroBgSlot.gameObject);
-            HeroHeadSlot slot = obj.GetComponent<HeroHeadSlot>();
+            GameObject slotObj = NGUITools.AddChild(heroListGrid.gameObject, heroBgSlot.gameObject);
+            HeroHeadSlot slot = slotObj.GetComponent<HeroHeadSlot>();
 
-            obj.name = heroLst[i].HeroName.ToString();
+            slotObj.name = heroLst[i].HeroName.ToString();
 
             slot.Init(heroLst[i], this);
             slot.RegisterStartDragEvent(slot.OnClickPublic);
@@ -601,7 +601,7 @@ public class HerosWinController : MonoBehaviour {
             slot.RegisterFinshDragEvent(this.deployWin.OnDragEndEvent);
 
             slot.UpdateUI();
-            obj.SetActive(true);
+            slotObj.SetActive(true);
 
             heroSlots.Add(slot);
 
@@ -615,28 +615,28 @@ public class HerosWinController : MonoBehaviour {
         // An extra "coming soon" placeholder slot is always added last, built from a copy of the
         // first hero's name. It is marked fake so UpdateAllHeroHead skips it, and its collider is
         // switched off so it cannot be clicked.
-        GameObject obj2 = NGUITools.AddChild(heroListGrid.gameObject, heroBgSlot.gameObject);
-        HeroHeadSlot slot2 = obj2.GetComponent<HeroHeadSlot>();
-        slot2.isFake = true;
+        GameObject comingSoonObj = NGUITools.AddChild(heroListGrid.gameObject, heroBgSlot.gameObject);
+        HeroHeadSlot comingSoonSlot = comingSoonObj.GetComponent<HeroHeadSlot>();
+        comingSoonSlot.isFake = true;
 
         HeroData heroData = new HeroData();
         heroData.HeroName = heroLst[0].HeroName;
         heroData.Xp = 100;
 
-        slot2.Init(heroData, this);
-        slot2.UpdateUI();
-        slot2.ApplyStyle(false, true);
-        slot2.heroNameLab.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("hero_comingsoon");
-        slot2.iconReal.SetUISpriteNameUsingXmlId("general_comingsoon");
+        comingSoonSlot.Init(heroData, this);
+        comingSoonSlot.UpdateUI();
+        comingSoonSlot.ApplyStyle(false, true);
+        comingSoonSlot.heroNameLab.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("hero_comingsoon");
+        comingSoonSlot.iconReal.SetUISpriteNameUsingXmlId("general_comingsoon");
 
-        BoxCollider boxCollider = slot2.iconReal.GetComponent<BoxCollider>();
+        BoxCollider boxCollider = comingSoonSlot.iconReal.GetComponent<BoxCollider>();
         if (boxCollider != null)
         {
             boxCollider.enabled = false;
         }
 
-        obj2.SetActive(true);
-        heroSlots.Add(slot2);
+        comingSoonObj.SetActive(true);
+        heroSlots.Add(comingSoonSlot);
 
         heroListGrid.Reposition();
         heroListScroll.ResetPosition();
@@ -829,19 +829,19 @@ public class HerosWinController : MonoBehaviour {
     /// </summary>
     public void UpdateCoolDown()
     {
-        List<HeroData> list = Main.GetInstance().pm.GetHero().GetHerosLst();
+        List<HeroData> heroes = Main.GetInstance().pm.GetHero().GetHerosLst();
 
-        for (int i = 0; i < list.Count; i++)
+        for (int i = 0; i < heroes.Count; i++)
         {
-            if (!list[i].IsHeroLock && IsOnCooldown(list[i].HeroName))
+            if (!heroes[i].IsHeroLock && IsOnCooldown(heroes[i].HeroName))
             {
-                GetCoolDownPercent(list[i].HeroName);
+                GetCoolDownPercent(heroes[i].HeroName);
             }
             else
             {
                 // The indexer adds the key if missing, so heroes added after InitHeroCoolDownShow
                 // still get an entry here.
-                heroCoolDownShow[list[i].HeroName] = null;
+                heroCoolDownShow[heroes[i].HeroName] = null;
             }
         }
     }
