@@ -34,9 +34,9 @@ public partial class EntityController : MonoBehaviour
     {
         StringBuilder builder = new StringBuilder();
         builder.Append("Tags are : ");
-        foreach (ushort num in this.GetTagComponent().tags)
+        foreach (ushort tagId in this.GetTagComponent().tags)
         {
-            builder.Append(Tag.GetStringFromTag((TagEnum) num));
+            builder.Append(Tag.GetStringFromTag((TagEnum) tagId));
             builder.Append(";");
         }
         UnityEngine.Debug.LogError(builder.ToString());
@@ -263,8 +263,8 @@ public partial class EntityController : MonoBehaviour
         {
             // The speedup is a fixed share of the total job time for job 0, taken off the time
             // left. Example: a share of 0.1 on a 3600 s job removes 360 s.
-            double num = GlobalVars.AllianceSpeedUpPercentage * this.GetJobTimeTotal(0);
-            this.UpdateJobTime(-num);
+            double speedup = GlobalVars.AllianceSpeedUpPercentage * this.GetJobTimeTotal(0);
+            this.UpdateJobTime(-speedup);
         }
     }
 
@@ -278,50 +278,50 @@ public partial class EntityController : MonoBehaviour
         // The fraction stays 0 unless one of the three health-owning parts is present, so other
         // objects lose no resources here. When several are present, the last non-null one checked
         // sets the divisor.
-        float num = 0f;
+        float damageFraction = 0f;
         if (this.m_building != null)
         {
-            num = delta / this.m_building.GetMaxHealth();
+            damageFraction = delta / this.m_building.GetMaxHealth();
         }
         if (this.m_goodyHut != null)
         {
-            num = delta / this.m_goodyHut.GetMaxHealth();
+            damageFraction = delta / this.m_goodyHut.GetMaxHealth();
         }
         if (this.m_caravanLoot != null)
         {
-            num = delta / this.m_caravanLoot.GetMaxHealth();
+            damageFraction = delta / this.m_caravanLoot.GetMaxHealth();
         }
         // Damage is turned into the fraction of max health removed, and that fraction of the
         // resources held at battle start is taken as loot. Example: 150 damage on a 1000-health
         // building holding 400 food gives 0.15 * 400 = 60 food. Ceil makes any hit that lands on a
         // nonzero stock take at least one unit.
-        int num2 = (int) Mathf.Ceil(num * this.GetInitialBattleResourcesAvailable(TagEnum.FOOD));
-        int num3 = (int) Mathf.Ceil(num * this.GetInitialBattleResourcesAvailable(TagEnum.GOLD));
-        int num4 = (int) Mathf.Ceil(num * this.GetInitialBattleRoadResourcesAvailable(TagEnum.GOLD));
-        int num5 = (int) Mathf.Ceil(num * this.GetInitialBattleResourcesAvailable(TagEnum.OIL));
+        int foodLoot = (int) Mathf.Ceil(damageFraction * this.GetInitialBattleResourcesAvailable(TagEnum.FOOD));
+        int goldLoot = (int) Mathf.Ceil(damageFraction * this.GetInitialBattleResourcesAvailable(TagEnum.GOLD));
+        int roadGoldLoot = (int) Mathf.Ceil(damageFraction * this.GetInitialBattleRoadResourcesAvailable(TagEnum.GOLD));
+        int oilLoot = (int) Mathf.Ceil(damageFraction * this.GetInitialBattleResourcesAvailable(TagEnum.OIL));
         // Each share is capped by what is still held, so the rounding up from Ceil across many
         // hits can never take more than remains.
-        num2 = Mathf.Min(num2, this.GetAvailableBattleResources(TagEnum.FOOD));
-        num3 = Mathf.Min(num3, this.GetAvailableBattleResources(TagEnum.GOLD));
-        num4 = Mathf.Min(num4, this.GetAvailableBattleRoadResources(TagEnum.GOLD));
-        num5 = Mathf.Min(num5, this.GetAvailableBattleResources(TagEnum.OIL));
+        foodLoot = Mathf.Min(foodLoot, this.GetAvailableBattleResources(TagEnum.FOOD));
+        goldLoot = Mathf.Min(goldLoot, this.GetAvailableBattleResources(TagEnum.GOLD));
+        roadGoldLoot = Mathf.Min(roadGoldLoot, this.GetAvailableBattleRoadResources(TagEnum.GOLD));
+        oilLoot = Mathf.Min(oilLoot, this.GetAvailableBattleResources(TagEnum.OIL));
         // Only positive amounts are stolen, so a share that rounds or clamps to zero causes no
         // steal call.
-        if (num2 > 0)
+        if (foodLoot > 0)
         {
-            this.StealResource(TagEnum.FOOD, num2, playerDoingDamage);
+            this.StealResource(TagEnum.FOOD, foodLoot, playerDoingDamage);
         }
-        if (num3 > 0)
+        if (goldLoot > 0)
         {
-            this.StealResource(TagEnum.GOLD, num3, playerDoingDamage);
+            this.StealResource(TagEnum.GOLD, goldLoot, playerDoingDamage);
         }
-        if (num4 > 0)
+        if (roadGoldLoot > 0)
         {
-            this.StealRoadResource(TagEnum.GOLD, num4, playerDoingDamage);
+            this.StealRoadResource(TagEnum.GOLD, roadGoldLoot, playerDoingDamage);
         }
-        if (num5 > 0)
+        if (oilLoot > 0)
         {
-            this.StealResource(TagEnum.OIL, num5, playerDoingDamage);
+            this.StealResource(TagEnum.OIL, oilLoot, playerDoingDamage);
         }
         // Health is read before and after the change so that the return value is the real drop in
         // clamped health. It can be smaller than delta when the hit takes health below zero.
@@ -347,20 +347,20 @@ public partial class EntityController : MonoBehaviour
             }
             if (((this.m_tradeGoodContainer != null) && GlobalVars.STOREHOUSE_ENABLED) && (this.m_tradeGoodContainer.GetInitialBattleTradeGoodsAvailable() > 0))
             {
-                Dictionary<TagEnum, int> dictionary = this.m_tradeGoodContainer.GetAvailableBattleTradeGoodDictionary();
+                Dictionary<TagEnum, int> tradeGoods = this.m_tradeGoodContainer.GetAvailableBattleTradeGoodDictionary();
                 // The dictionary is walked with its enumerator, and only after the walk ends is it
                 // cleared, through a fresh getter call. Clearing it inside the loop would break
                 // the enumeration. Clearing it afterwards keeps the same goods from being stolen
                 // twice.
-                Dictionary<TagEnum, int>.Enumerator enumerator = dictionary.GetEnumerator();
+                Dictionary<TagEnum, int>.Enumerator enumerator = tradeGoods.GetEnumerator();
                 while (enumerator.MoveNext())
                 {
-                    KeyValuePair<TagEnum, int> current = enumerator.Current;
+                    KeyValuePair<TagEnum, int> entry = enumerator.Current;
                     // NULL keys are skipped, so only real trade good types are passed on to be
                     // stolen.
-                    if (current.Key != TagEnum.NULL)
+                    if (entry.Key != TagEnum.NULL)
                     {
-                        this.StealTradeGoodOnce(current.Key, playerDoingDamage, current.Value);
+                        this.StealTradeGoodOnce(entry.Key, playerDoingDamage, entry.Value);
                     }
                 }
                 this.m_tradeGoodContainer.GetAvailableBattleTradeGoodDictionary().Clear();
@@ -411,14 +411,14 @@ public partial class EntityController : MonoBehaviour
         // This is the Manhattan distance to the target, worked out without Math.Abs. Example: from
         // (2,5) to (7,1) is 5 + 4 = 9 steps times BASE_MOVE_COST. The estimate doubles on
         // expansion nodes.
-        int num3 = (endX > worldX) ? (endX - worldX) : (worldX - endX);
-        num3 += (endY > worldY) ? (endY - worldY) : (worldY - endY);
-        int num4 = GlobalVars.BASE_MOVE_COST * num3;
+        int distance = (endX > worldX) ? (endX - worldX) : (worldX - endX);
+        distance += (endY > worldY) ? (endY - worldY) : (worldY - endY);
+        int cost = GlobalVars.BASE_MOVE_COST * distance;
         if (node.expansion)
         {
-            num4 *= 2;
+            cost *= 2;
         }
-        return num4;
+        return cost;
     }
 
     public bool AtMaxUpgrades()
@@ -820,7 +820,7 @@ public partial class EntityController : MonoBehaviour
     {
         // The parts are checked in a fixed order and each one overwrites the flag, so when several
         // are present the last one present decides. The FTUE check alone can return true early.
-        bool flag = false;
+        bool canHarvest = false;
         if ((this.m_ftue != null) && this.m_ftue.CanHarvest())
         {
             return true;
@@ -834,76 +834,76 @@ public partial class EntityController : MonoBehaviour
             {
                 if (this.m_harvest != null)
                 {
-                    flag = this.m_harvest.CanHarvest();
+                    canHarvest = this.m_harvest.CanHarvest();
                 }
                 if (this.m_library != null)
                 {
-                    flag = this.m_library.CanHarvest();
+                    canHarvest = this.m_library.CanHarvest();
                 }
                 if (this.m_armory != null)
                 {
-                    flag = this.m_armory.CanHarvest();
+                    canHarvest = this.m_armory.CanHarvest();
                 }
                 if (this.m_technology != null)
                 {
-                    flag = this.m_technology.CanHarvest();
+                    canHarvest = this.m_technology.CanHarvest();
                 }
                 if (this.GetTagComponent().HasTag(TagEnum.town_hall))
                 {
-                    flag = this.m_upgrade.CanHarvest();
+                    canHarvest = this.m_upgrade.CanHarvest();
                 }
                 if (this.m_vault != null)
                 {
-                    flag = this.m_vault.CanHarvest();
+                    canHarvest = this.m_vault.CanHarvest();
                 }
                 if (this.m_trap != null)
                 {
-                    flag = this.m_trap.CanHarvest();
+                    canHarvest = this.m_trap.CanHarvest();
                 }
                 if (this.m_freeMercenaries != null)
                 {
-                    flag = this.m_freeMercenaries.CanHarvest();
+                    canHarvest = this.m_freeMercenaries.CanHarvest();
                 }
                 if (this.m_worldWarLoot != null)
                 {
-                    flag = this.m_worldWarLoot.CanHarvest();
+                    canHarvest = this.m_worldWarLoot.CanHarvest();
                 }
                 if (this.m_eventGeneralBuilding != null)
                 {
-                    flag = this.m_eventGeneralBuilding.CanHarvest();
+                    canHarvest = this.m_eventGeneralBuilding.CanHarvest();
                 }
                 if (this.m_eventPresentWorkshop != null)
                 {
-                    flag = this.m_eventPresentWorkshop.CanHarvest();
+                    canHarvest = this.m_eventPresentWorkshop.CanHarvest();
                 }
                 if (this.m_eventSpellFactory != null)
                 {
-                    flag = this.m_eventSpellFactory.CanHarvest();
+                    canHarvest = this.m_eventSpellFactory.CanHarvest();
                 }
             }
-            return flag;
+            return canHarvest;
         }
         if (this.m_tollCollector != null)
         {
-            flag = this.m_tollCollector.CanHarvest();
+            canHarvest = this.m_tollCollector.CanHarvest();
         }
         if (this.m_wonder != null)
         {
-            flag = this.m_wonder.CanHarvest();
+            canHarvest = this.m_wonder.CanHarvest();
         }
         if (this.m_expansion != null)
         {
-            flag = this.m_expansion.CanHarvest();
+            canHarvest = this.m_expansion.CanHarvest();
         }
         if (this.m_emissary != null)
         {
-            flag = this.m_emissary.CanHarvest();
+            canHarvest = this.m_emissary.CanHarvest();
         }
         if (this.m_leagueBoat != null)
         {
-            flag = this.m_leagueBoat.CanHarvest();
+            canHarvest = this.m_leagueBoat.CanHarvest();
         }
-        return flag;
+        return canHarvest;
     }
 
     public bool CanHoldTroop(TagEnum type)
