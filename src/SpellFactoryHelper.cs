@@ -88,10 +88,10 @@ public class SpellFactoryHelper : IHelper
         }
         // Buy-through is offered only while inventory plus queued spells still fit within capacity
         // and the player has enough gems to cover the cost.
-        int num = GetEnqueuedSpellCount() + SpellMgr.instance.GetTotalSpellCount();
-        bool flag = GetQueueCapacity() >= num;
+        int heldAndQueued = GetEnqueuedSpellCount() + SpellMgr.instance.GetTotalSpellCount();
+        bool hasRoom = GetQueueCapacity() >= heldAndQueued;
         // RemainingTimeInQueue > 0 excludes an empty queue and an overdue front spell.
-        return RemainingTimeInQueue > 0 && flag && GetBuyThroughCost() <= ec.pm.GetTotalStat(TagEnum.GEMS);
+        return RemainingTimeInQueue > 0 && hasRoom && GetBuyThroughCost() <= ec.pm.GetTotalStat(TagEnum.GEMS);
     }
 
     private bool CanCreateAnySpell()
@@ -103,13 +103,13 @@ public class SpellFactoryHelper : IHelper
         // cost; an exact match does not count as affordable.
         if (SpellMgr.instance.GetTotalSpellCount() + ec.GetEnqueuedSpellCount() < ec.GetQueueCapacity())
         {
-            foreach (TagEnum current in GetSpellTypes())
+            foreach (TagEnum spellType in GetSpellTypes())
             {
-                if (IsSpellUnlocked(current))
+                if (IsSpellUnlocked(spellType))
                 {
-                    int spellLevel = SpellMgr.instance.GetSpellLevel(current);
-                    TagEnum buildCostKey = SpellConfig.Get(current).GetSpellLevel(spellLevel).buildCostKey;
-                    int buildCostAmount = SpellConfig.Get(current).GetSpellLevel(spellLevel).buildCostAmount;
+                    int spellLevel = SpellMgr.instance.GetSpellLevel(spellType);
+                    TagEnum buildCostKey = SpellConfig.Get(spellType).GetSpellLevel(spellLevel).buildCostKey;
+                    int buildCostAmount = SpellConfig.Get(spellType).GetSpellLevel(spellLevel).buildCostAmount;
                     int totalStat = ec.pm.GetTotalStat(buildCostKey);
                     if (buildCostAmount < totalStat)
                     {
@@ -136,26 +136,26 @@ public class SpellFactoryHelper : IHelper
         if (__Hitfix0_CanFinish != null) {
             return __Hitfix0_CanFinish.Invoke(this);
         }
-        System.Collections.Generic.IList<EntityController> entitiesByTag = Main.GetInstance().tagQuery.Get(TagEnum.troop_factory);
-        System.Collections.Generic.IList<EntityController> entitiesByTag2 = Main.GetInstance().tagQuery.Get(TagEnum.spell_factory);
-        int num = 0;
-        foreach (EntityController current in entitiesByTag)
+        System.Collections.Generic.IList<EntityController> troopFactories = Main.GetInstance().tagQuery.Get(TagEnum.troop_factory);
+        System.Collections.Generic.IList<EntityController> spellFactories = Main.GetInstance().tagQuery.Get(TagEnum.spell_factory);
+        int finishCost = 0;
+        foreach (EntityController troopFactory in troopFactories)
         {
-            if (!current.IsUpgrading())
+            if (!troopFactory.IsUpgrading())
             {
-                num += current.GetJobBuyThroughCost();
+                finishCost += troopFactory.GetJobBuyThroughCost();
             }
         }
-        foreach (EntityController current2 in entitiesByTag2)
+        foreach (EntityController spellFactory in spellFactories)
         {
-            if (!current2.IsUpgrading())
+            if (!spellFactory.IsUpgrading())
             {
-                num += current2.GetJobBuyThroughCost();
+                finishCost += spellFactory.GetJobBuyThroughCost();
             }
         }
         // True if any non-upgrading troop or spell factory has a nonzero finish cost, not just
         // this one.
-        return num > 0;
+        return finishCost > 0;
     }
 
     private bool CanRetrain()
@@ -216,15 +216,15 @@ public class SpellFactoryHelper : IHelper
             __Hitfix0_DoBuyThrough.Invoke(this, classification);
             return;
         }
-        string text = string.Empty;
-        foreach (SpellBucket current in m_spellBuckets)
+        string spellNames = string.Empty;
+        foreach (SpellBucket bucket in m_spellBuckets)
         {
-            text = text + Tag.GetStringFromTag(current.spellType) + "_";
+            spellNames = spellNames + Tag.GetStringFromTag(bucket.spellType) + "_";
         }
         int totalStat = ec.pm.GetTotalStat(TagEnum.GEMS);
         // Cost is computed and logged before subtraction, since the subtraction changes nothing in
         // the queue but FinishAllSpells below empties it.
-        Analytics.Platform.SpendEvent("finish", "spells", classification, TagEnum.GEMS, GetBuyThroughCost(), text, 0, 1, totalStat, 0, null);
+        Analytics.Platform.SpendEvent("finish", "spells", classification, TagEnum.GEMS, GetBuyThroughCost(), spellNames, 0, 1, totalStat, 0, null);
         ec.pm.SimSubtract(TagEnum.GEMS, GetBuyThroughCost());
         BgAnalysis.BackgroundAnalysis.StatisticsResourcesSub(TagEnum.GEMS, GetBuyThroughCost(), TagEnum.time);
         // Finishing must come last. After the buckets are cleared, GetBuyThroughCost would report
@@ -261,17 +261,17 @@ public class SpellFactoryHelper : IHelper
         }
         // Spells of the same type are merged into the existing bucket wherever it sits, so queue
         // order is by first enqueue of each type.
-        foreach (SpellBucket current in m_spellBuckets)
+        foreach (SpellBucket bucket in m_spellBuckets)
         {
-            if (current.spellType == spellType)
+            if (bucket.spellType == spellType)
             {
-                current.count++;
+                bucket.count++;
                 Main.GetInstance().UpdateEntity(ec);
                 return;
             }
         }
-        SpellBucket item = new SpellBucket(spellType, 1);
-        m_spellBuckets.Add(item);
+        SpellBucket newBucket = new SpellBucket(spellType, 1);
+        m_spellBuckets.Add(newBucket);
         Main.GetInstance().UpdateEntity(ec);
     }
 
@@ -283,7 +283,7 @@ public class SpellFactoryHelper : IHelper
         }
         if (!ec.IsUpgrading())
         {
-            ActionIconData item = new ActionIconData
+            ActionIconData spellsIcon = new ActionIconData
             {
                 title = Main.GetInstance().miscMessagesMgr.GetWithLoc("spell_factory_powers_button"),
                 icon = "tactics",
@@ -294,7 +294,7 @@ public class SpellFactoryHelper : IHelper
                     m_reminderStartTime = Main.getTime() + (double)Util.RandomFloatBetween(0f, 15f);
                 }
             };
-            actionIconDataList.Add(item);
+            actionIconDataList.Add(spellsIcon);
             if (CanFinish())
             {
                 System.Collections.Generic.IList<EntityController> troopFactories = Main.GetInstance().tagQuery.Get(TagEnum.troop_factory);
@@ -323,62 +323,62 @@ public class SpellFactoryHelper : IHelper
                     costType = TagEnum.GEMS,
                     action = delegate()
                     {
-                        int num = 0;
-                        foreach (EntityController current in troopFactories)
+                        int totalCost = 0;
+                        foreach (EntityController troopFactory in troopFactories)
                         {
-                            if (!current.IsUpgrading())
+                            if (!troopFactory.IsUpgrading())
                             {
-                                num += current.GetJobBuyThroughCost();
+                                totalCost += troopFactory.GetJobBuyThroughCost();
                             }
                         }
-                        foreach (EntityController current2 in spellFactories)
+                        foreach (EntityController spellFactory in spellFactories)
                         {
-                            if (!current2.IsUpgrading())
+                            if (!spellFactory.IsUpgrading())
                             {
-                                num += current2.GetJobBuyThroughCost();
+                                totalCost += spellFactory.GetJobBuyThroughCost();
                             }
                         }
                         string titleLoc = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_finish_all_training_title");
-                        string messageLoc = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("action_finish_all_training_body"), NumericFormatter.ToDelimitedString(num), UIMarkup.GetResourceTextIcon(TagEnum.GEMS));
+                        string messageLoc = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("action_finish_all_training_body"), NumericFormatter.ToDelimitedString(totalCost), UIMarkup.GetResourceTextIcon(TagEnum.GEMS));
                         // The total is recomputed on confirm, because queues may have progressed
                         // since the popup was shown. Gems are checked against that fresh sum
                         // before anything is charged.
                         WinMgr.GetInstance().ShowYesNoPopup(titleLoc, messageLoc, false, 0f, delegate
                         {
-                            int num2 = 0;
-                            foreach (EntityController current3 in troopFactories)
+                            int confirmedCost = 0;
+                            foreach (EntityController troopFactory in troopFactories)
                             {
-                                if (!current3.IsUpgrading())
+                                if (!troopFactory.IsUpgrading())
                                 {
-                                    num2 += current3.GetJobBuyThroughCost();
+                                    confirmedCost += troopFactory.GetJobBuyThroughCost();
                                 }
                             }
-                            foreach (EntityController current4 in spellFactories)
+                            foreach (EntityController spellFactory in spellFactories)
                             {
-                                if (!current4.IsUpgrading())
+                                if (!spellFactory.IsUpgrading())
                                 {
-                                    num2 += current4.GetJobBuyThroughCost();
+                                    confirmedCost += spellFactory.GetJobBuyThroughCost();
                                 }
                             }
-                            if (num2 > this.ec.pm.GetTotalStat(TagEnum.GEMS))
+                            if (confirmedCost > this.ec.pm.GetTotalStat(TagEnum.GEMS))
                             {
                                 WinMgr.GetInstance().NotEnoughCrowns();
                                 return;
                             }
-                            foreach (EntityController current5 in troopFactories)
+                            foreach (EntityController troopFactory in troopFactories)
                             {
                                 // Factories with zero cost are skipped, so no empty spend events
                                 // are logged.
-                                if (!current5.IsUpgrading() && current5.GetJobBuyThroughCost() > 0)
+                                if (!troopFactory.IsUpgrading() && troopFactory.GetJobBuyThroughCost() > 0)
                                 {
-                                    current5.GetTroopFactoryHelper().DoBuyThrough("tactics_finish_army");
+                                    troopFactory.GetTroopFactoryHelper().DoBuyThrough("tactics_finish_army");
                                 }
                             }
-                            foreach (EntityController current6 in spellFactories)
+                            foreach (EntityController spellFactory in spellFactories)
                             {
-                                if (!current6.IsUpgrading() && current6.GetJobBuyThroughCost() > 0)
+                                if (!spellFactory.IsUpgrading() && spellFactory.GetJobBuyThroughCost() > 0)
                                 {
-                                    current6.GetSpellFactoryHelper().DoBuyThrough("tactics_finish_army");
+                                    spellFactory.GetSpellFactoryHelper().DoBuyThrough("tactics_finish_army");
                                 }
                             }
                         });
@@ -388,7 +388,7 @@ public class SpellFactoryHelper : IHelper
             }
             if (GlobalVars.EnableRetrainWin && CanRetrain())
             {
-                ActionIconData item2 = new ActionIconData
+                ActionIconData retrainIcon = new ActionIconData
                 {
                     id = "action_retrain",
                     title = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_icon_retrain"),
@@ -398,7 +398,7 @@ public class SpellFactoryHelper : IHelper
                         WinMgr.GetInstance().ShowRetrainArmyWin();
                     }
                 };
-                actionIconDataList.Add(item2);
+                actionIconDataList.Add(retrainIcon);
             }
         }
     }
@@ -411,25 +411,25 @@ public class SpellFactoryHelper : IHelper
         }
         int enqueuedSpellCount = ec.GetEnqueuedSpellCount();
         int queueCapacity = ec.GetQueueCapacity();
-        int num = enqueuedSpellCount + SpellMgr.instance.GetTotalSpellCount();
-        InfoBarData item = new InfoBarData
+        int usedCapacity = enqueuedSpellCount + SpellMgr.instance.GetTotalSpellCount();
+        InfoBarData capacityRow = new InfoBarData
         {
-            current = num,
+            current = usedCapacity,
             max = queueCapacity,
             subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_spell_capacity"),
-            title = NumericFormatter.ToDelimitedString(num) + " / " + NumericFormatter.ToDelimitedString(queueCapacity),
+            title = NumericFormatter.ToDelimitedString(usedCapacity) + " / " + NumericFormatter.ToDelimitedString(queueCapacity),
             spriteId = "icon_action_spell_capacity"
         };
-        infoBarDataList.Add(item);
+        infoBarDataList.Add(capacityRow);
         if (ec.pm.GetTotalStat(TagEnum.BONUS_SPELLS) > 0)
         {
-            InfoBarData item2 = new InfoBarData
+            InfoBarData bonusRow = new InfoBarData
             {
                 subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("nation_bonus_title"),
                 title = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("nation_bonus_korea_spells"), ec.pm.GetTotalStat(TagEnum.BONUS_SPELLS)),
                 spriteId = "icon_action_spell_capacity"
             };
-            infoBarDataList.Add(item2);
+            infoBarDataList.Add(bonusRow);
         }
     }
 
@@ -440,7 +440,7 @@ public class SpellFactoryHelper : IHelper
             return;
         }
         int queueCapacity = GetQueueCapacity();
-        InfoBarData item = new InfoBarData
+        InfoBarData capacityRow = new InfoBarData
         {
             current = queueCapacity,
             max = ec.GetMaxLevelAmount(TagEnum.SPELLS) + ec.pm.GetTotalStat(TagEnum.BONUS_SPELLS),
@@ -451,9 +451,9 @@ public class SpellFactoryHelper : IHelper
         int nextLevelAmount = ec.GetNextLevelAmount(TagEnum.SPELLS);
         if (nextLevelAmount > 0)
         {
-            item.changedAmount = nextLevelAmount.ToString();
+            capacityRow.changedAmount = nextLevelAmount.ToString();
         }
-        infoBarDataList.Add(item);
+        infoBarDataList.Add(capacityRow);
     }
 
     private void FinishAllSpells()
@@ -463,11 +463,11 @@ public class SpellFactoryHelper : IHelper
             return;
         }
         // Every queued spell goes straight into inventory, with no capacity check here.
-        foreach (SpellBucket current in m_spellBuckets)
+        foreach (SpellBucket bucket in m_spellBuckets)
         {
-            for (int i = 0; i < current.count; i++)
+            for (int i = 0; i < bucket.count; i++)
             {
-                SpellMgr.instance.AddToSpellInventory(current.spellType);
+                SpellMgr.instance.AddToSpellInventory(bucket.spellType);
             }
         }
         m_spellBuckets.Clear();
@@ -499,11 +499,11 @@ public class SpellFactoryHelper : IHelper
                 Main.GetInstance().UpdateEntity(ec);
                 return;
             }
-            double num = Main.getTime() - m_lastProcessedTimestamp;
+            double elapsed = Main.getTime() - m_lastProcessedTimestamp;
             double buildTime = GetBuildTime(spellBucket.spellType);
             // CanCreateSpells is checked again here. It was already true at the top of this
             // method, but the bucket at index 0 may have been emptied and removed in between.
-            if (num >= buildTime && CanCreateSpells())
+            if (elapsed >= buildTime && CanCreateSpells())
             {
                 // Advancing by exactly buildTime instead of setting to now keeps surplus elapsed
                 // time for the next spell. With 25 s elapsed and a 10 s build, the timestamp moves
@@ -539,10 +539,10 @@ public class SpellFactoryHelper : IHelper
             {
                 if (CanCreateAnySpell())
                 {
-                    int num = Util.RandomRange(0, 100);
+                    int roll = Util.RandomRange(0, 100);
                     // Fires with 60% chance. A miss sets m_force so the next eligible check always
                     // fires, meaning at most one skip in a row.
-                    if (m_force || num < 60)
+                    if (m_force || roll < 60)
                     {
                         BubbleText.Fire(Main.GetInstance().miscMessagesMgr.GetWithLoc("reminder_tactics"), ec, Color.cyan);
                         m_force = false;
@@ -581,12 +581,12 @@ public class SpellFactoryHelper : IHelper
         if (__Hitfix0_GetEnqueuedSpellCount != null) {
             return __Hitfix0_GetEnqueuedSpellCount.Invoke(this);
         }
-        int num = 0;
-        foreach (SpellBucket current in m_spellBuckets)
+        int count = 0;
+        foreach (SpellBucket bucket in m_spellBuckets)
         {
-            num += current.count;
+            count += bucket.count;
         }
-        return num;
+        return count;
     }
 
     public int GetQueueCapacity()
@@ -602,12 +602,12 @@ public class SpellFactoryHelper : IHelper
         if (__Hitfix0_GetRemainingTimeInQueues != null) {
             return __Hitfix0_GetRemainingTimeInQueues.Invoke(this);
         }
-        double num = 0.0;
-        foreach (SpellBucket current in m_spellBuckets)
+        double totalTime = 0.0;
+        foreach (SpellBucket bucket in m_spellBuckets)
         {
-            num += (double)current.count * GetBuildTime(current.spellType);
+            totalTime += (double)bucket.count * GetBuildTime(bucket.spellType);
         }
-        return num;
+        return totalTime;
     }
 
     public double GetRemainingTimeInQueuesTilCapacity()
@@ -627,12 +627,12 @@ public class SpellFactoryHelper : IHelper
         if (__Hitfix0_GetSaveObject != null) {
             return __Hitfix0_GetSaveObject.Invoke(this);
         }
-        System.Collections.Generic.Dictionary<string, object> dictionary = new System.Collections.Generic.Dictionary<string, object>();
-        dictionary["m_spellBuckets"] = SpellBucket.GetSaveObject(m_spellBuckets);
+        System.Collections.Generic.Dictionary<string, object> saveData = new System.Collections.Generic.Dictionary<string, object>();
+        saveData["m_spellBuckets"] = SpellBucket.GetSaveObject(m_spellBuckets);
         // Saved with invariant culture so the decimal separator round-trips. Note that the
         // matching double.Parse in LoadObject uses the current culture.
-        dictionary["m_lastProcessedTimestamp"] = m_lastProcessedTimestamp.ToString(global::System.Globalization.CultureInfo.InvariantCulture);
-        return dictionary;
+        saveData["m_lastProcessedTimestamp"] = m_lastProcessedTimestamp.ToString(global::System.Globalization.CultureInfo.InvariantCulture);
+        return saveData;
     }
 
     public System.Collections.Generic.List<SpellBucket> GetSpellBuckets()
@@ -696,12 +696,12 @@ public class SpellFactoryHelper : IHelper
                     // shows 0.6.
                     overlayComponent.progressBar.GetComponent<UISlider>().value = (float)(1.0 - RemainingTimeInQueue / QueueTime);
                 }
-                string text = UIMarkup.GetTimeString(Math.Round(RemainingTimeInQueue));
+                string progressText = UIMarkup.GetTimeString(Math.Round(RemainingTimeInQueue));
                 if (RemainingTimeInQueue < 0.0)
                 {
-                    text = "Stopped";
+                    progressText = "Stopped";
                 }
-                overlayComponent.progressBar.transform.FindChild("Label").GetComponent<UILabel>().text = text;
+                overlayComponent.progressBar.transform.FindChild("Label").GetComponent<UILabel>().text = progressText;
                 FinishSpellTick(false);
             }
             // Drops back to idle when blocked or when the front build time is under 1 s. This
@@ -744,12 +744,12 @@ public class SpellFactoryHelper : IHelper
             __Hitfix0_LoadObject.Invoke(this, obj);
             return;
         }
-        System.Collections.Generic.Dictionary<string, object> dictionary = obj as System.Collections.Generic.Dictionary<string, object>;
-        if (dictionary != null)
+        System.Collections.Generic.Dictionary<string, object> saveData = obj as System.Collections.Generic.Dictionary<string, object>;
+        if (saveData != null)
         {
             // Throws if the key is missing. A non-array value becomes null through the as cast.
-            SpellBucket.LoadObject(m_spellBuckets, dictionary["m_spellBuckets"] as object[]);
-            m_lastProcessedTimestamp = double.Parse((string)dictionary["m_lastProcessedTimestamp"]);
+            SpellBucket.LoadObject(m_spellBuckets, saveData["m_spellBuckets"] as object[]);
+            m_lastProcessedTimestamp = double.Parse((string)saveData["m_lastProcessedTimestamp"]);
         }
     }
 
