@@ -108,14 +108,14 @@ public class TroopFactoryHelper : IHelper
 	{
 		// Sums current population and every queued unit's cost; instant finish needs gems and room
 		// for all of them.
-		int num = Main.GetInstance().troopMgr.GetTotalTroopPopulation(ec.CapStat());
+		int heldAndQueued = Main.GetInstance().troopMgr.GetTotalTroopPopulation(ec.CapStat());
 		for (int i = 0; i < m_troopBuckets.Count; i++)
 		{
 			TroopBucket troopBucket = m_troopBuckets[i];
-			num += troopBucket.Count * TroopConfig.GetQueueCost(troopBucket.Type, ec.GetNation(), ec.pm.GetTroopLevel(troopBucket.Type));
+			heldAndQueued += troopBucket.Count * TroopConfig.GetQueueCost(troopBucket.Type, ec.GetNation(), ec.pm.GetTroopLevel(troopBucket.Type));
 		}
 		int troopCapacity = Main.GetInstance().troopMgr.GetTroopCapacity(ec.CapStat());
-		return GetBuyThroughCost() <= ec.pm.GetTotalStat(TagEnum.GEMS) && (troopCapacity >= num);
+		return GetBuyThroughCost() <= ec.pm.GetTotalStat(TagEnum.GEMS) && (troopCapacity >= heldAndQueued);
 	}
 
 	private bool CanCreateTroops()
@@ -126,23 +126,23 @@ public class TroopFactoryHelper : IHelper
 
 	private bool CanFinish()
 	{
-		IList<EntityController> list = Main.GetInstance().tagQuery.Get(TagEnum.troop_factory);
-		int num = 0;
-		foreach (EntityController item in list)
+		IList<EntityController> troopFactories = Main.GetInstance().tagQuery.Get(TagEnum.troop_factory);
+		int finishCost = 0;
+		foreach (EntityController troopFactory in troopFactories)
 		{
-			if (!item.IsUpgrading())
+			if (!troopFactory.IsUpgrading())
 			{
-				num += item.GetJobBuyThroughCost();
+				finishCost += troopFactory.GetJobBuyThroughCost();
 			}
 		}
 		// True if any non-upgrading troop factory has a nonzero finish cost.
-		return num > 0;
+		return finishCost > 0;
 	}
 
 	public bool CanHoldTroop(TagEnum type)
 	{
-		int num = TroopConfig.GetQueueCost(type, ec.GetNation(), 1) + Main.GetInstance().troopMgr.GetTotalTroopPopulation(ec.CapStat());
-		return Main.GetInstance().troopMgr.GetTroopCapacity(ec.CapStat()) >= num;
+		int neededPopulation = TroopConfig.GetQueueCost(type, ec.GetNation(), 1) + Main.GetInstance().troopMgr.GetTotalTroopPopulation(ec.CapStat());
+		return Main.GetInstance().troopMgr.GetTroopCapacity(ec.CapStat()) >= neededPopulation;
 	}
 
 	private bool CanRetrain()
@@ -199,16 +199,16 @@ public class TroopFactoryHelper : IHelper
 		}
 		else
 		{
-			string text = string.Empty;
+			string troopNames = string.Empty;
 			foreach (TroopBucket troopBucket in m_troopBuckets)
 			{
 				if (troopBucket.Count > 0)
 				{
-					text = text + troopBucket.Type + "_";
+					troopNames = troopNames + troopBucket.Type + "_";
 				}
 			}
 			int totalStat = ec.pm.GetTotalStat(TagEnum.GEMS);
-			Analytics.Platform.SpendEvent("finish", "troops", classification, TagEnum.GEMS, GetBuyThroughCost(), text, 0, 1, totalStat);
+			Analytics.Platform.SpendEvent("finish", "troops", classification, TagEnum.GEMS, GetBuyThroughCost(), troopNames, 0, 1, totalStat);
 			// Cost is read again for each call; it must not change between the analytics event and
 			// the subtraction.
 			ec.pm.SimSubtract(TagEnum.GEMS, GetBuyThroughCost());
@@ -267,12 +267,12 @@ public class TroopFactoryHelper : IHelper
 				return;
 			}
 		}
-		TroopBucket item = new TroopBucket
+		TroopBucket newBucket = new TroopBucket
 		{
 			Type = troopType,
 			Count = 1
 		};
-		m_troopBuckets.Add(item);
+		m_troopBuckets.Add(newBucket);
 	}
 
 	public void FillActionIconDataList(List<ActionIconData> actionIconDataList)
@@ -306,76 +306,75 @@ public class TroopFactoryHelper : IHelper
 		{
 			IList<EntityController> troopFactories = Main.GetInstance().tagQuery.Get(TagEnum.troop_factory);
 			IList<EntityController> spellFactories = Main.GetInstance().tagQuery.Get(TagEnum.spell_factory);
-			ActionIconData actionIconData2 = new ActionIconData();
-			actionIconData2.id = "action_finish_train";
-			actionIconData2.title = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_finish");
-			actionIconData2.icon = "finish_train";
-			int num = 0;
+			ActionIconData finishIcon = new ActionIconData();
+			finishIcon.id = "action_finish_train";
+			finishIcon.title = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_finish");
+			finishIcon.icon = "finish_train";
+			int iconCost = 0;
 			// Cost shown on the icon is computed now, then summed again when tapped and on
 			// confirmation, because queues keep progressing while the popups are open.
-			foreach (EntityController item in troopFactories)
+			foreach (EntityController troopFactory in troopFactories)
 			{
-				if (!item.IsUpgrading())
+				if (!troopFactory.IsUpgrading())
 				{
-					num += item.GetJobBuyThroughCost();
+					iconCost += troopFactory.GetJobBuyThroughCost();
 				}
 			}
-			actionIconData2.cost = num;
-			actionIconData2.costType = TagEnum.GEMS;
-			actionIconData2.action = delegate
+			finishIcon.cost = iconCost;
+			finishIcon.costType = TagEnum.GEMS;
+			finishIcon.action = delegate
 			{
-				int num2 = 0;
-				foreach (EntityController item2 in troopFactories)
+				int totalCost = 0;
+				foreach (EntityController troopFactory in troopFactories)
 				{
-					if (!item2.IsUpgrading())
+					if (!troopFactory.IsUpgrading())
 					{
-						num2 += item2.GetJobBuyThroughCost();
+						totalCost += troopFactory.GetJobBuyThroughCost();
 					}
 				}
 				string title = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_finish_all_training_title");
-				string body = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("action_finish_all_training_body"), NumericFormatter.ToDelimitedString(num2), UIMarkup.GetResourceTextIcon(TagEnum.GEMS));
+				string body = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("action_finish_all_training_body"), NumericFormatter.ToDelimitedString(totalCost), UIMarkup.GetResourceTextIcon(TagEnum.GEMS));
 				WinMgr.GetInstance().ShowYesNoPopup(title, body, false, 0f, delegate
 				{
-					int num3 = 0;
-					foreach (EntityController item3 in troopFactories)
+					int confirmedCost = 0;
+					foreach (EntityController troopFactory in troopFactories)
 					{
-						if (!item3.IsUpgrading())
+						if (!troopFactory.IsUpgrading())
 						{
-							num3 += item3.GetJobBuyThroughCost();
+							confirmedCost += troopFactory.GetJobBuyThroughCost();
 						}
 					}
 					// Checks gems against the total of all factories before finishing any of them.
-					if (num3 > ec.pm.GetTotalStat(TagEnum.GEMS))
+					if (confirmedCost > ec.pm.GetTotalStat(TagEnum.GEMS))
 					{
 						WinMgr.GetInstance().NotEnoughCrowns();
 					}
 					else
 					{
 						string classification = (!ec.GetTagComponent().HasTag(TagEnum.castle)) ? "troops_finish_army" : "generals_finish_army";
-						foreach (EntityController item4 in troopFactories)
+						foreach (EntityController troopFactory in troopFactories)
 						{
-							if (!item4.IsUpgrading() && item4.GetJobBuyThroughCost() > 0)
+							if (!troopFactory.IsUpgrading() && troopFactory.GetJobBuyThroughCost() > 0)
 							{
-								item4.GetTroopFactoryHelper().DoBuyThrough(classification);
+								troopFactory.GetTroopFactoryHelper().DoBuyThrough(classification);
 							}
 						}
 					}
 				});
 			};
-			actionIconDataList.Add(actionIconData2);
+			actionIconDataList.Add(finishIcon);
 		}
 		if (GlobalVars.EnableRetrainWin && CanRetrain())
 		{
-			ActionIconData actionIconData3 = new ActionIconData();
-			actionIconData3.id = "action_retrain";
-			actionIconData3.title = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_icon_retrain");
-			actionIconData3.icon = "retrain";
-			ActionIconData actionIconData4 = actionIconData3;
-			actionIconData4.action = delegate
+			ActionIconData retrainIcon = new ActionIconData();
+			retrainIcon.id = "action_retrain";
+			retrainIcon.title = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_icon_retrain");
+			retrainIcon.icon = "retrain";
+			retrainIcon.action = delegate
 			{
 				WinMgr.GetInstance().ShowRetrainArmyWin();
 			};
-			actionIconDataList.Add(actionIconData4);
+			actionIconDataList.Add(retrainIcon);
 			// Starts the retrain tutorial once, only when no other tutorial rail is running.
 			if (Main.GetInstance().pm.GetTotalStat(TagEnum.STAT_FTUE_RETRAIN_ARMY) == 0 && RailsMgr.Instance.RailId == null)
 			{
@@ -389,61 +388,61 @@ public class TroopFactoryHelper : IHelper
 	public void ShowHerosWinWithSpecialHero(TagEnum hero, Action CloseCall, HerosWinController.HeroTab table = HerosWinController.HeroTab.LEVELUP)
 	{
 		List<ItemBase> bagGoods = KnapsackAPI.Instance.GetBagGoods(TagEnum.bagEquip, false);
-		List<Equipment> list = new List<Equipment>();
+		List<Equipment> equipments = new List<Equipment>();
 		for (int i = 0; i < bagGoods.Count; i++)
 		{
-			list.Add((Equipment)bagGoods[i]);
+			equipments.Add((Equipment)bagGoods[i]);
 		}
 		List<HeroData> heroDataLst = GetHeroDataLst();
-		WinMgr.GetInstance().ShowHerosWin(ec, list, heroDataLst, table, hero, CloseCall);
+		WinMgr.GetInstance().ShowHerosWin(ec, equipments, heroDataLst, table, hero, CloseCall);
 	}
 
 	private List<HeroData> GetHeroDataLst()
 	{
 		List<TagEnum> availableHeros = GlobalVars.availableHeros;
 		Dictionary<TagEnum, HeroData> herosDic = Main.GetInstance().pm.GetHero().GetHerosDic();
-		List<HeroData> list = new List<HeroData>();
-		int num = 0;
-		while (num < availableHeros.Count)
+		List<HeroData> heroes = new List<HeroData>();
+		int index = 0;
+		while (index < availableHeros.Count)
 		{
 			HeroData heroData = new HeroData();
-			heroData.HeroName = availableHeros[num];
+			heroData.HeroName = availableHeros[index];
 			// Throws if an available hero has no entry in the player's hero dictionary.
-			heroData.Stage = herosDic[availableHeros[num]].Stage;
-			heroData.equipsID = herosDic[availableHeros[num]].equipsID;
-			heroData.Xp = herosDic[availableHeros[num]].Xp;
-			heroData.IsHeroLock = herosDic[availableHeros[num]].IsHeroLock;
-			Dictionary<TagEnum, HeroSpellData> dictionary = new Dictionary<TagEnum, HeroSpellData>();
-			using (Dictionary<TagEnum, HeroSpellData>.Enumerator enumerator = herosDic[availableHeros[num]].Spells.GetEnumerator())
+			heroData.Stage = herosDic[availableHeros[index]].Stage;
+			heroData.equipsID = herosDic[availableHeros[index]].equipsID;
+			heroData.Xp = herosDic[availableHeros[index]].Xp;
+			heroData.IsHeroLock = herosDic[availableHeros[index]].IsHeroLock;
+			Dictionary<TagEnum, HeroSpellData> spells = new Dictionary<TagEnum, HeroSpellData>();
+			using (Dictionary<TagEnum, HeroSpellData>.Enumerator enumerator = herosDic[availableHeros[index]].Spells.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
-					KeyValuePair<TagEnum, HeroSpellData> current = enumerator.Current;
+					KeyValuePair<TagEnum, HeroSpellData> spellEntry = enumerator.Current;
 					HeroSpellData heroSpellData = new HeroSpellData();
-					heroSpellData.SpellID = current.Value.SpellID;
-					heroSpellData.Level = current.Value.Level;
-					heroSpellData.IsSpellLock = current.Value.IsSpellLock;
-					dictionary.Add(heroSpellData.SpellID, heroSpellData);
+					heroSpellData.SpellID = spellEntry.Value.SpellID;
+					heroSpellData.Level = spellEntry.Value.Level;
+					heroSpellData.IsSpellLock = spellEntry.Value.IsSpellLock;
+					spells.Add(heroSpellData.SpellID, heroSpellData);
 				}
 			}
-			heroData.Spells = dictionary;
-			list.Add(heroData);
-			num++;
+			heroData.Spells = spells;
+			heroes.Add(heroData);
+			index++;
 		}
-		return list;
+		return heroes;
 	}
 
 	public static EntityController FindTroopFactoryEntity(TagEnum troopFactoryType)
 	{
 		ICollection<EntityController> simulationObjectsUsingTag = Main.GetInstance().GetSimulationObjectsUsingTag(troopFactoryType);
-		List<EntityController> list = new List<EntityController>();
-		foreach (EntityController item in simulationObjectsUsingTag)
+		List<EntityController> factories = new List<EntityController>();
+		foreach (EntityController factory in simulationObjectsUsingTag)
 		{
-			list.Add(item);
+			factories.Add(factory);
 		}
-		if (list.Count > 0)
+		if (factories.Count > 0)
 		{
-			return list[Util.RandomRange(0, list.Count)];
+			return factories[Util.RandomRange(0, factories.Count)];
 		}
 		return null;
 	}
@@ -483,31 +482,31 @@ public class TroopFactoryHelper : IHelper
 
 	private double GetBuildTime(TagEnum troopType, bool modify = true)
 	{
-		bool num = TroopConfig.HasTag(troopType, TagEnum.barracks_troop);
-		bool flag = TroopConfig.HasTag(troopType, TagEnum.oil_barracks_troop);
+		bool isBarracksTroop = TroopConfig.HasTag(troopType, TagEnum.barracks_troop);
+		bool isOilBarracksTroop = TroopConfig.HasTag(troopType, TagEnum.oil_barracks_troop);
 		// Boosted time applies only to barracks and oil barracks troops, and only when modify is
 		// true, which lets callers ask for the unboosted time.
-		if ((IsBoostInSimulation() || m_scaleTrainingTime) && (num || flag) && modify)
+		if ((IsBoostInSimulation() || m_scaleTrainingTime) && (isBarracksTroop || isOilBarracksTroop) && modify)
 		{
 			return GetModifiedBuildTime(troopType);
 		}
-		double num2 = TroopConfig.GetBuildTime(troopType, ec.GetNation(), ec.pm.GetTroopLevel(troopType));
+		double baseTime = TroopConfig.GetBuildTime(troopType, ec.GetNation(), ec.pm.GetTroopLevel(troopType));
 		// Percentage of the base time left after reductions. Example: base 200s, 10% stat and 20%
 		// requeue bonus give 70, so 140s.
-		int num3 = 100 - ec.pm.GetTotalStat(TagEnum.TRAINING_TIME_REDUCTION) - m_generalRequeueBonus;
+		int timePercent = 100 - ec.pm.GetTotalStat(TagEnum.TRAINING_TIME_REDUCTION) - m_generalRequeueBonus;
 		if (ec.HasTag(TagEnum.air_barracks))
 		{
-			num3 -= ec.pm.GetTotalStat(TagEnum.TECH_AIR_TRAINING_TIME_DISCOUNT);
+			timePercent -= ec.pm.GetTotalStat(TagEnum.TECH_AIR_TRAINING_TIME_DISCOUNT);
 		}
 		if (ec.HasTag(TagEnum.oil_barracks))
 		{
-			num3 -= ec.pm.GetTotalStat(TagEnum.TECH_OIL_BARRACKS_TRAINING_TIME_DISCOUNT);
+			timePercent -= ec.pm.GetTotalStat(TagEnum.TECH_OIL_BARRACKS_TRAINING_TIME_DISCOUNT);
 		}
 		if (TroopConfig.HasTag(troopType, TagEnum.soldier))
 		{
-			num3 -= ec.pm.GetTotalStat(TagEnum.TECH_SOLDIER_TRAINING_TIME_BONUS);
+			timePercent -= ec.pm.GetTotalStat(TagEnum.TECH_SOLDIER_TRAINING_TIME_BONUS);
 		}
-		return num2 * (double)num3 / 100.0;
+		return baseTime * (double)timePercent / 100.0;
 	}
 
 	public int GetBuyThroughCost()
@@ -517,12 +516,12 @@ public class TroopFactoryHelper : IHelper
 
 	public int GetEnqueuedTroopPopulation()
 	{
-		int num = 0;
+		int population = 0;
 		foreach (TroopBucket troopBucket in m_troopBuckets)
 		{
-			num += troopBucket.Count * troopBucket.Population;
+			population += troopBucket.Count * troopBucket.Population;
 		}
-		return num;
+		return population;
 	}
 
 	public LocalNotification GetLocalNotification()
@@ -532,18 +531,18 @@ public class TroopFactoryHelper : IHelper
 
 	private double GetModifiedBuildTime(TagEnum troopType)
 	{
-		double num = TroopConfig.GetBuildTime(troopType, ec.GetNation(), ec.pm.GetTroopLevel(troopType));
+		double baseTime = TroopConfig.GetBuildTime(troopType, ec.GetNation(), ec.pm.GetTroopLevel(troopType));
 		// Unlike the unboosted path, the soldier training bonus is not subtracted here.
-		int num2 = 100 - GetTrainingTimeBlessingAmount() - ec.pm.GetTotalStat(TagEnum.TRAINING_TIME_REDUCTION) - m_generalRequeueBonus - GetTrainingTimeBlessingByMonthAmount();
+		int timePercent = 100 - GetTrainingTimeBlessingAmount() - ec.pm.GetTotalStat(TagEnum.TRAINING_TIME_REDUCTION) - m_generalRequeueBonus - GetTrainingTimeBlessingByMonthAmount();
 		if (ec.HasTag(TagEnum.air_barracks))
 		{
-			num2 -= ec.pm.GetTotalStat(TagEnum.TECH_AIR_TRAINING_TIME_DISCOUNT);
+			timePercent -= ec.pm.GetTotalStat(TagEnum.TECH_AIR_TRAINING_TIME_DISCOUNT);
 		}
 		if (ec.HasTag(TagEnum.oil_barracks))
 		{
-			num2 -= ec.pm.GetTotalStat(TagEnum.TECH_OIL_BARRACKS_TRAINING_TIME_DISCOUNT);
+			timePercent -= ec.pm.GetTotalStat(TagEnum.TECH_OIL_BARRACKS_TRAINING_TIME_DISCOUNT);
 		}
-		return num * (double)num2 / 100.0;
+		return baseTime * (double)timePercent / 100.0;
 	}
 
 	public int GetQueueCapacity()
@@ -553,12 +552,12 @@ public class TroopFactoryHelper : IHelper
 
 	public double GetRemainingTimeInQueues()
 	{
-		double num = 0.0;
+		double totalTime = 0.0;
 		foreach (TroopBucket troopBucket in m_troopBuckets)
 		{
-			num += (double)troopBucket.Count * GetBuildTime(troopBucket.Type);
+			totalTime += (double)troopBucket.Count * GetBuildTime(troopBucket.Type);
 		}
-		return num;
+		return totalTime;
 	}
 
 	public double GetRemainingTimeInQueuesTilCapacity()
@@ -576,15 +575,15 @@ public class TroopFactoryHelper : IHelper
 		{
 			m_lastProcessedTimestamp = Main.getTime();
 		}
-		Dictionary<string, object> dictionary = new Dictionary<string, object>();
-		dictionary["m_troopBuckets"] = TroopBucket.GetSaveObject(m_troopBuckets);
+		Dictionary<string, object> saveData = new Dictionary<string, object>();
+		saveData["m_troopBuckets"] = TroopBucket.GetSaveObject(m_troopBuckets);
 		// Invariant culture keeps the decimal separator parseable on load regardless of device
 		// locale.
-		dictionary["m_lastProcessedTimestamp"] = m_lastProcessedTimestamp.ToString(CultureInfo.InvariantCulture);
-		dictionary["m_generalRequeueBonus"] = m_generalRequeueBonus.ToString();
-		dictionary["m_trainingTimeBlessingTimeStamp"] = m_trainingTimeBlessingTimeStamp.ToString(CultureInfo.InvariantCulture);
-		dictionary["m_scaleTrainingTime"] = m_scaleTrainingTime.ToString();
-		return dictionary;
+		saveData["m_lastProcessedTimestamp"] = m_lastProcessedTimestamp.ToString(CultureInfo.InvariantCulture);
+		saveData["m_generalRequeueBonus"] = m_generalRequeueBonus.ToString();
+		saveData["m_trainingTimeBlessingTimeStamp"] = m_trainingTimeBlessingTimeStamp.ToString(CultureInfo.InvariantCulture);
+		saveData["m_scaleTrainingTime"] = m_scaleTrainingTime.ToString();
+		return saveData;
 	}
 
 	private int GetTrainingTimeBlessingAmount()
@@ -604,8 +603,8 @@ public class TroopFactoryHelper : IHelper
 	{
 		int totalStat = ec.pm.GetTotalStat(TagEnum.TECH_BLESSING_AMOUNT);
 		// Config duration is in minutes; the result is seconds, scaled by the same tech stat.
-		double num = (double)Main.gameConfig.entities[TagEnum.boost_unit_training_time].boostHelperConfig.duration * 60.0;
-		return num * (double)(100 + totalStat) / 100.0;
+		double baseDuration = (double)Main.gameConfig.entities[TagEnum.boost_unit_training_time].boostHelperConfig.duration * 60.0;
+		return baseDuration * (double)(100 + totalStat) / 100.0;
 	}
 
 	public List<TroopBucket> GetTroopBuckets()
@@ -668,14 +667,14 @@ public class TroopFactoryHelper : IHelper
 					Overlay overlayComponent = ec.GetOverlayComponent();
 					// The extra second keeps the label from showing zero before the unit spawns;
 					// the label is capped at the full queue time.
-					double num = RemainingTimeInQueue + 1.0;
-					if (num < 1.0)
+					double displayTime = RemainingTimeInQueue + 1.0;
+					if (displayTime < 1.0)
 					{
 						overlayComponent.SetProgressBarActive(false, TagEnum.progress_bar_troop);
 					}
 					else
 					{
-						string timeString = UIMarkup.GetTimeString(Math.Round(Math.Min(num, QueueTime)));
+						string timeString = UIMarkup.GetTimeString(Math.Round(Math.Min(displayTime, QueueTime)));
 						string unitSpriteName = Util.GetUnitSpriteName(m_troopBuckets[0].Type, TroopConfig.GetUpgradeLevel(m_troopBuckets[0].Type), string.Empty);
 						if (!ec.GetTagComponent().HasTag(TagEnum.castle))
 						{
@@ -686,7 +685,7 @@ public class TroopFactoryHelper : IHelper
 							if (overlayComponent.progressBar.GetComponent<UISlider>() != null)
 							{
 								overlayComponent.SetProgressBarIcon(unitSpriteName, "isSpriteLarge");
-								overlayComponent.progressBar.GetComponent<UISlider>().value = (float)(1.0 - num / QueueTime);
+								overlayComponent.progressBar.GetComponent<UISlider>().value = (float)(1.0 - displayTime / QueueTime);
 								overlayComponent.progressBar.transform.FindChild("Label").GetComponent<UILabel>().text = timeString;
 							}
 						}
@@ -714,9 +713,9 @@ public class TroopFactoryHelper : IHelper
 
 	private bool IsBoostInSimulation()
 	{
-		foreach (EntityController item in Main.GetInstance().tagQuery.Get(TagEnum.boost))
+		foreach (EntityController boost in Main.GetInstance().tagQuery.Get(TagEnum.boost))
 		{
-			if (item.GetBoostAmount(TagEnum.boost_unit_training_time, TagEnum.NULL) > 0)
+			if (boost.GetBoostAmount(TagEnum.boost_unit_training_time, TagEnum.NULL) > 0)
 			{
 				return true;
 			}
@@ -743,24 +742,24 @@ public class TroopFactoryHelper : IHelper
 
 	public void LoadObject(object obj)
 	{
-		Dictionary<string, object> dictionary = obj as Dictionary<string, object>;
-		if (dictionary != null)
+		Dictionary<string, object> saveData = obj as Dictionary<string, object>;
+		if (saveData != null)
 		{
-			TroopBucket.LoadObject(m_troopBuckets, dictionary["m_troopBuckets"] as object[]);
+			TroopBucket.LoadObject(m_troopBuckets, saveData["m_troopBuckets"] as object[]);
 			// Older saves may lack the optional keys, which then keep their current values.
-			m_lastProcessedTimestamp = double.Parse((string)dictionary["m_lastProcessedTimestamp"]);
-			if (dictionary.ContainsKey("m_trainingTimeBlessingTimeStamp"))
+			m_lastProcessedTimestamp = double.Parse((string)saveData["m_lastProcessedTimestamp"]);
+			if (saveData.ContainsKey("m_trainingTimeBlessingTimeStamp"))
 			{
-				m_trainingTimeBlessingTimeStamp = double.Parse((string)dictionary["m_trainingTimeBlessingTimeStamp"], CultureInfo.InvariantCulture);
+				m_trainingTimeBlessingTimeStamp = double.Parse((string)saveData["m_trainingTimeBlessingTimeStamp"], CultureInfo.InvariantCulture);
 			}
-			if (dictionary.ContainsKey("m_scaleTrainingTime"))
+			if (saveData.ContainsKey("m_scaleTrainingTime"))
 			{
-				m_scaleTrainingTime = Boolean.Parse((string)dictionary["m_scaleTrainingTime"]);
+				m_scaleTrainingTime = Boolean.Parse((string)saveData["m_scaleTrainingTime"]);
 			}
 			// A requeue bonus set during this session is not overwritten by the saved value.
-			if (!m_requeue && dictionary.ContainsKey("m_generalRequeueBonus"))
+			if (!m_requeue && saveData.ContainsKey("m_generalRequeueBonus"))
 			{
-				m_generalRequeueBonus = int.Parse((string)dictionary["m_generalRequeueBonus"]);
+				m_generalRequeueBonus = int.Parse((string)saveData["m_generalRequeueBonus"]);
 			}
 		}
 	}
@@ -774,13 +773,13 @@ public class TroopFactoryHelper : IHelper
 				WinMgr.GetInstance().HideTrainTroops();
 				WinMgr.GetInstance().HideTrainNavWin();
 			}
-			int num = 0;
+			int bucketCount = 0;
 			// Walks backwards because DequeueTroopProduction removes buckets as they empty; the
 			// count is read first for the same reason.
 			for (int i = m_troopBuckets.Count - 1; i >= 0; i--)
 			{
-				num = m_troopBuckets[i].Count;
-				for (int j = 0; j < num; j++)
+				bucketCount = m_troopBuckets[i].Count;
+				for (int j = 0; j < bucketCount; j++)
 				{
 					// Refund uses the building level, not the troop level.
 					TroopLevelConfig levelConfig = TroopConfig.GetLevelConfig(m_troopBuckets[i].Type, ec.GetLevel());
@@ -814,12 +813,12 @@ public class TroopFactoryHelper : IHelper
 				return;
 			}
 		}
-		TroopBucket item = new TroopBucket
+		TroopBucket newBucket = new TroopBucket
 		{
 			Type = troopType,
 			Count = 1
 		};
-		m_troopBuckets.Add(item);
+		m_troopBuckets.Add(newBucket);
 	}
 
 	public void Reset()
@@ -846,11 +845,11 @@ public class TroopFactoryHelper : IHelper
 	{
 		m_scaleTrainingTime = true;
 		m_trainingTimeBlessingTimeStamp = Main.getTime();
-		int num = 100 - GetTrainingTimeBlessingAmount();
+		int remainingPercent = 100 - GetTrainingTimeBlessingAmount();
 		// Compresses the elapsed time of the unit in progress by the blessing percentage. Example:
 		// 60s elapsed with a 25% blessing moves the timestamp to 45s before now, so progress keeps
 		// its fraction under the shorter build time.
-		m_lastProcessedTimestamp = Main.getTime() - (Main.getTime() - m_lastProcessedTimestamp) * ((float)num / 100f);
+		m_lastProcessedTimestamp = Main.getTime() - (Main.getTime() - m_lastProcessedTimestamp) * ((float)remainingPercent / 100f);
 		Main.GetInstance().SavePlayerState();
 	}
 
@@ -859,17 +858,17 @@ public class TroopFactoryHelper : IHelper
 		for (int i = 0; i < m_troopBuckets.Count; i++)
 		{
 			TroopBucket troopBucket = m_troopBuckets[i];
-			int num = 0;
+			int spawned = 0;
 			for (int j = 0; j < troopBucket.Count; j++)
 			{
 				// Units that do not fit stay in their bucket; generals always spawn.
 				if (ec.CanHoldTroop(troopBucket.Type) || TroopConfig.Get(troopBucket.Type).type == TagEnum.general)
 				{
-					num++;
+					spawned++;
 					SpawnTroopUsingSpread(troopBucket.Type);
 				}
 			}
-			troopBucket.Count -= num;
+			troopBucket.Count -= spawned;
 			if (troopBucket.Count <= 0)
 			{
 				// Step back so the next bucket, which shifted into this index, is not skipped.
@@ -937,28 +936,28 @@ public class TroopFactoryHelper : IHelper
 			SpawnTroopAtBarracks(type, ec);
 			return;
 		}
-		EntityController entityController = ec;
-		TagEnum tagEnum = ec.entityId;
+		EntityController barracks = ec;
+		TagEnum barracksType = ec.entityId;
 		// Event buildings hand troops to regular barracks and pass themselves as the spawn point.
 		if (ec.IsEventBuilding() || Tag.HasTag(ec, TagEnum.forever_event_building))
 		{
-			tagEnum = TagEnum.barracks;
-			entityController = Main.GetInstance().tagQuery.GetOne(tagEnum);
+			barracksType = TagEnum.barracks;
+			barracks = Main.GetInstance().tagQuery.GetOne(barracksType);
 		}
-		foreach (EntityController item in Main.GetInstance().tagQuery.Get(tagEnum))
+		foreach (EntityController candidate in Main.GetInstance().tagQuery.Get(barracksType))
 		{
-			if (entityController.GetTroopCount() > item.GetTroopCount() && item.IsConstructed() && !item.IsEventBuilding() && item.entityId != TagEnum.event_ninja_camp)
+			if (barracks.GetTroopCount() > candidate.GetTroopCount() && candidate.IsConstructed() && !candidate.IsEventBuilding() && candidate.entityId != TagEnum.event_ninja_camp)
 			{
-				entityController = item;
+				barracks = candidate;
 			}
 		}
 		if (ec.IsEventBuilding() || Tag.HasTag(ec, TagEnum.forever_event_building))
 		{
-			SpawnTroopAtBarracks(type, entityController, ec);
+			SpawnTroopAtBarracks(type, barracks, ec);
 		}
 		else
 		{
-			SpawnTroopAtBarracks(type, entityController);
+			SpawnTroopAtBarracks(type, barracks);
 		}
 	}
 
@@ -984,27 +983,27 @@ public class TroopFactoryHelper : IHelper
 			}
 			return;
 		}
-		double num = GetBuildTime(troopBucket.Type);
-		double num2 = Main.getTime() - m_lastProcessedTimestamp;
+		double buildTime = GetBuildTime(troopBucket.Type);
+		double elapsed = Main.getTime() - m_lastProcessedTimestamp;
 		// Unscales only when the blessing has expired and the current unit would not have finished
 		// before it ended; the build time and elapsed time are then recomputed without the boost.
 		if (m_scaleTrainingTime && IsBlessingTimeExpired() && m_lastProcessedTimestamp + GetBuildTime(troopBucket.Type) > m_trainingTimeBlessingTimeStamp + GetTrainingTimeBlessingDuration())
 		{
 			UnscaleTrainingTime();
-			num = GetBuildTime(troopBucket.Type, false);
-			num2 = Main.getTime() - m_lastProcessedTimestamp;
+			buildTime = GetBuildTime(troopBucket.Type, false);
+			elapsed = Main.getTime() - m_lastProcessedTimestamp;
 		}
 		// Spawns at most one unit per tick and only when the full build time has elapsed and the
 		// army has room for this bucket.
-		if (!(num2 >= num) || !CanCreateTroops() || !Main.GetInstance().troopMgr.HasRoomFor(troopBucket, ec.CapStat()))
+		if (!(elapsed >= buildTime) || !CanCreateTroops() || !Main.GetInstance().troopMgr.HasRoomFor(troopBucket, ec.CapStat()))
 		{
 			return;
 		}
 		// Advancing the timestamp by exactly one build time, not to now, carries surplus elapsed
 		// time to the next unit, so several units can finish across consecutive ticks after a long
 		// absence.
-		num2 -= num;
-		m_lastProcessedTimestamp += num;
+		elapsed -= buildTime;
+		m_lastProcessedTimestamp += buildTime;
 		SpawnTroopUsingSpread(troopBucket.Type);
 		troopBucket.Count--;
 		// After the army was at capacity, the wait that piled up while blocked is not credited;
@@ -1036,14 +1035,14 @@ public class TroopFactoryHelper : IHelper
 	private void UnscaleTrainingTime()
 	{
 		m_scaleTrainingTime = false;
-		double num = GetModifiedBuildTime(m_troopBuckets[0].Type);
+		double modifiedTime = GetModifiedBuildTime(m_troopBuckets[0].Type);
 		// Fraction of one modified-time unit that fell inside the blessing window, measured from
 		// the last processed timestamp to the blessing's end.
-		double num2 = (m_trainingTimeBlessingTimeStamp + GetTrainingTimeBlessingDuration() - m_lastProcessedTimestamp) / num;
-		double num3 = GetBuildTime(m_troopBuckets[0].Type, false) * num2;
-		double num4 = Main.getTime() - (m_trainingTimeBlessingTimeStamp + GetTrainingTimeBlessingDuration());
-		double num5 = num3 + num4;
-		m_lastProcessedTimestamp = Main.getTime() - num5;
+		double blessedFraction = (m_trainingTimeBlessingTimeStamp + GetTrainingTimeBlessingDuration() - m_lastProcessedTimestamp) / modifiedTime;
+		double creditedTime = GetBuildTime(m_troopBuckets[0].Type, false) * blessedFraction;
+		double sinceExpiry = Main.getTime() - (m_trainingTimeBlessingTimeStamp + GetTrainingTimeBlessingDuration());
+		double totalCredit = creditedTime + sinceExpiry;
+		m_lastProcessedTimestamp = Main.getTime() - totalCredit;
 		Main.GetInstance().SavePlayerState();
 	}
 }
