@@ -98,11 +98,11 @@ public class ExpansionHelper : IHelper
 	/// </summary>
 	private void CancelClear()
 	{
-		int a = ec.pm.GetTotalStat(GetRefund().Key);
-		int b = ec.pm.GetTotalMaxStat(GetRefund().Key);
+		int heldAmount = ec.pm.GetTotalStat(GetRefund().Key);
+		int maxAmount = ec.pm.GetTotalMaxStat(GetRefund().Key);
 		// Refund is reported as a negative spend so the analytics event records resources returned
 		// rather than spent.
-		Platform.SpendEvent("clear", "expansion_item", string.Empty, GetRefund().Key, -GetRefund().Value, Tag.GetStringFromTag(ec.entityId), ec.GetLevel(), -1, a, b, null);
+		Platform.SpendEvent("clear", "expansion_item", string.Empty, GetRefund().Key, -GetRefund().Value, Tag.GetStringFromTag(ec.entityId), ec.GetLevel(), -1, heldAmount, maxAmount, null);
 		ec.pm.SimAdd(GetRefund().Key, GetRefund().Value);
 		BackgroundAnalysis.StatisticsResourcesAdd(GetRefund().Key, GetRefund().Value, ChangeReason.CANCEL);
 		m_startTime = 0.0;
@@ -141,10 +141,10 @@ public class ExpansionHelper : IHelper
 
 	public void DoJobBuyThrough()
 	{
-		int a = ec.pm.GetTotalStat(TagEnum.GEMS);
+		int gemsHeld = ec.pm.GetTotalStat(TagEnum.GEMS);
 		// The buy-through cost is read several times here; it is the value before FinishClear
 		// runs, since FinishClear removes the entity afterwards.
-		Platform.SpendEvent("finish", "expansion_item", string.Empty, TagEnum.GEMS, ec.GetJobBuyThroughCost(), Tag.GetStringFromTag(ec.entityId), ec.GetLevel(), 1, a, 0, null);
+		Platform.SpendEvent("finish", "expansion_item", string.Empty, TagEnum.GEMS, ec.GetJobBuyThroughCost(), Tag.GetStringFromTag(ec.entityId), ec.GetLevel(), 1, gemsHeld, 0, null);
 		ec.pm.SimSubtract(TagEnum.GEMS, ec.GetJobBuyThroughCost());
 		Main.GetInstance().citizenManager.StopCitizenJob(ec);
 		FinishClear();
@@ -168,7 +168,7 @@ public class ExpansionHelper : IHelper
 		{
 			if (m_stateMachine.currentState == STATE_IDLE)
 			{
-				ActionIconData item = new ActionIconData
+				ActionIconData clearIcon = new ActionIconData
 				{
 					id = "action_clear",
 					title = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_clear"),
@@ -181,11 +181,11 @@ public class ExpansionHelper : IHelper
 						WinMgr.GetInstance().ShowClearExpansionWin(ec);
 					}
 				};
-				actionIconDataList.Add(item);
+				actionIconDataList.Add(clearIcon);
 			}
 			if (m_stateMachine.currentState == STATE_CLEARING)
 			{
-				ActionIconData item2 = new ActionIconData
+				ActionIconData finishIcon = new ActionIconData
 				{
 					id = "action_finish",
 					title = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_finish"),
@@ -204,30 +204,30 @@ public class ExpansionHelper : IHelper
 						}
 					}
 				};
-				actionIconDataList.Add(item2);
+				actionIconDataList.Add(finishIcon);
 				if (!RailsMgr.Instance.IsEnabled())
 				{
-					ActionIconData item3 = new ActionIconData
+					ActionIconData cancelIcon = new ActionIconData
 					{
 						id = "action_cancel",
 						title = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_cancel"),
 						icon = "cancel",
 						action = delegate
 						{
-							string text = "popup_expansion_refund_half";
+							string messageKey = "popup_expansion_refund_half";
 							// Elapsed seconds since the job began, for the same full-or-half
 							// choice GetRefund makes.
-							double num = GetRampingTime(0) - GetJobTimeLeft();
-							if (num < GlobalVars.FREE_CANCEL_BUFFER)
+							double elapsed = GetRampingTime(0) - GetJobTimeLeft();
+							if (elapsed < GlobalVars.FREE_CANCEL_BUFFER)
 							{
-								text = "popup_expansion_refund_full";
+								messageKey = "popup_expansion_refund_full";
 							}
-							string withLoc = Main.GetInstance().miscMessagesMgr.GetWithLoc("popup_cancel");
-							string text2 = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc(text), NumericFormatter.ToDelimitedString(GetRefund().Value), UIMarkup.GetResourceTextIcon(GetRefund().Key));
+							string popupTitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("popup_cancel");
+							string popupBody = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc(messageKey), NumericFormatter.ToDelimitedString(GetRefund().Value), UIMarkup.GetResourceTextIcon(GetRefund().Key));
 							// The popup closes one second before the job would finish, and the
 							// confirm callback rechecks the state so a job that completed
 							// meanwhile is not cancelled.
-							WinMgr.GetInstance().ShowYesNoPopup(withLoc, text2, true, (float)ec.GetJobTimeLeft() - 1f, delegate
+							WinMgr.GetInstance().ShowYesNoPopup(popupTitle, popupBody, true, (float)ec.GetJobTimeLeft() - 1f, delegate
 							{
 								if (m_stateMachine.currentState == STATE_CLEARING)
 								{
@@ -236,7 +236,7 @@ public class ExpansionHelper : IHelper
 							});
 						}
 					};
-					actionIconDataList.Add(item3);
+					actionIconDataList.Add(cancelIcon);
 				}
 			}
 		}
@@ -249,15 +249,15 @@ public class ExpansionHelper : IHelper
 		m_overlay.SetProgressBarActive(false);
 		SpawnObjects(ec.isobody.GetBaseBounds());
 		ec.CancelCurrentSpeedUpRequest();
-		int num = ec.pm.GetTotalStat(TagEnum.EXPANSION_COST_DISCOUNT);
-		if (num > 0)
+		int discountPercent = ec.pm.GetTotalStat(TagEnum.EXPANSION_COST_DISCOUNT);
+		if (discountPercent > 0)
 		{
 			// The discount stat is a percentage of the tier cost, for example a 500 cost at 20
 			// gives back 100; integer division rounds down.
-			int num2 = ExpansionsConfig.GetRampingCost(GetTier()).amount.Get(ref ExpansionCost.amountCoefficients) * num / 100;
-			GlobalMessage.Add(string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("expansion_refund"), num2, UIMarkup.GetResourceTextIcon(GetRampingCostType())));
-			ec.pm.SimAdd(GetRampingCostType(), num2);
-			BackgroundAnalysis.StatisticsResourcesAdd(GetRampingCostType(), num2, ChangeReason.MAP_OUTPUT);
+			int discountRefund = ExpansionsConfig.GetRampingCost(GetTier()).amount.Get(ref ExpansionCost.amountCoefficients) * discountPercent / 100;
+			GlobalMessage.Add(string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("expansion_refund"), discountRefund, UIMarkup.GetResourceTextIcon(GetRampingCostType())));
+			ec.pm.SimAdd(GetRampingCostType(), discountRefund);
+			BackgroundAnalysis.StatisticsResourcesAdd(GetRampingCostType(), discountRefund, ChangeReason.MAP_OUTPUT);
 		}
 		ec.pm.SimAdd(TagEnum.EXPANSIONS_PURCHASED, 1);
 		BackgroundAnalysis.StatisticsResourcesAdd(TagEnum.EXPANSIONS_PURCHASED, 1, GETRESON.NONE);
@@ -277,9 +277,9 @@ public class ExpansionHelper : IHelper
 		Main.GetInstance().RemoveFromSimulation(ec);
 		Main.GetInstance().SavePlayerState();
 		// Remaining expansion plots refresh their outer layer after this plot is gone.
-		foreach (EntityController item in Main.GetInstance().tagQuery.Get(TagEnum.expansion))
+		foreach (EntityController expansion in Main.GetInstance().tagQuery.Get(TagEnum.expansion))
 		{
-			item.HideOuterLayer();
+			expansion.HideOuterLayer();
 		}
 	}
 
@@ -311,8 +311,8 @@ public class ExpansionHelper : IHelper
 	public double GetJobTimeLeft()
 	{
 		// Negative once the ramping time has elapsed.
-		double num = Main.getTime() - m_startTime;
-		return GetRampingTime() - num;
+		double elapsed = Main.getTime() - m_startTime;
+		return GetRampingTime() - elapsed;
 	}
 
 	public string GetJobType()
@@ -328,55 +328,55 @@ public class ExpansionHelper : IHelper
 	public double GetNextClearTime()
 	{
 		// Counts the next clear as purchased plus all in-progress clears plus one; ramping entries
-		// are one-based here, so entry num-1 is used, falling back to the max time past the table.
+		// are one-based here, so entry clearNumber-1 is used, falling back to the max time past the table.
 		// Config times are minutes, returned as seconds.
-		int num = ec.pm.GetTotalStat(TagEnum.EXPANSIONS_PURCHASED) + GetNumExpansionsBeingCleared();
-		num++;
-		double num2;
-		if (ExpansionsConfig.GetNumRampingCosts() >= num)
+		int clearNumber = ec.pm.GetTotalStat(TagEnum.EXPANSIONS_PURCHASED) + GetNumExpansionsBeingCleared();
+		clearNumber++;
+		double minutes;
+		if (ExpansionsConfig.GetNumRampingCosts() >= clearNumber)
 		{
-			num2 = ExpansionsConfig.GetRampingCost(num - 1).time;
+			minutes = ExpansionsConfig.GetRampingCost(clearNumber - 1).time;
 		}
 		else
 		{
-			num2 = GetRampingTimeMax();
+			minutes = GetRampingTimeMax();
 		}
-		return num2 * 60.0;
+		return minutes * 60.0;
 	}
 
 	public int GetNumExpansionsBeingCleared()
 	{
-		int num = 0;
-		foreach (EntityController item in Main.GetInstance().tagQuery.Get(TagEnum.expansion))
+		int count = 0;
+		foreach (EntityController expansion in Main.GetInstance().tagQuery.Get(TagEnum.expansion))
 		{
-			if (item.IsBeingCleared())
+			if (expansion.IsBeingCleared())
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public int GetRampingCostAmount()
 	{
 		// The cost index counts purchases plus clears started no later than this one (or now, if
 		// this one has not started), so concurrent clears each pay a rising price in start order.
-		int num = ec.pm.GetTotalStat(TagEnum.EXPANSIONS_PURCHASED);
-		int num2 = 0;
-		foreach (EntityController item in Main.GetInstance().tagQuery.Get(TagEnum.expansion))
+		int costIndex = ec.pm.GetTotalStat(TagEnum.EXPANSIONS_PURCHASED);
+		int startedClears = 0;
+		foreach (EntityController expansion in Main.GetInstance().tagQuery.Get(TagEnum.expansion))
 		{
-			if (item.IsBeingCleared() && item.GetJobStartTime() <= ((m_startTime != 0.0) ? m_startTime : Main.getTime()))
+			if (expansion.IsBeingCleared() && expansion.GetJobStartTime() <= ((m_startTime != 0.0) ? m_startTime : Main.getTime()))
 			{
-				num2++;
+				startedClears++;
 			}
 		}
-		num += num2;
+		costIndex += startedClears;
 		int amount;
-		// Unlike the time lookup, cost uses index num directly and falls back to the max cost once
-		// num reaches the table size.
-		if (ExpansionsConfig.GetNumRampingCosts() > num)
+		// Unlike the time lookup, cost uses index costIndex directly and falls back to the max cost once
+		// costIndex reaches the table size.
+		if (ExpansionsConfig.GetNumRampingCosts() > costIndex)
 		{
-			amount = ExpansionsConfig.GetRampingCost(num).amount.Get(ref ExpansionCost.amountCoefficients);
+			amount = ExpansionsConfig.GetRampingCost(costIndex).amount.Get(ref ExpansionCost.amountCoefficients);
 		}
 		else
 		{
@@ -399,45 +399,45 @@ public class ExpansionHelper : IHelper
 	{
 		// Uses the purchased count as the index, the tier the amount is read from, without a bounds
 		// check, unlike the amount and time lookups.
-		int num = ec.pm.GetTotalStat(TagEnum.EXPANSIONS_PURCHASED);
-		return ExpansionsConfig.GetRampingCost(num).resource;
+		int purchased = ec.pm.GetTotalStat(TagEnum.EXPANSIONS_PURCHASED);
+		return ExpansionsConfig.GetRampingCost(purchased).resource;
 	}
 
 	public double GetRampingTime(int rampingOffset = 0)
 	{
-		double num;
-		int num2;
+		double minutes;
+		int clearNumber;
 		// A stored expansion count, captured when the clear started, pins the duration; zero means
 		// none was captured, so it is recomputed the same way as the cost.
 		if (m_currentExpansions.Get(ref currentCoefficients) == 0)
 		{
-			num2 = ec.pm.GetTotalStat(TagEnum.EXPANSIONS_PURCHASED);
-			int num3 = 0;
-			foreach (EntityController item in Main.GetInstance().tagQuery.Get(TagEnum.expansion))
+			clearNumber = ec.pm.GetTotalStat(TagEnum.EXPANSIONS_PURCHASED);
+			int startedClears = 0;
+			foreach (EntityController expansion in Main.GetInstance().tagQuery.Get(TagEnum.expansion))
 			{
-				if (item.IsBeingCleared() && item.GetJobStartTime() <= ((m_startTime != 0.0) ? m_startTime : Main.getTime()))
+				if (expansion.IsBeingCleared() && expansion.GetJobStartTime() <= ((m_startTime != 0.0) ? m_startTime : Main.getTime()))
 				{
-					num3++;
+					startedClears++;
 				}
 			}
-			num2 += num3;
+			clearNumber += startedClears;
 		}
 		else
 		{
-			num2 = m_currentExpansions.Get(ref currentCoefficients);
+			clearNumber = m_currentExpansions.Get(ref currentCoefficients);
 		}
-		num2 += rampingOffset;
-		// One-based: with 3 table entries, num2 of 3 reads entry 2 and num2 of 4 uses the max
+		clearNumber += rampingOffset;
+		// One-based: with 3 table entries, clearNumber of 3 reads entry 2 and clearNumber of 4 uses the max
 		// time. Result is in seconds.
-		if (ExpansionsConfig.GetNumRampingCosts() >= num2)
+		if (ExpansionsConfig.GetNumRampingCosts() >= clearNumber)
 		{
-			num = ExpansionsConfig.GetRampingCost(num2 - 1).time;
+			minutes = ExpansionsConfig.GetRampingCost(clearNumber - 1).time;
 		}
 		else
 		{
-			num = GetRampingTimeMax();
+			minutes = GetRampingTimeMax();
 		}
-		return num * 60.0;
+		return minutes * 60.0;
 	}
 
 	private double GetRampingTimeMax()
@@ -449,32 +449,32 @@ public class ExpansionHelper : IHelper
 	{
 		// Within the free-cancel buffer of the start the full paid amount returns, otherwise half,
 		// rounded down; for example 75 paid gives 37.
-		int num = 2;
-		double num2 = GetRampingTime() - GetJobTimeLeft();
-		if (num2 < GlobalVars.FREE_CANCEL_BUFFER)
+		int divisor = 2;
+		double elapsed = GetRampingTime() - GetJobTimeLeft();
+		if (elapsed < GlobalVars.FREE_CANCEL_BUFFER)
 		{
-			num = 1;
+			divisor = 1;
 		}
-		return new KeyValuePair<TagEnum, int>(GetRampingCostType(), m_paid.Get(ref paidCoefficients) / num);
+		return new KeyValuePair<TagEnum, int>(GetRampingCostType(), m_paid.Get(ref paidCoefficients) / divisor);
 	}
 
 	public object GetSaveObject()
 	{
-		Dictionary<string, object> dictionary = new Dictionary<string, object>();
-		dictionary["nextState"] = m_stateMachine.nextState;
+		Dictionary<string, object> saveData = new Dictionary<string, object>();
+		saveData["nextState"] = m_stateMachine.nextState;
 		// Values are saved as strings and parsed back in LoadObject; the next state is saved so a
 		// pending transition survives.
-		dictionary["m_startTime"] = m_startTime.ToString();
-		dictionary["m_paid"] = m_paid.Get(ref paidCoefficients).ToString();
-		dictionary["m_currentExpansions"] = m_currentExpansions.Get(ref currentCoefficients).ToString();
-		return dictionary;
+		saveData["m_startTime"] = m_startTime.ToString();
+		saveData["m_paid"] = m_paid.Get(ref paidCoefficients).ToString();
+		saveData["m_currentExpansions"] = m_currentExpansions.Get(ref currentCoefficients).ToString();
+		return saveData;
 	}
 
 	private int GetTier()
 	{
 		int result = 0;
-		int num = ec.pm.GetTotalStat(TagEnum.EXPANSIONS_PURCHASED);
-		switch (num)
+		int purchased = ec.pm.GetTotalStat(TagEnum.EXPANSIONS_PURCHASED);
+		switch (purchased)
 		{
 		case 0:
 			result = 0;
@@ -484,7 +484,7 @@ public class ExpansionHelper : IHelper
 			break;
 		default:
 			// Tier equals purchases, capped at 38.
-			result = ((num < 38) ? num : 38);
+			result = ((purchased < 38) ? purchased : 38);
 			break;
 		}
 		return result;
@@ -575,8 +575,8 @@ public class ExpansionHelper : IHelper
 
 	public void LoadObject(object obj)
 	{
-		Dictionary<string, object> dictionary = obj as Dictionary<string, object>;
-		m_stateMachine.nextState = (string)dictionary["nextState"];
+		Dictionary<string, object> saveData = obj as Dictionary<string, object>;
+		m_stateMachine.nextState = (string)saveData["nextState"];
 		// A saved "empty" state is mapped to idle.
 		if (m_stateMachine.nextState == "empty")
 		{
@@ -584,20 +584,20 @@ public class ExpansionHelper : IHelper
 		}
 		// Re-entering runs the enter hooks, so the progress bar or pick is restored after load.
 		m_stateMachine.ReenterCurrentState();
-		m_startTime = double.Parse((string)dictionary["m_startTime"]);
-		if (dictionary.ContainsKey("m_paid"))
+		m_startTime = double.Parse((string)saveData["m_startTime"]);
+		if (saveData.ContainsKey("m_paid"))
 		{
-			m_paid.Set(ref paidCoefficients, int.Parse((string)dictionary["m_paid"]));
+			m_paid.Set(ref paidCoefficients, int.Parse((string)saveData["m_paid"]));
 		}
 		else
 		{
 			m_paid.Set(ref paidCoefficients, 0);
 		}
-		if (dictionary.ContainsKey("m_currentExpansions"))
+		if (saveData.ContainsKey("m_currentExpansions"))
 		{
 			// Older saves without this key keep the current count, so the duration is recomputed
 			// from live stats.
-			m_currentExpansions.Set(ref currentCoefficients, Convert.ToInt32(dictionary["m_currentExpansions"]));
+			m_currentExpansions.Set(ref currentCoefficients, Convert.ToInt32(saveData["m_currentExpansions"]));
 		}
 	}
 
@@ -641,24 +641,24 @@ public class ExpansionHelper : IHelper
 	public void SpawnObjects(Bounds spawnBounds)
 	{
 		int tier = GetTier();
-		List<EntityController> list = new List<EntityController>();
-		List<EntityController> list2 = new List<EntityController>();
+		List<EntityController> spawned = new List<EntityController>();
+		List<EntityController> placed = new List<EntityController>();
 		ExpansionClearConfig expansionClear = Main.gameConfig.expansions.GetExpansionClear(tier);
-		foreach (TagEnum item2 in expansionClear.objectsSpawned)
+		foreach (TagEnum objectType in expansionClear.objectsSpawned)
 		{
-			EntityController item = GameObjectFactory.CreateEntityByConfig(item2, ec.pm);
-			if (item.entityId == TagEnum.event_diamond_mine && Main.GetInstance().pm.GetTotalStat(TagEnum.ftue_diamondMine_stat) < 1)
+			EntityController entity = GameObjectFactory.CreateEntityByConfig(objectType, ec.pm);
+			if (entity.entityId == TagEnum.event_diamond_mine && Main.GetInstance().pm.GetTotalStat(TagEnum.ftue_diamondMine_stat) < 1)
 			{
-				item.ReadyFTUE();
-				item.DoHarvest();
+				entity.ReadyFTUE();
+				entity.DoHarvest();
 				Main.GetInstance().pm.SimAdd(TagEnum.ftue_diamondMine_stat, 1);
 				Main.GetInstance().SavePlayerState();
 			}
-			list.Add(item);
+			spawned.Add(entity);
 		}
 		// Sort places non-hunting objects first, larger footprints ahead, so they claim space
 		// before hunters. The comparator never returns zero, even for equal items.
-		list.Sort(delegate(EntityController ec1, EntityController ec2)
+		spawned.Sort(delegate(EntityController ec1, EntityController ec2)
 		{
 			if (ec1.CanHunt() && !ec2.CanHunt())
 			{
@@ -666,55 +666,55 @@ public class ExpansionHelper : IHelper
 			}
 			return (!ec1.CanHunt() && ec2.CanHunt()) ? (-1) : (ec1.GetFootprintSize() <= ec2.GetFootprintSize() ? 1 : (-1));
 		});
-		foreach (EntityController item3 in list)
+		foreach (EntityController entity in spawned)
 		{
-			bool flag = false;
-			int num = 0;
+			bool isPlaced = false;
+			int attempts = 0;
 			Vector3 position;
 			// Tries up to eleven random spots inside the bounds, then non-hunters scan the integer
 			// grid; if both fail the last random spot is used even though it overlaps.
 			do
 			{
 				position = Util.ClampV3(Util.GetRandomInBounds(spawnBounds), 1f);
-				item3.ForcePosition(position);
-				num++;
-				flag = IsValidPosition(item3, list2);
-				if (flag)
+				entity.ForcePosition(position);
+				attempts++;
+				isPlaced = IsValidPosition(entity, placed);
+				if (isPlaced)
 				{
-					list2.Add(item3);
+					placed.Add(entity);
 				}
 			}
-			while (!flag && num <= 10);
-			if (!flag && !item3.CanHunt())
+			while (!isPlaced && attempts <= 10);
+			if (!isPlaced && !entity.CanHunt())
 			{
-				int num2 = (int)spawnBounds.min.x;
+				int gridX = (int)spawnBounds.min.x;
 				// The scan stops at the first free grid spot.
-				while (!flag && num2 < (int)spawnBounds.max.x)
+				while (!isPlaced && gridX < (int)spawnBounds.max.x)
 				{
-					int num3 = (int)spawnBounds.min.y;
-					while (num3 < (int)spawnBounds.max.y)
+					int gridY = (int)spawnBounds.min.y;
+					while (gridY < (int)spawnBounds.max.y)
 					{
-						item3.ForcePosition(new Vector3(num2, num3, 0f));
-						flag = IsValidPosition(item3, list2);
-						if (flag)
+						entity.ForcePosition(new Vector3(gridX, gridY, 0f));
+						isPlaced = IsValidPosition(entity, placed);
+						if (isPlaced)
 						{
-							list2.Add(item3);
+							placed.Add(entity);
 							break;
 						}
-						num3++;
+						gridY++;
 					}
-					num2++;
+					gridX++;
 				}
 			}
-			if (!flag)
+			if (!isPlaced)
 			{
-				item3.ForcePosition(position);
-				list2.Add(item3);
+				entity.ForcePosition(position);
+				placed.Add(entity);
 			}
-			item3.UpdateDisplay();
-			Main.GetInstance().AddToSimulation(item3);
-			item3.isobody.MarkPositionSafeForPersistence();
-			Main.GetInstance().InsertEntity(item3);
+			entity.UpdateDisplay();
+			Main.GetInstance().AddToSimulation(entity);
+			entity.isobody.MarkPositionSafeForPersistence();
+			Main.GetInstance().InsertEntity(entity);
 		}
 		foreach (DeltaConfig reward in expansionClear.rewards)
 		{
@@ -732,9 +732,9 @@ public class ExpansionHelper : IHelper
 		// Cost and type are read before the subtraction, since the spend changes nothing they
 		// depend on but later clears do.
 		int rampingCostAmount = GetRampingCostAmount();
-		int a = ec.pm.GetTotalStat(GetRampingCostType());
-		int b = ec.pm.GetTotalMaxStat(GetRampingCostType());
-		Platform.SpendEvent("clear", "expansion_item", string.Empty, GetRampingCostType(), rampingCostAmount, Tag.GetStringFromTag(ec.entityId), ec.GetLevel(), 1, a, b, null);
+		int heldAmount = ec.pm.GetTotalStat(GetRampingCostType());
+		int maxAmount = ec.pm.GetTotalMaxStat(GetRampingCostType());
+		Platform.SpendEvent("clear", "expansion_item", string.Empty, GetRampingCostType(), rampingCostAmount, Tag.GetStringFromTag(ec.entityId), ec.GetLevel(), 1, heldAmount, maxAmount, null);
 		ec.pm.SimSubtract(GetRampingCostType(), rampingCostAmount);
 		BackgroundAnalysis.StatisticsResourcesSub(GetRampingCostType(), rampingCostAmount, ChangeReason.CLEAR_FOREST);
 		// Saves right after spending so the charge persists even if the app closes before the job
@@ -748,15 +748,15 @@ public class ExpansionHelper : IHelper
 			// Pins the duration to purchases plus clears started by now, this one included since
 			// its state was set above.
 			m_currentExpansions.Set(ref currentCoefficients, ec.pm.GetTotalStat(TagEnum.EXPANSIONS_PURCHASED));
-			int num = 0;
-			foreach (EntityController item in Main.GetInstance().tagQuery.Get(TagEnum.expansion))
+			int startedClears = 0;
+			foreach (EntityController expansion in Main.GetInstance().tagQuery.Get(TagEnum.expansion))
 			{
-				if (item.IsBeingCleared() && item.GetJobStartTime() <= ((m_startTime != 0.0) ? m_startTime : Main.getTime()))
+				if (expansion.IsBeingCleared() && expansion.GetJobStartTime() <= ((m_startTime != 0.0) ? m_startTime : Main.getTime()))
 				{
-					num++;
+					startedClears++;
 				}
 			}
-			m_currentExpansions.Add(ref currentCoefficients, num);
+			m_currentExpansions.Add(ref currentCoefficients, startedClears);
 			Main.GetInstance().citizenManager.StartCitizenJob(ec);
 			Main.GetInstance().UpdateEntity(ec);
 		}
@@ -788,9 +788,9 @@ public class ExpansionHelper : IHelper
 
 	private void UpdateProgressBar()
 	{
-		double num = Main.getTime() - m_startTime;
+		double elapsed = Main.getTime() - m_startTime;
 		double rampingTime = GetRampingTime();
-		m_overlay.RefreshUnderFive(num, rampingTime);
+		m_overlay.RefreshUnderFive(elapsed, rampingTime);
 	}
 
 	private struct Costs
