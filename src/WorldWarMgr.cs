@@ -110,15 +110,15 @@ public class WorldWarMgr
 
 	public WorldWarMgr()
 	{
-		Dictionary<string, WorldWarState> dictionary = new Dictionary<string, WorldWarState>();
-		dictionary.Add("NOT_IN_ALLIANCE", WorldWarState.NOT_IN_ALLIANCE);
-		dictionary.Add("WAR_STATE_NONE", WorldWarState.IDLE);
-		dictionary.Add("WAR_STATE_LOOKING_FOR_OPPONENT", WorldWarState.SEARCHING);
-		dictionary.Add("WAR_STATE_PLANNING", WorldWarState.PLANNING_DAY);
-		dictionary.Add("WAR_STATE_AT_WAR", WorldWarState.BATTLE_DAY);
-		dictionary.Add("WAR_STATE_GRACE_PERIOD", WorldWarState.BATTLE_DAY);
-		dictionary.Add("WAR_STATE_COMPLETE", WorldWarState.RESULTS);
-		worldWarStateLookup = dictionary;
+		Dictionary<string, WorldWarState> stateLookup = new Dictionary<string, WorldWarState>();
+		stateLookup.Add("NOT_IN_ALLIANCE", WorldWarState.NOT_IN_ALLIANCE);
+		stateLookup.Add("WAR_STATE_NONE", WorldWarState.IDLE);
+		stateLookup.Add("WAR_STATE_LOOKING_FOR_OPPONENT", WorldWarState.SEARCHING);
+		stateLookup.Add("WAR_STATE_PLANNING", WorldWarState.PLANNING_DAY);
+		stateLookup.Add("WAR_STATE_AT_WAR", WorldWarState.BATTLE_DAY);
+		stateLookup.Add("WAR_STATE_GRACE_PERIOD", WorldWarState.BATTLE_DAY);
+		stateLookup.Add("WAR_STATE_COMPLETE", WorldWarState.RESULTS);
+		worldWarStateLookup = stateLookup;
 		this.worldMap24 = new List<string>
 		{
 			"Africa00", "Africa01", "Africa02", "Africa03", "Africa04", "Africa05",
@@ -241,9 +241,9 @@ public class WorldWarMgr
 	public void BeginSearchForOpponent(HashSet<int> participants)
 	{
 		List<int> participantList = new List<int>();
-		foreach (int current in participants)
+		foreach (int participant in participants)
 		{
-			participantList.Add(current);
+			participantList.Add(participant);
 		}
 		// The flag is set before the request so the UI can show it as pending. The callback clears
 		// it whether or not the request succeeds.
@@ -257,9 +257,9 @@ public class WorldWarMgr
 				this.Reset();
 				this.m_state = WorldWarState.SEARCHING;
 				this.warParticipants = new List<int>();
-				foreach (int current2 in participantList)
+				foreach (int participant in participantList)
 				{
-					this.warParticipants.Add(current2);
+					this.warParticipants.Add(participant);
 				}
 				WinMgr.GetInstance().worldWarWin.UpdateUI();
 			}
@@ -333,11 +333,11 @@ public class WorldWarMgr
 
 	public void Conquer(int playerID)
 	{
-		foreach (WorldWarDotData current in this.GetPlayers())
+		foreach (WorldWarDotData dot in this.GetPlayers())
 		{
-			if (current.clanMember.id.id == playerID)
+			if (dot.clanMember.id.id == playerID)
 			{
-				current.stars = GlobalVars.MAX_VICTORY_STARS;
+				dot.stars = GlobalVars.MAX_VICTORY_STARS;
 			}
 		}
 		WinMgr.GetInstance().worldWarWin.UpdateUI();
@@ -363,27 +363,27 @@ public class WorldWarMgr
 
 	public void DistributeLoot()
 	{
-		EntityController one = Main.GetInstance().tagQuery.GetOne(TagEnum.world_war_loot_container);
-		int num = 0;
+		EntityController lootContainer = Main.GetInstance().tagQuery.GetOne(TagEnum.world_war_loot_container);
+		int coefficient = 0;
 		// A winner of -1 means a tie. The stored loot is multiplied by the coefficient for this
 		// war's outcome. Nothing is added when no loot container entity exists.
 		if (this.GetWinner() == -1)
 		{
-			num = this.GetConfig().TieCoefficient;
+			coefficient = this.GetConfig().TieCoefficient;
 		}
 		else if (this.GetWinner() == Main.GetInstance().pm.GetClanId2())
 		{
-			num = this.GetConfig().WinnerCoefficient;
+			coefficient = this.GetConfig().WinnerCoefficient;
 		}
 		else
 		{
-			num = this.GetConfig().LoserCoefficient;
+			coefficient = this.GetConfig().LoserCoefficient;
 		}
-		if (one != null)
+		if (lootContainer != null)
 		{
-			foreach (KeyValuePair<TagEnum, FuzzedInt> current in this.GetLoot())
+			foreach (KeyValuePair<TagEnum, FuzzedInt> lootEntry in this.GetLoot())
 			{
-				one.AddLoot(current.Key, current.Value.Get(ref WorldWarMgr.worldWarCoefficients) * num);
+				lootContainer.AddLoot(lootEntry.Key, lootEntry.Value.Get(ref WorldWarMgr.worldWarCoefficients) * coefficient);
 			}
 		}
 	}
@@ -437,10 +437,10 @@ public class WorldWarMgr
 
 	public List<Alliance> GetAlliances()
 	{
-		List<Alliance> list = new List<Alliance>();
-		list.Add(this.goodAlliance);
-		list.Add(this.badAlliance);
-		return list;
+		List<Alliance> alliances = new List<Alliance>();
+		alliances.Add(this.goodAlliance);
+		alliances.Add(this.badAlliance);
+		return alliances;
 	}
 
 	public int GetAttackCount()
@@ -456,8 +456,8 @@ public class WorldWarMgr
 	public int GetAttacksRemaining(bool good)
 	{
 		// Each member gets two attacks.
-		int num = (!good) ? (this.GetBadAllianceMembers().Count * 2) : (this.GetGoodAllianceMembers().Count * 2);
-		return num - this.GetAttacksUsed(good);
+		int totalAttacks = (!good) ? (this.GetBadAllianceMembers().Count * 2) : (this.GetGoodAllianceMembers().Count * 2);
+		return totalAttacks - this.GetAttacksUsed(good);
 	}
 
 	public int GetAttacksUsed(bool good)
@@ -472,21 +472,21 @@ public class WorldWarMgr
 
 	public double GetAverageAttackTime(bool good)
 	{
-		int num = 0;
-		double num2 = 0.0;
-		foreach (AttackHistoryData current in this.warHistory)
+		int attackCount = 0;
+		double totalTime = 0.0;
+		foreach (AttackHistoryData attack in this.warHistory)
 		{
-			if (this.IsGoodGuy(current.attacker.id) == good)
+			if (this.IsGoodGuy(attack.attacker.id) == good)
 			{
-				num2 += current.attackLength;
-				num++;
+				totalTime += attack.attackLength;
+				attackCount++;
 			}
 		}
-		if (num < 1)
+		if (attackCount < 1)
 		{
 			return 0.0;
 		}
-		return num2 / (double)num;
+		return totalTime / (double)attackCount;
 	}
 
 	public float GetAverageDestruction(bool good)
@@ -504,19 +504,19 @@ public class WorldWarMgr
 		}
 		else
 		{
-			int num = 0;
-			foreach (AttackHistoryData current in this.warHistory)
+			int totalDamage = 0;
+			foreach (AttackHistoryData attack in this.warHistory)
 			{
-				if (this.IsGoodGuy(current.attacker.id) == good)
+				if (this.IsGoodGuy(attack.attacker.id) == good)
 				{
-					num += current.damage;
+					totalDamage += attack.damage;
 				}
 			}
 			if (this.GetAttacksUsed(good) < 1)
 			{
 				return 0f;
 			}
-			return (float)num / (float)this.GetAttacksUsed(good);
+			return (float)totalDamage / (float)this.GetAttacksUsed(good);
 		}
 	}
 
@@ -532,26 +532,26 @@ public class WorldWarMgr
 
 	public int GetBadBattleResultCount(int stars)
 	{
-		int num = 0;
+		int count = 0;
 		// This walks goodGuys on purpose. Stars stored on a dot are stars taken from that
 		// defender, so the bad side's results are counted on the good side's dots.
-		foreach (WorldWarDotData current in this.goodGuys)
+		foreach (WorldWarDotData dot in this.goodGuys)
 		{
-			if (current.stars == stars)
+			if (dot.stars == stars)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public WorldWarDotData GetBadGuyDot(int playerID)
 	{
-		foreach (WorldWarDotData current in this.badGuys)
+		foreach (WorldWarDotData dot in this.badGuys)
 		{
-			if (current.clanMember.id.id == playerID)
+			if (dot.clanMember.id.id == playerID)
 			{
-				return current;
+				return dot;
 			}
 		}
 		return null;
@@ -574,14 +574,14 @@ public class WorldWarMgr
 
 	public int GetBadStars()
 	{
-		int num = 0;
+		int totalStars = 0;
 		// Same inversion as GetBadBattleResultCount: the bad side's stars are the stars held by
 		// good-side dots.
-		foreach (WorldWarDotData current in this.goodGuys)
+		foreach (WorldWarDotData dot in this.goodGuys)
 		{
-			num += current.stars;
+			totalStars += dot.stars;
 		}
-		return num;
+		return totalStars;
 	}
 
 	public void GetBestAttack(bool goodGuyCheck, out string playerName, out AttackHistoryData ahd)
@@ -591,34 +591,34 @@ public class WorldWarMgr
 		// first pick must also have a level gap (attackee minus attacker) above
 		// bestBattleThreshold. Later picks only need a bigger gap, or an equal gap with more
 		// damage.
-		List<WorldWarDotData> list = (!goodGuyCheck) ? this.goodGuys : this.badGuys;
+		List<WorldWarDotData> dots = (!goodGuyCheck) ? this.goodGuys : this.badGuys;
 		playerName = string.Empty;
 		ahd = null;
-		foreach (WorldWarDotData current in list)
+		foreach (WorldWarDotData dot in dots)
 		{
-			if (current.bestAttackHistory != null && current.bestAttackHistory.starsWon > 0)
+			if (dot.bestAttackHistory != null && dot.bestAttackHistory.starsWon > 0)
 			{
 				if (ahd == null)
 				{
-					if (current.bestAttackHistory.attackeeLevel - current.bestAttackHistory.attackerLevel > this.GetConfig().bestBattleThreshold)
+					if (dot.bestAttackHistory.attackeeLevel - dot.bestAttackHistory.attackerLevel > this.GetConfig().bestBattleThreshold)
 					{
-						ahd = current.bestAttackHistory;
-						playerName = current.bestAttackPlayer.name;
+						ahd = dot.bestAttackHistory;
+						playerName = dot.bestAttackPlayer.name;
 					}
 				}
 				else
 				{
-					int num = current.bestAttackHistory.attackeeLevel - current.bestAttackHistory.attackerLevel;
-					int num2 = ahd.attackeeLevel - ahd.attackerLevel;
-					if (num > num2)
+					int levelGap = dot.bestAttackHistory.attackeeLevel - dot.bestAttackHistory.attackerLevel;
+					int bestLevelGap = ahd.attackeeLevel - ahd.attackerLevel;
+					if (levelGap > bestLevelGap)
 					{
-						ahd = current.bestAttackHistory;
-						playerName = current.bestAttackPlayer.name;
+						ahd = dot.bestAttackHistory;
+						playerName = dot.bestAttackPlayer.name;
 					}
-					else if (num == num2 && ahd.damage < current.bestAttackDamage)
+					else if (levelGap == bestLevelGap && ahd.damage < dot.bestAttackDamage)
 					{
-						ahd = current.bestAttackHistory;
-						playerName = current.bestAttackPlayer.name;
+						ahd = dot.bestAttackHistory;
+						playerName = dot.bestAttackPlayer.name;
 					}
 				}
 			}
@@ -630,34 +630,34 @@ public class WorldWarMgr
 		// A defence counts only if its best attack history won zero stars. The gap is attacker
 		// level minus attackee level, so a defender beating a stronger attacker ranks higher. The
 		// threshold applies only to the first pick.
-		List<WorldWarDotData> list = (!good) ? this.badGuys : this.goodGuys;
+		List<WorldWarDotData> dots = (!good) ? this.badGuys : this.goodGuys;
 		playerName = string.Empty;
 		ahd = null;
-		foreach (WorldWarDotData current in list)
+		foreach (WorldWarDotData dot in dots)
 		{
-			if (current.bestAttackHistory != null && current.bestAttackHistory.starsWon < 1)
+			if (dot.bestAttackHistory != null && dot.bestAttackHistory.starsWon < 1)
 			{
 				if (ahd == null)
 				{
-					if (current.bestAttackHistory.attackerLevel - current.bestAttackHistory.attackeeLevel > this.GetConfig().bestBattleThreshold)
+					if (dot.bestAttackHistory.attackerLevel - dot.bestAttackHistory.attackeeLevel > this.GetConfig().bestBattleThreshold)
 					{
-						ahd = current.bestAttackHistory;
-						playerName = current.clanMember.id.name;
+						ahd = dot.bestAttackHistory;
+						playerName = dot.clanMember.id.name;
 					}
 				}
 				else
 				{
-					int num = current.bestAttackHistory.attackerLevel - current.bestAttackHistory.attackeeLevel;
-					int num2 = ahd.attackerLevel - ahd.attackeeLevel;
-					if (num > num2)
+					int levelGap = dot.bestAttackHistory.attackerLevel - dot.bestAttackHistory.attackeeLevel;
+					int bestLevelGap = ahd.attackerLevel - ahd.attackeeLevel;
+					if (levelGap > bestLevelGap)
 					{
-						ahd = current.bestAttackHistory;
-						playerName = current.clanMember.id.name;
+						ahd = dot.bestAttackHistory;
+						playerName = dot.clanMember.id.name;
 					}
-					else if (num == num2 && ahd.damage < current.bestAttackDamage)
+					else if (levelGap == bestLevelGap && ahd.damage < dot.bestAttackDamage)
 					{
-						ahd = current.bestAttackHistory;
-						playerName = current.clanMember.id.name;
+						ahd = dot.bestAttackHistory;
+						playerName = dot.clanMember.id.name;
 					}
 				}
 			}
@@ -676,18 +676,18 @@ public class WorldWarMgr
 
 	public WorldWarDotData GetDot(int playerID)
 	{
-		foreach (WorldWarDotData current in this.goodGuys)
+		foreach (WorldWarDotData dot in this.goodGuys)
 		{
-			if (current.clanMember.id.id == playerID)
+			if (dot.clanMember.id.id == playerID)
 			{
-				return current;
+				return dot;
 			}
 		}
-		foreach (WorldWarDotData current2 in this.badGuys)
+		foreach (WorldWarDotData dot in this.badGuys)
 		{
-			if (current2.clanMember.id.id == playerID)
+			if (dot.clanMember.id.id == playerID)
 			{
-				return current2;
+				return dot;
 			}
 		}
 		return null;
@@ -695,18 +695,18 @@ public class WorldWarMgr
 
 	public WorldWarDotData GetDot(string territoryName)
 	{
-		foreach (WorldWarDotData current in this.goodGuys)
+		foreach (WorldWarDotData dot in this.goodGuys)
 		{
-			if (current.position == territoryName)
+			if (dot.position == territoryName)
 			{
-				return current;
+				return dot;
 			}
 		}
-		foreach (WorldWarDotData current2 in this.badGuys)
+		foreach (WorldWarDotData dot in this.badGuys)
 		{
-			if (current2.position == territoryName)
+			if (dot.position == territoryName)
 			{
-				return current2;
+				return dot;
 			}
 		}
 		return null;
@@ -732,25 +732,25 @@ public class WorldWarMgr
 
 	public int GetGoodBattleResultCount(int stars)
 	{
-		int num = 0;
+		int count = 0;
 		// Counts the good side's results from stars stored on bad-side dots.
-		foreach (WorldWarDotData current in this.badGuys)
+		foreach (WorldWarDotData dot in this.badGuys)
 		{
-			if (current.stars == stars)
+			if (dot.stars == stars)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public WorldWarDotData GetGoodGuyDot(int playerID)
 	{
-		foreach (WorldWarDotData current in this.goodGuys)
+		foreach (WorldWarDotData dot in this.goodGuys)
 		{
-			if (current.clanMember.id.id == playerID)
+			if (dot.clanMember.id.id == playerID)
 			{
-				return current;
+				return dot;
 			}
 		}
 		return null;
@@ -773,22 +773,22 @@ public class WorldWarMgr
 
 	public int GetGoodStars()
 	{
-		int num = 0;
+		int totalStars = 0;
 		// The good side's stars are the stars recorded on the opponent's dots.
-		foreach (WorldWarDotData current in this.badGuys)
+		foreach (WorldWarDotData dot in this.badGuys)
 		{
-			num += current.stars;
+			totalStars += dot.stars;
 		}
-		return num;
+		return totalStars;
 	}
 
 	public int GetIndexOfBadAllianceMember(int memberID)
 	{
-		foreach (ClanMember current in this.badMembers)
+		foreach (ClanMember member in this.badMembers)
 		{
-			if (current.id.id == memberID)
+			if (member.id.id == memberID)
 			{
-				return this.badMembers.IndexOf(current);
+				return this.badMembers.IndexOf(member);
 			}
 		}
 		return -1;
@@ -796,11 +796,11 @@ public class WorldWarMgr
 
 	public int GetIndexOfGoodAllianceMember(int memberID)
 	{
-		foreach (ClanMember current in this.goodMembers)
+		foreach (ClanMember member in this.goodMembers)
 		{
-			if (current.id.id == memberID)
+			if (member.id.id == memberID)
 			{
-				return this.goodMembers.IndexOf(current);
+				return this.goodMembers.IndexOf(member);
 			}
 		}
 		return -1;
@@ -838,109 +838,109 @@ public class WorldWarMgr
 
 	public float GetNewStarsPerAttack(bool good)
 	{
-		int num = (!good) ? this.GetBadStars() : this.GetGoodStars();
+		int totalStars = (!good) ? this.GetBadStars() : this.GetGoodStars();
 		if (this.GetAttacksUsed(good) == 0)
 		{
 			return 0f;
 		}
-		return (float)num / (float)this.GetAttacksUsed(good);
+		return (float)totalStars / (float)this.GetAttacksUsed(good);
 	}
 
 	public PlayerID GetNextBadMember(int memberID)
 	{
 		// An id that is not found leaves the index at 0, so the next member is index 1. The index
 		// wraps to 0 at the end. An empty list throws.
-		int num = 0;
-		foreach (ClanMember current in this.badMembers)
+		int index = 0;
+		foreach (ClanMember member in this.badMembers)
 		{
-			if (current.id.id == memberID)
+			if (member.id.id == memberID)
 			{
-				num = this.badMembers.IndexOf(current);
+				index = this.badMembers.IndexOf(member);
 			}
 		}
-		if (num < this.badMembers.Count - 1)
+		if (index < this.badMembers.Count - 1)
 		{
-			return this.badMembers[num + 1].id;
+			return this.badMembers[index + 1].id;
 		}
 		return this.badMembers[0].id;
 	}
 
 	public PlayerID GetNextGoodMember(int memberID)
 	{
-		int num = 0;
-		foreach (ClanMember current in this.goodMembers)
+		int index = 0;
+		foreach (ClanMember member in this.goodMembers)
 		{
-			if (current.id.id == memberID)
+			if (member.id.id == memberID)
 			{
-				num = this.goodMembers.IndexOf(current);
+				index = this.goodMembers.IndexOf(member);
 			}
 		}
-		if (num < this.goodMembers.Count - 1)
+		if (index < this.goodMembers.Count - 1)
 		{
-			return this.goodMembers[num + 1].id;
+			return this.goodMembers[index + 1].id;
 		}
 		return this.goodMembers[0].id;
 	}
 
 	public List<WorldWarDotData> GetPlayers()
 	{
-		List<WorldWarDotData> list = new List<WorldWarDotData>();
-		list.AddRange(this.goodGuys);
-		list.AddRange(this.badGuys);
-		return list;
+		List<WorldWarDotData> players = new List<WorldWarDotData>();
+		players.AddRange(this.goodGuys);
+		players.AddRange(this.badGuys);
+		return players;
 	}
 
 	public PlayerID GetPreviousBadMember(int memberID)
 	{
 		// An id that is not found acts like index 0 and wraps to the last member. An empty list
 		// throws.
-		int num = 0;
-		foreach (ClanMember current in this.badMembers)
+		int index = 0;
+		foreach (ClanMember member in this.badMembers)
 		{
-			if (current.id.id == memberID)
+			if (member.id.id == memberID)
 			{
-				num = this.badMembers.IndexOf(current);
+				index = this.badMembers.IndexOf(member);
 			}
 		}
-		if (num > 0)
+		if (index > 0)
 		{
-			return this.badMembers[num - 1].id;
+			return this.badMembers[index - 1].id;
 		}
 		return this.badMembers[this.badMembers.Count - 1].id;
 	}
 
 	public PlayerID GetPreviousGoodMember(int memberID)
 	{
-		int num = 0;
-		foreach (ClanMember current in this.goodMembers)
+		int index = 0;
+		foreach (ClanMember member in this.goodMembers)
 		{
-			if (current.id.id == memberID)
+			if (member.id.id == memberID)
 			{
-				num = this.goodMembers.IndexOf(current);
+				index = this.goodMembers.IndexOf(member);
 			}
 		}
-		if (num > 0)
+		if (index > 0)
 		{
-			return this.goodMembers[num - 1].id;
+			return this.goodMembers[index - 1].id;
 		}
 		return this.goodMembers[this.goodMembers.Count - 1].id;
 	}
 
 	public static int GetResultWarLoot(int amount)
 	{
-		float num = 1.8f;
+		float multiplier = 1.8f;
 		if (Main.GetInstance().worldWarMgr.GetWinner() == -1)
 		{
-			num = 2.4f;
+			multiplier = 2.4f;
 		}
 		else if (Main.GetInstance().worldWarMgr.GetWinner() == Main.GetInstance().pm.GetClanId2())
 		{
-			num = 6f;
+			multiplier = 6f;
 		}
 		// Multiplier is 6 for a win, 2.4 for a tie (winner -1) and 1.8 for a loss, then rounded to
 		// the nearest hundred. For example, a tie with amount 100 gives (240 + 50) / 100 = 2, then
 		// 200.
-		return (int)(((float)amount * num + 50f) / 100f) * 100;
+		return (int)(((float)amount * multiplier + 50f) / 100f) * 100;
 	}
 
 	public double GetStartTime()
@@ -963,10 +963,10 @@ public class WorldWarMgr
 			};
 			// The input looks like "continentIndex_number". For example, "2_7" gives
 			// continentMap[2] + "07". There must be at least two parts, both numeric.
-			string[] array = territoryMap.Split(separator);
-			int index = Convert.ToInt32(array[0]);
-			int num = Convert.ToInt32(array[1]);
-			return this.GetConfig().continentMap[index] + num.ToString("00");
+			string[] parts = territoryMap.Split(separator);
+			int index = Convert.ToInt32(parts[0]);
+			int number = Convert.ToInt32(parts[1]);
+			return this.GetConfig().continentMap[index] + number.ToString("00");
 		}
 		return string.Empty;
 	}
@@ -976,18 +976,18 @@ public class WorldWarMgr
 		// This is the reverse of GetTerritory. Digits are stripped to get the continent name, and
 		// non-digits are stripped to get the number. A name not in continentMap yields index -1.
 		// "07" becomes "7", because the zero padding is not kept.
-		string text = Regex.Replace(territoryKey, "\\d", string.Empty);
-		int num = Convert.ToInt32(Regex.Replace(territoryKey, "\\D", string.Empty));
-		int num2 = -1;
+		string continentName = Regex.Replace(territoryKey, "\\d", string.Empty);
+		int number = Convert.ToInt32(Regex.Replace(territoryKey, "\\D", string.Empty));
+		int continentIndex = -1;
 		for (int i = 0; i < this.GetConfig().continentMap.Length; i++)
 		{
-			if (text == this.GetConfig().continentMap[i])
+			if (continentName == this.GetConfig().continentMap[i])
 			{
-				num2 = i;
+				continentIndex = i;
 				break;
 			}
 		}
-		return num2.ToString() + "_" + num.ToString();
+		return continentIndex.ToString() + "_" + number.ToString();
 	}
 
 	public int GetTotalAttacks()
@@ -1112,9 +1112,9 @@ public class WorldWarMgr
 
 	public bool IsGoodGuy(int playerID)
 	{
-		foreach (ClanMember current in this.GetGoodAllianceMembers())
+		foreach (ClanMember member in this.GetGoodAllianceMembers())
 		{
-			if (playerID == current.id.id)
+			if (playerID == member.id.id)
 			{
 				return true;
 			}
@@ -1160,8 +1160,8 @@ public class WorldWarMgr
 	{
 		if (data != null)
 		{
-			Dictionary<string, object> dictionary = (Dictionary<string, object>)data["war_data"];
-			string key = (string)dictionary["warState"];
+			Dictionary<string, object> warData = (Dictionary<string, object>)data["war_data"];
+			string key = (string)warData["warState"];
 			// The grace period maps to BATTLE_DAY in the lookup table, so this separate flag is
 			// the only record of it. CanAttack depends on it.
 			this.m_inGracePeriod = (key == "WAR_STATE_GRACE_PERIOD");
@@ -1171,10 +1171,10 @@ public class WorldWarMgr
 			if (this.m_state == WorldWarState.SEARCHING)
 			{
 				this.warParticipants = new List<int>();
-				int[] array = dictionary["good_guys"] as int[];
-				foreach (int item in array)
+				int[] goodGuyIds = warData["good_guys"] as int[];
+				foreach (int participantId in goodGuyIds)
 				{
-					this.warParticipants.Add(item);
+					this.warParticipants.Add(participantId);
 				}
 			}
 			this.warHistory.Clear();
@@ -1188,25 +1188,25 @@ public class WorldWarMgr
 			this.badAverageDamage = 0f;
 			if (this.m_state == WorldWarState.PLANNING_DAY || this.m_state == WorldWarState.BATTLE_DAY || this.m_state == WorldWarState.RESULTS)
 			{
-				int num = -1;
-				if (dictionary.ContainsKey("warId"))
+				int warId = -1;
+				if (warData.ContainsKey("warId"))
 				{
-					num = Convert.ToInt32(dictionary["warId"]);
+					warId = Convert.ToInt32(warData["warId"]);
 				}
 				// A different war id wipes the dots, members and plans, so data from the previous
 				// war is not merged into this one.
-				if (this.m_warID != num)
+				if (this.m_warID != warId)
 				{
 					this.ResetData();
 				}
-				// num stays -1 when the payload has no warId.
-				this.m_warID = num;
-				if (dictionary.ContainsKey("currentDataFrame"))
+				// warId stays -1 when the payload has no warId.
+				this.m_warID = warId;
+				if (warData.ContainsKey("currentDataFrame"))
 				{
-					this.m_dataFrame = Convert.ToInt32(dictionary["currentDataFrame"]);
+					this.m_dataFrame = Convert.ToInt32(warData["currentDataFrame"]);
 				}
-				int num2 = Convert.ToInt32(dictionary["mapId"]);
-				switch (num2)
+				int mapId = Convert.ToInt32(warData["mapId"]);
+				switch (mapId)
 				{
 				case 0:
 					this.m_map = WorldWarMap.TWENTY;
@@ -1218,77 +1218,76 @@ public class WorldWarMgr
 					this.m_map = WorldWarMap.HUNDRED;
 					break;
 				}
-				int num3 = -1;
-				int num4 = -1;
-				string text = "alliance_1_war_data";
-				string text2 = "alliance_2_war_data";
-				string text3 = "alliance1AvgDmg";
-				string text4 = "alliance2AvgDmg";
-				Dictionary<string, object>[] array;
-				if (data.ContainsKey(text))
+				int goodAllianceId = -1;
+				int badAllianceId = -1;
+				string goodDataKey = "alliance_1_war_data";
+				string badDataKey = "alliance_2_war_data";
+				string goodAvgDmgKey = "alliance1AvgDmg";
+				string badAvgDmgKey = "alliance2AvgDmg";
+				Dictionary<string, object>[] firstAllianceRows;
+				if (data.ContainsKey(goodDataKey))
 				{
-					array = (data[text] as Dictionary<string, object>[]);
+					firstAllianceRows = (data[goodDataKey] as Dictionary<string, object>[]);
 				}
 				else
 				{
-					array = (dictionary[text] as Dictionary<string, object>[]);
+					firstAllianceRows = (warData[goodDataKey] as Dictionary<string, object>[]);
 				}
 				// Only the first row of alliance_1_war_data is read, to learn which alliance it
 				// belongs to. If that is not the player's clan, the keys below are swapped so
 				// "good" always means the player's side. An empty array throws here.
-				Dictionary<string, object> dictionary2 = array[0];
-				int num5 = Convert.ToInt32(dictionary2["clan_member_alliance_id"]);
-				if (Main.GetInstance().pm.GetClanId2() != num5)
+				Dictionary<string, object> firstRow = firstAllianceRows[0];
+				int firstRowAllianceId = Convert.ToInt32(firstRow["clan_member_alliance_id"]);
+				if (Main.GetInstance().pm.GetClanId2() != firstRowAllianceId)
 				{
-					text = "alliance_2_war_data";
-					text2 = "alliance_1_war_data";
-					text3 = "alliance2AvgDmg";
-					text4 = "alliance1AvgDmg";
+					goodDataKey = "alliance_2_war_data";
+					badDataKey = "alliance_1_war_data";
+					goodAvgDmgKey = "alliance2AvgDmg";
+					badAvgDmgKey = "alliance1AvgDmg";
 				}
-				Dictionary<string, object>[] array2;
-				if (data.ContainsKey(text))
+				Dictionary<string, object>[] goodRows;
+				if (data.ContainsKey(goodDataKey))
 				{
-					array2 = (data[text] as Dictionary<string, object>[]);
+					goodRows = (data[goodDataKey] as Dictionary<string, object>[]);
 				}
 				else
 				{
-					array2 = (dictionary[text] as Dictionary<string, object>[]);
+					goodRows = (warData[goodDataKey] as Dictionary<string, object>[]);
 				}
 				// The flag is taken before any new dots are added. Sorting happens only on the
 				// first load, so later refreshes keep each dot's list position stable.
-				bool flag = this.goodGuys.Count < 1;
+				bool firstGoodLoad = this.goodGuys.Count < 1;
 				// The map is rebuilt before new dots are added, and only when this is the first
 				// load into an empty list.
 				if (this.goodGuys.Count < 1 && WinMgr.GetInstance().IsWorldWarLoaded())
 				{
 					WinMgr.GetInstance().worldWarWin.RebuildMap();
 				}
-				Dictionary<string, object>[] array3 = array2;
-				for (int i = 0; i < array3.Length; i++)
+				for (int i = 0; i < goodRows.Length; i++)
 				{
-					Dictionary<string, object> dictionary3 = array3[i];
-					int id = Convert.ToInt32(dictionary3["clan_member_user_id"]);
-					WorldWarDotData dot = this.GetDot(id);
+					Dictionary<string, object> row = goodRows[i];
+					int memberId = Convert.ToInt32(row["clan_member_user_id"]);
+					WorldWarDotData dot = this.GetDot(memberId);
 					if (dot != null)
 					{
-						dot.LoadObject(dictionary3);
-						num3 = dot.clanMember.clan.clanId;
+						dot.LoadObject(row);
+						goodAllianceId = dot.clanMember.clan.clanId;
 					}
 					else
 					{
-						WorldWarDotData worldWarDotData = new WorldWarDotData();
-						worldWarDotData.LoadObject(dictionary3);
-						this.goodGuys.Add(worldWarDotData);
-						worldWarDotData.clanMember.defensiveRating = worldWarDotData.defensiveLevel;
-						this.goodMembers.Add(worldWarDotData.clanMember);
-						num3 = worldWarDotData.clanMember.clan.clanId;
-						if (worldWarDotData.clanMember.id.id == Main.GetInstance().pm.id.id)
+						WorldWarDotData newDot = new WorldWarDotData();
+						newDot.LoadObject(row);
+						this.goodGuys.Add(newDot);
+						newDot.clanMember.defensiveRating = newDot.defensiveLevel;
+						this.goodMembers.Add(newDot.clanMember);
+						goodAllianceId = newDot.clanMember.clan.clanId;
+						if (newDot.clanMember.id.id == Main.GetInstance().pm.id.id)
 						{
-							this.m_myDotData = worldWarDotData;
+							this.m_myDotData = newDot;
 						}
 					}
 				}
-				if (flag)
+				if (firstGoodLoad)
 				{
 					// Sorted by defensiveLevel, highest first, with the higher player id first on
 					// a tie. goodMembers is sorted the same way via defensiveRating, which was
@@ -1312,38 +1311,37 @@ public class WorldWarMgr
 						return result;
 					});
 				}
-				Dictionary<string, object>[] array4;
-				if (data.ContainsKey(text2))
+				Dictionary<string, object>[] badRows;
+				if (data.ContainsKey(badDataKey))
 				{
-					array4 = (data[text2] as Dictionary<string, object>[]);
+					badRows = (data[badDataKey] as Dictionary<string, object>[]);
 				}
 				else
 				{
-					array4 = (dictionary[text2] as Dictionary<string, object>[]);
+					badRows = (warData[badDataKey] as Dictionary<string, object>[]);
 				}
-				bool flag2 = this.badGuys.Count < 1;
-				Dictionary<string, object>[] array5 = array4;
-				for (int j = 0; j < array5.Length; j++)
+				bool firstBadLoad = this.badGuys.Count < 1;
+				for (int j = 0; j < badRows.Length; j++)
 				{
-					Dictionary<string, object> dictionary4 = array5[j];
-					int id2 = Convert.ToInt32(dictionary4["clan_member_user_id"]);
-					WorldWarDotData dot2 = this.GetDot(id2);
-					if (dot2 != null)
+					Dictionary<string, object> row = badRows[j];
+					int memberId = Convert.ToInt32(row["clan_member_user_id"]);
+					WorldWarDotData dot = this.GetDot(memberId);
+					if (dot != null)
 					{
-						dot2.LoadObject(dictionary4);
-						num4 = dot2.clanMember.clan.clanId;
+						dot.LoadObject(row);
+						badAllianceId = dot.clanMember.clan.clanId;
 					}
 					else
 					{
-						WorldWarDotData worldWarDotData2 = new WorldWarDotData();
-						worldWarDotData2.LoadObject(dictionary4);
-						this.badGuys.Add(worldWarDotData2);
-						worldWarDotData2.clanMember.defensiveRating = worldWarDotData2.defensiveLevel;
-						this.badMembers.Add(worldWarDotData2.clanMember);
-						num4 = worldWarDotData2.clanMember.clan.clanId;
+						WorldWarDotData newDot = new WorldWarDotData();
+						newDot.LoadObject(row);
+						this.badGuys.Add(newDot);
+						newDot.clanMember.defensiveRating = newDot.defensiveLevel;
+						this.badMembers.Add(newDot.clanMember);
+						badAllianceId = newDot.clanMember.clan.clanId;
 					}
 				}
-				if (flag2)
+				if (firstBadLoad)
 				{
 					this.badGuys.Sort(delegate(WorldWarDotData a, WorldWarDotData b)
 					{
@@ -1364,63 +1362,63 @@ public class WorldWarMgr
 						return result;
 					});
 				}
-				if (dictionary.ContainsKey("warStartTimeMS"))
+				if (warData.ContainsKey("warStartTimeMS"))
 				{
 					// Server times arrive in milliseconds and are kept in seconds. For example,
 					// 1500000 ms becomes 1500.0.
-					this.startTime = Convert.ToDouble(dictionary["warStartTimeMS"]) / 1000.0;
+					this.startTime = Convert.ToDouble(warData["warStartTimeMS"]) / 1000.0;
 				}
-				if (dictionary.ContainsKey("warEndTimeMS"))
+				if (warData.ContainsKey("warEndTimeMS"))
 				{
-					this.warEndTime = Convert.ToDouble(dictionary["warEndTimeMS"]) / 1000.0;
+					this.warEndTime = Convert.ToDouble(warData["warEndTimeMS"]) / 1000.0;
 				}
-				if (dictionary.ContainsKey("winnerAllianceId"))
+				if (warData.ContainsKey("winnerAllianceId"))
 				{
-					this.winner = Convert.ToInt32(dictionary["winnerAllianceId"]);
+					this.winner = Convert.ToInt32(warData["winnerAllianceId"]);
 				}
-				if (dictionary.ContainsKey(text3))
+				if (warData.ContainsKey(goodAvgDmgKey))
 				{
-					this.goodAverageDamage = Convert.ToSingle(dictionary[text3]);
+					this.goodAverageDamage = Convert.ToSingle(warData[goodAvgDmgKey]);
 				}
-				if (dictionary.ContainsKey(text4))
+				if (warData.ContainsKey(badAvgDmgKey))
 				{
-					this.badAverageDamage = Convert.ToSingle(dictionary[text4]);
+					this.badAverageDamage = Convert.ToSingle(warData[badAvgDmgKey]);
 				}
 				// The ready flags are cleared before each request, so DoOnComplete waits for fresh
 				// alliance data. The callbacks then copy rank onto the matching dots.
 				this.goodAllianceReady = false;
-				Main.GetInstance().GetServer().GetAllianceMembers(num3, delegate(Alliance alliance)
+				Main.GetInstance().GetServer().GetAllianceMembers(goodAllianceId, delegate(Alliance alliance)
 				{
 					this.goodAlliance = alliance;
 					this.goodAllianceReady = true;
-					foreach (ClanMember current in this.goodAlliance.members)
+					foreach (ClanMember member in this.goodAlliance.members)
 					{
-						WorldWarDotData dot3 = this.GetDot(current.id.id);
-						if (dot3 != null)
+						WorldWarDotData memberDot = this.GetDot(member.id.id);
+						if (memberDot != null)
 						{
-							dot3.clanMember.rank = current.rank;
+							memberDot.clanMember.rank = member.rank;
 						}
 					}
 				});
 				this.badAllianceReady = false;
-				Main.GetInstance().GetServer().GetAllianceMembers(num4, delegate(Alliance alliance)
+				Main.GetInstance().GetServer().GetAllianceMembers(badAllianceId, delegate(Alliance alliance)
 				{
 					this.badAlliance = alliance;
 					this.badAllianceReady = true;
-					foreach (ClanMember current in this.badAlliance.members)
+					foreach (ClanMember member in this.badAlliance.members)
 					{
-						WorldWarDotData dot3 = this.GetDot(current.id.id);
-						if (dot3 != null)
+						WorldWarDotData memberDot = this.GetDot(member.id.id);
+						if (memberDot != null)
 						{
-							dot3.clanMember.rank = current.rank;
+							memberDot.clanMember.rank = member.rank;
 						}
 					}
 				});
 				if (GlobalVars.worldWarPlansEnabled)
 				{
-					this.m_goodPlanMgr.SetAllianceID(num3);
-					this.m_badPlanMgr.SetAllianceID(num4);
-					this.LoadWarPlanData(dictionary);
+					this.m_goodPlanMgr.SetAllianceID(goodAllianceId);
+					this.m_badPlanMgr.SetAllianceID(badAllianceId);
+					this.LoadWarPlanData(warData);
 				}
 			}
 			Main.GetInstance().StartCoroutine(this.DoOnComplete(OnComplete));
@@ -1429,9 +1427,9 @@ public class WorldWarMgr
 
 	public void RemoveAttackBlessings()
 	{
-		foreach (EntityController current in Main.GetInstance().tagQuery.Get(TagEnum.attack_blessing))
+		foreach (EntityController blessing in Main.GetInstance().tagQuery.Get(TagEnum.attack_blessing))
 		{
-			current.RemovePlayerBoost();
+			blessing.RemovePlayerBoost();
 		}
 	}
 
