@@ -39,12 +39,12 @@ namespace EquipmentSystem
             if (mInstance == null)
             {
                 // Only the first call builds the object; later calls keep the existing mInstance.
-                GameObject obj = new GameObject("_EquipmentManger");
-                mInstance = obj.AddComponent<EquipmentManger>();
+                GameObject managerObject = new GameObject("_EquipmentManger");
+                mInstance = managerObject.AddComponent<EquipmentManger>();
 
                 // Keeps the manager alive across scene loads, so research timers and event
                 // subscribers survive level changes.
-                DontDestroyOnLoad(obj);
+                DontDestroyOnLoad(managerObject);
 
                 // The aspect-ratio flag is computed once here; later window resizes do not update
                 // isHighDefinition.
@@ -148,12 +148,12 @@ namespace EquipmentSystem
                     int totalResource = Main.GetInstance().pm.GetTotalStat(tech.resouceKeys[j]);
                     int needResource = tech.resourceCounts[j];
 
-                    int result = totalResource - needResource;
+                    int leftOver = totalResource - needResource;
 
                     // If the player holds enough, exactly the required amount is taken. Otherwise
                     // everything held is taken, so stock drops to zero and never goes negative.
                     // Example: hold 30, need 50, so 30 is subtracted.
-                    if (result >= 0)
+                    if (leftOver >= 0)
                     {
                         Main.GetInstance().pm.SimSubtract(tech.resouceKeys[j], needResource);
 
@@ -367,7 +367,7 @@ namespace EquipmentSystem
         /// </summary>
         public object SaveModelObject()
         {
-            Dictionary<string, object> dictionary =  new Dictionary<string, object>();
+            Dictionary<string, object> saveData =  new Dictionary<string, object>();
 
             Dictionary<string, object> technologyDic = new Dictionary<string, object>();
             Dictionary<string, object> equipmentDic = new Dictionary<string, object>();
@@ -381,23 +381,23 @@ namespace EquipmentSystem
             // running".
             if (technologyDic.Count != 0)
             {
-                dictionary["technology"] = technologyDic;
+                saveData["technology"] = technologyDic;
             }
 
             if (equipmentDic.Count != 0)
             {
-                dictionary["equipment"] = equipmentDic;
+                saveData["equipment"] = equipmentDic;
             }
 
             // technologyIds is always written, even when no other section is present.
-            dictionary["technologyIds"] = TechnologyConfig.GetTargetForifyData();
+            saveData["technologyIds"] = TechnologyConfig.GetTargetForifyData();
 
-            if (dictionary.Count == 0)
+            if (saveData.Count == 0)
             {
                 return  null;
             }
 
-            return  dictionary;
+            return  saveData;
         }
 
 
@@ -445,14 +445,14 @@ namespace EquipmentSystem
         public void LoadModeObject(object obj)
         {
 
-            // The save data must be a string-keyed dictionary. Any other type leaves dictionary
+            // The save data must be a string-keyed dictionary. Any other type leaves saveData
             // null, and the ContainsKey call below would then throw.
-            Dictionary<string, object> dictionary = obj as Dictionary<string, object>;
+            Dictionary<string, object> saveData = obj as Dictionary<string, object>;
 
 
             // technologyIds is a '#'-separated list of TagEnum names, for example "a#b", which
             // splits into two tags.
-            string str =  dictionary.ContainsKey("technologyIds")?dictionary["technologyIds"].ToString():string.Empty;
+            string str =  saveData.ContainsKey("technologyIds")?saveData["technologyIds"].ToString():string.Empty;
 
             if (str != string.Empty) 
             {
@@ -501,20 +501,20 @@ namespace EquipmentSystem
 
             // Running research is applied after the Reach and Idle reset, so the saved timers
             // override that reset.
-            object obj1 =  dictionary.ContainsKey("technology")?dictionary["technology"]:null;
+            object technologyObj =  saveData.ContainsKey("technology")?saveData["technology"]:null;
 
-            if (obj1!=null) 
+            if (technologyObj!=null) 
             {
-                Dictionary<string,object> technologyDic =  obj1 as  Dictionary<string,object>;
+                Dictionary<string,object> technologyDic =  technologyObj as  Dictionary<string,object>;
 
                 this.GetTechnologyData(technologyDic);
             }
 
 
-            object obj2 =  dictionary.ContainsKey("equipment")?dictionary["equipment"]:null;
+            object equipmentObj =  saveData.ContainsKey("equipment")?saveData["equipment"]:null;
 
-            if (obj2!=null) {
-                Dictionary<string, object> equipmentDic = obj2 as Dictionary<string, object>;
+            if (equipmentObj!=null) {
+                Dictionary<string, object> equipmentDic = equipmentObj as Dictionary<string, object>;
 
                 this.GetEquipmentData(equipmentDic);
             }
@@ -641,17 +641,17 @@ namespace EquipmentSystem
         /// <param name="obj"></param>
         void GetTechnologyFromServer(object obj)
         {
-            Dictionary<string, object> dictionary = obj as Dictionary<string, object>;
+            Dictionary<string, object> data = obj as Dictionary<string, object>;
 
             // The dictionary must contain researchId, researchRemainTime and nowState, or the
             // indexer throws.
-            TagEnum forigyTag = (TagEnum)Enum.Parse(typeof(TagEnum), dictionary["researchId"].ToString());
+            TagEnum forigyTag = (TagEnum)Enum.Parse(typeof(TagEnum), data["researchId"].ToString());
 
             // Despite its key name, researchRemainTime holds the research start timestamp, which
             // is written back into researchStartTime.
-            double researchStartTime = Convert.ToDouble(dictionary["researchRemainTime"]);
+            double researchStartTime = Convert.ToDouble(data["researchRemainTime"]);
 
-            StatusType state = (StatusType)Enum.Parse(typeof(StatusType), dictionary["nowState"].ToString());
+            StatusType state = (StatusType)Enum.Parse(typeof(StatusType), data["nowState"].ToString());
 
             TechnologyConfig cf = TechnologyConfig.GetSingleForifyData(forigyTag);
 
@@ -676,20 +676,20 @@ namespace EquipmentSystem
         /// <returns></returns>
         object SaveTechnologyFromClient(TechnologyConfig tech)
         {
-            Dictionary<string, object> dictionary = new Dictionary<string, object>();
+            Dictionary<string, object> data = new Dictionary<string, object>();
 
-            dictionary["researchId"] = tech.id.ToString();
+            data["researchId"] = tech.id.ToString();
 
             // Stores the start timestamp under researchRemainTime. The loader reads the same key
             // back as the start time, so both sides must keep this pairing.
-            dictionary["researchRemainTime"] = tech.researchStartTime.ToString();
+            data["researchRemainTime"] = tech.researchStartTime.ToString();
 
             // The state is always written as Studying, because only technologies in progress reach
             // this method.
-            dictionary["nowState"] = StatusType.Studying.ToString();
+            data["nowState"] = StatusType.Studying.ToString();
 
 
-            return dictionary;
+            return data;
         }
 
         /// <summary>
@@ -831,18 +831,18 @@ namespace EquipmentSystem
         /// <param name="cf"></param>
         object SaveEquipmentFromClient(EquipmentConfig cf)
         {
-            Dictionary<string, object> dictionary = new Dictionary<string, object>();
+            Dictionary<string, object> data = new Dictionary<string, object>();
 
-            dictionary["forgeId"] = cf.id.ToString();
+            data["forgeId"] = cf.id.ToString();
 
             // As with technologies, researchRemainTime holds the forge start timestamp, and the
             // loader reads it back the same way.
-            dictionary["researchRemainTime"] = cf.forgeDesData.researchStartTime.ToString();
+            data["researchRemainTime"] = cf.forgeDesData.researchStartTime.ToString();
 
-            dictionary["nowState"] = StatusType.Studying.ToString();
+            data["nowState"] = StatusType.Studying.ToString();
 
 
-            return dictionary;
+            return data;
         }
 
 
@@ -852,15 +852,15 @@ namespace EquipmentSystem
         /// <param name="obj"></param>
         void GetEquipmentFromServer(object obj)
         {
-            Dictionary<string, object> dictionary = obj as Dictionary<string, object>;
+            Dictionary<string, object> data = obj as Dictionary<string, object>;
 
-            TagEnum forigyId = (TagEnum)Enum.Parse(typeof(TagEnum), dictionary["forgeId"].ToString());
+            TagEnum forigyId = (TagEnum)Enum.Parse(typeof(TagEnum), data["forgeId"].ToString());
 
             // The value is a start timestamp, converted from the string written by
             // SaveEquipmentFromClient.
-            double researchStartTime = Convert.ToDouble(dictionary["researchRemainTime"]);
+            double researchStartTime = Convert.ToDouble(data["researchRemainTime"]);
 
-            ResearchState state = (ResearchState)Enum.Parse(typeof(ResearchState), dictionary["nowState"].ToString());
+            ResearchState state = (ResearchState)Enum.Parse(typeof(ResearchState), data["nowState"].ToString());
 
             EquipmentConfig cf = EquipmentConfig.GetSingleEquipment(forigyId);
 
@@ -1645,9 +1645,9 @@ namespace EquipmentSystem
             {
                 ForgeItem it = equipitemList[i];
                 // The first unmet requirement shows a popup and stops the check.
-                int num = GetInstance.EquipmenExiststInBags(it.tag, it.amount, it.level);
+                int bagCheck = GetInstance.EquipmenExiststInBags(it.tag, it.amount, it.level);
 
-                if (num != 1)
+                if (bagCheck != 1)
                 {
                     EquipmentConfig cf = EquipmentConfig.GetSingleEquipment(it.tag);
 
@@ -1659,19 +1659,19 @@ namespace EquipmentSystem
                     }
 
                     string equipName = cf.equipmentDesData.GetName(cf.GetStep(it.level));
-                    string text1 = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("amount_not_enough"), equipName);
-                    string text2 = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("level_not_enough"), equipName);
-                    string text3 = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("go_forge"), equipName);
-                    string text4 = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("go_upgrade"), equipName);
+                    string amountMessage = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("amount_not_enough"), equipName);
+                    string levelMessage = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("level_not_enough"), equipName);
+                    string forgeLabel = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("go_forge"), equipName);
+                    string upgradeLabel = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("go_upgrade"), equipName);
 
                     // -1 offers to forge the item, and 0 offers to upgrade it.
-                    string text = num == -1 ? text1 : text2;
-                    string buttonLabel = num == -1 ? text3 : text4;
+                    string message = bagCheck == -1 ? amountMessage : levelMessage;
+                    string buttonLabel = bagCheck == -1 ? forgeLabel : upgradeLabel;
 
-                    WinMgr.GetInstance().ShowYesNoPopup(text, buttonLabel, () =>
+                    WinMgr.GetInstance().ShowYesNoPopup(message, buttonLabel, () =>
                     {
 
-                        if (num == -1)
+                        if (bagCheck == -1)
                         {
                             EquipmentConfig.displayConfig = cf;
                             EquipmentWinController.GetInstance().ShowMakeView();
@@ -1725,20 +1725,20 @@ namespace EquipmentSystem
             {
                 ForgeItem it = materialList[i];
 
-                bool result = KnapsackAPI.Instance.IsExistBagGoods(TagEnum.bagMaterial, it.tag, it.amount, 0);
+                bool hasEnough = KnapsackAPI.Instance.IsExistBagGoods(TagEnum.bagMaterial, it.tag, it.amount, 0);
 
-                if (!result)
+                if (!hasEnough)
                 {
                     ItemBase bag = KnapsackAPI.Instance.GetBagGoods(TagEnum.bagMaterial, false).Find(x => x.tag == it.tag);
 
-                    int num = bag == null ? 0 : bag.num;
+                    int heldCount = bag == null ? 0 : bag.num;
 
                     CollectibleConfig m_tradeGoodsConfig = CollectibleConfig.Get(it.tag);
 
                     string displayName = m_tradeGoodsConfig.GetDisplayName();
 
                     // Buys only the missing part. Example: need 5, hold 2, so 3 are bought.
-                    int counts = it.amount - num;
+                    int counts = it.amount - heldCount;
                     str += counts + UIMarkup.GetResourceTextIcon(it.tag);
 
                     int crownValue = Collectible.GetCrownValueByCounts(it.tag, counts);
@@ -1805,15 +1805,15 @@ namespace EquipmentSystem
 
                             // Materials are checked again at confirm, and only the amount still
                             // missing is granted.
-                            bool result = KnapsackAPI.Instance.IsExistBagGoods(TagEnum.bagMaterial, it.tag, it.amount, 0);
+                            bool hasEnough = KnapsackAPI.Instance.IsExistBagGoods(TagEnum.bagMaterial, it.tag, it.amount, 0);
 
-                            if (!result)
+                            if (!hasEnough)
                             {
                                 ItemBase bag = KnapsackAPI.Instance.GetBagGoods(TagEnum.bagMaterial, false).Find(x => x.tag == it.tag);
 
-                                int num = bag == null ? 0 : bag.num;
+                                int heldCount = bag == null ? 0 : bag.num;
 
-                                int counts = it.amount - num;
+                                int counts = it.amount - heldCount;
 
                                 TradeGoodsManager.Instance.InitTradeGoods(it.tag, counts);
 
@@ -1926,9 +1926,9 @@ namespace EquipmentSystem
             }
 
             //检查装备上限
-            int num = m_equipmentList.FindAll(x => x.tag == _cf.id).Count;
+            int forgedCount = m_equipmentList.FindAll(x => x.tag == _cf.id).Count;
 
-            if (num >= forgeData.equipmentsMax)
+            if (forgedCount >= forgeData.equipmentsMax)
             {
                 GlobalMessage.Add(string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("amount_limit"), _cf.forgeDesData.GetName()));
 
@@ -2126,7 +2126,7 @@ namespace EquipmentSystem
 
             bool flagGo = true;
 
-            int num = 0;
+            int missingCount = 0;
             int m_totalDiamonds = 0;
 
             string str = string.Empty;
@@ -2137,24 +2137,24 @@ namespace EquipmentSystem
                 TagEnum materials = equipment.GetCostMaterials()[i];
                 int counts = equipment.GetCostMaterialsCount()[i];
 
-                bool result = KnapsackAPI.Instance.IsExistBagGoods(TagEnum.bagMaterial, materials, counts, 0);
+                bool hasEnough = KnapsackAPI.Instance.IsExistBagGoods(TagEnum.bagMaterial, materials, counts, 0);
 
-                if (!result)
+                if (!hasEnough)
                 {
                     ItemBase bag = KnapsackAPI.Instance.GetBagGoods(TagEnum.bagMaterial, false).Find(x=>x.tag == materials);
 
-                    int numa = bag == null ? 0 : bag.num;
+                    int heldCount = bag == null ? 0 : bag.num;
 
                     CollectibleConfig m_tradeGoodsConfig = CollectibleConfig.Get(materials);
 
-                    string text1 = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("buy_trade"), m_tradeGoodsConfig.GetDisplayName());
+                    string buyMessage = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("buy_trade"), m_tradeGoodsConfig.GetDisplayName());
 
-                    string text2 = Main.GetInstance().miscMessagesMgr.GetWithLoc("cost_gem_buy_trade");
+                    string buyPrompt = Main.GetInstance().miscMessagesMgr.GetWithLoc("cost_gem_buy_trade");
 
                     // Only the shortfall is bought. Example: need 4, hold 1, so 3 are bought.
-                    int number = counts - numa;
+                    int number = counts - heldCount;
 
-                    num += number;
+                    missingCount += number;
 
                     str += number + UIMarkup.GetResourceTextIcon(materials);
 
@@ -2216,15 +2216,15 @@ namespace EquipmentSystem
                             TagEnum materials = equipment.GetCostMaterials()[i];
                             int counts = equipment.GetCostMaterialsCount()[i];
 
-                            bool result = KnapsackAPI.Instance.IsExistBagGoods(TagEnum.bagMaterial, materials, counts, 0);
+                            bool hasEnough = KnapsackAPI.Instance.IsExistBagGoods(TagEnum.bagMaterial, materials, counts, 0);
 
-                            if (!result)
+                            if (!hasEnough)
                             {
                                 ItemBase bag = KnapsackAPI.Instance.GetBagGoods(TagEnum.bagMaterial, false).Find(x=>x.tag == materials);
 
-                                int numa = bag == null ? 0 : bag.num;
+                                int heldCount = bag == null ? 0 : bag.num;
 
-                                int buy = counts - numa;
+                                int buy = counts - heldCount;
 
                                 TradeGoodsManager.Instance.InitTradeGoods(materials, buy);
 
@@ -2364,13 +2364,13 @@ namespace EquipmentSystem
             //找到英雄当前穿戴装备的tag
             List<TagEnum> equipTagList = new List<TagEnum>();
 
-            List<int>.Enumerator v = equipList.GetEnumerator();
+            List<int>.Enumerator idEnumerator = equipList.GetEnumerator();
 
-            while(v.MoveNext())
+            while(idEnumerator.MoveNext())
             {
                 // An id that is missing from the bag leaves equipment null, and reading its tag
                 // then throws.
-                Equipment equipment = bagEquipList.Find(x => x.defineID == v.Current);
+                Equipment equipment = bagEquipList.Find(x => x.defineID == idEnumerator.Current);
                 equipTagList.Add(equipment.tag);
             }
 
@@ -2564,13 +2564,13 @@ namespace EquipmentSystem
 
             List<Equipment> _equipList = new List<Equipment>();
 
-            List<int>.Enumerator v = equipList.GetEnumerator();
+            List<int>.Enumerator idEnumerator = equipList.GetEnumerator();
 
-            while(v.MoveNext())
+            while(idEnumerator.MoveNext())
             {
-                if (equipments.Exists(x => x.defineID == v.Current))
+                if (equipments.Exists(x => x.defineID == idEnumerator.Current))
                 {
-                    Equipment equipment = equipments.Find(x => x.defineID == v.Current);
+                    Equipment equipment = equipments.Find(x => x.defineID == idEnumerator.Current);
                     _equipList.Add(equipment);
 
                     // Each worn item's own qualifying skill is applied to the local player here.
@@ -2686,11 +2686,11 @@ namespace EquipmentSystem
 
             List<Equipment> m_equipments = new List<Equipment>();
 
-            List<int>.Enumerator v = heroEquipList.GetEnumerator();
+            List<int>.Enumerator idEnumerator = heroEquipList.GetEnumerator();
 
-            while(v.MoveNext())
+            while(idEnumerator.MoveNext())
             {
-                Equipment m_equipment =  (Equipment)KnapsackAPI.Instance.GetBagGoods(TagEnum.bagEquip, false).Find(x => x.defineID == v.Current);
+                Equipment m_equipment =  (Equipment)KnapsackAPI.Instance.GetBagGoods(TagEnum.bagEquip, false).Find(x => x.defineID == idEnumerator.Current);
                 m_equipments.Add(m_equipment);
             }
 
