@@ -1606,14 +1606,14 @@ namespace EquipmentSystem
 
             // Only unequipped items of the tag count, so items worn by heroes never satisfy a
             // requirement.
-            List<Equipment> list = m_equipmentList.FindAll(x => x.tag == tag && x.state == State.unequipped);
+            List<Equipment> candidates = m_equipmentList.FindAll(x => x.tag == tag && x.state == State.unequipped);
 
             // Returns -1 when there are too few items, 0 when there are enough items but too few
             // at the required level, and 1 when the requirement is met.
-            if (list.Count >= count)
+            if (candidates.Count >= count)
             {
-                list = list.FindAll(x => x.level >= level);
-                if (list.Count >= count)
+                candidates = candidates.FindAll(x => x.level >= level);
+                if (candidates.Count >= count)
                 {
                     returnNum = 1;
                 }
