@@ -37,138 +37,138 @@ public class ChangeTagEnum : MonoBehaviour
 	}
 	private void ReplaceTagThread()
 	{
-		string text = this.applicationDataPath + this.m_path;
-		Debug.LogError(text);
-		DirectoryInfo directoryInfo = new DirectoryInfo(text);
+		string directoryPath = this.applicationDataPath + this.m_path;
+		Debug.LogError(directoryPath);
+		DirectoryInfo directoryInfo = new DirectoryInfo(directoryPath);
 		FileInfo[] files = directoryInfo.GetFiles("*.cs", SearchOption.AllDirectories);
 		for (int i = 0; i < files.Length; i++)
 		{
-			bool flag = false;
-			bool flag2 = false;
+			bool isNumericCast = false;
+			bool lineChanged = false;
 			FileInfo fileInfo = files[i];
 			if (!fileInfo.Name.Contains("ChangeTagEnum"))
 			{
 				try
 				{
-					string[] array = File.ReadAllLines(fileInfo.ToString());
-					for (int j = 0; j < array.Length; j++)
+					string[] lines = File.ReadAllLines(fileInfo.ToString());
+					for (int j = 0; j < lines.Length; j++)
 					{
-						flag2 = false;
-						string[] array4 = array[j].Split(new char[]
+						lineChanged = false;
+						string[] parts = lines[j].Split(new char[]
 						{
 							','
 						});
-						array[j] = string.Empty;
-						for (int k = 0; k < array4.Length; k++)
+						lines[j] = string.Empty;
+						for (int k = 0; k < parts.Length; k++)
 						{
-							flag = false;
-							int num5 = 0;
-							string text2 = array4[k];
-							if (text2.Contains("(TagEnum)"))
+							isNumericCast = false;
+							int castIndex = 0;
+							string part = parts[k];
+							if (part.Contains("(TagEnum)"))
 							{
 								// Index just past the cast; the first character after it must
 								// be a digit for the cast to count as numeric.
-								num5 = text2.IndexOf("(TagEnum)");
-								int num = num5 + "(TagEnum)".Length;
-								if (num < text2.Length)
+								castIndex = part.IndexOf("(TagEnum)");
+								int afterCast = castIndex + "(TagEnum)".Length;
+								if (afterCast < part.Length)
 								{
-									string text3 = text2.Substring(num, 1);
-									Debug.LogError("_s=====" + text3);
-									if (new Regex("^[0-9]+$").IsMatch(text3))
+									string firstChar = part.Substring(afterCast, 1);
+									Debug.LogError("_s=====" + firstChar);
+									if (new Regex("^[0-9]+$").IsMatch(firstChar))
 									{
-										text2 = array4[k].Replace("(TagEnum)", string.Empty);
-										flag = true;
+										part = parts[k].Replace("(TagEnum)", string.Empty);
+										isNumericCast = true;
 									}
 									else
 									{
-										flag = false;
+										isNumericCast = false;
 									}
 								}
 								else
 								{
-									flag = false;
+									isNumericCast = false;
 								}
 							}
-							string text4 = string.Empty;
-							string text5 = string.Empty;
-							if (text2.Contains("0x") && flag)
+							string prefix = string.Empty;
+							string suffix = string.Empty;
+							if (part.Contains("0x") && isNumericCast)
 							{
-								Debug.Log(text2);
+								Debug.Log(part);
 								// Starts one character before 'x' so the hex text includes the
 								// leading "0" that Convert.ToInt32 with base 16 accepts.
-								int num2 = text2.LastIndexOf("x") - 1;
-								text4 = text2.Substring(0, num2);
-								Debug.Log(text4);
-								string text6 = text2.Substring(num2);
-								int num3 = text6.Length;
-								for (int l = 0; l < text6.Length; l++)
+								int hexStart = part.LastIndexOf("x") - 1;
+								prefix = part.Substring(0, hexStart);
+								Debug.Log(prefix);
+								string hexText = part.Substring(hexStart);
+								int hexEnd = hexText.Length;
+								for (int l = 0; l < hexText.Length; l++)
 								{
-									if (!new Regex("^[A-Za-z0-9]").IsMatch(text6[l].ToString()))
+									if (!new Regex("^[A-Za-z0-9]").IsMatch(hexText[l].ToString()))
 									{
-										Debug.Log(text6[l]);
-										num3 = l;
+										Debug.Log(hexText[l]);
+										hexEnd = l;
 										break;
 									}
 								}
-								text5 = text6.Substring(num3);
-								text6 = text6.Substring(0, num3).Trim();
-								Debug.Log(text6.Length);
-								int value = Convert.ToInt32(text6, 16);
-								text2 = value.ToString();
-								num5 = 0;
-								Debug.Log(text2);
+								suffix = hexText.Substring(hexEnd);
+								hexText = hexText.Substring(0, hexEnd).Trim();
+								Debug.Log(hexText.Length);
+								int value = Convert.ToInt32(hexText, 16);
+								part = value.ToString();
+								castIndex = 0;
+								Debug.Log(part);
 							}
-							if (flag)
+							if (isNumericCast)
 							{
-								Match match = new Regex("(\\d+)").Match(text2, num5);
-								string text7 = match.Groups[0].Value.ToString();
+								Match match = new Regex("(\\d+)").Match(part, castIndex);
+								string digits = match.Groups[0].Value.ToString();
 								if (match.Success)
 								{
-									int num4 = text2.Length;
-									for (int m = num5; m < text2.Length; m++)
+									int digitStart = part.Length;
+									for (int m = castIndex; m < part.Length; m++)
 									{
-										if (new Regex("^[0-9]+$").IsMatch(text2[m].ToString()))
+										if (new Regex("^[0-9]+$").IsMatch(part[m].ToString()))
 										{
-											Debug.Log(text2[m]);
-											num4 = m;
+											Debug.Log(part[m]);
+											digitStart = m;
 											break;
 										}
 									}
-									if (text4 == string.Empty)
+									if (prefix == string.Empty)
 									{
-										text4 = text2.Substring(0, num4);
+										prefix = part.Substring(0, digitStart);
 									}
-									if (text5 == string.Empty)
+									if (suffix == string.Empty)
 									{
-										text5 = text2.Substring(num4 + text7.Length);
+										suffix = part.Substring(digitStart + digits.Length);
 									}
-									text2 = text7;
+									part = digits;
 								}
 							}
-							bool flag3 = new Regex("^[0-9]+$").IsMatch(text2.Trim());
-							if (flag3 && flag)
+							bool isNumber = new Regex("^[0-9]+$").IsMatch(part.Trim());
+							if (isNumber && isNumericCast)
 							{
-								string text8 = "TagEnum.none";
+								string tagText = "TagEnum.none";
 								// Enum.Parse on a digit string returns that numeric value even if
 								// no member is defined for it; ToString then prints the number.
-								TagEnum tagEnum = (TagEnum)Enum.Parse(typeof(TagEnum), text2);
-								text8 = Enum.IsDefined(typeof(TagEnum), tagEnum) ? text8.Replace("none", tagEnum.ToString()) : "(TagEnum)" + text2;
-								text2 = text4 + text8 + text5;
-								flag2 = true;
-								Debug.Log(text2);
+								TagEnum tagEnum = (TagEnum)Enum.Parse(typeof(TagEnum), part);
+								tagText = Enum.IsDefined(typeof(TagEnum), tagEnum) ? tagText.Replace("none", tagEnum.ToString()) : "(TagEnum)" + part;
+								part = prefix + tagText + suffix;
+								lineChanged = true;
+								Debug.Log(part);
 							}
-							string text9 = string.Empty;
-							if (k != array4.Length - 1)
+							string separator = string.Empty;
+							if (k != parts.Length - 1)
 							{
-								text9 = ",";
+								separator = ",";
 							}
-							array[j] += text2 + text9;
+							lines[j] += part + separator;
 						}
-						if (flag2)
+						if (lineChanged)
 						{
 							// The whole file is written again after each changed line, not once
 							// per file.
-							File.WriteAllLines(fileInfo.ToString(), array, Encoding.UTF8);
+							File.WriteAllLines(fileInfo.ToString(), lines, Encoding.UTF8);
 							Debug.LogError(string.Format("========{0}____更改成功{1}行==========", fileInfo.Name, j));
 						}
 						else
