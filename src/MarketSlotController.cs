@@ -218,45 +218,45 @@ public class MarketSlotController : MonoBehaviour
 		pm.SetTreatyStartTime(tagFromString, (int)Main.getTime());
 		Main.GetInstance().SavePlayerModel();
 		PlayerStatusModel playerStatusModel = Main.GetInstance().player.GetPlayerStatusModel();
-		TagEnum tagFromString2 = Tag.GetTagFromString(m_name);
+		TagEnum treatyTag = Tag.GetTagFromString(m_name);
 		// The shield end is built from unwarped time, while the cooldown start above uses
 		// Main.getTime().
-		double shieldEndTime = Main.getUnwarpedTime() + PeaceTreatyConfig.Get(tagFromString2).GetTreatyLength(pm, true);
+		double shieldEndTime = Main.getUnwarpedTime() + PeaceTreatyConfig.Get(treatyTag).GetTreatyLength(pm, true);
 		// The shield end time is stored on the player status and then sent through
 		// PlayerStatusQuery.Update.
 		playerStatusModel.shieldEndTime = shieldEndTime;
 		playerStatusModel.shieldHidden = false;
 		PlayerStatusQuery.Update(playerStatusModel);
-		Analytics.Platform.ShieldEvent("on", "purchase", PeaceTreatyConfig.Get(tagFromString2).GetTreatyLength(pm, true));
+		Analytics.Platform.ShieldEvent("on", "purchase", PeaceTreatyConfig.Get(treatyTag).GetTreatyLength(pm, true));
 		WinMgr.GetInstance().hudWin.SetShieldEndTime(playerStatusModel.shieldEndTime);
 	}
 
 	private void BeginUpgradeableBuildingPurchase(bool first_placement, HashSet<Vector3> previouslyPurchased = null)
 	{
-		int num = 0;
+		int gateCount = 0;
 		// For walls, gate bases are taken out of the count, so gates do not use up the wall limit.
 		if (m_type == TagEnum.wall)
 		{
-			num = EntityController.GetCountByType(TagEnum.gate_base);
+			gateCount = EntityController.GetCountByType(TagEnum.gate_base);
 		}
 		// Counts go through FuzzedInt with countCoefficients. Every Add, Remove and Get on this
 		// value must use that same coefficient set.
-		FuzzedInt fuzzedInt = FuzzedInt.Create(ref countCoefficients, 0);
-		fuzzedInt.Add(ref countCoefficients, EntityController.GetCountByType(m_type));
+		FuzzedInt count = FuzzedInt.Create(ref countCoefficients, 0);
+		count.Add(ref countCoefficients, EntityController.GetCountByType(m_type));
 		// From age 9 on, starter houses count against the house limit. UpdateUI uses age 7 for its
 		// own starter-house adjustment.
 		if (m_type == TagEnum.house && Main.GetInstance().pm.GetAge() >= 9)
 		{
-			fuzzedInt.Add(ref countCoefficients, EntityController.GetCountByType(TagEnum.starter_house));
+			count.Add(ref countCoefficients, EntityController.GetCountByType(TagEnum.starter_house));
 		}
-		fuzzedInt.Remove(ref countCoefficients, num);
+		count.Remove(ref countCoefficients, gateCount);
 		int totalMaxStat = Main.GetInstance().pm.GetTotalMaxStat(m_type);
 		// The town hall limit is always 1, whatever the max stat says.
 		if (m_type == TagEnum.town_hall)
 		{
 			totalMaxStat = 1;
 		}
-		if (fuzzedInt.Get(ref countCoefficients) >= totalMaxStat)
+		if (count.Get(ref countCoefficients) >= totalMaxStat)
 		{
 			GlobalMessage.Add(UIMarkup.errorColor + string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("global_resource_limit"), m_displayName) + UIMarkup.endMarkup);
 			return;
@@ -271,8 +271,8 @@ public class MarketSlotController : MonoBehaviour
 				// CompletePurchase. A later draggable placement completes through
 				// DraggablePurchaseComplete. A null result means success, and an empty string
 				// means failure with no message to show.
-				string text = ((first_placement || !m_draggablePurchase) ? m_itemPurchaser.CompletePurchase(out claimedPositionsOut) : m_itemPurchaser.DraggablePurchaseComplete(out claimedPositionsOut));
-				if (text == null)
+				string errorMessage = ((first_placement || !m_draggablePurchase) ? m_itemPurchaser.CompletePurchase(out claimedPositionsOut) : m_itemPurchaser.DraggablePurchaseComplete(out claimedPositionsOut));
+				if (errorMessage == null)
 				{
 					if (m_multiDrop || m_draggablePurchase)
 					{
@@ -306,14 +306,14 @@ public class MarketSlotController : MonoBehaviour
 						}
 					}
 				}
-				else if (!string.IsNullOrEmpty(text))
+				else if (!string.IsNullOrEmpty(errorMessage))
 				{
-					GlobalMessage.Add(text);
+					GlobalMessage.Add(errorMessage);
 				}
 			});
 			// When rails is enabled and forbids cancelling, the cancel button is hidden.
-			bool value = RailsMgr.Instance.IsEnabled() && RailsMgr.Instance.NoCancel();
-			confirmationOverlay.SetCancelVisibility(!value);
+			bool hideCancel = RailsMgr.Instance.IsEnabled() && RailsMgr.Instance.NoCancel();
+			confirmationOverlay.SetCancelVisibility(!hideCancel);
 			confirmationOverlay.SetCancelAction(delegate
 			{
 				m_fromStash = false;
@@ -328,8 +328,8 @@ public class MarketSlotController : MonoBehaviour
 		ConfirmationOverlay confirmationOverlay = m_itemPurchaser.StartPurchase(m_type, true, false, null);
 		confirmationOverlay.SetConfirmationAction(delegate
 		{
-			string text = m_itemPurchaser.CompletePurchase();
-			if (text == null)
+			string errorMessage = m_itemPurchaser.CompletePurchase();
+			if (errorMessage == null)
 			{
 				int ageRequirement = Util.GetAgeRequirement(m_type);
 				// This flag blocks a second wonder for the same age, as checked in
@@ -340,7 +340,7 @@ public class MarketSlotController : MonoBehaviour
 			}
 			else
 			{
-				GlobalMessage.Add(text);
+				GlobalMessage.Add(errorMessage);
 			}
 		});
 		confirmationOverlay.SetCancelAction(delegate
@@ -622,7 +622,7 @@ public class MarketSlotController : MonoBehaviour
 			gateModifier = Main.GetInstance().tagQuery.Get(TagEnum.gate_base).Count;
 		}
 		FuzzedInt numberOnWorld = GetNumberOnWorld(m_type, 0, gateModifier);
-		int num = Main.GetInstance().pm.GetTotalMaxStat(m_type);
+		int maxCount = Main.GetInstance().pm.GetTotalMaxStat(m_type);
 		// A wonder can only be built once. If one is already placed, or the built flag for its age
 		// is set, none are available.
 		if (IsWonder() && (numberOnWorld.Get(ref countCoefficients) > 0 || Main.GetInstance().pm.GetTotalStat(Tag.GetTagFromString("AGE_" + m_ageReq + "_WONDER_BUILT")) > 0))
@@ -630,7 +630,7 @@ public class MarketSlotController : MonoBehaviour
 			return 0;
 		}
 		// This can go below zero when the world count is above the current maximum.
-		return num - numberOnWorld.Get(ref countCoefficients);
+		return maxCount - numberOnWorld.Get(ref countCoefficients);
 	}
 
 	private FuzzedInt GetNumberOnWorld(TagEnum type, int modifier, int gateModifier)
@@ -772,11 +772,11 @@ public class MarketSlotController : MonoBehaviour
 		m_multiDrop = false;
 		m_draggablePurchase = false;
 		bool isInitSucessByTkSprite = false;
-		UIImageConfig value = UIImageConfig.Get(name);
-		if (value != null && !string.IsNullOrEmpty(value.tkSpriteName))
+		UIImageConfig imageConfig = UIImageConfig.Get(name);
+		if (imageConfig != null && !string.IsNullOrEmpty(imageConfig.tkSpriteName))
 		{
 			isInitSucessByTkSprite = true;
-			string spriteName = value.tkSpriteName;
+			string spriteName = imageConfig.tkSpriteName;
 			frontSprite.UsesTK = true;
 			SpriteConversionMgr.GetUISprite(spriteName, frontSprite);
 			float newScale = 1f;
@@ -815,11 +815,11 @@ public class MarketSlotController : MonoBehaviour
 
 	public void InitTreatySlot(TagEnum name)
 	{
-		TagEnum name2 = name;
-		m_displayName = MarketItemConfig.GetByName(name2).GetDisplayName();
+		TagEnum treatyTag = name;
+		m_displayName = MarketItemConfig.GetByName(treatyTag).GetDisplayName();
 		titleLabel.text = m_displayName;
-		m_costType = PeaceTreatyConfig.Get(name2).costKey;
-		m_costAmount.Set(ref costAmountCoefficients, PeaceTreatyConfig.Get(name2).GetCostAmount());
+		m_costType = PeaceTreatyConfig.Get(treatyTag).costKey;
+		m_costAmount.Set(ref costAmountCoefficients, PeaceTreatyConfig.Get(treatyTag).GetCostAmount());
 		m_buildTime = 0f;
 		m_multiDrop = false;
 		m_draggablePurchase = false;
@@ -827,7 +827,7 @@ public class MarketSlotController : MonoBehaviour
 		frontSprite.SetUISpriteNameUsingXmlId(name.ToString());
 		WinMgr.MakePixelPerfectTimesPercent(frontSprite, 1f);
 		frontSprite.SetUIZPosition(0f);
-		descriptionLabel.text = PeaceTreatyConfig.Get(name2).GetTreatyDescription();
+		descriptionLabel.text = PeaceTreatyConfig.Get(treatyTag).GetTreatyDescription();
 		if (isinitMarketSlot)
 		{
 			InputHandler inputHandler = infoButton.gameObject.AddComponent("InputHandler") as InputHandler;
@@ -853,11 +853,11 @@ public class MarketSlotController : MonoBehaviour
 		m_draggablePurchase = (entityConfig.draggablePurchaseHelperConfig != null);
 		m_numCitizensRequired = entityConfig.GetNumRequiredCitizens();
 		bool isInitSucessByTkSprite = false;
-		UIImageConfig value = UIImageConfig.Get(name);
-		if (value != null && !string.IsNullOrEmpty(value.tkSpriteName))
+		UIImageConfig imageConfig = UIImageConfig.Get(name);
+		if (imageConfig != null && !string.IsNullOrEmpty(imageConfig.tkSpriteName))
 		{
 			isInitSucessByTkSprite = true;
-			string spriteName = value.tkSpriteName;
+			string spriteName = imageConfig.tkSpriteName;
 			frontSprite.UsesTK = true;
 			SpriteConversionMgr.GetUISprite(spriteName, frontSprite);
 			float newScale = 1f;
@@ -895,11 +895,11 @@ public class MarketSlotController : MonoBehaviour
 		m_numCitizensRequired = entityConfig.GetNumRequiredCitizens();
 		m_ageReq = Util.GetAgeRequirement(m_type, 0, true);
 		bool isInitSucessByTkSprite = false;
-		UIImageConfig value = UIImageConfig.Get(m_name);
-		if (value != null && !string.IsNullOrEmpty(value.tkSpriteName))
+		UIImageConfig imageConfig = UIImageConfig.Get(m_name);
+		if (imageConfig != null && !string.IsNullOrEmpty(imageConfig.tkSpriteName))
 		{
 			isInitSucessByTkSprite = true;
-			string spriteName = value.tkSpriteName;
+			string spriteName = imageConfig.tkSpriteName;
 			frontSprite.UsesTK = true;
 			SpriteConversionMgr.GetUISprite(spriteName, frontSprite);
 			float newScale = 1f;
@@ -947,10 +947,10 @@ public class MarketSlotController : MonoBehaviour
 			if (timeLeftLabel.gameObject.activeSelf)
 			{
 				long time = (long)Main.getTime();
-				long num = m_marketItem.purchasedResourceHelperConfig.EndTime - time;
-				if (num > 0)
+				long secondsLeft = m_marketItem.purchasedResourceHelperConfig.EndTime - time;
+				if (secondsLeft > 0)
 				{
-					timeLeftLabel.text = UIMarkup.GetTimeString(num);
+					timeLeftLabel.text = UIMarkup.GetTimeString(secondsLeft);
 				}
 				else
 				{
@@ -1050,10 +1050,10 @@ public class MarketSlotController : MonoBehaviour
 		{
 			if (m_costType == TagEnum.CASH && GlobalVars.purchasingUnavailable)
 			{
-				string withLoc = Main.GetInstance().miscMessagesMgr.GetWithLoc("popup_purchase_unavailable_title");
-				string withLoc2 = Main.GetInstance().miscMessagesMgr.GetWithLoc("popup_purchase_unavailable_body");
-				string withLoc3 = Main.GetInstance().miscMessagesMgr.GetWithLoc("popup_ok");
-				WinMgr.GetInstance().ShowOkClosePopup(withLoc, withLoc2, null, withLoc3);
+				string popupTitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("popup_purchase_unavailable_title");
+				string popupBody = Main.GetInstance().miscMessagesMgr.GetWithLoc("popup_purchase_unavailable_body");
+				string okText = Main.GetInstance().miscMessagesMgr.GetWithLoc("popup_ok");
+				WinMgr.GetInstance().ShowOkClosePopup(popupTitle, popupBody, null, okText);
 			}
 			return;
 		}
@@ -1071,15 +1071,15 @@ public class MarketSlotController : MonoBehaviour
 		// afterwards ignores its reply.
 		if (m_costType == TagEnum.GEMS && (purchaseType == "resource_package" || purchaseType == "treaty"))
 		{
-			int a = m_costAmount.Get(ref costAmountCoefficients);
+			int cost = m_costAmount.Get(ref costAmountCoefficients);
 			if (Tag.GetStringFromTag(m_type).Contains("_variable_amount"))
 			{
 				// For a variable-amount package, the stored amount is a resource quantity, so it
 				// is converted to gems for display.
-				a = BuyoutCalculator.ConvertResourcesToGems(a, m_fillResourceKey);
+				cost = BuyoutCalculator.ConvertResourcesToGems(cost, m_fillResourceKey);
 			}
 			string title = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc(purchaseType + "_popup_buy_confirm_title"), m_displayName);
-			string description = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc(purchaseType + "_popup_buy_confirm_body"), m_displayName, NumericFormatter.ToDelimitedString(a), UIMarkup.GetResourceTextIcon(TagEnum.GEMS));
+			string description = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc(purchaseType + "_popup_buy_confirm_body"), m_displayName, NumericFormatter.ToDelimitedString(cost), UIMarkup.GetResourceTextIcon(TagEnum.GEMS));
 			WinMgr.GetInstance().ShowYesNoPopup(title, description, delegate
 			{
 				if (purchaseType == "resource_package")
@@ -1130,9 +1130,9 @@ public class MarketSlotController : MonoBehaviour
 				break;
 			case "wonder":
 			{
-				string title2 = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("popup_wonder_title"), m_displayName);
-				string description2 = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("popup_wonder_body"), m_displayName);
-				WinMgr.GetInstance().ShowYesNoPopup(title2, description2, false, 0f, BeginWonderPurchase);
+				string wonderTitle = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("popup_wonder_title"), m_displayName);
+				string wonderBody = string.Format(Main.GetInstance().miscMessagesMgr.GetWithLoc("popup_wonder_body"), m_displayName);
+				WinMgr.GetInstance().ShowYesNoPopup(wonderTitle, wonderBody, false, 0f, BeginWonderPurchase);
 				break;
 			}
 			default:
@@ -1192,8 +1192,8 @@ public class MarketSlotController : MonoBehaviour
 	{
 		if (!cancelled)
 		{
-			string withLoc = Main.GetInstance().miscMessagesMgr.GetWithLoc("popup_purchase_fail");
-			Util.GenericPopup(Main.GetInstance().miscMessagesMgr.GetWithLoc("popup_purchase_fail_title"), withLoc);
+			string message = Main.GetInstance().miscMessagesMgr.GetWithLoc("popup_purchase_fail");
+			Util.GenericPopup(Main.GetInstance().miscMessagesMgr.GetWithLoc("popup_purchase_fail_title"), message);
 		}
 	}
 
@@ -1335,35 +1335,35 @@ public class MarketSlotController : MonoBehaviour
 		}
 		else
 		{
-			string text = string.Empty;
-			int num = 0;
+			string amountsText = string.Empty;
+			int shownCount = 0;
 			using (Dictionary<TagEnum, int>.Enumerator enumerator = tag_amount.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
-					KeyValuePair<TagEnum, int> current = enumerator.Current;
+					KeyValuePair<TagEnum, int> entry = enumerator.Current;
 					// Entries of zero or less are skipped. If every entry is skipped and there is
 					// no price text, the time label keeps whatever text and visibility it had
 					// before.
-					if (current.Value <= 0)
+					if (entry.Value <= 0)
 					{
 						continue;
 					}
 					timeLabel.gameObject.SetActive(true);
-					string text2 = string.Empty;
+					string separator = string.Empty;
 					// Only the third positive entry gets a line break before it. All other entries
 					// stay on the same line, separated by spaces.
-					if (num == 2)
+					if (shownCount == 2)
 					{
-						text2 = "\n";
+						separator = "\n";
 					}
 					// Values of 10000 and up are shown in units of ten thousand with up to two
 					// decimals. For example, 25000 shows as "2.5" followed by the localized
 					// ten-thousand word. Values below 10000 are shown in full.
-					string text3 = (current.Value / 10000 != 0) ? ((float)current.Value * 0.0001f).ToString("#.##") + Main.GetInstance().miscMessagesMgr.GetWithLoc("ten_thousand") : current.Value.ToString();
-					text += text2 + "+" + text3 + UIMarkup.GetResourceTextIcon(current.Key) + " ";
-					timeLabel.text = text;
-					num++;
+					string amountText = (entry.Value / 10000 != 0) ? ((float)entry.Value * 0.0001f).ToString("#.##") + Main.GetInstance().miscMessagesMgr.GetWithLoc("ten_thousand") : entry.Value.ToString();
+					amountsText += separator + "+" + amountText + UIMarkup.GetResourceTextIcon(entry.Key) + " ";
+					timeLabel.text = amountsText;
+					shownCount++;
 				}
 			}
 		}
@@ -1403,52 +1403,52 @@ public class MarketSlotController : MonoBehaviour
 		{
 			gateModifier = instance.tagQuery.Get(TagEnum.event_elephant_stable).Count;
 		}
-		FuzzedInt fuzzedInt = GetNumberOnWorld(m_type, 0, gateModifier);
-		int num2 = instance.pm.GetTotalMaxStat(m_type);
+		FuzzedInt numberOnWorld = GetNumberOnWorld(m_type, 0, gateModifier);
+		int maxCount = instance.pm.GetTotalMaxStat(m_type);
 		if (m_type == TagEnum.town_hall)
 		{
-			num2 = 1;
+			maxCount = 1;
 		}
 		// Below age 9, the starter pack grants one house beyond the normal maximum. From age 9 on,
 		// no extra slot is added.
 		if (m_type == TagEnum.house && Main.GetInstance().pm.GetTotalStat(TagEnum.STAT_STARTER_PACK_PURCHASED) > 0 && Main.GetInstance().pm.GetAge() < 9)
 		{
-			num2++;
+			maxCount++;
 		}
-		int num3 = 0;
+		int starterHouseCount = 0;
 		if (m_type == TagEnum.house && Main.GetInstance().pm.GetAge() >= 7)
 		{
-			num3 += Main.GetInstance().tagQuery.Get(TagEnum.starter_house).Count;
+			starterHouseCount += Main.GetInstance().tagQuery.Get(TagEnum.starter_house).Count;
 		}
-		int ageRequirement = Util.GetAgeRequirement(m_type, num3);
-		string techRequirement = Util.GetTechRequirement(m_type, num3);
+		int ageRequirement = Util.GetAgeRequirement(m_type, starterHouseCount);
+		string techRequirement = Util.GetTechRequirement(m_type, starterHouseCount);
 		if (MarketItemConfig.HasRampingCosts(m_type))
 		{
 			// Once the starter pack is bought, the house cost step is the current count, not count
 			// plus one. This matches the extra house slot added to the limit above.
 			if (m_type == TagEnum.house && Main.GetInstance().pm.GetTotalStat(TagEnum.STAT_STARTER_PACK_PURCHASED) > 0)
 			{
-				m_costType = MarketItemConfig.GetRampingCost(m_type, fuzzedInt.Get(ref countCoefficients)).tag;
-				m_costAmount.Set(ref costAmountCoefficients, MarketItemConfig.GetRampingCost(m_type, fuzzedInt.Get(ref countCoefficients)).GetAmount());
+				m_costType = MarketItemConfig.GetRampingCost(m_type, numberOnWorld.Get(ref countCoefficients)).tag;
+				m_costAmount.Set(ref costAmountCoefficients, MarketItemConfig.GetRampingCost(m_type, numberOnWorld.Get(ref countCoefficients)).GetAmount());
 			}
 			else
 			{
-				m_costType = MarketItemConfig.GetRampingCost(m_type, fuzzedInt.Get(ref countCoefficients) + 1).tag;
-				m_costAmount.Set(ref costAmountCoefficients, MarketItemConfig.GetRampingCost(m_type, fuzzedInt.Get(ref countCoefficients) + 1).GetAmount());
+				m_costType = MarketItemConfig.GetRampingCost(m_type, numberOnWorld.Get(ref countCoefficients) + 1).tag;
+				m_costAmount.Set(ref costAmountCoefficients, MarketItemConfig.GetRampingCost(m_type, numberOnWorld.Get(ref countCoefficients) + 1).GetAmount());
 			}
 		}
 		if (m_wasSeen)
 		{
 			Util.DisableGameObject(newLabel.gameObject);
 		}
-		string text2 = string.Empty;
+		string costText = string.Empty;
 		if (!m_enabled)
 		{
-			text2 = NumericFormatter.ToDelimitedString(m_costAmount.Get(ref costAmountCoefficients)) + string.Empty + UIMarkup.GetResourceTextIcon(m_costType);
+			costText = NumericFormatter.ToDelimitedString(m_costAmount.Get(ref costAmountCoefficients)) + string.Empty + UIMarkup.GetResourceTextIcon(m_costType);
 		}
 		else if (m_costType == TagEnum.CASH)
 		{
-			bool flag = false;
+			bool hasStorePrice = false;
 			EntityConfig marketItem = m_marketItem;
 			// The cash price is always reloaded from the config, so any earlier ramp or fill
 			// pricing is dropped.
@@ -1458,35 +1458,35 @@ public class MarketSlotController : MonoBehaviour
 				int storeId = marketItem.GetStoreId();
 				if (storeId != -1)
 				{
-					// text2 is set to null here, so flag is never true and the price always comes
+					// costText is set to null here, so hasStorePrice is never true and the price always comes
 					// from m_costAmount.
-					text2 = null;
-					if (!string.IsNullOrEmpty(text2))
+					costText = null;
+					if (!string.IsNullOrEmpty(costText))
 					{
-						flag = true;
+						hasStorePrice = true;
 					}
 				}
 			}
-			if (!flag)
+			if (!hasStorePrice)
 			{
 				// The cash price is held in hundredths. For example, 499 shows as "4.99", 405 as
 				// "4.05" and 500 as "5".
 				if (m_costAmount.Get(ref costAmountCoefficients) % 100 != 0)
 				{
-					text2 = NumericFormatter.ToDelimitedString(m_costAmount.Get(ref costAmountCoefficients) / 100) + "." + (m_costAmount.Get(ref costAmountCoefficients) % 100).ToString("00");
-					text2 = Util.GetChargeFormat(text2);
+					costText = NumericFormatter.ToDelimitedString(m_costAmount.Get(ref costAmountCoefficients) / 100) + "." + (m_costAmount.Get(ref costAmountCoefficients) % 100).ToString("00");
+					costText = Util.GetChargeFormat(costText);
 				}
 				else
 				{
-					text2 = NumericFormatter.ToDelimitedString(m_costAmount.Get(ref costAmountCoefficients) / 100);
-					text2 = Util.GetChargeFormat(text2);
+					costText = NumericFormatter.ToDelimitedString(m_costAmount.Get(ref costAmountCoefficients) / 100);
+					costText = Util.GetChargeFormat(costText);
 				}
 				disCountLabel.text = (m_discount * 10f).ToString() + Main.GetInstance().miscMessagesMgr.GetWithLoc("purchase_discount");
 				// The discount badge shows only while the current time is strictly between the
 				// start and end times.
-				bool flag2 = m_isDisCount && (double)m_endTime.Get(ref costAmountCoefficients) - Main.getTime() > 0.0 && (double)m_startTime.Get(ref costAmountCoefficients) < Main.getTime();
-				disCountLabel.gameObject.SetActive(flag2);
-				timeLeftLabel.gameObject.SetActive(flag2);
+				bool showDiscount = m_isDisCount && (double)m_endTime.Get(ref costAmountCoefficients) - Main.getTime() > 0.0 && (double)m_startTime.Get(ref costAmountCoefficients) < Main.getTime();
+				disCountLabel.gameObject.SetActive(showDiscount);
+				timeLeftLabel.gameObject.SetActive(showDiscount);
 				string cornerText = m_marketItem.descriptionHelperConfig.GetCornerText();
 				if (!string.IsNullOrEmpty(cornerText))
 				{
@@ -1497,24 +1497,24 @@ public class MarketSlotController : MonoBehaviour
 		}
 		else if (stashCount > 0)
 		{
-			text2 = string.Format(instance.miscMessagesMgr.GetWithLoc("market_in_stash"), NumericFormatter.ToDelimitedString(stashCount));
+			costText = string.Format(instance.miscMessagesMgr.GetWithLoc("market_in_stash"), NumericFormatter.ToDelimitedString(stashCount));
 		}
 		else if (instance.pm.GetTotalStat(m_costType) < GetShownCost())
 		{
 			int shownCost = GetShownCost();
-			text2 = UIMarkup.errorColor + NumericFormatter.ToDelimitedString(shownCost) + UIMarkup.endMarkup + string.Empty + UIMarkup.GetResourceTextIcon(m_costType);
+			costText = UIMarkup.errorColor + NumericFormatter.ToDelimitedString(shownCost) + UIMarkup.endMarkup + string.Empty + UIMarkup.GetResourceTextIcon(m_costType);
 		}
 		else
 		{
 			int shownCost = GetShownCost();
-			text2 = NumericFormatter.ToDelimitedString(shownCost) + string.Empty + UIMarkup.GetResourceTextIcon(m_costType);
+			costText = NumericFormatter.ToDelimitedString(shownCost) + string.Empty + UIMarkup.GetResourceTextIcon(m_costType);
 		}
-		costLabel.text = text2;
+		costLabel.text = costText;
 		if (stashCount <= 0)
 		{
 			if (MarketItemConfig.HasRampingBuildTimes(m_type))
 			{
-				m_buildTime = MarketItemConfig.GetRampingBuildTime(m_type, fuzzedInt.Get(ref countCoefficients) + 1);
+				m_buildTime = MarketItemConfig.GetRampingBuildTime(m_type, numberOnWorld.Get(ref countCoefficients) + 1);
 			}
 			timeLabel.text = UIMarkup.timeIcon + string.Empty + UIMarkup.GetTimeString(m_buildTime);
 		}
@@ -1530,7 +1530,7 @@ public class MarketSlotController : MonoBehaviour
 		{
 			timeLabel.gameObject.SetActive(false);
 		}
-		if (num2 > 0)
+		if (maxCount > 0)
 		{
 			timeLabel.gameObject.SetActive(true);
 			MarketItemConfig marketItemByName = MarketItemConfig.GetMarketItemByName(m_type);
@@ -1545,8 +1545,8 @@ public class MarketSlotController : MonoBehaviour
 			}
 			else
 			{
-				limitLabel.text = fuzzedInt.Get(ref countCoefficients).ToString() + "\\" + num2.ToString();
-				if (fuzzedInt.Get(ref countCoefficients) == num2)
+				limitLabel.text = numberOnWorld.Get(ref countCoefficients).ToString() + "\\" + maxCount.ToString();
+				if (numberOnWorld.Get(ref countCoefficients) == maxCount)
 				{
 					if (ageRequirement == -1 && techRequirement == string.Empty)
 					{
@@ -1575,21 +1575,21 @@ public class MarketSlotController : MonoBehaviour
 		// packages keep their amount as set by SetBuyRemaining.
 		if (MarketItemConfig.GetByName(m_type).purchaseType == "resource_package" && m_fillResourcePercent > 0f)
 		{
-			int num4 = (int)((float)(instance.pm.GetMaxResourceQuantity(m_fillResourceKey) - instance.pm.GetTotalStat(m_fillResourceKey)) * m_fillResourcePercent);
+			int fillAmount = (int)((float)(instance.pm.GetMaxResourceQuantity(m_fillResourceKey) - instance.pm.GetTotalStat(m_fillResourceKey)) * m_fillResourcePercent);
 			m_costType = TagEnum.GEMS;
 			if (Tag.GetStringFromTag(m_type).Contains("_variable_amount"))
 			{
-				num4 = m_costAmount.Get(ref costAmountCoefficients);
+				fillAmount = m_costAmount.Get(ref costAmountCoefficients);
 			}
 			else
 			{
-				m_costAmount.Set(ref costAmountCoefficients, BuyoutCalculator.ConvertResourcesToGems(num4, m_fillResourceKey));
+				m_costAmount.Set(ref costAmountCoefficients, BuyoutCalculator.ConvertResourcesToGems(fillAmount, m_fillResourceKey));
 			}
 			titleLabel.text = m_displayName;
 			limitLabel.text = string.Empty;
 			timeLabel.gameObject.SetActive(true);
-			timeLabel.text = "+" + NumericFormatter.ToDelimitedString(num4) + UIMarkup.GetResourceTextIcon(m_fillResourceKey);
-			if (num4 < 1)
+			timeLabel.text = "+" + NumericFormatter.ToDelimitedString(fillAmount) + UIMarkup.GetResourceTextIcon(m_fillResourceKey);
+			if (fillAmount < 1)
 			{
 				limitLabel.gameObject.SetActive(false);
 			}
@@ -1605,12 +1605,12 @@ public class MarketSlotController : MonoBehaviour
 				// A limit of 0 means no purchase limit, so the counter label is hidden.
 				if (m_marketItem.purchasedResourceHelperConfig.Limit != 0)
 				{
-					int value = 0;
+					int boughtCount = 0;
 					if (GlobalVars.buyState.ContainsKey(m_type.ToString()))
 					{
-						value = GlobalVars.buyState[m_type.ToString()];
+						boughtCount = GlobalVars.buyState[m_type.ToString()];
 					}
-					limitLabel.text = string.Format("{0}/{1}", value, m_marketItem.purchasedResourceHelperConfig.Limit);
+					limitLabel.text = string.Format("{0}/{1}", boughtCount, m_marketItem.purchasedResourceHelperConfig.Limit);
 					limitLabel.gameObject.SetActive(true);
 				}
 				else
@@ -1621,7 +1621,7 @@ public class MarketSlotController : MonoBehaviour
 				{
 					// When purchasing is unavailable, the limit is forced to 0, which disables the
 					// slot below.
-					num2 = 0;
+					maxCount = 0;
 				}
 				else
 				{
@@ -1631,9 +1631,9 @@ public class MarketSlotController : MonoBehaviour
 				}
 			}
 		}
-		string text3 = string.Empty;
-		text3 = ((!m_enabled) ? (m_numCitizensRequired + UIMarkup.buildersIcon) : ((stashCount > 0) ? ("0" + UIMarkup.buildersIcon) : ((instance.citizenManager.GetNumCitizensAvailable() >= m_numCitizensRequired || RailsMgr.Instance.IsEnabled()) ? (m_numCitizensRequired + UIMarkup.buildersIcon) : (UIMarkup.errorColor + m_numCitizensRequired + UIMarkup.endMarkup + UIMarkup.buildersIcon))));
-		citizenLabel.text = text3;
+		string citizenText = string.Empty;
+		citizenText = ((!m_enabled) ? (m_numCitizensRequired + UIMarkup.buildersIcon) : ((stashCount > 0) ? ("0" + UIMarkup.buildersIcon) : ((instance.citizenManager.GetNumCitizensAvailable() >= m_numCitizensRequired || RailsMgr.Instance.IsEnabled()) ? (m_numCitizensRequired + UIMarkup.buildersIcon) : (UIMarkup.errorColor + m_numCitizensRequired + UIMarkup.endMarkup + UIMarkup.buildersIcon))));
+		citizenLabel.text = citizenText;
 		if (!IsTreasure())
 		{
 			citizenLabel.gameObject.SetActive(true);
@@ -1647,22 +1647,22 @@ public class MarketSlotController : MonoBehaviour
 			limitLabel.gameObject.SetActive(true);
 			citizenLabel.gameObject.SetActive(true);
 			timeLabel.gameObject.SetActive(false);
-			TagEnum tagFromString = Tag.GetTagFromString(m_name);
-			TagEnum tagFromString2 = Tag.GetTagFromString(m_name + "_cooldown_start");
-			double num5 = instance.pm.GetTotalStat(tagFromString2) + PeaceTreatyConfig.Get(tagFromString).cooldown;
-			double num6 = (double)num5 - Main.getTime();
+			TagEnum treatyTag = Tag.GetTagFromString(m_name);
+			TagEnum cooldownStartTag = Tag.GetTagFromString(m_name + "_cooldown_start");
+			double cooldownEnd = instance.pm.GetTotalStat(cooldownStartTag) + PeaceTreatyConfig.Get(treatyTag).cooldown;
+			double cooldownLeft = cooldownEnd - Main.getTime();
 			titleLabel.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("market_treaty_name_display");
 			limitLabel.text = m_displayName;
 			cooldownLabel.gameObject.SetActive(true);
-			if (num6 > 0.0)
+			if (cooldownLeft > 0.0)
 			{
 				cooldownLabel.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("market_treaty_on_cooldown");
-				citizenLabel.text = UIMarkup.errorColor + UIMarkup.GetTimeString(num6);
+				citizenLabel.text = UIMarkup.errorColor + UIMarkup.GetTimeString(cooldownLeft);
 			}
 			else
 			{
 				cooldownLabel.text = Main.GetInstance().miscMessagesMgr.GetWithLoc("market_treaty_on_cooldown");
-				citizenLabel.text = UIMarkup.GetTimeString(PeaceTreatyConfig.Get(tagFromString).cooldown);
+				citizenLabel.text = UIMarkup.GetTimeString(PeaceTreatyConfig.Get(treatyTag).cooldown);
 			}
 		}
 		else
@@ -1671,7 +1671,7 @@ public class MarketSlotController : MonoBehaviour
 		}
 		// The later SetEnabled calls override earlier ones. Treaties always end up enabled, and a
 		// fill package whose gem price is below 1 ends up disabled.
-		if (num2 != 0)
+		if (maxCount != 0)
 		{
 			if (!MarketItemConfig.GetMarketItemByName(m_type).IsBuildingRequirementMet())
 			{
@@ -1690,10 +1690,10 @@ public class MarketSlotController : MonoBehaviour
 			}
 			else
 			{
-				SetEnabled(fuzzedInt.Get(ref countCoefficients) < num2);
+				SetEnabled(numberOnWorld.Get(ref countCoefficients) < maxCount);
 			}
 		}
-		if (num2 == 0)
+		if (maxCount == 0)
 		{
 			SetEnabled(false);
 		}
@@ -1707,10 +1707,10 @@ public class MarketSlotController : MonoBehaviour
 		}
 		if (MarketItemConfig.GetByName(m_type).purchaseType == "resource_package" && (int)m_fillResourceKey != 0)
 		{
-			int num7 = (int)((float)(instance.pm.GetMaxResourceQuantity(m_fillResourceKey) - instance.pm.GetTotalStat(m_fillResourceKey)) * m_fillResourcePercent);
+			int fillAmount = (int)((float)(instance.pm.GetMaxResourceQuantity(m_fillResourceKey) - instance.pm.GetTotalStat(m_fillResourceKey)) * m_fillResourcePercent);
 			if (!Tag.GetStringFromTag(m_type).Contains("_variable_amount"))
 			{
-				m_costAmount.Set(ref costAmountCoefficients, BuyoutCalculator.ConvertResourcesToGems(num7, m_fillResourceKey));
+				m_costAmount.Set(ref costAmountCoefficients, BuyoutCalculator.ConvertResourcesToGems(fillAmount, m_fillResourceKey));
 				if (m_costAmount.Get(ref costAmountCoefficients) < 1)
 				{
 					SetEnabled(false);
