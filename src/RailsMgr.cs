@@ -69,9 +69,9 @@ public class RailsMgr : MonoBehaviour
         if (TagEnum.NULL != heroName)
         {
             Dictionary<TagEnum, HeroData> HerosDic = Main.GetInstance().pm.GetHero().GetHerosDic();
-            foreach (KeyValuePair<TagEnum, HeroData> item in HerosDic)
+            foreach (KeyValuePair<TagEnum, HeroData> entry in HerosDic)
             {
-                if (item.Key == heroName && !item.Value.IsHeroLock)
+                if (entry.Key == heroName && !entry.Value.IsHeroLock)
                 {
                     Main.GetInstance().pm.GetHero().SetHeroLock(heroName);
                     break;
@@ -388,18 +388,18 @@ public class RailsMgr : MonoBehaviour
             {
                 // The plain talking-head window stays open when the next step is also a plain
                 // talking head. This avoids a hide-then-show flicker between lines of dialog.
-                bool flag = true;
+                bool hideTalkingHead = true;
                 // Looks at the step after the current step, not after the step passed in. The two
                 // differ when Finish walks the whole list.
                 if (this.m_currentSteps.IndexOf(this.m_currentStep) + 1 < this.m_currentSteps.Count)
                 {
-                    RailStep item = this.m_currentSteps[this.m_currentSteps.IndexOf(this.m_currentStep) + 1];
-                    if (item.config.tags.Contains(TagEnum.talking_head) && !item.config.tags.Contains(TagEnum.genghis_talking) && !item.config.tags.Contains(TagEnum.talking_helmet))
+                    RailStep nextStep = this.m_currentSteps[this.m_currentSteps.IndexOf(this.m_currentStep) + 1];
+                    if (nextStep.config.tags.Contains(TagEnum.talking_head) && !nextStep.config.tags.Contains(TagEnum.genghis_talking) && !nextStep.config.tags.Contains(TagEnum.talking_helmet))
                     {
-                        flag = false;
+                        hideTalkingHead = false;
                     }
                 }
-                if (flag)
+                if (hideTalkingHead)
                 {
                     WinMgr.GetInstance().talkingHeadsWin.Hide();
                 }
@@ -473,16 +473,16 @@ public class RailsMgr : MonoBehaviour
         // destroys them twice, which Unity tolerates. The list itself is not cleared here.
         if (step.config.tags.Contains(TagEnum.world) && step.config.tags.Contains(TagEnum.arrow) && this.m_worldArrows != null)
         {
-            foreach (GameObject obj3 in this.m_worldArrows)
+            foreach (GameObject arrow in this.m_worldArrows)
             {
-                UnityEngine.Object.Destroy(obj3);
+                UnityEngine.Object.Destroy(arrow);
             }
         }
         if (step.config.tags.Contains(TagEnum.world) && step.config.tags.Contains(TagEnum.delayed_arrow) && this.m_worldArrows != null)
         {
-            foreach (GameObject obj4 in this.m_worldArrows)
+            foreach (GameObject arrow in this.m_worldArrows)
             {
-                UnityEngine.Object.Destroy(obj4);
+                UnityEngine.Object.Destroy(arrow);
             }
         }
         // Chains into another rail. Go replaces m_currentSteps and m_currentStep, so later checks
@@ -583,8 +583,8 @@ public class RailsMgr : MonoBehaviour
         {
             // The delay is configured in milliseconds and made non-negative. For example, 2500
             // gives 2.5 seconds before the registration prompt.
-            float num = Mathf.Abs((float)step.config.GetAttribInt("REGISTER_NOTIFICATIONS_DELAY"));
-            float seconds = num / 1000f;
+            float delayMs = Mathf.Abs((float)step.config.GetAttribInt("REGISTER_NOTIFICATIONS_DELAY"));
+            float seconds = delayMs / 1000f;
             Util.WaitSeconds(seconds, delegate ()
             {
                 NativeServices.RegisterRemoteNotifications();
@@ -913,19 +913,19 @@ public class RailsMgr : MonoBehaviour
             Dictionary<string, string> attribs = Main.GetInstance().pm.attribs.attribs;
             if (attribs.ContainsKey("rail") && attribs.ContainsKey("rail_child"))
             {
-                string str = attribs["rail"];
+                string railId = attribs["rail"];
                 // int.Parse throws if rail_child is not a number. FTUEHideUILogic tolerates this
                 // case, but this method does not.
-                int num = int.Parse(attribs["rail_child"]);
-                if (!string.IsNullOrEmpty(str) && (num != -1))
+                int stepIndex = int.Parse(attribs["rail_child"]);
+                if (!string.IsNullOrEmpty(railId) && (stepIndex != -1))
                 {
-                    DBG.Log(string.Format("Resuming rail {0} at position {1}.", str, num));
+                    DBG.Log(string.Format("Resuming rail {0} at position {1}.", railId, stepIndex));
                     // startNextStep is false so the rail does not begin at step 0. The saved step
                     // is set directly below instead.
-                    this.Go(str, false);
+                    this.Go(railId, false);
                     // Throws if the saved index is beyond the rail's current length, for example
                     // after the rail config got shorter.
-                    this.m_currentStep = this.m_currentSteps[num];
+                    this.m_currentStep = this.m_currentSteps[stepIndex];
                     // Previous is set to the same step so OnSummonTroops finds no separate earlier
                     // step to carry a surplus from.
                     this.m_previousStep = this.m_currentStep;
@@ -1177,9 +1177,9 @@ public class RailsMgr : MonoBehaviour
             if (this.m_currentStep.config.tags.Contains(TagEnum.delayed_arrow))
             {
                 RailStep step;
-                int num;
-                (step = this.m_currentStep).CurrentAmount = num = step.CurrentAmount + 1;
-                if ((num >= this.m_currentStep.DesiredAmount) && !this.m_currentStep.DelayedArrowSeen)
+                int tapCount;
+                (step = this.m_currentStep).CurrentAmount = tapCount = step.CurrentAmount + 1;
+                if ((tapCount >= this.m_currentStep.DesiredAmount) && !this.m_currentStep.DelayedArrowSeen)
                 {
                     this.m_currentStep.DelayedArrowSeen = true;
                     if (this.m_currentStep.config.tags.Contains(TagEnum.ui))
@@ -1253,16 +1253,16 @@ public class RailsMgr : MonoBehaviour
                     WinMgr.GetInstance().battleWin.battleSpellPointWin.gameObject.SetActive(true);
                     WinMgr.GetInstance().battleWin.battleSpellPointWin.SetSpellPoint(Main.GetInstance().battleMgr.battleSpellMgr.SpellPoint);
                     this.m_currentStep.CurrentAmount += amount;
-                    int num = this.m_currentStep.CurrentAmount;
+                    int summonedCount = this.m_currentStep.CurrentAmount;
                     // Summons beyond what the previous summon step needed count toward this step
                     // when the troop type matches. For example, with 7 summoned where 5 were
                     // needed, 2 carry over. The carried amount is only used for the check and is
                     // not stored.
                     if ((this.m_previousStep != null) && (this.m_previousStep.config.tags.Contains(TagEnum.summon_troops) && (troopName == this.m_previousStep.GetGameObjectTag())))
                     {
-                        num += this.m_previousStep.CurrentAmount - this.m_previousStep.DesiredAmount;
+                        summonedCount += this.m_previousStep.CurrentAmount - this.m_previousStep.DesiredAmount;
                     }
-                    if (num >= this.m_currentStep.DesiredAmount)
+                    if (summonedCount >= this.m_currentStep.DesiredAmount)
                     {
                         this.NextStep();
                     }
@@ -1336,7 +1336,7 @@ public class RailsMgr : MonoBehaviour
             {
                 return hits;
             }
-            List<RaycastHit> list = new List<RaycastHit>();
+            List<RaycastHit> keptHits = new List<RaycastHit>();
             if ((this.m_currentStep != null) && this.m_currentStep.config.tags.Contains(TagEnum.world))
             {
                 // On world steps without the purchase tag, nothing is kept, so every world hit is
@@ -1345,15 +1345,15 @@ public class RailsMgr : MonoBehaviour
                 {
                     if ((this.m_currentStep.config.tags.Contains(TagEnum.purchase) && (hits[i].transform.name == "check")))
                     {
-                        list.Add(hits[i]);
+                        keptHits.Add(hits[i]);
                     }
                 }
-                RaycastHit[] hitArray2 = new RaycastHit[list.Count];
-                for (int j = 0; j < list.Count; j++)
+                RaycastHit[] keptArray = new RaycastHit[keptHits.Count];
+                for (int j = 0; j < keptHits.Count; j++)
                 {
-                    hitArray2[j] = list[j];
+                    keptArray[j] = keptHits[j];
                 }
-                return hitArray2;
+                return keptArray;
             }
             if ((this.m_currentStep != null) && this.m_currentStep.config.tags.Contains(TagEnum.ui))
             {
@@ -1372,9 +1372,9 @@ public class RailsMgr : MonoBehaviour
         this.m_enabled = false;
         if (this.m_worldArrows != null)
         {
-            foreach (GameObject obj2 in this.m_worldArrows)
+            foreach (GameObject arrow in this.m_worldArrows)
             {
-                UnityEngine.Object.Destroy(obj2);
+                UnityEngine.Object.Destroy(arrow);
             }
             this.m_worldArrows.Clear();
         }
@@ -1545,38 +1545,38 @@ public class RailsMgr : MonoBehaviour
             {
                 // Parses "X,Y". More than two parts, or one that is not a number, marks the value
                 // invalid and the camera stays put. A single number pans to Y = 0.
-                int num = 0;
-                float num2 = 0f;
+                int partIndex = 0;
+                float x = 0f;
                 float y = 0f;
-                bool flag = true;
-                foreach (string str2 in attribValue.Split(new char[] { ',' }))
+                bool isValid = true;
+                foreach (string part in attribValue.Split(new char[] { ',' }))
                 {
-                    float num4;
-                    if ((num < 2) && float.TryParse(str2, out num4))
+                    float parsed;
+                    if ((partIndex < 2) && float.TryParse(part, out parsed))
                     {
-                        if (num == 0)
+                        if (partIndex == 0)
                         {
-                            num2 = num4;
+                            x = parsed;
                         }
-                        else if (num == 1)
+                        else if (partIndex == 1)
                         {
-                            y = num4;
+                            y = parsed;
                         }
                     }
                     else
                     {
-                        flag = false;
+                        isValid = false;
                         Debug.LogError(string.Format("CAMERA_POSITION ({0})is not formatted properly,  Must be \"X,Y\"", this.m_currentStep.config.GetAttribValue("CAMERA_POSITION")));
                     }
-                    num++;
+                    partIndex++;
                 }
-                if (flag)
+                if (isValid)
                 {
                     Vector2 currentValue = new Vector2(Camera.main.transform.position.x, Camera.main.transform.position.y);
-                    Vector2 vector2 = new Vector2(num2, y);
+                    Vector2 target = new Vector2(x, y);
                     // Pan takes a delta, so the target is turned into an offset from the current
                     // camera position.
-                    Main.GetInstance().GetCameraInputHandler().Pan(vector2 - currentValue);
+                    Main.GetInstance().GetCameraInputHandler().Pan(target - currentValue);
                 }
             }
         }
@@ -1615,10 +1615,10 @@ public class RailsMgr : MonoBehaviour
         {
             if (step.config.tags.Contains(TagEnum.world) && step.config.tags.Contains(TagEnum.click))
             {
-                TagEnum tagFromString = Tag.GetTagFromString(step.GetGameObjectName());
+                TagEnum targetTag = Tag.GetTagFromString(step.GetGameObjectName());
                 // A world click step is already satisfied if the target is selected. The return
                 // skips every remaining tag of this step.
-                if ((GameInputArbitrator.currentlySelectedObject != null) && GameInputArbitrator.currentlySelectedObject.GetTagComponent().HasTag(tagFromString))
+                if ((GameInputArbitrator.currentlySelectedObject != null) && GameInputArbitrator.currentlySelectedObject.GetTagComponent().HasTag(targetTag))
                 {
                     ActionWinController.GetInstance().SetEntity(GameInputArbitrator.currentlySelectedObject);
                     this.NextStep();
@@ -1636,11 +1636,11 @@ public class RailsMgr : MonoBehaviour
             }
             if (step.config.tags.Contains(TagEnum.force_select))
             {
-                TagEnum tf3 = Tag.GetTagFromString(step.config.GetAttribValue("FORCE_SELECT_OBJECT"));
-                IList<EntityController> list2 = Main.GetInstance().tagQuery.Get(tf3);
-                if (list2.Count > 0)
+                TagEnum selectTag = Tag.GetTagFromString(step.config.GetAttribValue("FORCE_SELECT_OBJECT"));
+                IList<EntityController> selectTargets = Main.GetInstance().tagQuery.Get(selectTag);
+                if (selectTargets.Count > 0)
                 {
-                    Main.GetInstance().inputHandler.DoSelect(list2[0], false);
+                    Main.GetInstance().inputHandler.DoSelect(selectTargets[0], false);
                 }
             }
             if (step.config.tags.Contains(TagEnum.enable_base_squeeze))
@@ -1728,8 +1728,8 @@ public class RailsMgr : MonoBehaviour
             }
             if (step.config.tags.Contains(TagEnum.unDeployHero))
             {
-                TagEnum heroName5 = Tag.GetTagFromString(step.config.GetAttribValue("TROOP_NAME"));
-                this.UnDeployHero(heroName5);
+                TagEnum heroName = Tag.GetTagFromString(step.config.GetAttribValue("TROOP_NAME"));
+                this.UnDeployHero(heroName);
             }
             if (step.config.tags.Contains(TagEnum.lock_camera))
             {
@@ -1741,18 +1741,18 @@ public class RailsMgr : MonoBehaviour
             }
             if (step.config.tags.Contains(TagEnum.focus_and_zoom_on_object))
             {
-                TagEnum tf4 = Tag.GetTagFromString(step.config.GetAttribValue("FOCUS_OBJECT"));
-                IList<EntityController> list4 = Main.GetInstance().tagQuery.Get(tf4);
-                if (list4.Count > 0)
+                TagEnum focusTag = Tag.GetTagFromString(step.config.GetAttribValue("FOCUS_OBJECT"));
+                IList<EntityController> focusTargets = Main.GetInstance().tagQuery.Get(focusTag);
+                if (focusTargets.Count > 0)
                 {
-                    float num5 = float.Parse(step.config.GetAttribValue("ZOOM_LEVEL"));
-                    Util.LookAtAndZoom(list4[0], num5);
+                    float zoomLevel = float.Parse(step.config.GetAttribValue("ZOOM_LEVEL"));
+                    Util.LookAtAndZoom(focusTargets[0], zoomLevel);
                 }
             }
             if (step.config.tags.Contains(TagEnum.give_troop))
             {
-                EntityController obj2 = GameObjectFactory.CreateEntityByConfig(Tag.GetTagFromString(step.config.GetAttribValue("TROOP_NAME")), Main.GetInstance().pm);
-                Main.GetInstance().AddToSimulation(obj2);
+                EntityController troop = GameObjectFactory.CreateEntityByConfig(Tag.GetTagFromString(step.config.GetAttribValue("TROOP_NAME")), Main.GetInstance().pm);
+                Main.GetInstance().AddToSimulation(troop);
             }
             #region ---------------------------------------------------------------- tutorial general
             if (step.config.tags.Contains(TagEnum.hide_ftue_hero_icon))
@@ -1856,35 +1856,35 @@ public class RailsMgr : MonoBehaviour
             if (step.config.tags.Contains(TagEnum.ensure_free_citizens))
             {
                 int citizens = step.config.GetAttribInt("CITIZENS");
-                int num7 = Main.GetInstance().citizenManager.GetNumCitizensAvailable();
+                int availableCitizens = Main.GetInstance().citizenManager.GetNumCitizensAvailable();
                 CitizenManager citizenManager = Main.GetInstance().citizenManager;
                 // Only the shortfall of workers is freed. For example, needing 3 with 1 available
                 // frees 2.
-                int num8 = citizens - num7;
-                if (num8 > 0)
+                int shortfall = citizens - availableCitizens;
+                if (shortfall > 0)
                 {
-                    List<EntityController> list5;
-                    citizenManager.GetCostToFreeUpWorkers(num8, out list5);
-                    foreach (EntityController tc4 in list5)
+                    List<EntityController> consumers;
+                    citizenManager.GetCostToFreeUpWorkers(shortfall, out consumers);
+                    foreach (EntityController consumer in consumers)
                     {
-                        tc4.DoFreeBuyThrough();
+                        consumer.DoFreeBuyThrough();
                     }
                 }
             }
             if (step.config.tags.Contains(TagEnum.resource_minimum))
             {
                 TagEnum resourceName = Tag.GetTagFromString(step.config.GetAttribValue("RESOURCE_NAME"));
-                int num9 = step.config.GetAttribInt("AMOUNT");
-                int a = Main.GetInstance().pm.GetTotalStat(resourceName);
+                int minimum = step.config.GetAttribInt("AMOUNT");
+                int currentAmount = Main.GetInstance().pm.GetTotalStat(resourceName);
                 int maxResource = Main.GetInstance().pm.GetTotalMaxStat(resourceName);
                 // Tops the resource up to the configured minimum and never takes any away. For
                 // example, holding 40 with AMOUNT 100 adds 60.
-                int amount = a - num9;
+                int amount = currentAmount - minimum;
                 if (amount < 0)
                 {
                     Main.GetInstance().pm.SimAdd(resourceName, -amount);
                     BgAnalysis.BackgroundAnalysis.StatisticsResourcesAdd(resourceName, -amount, BgAnalysis.ChangeReason.GUIDE);
-                    Analytics.Platform.EarnEvent("step", "ftue", string.Empty, resourceName, -amount, -amount, 0, 0, string.Empty, 0, 0, 1, a, maxResource);
+                    Analytics.Platform.EarnEvent("step", "ftue", string.Empty, resourceName, -amount, -amount, 0, 0, string.Empty, 0, 0, 1, currentAmount, maxResource);
                 }
                 if (!WinMgr.GetInstance().MarketNotBeInstantiate())
                 {
@@ -1894,16 +1894,16 @@ public class RailsMgr : MonoBehaviour
             if (step.config.tags.Contains(TagEnum.ensure_troops))
             {
                 TagEnum troopName = Tag.GetTagFromString(step.config.GetAttribValue("TROOP_NAME"));
-                int num10 = step.config.GetAttribInt("AMOUNT");
+                int desiredCount = step.config.GetAttribInt("AMOUNT");
                 Main.GetInstance().troopMgr.GatherTroops();
                 int troopCount = Main.GetInstance().troopMgr.GetTroopCount(troopName);
                 // Adds only the missing troops, and only when a barracks exists to spawn them
                 // from.
-                int num12 = num10 - troopCount;
+                int missingCount = desiredCount - troopCount;
                 EntityController ec = Main.GetInstance().tagQuery.GetOne(TagEnum.barracks);
-                if ((ec != null) && (num12 > 0))
+                if ((ec != null) && (missingCount > 0))
                 {
-                    for (int i = 0; i < num12; i++)
+                    for (int i = 0; i < missingCount; i++)
                     {
                         Util.AddTroopToSimulation(ec, troopName, TroopCampHelper.MethodToFormation.SNAP, true);
                     }
@@ -1911,13 +1911,13 @@ public class RailsMgr : MonoBehaviour
             }
             if (step.config.tags.Contains(TagEnum.lock_selection))
             {
-                TagEnum tf7 = Tag.GetTagFromString(step.config.GetAttribValue("LOCK_OBJECT"));
-                if ((GameInputArbitrator.currentlySelectedObject == null) || !GameInputArbitrator.currentlySelectedObject.GetTagComponent().HasTag(tf7))
+                TagEnum lockTag = Tag.GetTagFromString(step.config.GetAttribValue("LOCK_OBJECT"));
+                if ((GameInputArbitrator.currentlySelectedObject == null) || !GameInputArbitrator.currentlySelectedObject.GetTagComponent().HasTag(lockTag))
                 {
-                    IList<EntityController> list6 = Main.GetInstance().tagQuery.Get(tf7);
-                    if (list6.Count > 0)
+                    IList<EntityController> lockTargets = Main.GetInstance().tagQuery.Get(lockTag);
+                    if (lockTargets.Count > 0)
                     {
-                        EntityController tc5 = list6[0];
+                        EntityController tc5 = lockTargets[0];
                         Main.GetInstance().GameInput.FTUELockSelection(tc5);
                     }
                 }
@@ -1929,8 +1929,8 @@ public class RailsMgr : MonoBehaviour
             if (step.config.tags.Contains(TagEnum.create_emissary))
             {
                 TagEnum objectTag = Tag.GetTagFromString(step.config.GetAttribValue("CREATE_NAME"));
-                int num14 = 1;
-                this.StartCoroutine(this.DoCreateEmissary(objectTag, num14));
+                int amount = 1;
+                this.StartCoroutine(this.DoCreateEmissary(objectTag, amount));
             }
             if (step.config.tags.Contains(TagEnum.league_boat_ftue))
             {
@@ -1939,14 +1939,14 @@ public class RailsMgr : MonoBehaviour
             if (step.config.tags.Contains(TagEnum.replace_entity))
             {
                 string originalEntityName = step.config.GetAttribValue("ORIGINAL_ENTITY_NAME");
-                TagEnum tf9 = Tag.GetTagFromString(step.config.GetAttribValue("REPLACEMENT_ENTITY_NAME"));
-                IList<EntityController> list7 = Main.GetInstance().tagQuery.GetByString(originalEntityName);
+                TagEnum replacementTag = Tag.GetTagFromString(step.config.GetAttribValue("REPLACEMENT_ENTITY_NAME"));
+                IList<EntityController> originals = Main.GetInstance().tagQuery.GetByString(originalEntityName);
                 // Runs backwards over the query result, since deleting entities may change that
                 // list.
-                for (int j = list7.Count - 1; j >= 0; j--)
+                for (int j = originals.Count - 1; j >= 0; j--)
                 {
-                    EntityController entity = list7[j];
-                    EntityController ec2 = GameObjectFactory.CreateEntityByConfig(tf9, Main.GetInstance().pm);
+                    EntityController entity = originals[j];
+                    EntityController ec2 = GameObjectFactory.CreateEntityByConfig(replacementTag, Main.GetInstance().pm);
                     ec2.ForcePosition(Util.EntityClamp(entity, entity.isobody.position));
                     Main.GetInstance().AddToSimulation(ec2);
                     Main.GetInstance().DeleteGameObject(entity);
@@ -1959,73 +1959,73 @@ public class RailsMgr : MonoBehaviour
             if (step.config.tags.Contains(TagEnum.replace_name))
             {
                 // A plain head after a flipped one passes true to Show and clears the flip state.
-                bool flagBool_0 = false;
+                bool slideIn = false;
                 if (this.m_lastTalkingHeadWasFlipped)
                 {
                     this.m_lastTalkingHeadWasFlipped = false;
-                    flagBool_0 = true;
+                    slideIn = true;
                 }
                 string replace = LocMgr.instance.Get(int.Parse(step.config.GetAttribValue("TALKING_HEAD_TEXT_ID"))).Replace("{name}", Util.TotallyUnEscape(Main.GetInstance().pm.id.name));
                 if (step.config.tags.Contains(TagEnum.genghis_talking))
                 {
-                    WinMgr.GetInstance().genghisTalkingHeadsWin.Show(replace, flagBool_0);
+                    WinMgr.GetInstance().genghisTalkingHeadsWin.Show(replace, slideIn);
                 }
                 else if (step.config.tags.Contains(TagEnum.talking_helmet))
                 {
-                    WinMgr.GetInstance().talkingHeadsHelmetWin.Show(replace, flagBool_0);
+                    WinMgr.GetInstance().talkingHeadsHelmetWin.Show(replace, slideIn);
                 }
                 else
                 {
-                    WinMgr.GetInstance().talkingHeadsWin.Show(replace, flagBool_0);
+                    WinMgr.GetInstance().talkingHeadsWin.Show(replace, slideIn);
                 }
             }
             if (step.config.tags.Contains(TagEnum.talking_head))
             {
-                bool flagBool_1 = false;
+                bool slideIn = false;
                 if (this.m_lastTalkingHeadWasFlipped)
                 {
                     this.m_lastTalkingHeadWasFlipped = false;
-                    flagBool_1 = true;
+                    slideIn = true;
                 }
-                string attribValue5 = step.config.GetAttribValue("TALKING_HEAD_TEXT_ID");
+                string textIdValue = step.config.GetAttribValue("TALKING_HEAD_TEXT_ID");
                 // A missing text id becomes -1.
-                int textId = !string.IsNullOrEmpty(attribValue5) ? Convert.ToInt32(attribValue5) : -1;
+                int textId = !string.IsNullOrEmpty(textIdValue) ? Convert.ToInt32(textIdValue) : -1;
                 if (step.config.tags.Contains(TagEnum.genghis_talking))
                 {
-                    WinMgr.GetInstance().genghisTalkingHeadsWin.Show(LocMgr.instance.Get(textId), flagBool_1);
+                    WinMgr.GetInstance().genghisTalkingHeadsWin.Show(LocMgr.instance.Get(textId), slideIn);
                 }
                 else if (step.config.tags.Contains(TagEnum.talking_helmet))
                 {
-                    WinMgr.GetInstance().talkingHeadsHelmetWin.Show(LocMgr.instance.Get(textId), flagBool_1);
+                    WinMgr.GetInstance().talkingHeadsHelmetWin.Show(LocMgr.instance.Get(textId), slideIn);
                 }
                 else
                 {
-                    WinMgr.GetInstance().talkingHeadsWin.Show(LocMgr.instance.Get(textId), flagBool_1);
+                    WinMgr.GetInstance().talkingHeadsWin.Show(LocMgr.instance.Get(textId), slideIn);
                 }
             }
             if (step.config.tags.Contains(TagEnum.talking_head_flip))
             {
-                bool flagBool_2 = false;
+                bool slideIn = false;
                 // The first flipped head after a plain one passes true. Consecutive flipped heads
                 // pass false.
                 if (!this.m_lastTalkingHeadWasFlipped)
                 {
                     this.m_lastTalkingHeadWasFlipped = true;
-                    flagBool_2 = true;
+                    slideIn = true;
                 }
-                string attribValue6 = step.config.GetAttribValue("TALKING_HEAD_TEXT_ID");
-                int num21 = !string.IsNullOrEmpty(attribValue6) ? Convert.ToInt32(attribValue6) : -1;
+                string textIdValue = step.config.GetAttribValue("TALKING_HEAD_TEXT_ID");
+                int textId = !string.IsNullOrEmpty(textIdValue) ? Convert.ToInt32(textIdValue) : -1;
                 if (step.config.tags.Contains(TagEnum.genghis_talking))
                 {
-                    WinMgr.GetInstance().genghisTalkingHeadsFlipWin.Show(LocMgr.instance.Get(num21), flagBool_2);
+                    WinMgr.GetInstance().genghisTalkingHeadsFlipWin.Show(LocMgr.instance.Get(textId), slideIn);
                 }
                 else if (step.config.tags.Contains(TagEnum.talking_helmet_flip))
                 {
-                    WinMgr.GetInstance().talkingHeadsHelmetFlipWin.Show(LocMgr.instance.Get(num21), flagBool_2);
+                    WinMgr.GetInstance().talkingHeadsHelmetFlipWin.Show(LocMgr.instance.Get(textId), slideIn);
                 }
                 else
                 {
-                    WinMgr.GetInstance().talkingHeadsFlipWin.Show(LocMgr.instance.Get(num21), flagBool_2);
+                    WinMgr.GetInstance().talkingHeadsFlipWin.Show(LocMgr.instance.Get(textId), slideIn);
                 }
             }
             // Steps that count player actions start from 0 toward AMOUNT.
