@@ -65,72 +65,72 @@ public class SelectedInfoWinController : MonoBehaviour
 
 	public void SetCostLabel(EntityController ec, int count, int modifier = 0)
 	{
-		int num = 0;
+		int gateCount = 0;
 		// Gate bases are subtracted from the wall count, so gates do not raise the wall price or
 		// the limit.
 		if (ec.entityId == TagEnum.wall)
 		{
-			num = Main.GetInstance().tagQuery.Get(TagEnum.gate_base).Count;
+			gateCount = Main.GetInstance().tagQuery.Get(TagEnum.gate_base).Count;
 		}
-		int count2 = Main.GetInstance().tagQuery.Get(ec.entityId).Count;
-		int num2 = count2 - num;
+		int entityCount = Main.GetInstance().tagQuery.Get(ec.entityId).Count;
+		int placedCount = entityCount - gateCount;
 		int stashCount = Main.GetInstance().pm.GetStashCount(ec.name);
 		int totalMaxStat = Main.GetInstance().pm.GetTotalMaxStat(ec.entityId);
-		bool flag = MarketItemConfig.HasRampingCosts(ec.entityId);
-		TagEnum tagEnum;
-		if (flag)
+		bool hasRampingCosts = MarketItemConfig.HasRampingCosts(ec.entityId);
+		TagEnum costType;
+		if (hasRampingCosts)
 		{
 			// The price step of the next piece is taken from the count already placed plus one.
-			DeltaConfig rampingCost = MarketItemConfig.GetRampingCost(ec.entityId, num2 + 1);
-			tagEnum = rampingCost.tag;
+			DeltaConfig rampingCost = MarketItemConfig.GetRampingCost(ec.entityId, placedCount + 1);
+			costType = rampingCost.tag;
 		}
 		else
 		{
-			tagEnum = ec.GetCostType();
+			costType = ec.GetCostType();
 		}
-		// num3 is the total after placing: placed 10, count 3, modifier 0 gives 13.
-		int num3 = num2 + count + modifier;
+		// totalAfterPlacing is the total after placing: placed 10, count 3, modifier 0 gives 13.
+		int totalAfterPlacing = placedCount + count + modifier;
 		// Pieces taken from the stash are free; only count minus stash is paid for, and nothing
 		// when that is zero or less.
-		int num4 = count - stashCount;
-		int totalStat = Main.GetInstance().pm.GetTotalStat(tagEnum);
-		int num5 = 0;
-		if (flag)
+		int paidCount = count - stashCount;
+		int totalStat = Main.GetInstance().pm.GetTotalStat(costType);
+		int cost = 0;
+		if (hasRampingCosts)
 		{
-			while (num4 > 0)
+			while (paidCount > 0)
 			{
-				// Ramping sums each new piece's own step: with num3 13 and num4 2 it adds steps 12
-				// and 13.
-				DeltaConfig rampingCost2 = MarketItemConfig.GetRampingCost(ec.entityId, num3 - num4 + 1);
-				num5 += rampingCost2.GetAmount();
-				num4--;
+				// Ramping sums each new piece's own step: with totalAfterPlacing 13 and paidCount 2 it
+				// adds steps 12 and 13.
+				DeltaConfig pieceCost = MarketItemConfig.GetRampingCost(ec.entityId, totalAfterPlacing - paidCount + 1);
+				cost += pieceCost.GetAmount();
+				paidCount--;
 			}
 		}
-		else if (num4 > 0)
+		else if (paidCount > 0)
 		{
-			num5 = num4 * ec.GetCostAmount();
+			cost = paidCount * ec.GetCostAmount();
 		}
 		// Cost is shown in the error colour when it is more than the player has of that resource.
-		if (num5 > totalStat)
+		if (cost > totalStat)
 		{
 			this.costLabel.text = string.Concat(new object[]
 			{
 				UIMarkup.errorColor,
-				NumericFormatter.ToDelimitedString(num5),
+				NumericFormatter.ToDelimitedString(cost),
 				UIMarkup.endMarkup,
 				string.Empty,
-				UIMarkup.GetResourceTextIcon(tagEnum)
+				UIMarkup.GetResourceTextIcon(costType)
 			});
 		}
 		else
 		{
-			this.costLabel.text = NumericFormatter.ToDelimitedString(num5) + string.Empty + UIMarkup.GetResourceTextIcon(tagEnum);
+			this.costLabel.text = NumericFormatter.ToDelimitedString(cost) + string.Empty + UIMarkup.GetResourceTextIcon(costType);
 		}
 		// Placed total over the limit is shown in the error colour, otherwise in the plain colour.
 		this.limitLabel.text = string.Concat(new object[]
 		{
-			(num3 <= totalMaxStat) ? string.Empty : UIMarkup.errorColor,
-			NumericFormatter.ToDelimitedString(num3),
+			(totalAfterPlacing <= totalMaxStat) ? string.Empty : UIMarkup.errorColor,
+			NumericFormatter.ToDelimitedString(totalAfterPlacing),
 			"\\",
 			NumericFormatter.ToDelimitedString(totalMaxStat)
 		});
@@ -228,23 +228,23 @@ public class SelectedInfoWinController : MonoBehaviour
 
 	private void UpdateCapacityLabel(EntityController ec)
 	{
-		int num = 0;
-		int num2 = 0;
+		int used = 0;
+		int capacity = 0;
 		if (ec.HasTag(TagEnum.mercenary_camp))
 		{
 			// Mercenary numbers are shown in blocks of MercArmyBlockSize, with integer division
 			// dropping any remainder.
-			num = Main.GetInstance().troopMgr.GetTotalMercenaryPopulation() / GlobalVars.MercArmyBlockSize;
-			num2 = ec.GetMercenaryCap() / GlobalVars.MercArmyBlockSize;
+			used = Main.GetInstance().troopMgr.GetTotalMercenaryPopulation() / GlobalVars.MercArmyBlockSize;
+			capacity = ec.GetMercenaryCap() / GlobalVars.MercArmyBlockSize;
 		}
 		else if (ec.HasTag(TagEnum.castle))
 		{
-			num = ec.GetActiveGenerals().Count;
-			num2 = ec.pm.GetTotalMaxStat(TagEnum.GENERALS);
+			used = ec.GetActiveGenerals().Count;
+			capacity = ec.pm.GetTotalMaxStat(TagEnum.GENERALS);
 		}
 		else
 		{
-			int num3 = 0;
+			int queuedPopulation = 0;
 			// Troops still queued in the producing buildings count toward the used capacity.
 			TagEnum tag = (ec.CapStat() != TagEnum.TROOPS) ? TagEnum.military_building : TagEnum.barracks_building;
 			using (IEnumerator<EntityController> enumerator = Main.GetInstance().tagQuery.Get(tag).GetEnumerator())
@@ -252,20 +252,20 @@ public class SelectedInfoWinController : MonoBehaviour
 				while (enumerator.MoveNext())
 				{
 					EntityController entityController = enumerator.Current;
-					num3 += entityController.GetEnqueuedTroopPopulation();
+					queuedPopulation += entityController.GetEnqueuedTroopPopulation();
 				}
 			}
-			num = num3 + Main.GetInstance().troopMgr.GetTotalTroopPopulation(ec.CapStat());
-			num2 = Main.GetInstance().troopMgr.GetTroopCapacity(ec.CapStat());
+			used = queuedPopulation + Main.GetInstance().troopMgr.GetTotalTroopPopulation(ec.CapStat());
+			capacity = Main.GetInstance().troopMgr.GetTroopCapacity(ec.CapStat());
 		}
 		// Capacity of zero or less leaves the label empty, so no "n/0" is shown.
-		if (num2 > 0)
+		if (capacity > 0)
 		{
 			this.costLabel.text = string.Concat(new string[]
 			{
-				NumericFormatter.ToDelimitedString(num),
+				NumericFormatter.ToDelimitedString(used),
 				"/",
-				NumericFormatter.ToDelimitedString(num2)
+				NumericFormatter.ToDelimitedString(capacity)
 			});
 		}
 		else
