@@ -87,7 +87,7 @@ public class MarketItemsController : MonoBehaviour
 
 	public void InitMarketsData(List<MarketItemConfig> marketItemConfigs)
 	{
-		int num = 0;
+		int configIndex = 0;
 		this.initIndexRight = 0;
 		// Scrolling is turned off when there is nothing to show.
 		this.scrollview.enabled = (this.m_marketItemConfigs.Count > 0);
@@ -95,14 +95,14 @@ public class MarketItemsController : MonoBehaviour
 		{
 			for (int j = 0; j < this.bagIcons[i].Length; j++)
 			{
-				if (num < marketItemConfigs.Count)
+				if (configIndex < marketItemConfigs.Count)
 				{
 					this.bagIcons[i][j].m_isFlipped = false;
 					this.initIndexRight++;
 					this.bagIcons[i][j].gameObject.SetActive(true);
 					this.bagIcons[i][j].SetIsEnabled(true);
-					this.bagIcons[i][j].init(this.m_itemPurchaser, marketItemConfigs[num].tag.ToString(), marketItemConfigs[num].category, marketItemConfigs[num].maxShowAge, marketItemConfigs[num], false, null);
-					this.bagIcons[i][j].gameObject.name = marketItemConfigs[num].tag.ToString();
+					this.bagIcons[i][j].init(this.m_itemPurchaser, marketItemConfigs[configIndex].tag.ToString(), marketItemConfigs[configIndex].category, marketItemConfigs[configIndex].maxShowAge, marketItemConfigs[configIndex], false, null);
+					this.bagIcons[i][j].gameObject.name = marketItemConfigs[configIndex].tag.ToString();
 					this.bagIcons[i][j].UpdateUI();
 				}
 				else
@@ -113,7 +113,7 @@ public class MarketItemsController : MonoBehaviour
 					this.bagIcons[i][j].gameObject.SetActive(false);
 				}
 				this.bagIcons[i][j].m_isFlipped = false;
-				num++;
+				configIndex++;
 			}
 		}
 	}
@@ -128,47 +128,47 @@ public class MarketItemsController : MonoBehaviour
 		this.scrollview.enabled = (this.m_marketItemConfigs.Count > 0);
 		for (int i = 0; i < this.numX + 1; i++)
 		{
-			MarketSlotController[] array = new MarketSlotController[this.numY];
+			MarketSlotController[] column = new MarketSlotController[this.numY];
 			for (int j = 0; j < this.numY; j++)
 			{
-				GameObject gameObject;
+				GameObject card;
 				// Cards queued by OnDisable are reused before new ones are instantiated.
 				if (this.cacheList.Count > 0)
 				{
-					gameObject = this.cacheList.Dequeue();
+					card = this.cacheList.Dequeue();
 				}
 				else
 				{
-					gameObject = NGUITools.AddChild(this.grid, this.slotPrefab.gameObject);
+					card = NGUITools.AddChild(this.grid, this.slotPrefab.gameObject);
 				}
-				gameObject.transform.localScale = Vector3.one;
+				card.transform.localScale = Vector3.one;
 				// Columns step right by intervalX and rows step down by intervalY. Column 2, row 1
 				// sits at (1000, -615).
-				gameObject.transform.localPosition = new Vector3((float)i * this.intervalX, (float)(-1 * j) * this.intervalY, 1f);
-				gameObject.SetActive(true);
-				MarketSlotController component = gameObject.GetComponent<MarketSlotController>();
+				card.transform.localPosition = new Vector3((float)i * this.intervalX, (float)(-1 * j) * this.intervalY, 1f);
+				card.SetActive(true);
+				MarketSlotController slot = card.GetComponent<MarketSlotController>();
 				if (this.initIndexRight < this.m_marketItemConfigs.Count)
 				{
-					component.m_isFlipped = false;
-					component.SetIsEnabled(true);
-					component.init(this.m_itemPurchaser, this.m_marketItemConfigs[this.initIndexRight].tag.ToString(), this.m_marketItemConfigs[this.initIndexRight].category, this.m_marketItemConfigs[this.initIndexRight].maxShowAge, this.m_marketItemConfigs[this.initIndexRight], false, null);
-					gameObject.name = this.m_marketItemConfigs[this.initIndexRight].tag.ToString();
-					component.UpdateUI();
+					slot.m_isFlipped = false;
+					slot.SetIsEnabled(true);
+					slot.init(this.m_itemPurchaser, this.m_marketItemConfigs[this.initIndexRight].tag.ToString(), this.m_marketItemConfigs[this.initIndexRight].category, this.m_marketItemConfigs[this.initIndexRight].maxShowAge, this.m_marketItemConfigs[this.initIndexRight], false, null);
+					card.name = this.m_marketItemConfigs[this.initIndexRight].tag.ToString();
+					slot.UpdateUI();
 					this.initIndexRight++;
 				}
 				else
 				{
-					component.Reset();
-					component.gameObject.SetActive(false);
+					slot.Reset();
+					slot.gameObject.SetActive(false);
 				}
-				InputHandler inputHandler = component.infoButton.gameObject.AddComponent("InputHandler") as InputHandler;
+				InputHandler inputHandler = slot.infoButton.gameObject.AddComponent("InputHandler") as InputHandler;
 				inputHandler.OnClickEventCallback += delegate ()
 				{
-					component.FlipCard();
+					slot.FlipCard();
 				};
-				array[j] = component;
+				column[j] = slot;
 			}
-			this.bagIcons.Add(array);
+			this.bagIcons.Add(column);
 		}
 		this.scrollview.ItemsAvailableToLoadEvent += this.ItemsAvailableToLoad;
 	}
@@ -203,62 +203,62 @@ public class MarketItemsController : MonoBehaviour
 		// Recycle when the leftmost column has moved past the left anchor and more configs remain.
 		if (this.direct == -1 && this.bagIcons[0][0].transform.position.x > this.leftArchor.transform.position.x && this.initIndexRight < this.m_marketItemConfigs.Count)
 		{
-			List<MarketSlotController[]> list = new List<MarketSlotController[]>();
-			MarketSlotController[] array = this.bagIcons[0];
+			List<MarketSlotController[]> shiftedColumns = new List<MarketSlotController[]>();
+			MarketSlotController[] firstColumn = this.bagIcons[0];
 			for (int i = 1; i < this.bagIcons.Count; i++)
 			{
-				MarketSlotController[] array2 = new MarketSlotController[this.bagIcons[i].Length];
+				MarketSlotController[] columnCopy = new MarketSlotController[this.bagIcons[i].Length];
 				for (int j = 0; j < this.bagIcons[i].Length; j++)
 				{
-					array2[j] = this.bagIcons[i][j];
+					columnCopy[j] = this.bagIcons[i][j];
 				}
-				list.Add(array2);
+				shiftedColumns.Add(columnCopy);
 			}
 			// The first column is moved to the end. After the shift, index numX - 1 is the former
 			// last column, so this column lands one interval to its right.
-			list.Insert(list.Count, array);
-			this.bagIcons = list;
-			for (int k = 0; k < array.Length; k++)
+			shiftedColumns.Insert(shiftedColumns.Count, firstColumn);
+			this.bagIcons = shiftedColumns;
+			for (int k = 0; k < firstColumn.Length; k++)
 			{
-				array[k].transform.localPosition = new Vector3(this.bagIcons[this.numX - 1][k].transform.localPosition.x + this.intervalX, array[k].transform.localPosition.y, 1f);
+				firstColumn[k].transform.localPosition = new Vector3(this.bagIcons[this.numX - 1][k].transform.localPosition.x + this.intervalX, firstColumn[k].transform.localPosition.y, 1f);
 				if (this.initIndexRight < this.m_marketItemConfigs.Count)
 				{
-					array[k].m_isFlipped = false;
-					array[k].SetIsEnabled(true);
-					array[k].init(this.m_itemPurchaser, this.m_marketItemConfigs[this.initIndexRight].tag.ToString(), this.m_marketItemConfigs[this.initIndexRight].category, this.m_marketItemConfigs[this.initIndexRight].maxShowAge, this.m_marketItemConfigs[this.initIndexRight], false, null);
-					array[k].gameObject.name = this.m_marketItemConfigs[this.initIndexRight].tag.ToString();
+					firstColumn[k].m_isFlipped = false;
+					firstColumn[k].SetIsEnabled(true);
+					firstColumn[k].init(this.m_itemPurchaser, this.m_marketItemConfigs[this.initIndexRight].tag.ToString(), this.m_marketItemConfigs[this.initIndexRight].category, this.m_marketItemConfigs[this.initIndexRight].maxShowAge, this.m_marketItemConfigs[this.initIndexRight], false, null);
+					firstColumn[k].gameObject.name = this.m_marketItemConfigs[this.initIndexRight].tag.ToString();
 					this.initIndexRight++;
-					array[k].UpdateUI();
+					firstColumn[k].UpdateUI();
 				}
 				else
 				{
-					array[k].Reset();
+					firstColumn[k].Reset();
 				}
 			}
 			// The recycled column's width of configs now counts as hidden on the left.
-			this.hideIndexLeft += array.Length;
+			this.hideIndexLeft += firstColumn.Length;
 		}
 		else if (this.direct == 1 && this.bagIcons[this.bagIcons.Count - 1][0].transform.position.x < this.rightArchor.transform.position.x && this.hideIndexLeft > 0)
 		{
-			List<MarketSlotController[]> list2 = new List<MarketSlotController[]>();
-			MarketSlotController[] array3 = this.bagIcons[this.bagIcons.Count - 1];
+			List<MarketSlotController[]> shiftedColumns = new List<MarketSlotController[]>();
+			MarketSlotController[] lastColumn = this.bagIcons[this.bagIcons.Count - 1];
 			for (int l = 0; l < this.bagIcons.Count - 1; l++)
 			{
-				MarketSlotController[] array4 = new MarketSlotController[this.bagIcons[l].Length];
+				MarketSlotController[] columnCopy = new MarketSlotController[this.bagIcons[l].Length];
 				for (int m = 0; m < this.bagIcons[l].Length; m++)
 				{
-					array4[m] = this.bagIcons[l][m];
+					columnCopy[m] = this.bagIcons[l][m];
 				}
-				list2.Add(array4);
+				shiftedColumns.Add(columnCopy);
 			}
-			list2.Insert(0, array3);
-			this.bagIcons = list2;
-			for (int n = 0; n < array3.Length; n++)
+			shiftedColumns.Insert(0, lastColumn);
+			this.bagIcons = shiftedColumns;
+			for (int n = 0; n < lastColumn.Length; n++)
 			{
-				array3[n].transform.localPosition = new Vector3(this.bagIcons[1][n].transform.localPosition.x - this.intervalX, array3[n].transform.localPosition.y, 1f);
+				lastColumn[n].transform.localPosition = new Vector3(this.bagIcons[1][n].transform.localPosition.x - this.intervalX, lastColumn[n].transform.localPosition.y, 1f);
 				if (this.hideIndexLeft > 0)
 				{
-					if (!array3[n].IsDataNull())
+					if (!lastColumn[n].IsDataNull())
 					{
 						// Each card that still held data gives its config back to the right side,
 						// so initIndexRight steps back.
@@ -266,26 +266,26 @@ public class MarketItemsController : MonoBehaviour
 					}
 					// These are the configs just before the hidden boundary. With hideIndexLeft 4
 					// and 2 rows, the indices are 2 and 3.
-					int num = this.hideIndexLeft - array3.Length + n;
-					if (num >= 0 && num < this.m_marketItemConfigs.Count)
+					int configIndex = this.hideIndexLeft - lastColumn.Length + n;
+					if (configIndex >= 0 && configIndex < this.m_marketItemConfigs.Count)
 					{
-						array3[n].m_isFlipped = false;
-						array3[n].SetIsEnabled(true);
-						array3[n].gameObject.name = this.m_marketItemConfigs[num].tag.ToString();
-						array3[n].init(this.m_itemPurchaser, this.m_marketItemConfigs[num].tag.ToString(), this.m_marketItemConfigs[num].category, this.m_marketItemConfigs[num].maxShowAge, this.m_marketItemConfigs[num], false, null);
-						array3[n].UpdateUI();
+						lastColumn[n].m_isFlipped = false;
+						lastColumn[n].SetIsEnabled(true);
+						lastColumn[n].gameObject.name = this.m_marketItemConfigs[configIndex].tag.ToString();
+						lastColumn[n].init(this.m_itemPurchaser, this.m_marketItemConfigs[configIndex].tag.ToString(), this.m_marketItemConfigs[configIndex].category, this.m_marketItemConfigs[configIndex].maxShowAge, this.m_marketItemConfigs[configIndex], false, null);
+						lastColumn[n].UpdateUI();
 					}
 					else
 					{
-						array3[n].Reset();
+						lastColumn[n].Reset();
 					}
 				}
 				else
 				{
-					array3[n].Reset();
+					lastColumn[n].Reset();
 				}
 			}
-			this.hideIndexLeft -= array3.Length;
+			this.hideIndexLeft -= lastColumn.Length;
 		}
 		this.prePositionX = this.pan.clipOffset.x;
 	}
