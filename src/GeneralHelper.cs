@@ -84,27 +84,27 @@ public class GeneralHelper : IHelper
 
 	private void _LookForEnemy()
 	{
-		bool flag = false;
+		bool enemyFound = false;
 		m_lookingForEnemy = true;
 		m_tempList = Main.GetInstance().aoeManager.GetReceiversInRange(ec);
-		bool flag2 = true;
+		bool canSpawn = true;
 		// The spawn state is reached only while a general is assigned and that general is off the
 		// hero's cooldown.
 		if (m_general == TagEnum.NULL || ec.pm.GetHero().IsGeneralCoolDown(m_general))
 		{
-			flag2 = false;
+			canSpawn = false;
 		}
-		foreach (EntityController m_temp in m_tempList)
+		foreach (EntityController receiver in m_tempList)
 		{
-			// IsAttackBuild and flag2 do not depend on the target, so either one alone stops the
+			// IsAttackBuild and canSpawn do not depend on the target, so either one alone stops the
 			// spawn. The break stops at the first hostile, alive, non-defender receiver.
-			if (m_temp != ec.gameObject && !m_temp.GetTagComponent().HasTag(TagEnum.defender) && !Util.IsDead(m_temp) && !IsAttackBuild() && flag2)
+			if (receiver != ec.gameObject && !receiver.GetTagComponent().HasTag(TagEnum.defender) && !Util.IsDead(receiver) && !IsAttackBuild() && canSpawn)
 			{
-				flag = true;
+				enemyFound = true;
 				break;
 			}
 		}
-		if (flag)
+		if (enemyFound)
 		{
 			// Only the next state is set here. The switch happens when the state machine ticks.
 			m_stateMachine.nextState = STATE_SPAWN_DEFENDER;
@@ -218,29 +218,29 @@ public class GeneralHelper : IHelper
 			infoBarData.entityStage = ec.pm.GetHero().GetStage(m_general);
 			infoBarDataList.Add(infoBarData);
 		}
-		foreach (TagEnum item in GetActiveGenerals())
+		foreach (TagEnum general in GetActiveGenerals())
 		{
-			if (item == m_general)
+			if (general == m_general)
 			{
 				continue;
 			}
-			InfoBarData infoBarData2 = new InfoBarData();
-			infoBarData2.type = TagEnum.info_bar_general_defense;
-			infoBarData2.entityType = item;
-			infoBarData2.entityLevel = ec.pm.GetTroopLevel(item);
-			infoBarData2.entityStage = ec.pm.GetHero().GetStage(item);
-			infoBarDataList.Add(infoBarData2);
+			InfoBarData infoBarData = new InfoBarData();
+			infoBarData.type = TagEnum.info_bar_general_defense;
+			infoBarData.entityType = general;
+			infoBarData.entityLevel = ec.pm.GetTroopLevel(general);
+			infoBarData.entityStage = ec.pm.GetHero().GetStage(general);
+			infoBarDataList.Add(infoBarData);
 		}
 		if (GlobalVars.worldWarEnabled && !Main.GetInstance().IsAtPeacefulHome() && Main.GetInstance().battleMgr.IsWorldWar())
 		{
 			foreach (TagEnum worldWarGeneral in GetWorldWarGenerals())
 			{
-				InfoBarData infoBarData3 = new InfoBarData();
-				infoBarData3.type = TagEnum.info_bar_general_defense;
-				infoBarData3.entityType = worldWarGeneral;
-				infoBarData3.entityLevel = ec.pm.GetTroopLevel(worldWarGeneral);
-				infoBarData3.entityStage = ec.pm.GetHero().GetStage(worldWarGeneral);
-				infoBarDataList.Add(infoBarData3);
+				InfoBarData infoBarData = new InfoBarData();
+				infoBarData.type = TagEnum.info_bar_general_defense;
+				infoBarData.entityType = worldWarGeneral;
+				infoBarData.entityLevel = ec.pm.GetTroopLevel(worldWarGeneral);
+				infoBarData.entityStage = ec.pm.GetHero().GetStage(worldWarGeneral);
+				infoBarDataList.Add(infoBarData);
 			}
 			// In a world-war battle the world-war generals replace the normal ones.
 			return;
@@ -261,9 +261,9 @@ public class GeneralHelper : IHelper
 		{
 			if (CanTrainGeneral() && Main.getTime() - m_reminderStartTime > m_reminderInterval)
 			{
-				int num = Util.RandomRange(0, 100);
+				int roll = Util.RandomRange(0, 100);
 				// A skipped reminder sets m_force, so a reminder is never skipped twice in a row.
-				if (m_force || num < 60)
+				if (m_force || roll < 60)
 				{
 					BubbleText.Fire(Main.GetInstance().miscMessagesMgr.GetWithLoc("reminder_general"), ec, Color.green);
 					m_force = false;
@@ -315,12 +315,12 @@ public class GeneralHelper : IHelper
 	[Hotfix]
 	public List<TagEnum> GetActiveGenerals()
 	{
-		List<TagEnum> list = new List<TagEnum>();
+		List<TagEnum> generals = new List<TagEnum>();
 		if (m_general != TagEnum.NULL)
 		{
-			list.Add(m_general);
+			generals.Add(m_general);
 		}
-		return list;
+		return generals;
 	}
 
 	[Hotfix]
@@ -361,26 +361,26 @@ public class GeneralHelper : IHelper
 	[Hotfix]
 	public object GetSaveObject()
 	{
-		Dictionary<string, object> dictionary = new Dictionary<string, object>();
-		dictionary["m_generalCooldowns"] = m_generalCooldowns;
-		dictionary["m_generalMaxCooldowns"] = m_generalMaxCooldowns;
-		dictionary["m_activeGeneral"] = Util.Convert2FastSerializableList(m_activeGeneral);
+		Dictionary<string, object> saveData = new Dictionary<string, object>();
+		saveData["m_generalCooldowns"] = m_generalCooldowns;
+		saveData["m_generalMaxCooldowns"] = m_generalMaxCooldowns;
+		saveData["m_activeGeneral"] = Util.Convert2FastSerializableList(m_activeGeneral);
 		// Both values are stored as strings, and LoadObject parses them back with bool.Parse and
 		// Tag.GetTagFromString.
-		dictionary["m_shouldDefend"] = m_shouldDefend.ToString();
-		dictionary["m_general"] = m_general.ToString();
-		return dictionary;
+		saveData["m_shouldDefend"] = m_shouldDefend.ToString();
+		saveData["m_general"] = m_general.ToString();
+		return saveData;
 	}
 
 	[Hotfix]
 	public float GetTotalDamageDealt()
 	{
-		float num = 0f;
-		foreach (EntityController m_spawnedDefender in m_spawnedDefenders)
+		float totalDamage = 0f;
+		foreach (EntityController defender in m_spawnedDefenders)
 		{
-			num += m_spawnedDefender.GetTotalDamageDealt();
+			totalDamage += defender.GetTotalDamageDealt();
 		}
-		return num;
+		return totalDamage;
 	}
 
 	[Hotfix]
@@ -441,10 +441,10 @@ public class GeneralHelper : IHelper
 		// Effective cooldown is the max cooldown scaled down by the respawn-bonus percent.
 		// Example: max 3600 s with a bonus of 25 gives 3600 * 75 / 100 = 2700 s. A bonus of 100 or
 		// more makes the cooldown zero or negative, so the general is never on cooldown.
-		double num = GetGeneralMaxCooldown(general) * (double)(100 - ec.pm.GetTotalStat(TagEnum.TECH_GENERAL_RESPAWN_BONUS)) / 100.0;
+		double cooldown = GetGeneralMaxCooldown(general) * (double)(100 - ec.pm.GetTotalStat(TagEnum.TECH_GENERAL_RESPAWN_BONUS)) / 100.0;
 		// The stored cooldown value is the start time on the unwarped clock, not the remaining
 		// time, so the general is on cooldown until that start time plus the effective duration.
-		return Main.getUnwarpedTime() < GetGeneralCooldown(general) + num;
+		return Main.getUnwarpedTime() < GetGeneralCooldown(general) + cooldown;
 	}
 
 	[Hotfix]
@@ -464,80 +464,80 @@ public class GeneralHelper : IHelper
 	{
 		// The dictionary is used without a null check, so obj must be a Dictionary<string,
 		// object>.
-		Dictionary<string, object> dictionary = obj as Dictionary<string, object>;
-		if (dictionary.ContainsKey("m_generalCooldowns"))
+		Dictionary<string, object> saveData = obj as Dictionary<string, object>;
+		if (saveData.ContainsKey("m_generalCooldowns"))
 		{
-			Dictionary<string, object> dictionary2 = dictionary["m_generalCooldowns"] as Dictionary<string, object>;
-			if (dictionary2 != null)
+			Dictionary<string, object> cooldowns = saveData["m_generalCooldowns"] as Dictionary<string, object>;
+			if (cooldowns != null)
 			{
-				foreach (string key in dictionary2.Keys)
+				foreach (string key in cooldowns.Keys)
 				{
-					TagEnum tagEnum = Tag.GetTagFromString(key);
-					if (!m_startCooldown.Contains(tagEnum))
+					TagEnum general = Tag.GetTagFromString(key);
+					if (!m_startCooldown.Contains(general))
 					{
-						m_generalCooldowns[tagEnum] = Convert.ToDouble(dictionary2[key]);
+						m_generalCooldowns[general] = Convert.ToDouble(cooldowns[key]);
 					}
 				}
 			}
 		}
-		if (dictionary.ContainsKey("m_generalMaxCooldowns"))
+		if (saveData.ContainsKey("m_generalMaxCooldowns"))
 		{
-			Dictionary<string, object> dictionary3 = dictionary["m_generalMaxCooldowns"] as Dictionary<string, object>;
-			if (dictionary3 != null)
+			Dictionary<string, object> maxCooldowns = saveData["m_generalMaxCooldowns"] as Dictionary<string, object>;
+			if (maxCooldowns != null)
 			{
-				foreach (string key2 in dictionary3.Keys)
+				foreach (string key in maxCooldowns.Keys)
 				{
-					TagEnum tagEnum2 = Tag.GetTagFromString(key2);
-					if (!m_startCooldown.Contains(tagEnum2))
+					TagEnum general = Tag.GetTagFromString(key);
+					if (!m_startCooldown.Contains(general))
 					{
-						m_generalMaxCooldowns[tagEnum2] = Convert.ToDouble(dictionary3[key2]);
+						m_generalMaxCooldowns[general] = Convert.ToDouble(maxCooldowns[key]);
 					}
 				}
 			}
 		}
-		if (dictionary.ContainsKey("m_activeGeneral"))
+		if (saveData.ContainsKey("m_activeGeneral"))
 		{
-			List<TagEnum> list = new List<TagEnum>();
+			List<TagEnum> loadedGenerals = new List<TagEnum>();
 			// The saved list may come back as a single string or as a string array, so both forms
 			// are accepted, and NULL tags are dropped.
-			if (dictionary["m_activeGeneral"] is string)
+			if (saveData["m_activeGeneral"] is string)
 			{
-				TagEnum tagFromString = Tag.GetTagFromString((string)dictionary["m_activeGeneral"]);
-				if (tagFromString != TagEnum.NULL)
+				TagEnum general = Tag.GetTagFromString((string)saveData["m_activeGeneral"]);
+				if (general != TagEnum.NULL)
 				{
-					list.Add(tagFromString);
+					loadedGenerals.Add(general);
 				}
 			}
-			else if (dictionary["m_activeGeneral"] is string[])
+			else if (saveData["m_activeGeneral"] is string[])
 			{
-				string[] array = dictionary["m_activeGeneral"] as string[];
-				foreach (string tagString in array)
+				string[] tagStrings = saveData["m_activeGeneral"] as string[];
+				foreach (string tagString in tagStrings)
 				{
-					TagEnum tagFromString2 = Tag.GetTagFromString(tagString);
-					if (tagFromString2 != TagEnum.NULL)
+					TagEnum general = Tag.GetTagFromString(tagString);
+					if (general != TagEnum.NULL)
 					{
-						list.Add(tagFromString2);
+						loadedGenerals.Add(general);
 					}
 				}
 			}
-			foreach (TagEnum item3 in list)
+			foreach (TagEnum general in loadedGenerals)
 			{
-				if (!m_startCooldown.Contains(item3))
+				if (!m_startCooldown.Contains(general))
 				{
-					m_activeGeneral.Add(item3);
+					m_activeGeneral.Add(general);
 				}
 			}
 			// Reordering uses the full loaded list, including generals skipped above because their
 			// cooldown has just started.
-			Main.GetInstance().troopMgr.ReorderTrainGenerals(list);
+			Main.GetInstance().troopMgr.ReorderTrainGenerals(loadedGenerals);
 		}
-		if (dictionary.ContainsKey("m_shouldDefend"))
+		if (saveData.ContainsKey("m_shouldDefend"))
 		{
-			m_shouldDefend = bool.Parse((string)dictionary["m_shouldDefend"]);
+			m_shouldDefend = bool.Parse((string)saveData["m_shouldDefend"]);
 		}
-		if (dictionary.ContainsKey("m_general"))
+		if (saveData.ContainsKey("m_general"))
 		{
-			m_general = Tag.GetTagFromString(dictionary["m_general"] as string);
+			m_general = Tag.GetTagFromString(saveData["m_general"] as string);
 		}
 	}
 
@@ -594,14 +594,14 @@ public class GeneralHelper : IHelper
 		if (ec.pm.GetTotalStat(TagEnum.TECH_GENERAL_DEFENDER_BONUS) > 0)
 		{
 			List<GeneralDefenderData> generalDefenders = TroopConfig.GetGeneralDefenders(m_generalsToSpawn[0], ec.GetNation(), GetDefenderLevel());
-			foreach (GeneralDefenderData item in generalDefenders)
+			foreach (GeneralDefenderData defender in generalDefenders)
 			{
-				int amount = item.amount;
-				for (int num = 0; num < amount; num++)
+				int amount = defender.amount;
+				for (int i = 0; i < amount; i++)
 				{
-					m_defenders.Add(item.type);
+					m_defenders.Add(defender.type);
 				}
-				m_defenderLevels[item.type] = item.level;
+				m_defenderLevels[defender.type] = defender.level;
 			}
 		}
 	}
@@ -677,11 +677,11 @@ public class GeneralHelper : IHelper
 		EntityController entityController = GameObjectFactory.CreateEntityByConfig(m_generalsToSpawn[0], ec.pm);
 		entityController.ForcePosition(Util.GetRandomOnBoundsEdgeForBattle(ec.isobody.GetBounds(), false));
 		entityController.SetLevel(GetDefenderLevel());
-		List<Equipment> list = null;
-		int value = 0;
-		ec.pm.GetHero().GetStageAndEquipment(m_generalsToSpawn[0], ref value, ref list);
-		entityController.SetStage(value);
-		entityController.SetEquipMent(list);
+		List<Equipment> equipment = null;
+		int stage = 0;
+		ec.pm.GetHero().GetStageAndEquipment(m_generalsToSpawn[0], ref stage, ref equipment);
+		entityController.SetStage(stage);
+		entityController.SetEquipMent(equipment);
 		entityController.SetAttackMode(true);
 		entityController.SwitchToDefense();
 		m_spawnedDefenders.Add(entityController);
@@ -718,16 +718,16 @@ public class GeneralHelper : IHelper
 			double initialDelay = Config().initialDelay;
 			if (m_spawnCooldownTimeElapsed < initialDelay)
 			{
-				double num = initialDelay - m_spawnCooldownTimeElapsed;
+				double remaining = initialDelay - m_spawnCooldownTimeElapsed;
 				if (m_overlayInitialized)
 				{
 					Overlay overlayComponent = ec.GetOverlayComponent();
 					string unitSpriteName = Util.GetUnitSpriteName(m_generalsToSpawn[0], GetDefenderLevel(), string.Empty);
 					overlayComponent.SetProgressBarIcon(unitSpriteName, "isSpriteLarge");
 					// Progress runs from 0 to 1 as the elapsed time nears initialDelay. Example: a
-					// delay of 10 s with 4 s elapsed leaves num = 6 and shows 0.4. The clamp keeps
-					// the bar from going below 0.
-					overlayComponent.progressBar.GetComponent<UISlider>().value = Mathf.Max(0f, (float)(1.0 - num / initialDelay));
+					// delay of 10 s with 4 s elapsed leaves remaining = 6 and shows 0.4. The clamp
+					// keeps the bar from going below 0.
+					overlayComponent.progressBar.GetComponent<UISlider>().value = Mathf.Max(0f, (float)(1.0 - remaining / initialDelay));
 				}
 			}
 			else if (CanCreateDefenders())
@@ -747,7 +747,7 @@ public class GeneralHelper : IHelper
 	[Hotfix]
 	public void StartGeneralCooldown(TagEnum general, int basePercent)
 	{
-		int num = basePercent;
+		int percent = basePercent;
 		// Recording the general here lets LoadObject skip saved cooldown, max-cooldown and
 		// active-general entries for it, so a load cannot overwrite a cooldown started in this
 		// session. Reset empties this list.
@@ -762,12 +762,12 @@ public class GeneralHelper : IHelper
 		{
 			m_generalMaxCooldowns[general] = GlobalVars.generalCooldownDefense;
 		}
-		if (num > 0)
+		if (percent > 0)
 		{
 			// Shifting the start time backwards by basePercent of the max treats that share of the
 			// cooldown as already served. Example: max 1000 s with basePercent 30 starts the clock
 			// 300 s in the past, leaving 700 s before the respawn bonus is applied.
-			unwarpedTime -= m_generalMaxCooldowns[general] * (double)num / 100.0;
+			unwarpedTime -= m_generalMaxCooldowns[general] * (double)percent / 100.0;
 		}
 		m_generalCooldowns[general] = unwarpedTime;
 		positionCollDown = true;
@@ -789,16 +789,16 @@ public class GeneralHelper : IHelper
 	[Hotfix]
 	public LocalNotification GetLocalNotification()
 	{
-		double num = 0.0;
+		double longestRemaining = 0.0;
 		foreach (KeyValuePair<TagEnum, double> generalCooldown in m_generalCooldowns)
 		{
-			double num2 = GetGeneralMaxCooldown(generalCooldown.Key) * (double)(100 - Main.GetInstance().pm.GetTotalStat(TagEnum.TECH_GENERAL_RESPAWN_BONUS)) / 100.0;
-			double num3 = GetGeneralCooldown(generalCooldown.Key) + num2 - Main.getUnwarpedTime();
-			if (num3 > num)
+			double cooldown = GetGeneralMaxCooldown(generalCooldown.Key) * (double)(100 - Main.GetInstance().pm.GetTotalStat(TagEnum.TECH_GENERAL_RESPAWN_BONUS)) / 100.0;
+			double remaining = GetGeneralCooldown(generalCooldown.Key) + cooldown - Main.getUnwarpedTime();
+			if (remaining > longestRemaining)
 			{
-				num = num3;
+				longestRemaining = remaining;
 			}
 		}
-		return LocalNotificationFactory.Instance.CreateNotification(Main.GetInstance().miscMessagesMgr.GetWithLoc("notification_general_title"), Main.GetInstance().miscMessagesMgr.GetWithLoc("notification_general_body"), num);
+		return LocalNotificationFactory.Instance.CreateNotification(Main.GetInstance().miscMessagesMgr.GetWithLoc("notification_general_title"), Main.GetInstance().miscMessagesMgr.GetWithLoc("notification_general_body"), longestRemaining);
 	}
 }
