@@ -1458,8 +1458,8 @@ public class MarketSlotController : MonoBehaviour
 				int storeId = marketItem.GetStoreId();
 				if (storeId != -1)
 				{
-					// costText is set to null here, so hasStorePrice is never true and the price always comes
-					// from m_costAmount.
+					// costText is set to null here, so hasStorePrice is never true and the price always
+					// comes from m_costAmount.
 					costText = null;
 					if (!string.IsNullOrEmpty(costText))
 					{
