@@ -44,72 +44,72 @@ public class HuntableSpawnerHelperConfig
 		huntableWeights = new List<FuzzedInt>();
 		huntableMaximums = new List<FuzzedInt>();
 		bonusHuntableWeights = new List<FuzzedInt>();
-		BXmlNodeIterator enumerator = config.FindChildren("huntable").GetEnumerator();
+		BXmlNodeIterator huntableNodes = config.FindChildren("huntable").GetEnumerator();
 		try
 		{
-			while (enumerator.MoveNext())
+			while (huntableNodes.MoveNext())
 			{
-				BXmlNode current = enumerator.Current;
-				TagEnum tagFromString = Tag.GetTagFromString(Util.XmlString(current, "tag", string.Empty));
+				BXmlNode huntableNode = huntableNodes.Current;
+				TagEnum huntableTag = Tag.GetTagFromString(Util.XmlString(huntableNode, "tag", string.Empty));
 				// weight, max and bonusWeight are required; int.Parse throws if any is missing or
 				// not a number.
-				FuzzedInt entry = FuzzedInt.Create(ref HuntableSpawnerHelperConfig.huntableSpawnerCoefficients, int.Parse(Util.XmlString(current, "weight", string.Empty)));
-				FuzzedInt entry2 = FuzzedInt.Create(ref HuntableSpawnerHelperConfig.huntableSpawnerCoefficients, int.Parse(Util.XmlString(current, "max", string.Empty)));
-				FuzzedInt entry3 = FuzzedInt.Create(ref HuntableSpawnerHelperConfig.huntableSpawnerCoefficients, int.Parse(Util.XmlString(current, "bonusWeight", string.Empty)));
+				FuzzedInt weight = FuzzedInt.Create(ref HuntableSpawnerHelperConfig.huntableSpawnerCoefficients, int.Parse(Util.XmlString(huntableNode, "weight", string.Empty)));
+				FuzzedInt maximum = FuzzedInt.Create(ref HuntableSpawnerHelperConfig.huntableSpawnerCoefficients, int.Parse(Util.XmlString(huntableNode, "max", string.Empty)));
+				FuzzedInt bonusWeight = FuzzedInt.Create(ref HuntableSpawnerHelperConfig.huntableSpawnerCoefficients, int.Parse(Util.XmlString(huntableNode, "bonusWeight", string.Empty)));
 				// The four lists are filled in step and read with a shared index, so their order
 				// must stay aligned.
-				huntableTags.Add(tagFromString);
-				huntableWeights.Add(entry);
-				huntableMaximums.Add(entry2);
-				bonusHuntableWeights.Add(entry3);
+				huntableTags.Add(huntableTag);
+				huntableWeights.Add(weight);
+				huntableMaximums.Add(maximum);
+				bonusHuntableWeights.Add(bonusWeight);
 			}
 		}
 		finally
 		{
 		}
 		respawnRates = new FuzzedLong[GlobalVars.NUM_AGES];
-		BXmlNodeIterator enumerator2 = config.FindChild("respawnRates").FindChildren("rate").GetEnumerator();
+		BXmlNodeIterator rateNodes = config.FindChild("respawnRates").FindChildren("rate").GetEnumerator();
 		try
 		{
-			while (enumerator2.MoveNext())
+			while (rateNodes.MoveNext())
 			{
-				BXmlNode current2 = enumerator2.Current;
-				int index = Util.XmlInt(current2, "age", 0);
+				BXmlNode rateNode = rateNodes.Current;
+				int index = Util.XmlInt(rateNode, "age", 0);
 				// Time is read as a double and truncated to a long, so fractional values are lost.
-				FuzzedLong fuzzedLong = FuzzedLong.Create(ref HuntableSpawnerHelperConfig.huntableSpawnerCoefficients, (long)Util.XmlDouble(current2, "time", 0.0));
+				FuzzedLong respawnRate = FuzzedLong.Create(ref HuntableSpawnerHelperConfig.huntableSpawnerCoefficients, (long)Util.XmlDouble(rateNode, "time", 0.0));
 				// An age of 0 or a missing age gives index -1 and throws; ages with no entry stay
 				// null.
-				respawnRates[index - 1] = fuzzedLong;
+				respawnRates[index - 1] = respawnRate;
 			}
 		}
 		finally
 		{
 		}
 		maxAnimalsOnMap = new FuzzedInt[GlobalVars.NUM_AGES];
-		BXmlNodeIterator enumerator3 = config.FindChild("maxAnimalsOnMap").FindChildren("animals").GetEnumerator();
+		BXmlNodeIterator animalsNodes = config.FindChild("maxAnimalsOnMap").FindChildren("animals").GetEnumerator();
 		try
 		{
-			while (enumerator3.MoveNext())
+			while (animalsNodes.MoveNext())
 			{
-				BXmlNode current3 = enumerator3.Current;
-				int index2 = Util.XmlInt(current3, "age", 0);
-				FuzzedInt fuzzedInt = FuzzedInt.Create(ref HuntableSpawnerHelperConfig.huntableSpawnerCoefficients, Util.XmlInt(current3, "max", 0));
-				maxAnimalsOnMap[index2 - 1] = fuzzedInt;
+				BXmlNode animalsNode = animalsNodes.Current;
+				int index = Util.XmlInt(animalsNode, "age", 0);
+				FuzzedInt maxAnimals = FuzzedInt.Create(ref HuntableSpawnerHelperConfig.huntableSpawnerCoefficients, Util.XmlInt(animalsNode, "max", 0));
+				maxAnimalsOnMap[index - 1] = maxAnimals;
 			}
 		}
 		finally
 		{
 		}
 		maxStagsOnMap = new FuzzedInt[GlobalVars.NUM_AGES];
-		BXmlNodeIterator enumerator4 = config.FindChild("maxStagsOnMap").FindChildren("stags").GetEnumerator();
+		BXmlNodeIterator stagsNodes = config.FindChild("maxStagsOnMap").FindChildren("stags").GetEnumerator();
 		try
 		{
-			while (enumerator4.MoveNext())
+			while (stagsNodes.MoveNext())
 			{
-				BXmlNode current4 = enumerator4.Current;
-				int index3 = Util.XmlInt(current4, "age", 0);
-				FuzzedInt fuzzedInt2 = FuzzedInt.Create(ref HuntableSpawnerHelperConfig.huntableSpawnerCoefficients, Util.XmlInt(current4, "max", 0));
-				maxStagsOnMap[index3 - 1] = fuzzedInt2;
+				BXmlNode stagsNode = stagsNodes.Current;
+				int index = Util.XmlInt(stagsNode, "age", 0);
+				FuzzedInt maxStags = FuzzedInt.Create(ref HuntableSpawnerHelperConfig.huntableSpawnerCoefficients, Util.XmlInt(stagsNode, "max", 0));
+				maxStagsOnMap[index - 1] = maxStags;
 			}
 		}
 		finally
