@@ -124,12 +124,12 @@ public class WorldEditorWinController : MonoBehaviour
 		{
 			// int.Parse throws on empty or non-numeric text, so a bad entry leaves the stock
 			// unchanged.
-			int num = int.Parse(tradeInput.value);
-			if (num != tradeNum)
+			int typedCount = int.Parse(tradeInput.value);
+			if (typedCount != tradeNum)
 			{
-				if (num <= 0)
+				if (typedCount <= 0)
 				{
-					num = 0;
+					typedCount = 0;
 					tradeInput.value = "0";
 					// A zero or negative entry removes every bag material item of this kind,
 					// rather than passing a delta to the trade goods manager.
@@ -139,9 +139,9 @@ public class WorldEditorWinController : MonoBehaviour
 				{
 					// The manager receives the change, not the new total. For example, with a
 					// stock of 5 and 8 typed in, it is asked to add 3.
-					TradeGoodsManager.Instance.InitTradeGoods(tradeKind, num - tradeNum);
+					TradeGoodsManager.Instance.InitTradeGoods(tradeKind, typedCount - tradeNum);
 				}
-				tradeNum = num;
+				tradeNum = typedCount;
 			}
 		}
 
@@ -212,12 +212,12 @@ public class WorldEditorWinController : MonoBehaviour
 			expansionsSelectedSprite.SetActive(true);
 			break;
 		}
-		int num = 0;
+		int shownCount = 0;
 		foreach (WorldEditorSlotController slotController in m_slotControllers)
 		{
 			if (slotController.GetCategory() == m_category)
 			{
-				num++;
+				shownCount++;
 				slotController.gameObject.SetActive(true);
 			}
 			else
@@ -227,7 +227,7 @@ public class WorldEditorWinController : MonoBehaviour
 		}
 		// Slots fill two rows, with half the visible count rounded up per line and at least 8. For
 		// example, 30 slots give 15 per line and 10 slots give 8.
-		editorSlotContainer.GetComponent<UIGrid>().maxPerLine = Math.Max(8, (num + 1) / 2);
+		editorSlotContainer.GetComponent<UIGrid>().maxPerLine = Math.Max(8, (shownCount + 1) / 2);
 		editorSlotContainer.GetComponent<UIGrid>().repositionNow = true;
 	}
 
@@ -236,35 +236,35 @@ public class WorldEditorWinController : MonoBehaviour
 	/// </summary>
 	public void SetCrowns()
 	{
-		int num = int.Parse(UIInput.current.value);
+		int typedAmount = int.Parse(UIInput.current.value);
 		// The resource is replaced by subtracting the whole current total and then adding the
 		// typed value. This keeps both movements in the statistics. For example, a total of 500
 		// with 200 typed in records a subtraction of 500 and an addition of 200.
 		int totalStat = Main.GetInstance().pm.GetTotalStat(TagEnum.GEMS);
 		Main.GetInstance().pm.SimSubtract(TagEnum.GEMS, totalStat);
 		BgAnalysis.BackgroundAnalysis.StatisticsResourcesSub(TagEnum.GEMS, totalStat);
-		Main.GetInstance().pm.SimAdd(TagEnum.GEMS, num);
-		BgAnalysis.BackgroundAnalysis.StatisticsResourcesAdd(TagEnum.GEMS, num);
+		Main.GetInstance().pm.SimAdd(TagEnum.GEMS, typedAmount);
+		BgAnalysis.BackgroundAnalysis.StatisticsResourcesAdd(TagEnum.GEMS, typedAmount);
 	}
 
 	public void SetFood()
 	{
-		int num = int.Parse(UIInput.current.value);
+		int typedAmount = int.Parse(UIInput.current.value);
 		int totalStat = Main.GetInstance().pm.GetTotalStat(TagEnum.FOOD);
 		Main.GetInstance().pm.SimSubtract(TagEnum.FOOD, totalStat);
 		BgAnalysis.BackgroundAnalysis.StatisticsResourcesSub(TagEnum.FOOD, totalStat);
-		Main.GetInstance().pm.SimAdd(TagEnum.FOOD, num);
-		BgAnalysis.BackgroundAnalysis.StatisticsResourcesAdd(TagEnum.FOOD, num);
+		Main.GetInstance().pm.SimAdd(TagEnum.FOOD, typedAmount);
+		BgAnalysis.BackgroundAnalysis.StatisticsResourcesAdd(TagEnum.FOOD, typedAmount);
 	}
 
 	public void SetGold()
 	{
-		int num = int.Parse(UIInput.current.value);
+		int typedAmount = int.Parse(UIInput.current.value);
 		int totalStat = Main.GetInstance().pm.GetTotalStat(TagEnum.GOLD);
 		Main.GetInstance().pm.SimSubtract(TagEnum.GOLD, totalStat);
 		BgAnalysis.BackgroundAnalysis.StatisticsResourcesSub(TagEnum.GOLD, totalStat);
-		Main.GetInstance().pm.SimAdd(TagEnum.GOLD, num);
-		BgAnalysis.BackgroundAnalysis.StatisticsResourcesAdd(TagEnum.GOLD, num);
+		Main.GetInstance().pm.SimAdd(TagEnum.GOLD, typedAmount);
+		BgAnalysis.BackgroundAnalysis.StatisticsResourcesAdd(TagEnum.GOLD, typedAmount);
 	}
 
 	/// <summary>
@@ -278,12 +278,12 @@ public class WorldEditorWinController : MonoBehaviour
 
 	public void SetOil()
 	{
-		int num = int.Parse(UIInput.current.value);
+		int typedAmount = int.Parse(UIInput.current.value);
 		int totalStat = Main.GetInstance().pm.GetTotalStat(TagEnum.OIL);
 		Main.GetInstance().pm.SimSubtract(TagEnum.OIL, totalStat);
 		BgAnalysis.BackgroundAnalysis.StatisticsResourcesSub(TagEnum.OIL, totalStat);
-		Main.GetInstance().pm.SimAdd(TagEnum.OIL, num);
-		BgAnalysis.BackgroundAnalysis.StatisticsResourcesAdd(TagEnum.OIL, num);
+		Main.GetInstance().pm.SimAdd(TagEnum.OIL, typedAmount);
+		BgAnalysis.BackgroundAnalysis.StatisticsResourcesAdd(TagEnum.OIL, typedAmount);
 	}
 
 	public void Start()
@@ -292,55 +292,55 @@ public class WorldEditorWinController : MonoBehaviour
 		NGUITools.SetActive(tradeSlot, false);
 		foreach (CollectibleConfig collectible in Main.gameConfig.collectibles)
 		{
-			GameObject gameObject = NGUITools.AddChild(tradeGrid, tradeSlot);
-			gameObject.name = collectible.tag.ToString();
+			GameObject tradeSlotObject = NGUITools.AddChild(tradeGrid, tradeSlot);
+			tradeSlotObject.name = collectible.tag.ToString();
 			TradeGoodsUnit tradeGoodsUnit = new TradeGoodsUnit();
-			tradeGoodsUnit.Init(collectible, gameObject);
+			tradeGoodsUnit.Init(collectible, tradeSlotObject);
 			tradeGoods.Add(tradeGoodsUnit);
-			NGUITools.SetActive(gameObject, true);
+			NGUITools.SetActive(tradeSlotObject, true);
 		}
 		tradeGrid.GetComponent<UIGrid>().repositionNow = true;
 		NGUITools.SetActive(editorSlot, false);
-		foreach (EntityConfig value2 in Main.gameConfig.entities.Values)
+		foreach (EntityConfig config in Main.gameConfig.entities.Values)
 		{
-			EntityConfig entityConfig = value2;
+			EntityConfig entityConfig = config;
 			if (entityConfig == null)
 			{
 				continue;
 			}
-			string text = string.Empty;
+			string category = string.Empty;
 			if (entityConfig.buildingHelperConfig != null)
 			{
-				text = "buildings";
+				category = "buildings";
 			}
 			// Each later check overwrites the earlier ones. An entity matching several groups
 			// lands in the last one, so expansions win over debris, debris over goodies, and so
 			// on.
 			if (entityConfig.troopHelperConfig != null && entityConfig.tagConfig.tags.Contains(71))
 			{
-				text = "units";
+				category = "units";
 			}
 			if (entityConfig.goldMineHelperConfig != null || entityConfig.goodyHutHelperConfig != null || entityConfig.goodyCampHelperConfig != null || entityConfig.huntableHelperConfig != null)
 			{
-				text = "goodies";
+				category = "goodies";
 			}
 			if (entityConfig.debrisHelperConfig != null || entityConfig.decorationHelperConfig != null || entityConfig.gatherableHelperConfig != null)
 			{
-				text = "debris";
+				category = "debris";
 			}
 			if (entityConfig.expansionHelperConfig != null)
 			{
-				text = "expansions";
+				category = "expansions";
 			}
 			// Entities that match no helper group get no slot and cannot be placed from the
 			// editor.
-			if (text != string.Empty)
+			if (category != string.Empty)
 			{
-				GameObject gameObject2 = NGUITools.AddChild(editorSlotContainer, editorSlot);
-				gameObject2.name = value2.tag.ToString();
-				gameObject2.GetComponent<WorldEditorSlotController>().init(value2.tag.ToString(), text);
-				m_slotControllers.Add(gameObject2.GetComponent<WorldEditorSlotController>());
-				NGUITools.SetActive(gameObject2, true);
+				GameObject slotObject = NGUITools.AddChild(editorSlotContainer, editorSlot);
+				slotObject.name = config.tag.ToString();
+				slotObject.GetComponent<WorldEditorSlotController>().init(config.tag.ToString(), category);
+				m_slotControllers.Add(slotObject.GetComponent<WorldEditorSlotController>());
+				NGUITools.SetActive(slotObject, true);
 			}
 		}
 		editorSlotContainer.GetComponent<UIGrid>().maxPerLine = 20;
@@ -349,8 +349,8 @@ public class WorldEditorWinController : MonoBehaviour
 		// level is typed.
 		m_level = 1;
 		Main.GetInstance().GameInput.SetObjectLevel(m_level);
-		UIEventListener uIEventListener = UIEventListener.Get(closeButton);
-		uIEventListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener.onClick, new UIEventListener.VoidDelegate(delegate
+		UIEventListener closeListener = UIEventListener.Get(closeButton);
+		closeListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(closeListener.onClick, new UIEventListener.VoidDelegate(delegate
 		{
 			WinMgr.GetInstance().ToggleWorldEditor();
 			Main.GetInstance().GameInput.ToggleCreateSelectedMode(false);
@@ -359,52 +359,52 @@ public class WorldEditorWinController : MonoBehaviour
 			currentFileName = string.Empty;
 			Debug.Log("God Mod Close");
 		}));
-		UIEventListener uIEventListener2 = UIEventListener.Get(buildingsTab);
-		uIEventListener2.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener2.onClick, new UIEventListener.VoidDelegate(delegate
+		UIEventListener buildingsListener = UIEventListener.Get(buildingsTab);
+		buildingsListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(buildingsListener.onClick, new UIEventListener.VoidDelegate(delegate
 		{
 			SelectCategory("buildings");
 		}));
-		UIEventListener uIEventListener3 = UIEventListener.Get(unitsTab);
-		uIEventListener3.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener3.onClick, new UIEventListener.VoidDelegate(delegate
+		UIEventListener unitsListener = UIEventListener.Get(unitsTab);
+		unitsListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(unitsListener.onClick, new UIEventListener.VoidDelegate(delegate
 		{
 			SelectCategory("units");
 		}));
-		UIEventListener uIEventListener4 = UIEventListener.Get(goodiesTab);
-		uIEventListener4.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener4.onClick, new UIEventListener.VoidDelegate(delegate
+		UIEventListener goodiesListener = UIEventListener.Get(goodiesTab);
+		goodiesListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(goodiesListener.onClick, new UIEventListener.VoidDelegate(delegate
 		{
 			SelectCategory("goodies");
 		}));
-		UIEventListener uIEventListener5 = UIEventListener.Get(debrisTab);
-		uIEventListener5.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener5.onClick, new UIEventListener.VoidDelegate(delegate
+		UIEventListener debrisListener = UIEventListener.Get(debrisTab);
+		debrisListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(debrisListener.onClick, new UIEventListener.VoidDelegate(delegate
 		{
 			SelectCategory("debris");
 		}));
-		UIEventListener uIEventListener6 = UIEventListener.Get(expansionsTab);
-		uIEventListener6.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener6.onClick, new UIEventListener.VoidDelegate(delegate
+		UIEventListener expansionsListener = UIEventListener.Get(expansionsTab);
+		expansionsListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(expansionsListener.onClick, new UIEventListener.VoidDelegate(delegate
 		{
 			SelectCategory("expansions");
 		}));
-		UIEventListener uIEventListener7 = UIEventListener.Get(openBtn);
-		uIEventListener7.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener7.onClick, new UIEventListener.VoidDelegate(OnOpen));
-		UIEventListener uIEventListener8 = UIEventListener.Get(enterBtn);
-		uIEventListener8.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener8.onClick, new UIEventListener.VoidDelegate(OnEnter));
-		UIEventListener uIEventListener9 = UIEventListener.Get(saveBtn);
-		uIEventListener9.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener9.onClick, new UIEventListener.VoidDelegate(OnSave));
-		UIEventListener uIEventListener10 = UIEventListener.Get(saveAsBtn);
-		uIEventListener10.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener10.onClick, new UIEventListener.VoidDelegate(OnSaveAs));
-		UIEventListener uIEventListener11 = UIEventListener.Get(clearPathBtn);
-		uIEventListener11.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener11.onClick, new UIEventListener.VoidDelegate(OnClear));
-		UIEventListener uIEventListener12 = UIEventListener.Get(smallBtn);
-		uIEventListener12.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener12.onClick, new UIEventListener.VoidDelegate(OnSmall));
-		UIEventListener uIEventListener13 = UIEventListener.Get(bigBtn);
-		uIEventListener13.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener13.onClick, new UIEventListener.VoidDelegate(OnBig));
-		UIEventListener uIEventListener14 = UIEventListener.Get(resetBtn);
+		UIEventListener openListener = UIEventListener.Get(openBtn);
+		openListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(openListener.onClick, new UIEventListener.VoidDelegate(OnOpen));
+		UIEventListener enterListener = UIEventListener.Get(enterBtn);
+		enterListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(enterListener.onClick, new UIEventListener.VoidDelegate(OnEnter));
+		UIEventListener saveListener = UIEventListener.Get(saveBtn);
+		saveListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(saveListener.onClick, new UIEventListener.VoidDelegate(OnSave));
+		UIEventListener saveAsListener = UIEventListener.Get(saveAsBtn);
+		saveAsListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(saveAsListener.onClick, new UIEventListener.VoidDelegate(OnSaveAs));
+		UIEventListener clearPathListener = UIEventListener.Get(clearPathBtn);
+		clearPathListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(clearPathListener.onClick, new UIEventListener.VoidDelegate(OnClear));
+		UIEventListener smallListener = UIEventListener.Get(smallBtn);
+		smallListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(smallListener.onClick, new UIEventListener.VoidDelegate(OnSmall));
+		UIEventListener bigListener = UIEventListener.Get(bigBtn);
+		bigListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(bigListener.onClick, new UIEventListener.VoidDelegate(OnBig));
+		UIEventListener resetListener = UIEventListener.Get(resetBtn);
 		// Reset needs a double-click because it discards the current world by reloading from file.
-		uIEventListener14.onDoubleClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener14.onDoubleClick, new UIEventListener.VoidDelegate(OnReset));
-		UIEventListener uIEventListener15 = UIEventListener.Get(backBtn);
-		uIEventListener15.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener15.onClick, new UIEventListener.VoidDelegate(OnBack));
-		UIEventListener uIEventListener16 = UIEventListener.Get(tradeBtn);
-		uIEventListener16.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener16.onClick, new UIEventListener.VoidDelegate(ToggleTrade));
+		resetListener.onDoubleClick = (UIEventListener.VoidDelegate)Delegate.Combine(resetListener.onDoubleClick, new UIEventListener.VoidDelegate(OnReset));
+		UIEventListener backListener = UIEventListener.Get(backBtn);
+		backListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(backListener.onClick, new UIEventListener.VoidDelegate(OnBack));
+		UIEventListener tradeListener = UIEventListener.Get(tradeBtn);
+		tradeListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(tradeListener.onClick, new UIEventListener.VoidDelegate(ToggleTrade));
 		SelectCategory("buildings");
 		UpdateUI();
 	}
@@ -519,23 +519,23 @@ public class WorldEditorWinController : MonoBehaviour
 		}
 		// The file must be a JSON object with "player" and "entities" keys. "Knapsack" is
 		// optional, and without it the bag is read as empty.
-		Dictionary<string, object> dictionary = JsonReader.Deserialize(fileContent) as Dictionary<string, object>;
+		Dictionary<string, object> mapData = JsonReader.Deserialize(fileContent) as Dictionary<string, object>;
 		PlayerModel playerModel = null;
-		List<EntityController> list = null;
+		List<EntityController> entities = null;
 		// A missing key or malformed entity throws here and is only logged. The world is rebuilt
 		// only when both the player model and the entity list were built.
 		try
 		{
-			Dictionary<string, object> dictionary2 = dictionary["player"] as Dictionary<string, object>;
-			Dictionary<string, object>[] array = dictionary["entities"] as Dictionary<string, object>[];
-			if (dictionary2 != null)
+			Dictionary<string, object> playerData = mapData["player"] as Dictionary<string, object>;
+			Dictionary<string, object>[] entityData = mapData["entities"] as Dictionary<string, object>[];
+			if (playerData != null)
 			{
 				playerModel = new PlayerModel();
-				playerModel.LoadData(dictionary2);
+				playerModel.LoadData(playerData);
 			}
-			if (dictionary.ContainsKey("Knapsack"))
+			if (mapData.ContainsKey("Knapsack"))
 			{
-				KnapsackGoodsDataManager.Instance.ReadObject(dictionary["Knapsack"], false);
+				KnapsackGoodsDataManager.Instance.ReadObject(mapData["Knapsack"], false);
 			}
 			else
 			{
@@ -544,17 +544,17 @@ public class WorldEditorWinController : MonoBehaviour
 			// The player model is replaced before the entities are built. If entity parsing then
 			// fails, pm already holds the new model while the old world stays.
 			Main.GetInstance().pm = playerModel;
-			list = Util.GetEntitiesFromEntityArray(array, playerModel);
+			entities = Util.GetEntitiesFromEntityArray(entityData, playerModel);
 		}
 		catch (Exception ex)
 		{
 			Debug.LogError("file illegal\n" + ex);
 		}
-		if (playerModel != null && list != null)
+		if (playerModel != null && entities != null)
 		{
 			// Once loading finishes, zero-count bag materials are dropped and the trade rows
 			// reread their counts.
-			Main.GetInstance().InitializeNewWorld(playerModel, list, delegate
+			Main.GetInstance().InitializeNewWorld(playerModel, entities, delegate
 			{
 				Debug.Log("LoadFinish");
 				ClearZeroTradeGoods();
@@ -590,19 +590,19 @@ public class WorldEditorWinController : MonoBehaviour
 			// been produced.
 			Main.GetInstance().GetSaveData(delegate(object saveData)
 			{
-				Dictionary<string, object> dictionary = saveData as Dictionary<string, object>;
-				object value = dictionary["entities"];
-				object value2 = dictionary["player"];
+				Dictionary<string, object> saveDict = saveData as Dictionary<string, object>;
+				object entitiesData = saveDict["entities"];
+				object playerData = saveDict["player"];
 				// The entities and player sections are hashed from their string form. The digest
 				// and checksum of each are stored under keys "a" to "d" next to the data before it
 				// is written.
-				Util.GetHashForFile(value.ToString(), out var md5Str, out var checkSum);
-				Util.GetHashForFile(value2.ToString(), out var md5Str2, out var checkSum2);
-				dictionary["a"] = md5Str;
-				dictionary["b"] = checkSum;
-				dictionary["c"] = md5Str2;
-				dictionary["d"] = checkSum2;
-				File.WriteAllText(saveFileName, JsonWriter.Serialize(dictionary));
+				Util.GetHashForFile(entitiesData.ToString(), out var entitiesMd5, out var entitiesCheckSum);
+				Util.GetHashForFile(playerData.ToString(), out var playerMd5, out var playerCheckSum);
+				saveDict["a"] = entitiesMd5;
+				saveDict["b"] = entitiesCheckSum;
+				saveDict["c"] = playerMd5;
+				saveDict["d"] = playerCheckSum;
+				File.WriteAllText(saveFileName, JsonWriter.Serialize(saveDict));
 			}, true);
 		}
 		else
