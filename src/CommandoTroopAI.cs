@@ -111,30 +111,30 @@ public class CommandoTroopAI : TroopAI {
   private EntityController FindNearestAliveByTag(TagEnum targetType) {
     Vector3 position = this.ec.isobody.position;
     // Starts at float.MaxValue so the first candidate always wins.
-    float num = 3.40282347E+38f;
+    float nearestDistance = 3.40282347E+38f;
     EntityController result = null;
-    IList<EntityController> list = Main.GetInstance().tagQuery.Get(targetType);
+    IList<EntityController> tagged = Main.GetInstance().tagQuery.Get(targetType);
     // Copies the query result before iterating, so the loop is unaffected if the tagged list
     // changes during AttackLimiter or death checks. Returns null when nothing alive, attackable
     // and allowed by the limiter is found.
-    if (list.Count > 0) {
-      List<EntityController> list2 = new List<EntityController>();
-      using (IEnumerator<EntityController> enumerator = list.GetEnumerator()) {
+    if (tagged.Count > 0) {
+      List<EntityController> candidates = new List<EntityController>();
+      using (IEnumerator<EntityController> enumerator = tagged.GetEnumerator()) {
         while (enumerator.MoveNext()) {
-          EntityController item = enumerator.Current;
-          list2.Add(item);
+          EntityController entity = enumerator.Current;
+          candidates.Add(entity);
         }
       }
-      using (List<EntityController>.Enumerator enumerator2 = list2.GetEnumerator()) {
+      using (List<EntityController>.Enumerator enumerator2 = candidates.GetEnumerator()) {
         while (enumerator2.MoveNext()) {
           EntityController entityController = enumerator2.Current;
-          bool flag = AttackLimiter.ShouldAttack(this.ec, entityController);
-          if (!entityController.IsDead() && flag && entityController.GetTagComponent().HasTag(TagEnum.attackable)) {
+          bool allowed = AttackLimiter.ShouldAttack(this.ec, entityController);
+          if (!entityController.IsDead() && allowed && entityController.GetTagComponent().HasTag(TagEnum.attackable)) {
             Vector3 rhs = entityController.isobody.position - position;
             float magnitude = rhs.magnitude;
-            if (magnitude < num) {
+            if (magnitude < nearestDistance) {
               result = entityController;
-              num = magnitude;
+              nearestDistance = magnitude;
             }
           }
         }
@@ -185,13 +185,13 @@ public class CommandoTroopAI : TroopAI {
       if (this.m_currentTarget.Moves()) {
         Vector3 lhs = this.m_currentTarget.isobody.position - this.ec.isobody.position;
         lhs.Normalize();
-        float num = Vector3.Dot(lhs, this.m_targetStartingDirection);
-        float num2 = Vector3.Distance(this.m_currentTarget.isobody.position, this.m_targetStartingLocation);
+        float directionDot = Vector3.Dot(lhs, this.m_targetStartingDirection);
+        float drift = Vector3.Distance(this.m_currentTarget.isobody.position, this.m_targetStartingLocation);
         // Re-plans only when the target has drifted both in direction and in distance since it was
         // picked: the dot product of unit vectors is the cosine of the angle, so below 0.75 means
         // roughly more than 41 degrees off the original bearing, and the target must also be at
         // least 3 units from where it started.
-        if (num < 0.75f && num2 >= 3f) {
+        if (directionDot < 0.75f && drift >= 3f) {
           this.m_targetSelector.Reset();
           this.m_waypointer.ClearWaypoints();
           this.m_targetSelector.UseDefaultStrategy();
@@ -202,35 +202,35 @@ public class CommandoTroopAI : TroopAI {
     // Decides whether to attack this tick. Cooldown and rallying both block attacks; a moving
     // target that reached the end of the path is still attacked only within the attack radius plus
     // 3, and a moving target met on the way needs radius plus 1 and, for melee, line of sight.
-    bool flag = false;
+    bool shouldAttack = false;
     if (this.attackCooldown > 0f) {
-      flag = false;
+      shouldAttack = false;
     }
     else if (this.m_isRallying) {
-      flag = false;
+      shouldAttack = false;
     }
     else if (this.m_waypointer.IsFinalDestinationReached() && !this.m_isMoving && this.m_currentTarget != null && !this.m_currentTarget.IsDead()) {
       if (this.m_currentTarget.Moves()) {
         if (Util.AttackerRangeCheck(this.m_currentTarget, this.ec, this.m_commandoAttackRadius + 3f)) {
-          flag = true;
+          shouldAttack = true;
         }
         else {
-          flag = false;
+          shouldAttack = false;
         }
       }
       else {
-        flag = true;
+        shouldAttack = true;
       }
     }
     else if (this.m_currentTarget != null && this.m_currentTarget.Moves() && Vector3.Distance(this.m_currentTarget.isobody.position, this.ec.isobody.position) <= this.m_commandoAttackRadius + 1) {
       if (this.m_targetIsCommandoRangedUnit) {
-        flag = true;
+        shouldAttack = true;
       }
       else if (Util.HasLineOfSight(this.ec.isobody.position, this.m_currentTarget.isobody.position)) {
-        flag = true;
+        shouldAttack = true;
       }
     }
-    if (flag) {
+    if (shouldAttack) {
       this.m_isAttacking = true;
       this.attackHelper.attackTarget = this.m_currentTarget;
       if (this.m_targetIsCommandoRangedUnit) {
@@ -259,22 +259,22 @@ public class CommandoTroopAI : TroopAI {
     }
     // Movement only happens once the cooldown has gone negative. Reaching the final waypoint ends
     // a rally, which lets the next tick attack or search again.
-    bool flag2 = false;
+    bool shouldMove = false;
     if (this.attackCooldown < 0f) {
       if (this.m_waypointer.IsFinalDestinationReached()) {
         this.m_isRallying = false;
-        flag2 = false;
+        shouldMove = false;
       }
       else if (this.m_currentTarget != null) {
-        flag2 = true;
+        shouldMove = true;
       }
       else {
-        flag2 = true;
+        shouldMove = true;
       }
     }
     // Moving and attacking are exclusive in one tick; the idle animation is skipped while an
     // attack is still running so it does not cut off the attack animation.
-    if (flag2 && !flag) {
+    if (shouldMove && !shouldAttack) {
       if (!this.m_isMoving) {
         this.StartMoveAnimation();
         this.m_isMoving = true;
@@ -293,7 +293,7 @@ public class CommandoTroopAI : TroopAI {
 
   public override int GetFloodSearchGridCost(FloodNode node, bool isDiagonal) {
     int codes = this.m_world.GetCodes(node.worldX, node.worldY);
-    int num = GlobalVars.BASE_MOVE_COST;
+    int cost = GlobalVars.BASE_MOVE_COST;
     if (World.CheckCodeBit(codes, World.GridCode.Blocked)) {
       node.blocked = true;
     }
@@ -301,10 +301,10 @@ public class CommandoTroopAI : TroopAI {
     // times the base regardless of other bits.
     if (World.CheckCodeBit(codes, World.GridCode.Expansion)) {
       node.expansion = true;
-      num *= 3;
+      cost *= 3;
     }
     else if (World.CheckCodeBit(codes, World.GridCode.Gate)) {
-      num *= 1;
+      cost *= 1;
       node.gate = true;
       node.wall = false;
     }
@@ -312,7 +312,7 @@ public class CommandoTroopAI : TroopAI {
       // Walls cost fifty times a normal step, so paths go around them unless the detour is very
       // long; gates override the wall cost even when both bits are set, because the gate check
       // comes first.
-      num *= 50;
+      cost *= 50;
       node.wall = true;
     }
     else if (World.CheckCodeBit(codes, World.GridCode.Building)) {
@@ -323,26 +323,26 @@ public class CommandoTroopAI : TroopAI {
       // The building this troop is currently targeting costs the same as open ground and is not
       // flagged as a building, so the flood search can path into it.
       if (entityController == this.troop.GetCurrentTarget()) {
-        num *= 1;
+        cost *= 1;
         node.building = false;
       }
       else if (World.CheckCodeBit(codes, World.GridCode.PartialBlocked)) {
-        num *= 3;
+        cost *= 3;
         node.@partial = true;
       }
       else {
-        num *= 10;
+        cost *= 10;
       }
     }
     else {
-      num *= 1;
+      cost *= 1;
     }
     if (isDiagonal) {
       // Diagonal steps cost about 14% more than straight ones, so a base cost of 10 on a diagonal
       // becomes 11 after the int truncation of 11.423.
-      num = (int)((float)num * 1.1423f);
+      cost = (int)((float)cost * 1.1423f);
     }
-    return num;
+    return cost;
   }
 
   /// <summary>
@@ -353,24 +353,24 @@ public class CommandoTroopAI : TroopAI {
     if (this.m_cachedSpeedValid) {
       return this.m_cachedSpeed;
     }
-    float num = this.ec.isobody.speed;
+    float speed = this.ec.isobody.speed;
     if (this.ec.GetTagComponent().HasTag(TagEnum.soldier)) {
-      num *= (100f + this.ec.pm.GetTotalStat(TagEnum.TECH_SOLDIER_SPEED_BONUS)) / 100f;
+      speed *= (100f + this.ec.pm.GetTotalStat(TagEnum.TECH_SOLDIER_SPEED_BONUS)) / 100f;
     }
     if (this.ec.IsQuickMarch()) {
-      num *= this.ec.GetQuickMarchBonus();
+      speed *= this.ec.GetQuickMarchBonus();
     }
     if (this.ec.IsSuppressed()) {
-      num *= this.ec.GetSuppressionSpeed();
+      speed *= this.ec.GetSuppressionSpeed();
     }
     if (this.ec.GetTagComponent().HasTag(TagEnum.player_troop)) {
       using (IEnumerator<EntityController> enumerator = Main.GetInstance().tagQuery.Get(TagEnum.trap_slow).GetEnumerator()) {
         while (enumerator.MoveNext()) {
-          EntityController current = enumerator.Current;
+          EntityController trap = enumerator.Current;
           // Only the first slow trap in range applies; a 30 slow scales speed by 0.7, and slows
           // never stack.
-          if (Util.AttackerRangeCheck(this.ec, current, current.GetRange()) && current.ShouldSlow()) {
-            num *= (100f - current.GetSlow()) / 100f;
+          if (Util.AttackerRangeCheck(this.ec, trap, trap.GetRange()) && trap.ShouldSlow()) {
+            speed *= (100f - trap.GetSlow()) / 100f;
             break;
           }
         }
@@ -378,10 +378,10 @@ public class CommandoTroopAI : TroopAI {
     }
     // Floor keeps the troop from stopping completely when several reductions multiply down, e.g. a
     // 100 slow.
-    if (num < 0.1f) {
-      num = 0.1f;
+    if (speed < 0.1f) {
+      speed = 0.1f;
     }
-    this.m_cachedSpeed = num;
+    this.m_cachedSpeed = speed;
     this.m_cachedSpeedValid = true;
     this.m_cachedSpeedInvalidationCooldown = 2f;
     return this.m_cachedSpeed;
