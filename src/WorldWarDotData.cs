@@ -144,7 +144,7 @@ public class WorldWarDotData
 	/// </summary>
 	public void LoadObject(object dotData)
 	{
-		Dictionary<string, object> dictionary = dotData as Dictionary<string, object>;
+		Dictionary<string, object> data = dotData as Dictionary<string, object>;
 		// An existing member object is reused and only its fields are overwritten, but its clan is
 		// always replaced.
 		if (clanMember == null)
@@ -152,32 +152,32 @@ public class WorldWarDotData
 			clanMember = new ClanMember();
 			clanMember.id = new PlayerID();
 		}
-		clanMember.id.id = Convert.ToInt32(dictionary["clan_member_user_id"]);
+		clanMember.id.id = Convert.ToInt32(data["clan_member_user_id"]);
 		clanMember.clan = new Clan2();
-		clanMember.clan.clanId = Convert.ToInt32(dictionary["clan_member_alliance_id"]);
+		clanMember.clan.clanId = Convert.ToInt32(data["clan_member_alliance_id"]);
 		clanMember.worldWarStatus = true;
 		clanMember.worldWarPreference = true;
-		clanMember.id.name = (string)dictionary["clan_member_name"];
-		clanMember.xp = Convert.ToInt32(dictionary["level"]);
-		clanMember.nation = Tag.GetTagFromString((string)dictionary["nation"]);
+		clanMember.id.name = (string)data["clan_member_name"];
+		clanMember.xp = Convert.ToInt32(data["level"]);
+		clanMember.nation = Tag.GetTagFromString((string)data["nation"]);
 		if (clanMember.nation == TagEnum.INVALID)
 		{
 			clanMember.nation = TagEnum.DEFAULT;
 		}
-		clanMember.age = Convert.ToInt32(dictionary["age"]);
-		position = Main.GetInstance().worldWarMgr.GetTerritory((string)dictionary["position"]);
-		offensiveLevel = Convert.ToInt32(dictionary["offensive_level"]);
-		defensiveLevel = Convert.ToInt32(dictionary["defensive_level"]);
+		clanMember.age = Convert.ToInt32(data["age"]);
+		position = Main.GetInstance().worldWarMgr.GetTerritory((string)data["position"]);
+		offensiveLevel = Convert.ToInt32(data["offensive_level"]);
+		defensiveLevel = Convert.ToInt32(data["defensive_level"]);
 		bestAttackHistory = new AttackHistoryData();
-		Dictionary<string, object> dictionary2 = dictionary["best_attack_history"] as Dictionary<string, object>;
+		Dictionary<string, object> bestAttack = data["best_attack_history"] as Dictionary<string, object>;
 		// With no "ahd" entry the best attack stays a fresh AttackHistoryData, and the damage,
 		// attacker and stars below come from its defaults.
-		if (dictionary2.ContainsKey("ahd"))
+		if (bestAttack.ContainsKey("ahd"))
 		{
-			Dictionary<string, object> dictionary3 = dictionary2["ahd"] as Dictionary<string, object>;
-			string replay_url = (string)dictionary2["replay_url"];
-			int replay_version = (dictionary2.ContainsKey("replay_version") ? Convert.ToInt32(dictionary2["replay_version"]) : (-1));
-			bestAttackHistory.LoadObjectWorldWar(dictionary3, replay_url, replay_version);
+			Dictionary<string, object> attackData = bestAttack["ahd"] as Dictionary<string, object>;
+			string replay_url = (string)bestAttack["replay_url"];
+			int replay_version = (bestAttack.ContainsKey("replay_version") ? Convert.ToInt32(bestAttack["replay_version"]) : (-1));
+			bestAttackHistory.LoadObjectWorldWar(attackData, replay_url, replay_version);
 		}
 		bestAttackDamage = bestAttackHistory.damage;
 		bestAttackPlayer.id = bestAttackHistory.attacker.id;
@@ -189,28 +189,28 @@ public class WorldWarDotData
 		{
 			stars = 0;
 		}
-		if (dictionary.ContainsKey("attack_histories"))
+		if (data.ContainsKey("attack_histories"))
 		{
-			Dictionary<string, object>[] array = dictionary["attack_histories"] as Dictionary<string, object>[];
-			if (array != null)
+			Dictionary<string, object>[] histories = data["attack_histories"] as Dictionary<string, object>[];
+			if (histories != null)
 			{
 				attacksDone.Clear();
-				List<Dictionary<string, object>> list = new List<Dictionary<string, object>>();
-				for (int i = 0; i < array.Length; i++)
+				List<Dictionary<string, object>> historyList = new List<Dictionary<string, object>>();
+				for (int i = 0; i < histories.Length; i++)
 				{
-					list.Add(array[i]);
+					historyList.Add(histories[i]);
 				}
-				foreach (Dictionary<string, object> item in list)
+				foreach (Dictionary<string, object> history in historyList)
 				{
 					// A malformed history entry is logged and skipped, so the rest of the list
 					// still loads.
 					try
 					{
-						Dictionary<string, object> dictionary4 = item["ahd"] as Dictionary<string, object>;
-						string replay_url2 = (string)item["replay_url"];
-						int replay_version2 = (item.ContainsKey("replay_version") ? Convert.ToInt32(item["replay_version"]) : (-1));
+						Dictionary<string, object> attackData = history["ahd"] as Dictionary<string, object>;
+						string replay_url = (string)history["replay_url"];
+						int replay_version = (history.ContainsKey("replay_version") ? Convert.ToInt32(history["replay_version"]) : (-1));
 						AttackHistoryData attackHistoryData = new AttackHistoryData();
-						attackHistoryData.LoadObjectWorldWar(dictionary4, replay_url2, replay_version2);
+						attackHistoryData.LoadObjectWorldWar(attackData, replay_url, replay_version);
 						attacksDone.Add(attackHistoryData);
 						// Each successfully parsed attack is also added to the manager's war
 						// history.
@@ -228,18 +228,18 @@ public class WorldWarDotData
 				}
 			}
 		}
-		totalDefenses = Convert.ToInt32(dictionary["total_defenses"]);
-		successfulDefenses = Convert.ToInt32(dictionary["successful_defenses"]);
+		totalDefenses = Convert.ToInt32(data["total_defenses"]);
+		successfulDefenses = Convert.ToInt32(data["successful_defenses"]);
 		// An existing donated list is cleared only when the new value is an array, so any other
 		// value keeps the old troops.
-		if (dictionary.ContainsKey("territory_donated_defensive_troops") && dictionary["territory_donated_defensive_troops"] is Dictionary<string, object>[])
+		if (data.ContainsKey("territory_donated_defensive_troops") && data["territory_donated_defensive_troops"] is Dictionary<string, object>[])
 		{
 			currentDonatedTroops.Clear();
-			Dictionary<string, object>[] array2 = dictionary["territory_donated_defensive_troops"] as Dictionary<string, object>[];
-			foreach (Dictionary<string, object> dotData2 in array2)
+			Dictionary<string, object>[] donatedTroops = data["territory_donated_defensive_troops"] as Dictionary<string, object>[];
+			foreach (Dictionary<string, object> troopData in donatedTroops)
 			{
 				TroopModel troopModel = new TroopModel();
-				troopModel.LoadObject(dotData2);
+				troopModel.LoadObject(troopData);
 				// Troops whose type fails to load as valid are dropped.
 				if (troopModel.troopType != TagEnum.NULL)
 				{
@@ -247,13 +247,13 @@ public class WorldWarDotData
 				}
 			}
 		}
-		if (dictionary.ContainsKey("territory_donated_defensive_troop_capacity"))
+		if (data.ContainsKey("territory_donated_defensive_troop_capacity"))
 		{
-			totalDonatedTroops = Convert.ToInt32(dictionary["territory_donated_defensive_troop_capacity"]);
+			totalDonatedTroops = Convert.ToInt32(data["territory_donated_defensive_troop_capacity"]);
 		}
-		if (dictionary.ContainsKey("donation_message"))
+		if (data.ContainsKey("donation_message"))
 		{
-			donateMessage = (string)dictionary["donation_message"];
+			donateMessage = (string)data["donation_message"];
 			if (string.IsNullOrEmpty(donateMessage))
 			{
 				// A present but empty message falls back to the localized default troop request
@@ -268,44 +268,44 @@ public class WorldWarDotData
 		// Only the local player's own slot sets the war attack count and earned loot totals.
 		if (clanMember.id.id == Main.GetInstance().pm.GetPlayerID().id)
 		{
-			Main.GetInstance().worldWarMgr.SetAttackCount(Convert.ToInt32(dictionary["total_attack_count"]));
-			if (dictionary.ContainsKey("totalFoodEarned"))
+			Main.GetInstance().worldWarMgr.SetAttackCount(Convert.ToInt32(data["total_attack_count"]));
+			if (data.ContainsKey("totalFoodEarned"))
 			{
-				Main.GetInstance().worldWarMgr.SetLoot(TagEnum.FOOD, Convert.ToInt32(dictionary["totalFoodEarned"]));
+				Main.GetInstance().worldWarMgr.SetLoot(TagEnum.FOOD, Convert.ToInt32(data["totalFoodEarned"]));
 			}
-			if (dictionary.ContainsKey("totalGoldEarned"))
+			if (data.ContainsKey("totalGoldEarned"))
 			{
-				Main.GetInstance().worldWarMgr.SetLoot(TagEnum.GOLD, Convert.ToInt32(dictionary["totalGoldEarned"]));
+				Main.GetInstance().worldWarMgr.SetLoot(TagEnum.GOLD, Convert.ToInt32(data["totalGoldEarned"]));
 			}
-			if (dictionary.ContainsKey("totalOilEarned"))
+			if (data.ContainsKey("totalOilEarned"))
 			{
-				Main.GetInstance().worldWarMgr.SetLoot(TagEnum.OIL, Convert.ToInt32(dictionary["totalOilEarned"]));
+				Main.GetInstance().worldWarMgr.SetLoot(TagEnum.OIL, Convert.ToInt32(data["totalOilEarned"]));
 			}
 		}
-		if (dictionary.ContainsKey("goldAvailable"))
+		if (data.ContainsKey("goldAvailable"))
 		{
-			goldAvailable = Convert.ToInt32(dictionary["goldAvailable"]);
+			goldAvailable = Convert.ToInt32(data["goldAvailable"]);
 		}
-		if (dictionary.ContainsKey("foodAvailable"))
+		if (data.ContainsKey("foodAvailable"))
 		{
-			foodAvailable = Convert.ToInt32(dictionary["foodAvailable"]);
+			foodAvailable = Convert.ToInt32(data["foodAvailable"]);
 		}
-		if (dictionary.ContainsKey("oilAvailable"))
+		if (data.ContainsKey("oilAvailable"))
 		{
-			oilAvailable = Convert.ToInt32(dictionary["oilAvailable"]);
+			oilAvailable = Convert.ToInt32(data["oilAvailable"]);
 		}
 		// Defences lost by this slot count as battles won for the opposing side. For example, 5
 		// total and 2 successful adds 3 won and 2 lost for the opposing side, plus this side's
 		// attack count. Each load adds again, so loading the same slot twice counts it twice.
 		if (IsGoodGuy())
 		{
-			Main.GetInstance().worldWarMgr.AddGoodAttackCount(Convert.ToInt32(dictionary["total_attack_count"]));
+			Main.GetInstance().worldWarMgr.AddGoodAttackCount(Convert.ToInt32(data["total_attack_count"]));
 			Main.GetInstance().worldWarMgr.AddBadBattleWon(totalDefenses - successfulDefenses);
 			Main.GetInstance().worldWarMgr.AddBadBattleLost(successfulDefenses);
 		}
 		else
 		{
-			Main.GetInstance().worldWarMgr.AddBadAttackCount(Convert.ToInt32(dictionary["total_attack_count"]));
+			Main.GetInstance().worldWarMgr.AddBadAttackCount(Convert.ToInt32(data["total_attack_count"]));
 			Main.GetInstance().worldWarMgr.AddGoodBattleWon(totalDefenses - successfulDefenses);
 			Main.GetInstance().worldWarMgr.AddGoodBattleLost(successfulDefenses);
 		}
