@@ -39,47 +39,47 @@ public class PreConfigLocMgr
             return;
         }
         DBG.Log("Language pre config csv found!");
-        string text;
+        string line;
         StringReader stringReader = new StringReader(textAsset.text);
-        int num = 1;
-        while ((text = stringReader.ReadLine()) != null)
+        int lineNumber = 1;
+        while ((line = stringReader.ReadLine()) != null)
         {
-            if (string.IsNullOrEmpty(text))
+            if (string.IsNullOrEmpty(line))
             {
                 continue;
             }
             // The split happens only on commas outside double quotes. For example, key,"a, b"
             // gives ["key", "\"a, b\""].
-            string[] array = Regex.Split(text, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
+            string[] parts = Regex.Split(line, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
             // A malformed line stops the load. Rows already read are kept, and every later row is
             // dropped.
-            if (array.Length != 2)
+            if (parts.Length != 2)
             {
-                DBG.Log("Line " + num + " is an invalid format!.", DBG.LogSeverity.ERROR, DBG.Category.Localization);
+                DBG.Log("Line " + lineNumber + " is an invalid format!.", DBG.LogSeverity.ERROR, DBG.Category.Localization);
                 return;
             }
-            string text2 = array[0];
-            string text3 = array[1];
+            string key = parts[0];
+            string value = parts[1];
             // A value shorter than 3 characters cannot hold quotes around any text, so it is
             // stored as "". Longer values have their first and last characters stripped as the
             // quotes.
-            if (text3.Length < 3)
+            if (value.Length < 3)
             {
-                text3 = string.Empty;
-                DBG.Log("Line " + num + " is empty!.", DBG.LogSeverity.INFO, DBG.Category.Localization);
+                value = string.Empty;
+                DBG.Log("Line " + lineNumber + " is empty!.", DBG.LogSeverity.INFO, DBG.Category.Localization);
             }
             else
             {
-                text3 = text3.Substring(1, text3.Length - 2);
+                value = value.Substring(1, value.Length - 2);
             }
-            text3 = text3.Replace("\\n", "\n").Replace("\\u00A0", "\u00A0");
+            value = value.Replace("\\n", "\n").Replace("\\u00A0", "\u00A0");
             // An empty char array trims whitespace only.
-            text2 = text2.TrimStart(new char[0]).TrimEnd(new char[0]);
-            text3 = text3.TrimStart(new char[0]).TrimEnd(new char[0]);
-            m_locs[text2] = text3;
+            key = key.TrimStart(new char[0]).TrimEnd(new char[0]);
+            value = value.TrimStart(new char[0]).TrimEnd(new char[0]);
+            m_locs[key] = value;
             // The counter advances only on non-empty lines that parse, so the numbers in log
             // messages can run behind the file's real line numbers.
-            num++;
+            lineNumber++;
         }
         stringReader.Close();
     }
