@@ -48,14 +48,14 @@ public class HeroData
     /// </summary>
     public object GetSaveObject()
     {
-        Dictionary<string, object> dictionary = new Dictionary<string, object>();
-        dictionary["spells"] = this.GetSpellData();
-        dictionary["equipID"] = this.equipsID;
-        dictionary["level"] = this.Level.ToString();
-        dictionary["stage"] = this.Stage.ToString();
-        dictionary["isLock"] = this.IsLock.ToString();
-        dictionary["xp"] = this.Xp.ToString();
-        return dictionary;
+        Dictionary<string, object> saveData = new Dictionary<string, object>();
+        saveData["spells"] = this.GetSpellData();
+        saveData["equipID"] = this.equipsID;
+        saveData["level"] = this.Level.ToString();
+        saveData["stage"] = this.Stage.ToString();
+        saveData["isLock"] = this.IsLock.ToString();
+        saveData["xp"] = this.Xp.ToString();
+        return saveData;
     }
 
 	/// <summary>
@@ -64,36 +64,36 @@ public class HeroData
 	/// </summary>
 	public void LoadObject(object obj)
 	{
-		Dictionary<string, object> dictionary = obj as Dictionary<string, object>;
-		if (dictionary != null)
+		Dictionary<string, object> saveData = obj as Dictionary<string, object>;
+		if (saveData != null)
 		{
 			// equipID is optional and is read only when it arrives as an int[]. Any other shape
 			// leaves an empty list.
-			int[] array = (!dictionary.ContainsKey("equipID")) ? null : (dictionary["equipID"] as int[]);
+			int[] equipIds = (!saveData.ContainsKey("equipID")) ? null : (saveData["equipID"] as int[]);
 			this.equipsID = new List<int>();
-			if (array != null)
+			if (equipIds != null)
 			{
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < equipIds.Length; i++)
 				{
-					this.equipsID.Add(array[i]);
+					this.equipsID.Add(equipIds[i]);
 				}
 			}
-			Dictionary<string, object> dictionary2 = dictionary["spells"] as Dictionary<string, object>;
-			Dictionary<TagEnum, HeroSpellData> dictionary3 = new Dictionary<TagEnum, HeroSpellData>();
+			Dictionary<string, object> savedSpells = saveData["spells"] as Dictionary<string, object>;
+			Dictionary<TagEnum, HeroSpellData> loadedSpells = new Dictionary<TagEnum, HeroSpellData>();
 			// Add throws if two saved keys map to the same tag.
-			foreach (string text in dictionary2.Keys)
+			foreach (string spellKey in savedSpells.Keys)
 			{
-				TagEnum tagFromString = Tag.GetTagFromString(text);
+				TagEnum spellTag = Tag.GetTagFromString(spellKey);
 				HeroSpellData heroSpellData = new HeroSpellData();
-				heroSpellData.LoadObject(dictionary2[text]);
-				dictionary3.Add(tagFromString, heroSpellData);
+				heroSpellData.LoadObject(savedSpells[spellKey]);
+				loadedSpells.Add(spellTag, heroSpellData);
 			}
-			this.spells = dictionary3;
+			this.spells = loadedSpells;
 			// This sets the private level field. The Level property does not read it.
-			this.level = int.Parse(dictionary["level"] as string);
-			this.Stage = int.Parse(dictionary["stage"] as string);
-			this.IsLock = int.Parse(dictionary["isLock"] as string);
-			this.Xp = int.Parse(dictionary["xp"] as string);
+			this.level = int.Parse(saveData["level"] as string);
+			this.Stage = int.Parse(saveData["stage"] as string);
+			this.IsLock = int.Parse(saveData["isLock"] as string);
+			this.Xp = int.Parse(saveData["xp"] as string);
         }
 	}
 
@@ -102,12 +102,12 @@ public class HeroData
 	/// </summary>
 	private Dictionary<string, object> GetSpellData()
 	{
-		Dictionary<string, object> dictionary = new Dictionary<string, object>();
+		Dictionary<string, object> spellData = new Dictionary<string, object>();
 		foreach (TagEnum key in this.spells.Keys)
 		{
-			dictionary.Add(key.ToString(), this.spells[key].GetSaveObject());
+			spellData.Add(key.ToString(), this.spells[key].GetSaveObject());
 		}
-		return dictionary;
+		return spellData;
 	}
 
 	/// <summary>
