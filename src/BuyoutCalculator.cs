@@ -156,8 +156,8 @@ public class BuyoutCalculator
             {
                 if (res <= rRanges[i].Get(ref resourceCoefficients))
                 {
-                    float num = (float)(res - rRanges[i - 1].Get(ref resourceCoefficients)) / (float)(rRanges[i].Get(ref resourceCoefficients) - rRanges[i - 1].Get(ref resourceCoefficients));
-                    return (int)Math.Ceiling((float)rCosts[i - 1].Get(ref resourceCoefficients) + num * (float)(rCosts[i].Get(ref resourceCoefficients) - rCosts[i - 1].Get(ref resourceCoefficients)));
+                    float fraction = (float)(res - rRanges[i - 1].Get(ref resourceCoefficients)) / (float)(rRanges[i].Get(ref resourceCoefficients) - rRanges[i - 1].Get(ref resourceCoefficients));
+                    return (int)Math.Ceiling((float)rCosts[i - 1].Get(ref resourceCoefficients) + fraction * (float)(rCosts[i].Get(ref resourceCoefficients) - rCosts[i - 1].Get(ref resourceCoefficients)));
                 }
             }
         }
@@ -167,8 +167,8 @@ public class BuyoutCalculator
             {
 				if (res <= rOilRanges[i].Get(ref resourceCoefficients))
 				{
-					float num = (float)(res - rOilRanges[i - 1].Get(ref resourceCoefficients)) / (float)(rOilRanges[i].Get(ref resourceCoefficients) - rOilRanges[i - 1].Get(ref resourceCoefficients));
-					return (int)Math.Ceiling((float)rCosts[i - 1].Get(ref resourceCoefficients) + num * (float)(rCosts[i].Get(ref resourceCoefficients) - rCosts[i - 1].Get(ref resourceCoefficients)));
+					float fraction = (float)(res - rOilRanges[i - 1].Get(ref resourceCoefficients)) / (float)(rOilRanges[i].Get(ref resourceCoefficients) - rOilRanges[i - 1].Get(ref resourceCoefficients));
+					return (int)Math.Ceiling((float)rCosts[i - 1].Get(ref resourceCoefficients) + fraction * (float)(rCosts[i].Get(ref resourceCoefficients) - rCosts[i - 1].Get(ref resourceCoefficients)));
 				}
 			}
 		}
@@ -189,10 +189,10 @@ public class BuyoutCalculator
 		{
 			double freeTime = GlobalVars.FREE_TIME;
 			int totalStat = Main.GetInstance().pm.GetTotalStat(TagEnum.boost_freeunderfifteen);
-			int num = totalStat + Main.GetInstance().pm.GetTotalStat(TagEnum.freeunderfiveperage) * (Main.GetInstance().pm.GetAge() - 1);
-			if (num > 0)
+			int freeMinutes = totalStat + Main.GetInstance().pm.GetTotalStat(TagEnum.freeunderfiveperage) * (Main.GetInstance().pm.GetAge() - 1);
+			if (freeMinutes > 0)
 			{
-				freeTime = num;
+				freeTime = freeMinutes;
 			}
 			if (time <= 60.0 * freeTime)
 			{
@@ -207,8 +207,8 @@ public class BuyoutCalculator
 		{
 			if (time <= (double)tRanges[i].Get(ref timeCoefficients))
 			{
-				float num2 = (float)(time - (double)tRanges[i - 1].Get(ref timeCoefficients)) / (float)(tRanges[i].Get(ref timeCoefficients) - tRanges[i - 1].Get(ref timeCoefficients));
-				return (int)Math.Ceiling((float)tCosts[i - 1].Get(ref timeCoefficients) + num2 * (float)(tCosts[i].Get(ref timeCoefficients) - tCosts[i - 1].Get(ref timeCoefficients)));
+				float fraction = (float)(time - (double)tRanges[i - 1].Get(ref timeCoefficients)) / (float)(tRanges[i].Get(ref timeCoefficients) - tRanges[i - 1].Get(ref timeCoefficients));
+				return (int)Math.Ceiling((float)tCosts[i - 1].Get(ref timeCoefficients) + fraction * (float)(tCosts[i].Get(ref timeCoefficients) - tCosts[i - 1].Get(ref timeCoefficients)));
 			}
 		}
 		return tCosts[7].Get(ref timeCoefficients);
@@ -221,11 +221,11 @@ public class BuyoutCalculator
 			__Hitfix0_SetRCosts(config);
 			return;
 		}
-		foreach (BXmlNode item in config.FindChildren("config"))
+		foreach (BXmlNode entry in config.FindChildren("config"))
 		{
-			int num = Util.XmlInt(item, "i");
-			int num2 = Util.XmlInt(item, "value");
-			rCosts[num].Set(ref resourceCoefficients, num2);
+			int index = Util.XmlInt(entry, "i");
+			int cost = Util.XmlInt(entry, "value");
+			rCosts[index].Set(ref resourceCoefficients, cost);
 		}
 	}
 
@@ -236,11 +236,11 @@ public class BuyoutCalculator
 			__Hitfix0_SetTCosts(config);
 			return;
 		}
-		foreach (BXmlNode item in config.FindChildren("config"))
+		foreach (BXmlNode entry in config.FindChildren("config"))
 		{
-			int num = Util.XmlInt(item, "i");
-			int num2 = Util.XmlInt(item, "value");
-			tCosts[num].Set(ref timeCoefficients, num2);
+			int index = Util.XmlInt(entry, "i");
+			int cost = Util.XmlInt(entry, "value");
+			tCosts[index].Set(ref timeCoefficients, cost);
 		}
 	}
 }
