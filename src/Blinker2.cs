@@ -68,32 +68,32 @@ public class Blinker2 : MonoBehaviour
 	{
 		// Same triangle wave as AlphaBlinker, computed once per child each frame; all children
 		// share the phase.
-		float num = 2f * (Time.time * 512f * m_speed % 512f) / 512f;
-		if (num > 1f)
+		float brightness = 2f * (Time.time * 512f * m_speed % 512f) / 512f;
+		if (brightness > 1f)
 		{
-			num = 2f - num;
+			brightness = 2f - brightness;
 		}
-		num = m_minRange + (m_maxRange - m_minRange) * num;
+		brightness = m_minRange + (m_maxRange - m_minRange) * brightness;
 		// A failure on one child is logged and skipped so the rest still update.
 		try
 		{
 			Util.ApplyToHierarchy(child.transform, delegate(Transform transform)
 			{
-				UILabel value;
-				tk2dSprite value2;
+				UILabel label;
+				tk2dSprite sprite;
 				if (cacheCompoments.ContainsKey(transform))
 				{
-					KeyValuePair<UILabel, tk2dSprite> keyValuePair = cacheCompoments[transform];
-					value = keyValuePair.Key;
-					value2 = keyValuePair.Value;
+					KeyValuePair<UILabel, tk2dSprite> cached = cacheCompoments[transform];
+					label = cached.Key;
+					sprite = cached.Value;
 				}
 				else
 				{
-					value = transform.GetComponent<UILabel>();
-					value2 = transform.GetComponent<tk2dSprite>();
-					cacheCompoments.Add(transform, new KeyValuePair<UILabel, tk2dSprite>(value, value2));
+					label = transform.GetComponent<UILabel>();
+					sprite = transform.GetComponent<tk2dSprite>();
+					cacheCompoments.Add(transform, new KeyValuePair<UILabel, tk2dSprite>(label, sprite));
 				}
-				Util.ChangeBrightness(value, value2, num);
+				Util.ChangeBrightness(label, sprite, brightness);
 			});
 		}
 		catch (Exception ex)
