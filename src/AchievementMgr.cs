@@ -52,16 +52,16 @@ public class AchievementMgr
 
     public object GetSaveObject()
     {
-    	Dictionary<string, object> obj = new Dictionary<string, object>();
+    	Dictionary<string, object> saveData = new Dictionary<string, object>();
 
 		foreach(Achievement achievement in achievements)
 		{
 			// Entries are keyed by title, so two achievements with the same title overwrite each
 			// other and only the last is saved.
-			obj[achievement.GetTitle()] = achievement.GetSaveData();
+			saveData[achievement.GetTitle()] = achievement.GetSaveData();
 		}
 
-		return obj;
+		return saveData;
     }
 
     public int GetTotalAvailable()
@@ -112,15 +112,15 @@ public class AchievementMgr
 
     public void LoadObject(object obj)
     {
-    	Dictionary<string, object> obj2 = obj as Dictionary<string, object>;
+    	Dictionary<string, object> saveData = obj as Dictionary<string, object>;
 
-    	if(obj2 != null)
+    	if(saveData != null)
     	{
 			foreach(Achievement achievement in achievements)
 			{
-				if(obj2.ContainsKey(achievement.GetTitle()))
+				if(saveData.ContainsKey(achievement.GetTitle()))
 				{
-    				achievement.LoadData(obj2[achievement.GetTitle()]);
+    				achievement.LoadData(saveData[achievement.GetTitle()]);
                     // Progress is recomputed right after loading claim flags so completion
                     // reflects the restored state.
                     achievement.Update();
