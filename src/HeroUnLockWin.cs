@@ -34,7 +34,7 @@ public class HeroUnLockWin : MonoBehaviour {
 		// the hero is at.
 		TroopLevelConfig levelConfigStart = TroopConfig.GetLevelConfig(parent.CurrentHero.HeroName, Main.GetInstance().pm.GetNation(), 1);
 
-        string str = "";
+        string costText = "";
         int count = 0;
         count = Main.GetInstance().pm.GetTotalStat(levelConfigStart.researchCostType);
 
@@ -42,12 +42,12 @@ public class HeroUnLockWin : MonoBehaviour {
         // it, e.g. 80 owned of 100 shows red "80 / 100".
         string colorStr = string.Format("[{0}]{1}[-]",
             count >= levelConfigStart.researchCostAmount ? "00ff00" : "ff0000", count.ToString());
-        str = colorStr + " / " + NumericFormatter.ToDelimitedString(levelConfigStart.researchCostAmount);
+        costText = colorStr + " / " + NumericFormatter.ToDelimitedString(levelConfigStart.researchCostAmount);
      
       
-        costMaterialLab.text = str;
-        CollectibleConfig config1 = CollectibleConfig.Get(levelConfigStart.researchCostType);
-        if (config1 != null)
+        costMaterialLab.text = costText;
+        CollectibleConfig collectibleConfig = CollectibleConfig.Get(levelConfigStart.researchCostType);
+        if (collectibleConfig != null)
         {
             if (Main.gameConfig.uiImages.ContainsKey(levelConfigStart.researchCostType.ToString()))
             {
@@ -59,10 +59,10 @@ public class HeroUnLockWin : MonoBehaviour {
         { 
             // Items with no collectible config look up their sprite by the lowercased tag name,
             // except GEMS, which keeps its own casing.
-            string str2 = levelConfigStart.researchCostType != TagEnum.GEMS ? levelConfigStart.researchCostType.ToString().ToLower() : TagEnum.GEMS.ToString();
-            if (Main.gameConfig.uiImages.ContainsKey(str2))
+            string spriteName = levelConfigStart.researchCostType != TagEnum.GEMS ? levelConfigStart.researchCostType.ToString().ToLower() : TagEnum.GEMS.ToString();
+            if (Main.gameConfig.uiImages.ContainsKey(spriteName))
             {
-                materialIcon.SetUISpriteNameUsingXmlId(str2);
+                materialIcon.SetUISpriteNameUsingXmlId(spriteName);
             }
         }
 
