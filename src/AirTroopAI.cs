@@ -233,21 +233,21 @@ public class AirTroopAI : TroopAI
 	{
 		Vector3 v = this.CurrentTarget.isobody.position - this.ec.isobody.position;
 		v.Normalize();
-		float num = Vector3.Dot(v, this.m_targetStartingDirection);
-		float num2 = Vector3.Distance(this.CurrentTarget.isobody.position, this.m_targetStartingLocation);
-		bool flag = false;
+		float directionDot = Vector3.Dot(v, this.m_targetStartingDirection);
+		float drift = Vector3.Distance(this.CurrentTarget.isobody.position, this.m_targetStartingLocation);
+		bool shouldRetarget = false;
 		if (this.ec.entityId == TagEnum.fighter)
 		{
-			if (num < 0.75f && num2 >= 3f)
+			if (directionDot < 0.75f && drift >= 3f)
 			{
-				flag = true;
+				shouldRetarget = true;
 			}
 		}
-		else if (this.ec.entityId == TagEnum.bomber && num < 0.9f && num2 >= 1f)
+		else if (this.ec.entityId == TagEnum.bomber && directionDot < 0.9f && drift >= 1f)
 		{
-			flag = true;
+			shouldRetarget = true;
 		}
-		if (!flag)
+		if (!shouldRetarget)
 		{
 			return;
 		}
@@ -347,10 +347,10 @@ public class AirTroopAI : TroopAI
 			{
 				// The plane's position is flattened to 2D, so the distance is measured from the
 				// ground point under it.
-				float num = Vector3.Distance(this.CurrentTarget.isobody.position, Util.V2D(this.ec.isobody.position));
+				float groundDistance = Vector3.Distance(this.CurrentTarget.isobody.position, Util.V2D(this.ec.isobody.position));
 				// Once bombing starts it continues on every later pass without checking the
 				// distance again, limited only by the cooldown and the attack count.
-				if (num <= this.troop.bombingDistance || this.m_startBombing)
+				if (groundDistance <= this.troop.bombingDistance || this.m_startBombing)
 				{
 					if (!this.m_startBombing)
 					{
