@@ -263,15 +263,15 @@ public class RotatingShooterHelper : IHelper {
         // stepping toward the last one.
         if(Main.getTime() - (double)this.m_idleRotationCooldown > this.m_lastIdleRotation){
             int randomIndex = Util.RandomRangeInclusive(0, 15);
-            int num = 0;
+            int keyIndex = 0;
             // Dictionary order is not guaranteed, so this is just some key chosen by index 0 to
             // 15.
             foreach(int key in RotatingShooterHelper.ROTATIONS.Keys){
-                if(num == randomIndex){
+                if(keyIndex == randomIndex){
                     this.m_targetAngle = key;
                     break;
                 }
-                num++;
+                keyIndex++;
             }
 
             this.m_lastIdleRotation = Main.getTime();
@@ -300,14 +300,14 @@ public class RotatingShooterHelper : IHelper {
     /// </summary>
     private void UpdateCurrentAngle(){
         if(this.m_currentAngle != this.m_targetAngle){
-            int num = this.m_targetAngle - this.m_currentAngle;
-            if(num > 0){
-                if(num > 1800){
+            int angleDelta = this.m_targetAngle - this.m_currentAngle;
+            if(angleDelta > 0){
+                if(angleDelta > 1800){
                     this.m_currentAngle -= 225;
                 }else{
                     this.m_currentAngle += 225;
                 }
-            }else if(num > -1800){
+            }else if(angleDelta > -1800){
                 this.m_currentAngle -= 225;
             }else{
                 this.m_currentAngle += 225;
@@ -336,19 +336,19 @@ public class RotatingShooterHelper : IHelper {
     /// If the display lacks that state, the secondary overlay is removed.
     /// </summary>
     public void UpdateSecondaryDisplay(){
-        string str = string.Empty;
+        string stateName = string.Empty;
         if(!this.ec.IsUpgrading()){
             // Level is clamped to at least 1, so level 0 shows level_1.
-            int num = Mathf.Max(this.ec.GetLevel(), 1);
-            str = "level_" + num;
+            int level = Mathf.Max(this.ec.GetLevel(), 1);
+            stateName = "level_" + level;
         }else if(this.ec.GetLevel() == 0){
-            str = "construction";
+            stateName = "construction";
         }else{
-            int num2 = Mathf.Max(this.ec.GetLevel(), 1);
-            str = "upgrade_" + num2;
+            int level = Mathf.Max(this.ec.GetLevel(), 1);
+            stateName = "upgrade_" + level;
         }
-        if(this.m_display.HasSecondaryState(str)){
-            this.m_display.ChangeSecondaryState(str);
+        if(this.m_display.HasSecondaryState(stateName)){
+            this.m_display.ChangeSecondaryState(stateName);
         }else{
             this.m_display.RemoveCurrentState("secondary");
         }
@@ -356,9 +356,9 @@ public class RotatingShooterHelper : IHelper {
 
     private void UpdateTargetAngle(Vector3 direction){
         // Cannons pass false for both flags of the direction lookup, while other towers pass true.
-        bool value = this.ec.entityId != TagEnum.cannon;
+        bool includeNSEW = this.ec.entityId != TagEnum.cannon;
         // A direction outside the sixteen cases leaves the previous target angle in place.
-        switch(Util.GetDirectionFromV3(direction, value, value, true)){
+        switch(Util.GetDirectionFromV3(direction, includeNSEW, includeNSEW, true)){
             case TagEnum.n:
                 this.m_targetAngle = 900;
                 break;
