@@ -75,7 +75,7 @@ public class SummonAnimalsHelper : IHelper
             m_stateMachine.currentState = GlobalVars.summonNextState;
             if (m_stateMachine.currentState == STATE_IDLE)
             {
-                ActionIconData item = new ActionIconData
+                ActionIconData summonIcon = new ActionIconData
                 {
                     id = "action_summon",
                     title = Main.GetInstance().miscMessagesMgr.GetWithLoc("summon_animals"),
@@ -85,11 +85,11 @@ public class SummonAnimalsHelper : IHelper
                     icon = "scroll",
                     action = () => { StartRandomSummonAnimals(); }
                 };
-                actionIconDataList.Add(item);
+                actionIconDataList.Add(summonIcon);
             }
             if (m_stateMachine.currentState == STATE_COOLING)
             {
-                ActionIconData item = new ActionIconData
+                ActionIconData coolingIcon = new ActionIconData
                 {
                     id = "action_cooling",
                     title = Main.GetInstance().miscMessagesMgr.GetWithLoc("summon_cooling"),
@@ -97,7 +97,7 @@ public class SummonAnimalsHelper : IHelper
                     time = GetLeftTime(Main.GetInstance().pm.GetAge()),
                     action = () => { EndCoolTime(); }
                 };
-                actionIconDataList.Add(item);
+                actionIconDataList.Add(coolingIcon);
             }
         }
     }
@@ -242,7 +242,7 @@ public class SummonAnimalsHelper : IHelper
         if (summonAnimalsConfig != null)
         {
             List<SummonAnimalsConfig.SummonWeight> weigtList = summonAnimalsConfig.summonWeightList;
-            List<TagEnum> array = new List<TagEnum>();
+            List<TagEnum> pool = new List<TagEnum>();
             // The count is minAmount..maxAmount, with the upper bound inclusiveness depending on
             // Util.RandomRange.
             int count = Util.RandomRange(summonAnimalsConfig.minAmount, summonAnimalsConfig.maxAmount);
@@ -253,13 +253,13 @@ public class SummonAnimalsHelper : IHelper
                 // zero or less excludes the tag.
                 for (int j = 0; j < weigtList[i].weight; j++)
                 {
-                    array.Add(weigtList[i].tag);
+                    pool.Add(weigtList[i].tag);
                 }
             }
-            for (int num2 = 0; num2 < count; num2++)
+            for (int pick = 0; pick < count; pick++)
             {
                 // Throws if the pool is empty, which happens when every weight is zero.
-                returnTag.Add(array[Util.RandomRange(0, array.Count)]);
+                returnTag.Add(pool[Util.RandomRange(0, pool.Count)]);
             }
             return returnTag;
         }
