@@ -64,15 +64,15 @@ public class FuzzedLong {
         bool lowerCheck = Util.DecodeUInt(fc.xor1, fc.xor2, lowerVal1, lowerVal2, lowerRand1, lowerRand2, lowerChecksum, out lower);
         // Lower is uint, so it adds without sign extension; e.g. upper 1, lower 5 gives
         // 4294967301. Negative values round-trip via the upper half's sign bits.
-        long val = lower + ((long)upper << 32);
+        long combined = lower + ((long)upper << 32);
 
         // If either half fails its check, both halves are re-encoded from the combined value,
         // keeping them in step.
         if (!upperCheck || !lowerCheck) {
-            Set(ref fc, val);
+            Set(ref fc, combined);
         }
 
-        return val;
+        return combined;
     }
 
     public void Remove(ref FuzzingCoefficients fc, long amount) {
