@@ -298,9 +298,9 @@ public class MarketSlotController : MonoBehaviour
 							// has taken effect.
 							Util.WaitForNextFrame(delegate
 							{
-								foreach (EntityController item in Main.GetInstance().tagQuery.Get(TagEnum.gate_base))
+								foreach (EntityController gateBase in Main.GetInstance().tagQuery.Get(TagEnum.gate_base))
 								{
-									item.ForcedUpdateDisplay();
+									gateBase.ForcedUpdateDisplay();
 								}
 							});
 						}
