@@ -1815,11 +1815,11 @@ public class RailsMgr : MonoBehaviour
                 // duplicate it.
                 if (Main.GetInstance().tagQuery.Get(Tag.GetTagFromString(step.config.GetAttribValue("CREATE_NAME"))).Count == 0)
                 {
-                    Vector3 vector;
+                    Vector3 spot;
                     EntityController entityController = GameObjectFactory.CreateEntityByConfig(Tag.GetTagFromString(step.config.GetAttribValue("CREATE_NAME")), Main.GetInstance().pm);
                     // The spot search starts from the world origin.
-                    Util.FindCanPlaceSpot(entityController, out vector, Vector3.zero);
-                    entityController.ForcePosition(vector);
+                    Util.FindCanPlaceSpot(entityController, out spot, Vector3.zero);
+                    entityController.ForcePosition(spot);
                     entityController.display.FadeIn();
                     entityController.isobody.MarkPositionSafeForPersistence();
                     Main.GetInstance().AddToSimulation(entityController);
