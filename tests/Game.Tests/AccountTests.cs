@@ -9,7 +9,7 @@ public class AccountTests : BootTest
     const string QUICK_REG = "{\"status\":1,\"content\":{\"uname\":\"u7\",\"password\":\"p7\"}}";
     const string SIGN_IN = "{\"status\":1,\"content\":{\"userid\":\"900\",\"token\":\"tk\"}}";
 
-    // J03: with the publisher's accounts on, the first start registers a quick account on the account server and
+    // With the publisher's accounts on, the first start registers a quick account on the account server and
     // signs in with it; the game login carries the account's id and token, and the next start signs in with the
     // kept account instead of registering again.
     [Fact]

@@ -15,7 +15,7 @@ public class AchievementTests : HomeTest
         return AchievementMgr.instance;
     }
 
-    // J34: the counter completes a tier, its reward is claimed once, and the claim survives the save.
+    // The counter completes a tier, its reward is claimed once, and the claim survives the save.
     [Fact]
     public void ATierIsClaimedOnceAndTheClaimSurvivesTheSave()
     {
@@ -69,7 +69,7 @@ public class AchievementTests : HomeTest
         Assert.Equal(0, mgr.GetNumCompleted());
     }
 
-    // J34: a save from before a tier was added still loads: its claims come back, the new tier is unclaimed.
+    // A save from before a tier was added still loads: its claims come back, the new tier is unclaimed.
     [Fact]
     public void ASaveFromBeforeATierWasAddedStillLoads()
     {

@@ -16,7 +16,7 @@ public class ActivityTests : HomeTest
         return hud;
     }
 
-    // J32: the HUD offers the first deal, by priority, of those that are on, fit the player's age
+    // The HUD offers the first deal, by priority, of those that are on, fit the player's age
     // and are running now; a deal that names another passing deal as related gives way to it.
     [Fact]
     public void TheHudOffersTheFirstDealThatPasses()
@@ -52,7 +52,7 @@ public class ActivityTests : HomeTest
         Assert.False(SpecialDealMgr.instance.RefreshSpecialDealsFlag);
     }
 
-    // J32: the configuration's special deals are read in their order, and a store product is
+    // The configuration's special deals are read in their order, and a store product is
     // offered as the deal whose product id begins it.
     [Fact]
     public void TheConfigurationsSpecialDealsAreOffered()
@@ -64,7 +64,7 @@ public class ActivityTests : HomeTest
         Assert.Equal(2, SpecialDealConfig.Get("deal.war.pack").id);
     }
 
-    // J32: after the login, a configured special deal's buy button asks the server for the pay type
+    // After the login, a configured special deal's buy button asks the server for the pay type
     // and goes on to the SDK, which answers unpaid; a player whose killStat is set is refused.
     [Fact]
     public void BuyingASpecialDealReachesTheSdkUnlessItIsBoughtAlready()
@@ -97,7 +97,7 @@ public class ActivityTests : HomeTest
         Assert.Equal(0, main.pm.GetTotalStat(TagEnum.GEMS));
     }
 
-    // J32: picking an activity in the activity window shows its own panel and hides the others; the
+    // Picking an activity in the activity window shows its own panel and hides the others; the
     // spend rebate's panel comes back when it is picked again after another tab.
     [Fact]
     public void EachActivityPickedShowsItsOwnPanel()

@@ -8,7 +8,7 @@ public class AllianceTests : SocialTest
     const string LevelTable =
         "<globalVars><var attrib=\"levelXpReqs\"><config key=\"1\" value=\"0\"/><config key=\"2\" value=\"100\"/><config key=\"3\" value=\"250\"/></var></globalVars>";
 
-    // J25: the alliance search goes to the server and its reply becomes the list of alliances.
+    // The alliance search goes to the server and its reply becomes the list of alliances.
     [Fact]
     public void SearchListsTheAlliancesTheServerReturns()
     {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// J12: train the army.
+// Train the army.
 public class ArmyTests : TownTest
 {
     // A barracks that trains soldiers into its own camp (room for 20), soldiers costing 2 population

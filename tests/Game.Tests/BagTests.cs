@@ -25,7 +25,7 @@ public class BagTests : HomeTownTest
         return saved;
     }
 
-    // J19: using gift packs from the bag grants what each pack holds, takes the used packs off
+    // Using gift packs from the bag grants what each pack holds, takes the used packs off
     // their cell and saves the bag.
     [Fact]
     public void UsingGiftPacksGrantsTheirContentsAndSavesTheBag()
@@ -70,7 +70,7 @@ public class BagTests : HomeTownTest
         Assert.Equal(3, bag.GetBagGoods(TagEnum.bagGift).Count);
     }
 
-    // J19: the bag button opens the bag, whose cells show the goods in the knapsack.
+    // The bag button opens the bag, whose cells show the goods in the knapsack.
     [Fact]
     public void OpeningTheBagShowsTheGoodsInItsCells()
     {

@@ -7,7 +7,7 @@ using JsonFx.Json;
 using UnityEngine;
 using Xunit;
 
-// J20-J24: matchmaking, the battle's rules, campaign maps, replays and attack history, visits.
+// Matchmaking, the battle's rules, campaign maps, replays and attack history, visits.
 public class BattleTests : TownTest
 {
     // Main with what InitCore and CreateOtherGameSystems give the jobs here; its own frames are off
@@ -79,7 +79,7 @@ public class BattleTests : TownTest
         "<entity id=\"archer\"><components><component type=\"Tag\"><tags><tag value=\"troop\"/></tags></component>" +
         "<component type=\"IsoBody\" x=\"1\" y=\"1\" z=\"1\" speed=\"1\"/><component type=\"Display\"/></components></entity>";
 
-    // J20: the match list of users/matches: five rating deltas per match, the loss delta, bots;
+    // The match list of users/matches: five rating deltas per match, the loss delta, bots;
     // an id of -1 is dropped. The request names the players already seen.
     [Fact]
     public void FindPeopleToAttackReadsTheServersMatches()
@@ -118,7 +118,7 @@ public class BattleTests : TownTest
         Assert.Equal(new[] { 3, 23 }, found.ConvertAll(p => p.loss_rating_delta));
     }
 
-    // J21: each destroyed building adds its full health to the damage; 50% and 75% of the starting
+    // Each destroyed building adds its full health to the damage; 50% and 75% of the starting
     // health and 100% earn a star each, and so does the last civic building.
     [Fact]
     public void DestroyedBuildingsEarnTheStars()
@@ -143,7 +143,7 @@ public class BattleTests : TownTest
         Assert.Equal(new List<TagEnum> { TagEnum.victory_50, TagEnum.victory_75, TagEnum.victory_civic, TagEnum.victory_100 }, battle.GetVictoryMessages());
     }
 
-    // J21: the result screen counts the looted gold and food up under their large icons.
+    // The result screen counts the looted gold and food up under their large icons.
     [Fact]
     public void TheResultScreenShowsTheLootUnderTheLargeIcons()
     {
@@ -165,7 +165,7 @@ public class BattleTests : TownTest
         Assert.Equal("[foodlarge]500", result.foodLabel.text);
     }
 
-    // J21: a damage building hurts the defenders within its range by a share of their full health,
+    // A damage building hurts the defenders within its range by a share of their full health,
     // once per battle pulse of fixed ticks.
     [Fact]
     public void DamageBuildingHitsDefendersInRangeOncePerPulse()
@@ -196,7 +196,7 @@ public class BattleTests : TownTest
         Assert.Equal(250f, far.GetHealth());
     }
 
-    // J21: a damage building taken again from the pool starts its pulse afresh, not from the
+    // A damage building taken again from the pool starts its pulse afresh, not from the
     // timer of its last use.
     [Fact]
     public void PooledDamageBuildingStartsItsPulseAfresh()
@@ -237,7 +237,7 @@ public class BattleTests : TownTest
         Assert.Equal(8, health.FindIndex(h => h < 250f));
     }
 
-    // J21: range to a standing target is measured to the edge of its footprint, to a moving one
+    // Range to a standing target is measured to the edge of its footprint, to a moving one
     // from centre to centre.
     [Fact]
     public void AttackRangeReachesTheFootprintOfAStandingTarget()
@@ -263,7 +263,7 @@ public class BattleTests : TownTest
         "<edges><edge origin=\"1\" destination=\"2\"/><edge origin=\"2\" destination=\"3\"/></edges></campaign>" +
         "<campaign id=\"iron\"><dots><dot id=\"1\"/></dots></campaign></campaigns>";
 
-    // J22: a won map keeps its best stars and opens the dots joined to it; each result is reported
+    // A won map keeps its best stars and opens the dots joined to it; each result is reported
     // (-2 closed, -1 open but unplayed, else the stars); when every dot is won the next campaign opens.
     [Fact]
     public void CampaignOpensDotsAndTheNextCampaignAsMapsAreWon()
@@ -306,7 +306,7 @@ public class BattleTests : TownTest
         Assert.Equal(5, reported[2]["1_3"]);
     }
 
-    // J22: a world map node waiting on a dot of another campaign reads that campaign's dots (a dot
+    // A world map node waiting on a dot of another campaign reads that campaign's dots (a dot
     // that can't be attacked counts as won, one that can needs its stars), not the loaded campaign's;
     // moving back through the campaigns stops at the first.
     [Fact]
@@ -355,7 +355,7 @@ public class BattleTests : TownTest
         return ahd;
     }
 
-    // J23: a replay saved with the attack result comes back from its URL the same: the seed, the
+    // A replay saved with the attack result comes back from its URL the same: the seed, the
     // commands and their ticks, both players and the defender's buildings where they stood.
     [Fact]
     public void ReplaySavedWithTheAttackLoadsBackFromItsUrl()
@@ -393,7 +393,7 @@ public class BattleTests : TownTest
         Assert.Same(data.defenderModel, building.pm);
     }
 
-    // J23: a replay without "v" is read in the old form (buildings as a list); one from a newer
+    // A replay without "v" is read in the old form (buildings as a list); one from a newer
     // version loads nothing.
     [Fact]
     public void ReplayDataReadsTheOldFormAndSkipsANewerVersion()
@@ -424,7 +424,7 @@ public class BattleTests : TownTest
         Assert.Empty(newer.GetWorldObjects());
     }
 
-    // J23: the history reply is "replay url|attack" records, each attack packed as Base64 gzip;
+    // The history reply is "replay url|attack" records, each attack packed as Base64 gzip;
     // the player's own attacks and the attacks on them are split, newest first, others dropped.
     [Fact]
     public void AttackHistorySplitsAttacksAndDefensesNewestFirst()
@@ -443,7 +443,7 @@ public class BattleTests : TownTest
         Assert.Equal(new[] { 9, 8 }, main.getPlayerDefenseHistory().ConvertAll(a => a.attacker.id).ToArray());
     }
 
-    // J23: the login attack list is rebuilt from the server each time it is opened; the slots of
+    // The login attack list is rebuilt from the server each time it is opened; the slots of
     // the last opening all go first, so each defense shows once.
     [Fact]
     public void TheLoginAttackListShowsEachDefenseOnceWhenOpenedAgain()
@@ -484,7 +484,7 @@ public class BattleTests : TownTest
         }
     }
 
-    // J24: a visit asks for the player's status by id, then for that player's model, knapsack and
+    // A visit asks for the player's status by id, then for that player's model, knapsack and
     // buildings in one batched get, and rebuilds the base from the saved buildings.
     [Fact]
     public void VisitLoadsTheVisitedPlayersBase()
@@ -561,7 +561,7 @@ public class BattleTests : TownTest
         return url + "|" + Convert.ToBase64String(Util.CompressGZIP(Encoding.UTF8.GetBytes(json))) + ",";
     }
 
-    // J23: commands at whole-number positions (a troop dropped on a tile, a building moved to one)
+    // Commands at whole-number positions (a troop dropped on a tile, a building moved to one)
     // load back from the replay's JSON, which gives such numbers back as integers.
     [Fact]
     public void ReplayCommandsAtWholeNumberPositionsLoadBack()
@@ -582,7 +582,7 @@ public class BattleTests : TownTest
         Assert.Equal(new Vector3(4f, 7f, 0f), Assert.IsType<SelectedObjectMoveReplayCommand>(loaded.GetCommands()[1]).movePosition);
     }
 
-    // J21: a troop of another nation (a defender's) takes its stage's stats from its own nation's
+    // A troop of another nation (a defender's) takes its stage's stats from its own nation's
     // rows, as its level's are; the melee reach adds the stage's reach.
     [Fact]
     public void ATroopsStageStatsComeFromItsOwnNation()
@@ -598,7 +598,7 @@ public class BattleTests : TownTest
         Assert.Equal(3f, TroopConfig.GetMeleeAttackRadius(TagEnum.archer, TagEnum.DEFAULT, 1, 1));
     }
 
-    // J21: a general's destroy passive counts the kills of its tags; the num-th kill casts it and
+    // A general's destroy passive counts the kills of its tags; the num-th kill casts it and
     // the count starts again.
     [Fact]
     public void AGeneralsDestroyPassiveCountsTheKillsOfItsTags()
@@ -616,7 +616,7 @@ public class BattleTests : TownTest
         Assert.Equal(0, kills[SpellConfig.Get(TagEnum.spell_marker)]);
     }
 
-    // J21: a defender's cast of a convert spell turns player troops and leaves the spell as
+    // A defender's cast of a convert spell turns player troops and leaves the spell as
     // configured, so the attacker's casts of it still turn defenders.
     [Fact]
     public void ADefendersConvertLeavesTheSpellTurningDefenders()
@@ -630,7 +630,7 @@ public class BattleTests : TownTest
         Assert.Equal(TagEnum.defender, SpellConfig.Get(TagEnum.betrayal).GetSpellLevel(1).effects[0].targetType);
     }
 
-    // J21: a suppression running out leaves a berserk troop's empower effect playing; only the end
+    // A suppression running out leaves a berserk troop's empower effect playing; only the end
     // of the berserk stops it.
     [Fact]
     public void TheEndOfASuppressionLeavesTheBerserkEffect()
@@ -665,7 +665,7 @@ public class BattleTests : TownTest
         Assert.Equal(0, soldier.NumParticlesTracked(TagEnum.empower_buff));
     }
 
-    // J21: the civic star of a player attack shields the defender for the minor treaty's length; the
+    // The civic star of a player attack shields the defender for the minor treaty's length; the
     // 50% star then raises it to the medium one.
     [Fact]
     public void TheCivicStarShieldsTheDefender()
@@ -689,7 +689,7 @@ public class BattleTests : TownTest
         Assert.InRange(status.shieldEndTime - now, 28800.0, 28810.0);
     }
 
-    // J21: the search countdown counts the whole time since the search began, minutes included.
+    // The search countdown counts the whole time since the search began, minutes included.
     [Fact]
     public void TheSearchCountdownCountsWholeMinutes()
     {
@@ -711,7 +711,7 @@ public class BattleTests : TownTest
         Assert.Equal(UIMarkup.GetTimeString(55), battleWin.timerLabel.text);
     }
 
-    // J22: a campaign map saved during the attack keeps what its defender still holds of each
+    // A campaign map saved during the attack keeps what its defender still holds of each
     // resource, oil as well as gold.
     [Fact]
     public void ACampaignSaveKeepsWhatTheDefenderStillHolds()
@@ -730,7 +730,7 @@ public class BattleTests : TownTest
         Assert.Equal(300, main.campaignMgr.GetResourceForCampaign("stone_age_2", TagEnum.OIL));
     }
 
-    // J21: a troop reports what it is attacking: a defender whose target (as its search left it) is
+    // A troop reports what it is attacking: a defender whose target (as its search left it) is
     // a player troop is attacking player troops and not defenders, so a call for help leaves it on it.
     [Fact]
     public void ATroopReportsTheSideItIsAttacking()
@@ -751,7 +751,7 @@ public class BattleTests : TownTest
         Assert.False(guard.IsAttacking(TagEnum.defender));
     }
 
-    // J21: a supply wagon's search finds the wounded troops that carry the healable tags it asks
+    // A supply wagon's search finds the wounded troops that carry the healable tags it asks
     // the tag registry for (the troop carries both, whichever its side's wagons ask for).
     [Fact]
     public void ASupplyWagonFindsAWoundedTroopToHeal()
@@ -792,7 +792,7 @@ public class BattleTests : TownTest
         ((Dictionary<ParticleVariationConfig, GameObject>)GetField(ParticleEffectsMgr.instance, "m_prefabs"))[Main.gameConfig.particles[name].variations[0]] = prefab;
     }
 
-    // J21: a fighter flying over a moving defender strafes it when the ground distance is within its
+    // A fighter flying over a moving defender strafes it when the ground distance is within its
     // reach; its height above the field does not count.
     [Fact]
     public void AFightersReachIsMeasuredOnTheGround()
@@ -822,7 +822,7 @@ public class BattleTests : TownTest
         Assert.Equal(1, GetField(ai, "m_attackCount"));
     }
 
-    // J21: an area damage tower hits a player troop within its range: a new entity builds its range
+    // An area damage tower hits a player troop within its range: a new entity builds its range
     // circles, from whose setup the tower takes its range.
     [Fact]
     public void AnAreaTowerHitsATroopInRange()
@@ -981,7 +981,7 @@ public class BattleTests : TownTest
         Assert.Equal(new[] { -6f, 0f, 6f }, standing.ToArray());
     }
 
-    // J21: an attack found through the combat window and ended there sends the player home, where
+    // An attack found through the combat window and ended there sends the player home, where
     // their own buildings stand again where they were saved and the home simulation runs.
     [Fact]
     public void GoingHomeFromABattleBringsTheTownBack()
@@ -994,7 +994,7 @@ public class BattleTests : TownTest
         TheTownStandsAgain();
     }
 
-    // J24: back home from a visit, the player's own buildings stand again where they were saved and
+    // Back home from a visit, the player's own buildings stand again where they were saved and
     // the home simulation runs.
     [Fact]
     public void GoingHomeFromAVisitBringsTheTownBack()
@@ -1027,7 +1027,7 @@ public class BattleTests : TownTest
         Assert.True(RunUntil(() => main.IsInMultiplayerPlayerAttack() && GlobalVars.isWorldFinishedPopulating));
     }
 
-    // J23: the watch button of an attack-history row plays the replay saved with the attack: the
+    // The watch button of an attack-history row plays the replay saved with the attack: the
     // defender's base as it stood, the recorded seed, each troop dropped on its recorded tick, and
     // the replay ends on its last command with the result window.
     [Fact]
@@ -1141,7 +1141,7 @@ public class BattleTests : TownTest
         Assert.True(windows.replayResultWin.gameObject.activeSelf);
     }
 
-    // J21: soldiers dropped in an attack found through the combat window walk to the defender's
+    // Soldiers dropped in an attack found through the combat window walk to the defender's
     // granary and damage it within the first 30 seconds of fixed ticks.
     [Fact]
     public void DroppedTroopsWalkToTheirTargetAndDamageIt()

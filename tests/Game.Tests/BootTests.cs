@@ -115,7 +115,7 @@ public class BootTests : BootTest
 {
     const string LOGIN_DATA = "{\"userId\":42,\"config_id\":5,\"new_user\":true,\"time\":\"1500000000000\",\"api_version\":1,\"session_id\":\"s1\",\"government\":\"true\"}";
 
-    // J01: the login goes out with the device's ids, and its reply starts the player's session: the player id,
+    // The login goes out with the device's ids, and its reply starts the player's session: the player id,
     // the server clock, the configuration it names (downloaded and loaded), and the session the next calls carry.
     [Fact]
     public void LoginStartsTheSessionTheServerHandsOut()
@@ -146,7 +146,7 @@ public class BootTests : BootTest
         }
     }
 
-    // J26: after the login, an alliance member's chat starts once the player is at home in a populated world:
+    // After the login, an alliance member's chat starts once the player is at home in a populated world:
     // the game joins the alliance's chat channel.
     [Fact]
     public void LoginStartsAnAllianceMembersChat()
@@ -172,7 +172,7 @@ public class BootTests : BootTest
         }
     }
 
-    // J02: the server turns a login away with a code: an outdated app is sent to the store, a banned player is
+    // The server turns a login away with a code: an outdated app is sent to the store, a banned player is
     // told so (closing the notice tries the login again), another device's login and maintenance offer a retry,
     // and a server under maintenance answers any call with its end time.
     [Fact]
@@ -262,7 +262,7 @@ public class BootTests : BootTest
         }
     }
 
-    // J01: the data version file the first start writes is read back at the next start, so a start with the
+    // The data version file the first start writes is read back at the next start, so a start with the
     // same build keeps its major version and does not wipe the cached configs, languages and bundles again.
     [Fact]
     public void DataVersionWrittenAtTheFirstStartIsReadBack()
@@ -274,7 +274,7 @@ public class BootTests : BootTest
         Assert.Equal(main.buildVersion.VersionMinor, DataVersion.GetInstance().VersionMinor);
     }
 
-    // J01: a returning player's login builds on the model the server saved for them (here while a battle on
+    // A returning player's login builds on the model the server saved for them (here while a battle on
     // their base may still run, so the login stops at the wait notice): a login asks for no forced age.
     [Fact]
     public void ReturningPlayersLoginLoadsTheirSavedModel()
@@ -310,7 +310,7 @@ public class BootTests : BootTest
     }
 }
 
-// J02/J06: a restart that changes the language or the configuration (ResetForChanges) sets the home systems up
+// A restart that changes the language or the configuration (ResetForChanges) sets the home systems up
 // again, so the player load that waits on them goes on.
 public class SoftResetTests : TownTest
 {

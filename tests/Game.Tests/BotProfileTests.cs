@@ -9,7 +9,7 @@ public class BotProfileTests
 {
     const int OPEN = 262656;
 
-    // J44: the bot profile list that robot generation reads.
+    // The bot profile list that robot generation reads.
     [Fact]
     public void ReadsEveryProfileAndCountsTheBots()
     {

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J09: build or place a new building.
+// Build or place a new building.
 public class BuildTests : TownTest
 {
     void Market()

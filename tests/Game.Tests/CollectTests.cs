@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// J11: collect resources and clear the map.
+// Collect resources and clear the map.
 public class CollectTests : TownTest
 {
     static string Granary(int capacity)

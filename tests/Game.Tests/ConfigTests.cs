@@ -5,7 +5,7 @@ using Xunit;
 
 public class ConfigTests : GameTest
 {
-    // J04: the game configuration travels as binary XML; what is saved reads back the same.
+    // The game configuration travels as binary XML; what is saved reads back the same.
     [Fact]
     public void BinaryXmlRoundTripKeepsNodesAttributesAndText()
     {

@@ -9,7 +9,7 @@ public class ContentTests : BootTest
 {
     const string HOTFIX = "xlua.hotfix(CS.DESCrypCode, 'Encode', function(str, key) return 'lua:' .. str .. key end)";
 
-    // J07: the pre-login reply names the Lua version and the resource host; the hotfix script of that version
+    // The pre-login reply names the Lua version and the resource host; the hotfix script of that version
     // is fetched from there and run, the hook it sets replaces the game's own method, and the start goes on.
     [Fact]
     public void PreLoginRunsTheHotfixScriptOfTheServersLuaVersion()
@@ -82,7 +82,7 @@ public class ContentTests : BootTest
         RunUntil(() => AssetBundleDownloader.tipTotalDownloadSize || AssetBundleDownloader.Status == AssetBundleDownloader.State.Complete || failed);
     }
 
-    // J05: the bundle index names the bundles; after the player accepts the download size the missing ones are
+    // The bundle index names the bundles; after the player accepts the download size the missing ones are
     // fetched and kept, and at the next start the kept bundles are not fetched again.
     [Fact]
     public void DownloadedBundlesAreKeptForTheNextStart()
@@ -137,7 +137,7 @@ public class ContentTests : BootTest
         }
     }
 
-    // J06: the language kept in the player's profile is chosen at the start: its loading-screen strings come
+    // The language kept in the player's profile is chosen at the start: its loading-screen strings come
     // from the game's resources before the configuration, then its string table from the resource host gives the
     // configuration's messages their text.
     [Fact]
@@ -171,7 +171,7 @@ public class ContentTests : BootTest
         }
     }
 
-    // J06: a row whose text is a bare id takes the text of that earlier row, however short the id;
+    // A row whose text is a bare id takes the text of that earlier row, however short the id;
     // a quoted empty text stays empty.
     [Fact]
     public void StringTableRowsReferToEarlierRowsByAnyId()

@@ -5,11 +5,11 @@ using JsonFx.Json;
 using UnityEngine;
 using Xunit;
 
-// J41-J43: the combat test tool's hero levels, the world editor's map files, the terminal and the
+// The combat test tool's hero levels, the world editor's map files, the terminal and the
 // debug cheats.
 public class DevToolsTests : GameTest
 {
-    // J41: CombatTestHeroConfig.Init (the tool's "update heroes" button and OnEnable) reads the
+    // CombatTestHeroConfig.Init (the tool's "update heroes" button and OnEnable) reads the
     // hero levels from herosData.xml beside the game; unlisted items are level 1, a reload takes
     // the edited file and a missing file keeps what was read.
     [Fact]
@@ -44,7 +44,7 @@ public class DevToolsTests : GameTest
         }
     }
 
-    // J42: WorldEditorWinController.SaveFile writes Main.GetSaveData with the hash keys a-d that
+    // WorldEditorWinController.SaveFile writes Main.GetSaveData with the hash keys a-d that
     // BattleMgr.LoadFile checks, and never writes over the starting map or without a loaded map.
     [Fact]
     public void WorldEditorSavesMapsWithHashesAndRefusesTheStartingMap()
@@ -83,7 +83,7 @@ public class DevToolsTests : GameTest
         File.Delete(map);
     }
 
-    // J43: terminal commands match their first word in any case, get the typed words, and unknown
+    // Terminal commands match their first word in any case, get the typed words, and unknown
     // ones are echoed in red; "help noverbose" lists names only.
     [Fact]
     public void TerminalRunsCommandsByNameAndListsThem()
@@ -114,7 +114,7 @@ public class DevToolsTests : GameTest
         Assert.Contains("adds to a stat", go.transform.FindChild("TerminalLabel").GetComponent<UILabel>().text);
     }
 
-    // J43: time warp moves the game clock and is kept on the player model; god mode stops saving.
+    // Time warp moves the game clock and is kept on the player model; god mode stops saving.
     [Fact]
     public void TimeWarpMovesTheGameClockAndGodModeStopsSaving()
     {
@@ -142,7 +142,7 @@ public class DevToolsTests : GameTest
         Assert.True((bool)shouldPersist.Invoke(main, new object[] { false }));
     }
 
-    // J43: the command hint matches the typed start of a name in any case, as running it does.
+    // The command hint matches the typed start of a name in any case, as running it does.
     [Fact]
     public void TerminalHintsCommandsTypedInAnyCase()
     {
@@ -165,7 +165,7 @@ public class DevToolsTests : GameTest
     }
 }
 
-// J42: the random level builder on a town's slots (its save and load are stubs, so the current map is used).
+// The random level builder on a town's slots (its save and load are stubs, so the current map is used).
 public class LevelBuilderTests : TownTest
 {
     static RandomBuildingConfig Building(TagEnum type, int size)

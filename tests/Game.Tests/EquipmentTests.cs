@@ -37,7 +37,7 @@ public class EquipmentTests : HomeTownTest
         return TechnologyConfig.GetSingleForifyData(id);
     }
 
-    // J18: a recipe stays locked until its technology is researched; then the forge goes ahead when
+    // A recipe stays locked until its technology is researched; then the forge goes ahead when
     // the goods, crowns and workers are there, and the sword is in the bag when its time is up.
     [Fact]
     public void ForgingWaitsForTheTechnologyAndGivesTheSwordWhenDone()
@@ -134,7 +134,7 @@ public class EquipmentTests : HomeTownTest
         Assert.Single(forge.EquipmentsList);
     }
 
-    // J18: the skill of a set (bronze and iron swords) counts once while the set is worn: putting
+    // The skill of a set (bronze and iron swords) counts once while the set is worn: putting
     // on a further item leaves it as it was, taking off a piece of the set removes it.
     [Fact]
     public void ASetSkillCountsOnceWhateverElseIsWorn()
@@ -165,7 +165,7 @@ public class EquipmentTests : HomeTownTest
         }
     }
 
-    // J18: an upgrade whose time ran out while the game was closed is done at the next start: the
+    // An upgrade whose time ran out while the game was closed is done at the next start: the
     // item is a level up and no longer upgrading, also when the next level takes longer.
     [Fact]
     public void AnUpgradeThatRanOutWhileAwayLoadsDone()

@@ -25,7 +25,7 @@ public class HeroTests : HomeTownTest
         return heroes;
     }
 
-    // J17: a hero levels with the xp it gains until its last level, where battles report -1 and
+    // A hero levels with the xp it gains until its last level, where battles report -1 and
     // further xp is not taken; stages are added on top.
     [Fact]
     public void HeroLevelsWithXpUpToItsLastLevel()
@@ -166,7 +166,7 @@ public class HeroTests : HomeTownTest
         heroes.infoSlot = slot;
     }
 
-    // J17: the stage-up popup shows the new rank's DPS from the hero's level and new stage, and its
+    // The stage-up popup shows the new rank's DPS from the hero's level and new stage, and its
     // bar against the last level at the last stage (level 2, stage 2: 300 / 3 = 100 of 500 / 4); it
     // lists the spells the new rank unlocks (terracotta at 2), not those of the rank before.
     [Fact]
@@ -196,7 +196,7 @@ public class HeroTests : HomeTownTest
         Assert.Equal("2", stageUp.stageUpGrid.transform.GetChild(2).GetComponent<InfoBarController>().titleLabel.text);
     }
 
-    // J17: an experience book that would carry the hero past the level its age allows is cut to end
+    // An experience book that would carry the hero past the level its age allows is cut to end
     // at that level, also when the xp lands exactly on a higher level's threshold (50 + 250 = 300,
     // level 3's, at age 1 where level 2 is the last: 50 xp are taken, not 250).
     [Fact]

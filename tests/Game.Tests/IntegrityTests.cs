@@ -10,7 +10,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// J40: obfuscated numbers, the request signature, the beta-key check and the profile's check keys.
+// Obfuscated numbers, the request signature, the beta-key check and the profile's check keys.
 public class IntegrityTests : GameTest
 {
     [Fact]

@@ -6,7 +6,7 @@ using Xunit;
 
 public class LayoutTests : HomeTownTest
 {
-    // J14: switching the active base layout puts each building on its spot of that layout; one
+    // Switching the active base layout puts each building on its spot of that layout; one
     // that would overlap a building already placed there, or has no spot, is refused.
     [Fact]
     public void SwitchingLayoutPlacesBuildingsAndRefusesOverlapsAgainstTheGrid()
@@ -86,7 +86,7 @@ public class LayoutTests : HomeTownTest
         Assert.Equal(new Vector3(4, 5, 0), a.isobody.position);
     }
 
-    // J14: on the war tab the editor marks every war layout that leaves a building unplaced (so it
+    // On the war tab the editor marks every war layout that leaves a building unplaced (so it
     // can't be activated), also those past the number of town layouts.
     [Fact]
     public void WarTabMarksEveryInvalidWarLayout()
@@ -112,7 +112,7 @@ public class LayoutTests : HomeTownTest
         Assert.True(invalid[1].activeSelf);
     }
 
-    // J14: in copy mode a layout that leaves a building unplaced is never copied onto the active
+    // In copy mode a layout that leaves a building unplaced is never copied onto the active
     // layout of the tab showing; on the town tab that is the active town layout.
     [Fact]
     public void CopyingAnInvalidLayoutOntoTheActiveTownLayoutIsRefused()

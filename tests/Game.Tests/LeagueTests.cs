@@ -11,7 +11,7 @@ public class LeagueTests : SocialTest
         "</leagues>";
     const string Strings = "501,\"Bronze\"\n502,\"Gold\"\n601,\"I\"\n602,\"II\"\n603,\"III\"\n";
 
-    // J30: at login the league rankings give each division its trophy range: from its own
+    // At login the league rankings give each division its trophy range: from its own
     // rating up to the next division's, the top division up to the next league's first, and the
     // very top division open-ended (its maximum is its minimum).
     [Fact]

@@ -4,7 +4,7 @@ using Xunit;
 
 public class MailTests : HomeTest
 {
-    // J36: a gift code is sent from the code window; what the server grants for it is added to
+    // A gift code is sent from the code window; what the server grants for it is added to
     // the player's resources.
     [Fact]
     public void AGiftCodeGrantsWhatTheServerSends()

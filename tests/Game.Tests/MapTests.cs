@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J08: look around and handle the town map (tap, select, move).
+// Look around and handle the town map (tap, select, move).
 public class MapTests : TownTest
 {
     GameInputArbitrator input;
@@ -94,7 +94,7 @@ public class MapTests : TownTest
         hud.crownsWin.AddComponent<UIAnchor>();
     }
 
-    // J01: a new player's town is the starting map (a text resource): its player model and buildings
+    // A new player's town is the starting map (a text resource): its player model and buildings
     // are loaded, the buildings join the world with fresh ids, the world is marked populated (so the
     // game saves again), the new player's blobs and town go to the server, and then the new player's
     // set-up (gems, the tutorial) runs.
@@ -141,7 +141,7 @@ public class MapTests : TownTest
         Assert.Superset(new HashSet<string> { "Model", "Knapsack", "Achieve", "Campaign", "Leaderbd", "Quest", "gold_storage" }, inserted);
     }
 
-    // J01: a returning player whose saved model names no nation (DEFAULT) logs in with the usual
+    // A returning player whose saved model names no nation (DEFAULT) logs in with the usual
     // nations: the login builds the world from the saved blobs and the town is reached.
     [Fact]
     public void ALoginOfAPlayerWithoutANationReachesTheWorld()

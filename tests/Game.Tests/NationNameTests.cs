@@ -14,7 +14,7 @@ public class NationNameTests : HomeTownTest
         return doc;
     }
 
-    // J15: the name generator joins a family name and a given name from the nation's list, family
+    // The name generator joins a family name and a given name from the nation's list, family
     // name first; each nation keeps its own list.
     [Fact]
     public void NameGeneratorJoinsFamilyAndGivenNameOfTheNationsList()

@@ -4,7 +4,7 @@ using System.Reflection;
 using Notification;
 using Xunit;
 
-// J37: which local notifications get scheduled when the game goes to the background.
+// Which local notifications get scheduled when the game goes to the background.
 public class NotificationTests : GameTest
 {
     // Main.OnApplicationPause schedules through NotificationManager; the peace-treaty reminder

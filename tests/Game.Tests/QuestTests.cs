@@ -29,7 +29,7 @@ public class QuestTests : HomeTest
         return mgr.GetCurrentQuests().ConvertAll(q => q.config.name);
     }
 
-    // J33: one quest a category is offered as its prerequisites and age allow; the lifetime stat
+    // One quest a category is offered as its prerequisites and age allow; the lifetime stat
     // completes it; claiming pays the reward once and opens the quests that wait for it.
     [Fact]
     public void AQuestIsOfferedCompletedAndClaimed()
@@ -164,7 +164,7 @@ public class QuestTests : HomeTest
         Assert.Equal(2000.5, ((Dictionary<string, object>)quest.GetSaveData())["startTime"]);
     }
 
-    // J33: an event's texts come from the server as plain strings: the event and each tier show
+    // An event's texts come from the server as plain strings: the event and each tier show
     // them, not the localization of an id they never have.
     [Fact]
     public void AnEventShowsTheTextsTheServerSent()
@@ -188,7 +188,7 @@ public class QuestTests : HomeTest
         Assert.Equal("Gather food for the tier", first.config.GetDescription());
     }
 
-    // J33: the quest button pings once when a quest becomes claimable and again every 5 s; the
+    // The quest button pings once when a quest becomes claimable and again every 5 s; the
     // achievement button's ping keeps its own 5 s cycle.
     [Fact]
     public void TheQuestPingWaitsItsCycleAndLeavesTheAchievementPingAlone()
@@ -213,7 +213,7 @@ public class QuestTests : HomeTest
 
 public class QuestEventTests : HomeTownTest
 {
-    // J33: an event's shipment reward drops every shipment into the town; with no free spot near
+    // An event's shipment reward drops every shipment into the town; with no free spot near
     // the middle of the map, they land beside the camera. Main's fixed update (off here) adds the
     // queued ones to the town.
     [Fact]

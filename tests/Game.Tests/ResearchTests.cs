@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// J13: research in the library.
+// Research in the library.
 public class ResearchTests : TownTest
 {
     static string Tech(string id, int minutes, int gold, string requirements, string deltas)

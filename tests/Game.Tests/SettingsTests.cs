@@ -5,7 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// J39: the settings window's music and sound switches, and the rate-the-game prompt.
+// The settings window's music and sound switches, and the rate-the-game prompt.
 public class SettingsTests : HomeTest
 {
     // The switches are kept in the player's local profile (Player.Set*Enabled, as the settings

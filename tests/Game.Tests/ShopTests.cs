@@ -4,7 +4,7 @@ using Xunit;
 
 public class ShopTests : HomeTest
 {
-    // J31: a tab lists its own category's items the player may see, buyable ones first; the
+    // A tab lists its own category's items the player may see, buyable ones first; the
     // treasure tab also lists the resource packages.
     [Fact]
     public void TheTreasureTabListsItsItemsAndThePackagesBuyableFirst()
@@ -26,7 +26,7 @@ public class ShopTests : HomeTest
         Assert.Equal(new List<TagEnum> { TagEnum.purchased_gold, TagEnum.purchased_gems }, items.ConvertAll(i => i.tag));
     }
 
-    // J31: a cash purchase goes to the billing service through SDK.pay; the stand-in answers
+    // A cash purchase goes to the billing service through SDK.pay; the stand-in answers
     // unpaid, so nothing is granted and the purchase state is reset for the next try.
     [Fact]
     public void AnUnpaidPurchaseGrantsNothing()
@@ -49,7 +49,7 @@ public class ShopTests : HomeTest
         Assert.Equal("pay_fail", WinMgr.GetInstance().globalMessageWin.GetComponentInChildren<UILabel>().text);
     }
 
-    // J31: a gem-priced package is paid from the player's gems and granted at once, and the
+    // A gem-priced package is paid from the player's gems and granted at once, and the
     // server is told of the purchase.
     [Fact]
     public void AGemPackageIsPaidAndGranted()
@@ -86,7 +86,7 @@ public class ShopTests : HomeTest
         Assert.Equal(3588, BuyoutCalculator.ConvertTimeToGems(1e8));
     }
 
-    // J31: a cash package's card shows its price from the hundredths it is configured in.
+    // A cash package's card shows its price from the hundredths it is configured in.
     [Theory]
     [InlineData(405, "4.05")]
     [InlineData(600, "6")]
@@ -114,7 +114,7 @@ public class ShopTests : HomeTest
         Assert.Equal(Util.GetChargeFormat(price), card.costLabel.text);
     }
 
-    // J31: the resource window's card for a missing amount (a variable-amount package) is priced in
+    // The resource window's card for a missing amount (a variable-amount package) is priced in
     // crowns: 5000 food cost 15 crowns, so a player holding 100 crowns sees the price as affordable and
     // may buy it.
     [Fact]
@@ -150,7 +150,7 @@ public class ShopTests : HomeTest
         Assert.True((bool)Call(card, "CheckPurchaseRequirements", true, 0, false));
     }
 
-    // J31: a market card's info side closes when the card is hidden; shown again, one tap on its info
+    // A market card's info side closes when the card is hidden; shown again, one tap on its info
     // button opens the description.
     [Fact]
     public void AHiddenCardsInfoOpensAgainWithOneTap()
@@ -182,7 +182,7 @@ public class ShopTests : HomeTest
         Assert.True(cell.descriptionLabel.gameObject.activeSelf);
     }
 
-    // J31: a bought package's earn event reports the resource held and its cap before the grant:
+    // A bought package's earn event reports the resource held and its cap before the grant:
     // 40 gold held in a 1000-gold storage.
     [Fact]
     public void APackagesEarnEventReportsTheHeldResourceAndItsCap()

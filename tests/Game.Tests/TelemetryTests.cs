@@ -7,7 +7,7 @@ using JsonFx.Json;
 using UnityEngine;
 using Xunit;
 
-// J38: analytics events, Omniata's queue, DBG's Splunk batch and the local statistics.
+// Analytics events, Omniata's queue, DBG's Splunk batch and the local statistics.
 public class TelemetryTests : GameTest
 {
     // Analytics.GetEvent<T> keeps one live event per type and owner until it ends.
@@ -148,7 +148,7 @@ public class TelemetryTests : GameTest
     }
 }
 
-// J38 for a town building: the spend events of its actions.
+// Analytics for a town building: the spend events of its actions.
 public class TownTelemetryTests : HomeTownTest
 {
     // Filling a building's uses reports the resource it paid, taken before the fill level is topped

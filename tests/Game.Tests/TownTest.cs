@@ -4,7 +4,7 @@
 //   replaces the default one), the misc messages, the local statistics, the player with its model and
 //   status, the tag query, and the game server signed in as the player at host, a LocalServer that
 //   answers with Answer(path, body) (by default {"status_code":200,"data":{}}).
-// - Town(entities, sections) is the town of the town jobs (J08-J13), set up as the start path does:
+// - Town(entities, sections) is the town of the town jobs, set up as the start path does:
 //   InitCore's part (input, RailsMgr, messages), Main.CreateOtherGameSystems itself, the player 7,
 //   SharedInitOtherGameSystems' part (world grid, troops, spells, quests). The configuration carries the
 //   test's entities plus particle effects and camera zoom. Scene objects and prefabs no scene holds here
@@ -13,8 +13,8 @@
 //   action window, the no-troop-zone overlay, LtDebugObject. Main.updateHud is muted through its
 //   hotfix hook. Entities come from GameObjectFactory.CreateEntityByConfig with saved data, as
 //   PreparePlayerWorld loads them (Place); time moves through Main's time offset (Wait).
-// - HomeTest.Home (shop, activity, quest, achievement, tutorial, mail), HomeTownTest.Town (J14-J19) and
-//   SocialTest.NewPlayer (J25-J30) are the lighter setups those groups use, each on AtHome.
+// - HomeTest.Home (shop, activity, quest, achievement, tutorial, mail), HomeTownTest.Town and
+//   SocialTest.NewPlayer are the lighter setups those groups use, each on AtHome.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -347,8 +347,8 @@ public abstract class HomeTest : TownTest
     }
 }
 
-// The player 42 at home for the tests of jobs J14-J19: a fresh player model, the 60x60 world grid, rails and
-// citizens; the strings are the pre-config table's (Messages).
+// The player 42 at home for the layout, nation name, trade, hero, equipment and bag tests: a fresh player
+// model, the 60x60 world grid, rails and citizens; the strings are the pre-config table's (Messages).
 public abstract class HomeTownTest : TownTest
 {
     protected const string House =
@@ -419,7 +419,7 @@ public abstract class HomeTownTest : TownTest
     }
 }
 
-// The player 4711 "Me" for the alliance, chat, world war and league tests (J25-J30), in alliance clanId (-1:
+// The player 4711 "Me" for the alliance, chat, world war and league tests, in alliance clanId (-1:
 // in none), with a loaded localisation of the given "id,\"text\"" lines (a misc message without a string
 // shows its id) and the world war manager.
 public abstract class SocialTest : TownTest

@@ -16,7 +16,7 @@ public class TradeTests : HomeTownTest
         "<outputs><output name=\"GEMS\" type=\"RESOURCE\" amount=\"5\"/></outputs></recipe></tradeHelper></component></components></entity></entities>" +
         "<analytics><filter event=\"om_econ_earn\"/><filter event=\"om_econ_spend\"/></analytics>";
 
-    // J16: a trading-post recipe is refused while its goods are short, naming what is missing;
+    // A trading-post recipe is refused while its goods are short, naming what is missing;
     // with the goods in the bag it takes them and gives its output.
     [Fact]
     public void RecipeTakesItsGoodsAndGivesItsOutput()
@@ -129,7 +129,7 @@ public class TradeTests : HomeTownTest
         Assert.Equal("level_0_half", GetField(storehouse.display, "m_secondaryState"));
     }
 
-    // J42: a trade row of the world editor sets the good's stock to the count typed; after a 0 has
+    // A trade row of the world editor sets the good's stock to the count typed; after a 0 has
     // emptied it, the next count typed is the new stock.
     [Fact]
     public void WorldEditorTradeRowSetsTheTypedStock()

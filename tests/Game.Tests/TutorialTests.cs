@@ -31,7 +31,7 @@ public class TutorialTests : HomeTest
         return RailsMgr.Instance;
     }
 
-    // J35: Go starts the rail's first step on the next frame; each step's trigger ends it and
+    // Go starts the rail's first step on the next frame; each step's trigger ends it and
     // starts the next; a checkpoint saves where to resume; end_rails finishes the tutorial.
     [Fact]
     public void ARailRunsStepByStepToItsEnd()

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// J10: upgrade a building, age up.
+// Upgrade a building, age up.
 public class UpgradeTests : TownTest
 {
     void Library()

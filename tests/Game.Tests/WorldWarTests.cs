@@ -34,7 +34,7 @@ public class WorldWarTests : SocialTest
             "{\"name\":\"x\",\"userId\":" + user + ",\"age\":3,\"xp\":0,\"level\":1,\"rating\":1,\"assistGiven\":0,\"assistReceived\":0,\"rank\":\"" + rank + "\"}]}}}";
     }
 
-    // J29: the war data the world war server sends puts the player's alliance on the good side,
+    // The war data the world war server sends puts the player's alliance on the good side,
     // places each member on the map, and the load completes once both alliances' members are in.
     [Fact]
     public void LoadingTheWarPutsThePlayersAllianceOnTheGoodSide()
@@ -159,7 +159,7 @@ public class WorldWarTests : SocialTest
         Assert.Equal(before, main.pm.GetTotalStat(TagEnum.DONATE));
     }
 
-    // J29: after a bond is donated the plans are reloaded from the server, and the alliance's
+    // After a bond is donated the plans are reloaded from the server, and the alliance's
     // totals it sends replace the progress held, the player's own bond counted locally included.
     [Fact]
     public void AReloadOfTheWarPlansTakesTheServersTotals()
@@ -180,7 +180,7 @@ public class WorldWarTests : SocialTest
         Assert.Equal(7, plans.GetAllianceID());
     }
 
-    // J29: with war plans on, a war not loaded before brings in its plan totals with the alliance
+    // With war plans on, a war not loaded before brings in its plan totals with the alliance
     // ids its war data holds, and the next load is not refused.
     [Fact]
     public void ANewWarLoadsItsPlanTotals()
@@ -321,7 +321,7 @@ public class WorldWarTests : SocialTest
         Assert.True(started);
     }
 
-    // J29: on battle day each star a territory takes lights in turn: once the first attack's star
+    // On battle day each star a territory takes lights in turn: once the first attack's star
     // has played, a later attack's star plays as well.
     [Fact]
     public void EachNewStarOnATerritoryLights()
@@ -365,7 +365,7 @@ public class WorldWarTests : SocialTest
         Assert.Equal(new[] { true, true, false }, stars.ConvertAll(s => s.gameObject.activeSelf).ToArray());
     }
 
-    // J29: a troop donated on planning day counts against the territory while the server answers,
+    // A troop donated on planning day counts against the territory while the server answers,
     // under the territory's name (its dot's position), which the territory's panel, its dot and the
     // alliance list read; the donate window also reads it back from there.
     [Fact]
@@ -423,7 +423,7 @@ public class WorldWarTests : SocialTest
 
 public class WorldWarReportTests : SocialTest
 {
-    // J29: the back key closes the war report as its close button does, so the war map shown again
+    // The back key closes the war report as its close button does, so the war map shown again
     // later (WinMgr.ShowWorldWar reopens the report while IsOpen holds) leaves it closed.
     [Fact]
     public void TheBackKeyClosesTheWarReport()
