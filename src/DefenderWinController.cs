@@ -111,7 +111,7 @@ public class DefenderWinController : MonoBehaviour
         // Mathf.Lerp clamps its fraction to 0..1, so each step closes about interpolationValue *
         // deltaTime of the gap; at 10 and a 0.02 s step, 0 toward 1000 shows 200 first, then 360.
         float t = Mathf.Lerp(m_currentFood, targetFood, interpolationValue * Time.deltaTime);
-        int nextFood = (int)Mathf.RoundToInt(t);
+        int nextFood = Mathf.RoundToInt(t);
         m_currentFood = (nextFood == m_currentFood) ? targetFood : nextFood;
 
         currentFoodLabel.text = NumericFormatter.ToDelimitedString(m_currentFood);
@@ -120,7 +120,7 @@ public class DefenderWinController : MonoBehaviour
     void UpdateGoldInfo(int targetGold)
     {
         float t = Mathf.Lerp(m_currentGold, targetGold, interpolationValue * Time.deltaTime);
-        int nextGold = (int)Mathf.RoundToInt(t);
+        int nextGold = Mathf.RoundToInt(t);
         m_currentGold = (nextGold == m_currentGold) ? targetGold : nextGold;
 
         currentGoldLabel.text = NumericFormatter.ToDelimitedString(m_currentGold);
@@ -161,7 +161,7 @@ public class DefenderWinController : MonoBehaviour
 
             // update window statistics
             float t           =  Mathf.Lerp(m_currentOil, targetOil, interpolationValue * Time.deltaTime);
-            int nextOil       = (int)Mathf.RoundToInt(t);
+            int nextOil       = Mathf.RoundToInt(t);
             m_currentOil      = (nextOil == m_currentOil) ? targetOil : nextOil;
             currentOilLabel.text = NumericFormatter.ToDelimitedString(m_currentOil);
         }
