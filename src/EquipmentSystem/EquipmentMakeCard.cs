@@ -67,9 +67,9 @@ public class EquipmentMakeCard : UnityEngine.MonoBehaviour
         EquipmentManger.GetInstance.UpdateChangeSingleDataEvent += OnChangeSingleData;
     }
 
-    private void OnChangeSingleData(BagState stae, object cf)
+    private void OnChangeSingleData(BagState state, Equipment equipment)
     {
-        if (stae == BagState.Add)
+        if (state == BagState.Add)
         {
             if (!gameObject.activeSelf)
             {

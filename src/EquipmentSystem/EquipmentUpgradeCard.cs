@@ -71,9 +71,9 @@ namespace EquipmentSystem
             EquipmentManger.GetInstance.UpdateChangeSingleDataEvent += OnChangeSingleData;
         }
 
-        void OnChangeSingleData(BagState stae, Equipment cf)
+        void OnChangeSingleData(BagState state, Equipment equipment)
         {
-            if (stae == BagState.Change)
+            if (state == BagState.Change)
             {
                 if (!gameObject.activeSelf)
                     m_isValid = false;
