@@ -218,7 +218,7 @@ public class DefenderFactoryHelper : IHelper
 				{
 					waveSizeRow.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_single_wave");
 				}
-				else if (this.ec.HasTag(TagEnum.defender_tower_cavalry) && this.ec.GetLevel() >= 7)
+				else if (this.ec.HasTag(TagEnum.defender_tower_cavalry) && this.ec.GetLevel() >= STABLE_LEVEL_FOR_TANK_DEFENDERS)
 				{
 					waveSizeRow.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_tank_wave_size");
 				}
@@ -234,7 +234,7 @@ public class DefenderFactoryHelper : IHelper
 					InfoBarData maxDefendersRow = new InfoBarData();
 					maxDefendersRow.current = 1f;
 					maxDefendersRow.max = 1f;
-					if (this.ec.HasTag(TagEnum.defender_tower_cavalry) && this.ec.GetLevel() >= 7)
+					if (this.ec.HasTag(TagEnum.defender_tower_cavalry) && this.ec.GetLevel() >= STABLE_LEVEL_FOR_TANK_DEFENDERS)
 					{
 						maxDefendersRow.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_max_tank_defenders");
 					}
@@ -308,7 +308,7 @@ public class DefenderFactoryHelper : IHelper
 			// The next level is used here, so the tank wording appears one level earlier than in
 			// the current-stats panel, which tests the current level against 7.
 			int nextLevel = this.ec.GetLevel() + 1;
-			if (this.ec.HasTag(TagEnum.defender_tower_cavalry) && nextLevel >= 7)
+			if (this.ec.HasTag(TagEnum.defender_tower_cavalry) && nextLevel >= STABLE_LEVEL_FOR_TANK_DEFENDERS)
 			{
 				waveSizeRow.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_tank_wave_size");
 			}
@@ -341,7 +341,7 @@ public class DefenderFactoryHelper : IHelper
 				InfoBarData maxDefendersRow = new InfoBarData();
 				maxDefendersRow.current = (float)maxDefenders;
 				maxDefendersRow.max = (float)maxDefendersMaxLevelAmount;
-				if (this.ec.HasTag(TagEnum.defender_tower_cavalry) && nextLevel >= 7)
+				if (this.ec.HasTag(TagEnum.defender_tower_cavalry) && nextLevel >= STABLE_LEVEL_FOR_TANK_DEFENDERS)
 				{
 					maxDefendersRow.subtitle = Main.GetInstance().miscMessagesMgr.GetWithLoc("action_sub_max_tank_defenders");
 				}

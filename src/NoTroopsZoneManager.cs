@@ -28,7 +28,7 @@ public class NoTroopsZoneManager : MonoBehaviour
 
 	private bool m_pulse;
 
-	private float alpha = 0.2f;
+	private float alpha = ALPHA_MAX;
 
 	private float m_delay;
 
@@ -72,7 +72,7 @@ public class NoTroopsZoneManager : MonoBehaviour
 		if (ENABLED && !m_keepOn)
 		{
 			m_pulse = true;
-			alpha = 0.2f;
+			alpha = ALPHA_MAX;
 			displayObject.SetActive(true);
 		}
 	}
@@ -160,7 +160,7 @@ public class NoTroopsZoneManager : MonoBehaviour
 		}
 		if (m_pulse)
 		{
-			alpha -= Time.deltaTime * 0.02f;
+			alpha -= Time.deltaTime * ALPHA_DECAY_SPEED;
 			if (alpha <= 0f)
 			{
 				m_pulse = false;
