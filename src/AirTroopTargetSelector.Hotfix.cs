@@ -57,7 +57,7 @@ public class AirTroopTargetSelector {
 		if (__Hitfix0_PickTarget != null) {
 			return __Hitfix0_PickTarget(this);
 		}
-		float nearestSqrDistance = 3.40282347E+38f;
+		float nearestSqrDistance = float.MaxValue;
 		EntityController nearest = null;
 		List<EntityController> attackables = Main.GetInstance().tagQuery.Get(TagEnum.attackable);
 		for (int i = 0; i < attackables.Count; i++) {

@@ -111,7 +111,7 @@ public class CommandoTroopAI : TroopAI {
   private EntityController FindNearestAliveByTag(TagEnum targetType) {
     Vector3 position = this.ec.isobody.position;
     // Starts at float.MaxValue so the first candidate always wins.
-    float nearestDistance = 3.40282347E+38f;
+    float nearestDistance = float.MaxValue;
     EntityController result = null;
     IList<EntityController> tagged = Main.GetInstance().tagQuery.Get(targetType);
     // Copies the query result before iterating, so the loop is unaffected if the tagged list

@@ -55,7 +55,7 @@ public class SimpleListPriorityQueue : APriorityQueue
 	public override IWeightedObject PeekBest()
 	{
 		// Starts at float.MaxValue, so any weight wins; an empty list returns null.
-		float bestWeight = 3.40282347E+38f;
+		float bestWeight = float.MaxValue;
 		IWeightedObject result = null;
 		foreach (IWeightedObject current in this.m_objects)
 		{

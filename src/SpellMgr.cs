@@ -831,7 +831,7 @@ public class SpellMgr
 		EntityController result = null;
 		// Start at float.MaxValue so the first eligible entity always wins. Walls are eligible
 		// even when not attackable; player troops and no_target entities are excluded.
-		float nearestDistance = 3.40282347E+38f;
+		float nearestDistance = float.MaxValue;
 		foreach (EntityController candidate in allInAreaOfType)
 		{
 			bool attackable = candidate.CanBeAttacked(null) && candidate.GetTagComponent().HasTag(TagEnum.attackable);
