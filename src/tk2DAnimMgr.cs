@@ -291,15 +291,15 @@ public class tk2DAnimMgr : MonoBehaviour
 	/// </summary>
 	void RemoveCacheEntry (int bucketCheckingFor)
 	{
-		int minimum = 0;
+		int oldestAge = 0;
 		int matHash = -1;
 		bool found = false;
 		
 		foreach (KeyValuePair<int, int> kvp2 in m_materialLRUIndex)
 		{
-			if (m_materialLRUTimes [kvp2.Value] >= minimum)
+			if (m_materialLRUTimes [kvp2.Value] >= oldestAge)
 			{
-				minimum = m_materialLRUTimes [kvp2.Value];
+				oldestAge = m_materialLRUTimes [kvp2.Value];
 				matHash = kvp2.Key;
 				
 				found = true;
