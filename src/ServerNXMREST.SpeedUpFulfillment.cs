@@ -26,30 +26,14 @@ public partial class ServerNXMREST : MonoBehaviour
 			}
 		};
 
-		// The JSON is built by concatenating strings, with the name and entity escaped
-		// so that quotes or backslashes in them keep the JSON valid.
-		object[] results_test = { "{\"name\":\"", EscapeJsonString(model.fulfillerName), "\",\"entity\":\"",  EscapeJsonString(model.entity), "\"}"};
+		// The JSON is built by concatenating strings, with the name escaped by Util.EscapeStringValue
+		// (which PlayerModel undoes with TotallyUnEscape), so quotes or backslashes keep it valid.
+		object[] results_test = { "{\"name\":\"", Util.EscapeStringValue(model.fulfillerName), "\",\"entity\":\"",  model.entity, "\"}"};
 		string fulfillBody;
 		fulfillBody = String.Concat(results_test);
 		
 		// The literal "1" is passed unchanged as an argument to AddFulfillment.
 		Cyletix.Chat.CTChat.AddFulfillment(model.requesterId.ToString(), model.requesterTime.ToString(), pm.GetClanId2().ToString(), CoreMessage.Type.SPEED_UP_REQUEST.ToString(), "1", fulfillBody, fulfillCallback);
-	}
-
-	private static string EscapeJsonString(object value)
-	{
-		string s = value == null ? "" : value.ToString();
-		System.Text.StringBuilder sb = new System.Text.StringBuilder(s.Length);
-		foreach (char c in s)
-		{
-			if (c == '"' || c == '\\')
-				sb.Append('\\').Append(c);
-			else if (c < ' ')
-				sb.Append("\\u").Append(((int)c).ToString("x4"));
-			else
-				sb.Append(c);
-		}
-		return sb.ToString();
 	}
 
 	public void EntitySpeedUpFulfillmentUpdate(EntitySpeedUpFulfillmentModel model, System.Action OnComplete)
