@@ -30,12 +30,18 @@ public class DebrisSpawnerHelper : IHelper
 		double elapsed = Main.getTime() - this.m_lastSpawnTime;
 		if (elapsed > this.RespawnRate())
 		{
-			if (Main.GetInstance().tagQuery.Get(TagEnum.debris).Count < this.MaxDebris() && this.CanSpawnDebris())
+			// GetRandomDebris gives NULL when every kind is at its own maximum.
+			TagEnum debrisTag = TagEnum.NULL;
+			if (Main.GetInstance().tagQuery.Get(TagEnum.debris).Count < this.MaxDebris())
+			{
+				debrisTag = this.GetRandomDebris();
+			}
+			if (debrisTag != TagEnum.NULL)
 			{
 				Vector3 destination = Vector3.zero;
 				if (Util.TryToGetDestination(out destination))
 				{
-					EntityController entityController = GameObjectFactory.CreateEntityByConfig(this.GetRandomDebris(), this.ec.pm);
+					EntityController entityController = GameObjectFactory.CreateEntityByConfig(debrisTag, this.ec.pm);
 					entityController.ForcePosition(destination);
 					entityController.isobody.MarkPositionSafeForPersistence();
 					Main.GetInstance().AddToSimulation(entityController);
@@ -58,20 +64,6 @@ public class DebrisSpawnerHelper : IHelper
 		}
 	}
 
-	private bool CanSpawnDebris()
-	{
-		int index = 0;
-		foreach (FuzzedInt weight in this.ec.c.debrisSpawnerHelperConfig.debrisWeights)
-		{
-			if (Main.GetInstance().tagQuery.Get(this.ec.c.debrisSpawnerHelperConfig.debrisTags[index]).Count < this.ec.c.debrisSpawnerHelperConfig.debrisMaximums[index].Get(ref DebrisSpawnerHelperConfig.debrisSpawnerCoefficients) && weight.Get(ref DebrisSpawnerHelperConfig.debrisSpawnerCoefficients) > 0)
-			{
-				return true;
-			}
-			index++;
-		}
-		return false;
-	}
-
 	private TagEnum GetRandomDebris()
 	{
 		List<TagEnum> weightedTags = new List<TagEnum>();
@@ -89,6 +81,10 @@ public class DebrisSpawnerHelper : IHelper
 				}
 			}
 			index++;
+		}
+		if (weightedTags.Count == 0)
+		{
+			return TagEnum.NULL;
 		}
 		int pick = Util.RandomRange(0, weightedTags.Count);
 		return weightedTags[pick];
