@@ -23,7 +23,6 @@ public static class AudioMgr
 
     //Audio Clip
     private static Dictionary<AudioClipModel, double> recentlyPlayedClips;
-    private static Dictionary<AudioClipModel, double> delayedClips;
     private static Dictionary<AudioSource, double> delayedSources;
     private static AudioSource[] clipSources;
     #endregion
@@ -95,7 +94,6 @@ public static class AudioMgr
         streamSource.transform.localPosition = new Vector3 (0, 0, 0);
         
         recentlyPlayedClips = new Dictionary<AudioClipModel, double>();
-        delayedClips = new Dictionary<AudioClipModel, double>();
         delayedSources = new Dictionary<AudioSource, double>();
         
         // A re-initialize drops any fade in progress, since the stream source it referred to was

@@ -32,10 +32,9 @@ public class HeroLevelUpWin : MonoBehaviour
     private List<InfoBarController> slotCache;
 
     /// <summary>
-    /// Values from the previous UpdateUI call.
+    /// Value from the previous UpdateUI call.
     /// </summary>
     int lastLevel;
-    int lastXp;
 
     public SliderProgress sliderEffect;
 
@@ -110,7 +109,6 @@ public class HeroLevelUpWin : MonoBehaviour
 
         SetTroopNode();
 
-        lastXp = parent.CurrentHero.Xp;
         lastLevel = parent.CurrentHero.Level;
     }
 
