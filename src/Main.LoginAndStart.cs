@@ -485,10 +485,10 @@ public partial class Main : MonoBehaviour
 
     public void StartCoroutine(Coroutine coroutine)
     {
-        base.StartCoroutine(WaitForStartedCoroutine(coroutine));
+        base.StartCoroutine(WaitForCoroutine(coroutine));
     }
 
-    private IEnumerator WaitForStartedCoroutine(Coroutine coroutine)
+    private IEnumerator WaitForCoroutine(Coroutine coroutine)
     {
         yield return coroutine;
     }
