@@ -186,16 +186,7 @@ public class ArmyTests : TownTest
         barracks.ScaleTrainingTime();
         object saved = JsonFx.Json.JsonReader.Deserialize(JsonFx.Json.JsonWriter.Serialize(barracks.GetTroopFactoryHelper().GetSaveObject()));
         EntityController loaded = Place(TagEnum.barracks, 10, 0);
-        System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
-        try
-        {
-            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
-            loaded.GetTroopFactoryHelper().LoadObject(saved);
-        }
-        finally
-        {
-            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
-        }
+        InCulture("de-DE", () => loaded.GetTroopFactoryHelper().LoadObject(saved));
 
         Wait(120);
         loaded.SimTick();

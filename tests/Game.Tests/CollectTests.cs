@@ -23,18 +23,9 @@ public class CollectTests : TownTest
             "<gatherableHelper><gatherable age=\"1\" numCitizens=\"1\" resourceKey=\"FOOD\" gatherTime=\"60\" regenTime=\"600\" amount=\"10\"/></gatherableHelper>"));
         GatherableHelper tree = (GatherableHelper)GetField(Place(TagEnum.fruit_tree, 0, 0), "m_gatherable");
         SetField(tree, "m_startTime", 1000.5);
-        System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
-        try
-        {
-            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
-            object saved = tree.GetSaveObject();
-            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
-            tree.LoadObject(saved);
-        }
-        finally
-        {
-            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
-        }
+        object saved = null;
+        InCulture("de-DE", () => saved = tree.GetSaveObject());
+        InCulture("en-US", () => tree.LoadObject(saved));
 
         Assert.Equal(1000.5, (double)GetField(tree, "m_startTime"));
     }

@@ -174,6 +174,21 @@ public abstract class GameTest : IDisposable
         return go.GetComponent<T>() ?? go.AddComponent<T>();
     }
 
+    // Runs act in the named culture, as on a phone set to that language, then restores the thread's.
+    protected static void InCulture(string name, Action act)
+    {
+        System.Globalization.CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+        try
+        {
+            Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo(name);
+            act();
+        }
+        finally
+        {
+            Thread.CurrentThread.CurrentCulture = culture;
+        }
+    }
+
     protected static object GetField(object target, string name)
     {
         return Field(target, name).GetValue(target is Type ? null : target);
