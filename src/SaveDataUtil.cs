@@ -28,7 +28,7 @@ public class SaveDataUtil {
 		WWWForm form = new WWWForm();
 		form.AddField("action", "bulkQuery");
 		form.AddField("value", JsonWriter.Serialize(queries));
-		var url = "http://storage-host.example/storage.php";
+		var url = "https://storage-host.example/storage.php";
 		var httpRequest = new WWW(url, form);
 		yield return httpRequest;
 		// A failed request goes to OnFailure where one is given; otherwise it completes as below.
