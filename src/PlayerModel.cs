@@ -4254,6 +4254,7 @@ public class PlayerModel
                         m_allMessagesQueue.Clear();
 
                         ProcessTroops(allmessages);
+                        allmessages.myFulfillments = new object[0];
                         m_allMessagesQueue.Enqueue(allmessages);
                     }
 				}
