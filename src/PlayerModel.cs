@@ -4117,6 +4117,10 @@ public class PlayerModel
                     lastMessageSeenTime = messages[messages.Count - 1].GetMessage().time;
                     chatMessages = messages;
                 }
+                else
+                {
+                    chatMessages = new List<IMessage>();
+                }
 
                 Main.GetInstance().StartCoroutine(m_chatLoop = UpdateChatLoop());
             });
