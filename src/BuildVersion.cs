@@ -319,6 +319,14 @@ public class BuildVersion : MonoBehaviour
 	{
 		try
         {
+            // The fuzzed fields must exist before the setters below run, and before any step that
+            // can throw. These are the defaults used when an attribute is absent: build 0, rev 0,
+            // major 350, minor 1.
+            m_buildVersion = FuzzedInt.Create(ref bvCoefficients, 0);
+            m_buildRev = FuzzedInt.Create(ref bvCoefficients, 0);
+            m_versionMajor = FuzzedInt.Create(ref bvCoefficients, 350);
+            m_versionMinor = FuzzedInt.Create(ref bvCoefficients, 1);
+
 			XmlDocument doc = new XmlDocument();
 
             string localPath = "version";
@@ -420,13 +428,6 @@ public class BuildVersion : MonoBehaviour
             {
                 GlobalVars.showBuildInfo = true;
             }
-
-            // The fuzzed fields must exist before the setters below run. These are the defaults
-            // used when an attribute is absent: build 0, rev 0, major 350, minor 1.
-            m_buildVersion = FuzzedInt.Create(ref bvCoefficients, 0);
-            m_buildRev = FuzzedInt.Create(ref bvCoefficients, 0);
-            m_versionMajor = FuzzedInt.Create(ref bvCoefficients, 350);
-            m_versionMinor = FuzzedInt.Create(ref bvCoefficients, 1);
 
             if (docEle.HasAttribute("BuildVersion"))
             {

@@ -274,6 +274,19 @@ public class BootTests : BootTest
         Assert.Equal(main.buildVersion.VersionMinor, DataVersion.GetInstance().VersionMinor);
     }
 
+    // A version file that names a branch this build does not know still leaves the build its default version
+    // numbers, so the data version the first start writes from them is read.
+    [Fact]
+    public void UnknownBranchInTheVersionFileKeepsTheDefaultVersionNumbers()
+    {
+        string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "version.xml");
+        Directory.CreateDirectory(Path.GetDirectoryName(file));
+        File.WriteAllText(file, "<ROOT branch=\"Nightly\" BuildMajor=\"7\"/>");
+        Main main = StartedMain(null);
+        Assert.Equal("v0.0.350", main.buildVersion.GetVersion());
+        Assert.Equal(350, DataVersion.GetInstance().VersionMajor);
+    }
+
     // A returning player's login builds on the model the server saved for them (here while a battle on
     // their base may still run, so the login stops at the wait notice): a login asks for no forced age.
     [Fact]
