@@ -42,6 +42,8 @@ public class ThreadPoolThread : IDisposable
 	{
 		if (this.thread == null)
 		{
+			// Set before the thread starts, so a Dispose that comes first is not undone.
+			this.Alive = true;
 			this.thread = new Thread(new ThreadStart(this.OnThread));
 			this.thread.Start();
 		}
@@ -86,9 +88,6 @@ public class ThreadPoolThread : IDisposable
 
 	private void OnThread()
 	{
-		// Set on the worker thread itself, so Alive reads false between Enqueue and the thread's
-		// start.
-		this.Alive = true;
 		while (this.Alive)
 		{
 			object lOCK = this.LOCK;

@@ -137,6 +137,24 @@ public class ContentTests : BootTest
         }
     }
 
+    // A download worker stopped right after its first download is queued, before its thread has run (as a
+    // failing download stops the pool), still ends and lets its queue go.
+    [Fact]
+    public void ADownloadWorkerStoppedBeforeItsThreadRunsStillEnds()
+    {
+        ThreadPoolThread worker = new ThreadPoolThread();
+        try
+        {
+            worker.Enqueue(() => { });
+            worker.Terminate();
+            Assert.True(RunUntil(() => GetField(worker, "thread") == null));
+        }
+        finally
+        {
+            worker.Terminate();
+        }
+    }
+
     // The language kept in the player's profile is chosen at the start: its loading-screen strings come
     // from the game's resources before the configuration, then its string table from the resource host gives the
     // configuration's messages their text.
