@@ -464,8 +464,11 @@ public partial class Main : MonoBehaviour
 		EntityController.ResetCountByType();
 		InitCoroutines coroutines = initCoroutines;
 		stuffNeedsHomeReady = false;
-		coroutines.StopCoroutine(DoInitOtherGameSystemsOnSoftReset());
-		coroutines.StartCoroutine(DoInitOtherGameSystemsOnSoftReset());
+		if (m_initOtherGameSystemsOnSoftReset != null)
+		{
+			coroutines.StopCoroutine(m_initOtherGameSystemsOnSoftReset);
+		}
+		coroutines.StartCoroutine(m_initOtherGameSystemsOnSoftReset = DoInitOtherGameSystemsOnSoftReset());
 		if (controllerPrefabsReady && !m_initWinControllerPrefabsRunning)
 		{
 			controllerPrefabsReady = false;

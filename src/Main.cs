@@ -167,6 +167,7 @@ public partial class Main : MonoBehaviour
     private int m_fixedUpdateCount;
     private bool m_hasQueuedSpellCast;
     private bool m_inAssetBundleDownloadingBufferTime;
+    private IEnumerator m_initOtherGameSystemsOnSoftReset;
     private bool m_initOtherGameSystemsOnSoftResetRunnning;
     private bool m_initOtherGameSystemsRunning;
     private bool m_initWinControllerPrefabsRunning;

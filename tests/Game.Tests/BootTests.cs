@@ -345,4 +345,22 @@ public class SoftResetTests : TownTest
 
         Assert.True(RunUntil(() => (bool)GetField(main, "stuffNeedsHomeReady")));
     }
+
+    // A second restart for changes while the first one's set-up still waits for the configuration replaces
+    // that set-up, so the home systems are set up once, not once for each restart.
+    [Fact]
+    public void ASecondResetForChangesReplacesTheSetUpStillWaiting()
+    {
+        Town("");
+        main.enabled = false;
+        SetField(Windows(), "m_loadingWin", new GameObject("LoadingWin").AddComponent<LoadingWinController>());
+        main.initCoroutines = new GameObject("InitCoroutines").AddComponent<InitCoroutines>();
+        main.initConfigsComplete = false;
+        Mute(typeof(CTWEventMgr), "Reset");
+
+        main.ResetForChanges();
+        main.ResetForChanges();
+
+        Assert.Single((System.Collections.IList)GetField(main.initCoroutines, "m_Coroutines"));
+    }
 }
