@@ -66,7 +66,7 @@ public class GestureObserver {
         m_gesture.DeltaSwipe = m_gesture.DeltaSwipe / observeCnt;
         // Example with two inputs whose spacing doubles: the sum is 2+2=4, so DeltaPinch = 2 - 4/2
         // = 0; with unchanged spacing it is 2 - 2/2 = 1.
-        m_gesture.DeltaPinch = observeCnt - m_gesture.DeltaPinch / observeCnt;
+        m_gesture.DeltaPinch = 2f - m_gesture.DeltaPinch / (observeCnt * (observeCnt - 1f));
 
         // Swipe fires for any non-empty observer; pinch and twist only fire when two or more
         // inputs are present.

@@ -74,6 +74,40 @@ public class MapTests : TownTest
         Assert.True(Covered(0f, 8f));
     }
 
+    // The pinch the camera is handed when the fingers (at the given places last frame) spread by
+    // the given factor about the screen's corner.
+    static float Pinch(float spread, params Vector2[] from)
+    {
+        Dictionary<int, Finger> fingers = (Dictionary<int, Finger>)GetField(FingerObserver.Instance, "m_fingers");
+        for (int i = 0; i < from.Length; i++)
+        {
+            Finger finger = new Finger();
+            finger.Id = i;
+            finger.Position = from[i] * spread;
+            finger.DeltaPosition = finger.Position - from[i];
+            fingers[i] = finger;
+        }
+        float pinch = float.NaN;
+        GestureObserver.GestureEventHandler read = gesture => pinch = gesture.DeltaPinch;
+        GestureObserver.Pinched += read;
+        GestureObserver.Instance.ObserveGestures(1f / 30f, true, false);
+        GestureObserver.Pinched -= read;
+        fingers.Clear();
+        return pinch;
+    }
+
+    // Fingers spreading by a tenth zoom in by a tenth, two of them or three; fingers at rest leave
+    // the zoom as it is.
+    [Fact]
+    public void ThreeFingersPinchTheMapAsMuchAsTwo()
+    {
+        Map();
+
+        Assert.Equal(0.9f, Pinch(1.1f, new Vector2(100f, 100f), new Vector2(300f, 100f)), 3);
+        Assert.Equal(0.9f, Pinch(1.1f, new Vector2(100f, 100f), new Vector2(300f, 100f), new Vector2(200f, 300f)), 3);
+        Assert.Equal(1f, Pinch(1f, new Vector2(100f, 100f), new Vector2(300f, 100f), new Vector2(200f, 300f)), 3);
+    }
+
     // What the end of a world's loading touches at home, as the scene holds it: the market's purchaser,
     // the HUD's action and LAYP windows, its resource labels in their containers, the player details
     // and the anchored crowns window, and the loading window.
