@@ -1867,7 +1867,7 @@ namespace EquipmentSystem
                 // A resource shortfall opens a purchase popup, whose callback runs the forge
                 // checks again.
                 WinMgr.GetInstance().ShowResourceBuyPopup(
-                    forge.resourceAmount,
+                    forge.resourceAmount - totalResource,
                     forge.rescorceKey,
                     () =>
                     {
@@ -1977,7 +1977,7 @@ namespace EquipmentSystem
             if (totalResource < forgeData.resourceAmount)
             {
                 WinMgr.GetInstance().ShowResorceLimitTip(
-                    forgeData.resourceAmount,
+                    forgeData.resourceAmount - totalResource,
                     forgeData.rescorceKey,
                     () =>
                     {
@@ -2053,7 +2053,7 @@ namespace EquipmentSystem
             if (totalResource < equipment.GetResourceCount())
             {
                 WinMgr.GetInstance().ShowResorceLimitTip(
-                    equipment.GetResourceCount(),
+                    equipment.GetResourceCount() - totalResource,
                     equipment.GetResourceKey(),
                     () =>
                     {
@@ -2271,7 +2271,7 @@ namespace EquipmentSystem
             // A resource shortfall opens a purchase popup whose callback restarts UpgradeEvents.
             if (totalResource < equipment.GetResourceCount())
             {
-                WinMgr.GetInstance().ShowResourceBuyPopup(equipment.GetResourceCount(), equipment.GetResourceKey(),
+                WinMgr.GetInstance().ShowResourceBuyPopup(equipment.GetResourceCount() - totalResource, equipment.GetResourceKey(),
                     () =>
                     {
                         this.UpgradeEvents(equipment, callBack, viewCallBack);

@@ -87,6 +87,28 @@ public class EquipmentTests : HomeTownTest
         Assert.Single(forge.EquipmentsList);
     }
 
+    // Forging short of gold offers to buy the gold missing: holding 400 of the 700 gold the
+    // sword needs, in a storage of 1000, the popup asks the crowns for 300 gold.
+    [Fact]
+    public void ForgingShortOfGoldOffersToBuyOnlyTheGoldMissing()
+    {
+        EquipmentManger forge = Forge(Config.Replace("resourceKey=\"GEMS\" resourceAmount=\"10\"", "resourceKey=\"GOLD\" resourceAmount=\"700\"") + "<entities>" + GoldStorage + "</entities>");
+        Place(TagEnum.gold_storage, -10, -10);
+        main.pm.SimAdd(TagEnum.GOLD, 400);
+        main.pm.SimAdd(TagEnum.collectible_type1, 2);
+        forge.UpdateTechnologyState(Tech(TagEnum.Technology_weapon_Base1));
+        PopupWinController popup = new GameObject("OkCloseWin").AddComponent<PopupWinController>();
+        popup.gameObject.SetActive(false);
+        Widgets(popup);
+        popup.transform.parent = new GameObject("UIRoot").AddComponent<UIRoot>().transform;
+        SetField(WinMgr.GetInstance(), "m_okCloseWin", popup);
+
+        forge.ForgeEvents(Sword, () => { });
+
+        Assert.True(popup.gameObject.activeSelf);
+        Assert.Equal(BuyoutCalculator.ConvertResourcesToGems(300, TagEnum.GOLD) + UIMarkup.GetResourceTextIcon(TagEnum.GEMS), popup.doButtonLabel.text);
+    }
+
     // An upgrade needs its technology; done, it raises the level to the last one, where upgrades
     // stop.
     [Fact]
