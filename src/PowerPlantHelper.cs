@@ -35,9 +35,8 @@ public class PowerPlantHelper : IHelper
 		if (available >= boostCost)
 		{
 			m_isBoosted = true;
-			// Buying the boost adds one use, so a boost bought with the count at 0 already shows 1
-			// of the maximum.
-			m_defenseUses++;
+			// A new boost starts with none of its defense uses consumed.
+			m_defenseUses = 0;
 			ec.pm.SimSubtract(Config().resourceCostKey, boostCost);
 			BackgroundAnalysis.StatisticsResourcesSub(Config().resourceCostKey, boostCost, TagEnum.none);
 			ec.UpdateSecondaryDisplay();

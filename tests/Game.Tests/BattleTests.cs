@@ -689,6 +689,22 @@ public class BattleTests : TownTest
         Assert.InRange(status.shieldEndTime - now, 28800.0, 28810.0);
     }
 
+    // A power plant boosted at home holds for every defense paid for: with two uses, it is still
+    // boosted after the first real attack and the second ends the boost.
+    [Fact]
+    public void ABoughtPowerPlantBoostLastsEveryDefensePaidFor()
+    {
+        Town(Entity("power_plant", "building", "2x2", "<upgradeHelper><upgrade/></upgradeHelper><powerPlantHelper resourceCostKey=\"GOLD\" maxDefenseUses=\"2\"/>"));
+        EntityController plant = Place(TagEnum.power_plant, 0, 0);
+        plant.GetActionIconDataList().Find(a => a.id == "action_boost").action();
+        SetField(main, "m_currentBattleConfig", new BattleConfig { isAttackingRealPerson = true });
+
+        plant.UpdateDefenseUses();
+        Assert.True(plant.IsBoosted());
+        plant.UpdateDefenseUses();
+        Assert.False(plant.IsBoosted());
+    }
+
     // The search countdown counts the whole time since the search began, minutes included.
     [Fact]
     public void TheSearchCountdownCountsWholeMinutes()
