@@ -494,9 +494,12 @@ public class SpellMgr
 				{
 					marker.InitMarker(effect.markerType, (int)scaledAmount, markerDuration, effect.pulse, spell.radius, attacker, null);
 				}
-				// The first SetPosition is overwritten by the next line. It still dereferences the
-				// active troop, so it throws if the general is not present.
-				marker.SetPosition(Main.GetInstance().battleMgr.GetActiveTroopType(spellGeneral, attacker).isobody.position);
+				// The first SetPosition is overwritten by the next line; it is skipped when the
+				// general is not present.
+				if (Main.GetInstance().battleMgr.GetActiveTroopType(spellGeneral, attacker) != null)
+				{
+					marker.SetPosition(Main.GetInstance().battleMgr.GetActiveTroopType(spellGeneral, attacker).isobody.position);
+				}
 				marker.SetPosition(targetLocation);
 				Main.GetInstance().AddToSimulation(marker);
 				applied = true;

@@ -616,6 +616,25 @@ public class BattleTests : TownTest
         Assert.Equal(0, kills[SpellConfig.Get(TagEnum.spell_marker)]);
     }
 
+    // A marker spell cast with no general on the field lays its marker where it was aimed.
+    [Fact]
+    public void AMarkerCastWithNoGeneralLaysItsMarkerAtTheTarget()
+    {
+        Main main = Game("<entities><entity id=\"spell_marker\"><components><component type=\"Tag\"><tags><tag value=\"spell_marker\"/></tags></component>" +
+            "<component type=\"IsoBody\" x=\"1\" y=\"1\" z=\"1\"/><component type=\"Display\"/><component type=\"EntityController\"><spellMarkerHelper/></component></components></entity></entities>" +
+            "<spells><spell name=\"spell_marker\" combatTactic=\"true\"><display radius=\"3\"/><config level=\"1\"><effect type=\"spell_marker\" markerType=\"heal\" amount=\"10\" duration=\"5\" pulse=\"1\"/></config></spell></spells>");
+        Battle(main);
+        SetField(main.battleMgr, "m_battleConfig", new BattleConfig { attackerModel = main.pm, defenderModel = Model(9, "Bob") });
+        BattleWinController battleWin = new GameObject("BattleWin").AddComponent<BattleWinController>();
+        battleWin.battleSpellPointWin = new GameObject("spellPoints").AddComponent<BattleSpellPointWinController>();
+        Widgets(battleWin.battleSpellPointWin);
+        SetField(new GameObject("WinMgr").AddComponent<WinMgr>(), "m_battleWin", battleWin);
+
+        Assert.True(SpellMgr.instance.CastSpell(TagEnum.NULL, true, TagEnum.spell_marker, new Vector3(5f, 5f, 0f), false, false, true));
+        EntityController marker = Assert.Single((Queue<EntityController>)GetField(main, "m_entitiesToAddQueue"));
+        Assert.Equal(new Vector3(5f, 5f, 0f), marker.isobody.position);
+    }
+
     // A defender's cast of a convert spell turns player troops and leaves the spell as
     // configured, so the attacker's casts of it still turn defenders.
     [Fact]
