@@ -40,12 +40,12 @@ public class SpellPassiveConfig
     {
         get
         {
-            return fuzzedDelay.Get(ref spellPassiveConfigCoefficients);
+            return System.BitConverter.Int64BitsToDouble(fuzzedDelay.Get(ref spellPassiveConfigCoefficients));
         }
-        // The value is cast to long, so any fraction is dropped: 2.9 is stored and read back as 2.
+        // The double's bits are stored, so a fraction such as 0.5 is kept.
         set
         {
-            fuzzedDelay.Set(ref spellPassiveConfigCoefficients, (long) value);
+            fuzzedDelay.Set(ref spellPassiveConfigCoefficients, System.BitConverter.DoubleToInt64Bits(value));
         }
     }
 

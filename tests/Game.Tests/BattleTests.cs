@@ -616,6 +616,27 @@ public class BattleTests : TownTest
         Assert.Equal(0, kills[SpellConfig.Get(TagEnum.spell_marker)]);
     }
 
+    // A general's deploy passive with a half-second delay is cast once that half second has
+    // passed, not at once.
+    [Fact]
+    public void AGeneralsDeployPassiveWaitsItsHalfSecondDelay()
+    {
+        Main main = Game("<troops><troop name=\"general_alexander\" passiveSpell=\"spell_marker\"><config level=\"1\"/></troop></troops>" +
+            "<spells><spell name=\"spell_marker\"><config level=\"1\"/><passiveConfig type=\"general_passive_deploy\" delay=\"0.5\"/></spell></spells>");
+        Battle(main);
+        GlobalVars.isInBattle = true;
+        Time.fixedDeltaTime = Main.FIXED_UPDATE_TIME;
+
+        main.battleMgr.castPassiveSpell(TagEnum.general_alexander, true, true, Vector3.zero);
+        for (int tick = 0; tick < 3; tick++)
+        {
+            EngineLoop.Step(Main.FIXED_UPDATE_TIME);
+        }
+        Assert.False((bool)GetField(main, "m_hasQueuedSpellCast"));
+        EngineLoop.Step(Main.FIXED_UPDATE_TIME);
+        Assert.True((bool)GetField(main, "m_hasQueuedSpellCast"));
+    }
+
     // A marker spell cast with no general on the field lays its marker where it was aimed.
     [Fact]
     public void AMarkerCastWithNoGeneralLaysItsMarkerAtTheTarget()
