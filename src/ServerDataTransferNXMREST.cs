@@ -2375,7 +2375,7 @@ public class ServerDataTransferNXMREST
 
     public void AccountServerAldeniaLogin(string name, string password, ServerCallbacks callbacks)
     {
-        string paramsStr = string.Format("/User/login?uname={0}&password={1}", name, password);
+        string paramsStr = string.Format("/User/login?uname={0}&password={1}", WWW.EscapeURL(name), WWW.EscapeURL(password));
 
         ServerTransportData data = new ServerTransportData
         {

@@ -36,6 +36,27 @@ public class AccountTests : BootTest
         }
     }
 
+    // A kept password holding characters of the query's own ('&', '+') reaches the account server whole.
+    [Fact]
+    public void TheSignInCarriesAKeptPasswordWhole()
+    {
+        using (LocalServer host = new LocalServer((path, body) =>
+            path.StartsWith("/User/login?") ? SIGN_IN
+            : path.Contains("/v1/login/login") ? Reply(503, "{}")
+            : null))
+        {
+            Main main = StartedMain(host.Url);
+            Singleton<AccountManager>.Instance.SaveAccountInfo("u7", "p&7+x");
+
+            Login(main);
+            RunUntil(() => host.Paths.Exists(p => p.Contains("/v1/login/login")));
+            string query = host.Paths.Find(p => p.StartsWith("/User/login?"));
+            Assert.StartsWith("/User/login?uname=u7&password=", query);
+            string password = query.Substring("/User/login?uname=u7&password=".Length).Split('&')[0];
+            Assert.Equal("p&7+x", Uri.UnescapeDataString(password.Replace('+', ' ')));
+        }
+    }
+
     // Signing in by e-mail checks the address first; a bound address signs in on the account server, keeps the
     // account for the next start and lists it first among the accounts used on this device.
     [Fact]
