@@ -2399,7 +2399,7 @@ public class ServerDataTransferNXMREST
 
     public void AccountServerChangeEmailPassword(string email ,string oldPassword ,string newPassword, ServerCallbacks callbacks)
     {
-        string paramsStr = string.Format("/user/modifyEmail?email={0}&old_pwd={1}&new_pwd={2}&lang=zh", email, oldPassword , newPassword);
+        string paramsStr = string.Format("/user/modifyEmail?email={0}&old_pwd={1}&new_pwd={2}&lang=zh", WWW.EscapeURL(email), WWW.EscapeURL(oldPassword), WWW.EscapeURL(newPassword));
         ServerTransportData data = new ServerTransportData
         {
             URL = string.Format("{0}{1}", SingletonMono<SDK>.Instance.accountServerUri, paramsStr),

@@ -57,6 +57,23 @@ public class AccountTests : BootTest
         }
     }
 
+    // Changing the e-mail account's password sends the address and both passwords whole, whatever characters they hold.
+    [Fact]
+    public void ChangingTheEmailPasswordSendsBothPasswordsWhole()
+    {
+        using (LocalServer host = new LocalServer((path, body) => path.StartsWith("/user/modifyEmail?") ? "{\"status\":1}" : null))
+        {
+            Main main = StartedMain(host.Url);
+            bool changed = false;
+
+            main.GetServer().AccountServerChangeEmailPassword("ann+1@mail.test", "old&1", "new+2#", (success, content) => changed = success);
+            RunUntil(() => changed);
+            string[] query = host.Paths.Find(p => p.StartsWith("/user/modifyEmail?")).Split('?')[1].Split('&');
+            string[] values = Array.ConvertAll(query, q => Uri.UnescapeDataString(q.Substring(q.IndexOf('=') + 1).Replace('+', ' ')));
+            Assert.Equal(new[] { "ann+1@mail.test", "old&1", "new+2#", "zh" }, new[] { values[0], values[1], values[2], values[3] });
+        }
+    }
+
     // Signing in by e-mail checks the address first; a bound address signs in on the account server, keeps the
     // account for the next start and lists it first among the accounts used on this device.
     [Fact]
