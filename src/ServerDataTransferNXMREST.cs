@@ -2388,7 +2388,7 @@ public class ServerDataTransferNXMREST
 
     public void AccountServerBlindCheck(string type, string id, ServerCallbacks callbacks)
     {
-        string paramsStr = string.Format("/user/bindingCheck?plat_type={0}&plat_uid={1}&lang=zh", type, id);
+        string paramsStr = string.Format("/user/bindingCheck?plat_type={0}&plat_uid={1}&lang=zh", type, WWW.EscapeURL(id));
         ServerTransportData data = new ServerTransportData
         {
             URL = string.Format("{0}{1}", SingletonMono<SDK>.Instance.accountServerUri, paramsStr),
@@ -2410,7 +2410,7 @@ public class ServerDataTransferNXMREST
 
     public void AccountServerBlindAccount(string userid, string token , string platType, string platUid, string platUname, ServerCallbacks callbacks)
     {
-        string paramsStr = string.Format("/user/binding?lt_userid={0}&lt_token={1}&plat_type={2}&plat_uid={3}&plat_uname={4}&lang=zh",userid, token ,platType, platUid, platUname);
+        string paramsStr = string.Format("/user/binding?lt_userid={0}&lt_token={1}&plat_type={2}&plat_uid={3}&plat_uname={4}&lang=zh",userid, token ,platType, WWW.EscapeURL(platUid), WWW.EscapeURL(platUname));
 
         ServerTransportData data = new ServerTransportData
         {
@@ -2426,7 +2426,7 @@ public class ServerDataTransferNXMREST
         dict["userID"] = platUid;
         dict["Username"] = platUname;
         dict["version"] = "1";
-        string paramsStr = string.Format("/user/platlogin?plat_data={0}&app_id={1}&uuid={2}&plat_type={3}&channel_id={4}", JsonFx.Json.JsonWriter.Serialize(dict), SingletonMono<SDK>.Instance.getAppID(), SingletonMono<SDK>.Instance.getUuid(), platType, SingletonMono<SDK>.Instance.getChannelID());
+        string paramsStr = string.Format("/user/platlogin?plat_data={0}&app_id={1}&uuid={2}&plat_type={3}&channel_id={4}", WWW.EscapeURL(JsonFx.Json.JsonWriter.Serialize(dict)), SingletonMono<SDK>.Instance.getAppID(), SingletonMono<SDK>.Instance.getUuid(), platType, SingletonMono<SDK>.Instance.getChannelID());
         ServerTransportData data = new ServerTransportData
         {
             URL = string.Format("{0}{1}", SingletonMono<SDK>.Instance.accountServerUri, paramsStr),

@@ -80,7 +80,7 @@ public class AccountTests : BootTest
     public void EmailLoginKeepsTheAccountForTheNextStart()
     {
         using (LocalServer host = new LocalServer((path, body) =>
-            path.StartsWith("/user/bindingCheck?") ? (path.Contains("plat_uid=ann@mail.test&") ? "{\"status\":1}" : "{\"status\":0}")
+            path.StartsWith("/user/bindingCheck?") ? (Uri.UnescapeDataString(path).Contains("plat_uid=ann@mail.test&") ? "{\"status\":1}" : "{\"status\":0}")
             : path.StartsWith("/user/platlogin?") ? QUICK_REG
             : null))
         {
@@ -110,6 +110,27 @@ public class AccountTests : BootTest
             PlayerAccount kept = accounts[accounts.Count - 1];
             Assert.Equal("ann@mail.test", kept.account);
             Assert.Equal("secret1", kept.password);
+        }
+    }
+
+    // An address with a '+' in it is checked and signed in as typed.
+    [Fact]
+    public void AnEmailAddressWithAPlusSignsInAsTyped()
+    {
+        Func<string, string> query = path => Uri.UnescapeDataString(path.Replace('+', ' '));
+        using (LocalServer host = new LocalServer((path, body) =>
+            path.StartsWith("/user/bindingCheck?") ? (query(path).Contains("plat_uid=ann+1@mail.test&") ? "{\"status\":1}" : "{\"status\":0}")
+            : path.StartsWith("/user/platlogin?") ? QUICK_REG
+            : null))
+        {
+            StartedMain(host.Url);
+            LoginByEmail window = new GameObject("LoginByEmail").AddComponent<LoginByEmail>();
+
+            Call(window, "CheckEmailAccount", "ann+1@mail.test", "secret1");
+            RunUntil(() => PlayerPrefs.GetString("account_uname", "") == "u7");
+
+            Assert.Equal("u7", PlayerPrefs.GetString("account_uname", ""));
+            Assert.Contains("plat_data={\"userID\":\"ann+1@mail.test\"", query(host.Paths.Find(p => p.StartsWith("/user/platlogin?"))));
         }
     }
 }
