@@ -286,7 +286,7 @@ public class ServerTransportBestHTTP : IServerTransport
 				WinMgr.GetInstance().HideWifiAnimation();
 			}
 		}
-		else if (response.StatusCode != 401)
+		else if (response.StatusCode != 401 || !data.UsesDigestCredentials)
 		{
 			RetryRequest(request, data);
 		}

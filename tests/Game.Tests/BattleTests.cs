@@ -546,6 +546,31 @@ public class BattleTests : TownTest
         Assert.Equal(new Vector3(3f, -2f, 0f), building.isobody.position);
     }
 
+    // A visit's request that the server turns away with 401 and no challenge is sent again, as after any other
+    // error, and the visited player's status arrives.
+    [Fact]
+    public void AVisitTurnedAwayUnsignedIsAskedAgain()
+    {
+        Main main = Game();
+        main.initCoroutines = new GameObject("InitCoroutines").AddComponent<InitCoroutines>();
+        Windows();
+        PlayerStatusModel shield = new PlayerStatusModel();
+        shield.shieldEndTime = 5000.0;
+        int asked = 0;
+        LocalServer host = Serve((path, data) => !path.Contains("users/batchget") ? "{}" : ++asked == 1 ? (object)401 : JsonWriter.Serialize(new object[] { shield.ToSerializable() }));
+        ServerNXMREST server = Connect(main, host, 5);
+        PlayerID visited = new PlayerID();
+        visited.id = 9;
+        PlayerStatusModel psm = null;
+
+        PlayerStatusQuery.GetPlayerStatusData(visited, status => psm = status);
+        server.FlushBatch(ServerNXMREST.BatchType.NONE);
+        RunUntil(() => psm != null);
+
+        Assert.Equal(2, asked);
+        Assert.Equal(5000.0, psm.shieldEndTime);
+    }
+
     // One record of the history reply: the attack as the game saves it.
     static string Record(string url, int attacker, int attackee, double time)
     {

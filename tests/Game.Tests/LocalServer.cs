@@ -9,9 +9,9 @@ using System.Threading;
 
 // The game server, account server and resource host on this machine (http://127.0.0.1:<free port>):
 // it records each request in the order it comes and answers, each on a thread of its own, what the
-// handler returns for its path (with query) and plain body: a string or bytes (HTTP 200), or null (a
-// 404, except on the account server's /User/ paths, where it is a refused sign-in). A handler may
-// block to hold its reply back.
+// handler returns for its path (with query) and plain body: a string or bytes (HTTP 200), an int (that
+// HTTP status, with no body), or null (a 404, except on the account server's /User/ paths, where it is
+// a refused sign-in). A handler may block to hold its reply back.
 public sealed class LocalServer : IDisposable
 {
     public sealed class Request
@@ -102,8 +102,8 @@ public sealed class LocalServer : IDisposable
         }
         try
         {
-            byte[] bytes = reply as byte[] ?? Encoding.UTF8.GetBytes((string)reply ?? "");
-            context.Response.StatusCode = reply == null ? 404 : 200;
+            byte[] bytes = reply as byte[] ?? Encoding.UTF8.GetBytes(reply as string ?? "");
+            context.Response.StatusCode = reply == null ? 404 : reply is int ? (int)reply : 200;
             context.Response.ContentLength64 = bytes.Length;
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             context.Response.Close();
