@@ -496,9 +496,10 @@ public class SpellMgr
 				}
 				// The first SetPosition is overwritten by the next line; it is skipped when the
 				// general is not present.
-				if (Main.GetInstance().battleMgr.GetActiveTroopType(spellGeneral, attacker) != null)
+				EntityController general = Main.GetInstance().battleMgr.GetActiveTroopType(spellGeneral, attacker);
+				if (general != null)
 				{
-					marker.SetPosition(Main.GetInstance().battleMgr.GetActiveTroopType(spellGeneral, attacker).isobody.position);
+					marker.SetPosition(general.isobody.position);
 				}
 				marker.SetPosition(targetLocation);
 				Main.GetInstance().AddToSimulation(marker);
