@@ -290,7 +290,7 @@ public class ServerTransportBestHTTP : IServerTransport
 		{
 			RetryRequest(request, data);
 		}
-		else if (data.UsesDigestCredentials)
+		else
 		{
 			// The challenge sets up the digest header, and the retry sends the request signed.
 			m_helper.authHelper.GenerateAuthHeaderBestHTTP(data.Username, response);
