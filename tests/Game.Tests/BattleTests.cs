@@ -519,12 +519,7 @@ public class BattleTests : TownTest
             return JsonWriter.Serialize(answers);
         });
         ServerNXMREST server = Connect(main, host, 5);
-        PlayerID visited = new PlayerID();
-        visited.id = 9;
-        PlayerStatusModel psm = null;
-        PlayerStatusQuery.GetPlayerStatusData(visited, status => psm = status);
-        server.FlushBatch(ServerNXMREST.BatchType.NONE);
-        RunUntil(() => psm != null);
+        PlayerStatusModel psm = VisitedStatus(server, 9);
         Assert.Equal(9, psm.playerId.id);
         Assert.Equal(5000.0, psm.shieldEndTime);
 
@@ -559,16 +554,24 @@ public class BattleTests : TownTest
         int asked = 0;
         LocalServer host = Serve((path, data) => !path.Contains("users/batchget") ? "{}" : ++asked == 1 ? (object)401 : JsonWriter.Serialize(new object[] { shield.ToSerializable() }));
         ServerNXMREST server = Connect(main, host, 5);
-        PlayerID visited = new PlayerID();
-        visited.id = 9;
-        PlayerStatusModel psm = null;
 
-        PlayerStatusQuery.GetPlayerStatusData(visited, status => psm = status);
-        server.FlushBatch(ServerNXMREST.BatchType.NONE);
-        RunUntil(() => psm != null);
+        PlayerStatusModel psm = VisitedStatus(server, 9);
 
         Assert.Equal(2, asked);
         Assert.Equal(5000.0, psm.shieldEndTime);
+    }
+
+    // The status of the player with the given id, asked for as a visit asks for it (PlayerStatusQuery)
+    // and sent in one batch.
+    static PlayerStatusModel VisitedStatus(ServerNXMREST server, int id)
+    {
+        PlayerID visited = new PlayerID();
+        visited.id = id;
+        PlayerStatusModel psm = null;
+        PlayerStatusQuery.GetPlayerStatusData(visited, status => psm = status);
+        server.FlushBatch(ServerNXMREST.BatchType.NONE);
+        RunUntil(() => psm != null);
+        return psm;
     }
 
     // One record of the history reply: the attack as the game saves it.

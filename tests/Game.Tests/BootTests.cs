@@ -327,19 +327,26 @@ public class BootTests : BootTest
 // again, so the player load that waits on them goes on.
 public class SoftResetTests : TownTest
 {
-    [Fact]
-    public void ResetForChangesSetsTheHomeSystemsUpAgain()
+    // A town with the loading window and the coroutine host that ResetForChanges uses, the frame loop
+    // left to the test.
+    void ReadyForReset()
     {
         Town("");
         main.enabled = false;
         SetField(Windows(), "m_loadingWin", new GameObject("LoadingWin").AddComponent<LoadingWinController>());
         main.initCoroutines = new GameObject("InitCoroutines").AddComponent<InitCoroutines>();
+        Mute(typeof(CTWEventMgr), "Reset");
+    }
+
+    [Fact]
+    public void ResetForChangesSetsTheHomeSystemsUpAgain()
+    {
+        ReadyForReset();
         main.uiCamera = new GameObject("UICamera");
         main.uiCamera.AddComponent<Camera>();
         main.initConfigsComplete = true;
         main.initLocComplete = true;
         SetField(main, "initAssetsComplete", true);
-        Mute(typeof(CTWEventMgr), "Reset");
 
         main.ResetForChanges();
 
@@ -351,12 +358,8 @@ public class SoftResetTests : TownTest
     [Fact]
     public void ASecondResetForChangesReplacesTheSetUpStillWaiting()
     {
-        Town("");
-        main.enabled = false;
-        SetField(Windows(), "m_loadingWin", new GameObject("LoadingWin").AddComponent<LoadingWinController>());
-        main.initCoroutines = new GameObject("InitCoroutines").AddComponent<InitCoroutines>();
+        ReadyForReset();
         main.initConfigsComplete = false;
-        Mute(typeof(CTWEventMgr), "Reset");
 
         main.ResetForChanges();
         main.ResetForChanges();
