@@ -187,12 +187,13 @@ public class TrainNavWinController : MonoBehaviour
 			// starts at 0.
 			int nextFactoryIndex = GetCurrentFactoryIndex() >= m_troopFactories.Count-1 ? 0 : GetCurrentFactoryIndex()+1;
 
-			// Skips factories that are upgrading and keeps wrapping.
-			while(m_troopFactories[nextFactoryIndex].IsUpgrading())
+			// Skips factories that are upgrading and keeps wrapping, at most once round the list.
+			int checkedCount = 1;
+			while(m_troopFactories[nextFactoryIndex].IsUpgrading() && checkedCount++ < m_troopFactories.Count)
 				nextFactoryIndex = nextFactoryIndex >= m_troopFactories.Count-1 ? 0 : nextFactoryIndex+1;
 
-			// If the search lands back on ec, the press does nothing.
-			if(nextFactoryIndex != GetCurrentFactoryIndex())
+			// If the search lands back on ec, or every factory is upgrading, the press does nothing.
+			if(nextFactoryIndex != GetCurrentFactoryIndex() && !m_troopFactories[nextFactoryIndex].IsUpgrading())
 			{
 				if( IsBarracks(ec) && IsBarracks(m_troopFactories[nextFactoryIndex]) )
 					CycleNextBarracks(m_troopFactories[nextFactoryIndex], false);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -192,5 +193,35 @@ public class ArmyTests : TownTest
         loaded.SimTick();
         loaded.EnqueueTroopProduction(TagEnum.soldier);
         Assert.Equal(30.0, loaded.GetTroopFactoryHelper().QueueTime);
+    }
+
+    // With the castle's window open, the train window's next arrow skips the barracks that are
+    // upgrading; when every one is, the press leaves the window where it is instead of searching on.
+    [Fact]
+    public void TheTrainWindowsArrowsStayPutWhenEveryFactoryIsUpgrading()
+    {
+        Town(Barracks.Replace("</upgradeHelper>", Level(2, 5, 0, "") + "</upgradeHelper>") +
+            Entity("castle", "building path_blocker castle", "3x3", "<buildingHelper><maxHealth value=\"100\"/></buildingHelper>") + Soldier, Troops);
+        pm.AddNonPersistent(TagEnum.LEVEL_BARRACKS, 2);
+        EntityController castle = Place(TagEnum.castle, 10, 10);
+        for (int i = 0; i < 2; i++)
+        {
+            Place(TagEnum.barracks, i * 5, 0).StartUpgrade();
+        }
+        Assert.True(main.tagQuery.Get(TagEnum.barracks).TrueForAll(b => b.IsUpgrading()));
+        TrainNavWinController nav = ScreenPrefab<TrainNavWinController>("TrainNavWin").GetComponent<TrainNavWinController>();
+        nav.transform.parent = new GameObject("UIRoot").AddComponent<UIRoot>().transform;
+        nav.navgrid.AddComponent<UIGrid>();
+        foreach (string part in new[] { "selectedsprite", "progresssprite", "fullsprite" })
+        {
+            new GameObject(part).transform.parent = nav.navslot.transform;
+        }
+        nav.Init();
+        nav.Show(castle);
+
+        Thread press = new Thread(() => UICamera.Notify(nav.nextButton, "OnClick", null)) { IsBackground = true };
+        press.Start();
+
+        Assert.True(press.Join(5000));
     }
 }
