@@ -211,10 +211,11 @@ public class TrainNavWinController : MonoBehaviour
 				// Count-1.
 				int prevFactoryIndex = GetCurrentFactoryIndex() <= 0 ? m_troopFactories.Count-1 : GetCurrentFactoryIndex()-1;
 
-				while(m_troopFactories[prevFactoryIndex].IsUpgrading())
+				int checkedCount = 1;
+				while(m_troopFactories[prevFactoryIndex].IsUpgrading() && checkedCount++ < m_troopFactories.Count)
 					prevFactoryIndex = prevFactoryIndex <= 0 ? m_troopFactories.Count-1 : prevFactoryIndex-1;
 
-				if(prevFactoryIndex != GetCurrentFactoryIndex())
+				if(prevFactoryIndex != GetCurrentFactoryIndex() && !m_troopFactories[prevFactoryIndex].IsUpgrading())
 				{
 					if( IsBarracks(ec) && IsBarracks(m_troopFactories[prevFactoryIndex]) )
 						CycleNextBarracks(m_troopFactories[prevFactoryIndex], true);

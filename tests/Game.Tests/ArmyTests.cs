@@ -195,8 +195,8 @@ public class ArmyTests : TownTest
         Assert.Equal(30.0, loaded.GetTroopFactoryHelper().QueueTime);
     }
 
-    // With the castle's window open, the train window's next arrow skips the barracks that are
-    // upgrading; when every one is, the press leaves the window where it is instead of searching on.
+    // With the castle's window open, the train window's next and back arrows skip the barracks that
+    // are upgrading; when every one is, a press leaves the window where it is instead of searching on.
     [Fact]
     public void TheTrainWindowsArrowsStayPutWhenEveryFactoryIsUpgrading()
     {
@@ -219,7 +219,11 @@ public class ArmyTests : TownTest
         nav.Init();
         nav.Show(castle);
 
-        Thread press = new Thread(() => UICamera.Notify(nav.nextButton, "OnClick", null)) { IsBackground = true };
+        Thread press = new Thread(() =>
+        {
+            UICamera.Notify(nav.nextButton, "OnClick", null);
+            UICamera.Notify(nav.backButton, "OnClick", null);
+        }) { IsBackground = true };
         press.Start();
 
         Assert.True(press.Join(5000));
