@@ -147,6 +147,8 @@ public class WorldWarDonateTroopsWinController : MonoBehaviour
 			int warID = m_worldWarMgr.GetWarID();
 			
 			int troopPop = TroopConfig.GetLevelConfig(slot.troopType, troopLevel).popValue;
+			string territoryID = m_territoryID;
+			string territoryName = m_territoryName;
 			
 			Main.GetInstance().GetServer().WorldWarDonateTroop(warID, m_territoryID, tm, (bool success) =>
 			{
@@ -157,16 +159,16 @@ public class WorldWarDonateTroopsWinController : MonoBehaviour
 				if (playerState.pendingTroopDonationsByType.TryGetValue(tm.troopType, out pending)) {
 					playerState.pendingTroopDonationsByType[tm.troopType] = pending - 1;
 				}
-				if (playerState.pendingTroopDonationsByTerritory.TryGetValue(m_territoryID, out pending)) {
-					playerState.pendingTroopDonationsByTerritory[m_territoryID] = pending - 1;
+				if (playerState.pendingTroopDonationsByTerritory.TryGetValue(territoryID, out pending)) {
+					playerState.pendingTroopDonationsByTerritory[territoryID] = pending - 1;
 				}
-				if (playerState.pendingTroopDonationsByTerritoryAsPop.TryGetValue(m_territoryName, out pending)) {
+				if (playerState.pendingTroopDonationsByTerritoryAsPop.TryGetValue(territoryName, out pending)) {
 					// The pop counter is lowered by numTroops, the same amount added when the
 					// request was sent.
-					playerState.pendingTroopDonationsByTerritoryAsPop[m_territoryName] = pending - tm.numTroops;
+					playerState.pendingTroopDonationsByTerritoryAsPop[territoryName] = pending - tm.numTroops;
 				}
 				
-				WorldWarDotData territoryInfo = m_worldWarMgr.GetDot(m_territoryName);
+				WorldWarDotData territoryInfo = m_worldWarMgr.GetDot(territoryName);
 				
 				if (!success) {
 					// The failure message is shown only while the player is at home.
@@ -202,7 +204,7 @@ public class WorldWarDonateTroopsWinController : MonoBehaviour
 					m_troopMgr.AddToRetrainArmy(tm);
 					WinMgr.GetInstance().worldWarHud.UpdateRetrainButton();
 					WinMgr.GetInstance().worldWarWin.UpdateSwapWin();
-					WinMgr.GetInstance().worldWarWin.UpdateSlot(m_territoryName);
+					WinMgr.GetInstance().worldWarWin.UpdateSlot(territoryName);
 					
 					m_troopMgr.GatherTroops();
 					UpdateSlots();

@@ -367,7 +367,8 @@ public class WorldWarTests : SocialTest
 
     // A troop donated on planning day counts against the territory while the server answers,
     // under the territory's name (its dot's position), which the territory's panel, its dot and the
-    // alliance list read; the donate window also reads it back from there.
+    // alliance list read; the donate window also reads it back from there. The answer releases it
+    // from that territory, even when the window has moved on to another one meanwhile.
     [Fact]
     public void APendingWarDonationCountsAgainstTheTerritory()
     {
@@ -375,7 +376,7 @@ public class WorldWarTests : SocialTest
         Answer = (path, body) =>
         {
             release.WaitOne(5000);
-            return null;
+            return "{\"status_code\":1}";
         };
         Main main = NewPlayer(7, Config + "<troops><troop name=\"archer\" maxLevel=\"1\"><config level=\"1\" popValue=\"3\"/></troop></troops>");
         NewWinMgr();
@@ -387,6 +388,7 @@ public class WorldWarTests : SocialTest
         dot.position = "Asia03";
         dot.totalDonatedTroops = 5;
         mgr.GetGoodGuys().Add(dot);
+        mgr.GetGoodGuys().Add(new WorldWarDotData { clanMember = dot.clanMember, position = "Asia04" });
         main.troopMgr = new TroopMgr();
         main.troopMgr.Init();
         main.troopMgr.GatherTroopsPredefined(new Dictionary<TagEnum, int> { { TagEnum.archer, 2 } }, new Dictionary<TagEnum, int>(), false);
@@ -417,7 +419,10 @@ public class WorldWarTests : SocialTest
 
         Assert.Equal(3, main.psm.pendingTroopDonationsByTerritoryAsPop[dot.position]);
         Assert.Equal(new List<string> { "worldwar_donate_error_no_room" }, GlobalMessages());
+        win.UpdateTerritory("Asia04");
         release.Set();
+        Assert.True(RunUntil(() => main.psm.pendingTroopDonationsByTerritoryAsPop[dot.position] == 0));
+        Assert.Equal(0, main.psm.pendingTroopDonationsByTerritory["1_3"]);
     }
 }
 
