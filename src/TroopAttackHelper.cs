@@ -445,7 +445,6 @@ public class TroopAttackHelper
 		}
 		Vector3 wherePosition = Util.GetWorldCoordinatesOfPosition(attackTarget.isobody.position);
 		List<EntityController> localListSplash = Main.GetInstance().GetWorld().GetAllInAreaOfType((int)wherePosition.x, (int)wherePosition.y, (int)troop.splashRadius, tag);
-		Main.GetInstance().GetWorld().ReleaseLastList();
 		foreach (EntityController others in localListSplash)
 		{
 			// A supplywagon never affects air units, and it shows a heal effect instead of a hit.
