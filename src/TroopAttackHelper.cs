@@ -326,7 +326,6 @@ public class TroopAttackHelper
 				DebugBridgeBattleLogDamage(ec.name, ec.uniqueId, attackTarget.name, attackTarget.uniqueId, damages, mitigated);
 			}
 		}
-		Main.GetInstance().GetWorld().ReleaseLastList();
 	}
 
 	private void DoConeDamage(float appliedDamage)
