@@ -494,6 +494,7 @@ public class SoldierTargetSelector
             return;
         }
         
+        m_forceFinalPosition = false;
         EvaluatePathToNewTargetCall = EvaluatePathToNewTarget_Default;
         GetFloodSearchGridCostCall = GetFloodSearchGridCost_Default;
         SetupPossibleNextTarget(target);

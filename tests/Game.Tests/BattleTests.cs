@@ -1257,4 +1257,32 @@ public class BattleTests : TownTest
         Assert.Contains(main.tagQuery.Get(TagEnum.player_troop), soldier => soldier.isobody.position != drop);
         Assert.True(granary.GetHealth() < health);
     }
+
+    // A troop sent to a spot and then given a building as its target gets a path that ends at the
+    // building, not at the spot it was sent to before.
+    [Fact]
+    public void APathToATargetAfterAPathToASpotEndsAtTheTarget()
+    {
+        Main main = Game("<globalVars><var attrib=\"BASE_MOVE_COST\" value=\"10\"/></globalVars><entities>" + Building("granary", 100, "") + "<entity id=\"soldier\"><components><component type=\"Tag\"><tags><tag value=\"troop\"/><tag value=\"player_troop\"/></tags></component>" +
+            "<component type=\"IsoBody\" x=\"1\" y=\"1\" z=\"1\" speed=\"1\"/><component type=\"Display\"/><component type=\"EntityController\"><troopHelper/></component></components></entity></entities>");
+        Battle(main);
+        // The battle field's size, which the flood search walks.
+        main.m_world.Init(60, 60);
+        EntityController granary = GameObjectFactory.CreateEntityByConfig(TagEnum.granary, main.pm);
+        granary.ForcePosition(new Vector3(10f, 0f, 0f));
+        main.AddToSimulation(granary);
+        main.ProcessAddToSimulationQueueNow();
+        EntityController soldier = GameObjectFactory.CreateEntityByConfig(TagEnum.soldier, main.pm);
+        soldier.GetTroopHelper().attackRadius = 1f;
+        SoldierTargetSelector selector = new SoldierTargetSelector(soldier.GetTroopHelper());
+        List<Vector3> path = null;
+        selector.FindPath(new Vector3(-5f, 0f, 0f), result => path = result.path);
+        FloodSearchManager.FixedUpdate();
+        Assert.Equal(new Vector3(-5f, 0f, 0f), path[path.Count - 1]);
+
+        selector.FindPathToTarget(granary, result => path = result.path);
+        FloodSearchManager.FixedUpdate();
+
+        Assert.InRange(path[path.Count - 1].x, 8f, 10f);
+    }
 }
