@@ -23,11 +23,11 @@ public class GoodySpawnerHelper : IHelper {
                     if (Main.GetInstance().tagQuery.Get(TagEnum.spawn_goody).Count < MaxTotalDebris()) {
                     TagEnum tag = GetGoody();
                     if (tag != TagEnum.NULL) {
-                        EntityController goody = GameObjectFactory.CreateEntityByConfig(tag, ec.pm);
                         Vector3 pos = Vector3.zero;
                         // When no location is found the flag stays set, so the next FixedUpdate
                         // tries again.
                         if (Util.TryToGetDestination(out pos)) {
+                            EntityController goody = GameObjectFactory.CreateEntityByConfig(tag, ec.pm);
                             goody.ForcePosition(pos);
                             // The goody is positioned before it enters the simulation, so it is
                             // inserted at its final spot.

@@ -312,4 +312,31 @@ public class CollectTests : TownTest
         counts.Sort();
         Assert.Equal(new List<int> { 1, 1, 1, 2 }, counts);
     }
+
+    // A goody spawner that finds no room on the map makes no goody, and makes one once room is
+    // there.
+    [Fact]
+    public void GoodySpawnerMakesAGoodyOnlyWhenItFindsRoom()
+    {
+        Town(Entity("goody_hut", "spawn_goody", "1x1", "") + Entity("town_hall", "building path_blocker", "4x4",
+            "<goodySpawnerHelper><age age=\"1\" respawnTime=\"60\" totalMax=\"5\"><goody key=\"goody_hut\" weight=\"1\" max=\"5\"/></age></goodySpawnerHelper>"));
+        pm.attribs.attribs["AGE"] = "1";
+        pm.AddNonPersistent(TagEnum.oil_storage, 1);
+        EntityController hall = Place(TagEnum.town_hall, -6f, -6f);
+        for (int x = 0; x < 60; x++)
+        {
+            for (int y = 0; y < 60; y++)
+            {
+                main.m_world.SetCode(x, y, World.GridCode.Unplayable, true);
+            }
+        }
+        int made = GameObjectFactory.createNewEntityCount;
+
+        hall.SimTick();
+        hall.SimTick();
+        main.m_world.SetCode(30, 30, World.GridCode.Unplayable, false);
+        hall.SimTick();
+
+        Assert.Equal(made + 1, GameObjectFactory.createNewEntityCount);
+    }
 }
