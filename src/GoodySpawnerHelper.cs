@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -78,15 +79,15 @@ public class GoodySpawnerHelper : IHelper {
     
     public object GetSaveObject() {
         Dictionary<string, object> dictionary = new Dictionary<string, object>();
-        // Saved as a string and turned back with double.Parse, so save and load must both use the
-        // same number format.
-        dictionary["m_lastSpawnTime"] = m_lastSpawnTime.ToString();
+        // Saved as a string and turned back with double.Parse, both in the invariant culture;
+        // LoadObject also reads the comma that older saves wrote under comma cultures.
+        dictionary["m_lastSpawnTime"] = m_lastSpawnTime.ToString("R", CultureInfo.InvariantCulture);
         return dictionary;
     }
 
     public void LoadObject(object obj) {
         Dictionary<string, object> dictionary = obj as Dictionary<string, object>;
-        m_lastSpawnTime = double.Parse((string)dictionary["m_lastSpawnTime"]);
+        m_lastSpawnTime = double.Parse(((string)dictionary["m_lastSpawnTime"]).Replace(',', '.'), CultureInfo.InvariantCulture);
     }
     
     private int MaxTotalDebris() {

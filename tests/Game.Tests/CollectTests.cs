@@ -339,4 +339,19 @@ public class CollectTests : TownTest
 
         Assert.Equal(made + 1, GameObjectFactory.createNewEntityCount);
     }
+
+    // A goody spawner's last spawn time saved while the phone ran in German is the same time when
+    // the town loads in English.
+    [Fact]
+    public void AGoodySpawnTimeSavedInOneLanguageLoadsInAnother()
+    {
+        Town(Entity("town_hall", "building path_blocker", "4x4", "<goodySpawnerHelper/>"));
+        GoodySpawnerHelper spawner = (GoodySpawnerHelper)GetField(Place(TagEnum.town_hall, 0, 0), "m_goodySpawner");
+        SetField(spawner, "m_lastSpawnTime", 1000.5);
+        object saved = null;
+        InCulture("de-DE", () => saved = spawner.GetSaveObject());
+        InCulture("en-US", () => spawner.LoadObject(saved));
+
+        Assert.Equal(1000.5, (double)GetField(spawner, "m_lastSpawnTime"));
+    }
 }
