@@ -249,9 +249,9 @@ public class EventWinController : MonoBehaviour
 					// duration in rewards[1]. It is returned to the pool by tag once the info
 					// window has been shown.
 					EntityController entityController = GameObjectFactory.CreateEntityByConfig(deltaConfig.tag, Main.GetInstance().pm);
-					// Mathf.Min caps the level at 1, and it is lower when the player's age is
-					// below 5.
-					entityController.SetLevel(Mathf.Min(1, Main.GetInstance().pm.GetAge() - 4));
+					// The level is the player's age less 4, at least 1, as claiming the reward
+					// gives it.
+					entityController.SetLevel(Mathf.Max(1, Main.GetInstance().pm.GetAge() - 4));
 					entityController.SetEventStats(deltaConfig.GetAmount(), eventQuest2.config.rewards[1].GetAmount());
 					entityController.SetDuration(eventQuest2.config.rewards[1].GetAmount());
 					WinMgr.GetInstance().ShowInfoWin(entityController);

@@ -188,6 +188,32 @@ public class QuestTests : HomeTest
         Assert.Equal("Gather food for the tier", first.config.GetDescription());
     }
 
+    // The info window of an event tier's building reward shows the building at the level
+    // claiming gives it, the age less 4 and at least 1: level 3 at age 7. The building shown then
+    // waits in the entity pool.
+    [Fact]
+    public void AnEventBuildingRewardsInfoShowsTheLevelTheClaimGives()
+    {
+        Home("<entities>" + Entity("house", "building path_blocker", "2x2", "<upgradeHelper>" + Level(0, 0, 0, "") + Level(1, 0, 0, "") +
+            Level(2, 0, 0, "") + Level(3, 0, 0, "") + "</upgradeHelper>") + "</entities><uiimages><image id=\"house\" spriteName=\"house\"/></uiimages>", 7);
+        QuestMgr.instance.shouldResetEvent = true;
+        Dictionary<string, object> tier = new Dictionary<string, object> { { "tierGoalTarget", "event_main" }, { "tierGoalAmount", 100 }, { "tierRewardItem", "house" }, { "tierRewardAmount", 1 } };
+        QuestMgr.FillEvent(new Dictionary<string, object> { { "eventAgeData", new Dictionary<string, object> { { "tiers", new[] { tier } } } } });
+        EventWinController window = ScreenPrefab<EventWinController>("EventWin").GetComponent<EventWinController>();
+        window.tierButtons = new List<EventTierButton>();
+        window.recommendationsGrid.AddComponent<UIGrid>();
+        window.transform.parent = new GameObject("UIRoot").AddComponent<UIRoot>().transform;
+        InfoWinController info = ScreenPrefab<InfoWinController>("InfoWin").GetComponent<InfoWinController>();
+        info.iconSprite = new GameObject("iconSprite").AddComponent<tkUISprite>();
+        Child<UIScrollView>(info.statTopPanel, "StatPanel");
+        SetField(WinMgr.GetInstance(), "m_infoWin", info);
+
+        window.Init();
+        UIEventListener.Get(window.tierRewardSpriteButton).onClick(window.tierRewardSpriteButton);
+
+        Assert.Equal(3, ((Dictionary<TagEnum, Stack<EntityController>>)GetField(typeof(GameObjectFactory), "m_availableEntityPool"))[TagEnum.house].Peek().GetLevel());
+    }
+
     // The quest button pings once when a quest becomes claimable and again every 5 s; the
     // achievement button's ping keeps its own 5 s cycle.
     [Fact]
