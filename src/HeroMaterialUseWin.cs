@@ -300,6 +300,11 @@ public class HeroMaterialUseWin : MonoBehaviour
 
     private void OnMax(GameObject obj)
     {
+        if (currentSlot == null)
+        {
+            Debug.Log("No Material");
+            return;
+        }
         selectNum = GetUseMaxNumber();
 
         EntityConfig itemInfo = GetItemConfig(currentSlot.GetData().Key);

@@ -238,4 +238,26 @@ public class HeroTests : HomeTownTest
         Assert.Equal(100, heroes.GetHerosDic()[Hero].Xp);
         Assert.Equal(2, heroesWin.CurrentHero.Level);
     }
+
+    // Max pressed as the book window opens, before a book is picked, changes nothing (it used to
+    // throw); the count stays at one.
+    [Fact]
+    public void MaxBeforeABookIsPickedChangesNothing()
+    {
+        GlobalVars.availableExperenceBooks = new List<TagEnum> { TagEnum.experience_book_small };
+        Town("<troops><troop name=\"general_alexander\" maxLevel=\"2\"><config level=\"1\" levelUpXp=\"0\" needAge=\"1\"/><config level=\"2\" levelUpXp=\"100\" needAge=\"1\"/></troop></troops>" +
+            "<entities><entity id=\"experience_book_small\"><components><component type=\"EntityController\"><specialDealHelper>" +
+            "<stat statKey=\"heroExperence\" statAmount=\"50\"/></specialDealHelper></component></components></entity></entities>");
+        main.pm.attribs.attribs["AGE"] = "1";
+        HerosWinController heroesWin = Window<HerosWinController>();
+        heroesWin.CurrentHero = new HeroData { HeroName = Hero, Stage = 1 };
+        HeroLevelUpWin levelUp = Window<HeroLevelUpWin>();
+        SetField(levelUp, "parent", heroesWin);
+        HeroMaterialUseWin books = Window<HeroMaterialUseWin>();
+        books.Init(levelUp);
+
+        Call(books, "OnMax", new object[] { null });
+
+        Assert.Equal(1, GetField(books, "selectNum"));
+    }
 }
