@@ -4242,6 +4242,11 @@ public class PlayerModel
 			}
 			Main.GetInstance().GetServer().GetMessages(this.GetClanId2().ToString(), delegate(AllNewMessages allmessages)
 			{
+				// A failed or unreadable poll answers null and brings nothing to process.
+				if (allmessages == null)
+				{
+					return;
+				}
 				if (WinMgr.GetInstance().IsChatOpen())
 				{
                     // Batches that arrive while the queue is being drained are skipped, so they do

@@ -476,6 +476,13 @@ namespace Cyletix.Chat
             catch (Exception e)
             {
                 Debug.LogError(e.Source + "\t" + e.StackTrace + "\t" + e.Message + serverData.data);
+                // A reply that cannot be read answers the caller as a failed request does; an
+                // exception thrown by the callback itself is not answered a second time.
+                if (Array.Find(new System.Diagnostics.StackTrace(e).GetFrames(), frame => frame.GetMethod() == request.getCallback().Method) == null)
+                {
+                    RequestType type = request.getRequestType();
+                    request.getCallback()(type == RequestType.sendMessage || type == RequestType.bumpMessage || type == RequestType.deleteMessage || type == RequestType.inviteToChannel ? (object)false : null);
+                }
             }
         }
 
