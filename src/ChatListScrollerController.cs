@@ -205,8 +205,8 @@ public class ChatListScrollerController : MonoBehaviour
 			int requestCount = requestMessageList.Count;
 			for (int i = 0; i < count; i++)
 			{
-				// With height 100, row 0 is at -100 and row 1 at -200.
-				friendList[i].transform.localPosition = new Vector3(friendList[i].transform.localPosition.x, -height * (i + 0.5f) - prefabsDistance, friendList[i].transform.localPosition.z);
+				// With height 100, row 0 is at -100 and row 1 at -250, one gap apart.
+				friendList[i].transform.localPosition = new Vector3(friendList[i].transform.localPosition.x, -height * (i + 0.5f) - prefabsDistance * (i + 1), friendList[i].transform.localPosition.z);
 				// The first requestCount ids are request senders, matched back to their message by
 				// senduid.
 				if (i < requestCount)
