@@ -964,7 +964,7 @@ public class PlayerModel
 
         var fulfillment = new EntitySpeedUpFulfillmentModel
         {
-            fulfillerId = message.GetMessage().messangerId,
+            fulfillerId = id.id,
             fulfillerName = id.name,
             requestModelId = message.GetMessage().id,
             requesterId = message.GetMessage().messangerId,
