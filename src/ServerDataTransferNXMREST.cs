@@ -1830,7 +1830,7 @@ public class ServerDataTransferNXMREST
 
     public void SendCheckAccountRepeat(string account, ServerCallbacks callbacks)
     {
-        var urlstring = "v1/cdkey/cdkey?cdkey={0}&user_id={1}" + GetSessionParams();
+        var urlstring = "v1/cdkey/cdkey?cdkey={0}&user_id={1}&" + GetSessionParams();
         var transportData = new ServerTransportData
         {
             URL = string.Format(urlstring, account, Main.GetInstance().player.id.id),

@@ -133,4 +133,20 @@ public class AccountTests : BootTest
             Assert.Contains("plat_data={\"userID\":\"ann+1@mail.test\"", query(host.Paths.Find(p => p.StartsWith("/user/platlogin?"))));
         }
     }
+
+    // The account check carries the player's id and the session as parameters of their own.
+    [Fact]
+    public void TheAccountCheckKeepsThePlayerIdApartFromTheSession()
+    {
+        LocalServer host = Serve((path, body) => "{\"status\":0}");
+        Main main = StartedMain(null);
+        Connect(main, host, 42);
+        main.player = new Player();
+        main.player.Init(42, null);
+
+        main.GetServer().m_dataTransfer.SendCheckAccountRepeat("ann", new ServerCallbacks());
+        RunUntil(() => host.Paths.Count > 0);
+        string[] query = host.Paths[0].Split('?')[1].Split('&');
+        Assert.Equal(new[] { "cdkey=ann", "user_id=42", "session_id=s1" }, new[] { query[0], query[1], query[2] });
+    }
 }
