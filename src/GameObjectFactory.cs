@@ -181,7 +181,7 @@ public class GameObjectFactory
 	    for (int i = 0; i < amountToAllocate; i++)
 	    {
 	        GameObject sprite = CreateNewSprite(imageId);
-	        // A missing image config gives no sprite; it is logged by CreateNewSprite.
+	        // A missing image config or prefab gives no sprite; it is logged by CreateNewSprite.
 	        if (sprite == null)
 	        {
 	            return;
@@ -293,8 +293,8 @@ public class GameObjectFactory
 	                if (prefab == null)
 	                {
 	                    DBG.Log("Failed to load prefab " + path + ".prefab", DBG.LogSeverity.ERROR);
+	                    return null;
 	                }
-	                // The prefab is cached even when loading failed and it is null.
 	                m_spriteCache[imageId] = prefab;
 	                sprite = UnityEngine.Object.Instantiate(prefab) as GameObject;
 	                break;

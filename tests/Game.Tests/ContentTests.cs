@@ -202,4 +202,16 @@ public class ContentTests : BootTest
 
         Assert.Equal(new[] { "Cinq", "Cinq", "" }, new[] { LocMgr.instance.Get(5), LocMgr.instance.Get(6), LocMgr.instance.Get(7) });
     }
+
+    // A prefab image whose prefab is in no bundle and not in Resources gives no sprite, and is
+    // not remembered as loaded, so the next request for it tries again.
+    [Fact]
+    public void PrefabImageThatFailsToLoadGivesNoSpriteEachTime()
+    {
+        StartedMain(null);
+        LoadConfig("<images><image id=\"banner\" type=\"static_prefab\" collection=\"fx\" collectionId=\"banner\"/></images>");
+
+        Assert.Null(GameObjectFactory.CreateNewSprite("banner"));
+        Assert.Null(GameObjectFactory.CreateNewSprite("banner"));
+    }
 }
