@@ -122,9 +122,12 @@ public class WorldEditorWinController : MonoBehaviour
 		/// </summary>
 		public void setTrade()
 		{
-			// int.Parse throws on empty or non-numeric text, so a bad entry leaves the stock
-			// unchanged.
-			int typedCount = int.Parse(tradeInput.value);
+			// Empty or non-numeric text leaves the stock unchanged.
+			int typedCount;
+			if (!int.TryParse(tradeInput.value, out typedCount))
+			{
+				return;
+			}
 			if (typedCount != tradeNum)
 			{
 				if (typedCount <= 0)

@@ -151,4 +151,37 @@ public class TradeTests : HomeTownTest
         row.setTrade();
         Assert.Equal(3, goods.GetTradeGoodCountByTag(TagEnum.collectible_type2));
     }
+
+    // Closing the world editor's trade window commits every row; a row left empty keeps its
+    // stock and the rows after it are still committed.
+    [Fact]
+    public void ClosingTheTradeWindowCommitsTheRowsAfterAnEmptyOne()
+    {
+        Town(Goods);
+        TradeGoodsManager goods = TradeGoodsManager.Instance;
+        goods.InitTradeGoods(TagEnum.collectible_type1, 2);
+        GameObject window = new GameObject("WorldEditor");
+        window.SetActive(false);
+        WorldEditorWinController editor = window.AddComponent<WorldEditorWinController>();
+        editor.tradeWin = new GameObject("TradeWin");
+        List<WorldEditorWinController.TradeGoodsUnit> rows = new List<WorldEditorWinController.TradeGoodsUnit>();
+        foreach (TagEnum kind in new[] { TagEnum.collectible_type1, TagEnum.collectible_type2 })
+        {
+            WorldEditorWinController.TradeGoodsUnit row = new WorldEditorWinController.TradeGoodsUnit
+            {
+                tradeKind = kind,
+                tradeInput = new GameObject("TradeCount").AddComponent<UIInput>()
+            };
+            row.Refresh();
+            rows.Add(row);
+        }
+        SetField(editor, "tradeGoods", rows);
+        rows[0].tradeInput.value = "";
+        rows[1].tradeInput.value = "4";
+
+        Call(editor, "ToggleTrade", (GameObject)null);
+
+        Assert.Equal(2, goods.GetTradeGoodCountByTag(TagEnum.collectible_type1));
+        Assert.Equal(4, goods.GetTradeGoodCountByTag(TagEnum.collectible_type2));
+    }
 }
