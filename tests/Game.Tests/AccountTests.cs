@@ -52,8 +52,7 @@ public class AccountTests : BootTest
             RunUntil(() => host.Paths.Exists(p => p.Contains("/v1/login/login")));
             string query = host.Paths.Find(p => p.StartsWith("/User/login?"));
             Assert.StartsWith("/User/login?uname=u7&password=", query);
-            string password = query.Substring("/User/login?uname=u7&password=".Length).Split('&')[0];
-            Assert.Equal("p&7+x", Uri.UnescapeDataString(password.Replace('+', ' ')));
+            Assert.Equal("p&7+x", Parameters(query.Split('?')[1])["password"]);
         }
     }
 
@@ -68,9 +67,8 @@ public class AccountTests : BootTest
 
             main.GetServer().AccountServerChangeEmailPassword("ann+1@mail.test", "old&1", "new+2#", (success, content) => changed = success);
             RunUntil(() => changed);
-            string[] query = host.Paths.Find(p => p.StartsWith("/user/modifyEmail?")).Split('?')[1].Split('&');
-            string[] values = Array.ConvertAll(query, q => Uri.UnescapeDataString(q.Substring(q.IndexOf('=') + 1).Replace('+', ' ')));
-            Assert.Equal(new[] { "ann+1@mail.test", "old&1", "new+2#", "zh" }, new[] { values[0], values[1], values[2], values[3] });
+            Dictionary<string, string> query = Parameters(host.Paths.Find(p => p.StartsWith("/user/modifyEmail?")).Split('?')[1]);
+            Assert.Equal(new[] { "ann+1@mail.test", "old&1", "new+2#", "zh" }, new[] { query["email"], query["old_pwd"], query["new_pwd"], query["lang"] });
         }
     }
 
@@ -80,7 +78,7 @@ public class AccountTests : BootTest
     public void EmailLoginKeepsTheAccountForTheNextStart()
     {
         using (LocalServer host = new LocalServer((path, body) =>
-            path.StartsWith("/user/bindingCheck?") ? (Uri.UnescapeDataString(path).Contains("plat_uid=ann@mail.test&") ? "{\"status\":1}" : "{\"status\":0}")
+            path.StartsWith("/user/bindingCheck?") ? (Parameters(path.Split('?')[1])["plat_uid"] == "ann@mail.test" ? "{\"status\":1}" : "{\"status\":0}")
             : path.StartsWith("/user/platlogin?") ? QUICK_REG
             : null))
         {
@@ -117,9 +115,8 @@ public class AccountTests : BootTest
     [Fact]
     public void AnEmailAddressWithAPlusSignsInAsTyped()
     {
-        Func<string, string> query = path => Uri.UnescapeDataString(path.Replace('+', ' '));
         using (LocalServer host = new LocalServer((path, body) =>
-            path.StartsWith("/user/bindingCheck?") ? (query(path).Contains("plat_uid=ann+1@mail.test&") ? "{\"status\":1}" : "{\"status\":0}")
+            path.StartsWith("/user/bindingCheck?") ? (Parameters(path.Split('?')[1])["plat_uid"] == "ann+1@mail.test" ? "{\"status\":1}" : "{\"status\":0}")
             : path.StartsWith("/user/platlogin?") ? QUICK_REG
             : null))
         {
@@ -130,7 +127,7 @@ public class AccountTests : BootTest
             RunUntil(() => PlayerPrefs.GetString("account_uname", "") == "u7");
 
             Assert.Equal("u7", PlayerPrefs.GetString("account_uname", ""));
-            Assert.Contains("plat_data={\"userID\":\"ann+1@mail.test\"", query(host.Paths.Find(p => p.StartsWith("/user/platlogin?"))));
+            Assert.StartsWith("{\"userID\":\"ann+1@mail.test\"", Parameters(host.Paths.Find(p => p.StartsWith("/user/platlogin?")).Split('?')[1])["plat_data"]);
         }
     }
 

@@ -174,6 +174,18 @@ public abstract class GameTest : IDisposable
         return go.GetComponent<T>() ?? go.AddComponent<T>();
     }
 
+    // The values of a query (name=value&...), each unescaped as a form value is.
+    protected static Dictionary<string, string> Parameters(string url)
+    {
+        Dictionary<string, string> p = new Dictionary<string, string>();
+        foreach (string pair in url.Split('&'))
+        {
+            string[] kv = pair.Split(new[] { '=' }, 2);
+            p[kv[0]] = System.Uri.UnescapeDataString(kv[1].Replace("+", " "));
+        }
+        return p;
+    }
+
     // Runs act in the named culture, as on a phone set to that language, then restores the thread's.
     protected static void InCulture(string name, Action act)
     {

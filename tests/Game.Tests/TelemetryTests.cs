@@ -117,17 +117,6 @@ public class TelemetryTests : GameTest
         Assert.Equal("8", read.ID);
     }
 
-    static Dictionary<string, string> Parameters(string url)
-    {
-        Dictionary<string, string> p = new Dictionary<string, string>();
-        foreach (string pair in url.Split('&'))
-        {
-            string[] kv = pair.Split(new[] { '=' }, 2);
-            p[kv[0]] = System.Uri.UnescapeDataString(kv[1].Replace("+", " "));
-        }
-        return p;
-    }
-
     // What the analytics server checks: MD5 of the sorted key+value pairs, less sig, then "omniata".
     static string Signature(string url)
     {
