@@ -316,8 +316,9 @@ public class HeroMaterialUseWin : MonoBehaviour
     }
 
     /// <summary>
-    /// Enough books to span from the current level's XP to the age-capped level's XP, plus one to
-    /// cover the remainder. Example: 950 XP gap with 100 XP books gives 950 / 100 + 1 = 10.
+    /// Enough books to span from the hero's XP to the age-capped level's XP, the last one covering
+    /// the remainder. Example: 950 XP gap with 100 XP books gives (950 - 1) / 100 + 1 = 10, and a
+    /// 1000 XP gap also gives 10.
     /// </summary>
     private int GetUseMaxNumber()
     {
@@ -325,11 +326,11 @@ public class HeroMaterialUseWin : MonoBehaviour
         int finalRestrictLevel = TroopConfig.GetAgeLevel(GetCurrentHero().HeroName, GetCurrentHero().Level)[Main.GetInstance().pm.GetAge()];
 
         int finalRestrictLevelXp = TroopConfig.GetLevelConfig(GetCurrentHero().HeroName, finalRestrictLevel).levelUpXp -
-            TroopConfig.GetLevelConfig(GetCurrentHero().HeroName, GetCurrentHero().Level).levelUpXp;
+            GetCurrentHero().Xp;
 
 
         EntityConfig itemInfo = GetItemConfig(currentSlot.GetData().Key);
-        int maxUseNumber = finalRestrictLevelXp / itemInfo.specialDealHelperConfig.GetHeroBookExperence() + 1;
+        int maxUseNumber = (finalRestrictLevelXp - 1) / itemInfo.specialDealHelperConfig.GetHeroBookExperence() + 1;
 
         return maxUseNumber;
     }

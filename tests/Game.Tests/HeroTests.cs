@@ -260,4 +260,47 @@ public class HeroTests : HomeTownTest
 
         Assert.Equal(1, GetField(books, "selectNum"));
     }
+
+    // Max picks only the books that reach the level the age allows, counted from the hero's xp:
+    // after one 40 xp book, 60 xp are left to level 2's 100, so two books, not the three a count
+    // from level 1's threshold gave; using them takes two of the four left and stops at 100 xp.
+    [Fact]
+    public void MaxCountsTheBooksFromTheHerosXp()
+    {
+        GlobalVars.availableHeros = new List<TagEnum> { Hero };
+        GlobalVars.availableExperenceBooks = new List<TagEnum> { TagEnum.experience_book_small };
+        Town("<troops><troop name=\"general_alexander\" maxLevel=\"3\"><config level=\"1\" levelUpXp=\"0\" needAge=\"1\"/>" +
+            "<config level=\"2\" levelUpXp=\"100\" needAge=\"1\"/><config level=\"3\" levelUpXp=\"300\" needAge=\"2\"/></troop></troops>" +
+            "<entities><entity id=\"experience_book_small\"><components><component type=\"EntityController\"><specialDealHelper>" +
+            "<stat statKey=\"heroExperence\" statAmount=\"40\"/></specialDealHelper></component></components></entity></entities>");
+        main.pm.attribs.attribs["AGE"] = "1";
+        main.pm.SetM_stats(TagEnum.experience_book_small, 5);
+        SpellMgr.instance = new SpellMgr();
+        SpellMgr.instance.Init(main.pm);
+        main.pm.GetHero().PrepareHeros();
+        HerosWinController.currentTab = HerosWinController.HeroTab.NONE;
+        HerosWinController heroesWin = Window<HerosWinController>();
+        InfoSlot(heroesWin);
+        SetField(heroesWin, "heroSlots", new List<HeroHeadSlot>());
+        heroesWin.CurrentHero = new HeroData { HeroName = Hero, Stage = 1 };
+        HeroLevelUpWin levelUp = Window<HeroLevelUpWin>();
+        levelUp.Init(heroesWin);
+        GameObject panel = new GameObject("panel");
+        panel.AddComponent<UIPanel>();
+        panel.AddComponent<UIScrollView>();
+        levelUp.grid.transform.parent = panel.transform;
+        Filled(levelUp.sliderEffect).gameObject.SetActive(true);
+        HeroMaterialUseWin books = Window<HeroMaterialUseWin>();
+        Filled(books.slotPrefab);
+        books.Init(levelUp);
+        books.UpdateUI();
+        Assert.Equal(200, books.SetSlot(books.grid.transform.GetChild(0).GetComponent<HeroMaterialSlot>()));
+
+        Call(books, "OnMax", new object[] { null });
+        Assert.Equal(2, GetField(books, "selectNum"));
+        Assert.Equal(200, Call(books, "OnUse", new object[] { null }));
+
+        Assert.Equal(100, heroesWin.CurrentHero.Xp);
+        Assert.Equal(2, main.pm.GetTotalStat(TagEnum.experience_book_small));
+    }
 }
