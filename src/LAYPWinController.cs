@@ -64,7 +64,6 @@ public class LAYPWinController : MonoBehaviour
 
     public void Init()
     {
-        Main.GetInstance().StartCoroutine(InitInternal());
         questBtnLabelBg = questEntry.transform.FindChild("QuestBg").GetComponent<UISprite>();
         questBtnLabel = questEntry.transform.FindChild("QuestTitle").GetComponent<UILabel>();
         questBtnNum = questEntry.transform.FindChild("QuestNeedNum").GetComponent<UILabel>();
@@ -73,6 +72,7 @@ public class LAYPWinController : MonoBehaviour
         questEntryPanel = questEntry.GetComponent<UIPanel>();
         questEntryPanel.alpha = 0f;
         IsInitializing = true;
+        Main.GetInstance().StartCoroutine(InitInternal());
     }
 
     public void InitEventButton()
@@ -106,8 +106,8 @@ public class LAYPWinController : MonoBehaviour
             DBG.AddEventHistory("layp_quest_click");
             WinMgr.GetInstance().ToggleQuestWin();
         };
-        UpdateUI();
         IsInitialized = true;
+        UpdateUI();
 
     }
 

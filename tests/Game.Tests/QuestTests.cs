@@ -235,6 +235,37 @@ public class QuestTests : HomeTest
         Assert.True((double)GetField(layp, "previousQuestPingFireTime") < enabledAt + 1);
         Assert.True((double)GetField(layp, "previousAchievementPingFireTime") >= enabledAt + 2);
     }
+
+    // Past the tutorial, the HUD's Init shows the quest button and the entry of the first quest,
+    // train_troops at 0 of 5.
+    [Fact]
+    public void InitShowsTheQuestButtonAndEntry()
+    {
+        Start();
+        main.pm.SetM_stats(TagEnum.STAT_FTUE_INITIAL_FINISHED, 1);
+        LAYPWinController layp = Windows().laypWin;
+        foreach (string button in new[] { "achievementsButton", "chatButton" })
+        {
+            SetField(layp, button, new GameObject(button));
+        }
+        GameObject questButton = new GameObject("questButton");
+        questButton.SetActive(false);
+        SetField(layp, "questButton", questButton);
+        GameObject entry = new GameObject("QuestEntry");
+        entry.AddComponent<UIPanel>();
+        entry.AddComponent<BoxCollider>();
+        Child<UISprite>(entry, "QuestBg");
+        Child<UILabel>(entry, "QuestTitle");
+        Child<UILabel>(entry, "QuestNeedNum");
+        Child<UILabel>(Child<UISprite>(entry, "QuestBgClaim").gameObject, "QuestClaim");
+        SetField(layp, "questEntry", entry);
+
+        layp.Init();
+
+        Assert.True(questButton.activeSelf);
+        Assert.Equal(1f, entry.GetComponent<UIPanel>().alpha);
+        Assert.Equal("( 0 / 5 )", ((UILabel)GetField(layp, "questBtnNum")).text);
+    }
 }
 
 public class QuestEventTests : HomeTownTest
