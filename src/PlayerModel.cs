@@ -2661,9 +2661,10 @@ public class PlayerModel
             InitStartTime();
         }
 
-        // The level cache is cleared after the stats load, or levels read before the load would
-        // stay in use.
+        // The level and stage caches are cleared after the stats load, or levels and stages read
+        // before the load would stay in use.
         m_cachedTroopLevels.Clear();
+        m_cachedTroopStages.Clear();
 
         if (this == Main.GetInstance().pm)
         {

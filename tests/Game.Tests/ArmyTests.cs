@@ -228,4 +228,17 @@ public class ArmyTests : TownTest
 
         Assert.True(press.Join(5000));
     }
+
+    // A troop's stage read before a save loads is the saved stage after the load.
+    [Fact]
+    public void ATroopsStageFollowsTheLoadedSave()
+    {
+        Town(Barracks + Soldier, Troops.Replace("maxLevel=\"1\"", "maxLevel=\"3\" maxStage=\"3\""));
+        EquipmentSystem.EquipmentManger.CreateInstance();
+        pm.GetTroopStage(TagEnum.soldier);
+
+        pm.LoadData(new Dictionary<string, object> { { "stats", new Dictionary<string, object> { { "soldier_level", 2 } } }, { "attribs", new Dictionary<string, object>() }, { "id", 5 }, { "name", "Ann" } });
+
+        Assert.Equal(2, pm.GetTroopStage(TagEnum.soldier));
+    }
 }
