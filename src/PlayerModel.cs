@@ -3442,6 +3442,7 @@ public class PlayerModel
         TagEnum troopLevelStat = Tag.GetTagFromString(troopType.ToString() + "_level");
         SimSubtract(troopLevelStat, 1);
         m_cachedTroopLevels.Remove(troopType);
+        m_cachedTroopStages.Remove(troopType);
     }
 
     public void ResetDefenseCount()
@@ -4361,12 +4362,14 @@ public class PlayerModel
         SimAdd(troopLevelStat, 1);
         BgAnalysis.BackgroundAnalysis.StatisticsResourcesAdd(troopLevelStat, 1, BgAnalysis.GETRESON.NONE);
         m_cachedTroopLevels.Remove(levelTag);
+        m_cachedTroopStages.Remove(levelTag);
         if (TroopConfig.Get(troopType).type == TagEnum.general)
         {
             if (GetTotalStat(TagEnum.general_level) < GetTotalStat(troopLevelStat))
             {
                 DebugSetResource(TagEnum.general_level, GetTotalStat(troopLevelStat));
                 m_cachedTroopLevels.Remove(TagEnum.general);
+                m_cachedTroopStages.Remove(TagEnum.general);
             }
         }
 

@@ -241,4 +241,17 @@ public class ArmyTests : TownTest
 
         Assert.Equal(2, pm.GetTroopStage(TagEnum.soldier));
     }
+
+    // A troop's stage read before its level goes up is the new level's stage after the upgrade.
+    [Fact]
+    public void ATroopsStageFollowsItsUpgrade()
+    {
+        Town(Barracks + Soldier, Troops.Replace("maxLevel=\"1\"", "maxLevel=\"3\" maxStage=\"3\""));
+        Assert.Equal(1, pm.GetTroopLevel(TagEnum.soldier));
+        Assert.Equal(1, pm.GetTroopStage(TagEnum.soldier));
+
+        pm.UpgradeTroopLevel(TagEnum.soldier);
+
+        Assert.Equal(2, pm.GetTroopStage(TagEnum.soldier));
+    }
 }
