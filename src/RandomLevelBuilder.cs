@@ -1132,13 +1132,13 @@ public class RandomLevelBuilder : MonoBehaviour
                         variant = config.mongolLevelVariants[selectedIndex];
                         attempts = 0;
                         //check to make sure this variant isn't already being used, if it is try again
-                        while(m_selectedLevelVariantCombos.ContainsValue(variant) || !IsValidVariantForLevel(level, variant))
+                        while(level != null && (m_selectedLevelVariantCombos.ContainsValue(variant) || !IsValidVariantForLevel(level, variant)))
                         {
                             attempts++;
                             if(attempts >= 1000)
                             {
                                 variant = null;
-                                DBG.Log("Ran out of attempts for selecting a variant for level " + m_levelConfigs[i].level, DBG.LogSeverity.WARN);
+                                DBG.Log("Ran out of attempts for selecting a variant for level " + level.level, DBG.LogSeverity.WARN);
                                 break;
                             }
                             selectedIndex = Util.RandomRange(0, config.mongolLevelVariants.Count);

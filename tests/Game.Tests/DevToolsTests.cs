@@ -210,6 +210,28 @@ public class LevelBuilderTests : TownTest
         Assert.Equal(2, main.tagQuery.GetByEntityId(TagEnum.debris_3x3).Count);
     }
 
+    // Without marbles, asking for more variants than levels gives each level one variant and no more.
+    [Fact]
+    public void MoreVariantsThanLevelsGiveEachLevelOne()
+    {
+        RandomLevelBuilder builder = new GameObject("LevelBuilderWin").AddComponent<RandomLevelBuilder>();
+        RandomLevelBuilderConfig config = (RandomLevelBuilderConfig)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(RandomLevelBuilderConfig));
+        config.mongolLevelVariants = new List<MongolVariantConfig>();
+        for (int i = 1; i <= 3; i++)
+        {
+            config.mongolLevelVariants.Add(new MongolVariantConfig { number = i });
+        }
+        List<MongolLevelConfig> levels = new List<MongolLevelConfig> { Level(), Level() };
+        Dictionary<MongolLevelConfig, MongolVariantConfig> combos = new Dictionary<MongolLevelConfig, MongolVariantConfig>();
+        SetField(builder, "config", config);
+        SetField(builder, "m_levelConfigs", levels);
+        SetField(builder, "m_selectedLevelVariantCombos", combos);
+        SetField(builder, "m_numOfVariants", 3);
+
+        Call(builder, "SelectLevelVariantCombos", levels);
+        Assert.Equal(2, combos.Count);
+    }
+
     // A level with traps on a map without trap areas is reported as short of slots.
     [Fact]
     public void TrapsWithoutTrapAreasAreReportedShortOfSlots()
