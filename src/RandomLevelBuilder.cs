@@ -1599,12 +1599,15 @@ public class RandomLevelBuilder : MonoBehaviour
                 //set a random level
 				int newTCLevel = Util.RandomRangeInclusive(tcMin, tcMax);
 
+                //find the farthest TC before the new one exists, so the new one can't replace itself
+                EntityController farthestTC = FindFarthestBuilding(existingTC, oldBuildingType);
+                if(farthestTC == null)
+                    break;
+
                 //create a new TC
 				EntityController newTC = CreateNewBuilding(newBuildingType, newTCLevel); 
 
                 //replace the farthest TC with the new one
-                EntityController farthestTC = FindFarthestBuilding(existingTC, oldBuildingType);
-
                 ReplaceBuildingAWithBuildingB(farthestTC, newTC);
 
 				break;
@@ -1621,12 +1624,15 @@ public class RandomLevelBuilder : MonoBehaviour
                 //set a random level
 				int newKhanLevel = Util.RandomRangeInclusive(khanMin, khanMax);
 
+                //find the farthest khan before the new one exists, so the new one can't replace itself
+                EntityController farthestKhan = FindFarthestBuilding(existingKhan, oldBuildingType);
+                if(farthestKhan == null)
+                    break;
+
                 //create a new khan
 				EntityController newKhan = CreateNewBuilding(newBuildingType, newKhanLevel); 
 
                 //replace the farthest khan with the new one
-                EntityController farthestKhan = FindFarthestBuilding(existingKhan, oldBuildingType);
-
                 ReplaceBuildingAWithBuildingB(farthestKhan, newKhan);
 
 				break;

@@ -232,6 +232,25 @@ public class LevelBuilderTests : TownTest
         Assert.Equal(2, combos.Count);
     }
 
+    // A variant replacing a town centre with a new one puts the new one on the camp farthest from the
+    // first, even when the spot where new buildings are made is farther.
+    [Fact]
+    public void NewTownCentreReplacesTheFarthestCamp()
+    {
+        Town(Entity("mongol_camp", "building", "3x3", ""));
+        EntityController first = Place(TagEnum.mongol_camp, 10, 0);
+        EntityController far = Place(TagEnum.mongol_camp, 14, 0);
+        RandomLevelBuilder builder = new GameObject("LevelBuilderWin").AddComponent<RandomLevelBuilder>();
+        SetField(builder, "main", main);
+        MongolVariantConfig variant = new MongolVariantConfig { type = TagEnum.variant_replace_buildings, oldBuildingType = TagEnum.mongol_camp, newBuildingType = TagEnum.mongol_camp };
+
+        Call(builder, "ReplaceBuildings", new KeyValuePair<MongolLevelConfig, MongolVariantConfig>(Level(Building(TagEnum.mongol_camp, 3)), variant));
+        List<EntityController> camps = main.tagQuery.Get(TagEnum.mongol_camp);
+        Assert.Equal(2, camps.Count);
+        Assert.Contains(first, camps);
+        Assert.DoesNotContain(far, camps);
+    }
+
     // A level with traps on a map without trap areas is reported as short of slots.
     [Fact]
     public void TrapsWithoutTrapAreasAreReportedShortOfSlots()
