@@ -1312,15 +1312,14 @@ public class RandomLevelBuilder : MonoBehaviour
 		int level = 0;
 		int amount = GetRandomBuildingAmount(building);
 
-		// Trap areas may be reused. When the list runs out it is refilled from the map, so several
-		// traps can share an area.
-		if(trapAreas.Count <= 0)
-		{
-			trapAreas = new List<EntityController>(Main.GetInstance().tagQuery.Get(TagEnum.trap_area));
-		}
-
 		for(int i = 0; i < amount; ++i)
 		{
+			// Trap areas may be reused. When the list runs out it is refilled from the map, so several
+			// traps can share an area.
+			if(trapAreas.Count <= 0)
+			{
+				trapAreas = new List<EntityController>(Main.GetInstance().tagQuery.Get(TagEnum.trap_area));
+			}
 
 			level = GetRandomBuildingLevel(building);
 

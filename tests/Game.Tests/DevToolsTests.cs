@@ -251,6 +251,21 @@ public class LevelBuilderTests : TownTest
         Assert.DoesNotContain(far, camps);
     }
 
+    // More traps of one kind than trap areas share the areas.
+    [Fact]
+    public void MoreTrapsThanTrapAreasShareTheAreas()
+    {
+        Town(Entity("trap_area", "hiddenObject", "2x2", "") + Entity("trap_caltrops", "trap", "1x1", ""));
+        Place(TagEnum.trap_area, 0, 0);
+        RandomLevelBuilder builder = new GameObject("LevelBuilderWin").AddComponent<RandomLevelBuilder>();
+        RandomBuildingConfig traps = Building(TagEnum.trap_caltrops, 1);
+        traps.minNumber = traps.maxNumber = 2;
+
+        Call(builder, "CreateNewTrap", traps, new List<EntityController>(main.tagQuery.Get(TagEnum.trap_area)));
+        main.ProcessAddToSimulationQueueNow();
+        Assert.Equal(2, main.tagQuery.Get(TagEnum.trap_caltrops).Count);
+    }
+
     // A level with traps on a map without trap areas is reported as short of slots.
     [Fact]
     public void TrapsWithoutTrapAreasAreReportedShortOfSlots()
