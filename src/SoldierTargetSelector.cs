@@ -580,10 +580,15 @@ public class SoldierTargetSelector
         }
         else if (World.CheckCodeBit(currentCodes, World.GridCode.Wall) || World.CheckCodeBit(currentCodes, World.GridCode.Gate))
         {
-            var wall = m_world.GetBuildsOfType(node.worldX, node.worldY, TagEnum.wall)[0];
-            // we dont want to limit it to 2 attackers. 
-            cost *= 5/(wall.wallAttackerCount + 1);
-            node.wall = true;
+            // A tile still coded as wall with no wall on it costs the same as open ground, as in
+            // GetWallOrGateCost.
+            EntityController wall;
+            if (m_world.TryGetOneOfType(out wall, node.worldX, node.worldY, TagEnum.wall))
+            {
+                // we dont want to limit it to 2 attackers. 
+                cost *= 5/(wall.wallAttackerCount + 1);
+                node.wall = true;
+            }
         }
         else if (World.CheckCodeBit(currentCodes, World.GridCode.Building))
         {

@@ -1285,4 +1285,42 @@ public class BattleTests : TownTest
 
         Assert.InRange(path[path.Count - 1].x, 8f, 10f);
     }
+
+    // A ram's path runs past the tiles a destroyed wall two tiles wide leaves marked as wall with
+    // no wall on them; the search goes on to the building behind.
+    [Fact]
+    public void ARamsSearchCrossesTheTilesOfADestroyedWideWall()
+    {
+        Main main = Game("<globalVars><var attrib=\"BASE_MOVE_COST\" value=\"10\"/></globalVars><entities>" + Building("granary", 100, "") +
+            "<entity id=\"wall\"><components><component type=\"Tag\"><tags><tag value=\"wall\"/><tag value=\"attackable\"/><tag value=\"path_blocker\"/></tags></component>" +
+            "<component type=\"IsoBody\" x=\"2\" y=\"2\" z=\"1\"/><component type=\"Display\"/><component type=\"EntityController\"><buildingHelper><maxHealth value=\"100\"/></buildingHelper><wallHelper/></component></components></entity>" +
+            "<entity id=\"batteringram\"><components><component type=\"Tag\"><tags><tag value=\"troop\"/><tag value=\"player_troop\"/></tags></component>" +
+            "<component type=\"IsoBody\" x=\"1\" y=\"1\" z=\"1\" speed=\"1\"/><component type=\"Display\"/><component type=\"EntityController\"><troopHelper/></component></components></entity></entities>");
+        Battle(main);
+        main.m_world.Init(60, 60);
+        EntityController granary = GameObjectFactory.CreateEntityByConfig(TagEnum.granary, main.pm);
+        granary.ForcePosition(new Vector3(10f, 0f, 0f));
+        main.AddToSimulation(granary);
+        EntityController wall = GameObjectFactory.CreateEntityByConfig(TagEnum.wall, main.pm);
+        wall.ForcePosition(new Vector3(0f, 0f, 0f));
+        main.AddToSimulation(wall);
+        main.ProcessAddToSimulationQueueNow();
+        // Destroyed: its death takes it off the grid (BuildingHelper.OnDeath).
+        main.m_world.RemoveObjectBuilding(wall);
+        EntityController ram = GameObjectFactory.CreateEntityByConfig(TagEnum.batteringram, main.pm);
+        ram.ForcePosition(new Vector3(-10f, 0f, 0f));
+        ram.gameObject.SetActive(true);
+        ram.GetTroopHelper().maxHealth = 100f;
+        ram.GetTroopHelper().health = 100f;
+        // Attacking, the ram's flood is costed by the target selector of its own AI.
+        SetField(ram.GetTroopHelper(), "m_currentStateMachineHelper", GetField(ram.GetTroopHelper(), "m_attackStateMachineHelper"));
+        SoldierTargetSelector selector = (SoldierTargetSelector)GetField(GetField(GetField(ram.GetTroopHelper(), "m_attackStateMachineHelper"), "m_AI"), "m_targetSelector");
+        EntityController target = null;
+        selector.UseBatteringRamStrategy();
+        selector.FindTargetAndPath(granary, result => target = result.target);
+
+        FloodSearchManager.FixedUpdate();
+
+        Assert.Same(granary, target);
+    }
 }
