@@ -220,7 +220,9 @@ public class SoldierTargetSelector
             // on each node appearing only once in the parent chain.
             bool isLastNode = nodes.IndexOf(node) == nodes.Count - 1;
 
-            if(node.wall)
+            // The first node is the start tile, so a wall the troop is standing on is not one in
+            // its way, as in EvaluateIfWallOnPath_BatteringRam.
+            if(node.wall && nodes.IndexOf(node) != 0)
             {
                 // A wall on the last tile under a moving target is not attacked, because the unit
                 // is the real target. For a still target, or any wall before the end, the wall

@@ -1323,4 +1323,43 @@ public class BattleTests : TownTest
 
         Assert.Same(granary, target);
     }
+
+    // An archer standing on a line of walls, with a building in range of the tile it starts from,
+    // keeps the building as its target; the wall under its feet is no wall in front of it.
+    [Fact]
+    public void AnArcherOnAWallKeepsATargetInRange()
+    {
+        const string Wall = "<component type=\"IsoBody\" x=\"1\" y=\"1\" z=\"1\"/><component type=\"Display\"/><component type=\"EntityController\"><buildingHelper><maxHealth value=\"100\"/></buildingHelper><wallHelper/></component></components></entity>";
+        Main main = Game("<globalVars><var attrib=\"BASE_MOVE_COST\" value=\"10\"/></globalVars><entities>" + Building("granary", 100, "") +
+            "<entity id=\"wall\"><components><component type=\"Tag\"><tags><tag value=\"wall\"/><tag value=\"attackable\"/><tag value=\"path_blocker\"/></tags></component>" + Wall +
+            "<entity id=\"archer\"><components><component type=\"Tag\"><tags><tag value=\"troop\"/><tag value=\"player_troop\"/></tags></component>" +
+            "<component type=\"IsoBody\" x=\"1\" y=\"1\" z=\"1\" speed=\"1\"/><component type=\"Display\"/><component type=\"EntityController\"><troopHelper/></component></components></entity></entities>");
+        Battle(main);
+        main.m_world.Init(60, 60);
+        EntityController granary = GameObjectFactory.CreateEntityByConfig(TagEnum.granary, main.pm);
+        granary.ForcePosition(new Vector3(5f, 0f, 0f));
+        main.AddToSimulation(granary);
+        for (int x = 0; x < 2; x++)
+        {
+            EntityController wall = GameObjectFactory.CreateEntityByConfig(TagEnum.wall, main.pm);
+            wall.ForcePosition(new Vector3(x, 0f, 0f));
+            main.AddToSimulation(wall);
+        }
+        main.ProcessAddToSimulationQueueNow();
+        EntityController archer = GameObjectFactory.CreateEntityByConfig(TagEnum.archer, main.pm);
+        archer.GetTroopHelper().attackRadius = 3.5f;
+        // Just out of reach; the tile the search starts from, the next wall along, is in reach.
+        archer.ForcePosition(new Vector3(0.4f, 0f, 0f));
+        // Attacking, its flood is costed by the target selector of its own AI, with the strategy
+        // Search gives an archer.
+        SetField(archer.GetTroopHelper(), "m_currentStateMachineHelper", GetField(archer.GetTroopHelper(), "m_attackStateMachineHelper"));
+        SoldierTargetSelector selector = (SoldierTargetSelector)GetField(GetField(GetField(archer.GetTroopHelper(), "m_attackStateMachineHelper"), "m_AI"), "m_targetSelector");
+        EntityController target = null;
+        selector.UseDefaultStrategy();
+        selector.FindTargetAndPath(granary, result => target = result.target);
+
+        FloodSearchManager.FixedUpdate();
+
+        Assert.Same(granary, target);
+    }
 }
