@@ -816,9 +816,11 @@ public class TroopAttackHelper
 				Vector3 where = Util.GetWorldCoordinatesOfPosition(lineHelper.Next());
 				List<EntityController> localListSplash = new List<EntityController>();
 				localListSplash.AddRange(Main.GetInstance().GetWorld().GetAllInAreaOfType((int)where.x, (int)where.y, 0, TagEnum.attackable));
+				Main.GetInstance().GetWorld().ReleaseLastList();
 				// Attackable entities are found only at the sample point itself. Defenders are
 				// found within 2 around it.
 				localListSplash.AddRange(Main.GetInstance().GetWorld().GetAllInAreaOfType((int)where.x, (int)where.y, 2, TagEnum.defender));
+				Main.GetInstance().GetWorld().ReleaseLastList();
 				foreach (var item in localListSplash)
 				{
 					attackTargets.Add(item);

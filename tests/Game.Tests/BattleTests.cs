@@ -1362,4 +1362,25 @@ public class BattleTests : TownTest
 
         Assert.Same(granary, target);
     }
+
+    // A fighter's strafing run hands back the world's lists it borrowed for each point on its
+    // line, as a splash does, so none is left taken until the next frame.
+    [Fact]
+    public void AStrafingRunHandsBackTheWorldsLists()
+    {
+        Main main = Game("<troops><troop name=\"fighter\" maxLevel=\"1\"><config level=\"1\"/></troop></troops>" +
+            "<entities><entity id=\"fighter\"><components><component type=\"Tag\"><tags><tag value=\"troop\"/><tag value=\"player_troop\"/><tag value=\"air_unit\"/></tags></component>" +
+            "<component type=\"IsoBody\" x=\"1\" y=\"1\" z=\"1\" speed=\"1\"/><component type=\"Display\"/><component type=\"EntityController\"><troopHelper/></component></components></entity></entities>");
+        Battle(main);
+        EntityController fighter = GameObjectFactory.CreateEntityByConfig(TagEnum.fighter, main.pm);
+        fighter.GetTroopHelper().strafingDistance = 4;
+        fighter.ForcePosition(new Vector3(5f, 5f, -3f));
+        fighter.isobody.direction = new Vector3(1f, 0f, 0f);
+        List<List<EntityController>> taken = (List<List<EntityController>>)GetField(main.m_world, "m_usedEntityLists");
+        int before = taken.Count;
+
+        ((TroopAttackHelper)GetField(fighter.GetTroopHelper(), "m_attackHelper")).PlaneAttackHelper(fighter.isobody.position);
+
+        Assert.Equal(before, taken.Count);
+    }
 }
