@@ -525,6 +525,7 @@ public class WorldEditorWinController : MonoBehaviour
 		Dictionary<string, object> mapData = JsonReader.Deserialize(fileContent) as Dictionary<string, object>;
 		PlayerModel playerModel = null;
 		List<EntityController> entities = null;
+		PlayerModel oldPlayerModel = Main.GetInstance().pm;
 		// A missing key or malformed entity throws here and is only logged. The world is rebuilt
 		// only when both the player model and the entity list were built.
 		try
@@ -544,8 +545,8 @@ public class WorldEditorWinController : MonoBehaviour
 			{
 				KnapsackGoodsDataManager.Instance.ReadObject(null, false);
 			}
-			// The player model is replaced before the entities are built. If entity parsing then
-			// fails, pm already holds the new model while the old world stays.
+			// The player model is replaced before the entities are built. If the load then fails,
+			// the old model is put back, as the old world stays.
 			Main.GetInstance().pm = playerModel;
 			entities = Util.GetEntitiesFromEntityArray(entityData, playerModel);
 		}
@@ -563,6 +564,10 @@ public class WorldEditorWinController : MonoBehaviour
 				ClearZeroTradeGoods();
 				RefreshTradeGoods();
 			});
+		}
+		else
+		{
+			Main.GetInstance().pm = oldPlayerModel;
 		}
 	}
 

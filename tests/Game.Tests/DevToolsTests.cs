@@ -83,6 +83,29 @@ public class DevToolsTests : GameTest
         File.Delete(map);
     }
 
+    // WorldEditorWinController.OnEnter (the Enter button) with a map whose player is missing or
+    // whose entity is malformed rebuilds nothing and keeps the player model of the world shown.
+    [Fact]
+    public void WorldEditorEnterWithABadMapKeepsThePlayerModel()
+    {
+        LoadConfig();
+        Main main = NewMain();
+        PlayerModel pm = new PlayerModel();
+        main.pm = pm;
+        EquipmentSystem.EquipmentManger.CreateInstance();
+        GameObject window = new GameObject("WorldEditor");
+        window.SetActive(false);
+        WorldEditorWinController editor = window.AddComponent<WorldEditorWinController>();
+        string map = Path.Combine(Application.persistentDataPath, "pve1_3.txt");
+        SetField(editor, "currentFileName", map);
+        foreach (string content in new[] { "{\"player\":null,\"entities\":[]}", "{\"player\":{\"stats\":{},\"attribs\":{},\"id\":1,\"name\":\"a\"},\"entities\":[{\"entityId\":5}]}" })
+        {
+            File.WriteAllText(map, content);
+            Call(editor, "OnEnter", (GameObject)null);
+            Assert.Same(pm, main.pm);
+        }
+    }
+
     // Terminal commands match their first word in any case, get the typed words, and unknown
     // ones are echoed in red; "help noverbose" lists names only.
     [Fact]
