@@ -357,9 +357,9 @@ public partial class Main : MonoBehaviour
             }
             else
             {
-                // On a download failure OnComplete is not called from here, so startup does not
-                // continue through this path.
+                // On a download failure the client is not treated as outdated, and startup goes on.
                 DBG.Log("Failed to load major version from s3 \n" + versionTXT.Exception, DBG.LogSeverity.INFO);
+                OnComplete();
             }
         }
         else
