@@ -526,6 +526,7 @@ public class WorldEditorWinController : MonoBehaviour
 		PlayerModel playerModel = null;
 		List<EntityController> entities = null;
 		PlayerModel oldPlayerModel = Main.GetInstance().pm;
+		List<ItemBase> oldBagData = new List<ItemBase>(KnapsackGoodsDataManager.Instance.bagData);
 		// A missing key or malformed entity throws here and is only logged. The world is rebuilt
 		// only when both the player model and the entity list were built.
 		try
@@ -546,7 +547,7 @@ public class WorldEditorWinController : MonoBehaviour
 				KnapsackGoodsDataManager.Instance.ReadObject(null, false);
 			}
 			// The player model is replaced before the entities are built. If the load then fails,
-			// the old model is put back, as the old world stays.
+			// the old model and bag are put back, as the old world stays.
 			Main.GetInstance().pm = playerModel;
 			entities = Util.GetEntitiesFromEntityArray(entityData, playerModel);
 		}
@@ -568,6 +569,8 @@ public class WorldEditorWinController : MonoBehaviour
 		else
 		{
 			Main.GetInstance().pm = oldPlayerModel;
+			KnapsackGoodsDataManager.Instance.bagData.Clear();
+			KnapsackGoodsDataManager.Instance.bagData.AddRange(oldBagData);
 		}
 	}
 
