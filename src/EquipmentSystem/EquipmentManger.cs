@@ -2572,10 +2572,6 @@ namespace EquipmentSystem
                 {
                     Equipment equipment = equipments.Find(x => x.defineID == idEnumerator.Current);
                     _equipList.Add(equipment);
-
-                    // Each worn item's own qualifying skill is applied to the local player here.
-                    // The trigger-filtered calls below go to pm.
-                    this.CheckEquipmentTriggerSkill(equipment.SkillID(),isUnload);
                 }
                 else {
                     Debug.LogError("not exitst in equiplist");

@@ -187,6 +187,32 @@ public class EquipmentTests : HomeTownTest
         }
     }
 
+    // A hero's item skill of the attack trigger is checked for the attack and the always trigger,
+    // as a posted hero's are: it counts once, on the model checked, not once more per check.
+    [Fact]
+    public void AnItemSkillCountsOnceForTheTriggerChecked()
+    {
+        EquipmentManger forge = Forge(Config.Replace("<evolution advanced=\"1\" minLevel=\"1\"/>", "<evolution advanced=\"1\" minLevel=\"1\" heroID=\"general_alexander\" passiveSkillTag=\"spell_marker\"/>") +
+            "<spells><spell name=\"spell_marker\"><config level=\"1\"><tech name=\"TECH_SOLDIER_ATTACK_BONUS\" amount=\"10\"/></config><passiveConfig type=\"passiveSpell_enable_strategy_5\"/></spell></spells>");
+        new GameObject("LtDebugObject").AddComponent<LtDebugObject>();
+        try
+        {
+            forge.AddEquipment(TagEnum.Equipment_weapon_BronzSword);
+            Equipment sword = forge.EquipmentsList[0];
+            sword.heroID = TagEnum.general_alexander;
+            int before = main.pm.GetTotalStat(TagEnum.TECH_SOLDIER_ATTACK_BONUS);
+
+            forge.CheckSkillIsActive(new List<int> { sword.defineID }, TagEnum.passiveSpell_enable_strategy_7, false, main.pm);
+            forge.CheckSkillIsActive(new List<int> { sword.defineID }, TagEnum.passiveSpell_enable_strategy_5, false, main.pm);
+
+            Assert.Equal(before + 10, main.pm.GetTotalStat(TagEnum.TECH_SOLDIER_ATTACK_BONUS));
+        }
+        finally
+        {
+            LtDebugObject.Instance = null;
+        }
+    }
+
     // An upgrade whose time ran out while the game was closed is done at the next start: the
     // item is a level up and no longer upgrading, also when the next level takes longer.
     [Fact]
