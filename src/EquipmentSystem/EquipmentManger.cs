@@ -1451,7 +1451,7 @@ namespace EquipmentSystem
                 // list.
                 m_equipmentList.Remove(equipment);
 
-                this.DownSpellTeach(equipment.SkillID());
+                this.CheckEquipmentTriggerSkill(equipment.SkillID(),true);
             }
 
 

@@ -213,6 +213,30 @@ public class EquipmentTests : HomeTownTest
         }
     }
 
+    // An item whose skill is not applied on getting it (here one of the always trigger) takes
+    // nothing away when it is destroyed.
+    [Fact]
+    public void DestroyingAnItemTakesAwayOnlyASkillItsGettingGave()
+    {
+        EquipmentManger forge = Forge(Config.Replace("<evolution advanced=\"1\" minLevel=\"1\"/>", "<evolution advanced=\"1\" minLevel=\"1\" passiveSkillTag=\"spell_marker\"/>") +
+            "<spells><spell name=\"spell_marker\"><config level=\"1\"><tech name=\"TECH_SOLDIER_ATTACK_BONUS\" amount=\"10\"/></config><passiveConfig type=\"passiveSpell_enable_strategy_7\"/></spell></spells>");
+        new GameObject("LtDebugObject").AddComponent<LtDebugObject>();
+        try
+        {
+            forge.AddEquipment(TagEnum.Equipment_weapon_BronzSword);
+            Assert.Equal(0, main.pm.GetTotalStat(TagEnum.TECH_SOLDIER_ATTACK_BONUS));
+
+            forge.DestorySingleEquipment(forge.EquipmentsList[0]);
+
+            Assert.Empty(forge.EquipmentsList);
+            Assert.Equal(0, main.pm.GetTotalStat(TagEnum.TECH_SOLDIER_ATTACK_BONUS));
+        }
+        finally
+        {
+            LtDebugObject.Instance = null;
+        }
+    }
+
     // An upgrade whose time ran out while the game was closed is done at the next start: the
     // item is a level up and no longer upgrading, also when the next level takes longer.
     [Fact]
