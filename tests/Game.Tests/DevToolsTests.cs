@@ -84,15 +84,18 @@ public class DevToolsTests : GameTest
     }
 
     // WorldEditorWinController.OnEnter (the Enter button) with a map whose player is missing or
-    // whose entity is malformed rebuilds nothing and keeps the player model of the world shown.
+    // whose entity is malformed rebuilds nothing and keeps the player model and bag of the world
+    // shown, so a later save does not write them over.
     [Fact]
-    public void WorldEditorEnterWithABadMapKeepsThePlayerModel()
+    public void WorldEditorEnterWithABadMapKeepsThePlayerModelAndBag()
     {
         LoadConfig();
         Main main = NewMain();
         PlayerModel pm = new PlayerModel();
         main.pm = pm;
         EquipmentSystem.EquipmentManger.CreateInstance();
+        ItemBase item = new ItemBaseText(new Dictionary<string, object> { { "defineID", "1" }, { "type", "NONE" }, { "tag", "NONE" }, { "num", "2" } });
+        KnapsackGoodsDataManager.Instance.bagData.Add(item);
         GameObject window = new GameObject("WorldEditor");
         window.SetActive(false);
         WorldEditorWinController editor = window.AddComponent<WorldEditorWinController>();
@@ -103,29 +106,8 @@ public class DevToolsTests : GameTest
             File.WriteAllText(map, content);
             Call(editor, "OnEnter", (GameObject)null);
             Assert.Same(pm, main.pm);
+            Assert.Same(item, Assert.Single(KnapsackGoodsDataManager.Instance.bagData));
         }
-    }
-
-    // WorldEditorWinController.OnEnter with a map whose player is missing keeps the bag of the
-    // world shown, so a later save does not write it empty.
-    [Fact]
-    public void WorldEditorEnterWithABadMapKeepsTheBag()
-    {
-        LoadConfig();
-        Main main = NewMain();
-        main.pm = new PlayerModel();
-        ItemBase item = new ItemBaseText(new Dictionary<string, object> { { "defineID", "1" }, { "type", "NONE" }, { "tag", "NONE" }, { "num", "2" } });
-        KnapsackGoodsDataManager.Instance.bagData.Add(item);
-        GameObject window = new GameObject("WorldEditor");
-        window.SetActive(false);
-        WorldEditorWinController editor = window.AddComponent<WorldEditorWinController>();
-        string map = Path.Combine(Application.persistentDataPath, "pve1_3.txt");
-        File.WriteAllText(map, "{\"player\":null,\"entities\":[]}");
-        SetField(editor, "currentFileName", map);
-
-        Call(editor, "OnEnter", (GameObject)null);
-
-        Assert.Same(item, Assert.Single(KnapsackGoodsDataManager.Instance.bagData));
     }
 
     // Terminal commands match their first word in any case, get the typed words, and unknown
