@@ -166,6 +166,29 @@ public class HeroTests : HomeTownTest
         heroes.infoSlot = slot;
     }
 
+    // The book window opened from the level-up window of the heroes screen showing the given hero,
+    // its book slots laid out.
+    static HeroMaterialUseWin BookWindow(HeroData current, out HerosWinController heroesWin)
+    {
+        HerosWinController.currentTab = HerosWinController.HeroTab.NONE;
+        heroesWin = Window<HerosWinController>();
+        InfoSlot(heroesWin);
+        SetField(heroesWin, "heroSlots", new List<HeroHeadSlot>());
+        heroesWin.CurrentHero = current;
+        HeroLevelUpWin levelUp = Window<HeroLevelUpWin>();
+        levelUp.Init(heroesWin);
+        GameObject panel = new GameObject("panel");
+        panel.AddComponent<UIPanel>();
+        panel.AddComponent<UIScrollView>();
+        levelUp.grid.transform.parent = panel.transform;
+        Filled(levelUp.sliderEffect).gameObject.SetActive(true);
+        HeroMaterialUseWin books = Window<HeroMaterialUseWin>();
+        Filled(books.slotPrefab);
+        books.Init(levelUp);
+        books.UpdateUI();
+        return books;
+    }
+
     // The stage-up popup shows the new rank's DPS from the hero's level and new stage, and its
     // bar against the last level at the last stage (level 2, stage 2: 300 / 3 = 100 of 500 / 4); it
     // lists the spells the new rank unlocks (terracotta at 2), not those of the rank before.
@@ -216,22 +239,8 @@ public class HeroTests : HomeTownTest
         heroes.PrepareHeros();
         heroes.SetHeroUnLock(Hero);
         heroes.AddHeroXp(Hero, 50);
-        HerosWinController.currentTab = HerosWinController.HeroTab.NONE;
-        HerosWinController heroesWin = Window<HerosWinController>();
-        InfoSlot(heroesWin);
-        SetField(heroesWin, "heroSlots", new List<HeroHeadSlot>());
-        heroesWin.CurrentHero = new HeroData { HeroName = Hero, Xp = 50, Stage = 1 };
-        HeroLevelUpWin levelUp = Window<HeroLevelUpWin>();
-        levelUp.Init(heroesWin);
-        GameObject panel = new GameObject("panel");
-        panel.AddComponent<UIPanel>();
-        panel.AddComponent<UIScrollView>();
-        levelUp.grid.transform.parent = panel.transform;
-        Filled(levelUp.sliderEffect).gameObject.SetActive(true);
-        HeroMaterialUseWin books = Window<HeroMaterialUseWin>();
-        Filled(books.slotPrefab);
-        books.Init(levelUp);
-        books.UpdateUI();
+        HerosWinController heroesWin;
+        HeroMaterialUseWin books = BookWindow(new HeroData { HeroName = Hero, Xp = 50, Stage = 1 }, out heroesWin);
 
         Assert.Equal(200, books.SetSlot(books.grid.transform.GetChild(0).GetComponent<HeroMaterialSlot>()));
 
@@ -278,22 +287,8 @@ public class HeroTests : HomeTownTest
         SpellMgr.instance = new SpellMgr();
         SpellMgr.instance.Init(main.pm);
         main.pm.GetHero().PrepareHeros();
-        HerosWinController.currentTab = HerosWinController.HeroTab.NONE;
-        HerosWinController heroesWin = Window<HerosWinController>();
-        InfoSlot(heroesWin);
-        SetField(heroesWin, "heroSlots", new List<HeroHeadSlot>());
-        heroesWin.CurrentHero = new HeroData { HeroName = Hero, Stage = 1 };
-        HeroLevelUpWin levelUp = Window<HeroLevelUpWin>();
-        levelUp.Init(heroesWin);
-        GameObject panel = new GameObject("panel");
-        panel.AddComponent<UIPanel>();
-        panel.AddComponent<UIScrollView>();
-        levelUp.grid.transform.parent = panel.transform;
-        Filled(levelUp.sliderEffect).gameObject.SetActive(true);
-        HeroMaterialUseWin books = Window<HeroMaterialUseWin>();
-        Filled(books.slotPrefab);
-        books.Init(levelUp);
-        books.UpdateUI();
+        HerosWinController heroesWin;
+        HeroMaterialUseWin books = BookWindow(new HeroData { HeroName = Hero, Stage = 1 }, out heroesWin);
         Assert.Equal(200, books.SetSlot(books.grid.transform.GetChild(0).GetComponent<HeroMaterialSlot>()));
 
         Call(books, "OnMax", new object[] { null });
