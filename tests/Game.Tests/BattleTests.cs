@@ -1286,16 +1286,30 @@ public class BattleTests : TownTest
         Assert.InRange(path[path.Count - 1].x, 8f, 10f);
     }
 
+    // A granary, a wall size tiles wide and a troop of the given id, with the move cost the flood
+    // search uses.
+    static string WallAndTroop(int size, string troop)
+    {
+        return "<globalVars><var attrib=\"BASE_MOVE_COST\" value=\"10\"/></globalVars><entities>" + Building("granary", 100, "") +
+            "<entity id=\"wall\"><components><component type=\"Tag\"><tags><tag value=\"wall\"/><tag value=\"attackable\"/><tag value=\"path_blocker\"/></tags></component>" +
+            "<component type=\"IsoBody\" x=\"" + size + "\" y=\"" + size + "\" z=\"1\"/><component type=\"Display\"/><component type=\"EntityController\"><buildingHelper><maxHealth value=\"100\"/></buildingHelper><wallHelper/></component></components></entity>" +
+            "<entity id=\"" + troop + "\"><components><component type=\"Tag\"><tags><tag value=\"troop\"/><tag value=\"player_troop\"/></tags></component>" +
+            "<component type=\"IsoBody\" x=\"1\" y=\"1\" z=\"1\" speed=\"1\"/><component type=\"Display\"/><component type=\"EntityController\"><troopHelper/></component></components></entity></entities>";
+    }
+
+    // The troop set attacking, and the target selector of its own AI, which costs its flood.
+    static SoldierTargetSelector AttackingSelector(EntityController troop)
+    {
+        SetField(troop.GetTroopHelper(), "m_currentStateMachineHelper", GetField(troop.GetTroopHelper(), "m_attackStateMachineHelper"));
+        return (SoldierTargetSelector)GetField(GetField(GetField(troop.GetTroopHelper(), "m_attackStateMachineHelper"), "m_AI"), "m_targetSelector");
+    }
+
     // A ram's path runs past the tiles a destroyed wall two tiles wide leaves marked as wall with
     // no wall on them; the search goes on to the building behind.
     [Fact]
     public void ARamsSearchCrossesTheTilesOfADestroyedWideWall()
     {
-        Main main = Game("<globalVars><var attrib=\"BASE_MOVE_COST\" value=\"10\"/></globalVars><entities>" + Building("granary", 100, "") +
-            "<entity id=\"wall\"><components><component type=\"Tag\"><tags><tag value=\"wall\"/><tag value=\"attackable\"/><tag value=\"path_blocker\"/></tags></component>" +
-            "<component type=\"IsoBody\" x=\"2\" y=\"2\" z=\"1\"/><component type=\"Display\"/><component type=\"EntityController\"><buildingHelper><maxHealth value=\"100\"/></buildingHelper><wallHelper/></component></components></entity>" +
-            "<entity id=\"batteringram\"><components><component type=\"Tag\"><tags><tag value=\"troop\"/><tag value=\"player_troop\"/></tags></component>" +
-            "<component type=\"IsoBody\" x=\"1\" y=\"1\" z=\"1\" speed=\"1\"/><component type=\"Display\"/><component type=\"EntityController\"><troopHelper/></component></components></entity></entities>");
+        Main main = Game(WallAndTroop(2, "batteringram"));
         Battle(main);
         main.m_world.Init(60, 60);
         EntityController granary = GameObjectFactory.CreateEntityByConfig(TagEnum.granary, main.pm);
@@ -1312,9 +1326,7 @@ public class BattleTests : TownTest
         ram.gameObject.SetActive(true);
         ram.GetTroopHelper().maxHealth = 100f;
         ram.GetTroopHelper().health = 100f;
-        // Attacking, the ram's flood is costed by the target selector of its own AI.
-        SetField(ram.GetTroopHelper(), "m_currentStateMachineHelper", GetField(ram.GetTroopHelper(), "m_attackStateMachineHelper"));
-        SoldierTargetSelector selector = (SoldierTargetSelector)GetField(GetField(GetField(ram.GetTroopHelper(), "m_attackStateMachineHelper"), "m_AI"), "m_targetSelector");
+        SoldierTargetSelector selector = AttackingSelector(ram);
         EntityController target = null;
         selector.UseBatteringRamStrategy();
         selector.FindTargetAndPath(granary, result => target = result.target);
@@ -1329,11 +1341,7 @@ public class BattleTests : TownTest
     [Fact]
     public void AnArcherOnAWallKeepsATargetInRange()
     {
-        const string Wall = "<component type=\"IsoBody\" x=\"1\" y=\"1\" z=\"1\"/><component type=\"Display\"/><component type=\"EntityController\"><buildingHelper><maxHealth value=\"100\"/></buildingHelper><wallHelper/></component></components></entity>";
-        Main main = Game("<globalVars><var attrib=\"BASE_MOVE_COST\" value=\"10\"/></globalVars><entities>" + Building("granary", 100, "") +
-            "<entity id=\"wall\"><components><component type=\"Tag\"><tags><tag value=\"wall\"/><tag value=\"attackable\"/><tag value=\"path_blocker\"/></tags></component>" + Wall +
-            "<entity id=\"archer\"><components><component type=\"Tag\"><tags><tag value=\"troop\"/><tag value=\"player_troop\"/></tags></component>" +
-            "<component type=\"IsoBody\" x=\"1\" y=\"1\" z=\"1\" speed=\"1\"/><component type=\"Display\"/><component type=\"EntityController\"><troopHelper/></component></components></entity></entities>");
+        Main main = Game(WallAndTroop(1, "archer"));
         Battle(main);
         main.m_world.Init(60, 60);
         EntityController granary = GameObjectFactory.CreateEntityByConfig(TagEnum.granary, main.pm);
@@ -1350,11 +1358,9 @@ public class BattleTests : TownTest
         archer.GetTroopHelper().attackRadius = 3.5f;
         // Just out of reach; the tile the search starts from, the next wall along, is in reach.
         archer.ForcePosition(new Vector3(0.4f, 0f, 0f));
-        // Attacking, its flood is costed by the target selector of its own AI, with the strategy
-        // Search gives an archer.
-        SetField(archer.GetTroopHelper(), "m_currentStateMachineHelper", GetField(archer.GetTroopHelper(), "m_attackStateMachineHelper"));
-        SoldierTargetSelector selector = (SoldierTargetSelector)GetField(GetField(GetField(archer.GetTroopHelper(), "m_attackStateMachineHelper"), "m_AI"), "m_targetSelector");
+        SoldierTargetSelector selector = AttackingSelector(archer);
         EntityController target = null;
+        // The strategy Search gives an archer.
         selector.UseDefaultStrategy();
         selector.FindTargetAndPath(granary, result => target = result.target);
 
